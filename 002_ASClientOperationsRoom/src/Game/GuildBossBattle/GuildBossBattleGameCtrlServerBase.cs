@@ -1,0 +1,19 @@
+using ASClientOperations.Room.Game.Base;
+using ASBattleMasterData;
+
+namespace ASClientOperations.Room.Game.GuildBossBattle
+{
+    /// <summary>
+    /// GuildBossバトルゲーム管理クラス.
+    /// </summary>
+    public class GuildBossBattleGameCtrlServerBase : ASClientOperations.Room.Game.BossBattle.BossBattleGameCtrlServerBase
+    {
+        protected sealed override void SetBossDamage(BossBattle.BossTeamCtrl bossTeam, float damage)
+        {
+            // Guild boss damage is added to the battle points instead of lowering boss HP. The
+            // damage is truncated to an int first.
+            mBattlePoint += (int)damage;
+            Log(LogLevel.WARN, "[battlePointSum]{0}", mBattlePoint);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using ASBattleMasterData;
+using ASClientOperations.Room.Event;
+using ASClientOperations.Room.Game.Base;
+
+namespace ASClientOperations.Room.RequestEvent
+{
+	/// <summary>
+	/// Wire format is one byte holding the rematch state, so RematchState values must fit in a
+	/// byte.
+	/// </summary>
+	public class SendRematchState : CommunicationSerializer
+	{
+		public RematchState state;
+
+		#region 抽象メソッド
+		/// <summary>
+		/// バイト配列のデシリアライズを行います.
+		/// </summary>
+		/// <param name="byteArray">バイト配列</param>
+		/// <param name="readStartIndexNum">読み込み開始位置</param>
+		/// <param name="successFlg">インスタンス作成に成功したか.</param>
+		/// <returns>次の配列読み込み開始位置</returns>
+		public override int Deserialize( byte[] byteArray, int readStartIndexNum, out bool successFlg )
+		{
+			successFlg = true;
+
+			int i = readStartIndexNum;
+			try
+			{
+				// The cast is not checked against the enum, so an unknown byte is kept as an
+				// undefined RematchState.
+				state = ( RematchState )byteArray[i]; i += sizeof( byte );
+			}
+			catch( ArgumentOutOfRangeException )
+			{
+				successFlg = false;
+				return i;
+			}
+			catch( ArgumentNullException )
+			{
+				successFlg = false;
+				return i;
+			}
+			catch( ArgumentException )
+			{
+				successFlg = false;
+				return i;
+			}
+			return i;
+		}
+		/// <summary>
+		/// シリアライズを行います.
+		/// </summary>
+		/// <returns>バイト配列</returns>
+		public override Byte[] Serialize()
+		{
+			List<Byte> byteList = new List<Byte>()
+			{/* 初期化用 */
+				  ( byte )state
+				, };
+			return byteList.ToArray();
+		}
+
+		/// <summary>
+		/// 通信内容クリア.
+		/// </summary>
+		public override void Clear()
+		{
+			// Clear resets to NONE rather than to a raw zero.
+			state = RematchState.NONE;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+
+public class BABattleCampaignMenuPopup : BasePopupView
+{
+	[Header("----- BABattleCampaignMenuPopup -----------------")]
+	[SerializeField] BaseBattleFrontSubMenu m_BattleFrontMenuList;
+	[SerializeField] protected GameObject m_ObjHelpButton;
+	[SerializeField] protected GameObject m_objIndicator;
+	#region member
+
+	private Action m_Callback;
+
+	#endregion
+
+	#region UnityEvent
+	private void Awake()
+	{
+
+	}
+	#endregion
+
+	/// <summary>
+	/// ポップアップの初期化
+	/// </summary>
+	public void Init(Action _callback)
+	{
+		// The callback passed to Init is never stored; only the character transition callback
+		// reaches the submenu.
+		BABattleCampaignMenu.CharaSelectTransition callback = new BABattleCampaignMenu.CharaSelectTransition(OnCharacterTransitionCallback);
+		m_BattleFrontMenuList.Initialize(new BattleFrontTopMenu(), callback);
+	}
+
+	private void OnCharacterTransitionCallback()
+	{
+		// Flags the next scene to open the dungeon info pop-up after the fade.
+		SceneControlManager.Instance.SetTransferData("DUNGEON_INFO_POP", true);
+		MenuManager.OpenFadeView(()=>
+		{
+			// The tap guard is closed only once the fade view has opened.
+			MenuManager.CloseTapGuard();
+		});
+	}
+
+	#region Touch
+	public void OnTouchClose()
+	{
+		Dismiss();
+	}
+	#endregion
+}

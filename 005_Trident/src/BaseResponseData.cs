@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+using JsonSerializer;
+
+[Serializable]
+public abstract class BaseResponseData
+{
+	[SerializeField]
+	protected string	url;
+	public string		MaintenanceUrl{ get{ return this.url; } }
+
+	[SerializeField]
+	PopupJsonData popupData;
+	public PopupJsonData PopupData {
+		get {
+			return popupData;
+		}
+	}
+	
+	protected BaseResponseData() : base()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;using UnityEngine;using UnityEngine.EventSystems;using UnityEngine.UI;public class BattleCampaignChallengeHistoryListComponent : BaseListComponent, ListView.IListController{[SerializeField] private GameObject m_objIndicator;[SerializeField] private RectTransform m_DisplayRectTransform;private List<ChallengeHistoryBattleCampaignData> m_HistoryDataList;	// 履歴リスト元データ 
+/// <summary>
+/// The challenge history list always uses one cell per row.
+/// </summary>
+private readonly int MAX_CELL = 1;		// 挑戦履歴リストにおいては1セル固定
+/// <summary>
+/// Refresh passes the item count straight to the list view, which matches the row count only while
+/// a row holds one cell.
+/// </summary>
+private RectTransform m_ScrollTrans;public bool IsInit{get;private set;}private void Awake(){IsInit = false;}public void Initialize(List<ChallengeHistoryBattleCampaignData> list){Initialize();m_HistoryDataList = list;m_ListView.OnInitialized -= OnListInitialized;m_ListView.OnInitialized += OnListInitialized;string sMessage = string.Empty;DispSwitch(true, sMessage);m_ListView.Initialize(this, (Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount())), 8, 30.0f, false);m_objIndicator.gameObject.SetActive(false);DispSwitch(ListItemCount() > 0, sMessage);IsInit = true;}private void OnListInitialized(ListView listView){m_ScrollTrans = m_ListView.GetRectTransform();IsInit = true;}public void ShowIndicator(){m_objIndicator.SetActive(true);DispSwitch(false, string.Empty);}public void Refresh(List<ChallengeHistoryBattleCampaignData> list){m_HistoryDataList = list;string sMessage = string.Empty;DispSwitch(true, sMessage);m_ListView.Refresh(m_HistoryDataList.Count, false);DispSwitch(ListItemCount() > 0, sMessage);m_objIndicator.gameObject.SetActive(false);}public void OnAnimationStart(ListView.IListItem item, bool enable, bool isRefresh){}public void OnInitItem(ListView.IListItem listItem){}public void OnUpdateItem(int idx, ListView.IListItem listItem){BattleCampaignChallengeHistoryListItem _listItem = listItem as BattleCampaignChallengeHistoryListItem;_listItem.Initialize(m_HistoryDataList[idx], idx);}protected override int ListItemCount(){return m_HistoryDataList.Count;}protected override int ListItemMaxCount(){return 0;}protected override int ListItemCellCount(){return MAX_CELL;}protected override uint GetResSubGroupId(){return 5u;}
+}

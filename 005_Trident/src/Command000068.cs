@@ -1,0 +1,19 @@
+using UnityEngine;
+using ASClientOperations;
+using ASClientOperations.Room.Game.Base;
+using ASClientOperations.Room.Battle;
+using ASDefine;
+
+/// <summary>
+/// そんちょーしきれい
+/// </summary>
+public class Command000068 : Command000019
+{
+    /// <summary>
+    /// Inherits everything from Command000019 except the activation animation, which is 19 here.
+    /// </summary>
+    public override void Activate(BattleTeam targetTeam)
+    {
+        m_Player.PlayPlayerAnimation(19, false, 1f);
+    }
+}

@@ -1,0 +1,35 @@
+using ASBattleMasterData;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Floral cure. The visual appears only when the result arrives in Execute.
+/// </summary>
+public class Command000115 : BaseCommandAction
+{
+	private const int KEY_EFFECT_ID = 11501;
+
+	public override bool DoLoadFromResources()
+	{
+		return false;
+	}
+
+	public override Dictionary<int, string> GetEffectPaths()
+	{
+		Dictionary<int, string> dictionary = new Dictionary<int, string>();
+		dictionary.Add(11501, "ef_floralCure");
+		return dictionary;
+	}
+
+	public override void Activate(BattleTeam targetTeam)
+	{
+		m_Player.PlayPlayerAnimation(21);
+	}
+
+	protected override void Execute(BaseBattleEffect.ResultData resultData)
+	{
+		// The Attach sort layer is used here, unlike the Oneshot layer used by attack effects.
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(11501).SetSortLayer(eEffectSortLayer.Attach)
+			.SetRelativePosition(m_Player.Team.CachedTransform, new Vector3(0f, 2.2f, -1.3f)));
+	}
+}

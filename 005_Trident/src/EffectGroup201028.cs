@@ -1,0 +1,17 @@
+using UnityEngine;
+using ASClientOperations.Room.Game.Base;
+using ExtensionMethods;
+
+/// <summary>
+/// Only sets the status icon; all behaviour comes from the base class.
+/// </summary>
+public class EffectGroup201028 : BaseEffectGroupAction
+{
+	public override string iconName
+	{
+		get
+		{
+			return "icon_st_command_017";
+		}
+	}
+}

@@ -1,0 +1,53 @@
+/*
+ 
+============================================
+ユーザーレベル変更通信クラス
+============================================
+ 
+*/
+
+using System;
+using System.Collections;
+
+//============================
+// ユーザーレベル変更通信
+//============================
+public class NetworkAPI_DummyChangeUserLevel : NetworkAPI_Base
+{
+	/*
+	 * 送信データ
+	 * userId = ユーザーID
+	 * level = 変更後レベル
+	*/
+	
+	protected override string GetURL()
+	{
+		return SystemManager.GetApiUrl( "dummy/changeUserLevel" );
+	}
+
+	/*
+	 * 通信成功時のデータ変更実処理
+	 * object = 通信で取得したユーザー情報
+	*/
+	protected override void OnSuccess( ResponseData resData )
+	{
+	}
+	
+	
+	protected override void OnError( ResponseData resData )
+	{
+		base.OnError( resData );
+	}
+	
+        
+    // 送信実行
+    public void Run(ushort level, Action<NetworkAPI_Base> onSuccess, Action<NetworkAPI_Base> onError)
+    {
+		Hashtable param = new Hashtable();
+		param[ "userId" ]  = SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId;
+		// Only the current user's level is changed, and a ushort value caps it at 65535.
+		param[ "level" ]    = level;
+
+		Run( param, false, onSuccess, onError, true, string.Empty );
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections;
+
+using UnityEngine;
+
+/// <summary>
+/// 開発用セーブポイント一覧取得
+/// </summary>
+public class NetworkAPI_SavePointList : NetworkAPI_BaseType<SavePointDataArray>
+{
+	/// <summary>
+	/// The URL is built once when the type is first used, so the API base must already be set by
+	/// then.
+	/// </summary>
+	private static readonly string URL = SystemManager.GetApiUrl( "savepoint/list" );
+	
+	protected override string GetUrl()
+	{
+		return URL;
+	}
+	
+	protected override void OnError( ResponseBase<SavePointDataArray> resData )
+	{
+		base.OnError( resData );
+	}
+	
+	protected override void OnSuccess( ResponseBase<SavePointDataArray> resData )
+	{
+		base.OnSuccess( resData );
+	}
+	
+	public void Run( Action<NetworkAPI_BaseType<SavePointDataArray>> onSuccess, Action<NetworkAPI_BaseType<SavePointDataArray>> onError )
+	{
+		Hashtable param = new Hashtable();
+		param[ "userId" ] = SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId;
+		
+		Run( param, false, onSuccess, onError, true, string.Empty );
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ショップ
+/// </summary>
+public class ShopPopup : BasePopupView
+{
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace UnityUI
+{
+    /// <summary>
+    /// Atlas処理
+    /// UIでAtlasを使う場合はこのI/Fを継承してそのUIアトラス専用処理を作るべし
+    /// </summary>
+    public interface IAtlas
+    {
+        /// <summary>
+        /// Replaces the whole sprite set the atlas serves.
+        /// </summary>
+        void SetSprites(Sprite[] sprites);
+        Sprite GetSprite(string spriteName);
+        Sprite[] GetAll();
+        bool Contains(string spriteName);
+    }
+}

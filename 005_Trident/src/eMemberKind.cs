@@ -1,0 +1,15 @@
+/// <summary>
+/// メンバー種別.
+/// </summary>
+public enum eMemberKind : int
+{
+	/// <summary>
+	/// Values follow declaration order, so None is 0 and LineFriend is 5.
+	/// </summary>
+	None,// 未指定
+	Friend,// フレンド
+	Guild,// ギルド
+	Other,// その他
+	Mine,// 自分
+	LineFriend	// LINEフレンド
+}

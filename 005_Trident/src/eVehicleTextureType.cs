@@ -1,0 +1,8 @@
+/// <summary>
+/// トロッコテクスチャ種別.
+/// </summary>
+public enum eVehicleTextureType : int
+{
+	/// <summary> スタンダード </summary>
+	Standard = 0,
+}
