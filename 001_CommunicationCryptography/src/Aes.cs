@@ -195,7 +195,7 @@ namespace Communication.Cryptography
                         // 復号化オブジェクトのストリームを作成
                         using ( CryptoStream csDecrypt = new CryptoStream( msDecrypt, decryptor, CryptoStreamMode.Read ) )
                         {
-                            int length = csDecrypt.Read( readWBytes, 0, readWBytes.Length );
+                            int length = csDecrypt.ReadAtLeast( readWBytes, readWBytes.Length, false );
 
                             // 末尾のnull文字は削除
                             var ff = Encoding.UTF8.GetString( readWBytes, 0, length ).TrimEnd( '\0' );
