@@ -19,5 +19,12 @@ namespace ASBattleMasterData {
 		FRONT_MOVE = 60000,
 		BACK_MOVE = 60001,
 		FRONT_MOVE_ANOTHER = 60003,
+		/// <summary>
+		/// Further members the battle code uses; no master row or cast gives their numbers, so
+		/// they follow the existing ones.
+		/// </summary>
+		NORMAL = 60004,
+		Passive = 60005,
+		STRONG = 60006,
 	}
 }
