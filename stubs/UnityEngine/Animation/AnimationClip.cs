@@ -1,0 +1,10 @@
+// Stands in for the Unity engine: UnityEngine.AnimationClip: holds its length, wrap mode and events.
+namespace UnityEngine
+{
+    public sealed class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+}

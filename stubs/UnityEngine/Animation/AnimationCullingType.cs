@@ -1,0 +1,5 @@
+// Stands in for the Unity engine: UnityEngine.AnimationCullingType.
+namespace UnityEngine
+{
+    public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
+}

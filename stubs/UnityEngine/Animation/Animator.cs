@@ -1,0 +1,30 @@
+// Stands in for the Unity engine: UnityEngine.Animator: holds its parameters and the state last played; nothing animates,
+// so a played state reads as finished (normalizedTime 1) at once.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
+        int m_StateHash;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1;
+
+        public static int StringToHash(string name) { return name.GetHashCode(); }
+
+        public void Play(string stateName) { Play(stateName, -1); }
+        public void Play(string stateName, int layer) { m_StateHash = StringToHash(stateName); }
+        public void Play(string stateName, int layer, float normalizedTime) { Play(stateName, layer); }
+        public void Rebind() { m_StateHash = 0; m_Parameters.Clear(); }
+
+        public void SetBool(string name, bool value) { m_Parameters[StringToHash(name)] = value; }
+        public void SetFloat(string name, float value) { m_Parameters[StringToHash(name)] = value; }
+        public void SetInteger(string name, int value) { m_Parameters[StringToHash(name)] = value; }
+        public void SetTrigger(string name) { m_Parameters[StringToHash(name)] = true; }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_StateHash); }
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.Mesh, a plain holder.
+namespace UnityEngine
+{
+    public sealed class Mesh : Object
+    {
+    }
+}

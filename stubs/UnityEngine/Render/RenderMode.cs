@@ -1,0 +1,5 @@
+// Stands in for the Unity engine: UnityEngine.RenderMode.
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+}

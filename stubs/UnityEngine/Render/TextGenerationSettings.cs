@@ -1,0 +1,10 @@
+// Stands in for the Unity engine: UnityEngine.TextGenerationSettings.
+namespace UnityEngine
+{
+    public struct TextGenerationSettings
+    {
+        public Font font;
+        public int fontSize;
+        public Vector2 generationExtents;
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for the Unity engine: UnityEngine.UIVertex.
+namespace UnityEngine
+{
+    public struct UIVertex
+    {
+        public Vector3 position;
+    }
+}

@@ -1,0 +1,24 @@
+// Stands in for the Unity engine: the UnityEngine.UI layout interfaces.
+namespace UnityEngine.UI
+{
+    public interface ILayoutElement
+    {
+        void CalculateLayoutInputHorizontal();
+        void CalculateLayoutInputVertical();
+        float minWidth { get; }
+        float preferredWidth { get; }
+        float flexibleWidth { get; }
+        float minHeight { get; }
+        float preferredHeight { get; }
+        float flexibleHeight { get; }
+        int layoutPriority { get; }
+    }
+
+    public interface ILayoutController
+    {
+        void SetLayoutHorizontal();
+        void SetLayoutVertical();
+    }
+
+    public interface ILayoutGroup : ILayoutController { }
+}

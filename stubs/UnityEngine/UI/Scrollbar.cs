@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.UI.Scrollbar.
+namespace UnityEngine.UI
+{
+    public class Scrollbar : Selectable
+    {
+    }
+}
