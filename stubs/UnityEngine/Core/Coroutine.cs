@@ -1,0 +1,151 @@
+// Stands in for the Unity engine: UnityEngine.Coroutine and the scheduler that resumes coroutines each frame.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Coroutine : YieldInstruction
+    {
+        enum Wait { Frame, Seconds, Realtime, EndOfFrame, Routine, Operation }
+
+        static readonly List<Coroutine> s_Running = new List<Coroutine>();
+
+        internal MonoBehaviour m_Owner;
+        internal IEnumerator m_Routine;
+        internal string m_MethodName;
+        readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal bool m_Done;
+        Wait m_Wait;
+        int m_Frame;
+        float m_Until;
+        Coroutine m_WaitRoutine;
+        AsyncOperation m_WaitOp;
+
+        Coroutine() { }
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
+        {
+            var c = new Coroutine { m_Owner = owner, m_Routine = routine };
+            c.m_Stack.Push(routine);
+            s_Running.Add(c);
+            c.Step();
+            return c;
+        }
+
+        internal void Stop()
+        {
+            m_Done = true;
+            s_Running.Remove(this);
+        }
+
+        internal static void StopWhere(Predicate<Coroutine> match)
+        {
+            foreach (var c in s_Running.ToArray())
+                if (match(c)) c.Stop();
+        }
+
+        void Step()
+        {
+            while (!m_Done)
+            {
+                var top = m_Stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); Stop(); return; }
+                if (!more)
+                {
+                    m_Stack.Pop();
+                    if (m_Stack.Count == 0) { Stop(); return; }
+                    continue;
+                }
+                m_Frame = Time.frameCount;
+                switch (top.Current)
+                {
+                    case null: m_Wait = Wait.Frame; return;
+                    case WaitForSeconds w: m_Wait = Wait.Seconds; m_Until = Time.time + w.m_Seconds; return;
+                    case WaitForSecondsRealtime w: m_Wait = Wait.Realtime; m_Until = Time.realtimeSinceStartup + w.m_Seconds; return;
+                    case WaitForEndOfFrame _: m_Wait = Wait.EndOfFrame; return;
+                    case Coroutine c: if (c.m_Done) continue; m_Wait = Wait.Routine; m_WaitRoutine = c; return;
+                    case AsyncOperation op: m_Wait = Wait.Operation; m_WaitOp = op; return;
+                    case IEnumerator e: m_Stack.Push(e); continue;
+                    default: m_Wait = Wait.Frame; return;
+                }
+            }
+        }
+
+        bool Ready()
+        {
+            switch (m_Wait)
+            {
+                case Wait.Frame: return Time.frameCount > m_Frame;
+                case Wait.Seconds: return Time.frameCount > m_Frame && Time.time >= m_Until;
+                case Wait.Realtime: return Time.realtimeSinceStartup >= m_Until;
+                case Wait.Routine: return m_WaitRoutine.m_Done;
+                case Wait.Operation: return m_WaitOp.isDone;
+                default: return false;
+            }
+        }
+
+        // Resumes the coroutines whose wait is over (after Update), or those waiting for the end of the frame.
+        internal static void Resume(bool endOfFrame)
+        {
+            foreach (var c in s_Running.ToArray())
+            {
+                if (c.m_Done) continue;
+                if (endOfFrame ? c.m_Wait == Wait.EndOfFrame : c.Ready()) c.Step();
+            }
+        }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        internal float m_Seconds;
+        float m_Until = -1f;
+        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (m_Until < 0f) m_Until = Time.realtimeSinceStartup + m_Seconds;
+                if (Time.realtimeSinceStartup < m_Until) return true;
+                m_Until = -1f;
+                return false;
+            }
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => !m_Predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => m_Predicate();
+    }
+}

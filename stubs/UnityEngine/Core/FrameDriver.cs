@@ -1,0 +1,124 @@
+// Stands in for the Unity engine's player loop: runs [RuntimeInitializeOnLoadMethod] methods, then steps frames.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+
+namespace UnityEngine
+{
+    public static class FrameDriver
+    {
+        static readonly List<(Object obj, float at)> s_Destroy = new List<(Object, float)>();
+        static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
+        static readonly Stopwatch s_Clock = Stopwatch.StartNew();
+        static bool s_Started;
+        static double s_NextFrameAt;
+
+        // When set, Step waits so that frames follow the wall clock at Application.targetFrameRate.
+        public static bool PaceRealTime { get; set; }
+
+        public static bool QuitRequested { get; internal set; }
+
+        internal static double RealSeconds => s_Clock.Elapsed.TotalSeconds;
+
+        // Runs the [RuntimeInitializeOnLoadMethod] methods of every loaded assembly (BeforeSceneLoad first), once.
+        public static void Start()
+        {
+            if (s_Started) return;
+            s_Started = true;
+            var before = new List<MethodInfo>();
+            var after = new List<MethodInfo>();
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
+                foreach (var t in types)
+                    foreach (var m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var a = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                        if (a == null) continue;
+                        (a.loadType == RuntimeInitializeLoadType.BeforeSceneLoad ? before : after).Add(m);
+                    }
+            }
+            foreach (var m in before) Run(m);
+            foreach (var m in after) Run(m);
+        }
+
+        static void Run(MethodInfo m)
+        {
+            try { m.Invoke(null, null); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        }
+
+        // Steps one frame: Start, Update, Invoke, coroutines, LateUpdate, destroys, end-of-frame coroutines.
+        public static void Step()
+        {
+            float dt = Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 60f;
+            if (PaceRealTime)
+            {
+                double now = RealSeconds;
+                if (s_NextFrameAt > now) Thread.Sleep(TimeSpan.FromSeconds(s_NextFrameAt - now));
+                s_NextFrameAt = Math.Max(s_NextFrameAt, now) + dt;
+            }
+            Time.Advance(dt);
+            SceneManagement.SceneManager.RunPending();
+            while (s_Posted.TryDequeue(out var a)) a();
+            Lifecycle.RunStarts();
+            Lifecycle.Broadcast("Update");
+            Invoker.Run();
+            Coroutine.Resume(false);
+            Lifecycle.Broadcast("LateUpdate");
+            RunDestroys();
+            Coroutine.Resume(true);
+        }
+
+        public static void Step(int frames)
+        {
+            for (int i = 0; i < frames && !QuitRequested; i++) Step();
+        }
+
+        // Steps frames until done() is true or maxFrames have run; tells whether done() came true.
+        public static bool RunUntil(Func<bool> done, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !QuitRequested; i++)
+            {
+                if (done()) return true;
+                Step();
+            }
+            return done();
+        }
+
+        // Steps frames until Application.Quit is called.
+        public static void Run()
+        {
+            while (!QuitRequested) Step();
+        }
+
+        // Tells every behaviour that the application was paused or resumed (OnApplicationPause, OnApplicationFocus).
+        public static void Pause(bool paused)
+        {
+            Lifecycle.BroadcastArg("OnApplicationPause", paused);
+            Lifecycle.BroadcastArg("OnApplicationFocus", !paused);
+        }
+
+        // Runs an action on the frame thread at the start of the next frame.
+        internal static void Post(Action a) => s_Posted.Enqueue(a);
+
+        internal static void ScheduleDestroy(Object obj, float at) => s_Destroy.Add((obj, at));
+
+        static void RunDestroys()
+        {
+            var due = s_Destroy.FindAll(d => d.at <= Time.time);
+            s_Destroy.RemoveAll(d => d.at <= Time.time);
+            foreach (var d in due) Object.DestroyImmediate(d.obj);
+        }
+
+        internal static void Quit()
+        {
+            Lifecycle.BroadcastArg("OnApplicationQuit", null);
+            QuitRequested = true;
+        }
+    }
+}

@@ -1,0 +1,129 @@
+// Stands in for the Unity engine: UnityEngine.RectTransform (anchors, pivot, size; rect computed from the parent's).
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
+        public enum Axis { Horizontal = 0, Vertical = 1 }
+
+        Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f);
+        Vector2 m_AnchoredPosition, m_SizeDelta = new Vector2(100f, 100f), m_Pivot = new Vector2(0.5f, 0.5f);
+
+        internal RectTransform() { }
+
+        internal override void TakeOver(Transform old)
+        {
+            base.TakeOver(old);
+            var p = old.m_LocalPosition;
+            m_AnchoredPosition = new Vector2(p.x, p.y) - AnchorReference();
+        }
+
+        internal override void CopyFrom(Transform src)
+        {
+            base.CopyFrom(src);
+            if (!(src is RectTransform r)) return;
+            m_AnchorMin = r.m_AnchorMin; m_AnchorMax = r.m_AnchorMax; m_AnchoredPosition = r.m_AnchoredPosition;
+            m_SizeDelta = r.m_SizeDelta; m_Pivot = r.m_Pivot;
+        }
+
+        // The point in the parent's space that anchoredPosition is measured from.
+        Vector2 AnchorReference()
+        {
+            var pr = parent as RectTransform;
+            if (pr == null) return Vector2.zero;
+            var r = pr.rect;
+            var a = new Vector2(Mathf.LerpUnclamped(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x), Mathf.LerpUnclamped(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
+            return new Vector2(r.x + r.width * a.x, r.y + r.height * a.y);
+        }
+
+        internal override Vector3 GetLocalPosition()
+        {
+            var p = m_AnchoredPosition + AnchorReference();
+            return new Vector3(p.x, p.y, m_LocalPosition.z);
+        }
+        internal override void SetLocalPosition(Vector3 v)
+        {
+            m_LocalPosition.z = v.z;
+            m_AnchoredPosition = new Vector2(v.x, v.y) - AnchorReference();
+        }
+
+        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
+        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
+        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
+        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
+        public Vector2 anchoredPosition { get => m_AnchoredPosition; set => m_AnchoredPosition = value; }
+        public Vector3 anchoredPosition3D
+        {
+            get => new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_LocalPosition.z);
+            set { m_AnchoredPosition = new Vector2(value.x, value.y); m_LocalPosition.z = value.z; }
+        }
+        public Vector2 offsetMin
+        {
+            get => m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
+            set
+            {
+                var d = value - offsetMin;
+                m_SizeDelta -= d;
+                m_AnchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
+            }
+        }
+        public Vector2 offsetMax
+        {
+            get => m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
+            set
+            {
+                var d = value - offsetMax;
+                m_SizeDelta += d;
+                m_AnchoredPosition += Vector2.Scale(d, m_Pivot);
+            }
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                var pr = parent as RectTransform;
+                var ps = pr == null ? Vector2.zero : pr.rect.size;
+                var size = new Vector2(ps.x * (m_AnchorMax.x - m_AnchorMin.x), ps.y * (m_AnchorMax.y - m_AnchorMin.y)) + m_SizeDelta;
+                return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            var pr = parent as RectTransform;
+            var ps = pr == null ? Vector2.zero : pr.rect.size;
+            int i = (int)axis;
+            var sd = m_SizeDelta;
+            sd[i] = size - ps[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
+            m_SizeDelta = sd;
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            float a = end ? 1f : 0f;
+            var min = m_AnchorMin; min[axis] = a; m_AnchorMin = min;
+            var max = m_AnchorMax; max[axis] = a; m_AnchorMax = max;
+            var sd = m_SizeDelta; sd[axis] = size; m_SizeDelta = sd;
+            var ap = m_AnchoredPosition;
+            ap[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
+            m_AnchoredPosition = ap;
+        }
+
+        public void GetLocalCorners(Vector3[] corners)
+        {
+            var r = rect;
+            corners[0] = new Vector3(r.xMin, r.yMin);
+            corners[1] = new Vector3(r.xMin, r.yMax);
+            corners[2] = new Vector3(r.xMax, r.yMax);
+            corners[3] = new Vector3(r.xMax, r.yMin);
+        }
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            GetLocalCorners(corners);
+            for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
+        }
+    }
+}
