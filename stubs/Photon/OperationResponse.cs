@@ -1,0 +1,13 @@
+// Stand-in for the Photon client library (ExitGames.Client.Photon): a server's answer to an operation.
+using System.Collections.Generic;
+
+namespace ExitGames.Client.Photon
+{
+    public class OperationResponse
+    {
+        public byte OperationCode;
+        public short ReturnCode;
+        public string DebugMessage;
+        public Dictionary<byte, object> Parameters = new Dictionary<byte, object>();
+    }
+}
