@@ -6,5 +6,6 @@ namespace UnityEngine
         public string functionName { get; set; }
         public string stringParameter { get; set; }
         public float time { get; set; }
+        public SendMessageOptions messageOptions { get; set; }
     }
 }

@@ -12,13 +12,20 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60;
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
+        public int cullingMask { get; set; } = -1;
+        public Rect pixelRect
+        {
+            get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
+            set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
+        }
 
         public static Camera main { get { return s_Cameras.Find(c => c != null && c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera")); } }
         public static Camera[] allCameras { get { return s_Cameras.FindAll(c => c != null && c.isActiveAndEnabled).ToArray(); } }
         public static int allCamerasCount { get { return allCameras.Length; } }
 
         public Camera() { s_Cameras.Add(this); }
+
+        public void Render() { }
 
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {

@@ -8,5 +8,6 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
+        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
     }
 }
