@@ -18,20 +18,20 @@ namespace ExitGames.Client.Photon
 
         public PeerStateValue PeerState { get { return state; } }
 
-        private readonly ConnectionProtocol protocol;
         private volatile PeerStateValue state = PeerStateValue.Disconnected;
         private readonly Queue<StatusCode> pending = new Queue<StatusCode>();
         private TcpClient client;
 
+        /// <summary>Every protocol is spoken over TCP here.</summary>
         public PhotonPeer(ConnectionProtocol protocolType)
         {
-            protocol = protocolType;
             DisconnectTimeout = 10000;
         }
 
         /// <summary>
         /// Starts connecting to "host:port". False when the address can't be read or a connection is
-        /// already open; otherwise the outcome comes later through Service().
+        /// already open; otherwise the outcome comes later through Service(). Status reports of an
+        /// earlier connection not yet delivered are dropped.
         /// </summary>
         public bool Connect(string serverAddress, string applicationName)
         {
@@ -47,8 +47,13 @@ namespace ExitGames.Client.Photon
             }
             string host = serverAddress.Substring(0, colon);
             TcpClient tcp = new TcpClient();
-            client = tcp;
-            state = PeerStateValue.Connecting;
+            lock (pending)
+            {
+                // Reports left from an earlier connection concern one the caller has already left.
+                pending.Clear();
+                client = tcp;
+                state = PeerStateValue.Connecting;
+            }
             Task.Run(() => Run(tcp, host, port));
             return true;
         }

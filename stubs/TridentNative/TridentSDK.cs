@@ -12,6 +12,7 @@ namespace Trident
         public static string SdkVersion { get { return "stand-in"; } }
 
         private static TridentConfiguration configuration;
+        private static bool initializing, initialized;
         private static readonly string uuid = Guid.NewGuid().ToString();
 
         public static TridentSDK getInstance()
@@ -21,18 +22,24 @@ namespace Trident
 
         public bool isInitializing()
         {
-            return false;
+            return initializing;
         }
 
         public bool isInitialized()
         {
-            return configuration != null;
+            return initialized;
         }
 
         public void initialize(TridentConfiguration config, InitializeCallbackDelegate callback, bool dispatchCallbackOnUnityThread = true)
         {
             configuration = config;
-            NativeObjects.Reply(dispatchCallbackOnUnityThread, () => callback(true, new NotificationPayload(), null));
+            initializing = true;
+            NativeObjects.Reply(dispatchCallbackOnUnityThread, () =>
+            {
+                initializing = false;
+                initialized = true;
+                callback(true, new NotificationPayload(), null);
+            });
         }
 
         private static string Setting(string name, string value)
