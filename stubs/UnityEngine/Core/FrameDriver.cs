@@ -72,6 +72,7 @@ namespace UnityEngine
             Lifecycle.Broadcast("LateUpdate");
             RunDestroys();
             Coroutine.Resume(true);
+            Input.EndFrame();
         }
 
         public static void Step(int frames)
