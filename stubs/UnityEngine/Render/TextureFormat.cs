@@ -1,0 +1,5 @@
+// Stands in for the Unity engine: UnityEngine.TextureFormat.
+namespace UnityEngine
+{
+    public enum TextureFormat { ARGB32 }
+}

@@ -1,0 +1,5 @@
+// Stands in for the Unity engine: UnityEngine.TextureWrapMode.
+namespace UnityEngine
+{
+    public enum TextureWrapMode { Repeat, Clamp }
+}
