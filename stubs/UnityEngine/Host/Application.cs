@@ -40,6 +40,9 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 
+        // The engine's Pro licence: this stand-in holds none, so the check answers no.
+        public static bool HasProLicense() => false;
+
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
         public static void Quit() => FrameDriver.Quit();
 
