@@ -121,9 +121,8 @@ namespace UnityEngine
                 foreach (var e in (IList)v) { var c = Copy(e, map, engine); if (c != Skip) nl.Add(c); }
                 return nl;
             }
-            bool serializable = t.IsSerializable && !t.IsGenericType && t.Namespace != null && !t.Namespace.StartsWith("System");
-            serializable |= t.IsSerializable && t.Namespace == null;
-            if (!serializable && !(engine && t.Assembly == s_Engine)) return engine ? v : Skip;
+            bool serializable = (t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System"))) || t.Assembly == s_Engine;
+            if (!serializable) return engine ? v : Skip;
             if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return engine ? v : Skip;
             var n = Activator.CreateInstance(t, true);
             map[v] = n;

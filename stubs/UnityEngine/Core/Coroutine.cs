@@ -37,6 +37,9 @@ namespace UnityEngine
         {
             m_Done = true;
             s_Running.Remove(this);
+            // A coroutine that waits on this one goes on in the same frame, as in the engine.
+            foreach (var c in s_Running.ToArray())
+                if (!c.m_Done && c.m_Wait == Wait.Routine && c.m_WaitRoutine == this) { c.m_Wait = Wait.Frame; c.m_WaitRoutine = null; c.Step(); }
         }
 
         internal static void StopWhere(Predicate<Coroutine> match)

@@ -26,7 +26,9 @@ namespace UnityEngine
         {
             var mi = Find(mb.GetType(), name);
             if (mi == null) return null;
-            try { return mi.Invoke(mi.IsStatic ? null : mb, mi.GetParameters().Length == 0 ? null : new[] { arg }); }
+            var ps = mi.GetParameters();
+            if (ps.Length == 1 && arg == null && ps[0].ParameterType.IsValueType) arg = Activator.CreateInstance(ps[0].ParameterType);
+            try { return mi.Invoke(mi.IsStatic ? null : mb, ps.Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
 

@@ -26,7 +26,8 @@ namespace UnityEngine.Networking
         public float downloadProgress => m_Done ? 1f : m_Length > 0 ? (float)Interlocked.Read(ref m_Received) / m_Length : 0f;
         public ulong downloadedBytes => (ulong)Interlocked.Read(ref m_Received);
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        public Action onDone;
+        // onData runs before isDone turns true, onDone after.
+        public Action onData, onDone;
 
         public void Start(string method, string url, byte[] body, string contentType, Dictionary<string, string> headers, int timeoutSeconds)
         {
@@ -92,6 +93,7 @@ namespace UnityEngine.Networking
             }
             finally
             {
+                onData?.Invoke();
                 m_Done = true;
                 onDone?.Invoke();
             }

@@ -53,11 +53,8 @@ namespace UnityEngine.Networking
             if (m_Operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its original operation is kept.");
             m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
             m_Transfer = new HttpTransfer();
-            m_Transfer.onDone = () =>
-            {
-                downloadHandler?.Receive(m_Transfer.data ?? new byte[0]);
-                m_Operation.Complete();
-            };
+            m_Transfer.onData = () => downloadHandler?.Receive(m_Transfer.data ?? new byte[0]);
+            m_Transfer.onDone = m_Operation.Complete;
             string type = uploadHandler?.contentType;
             if (m_Headers.TryGetValue("Content-Type", out var ct)) type = ct;
             var headers = new Dictionary<string, string>(m_Headers);
