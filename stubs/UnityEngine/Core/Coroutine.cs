@@ -37,7 +37,12 @@ namespace UnityEngine
         {
             m_Done = true;
             s_Running.Remove(this);
-            // A coroutine that waits on this one goes on in the same frame, as in the engine.
+        }
+
+        // A coroutine that waits on one that ran to its end goes on in the same frame, as in the engine.
+        void Finish()
+        {
+            Stop();
             foreach (var c in s_Running.ToArray())
                 if (!c.m_Done && c.m_Wait == Wait.Routine && c.m_WaitRoutine == this) { c.m_Wait = Wait.Frame; c.m_WaitRoutine = null; c.Step(); }
         }
@@ -59,7 +64,7 @@ namespace UnityEngine
                 if (!more)
                 {
                     m_Stack.Pop();
-                    if (m_Stack.Count == 0) { Stop(); return; }
+                    if (m_Stack.Count == 0) { Finish(); return; }
                     continue;
                 }
                 m_Frame = Time.frameCount;

@@ -16,8 +16,9 @@ namespace UnityEngine
         static bool s_Started;
         static double s_NextFrameAt;
 
-        // When set, Step waits so that frames follow the wall clock at Application.targetFrameRate.
-        public static bool PaceRealTime { get; set; }
+        // While set (the default), Step waits so that frames follow the wall clock at Application.targetFrameRate;
+        // cleared, frames run back to back (game time then runs ahead of the wall clock).
+        public static bool PaceRealTime { get; set; } = true;
 
         public static bool QuitRequested { get; internal set; }
 
@@ -55,7 +56,7 @@ namespace UnityEngine
         // Steps one frame: Start, Update, Invoke, coroutines, LateUpdate, destroys, end-of-frame coroutines.
         public static void Step()
         {
-            float dt = Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 60f;
+            float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
             if (PaceRealTime)
             {
                 double now = RealSeconds;
@@ -95,6 +96,23 @@ namespace UnityEngine
         public static void Run()
         {
             while (!QuitRequested) Step();
+        }
+
+        // Destroys every GameObject (kept ones too) and drops pending destroys, invokes, scene loads and input:
+        // the state of a player just started. Time goes on.
+        public static void Reset()
+        {
+            foreach (var go in GameObject.s_All.ToArray())
+                if (go.transform.parent == null) Object.DestroyImmediate(go);
+            s_Destroy.Clear();
+            while (s_Posted.TryDequeue(out _)) { }
+            Coroutine.StopWhere(c => true);
+            Invoker.Cancel(null, null);
+            SceneManagement.SceneManager.ClearPending();
+            Input.SetTouches();
+            Input.SetAcceleration();
+            Input.EndFrame();
+            QuitRequested = false;
         }
 
         // Tells every behaviour that the application was paused or resumed (OnApplicationPause, OnApplicationFocus).

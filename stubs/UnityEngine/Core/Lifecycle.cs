@@ -139,7 +139,8 @@ namespace UnityEngine
         internal static void Add(MonoBehaviour mb, string name, float time, float repeat)
             => s_Entries.Add(new Entry { mb = mb, name = name, at = Time.time + time, repeat = repeat });
 
-        internal static void Cancel(MonoBehaviour mb, string name) => s_Entries.RemoveAll(e => e.mb == (object)mb && (name == null || e.name == name));
+        // A null behaviour cancels every pending call.
+        internal static void Cancel(MonoBehaviour mb, string name) => s_Entries.RemoveAll(e => (mb is null || e.mb == (object)mb) && (name == null || e.name == name));
 
         internal static bool IsInvoking(MonoBehaviour mb, string name) => s_Entries.Exists(e => e.mb == (object)mb && (name == null || e.name == name));
 

@@ -41,6 +41,8 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
+        internal static void ClearPending() => s_Pending.Clear();
+
         internal static void RunPending()
         {
             for (int i = 0; i < s_Pending.Count; i++)
