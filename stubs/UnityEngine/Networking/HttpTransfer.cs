@@ -107,7 +107,7 @@ namespace UnityEngine.Networking
                 path = Uri.UnescapeDataString(new Uri(url).LocalPath);
                 return true;
             }
-            if (Path.IsPathRooted(url) && !url.Contains("://")) { path = url; return true; }
+            if (Path.IsPathRooted(url) && !url.Contains("://")) { path = Uri.UnescapeDataString(url); return true; }
             return false;
         }
     }
