@@ -11,7 +11,7 @@ namespace UnityEngine
 
         AndroidActivity() : base("com.unity3d.player.UnityPlayerActivity") { }
 
-        protected override object OnCall(string methodName, object[] args)
+        internal override object OnCall(string methodName, object[] args)
         {
             if (methodName == "setListener")
                 m_Listener = (AndroidJavaProxy)args[0];

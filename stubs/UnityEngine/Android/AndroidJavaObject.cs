@@ -40,7 +40,7 @@ namespace UnityEngine
             return result is T t ? t : default(T);
         }
 
-        protected virtual object OnCall(string methodName, object[] args)
+        internal virtual object OnCall(string methodName, object[] args)
         {
             if (m_ClassName == "jp.clinks.lib.base.google.GoogleSignIn")
             {
