@@ -87,7 +87,7 @@ namespace Game.Tests
         [Fact]
         public void AndroidIdComesFromTheSetting()
         {
-            Environment.SetEnvironmentVariable("ANDROID_ID", "a1b2c3d4e5f60718");
+            Environment.SetEnvironmentVariable("GAME_ANDROID_ID", "a1b2c3d4e5f60718");
             Assert.Equal("a1b2c3d4e5f60718", GoogleUtil.GetAndroidId());
         }
     }

@@ -1,7 +1,7 @@
 // Stands in for the Unity engine's AndroidJavaObject on a device with no Java VM behind it.
 // Known Java classes: com.unity3d.player.UnityPlayer (static field currentActivity gives AndroidActivity.current),
 // jp.clinks.lib.base.google.GoogleSignIn(activity, listener) answering as a device with no Google account,
-// jp.clinks.lib.base.google.GoogleUtil.getAndroidId(activity) reading the ANDROID_ID environment variable.
+// jp.clinks.lib.base.google.GoogleUtil.getAndroidId(activity) reading the GAME_ANDROID_ID environment variable.
 // Any other class, method or field: the call does nothing and returns the type's default.
 using System;
 
@@ -30,7 +30,7 @@ namespace UnityEngine
         public T CallStatic<T>(string methodName, params object[] args)
         {
             object result = m_ClassName == "jp.clinks.lib.base.google.GoogleUtil" && methodName == "getAndroidId"
-                ? Environment.GetEnvironmentVariable("ANDROID_ID") : null;
+                ? Environment.GetEnvironmentVariable("GAME_ANDROID_ID") : null;
             return result is T t ? t : default(T);
         }
 
