@@ -23,14 +23,17 @@ namespace UnityEngine
         public int renderQueue { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return Get("_MainTex_ST_Offset", Vector2.zero); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return Get("_MainTex_ST_Scale", Vector2.one); } set { m_Values[Shader.PropertyToID("_MainTex_ST_Scale")] = value; } }
+        public Vector2 mainTextureOffset { get { return Get(Shader.PropertyToID("_MainTex_ST_Offset"), Vector2.zero); } set { SetTextureOffset("_MainTex", value); } }
+        public Vector2 mainTextureScale { get { return Get(Shader.PropertyToID("_MainTex_ST_Scale"), Vector2.one); } set { m_Values[Shader.PropertyToID("_MainTex_ST_Scale")] = value; } }
 
-        public bool HasProperty(string name) { return m_Values.ContainsKey(Shader.PropertyToID(name)); }
+        public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
+        public bool HasProperty(int nameID) { return m_Values.ContainsKey(nameID); }
 
-        public Color GetColor(string name) { return Get(name, Color.white); }
-        public float GetFloat(string name) { return Get(name, 0f); }
-        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
+        public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
+        public Color GetColor(int nameID) { return Get(nameID, Color.white); }
+        public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
+        public float GetFloat(int nameID) { return Get(nameID, 0f); }
+        public Texture GetTexture(string name) { return Get<Texture>(Shader.PropertyToID(name), null); }
 
         public void SetColor(string name, Color value) { m_Values[Shader.PropertyToID(name)] = value; }
         public void SetColor(int nameID, Color value) { m_Values[nameID] = value; }
@@ -42,6 +45,6 @@ namespace UnityEngine
 
         public bool SetPass(int pass) { return true; }
 
-        T Get<T>(string name, T fallback) { return m_Values.TryGetValue(Shader.PropertyToID(name), out object v) && v is T t ? t : fallback; }
+        T Get<T>(int nameID, T fallback) { return m_Values.TryGetValue(nameID, out object v) && v is T t ? t : fallback; }
     }
 }
