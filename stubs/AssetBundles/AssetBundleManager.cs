@@ -60,7 +60,7 @@ namespace AssetBundles
         public static void StartInitialize()
         {
             string path = BundlePath(Utility.GetPlatformName() ?? string.Empty);
-            AssetBundle bundle = File.Exists(path) ? AssetBundle.LoadFromFile(path) : null;
+            AssetBundle bundle = AssetBundle.LoadFromFile(path);
             if (bundle == null) return;
             manifest = bundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
             bundle.Unload(false);
@@ -75,7 +75,7 @@ namespace AssetBundles
                 return new LoadAssetOperation(entry.m_AssetBundle, assetName, null);
             }
             string path = BundlePath(assetBundleName);
-            AssetBundle bundle = File.Exists(path) ? AssetBundle.LoadFromFile(path) : null;
+            AssetBundle bundle = AssetBundle.LoadFromFile(path);
             if (bundle == null)
             {
                 if (!errors.Contains(assetBundleName)) errors.Add(assetBundleName);

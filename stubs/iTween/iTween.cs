@@ -38,7 +38,7 @@ public class iTween : MonoBehaviour
     private float time, delay, elapsed;
     private EaseType ease;
     private LoopType loop;
-    private bool started, stopped, isLocal, ignoreTimeScale;
+    private bool started, stopped, isLocal;
     private object from, to;
 
     public static void ValueTo(GameObject target, Hashtable args)
@@ -80,7 +80,6 @@ public class iTween : MonoBehaviour
         tween.ease = tween.Enum("easetype", EaseType.easeOutExpo);
         tween.loop = tween.Enum("looptype", LoopType.none);
         tween.isLocal = tween.Arg("islocal") is bool local && local;
-        tween.ignoreTimeScale = tween.Arg("ignoretimescale") is bool ignore && ignore;
     }
 
     private object Arg(string name)
@@ -132,7 +131,7 @@ public class iTween : MonoBehaviour
     private void Update()
     {
         if (stopped) return;
-        float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        float dt = Time.deltaTime;
         if (!started)
         {
             if (delay > 0f)
