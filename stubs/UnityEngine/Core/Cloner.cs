@@ -72,8 +72,8 @@ namespace UnityEngine
             foreach (var child in src.transform.m_Children)
             {
                 var cg = Build(child.gameObject, map, pairs);
-                cg.m_ActiveSelf = child.gameObject.activeSelf;
                 cg.transform.SetParent(go.transform, false);
+                cg.m_ActiveSelf = child.gameObject.activeSelf;
                 cg.transform.CopyFrom(child);
             }
             return go;

@@ -200,10 +200,10 @@ namespace UnityEngine
             bool active = activeInHierarchy;
             foreach (var child in m_Transform.m_Children.ToArray()) child.gameObject.DestroyNow();
             Lifecycle.Destroying(this, active);
-            m_Transform.SetParent(null, false);
-            s_All.Remove(this);
             foreach (var c in m_Components) c.m_Destroyed = true;
             m_Destroyed = true;
+            m_Transform.SetParent(null, false);
+            s_All.Remove(this);
         }
     }
 }

@@ -54,7 +54,11 @@ namespace UnityEngine
         }
 
         // ---- which fields ----
-        static IEnumerable<FieldInfo> Fields(Type type)
+        static readonly System.Collections.Concurrent.ConcurrentDictionary<Type, FieldInfo[]> s_Fields = new System.Collections.Concurrent.ConcurrentDictionary<Type, FieldInfo[]>();
+
+        static FieldInfo[] Fields(Type type) => s_Fields.GetOrAdd(type, t => new List<FieldInfo>(FindFields(t)).ToArray());
+
+        static IEnumerable<FieldInfo> FindFields(Type type)
         {
             var chain = new List<Type>();
             for (var t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
