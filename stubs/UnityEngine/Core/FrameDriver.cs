@@ -98,6 +98,13 @@ namespace UnityEngine
             while (!QuitRequested) Step();
         }
 
+        // Steps frames for the given seconds of game time, or until Application.Quit is called.
+        public static void RunFor(float seconds)
+        {
+            float end = Time.time + seconds;
+            while (!QuitRequested && Time.time < end) Step();
+        }
+
         // Destroys every GameObject (kept ones too) and drops pending destroys, invokes, scene loads and input:
         // the state of a player just started. Time goes on.
         public static void Reset()
