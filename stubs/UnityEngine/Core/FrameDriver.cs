@@ -31,11 +31,12 @@ namespace UnityEngine
             s_Started = true;
             var before = new List<MethodInfo>();
             var after = new List<MethodInfo>();
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (var asm in LoadedWithReferences())
             {
                 Type[] types;
                 try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
                 foreach (var t in types)
+                    if (!t.ContainsGenericParameters)
                     foreach (var m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         var a = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
@@ -45,6 +46,21 @@ namespace UnityEngine
             }
             foreach (var m in before) Run(m);
             foreach (var m in after) Run(m);
+        }
+
+        // The loaded assemblies and, as the engine loads every script assembly at start, those they reference.
+        static List<Assembly> LoadedWithReferences()
+        {
+            var all = new List<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+            var names = new HashSet<string>();
+            foreach (var a in all) names.Add(a.GetName().Name);
+            for (int i = 0; i < all.Count; i++)
+                foreach (var r in all[i].GetReferencedAssemblies())
+                {
+                    if (r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name == "netstandard" || !names.Add(r.Name)) continue;
+                    try { all.Add(Assembly.Load(r)); } catch (System.IO.IOException) { } catch (BadImageFormatException) { }
+                }
+            return all;
         }
 
         static void Run(MethodInfo m)
