@@ -47,10 +47,10 @@ namespace UnityEngine
             m_AnchoredPosition = new Vector2(v.x, v.y) - AnchorReference();
         }
 
-        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
-        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
+        public Vector2 anchorMin { get => m_AnchorMin; set => Resize(() => m_AnchorMin = value); }
+        public Vector2 anchorMax { get => m_AnchorMax; set => Resize(() => m_AnchorMax = value); }
         public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
-        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
+        public Vector2 sizeDelta { get => m_SizeDelta; set => Resize(() => m_SizeDelta = value); }
         public Vector2 anchoredPosition { get => m_AnchoredPosition; set => m_AnchoredPosition = value; }
         public Vector3 anchoredPosition3D
         {
@@ -63,7 +63,7 @@ namespace UnityEngine
             set
             {
                 var d = value - offsetMin;
-                m_SizeDelta -= d;
+                Resize(() => m_SizeDelta -= d);
                 m_AnchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
             }
         }
@@ -73,9 +73,27 @@ namespace UnityEngine
             set
             {
                 var d = value - offsetMax;
-                m_SizeDelta += d;
+                Resize(() => m_SizeDelta += d);
                 m_AnchoredPosition += Vector2.Scale(d, m_Pivot);
             }
+        }
+
+        // Makes a change and, where the size of the rect changed, sends OnRectTransformDimensionsChange
+        // to this object and to the children stretched over it.
+        void Resize(System.Action change)
+        {
+            var before = rect.size;
+            change();
+            if (rect.size != before) DimensionsChanged();
+        }
+
+        void DimensionsChanged()
+        {
+            if (gameObject == null || !gameObject.activeInHierarchy) return;
+            foreach (var c in gameObject.m_Components.ToArray())
+                if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken) Lifecycle.CallByName(mb, "OnRectTransformDimensionsChange", null);
+            foreach (var child in m_Children.ToArray())
+                if (child is RectTransform rt && (rt.m_AnchorMin.x != rt.m_AnchorMax.x || rt.m_AnchorMin.y != rt.m_AnchorMax.y)) rt.DimensionsChanged();
         }
 
         public Rect rect
@@ -96,7 +114,7 @@ namespace UnityEngine
             int i = (int)axis;
             var sd = m_SizeDelta;
             sd[i] = size - ps[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-            m_SizeDelta = sd;
+            sizeDelta = sd;
         }
 
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
@@ -104,9 +122,10 @@ namespace UnityEngine
             int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
             bool end = edge == Edge.Top || edge == Edge.Right;
             float a = end ? 1f : 0f;
-            var min = m_AnchorMin; min[axis] = a; m_AnchorMin = min;
-            var max = m_AnchorMax; max[axis] = a; m_AnchorMax = max;
-            var sd = m_SizeDelta; sd[axis] = size; m_SizeDelta = sd;
+            var min = m_AnchorMin; min[axis] = a;
+            var max = m_AnchorMax; max[axis] = a;
+            var sd = m_SizeDelta; sd[axis] = size;
+            Resize(() => { m_AnchorMin = min; m_AnchorMax = max; m_SizeDelta = sd; });
             var ap = m_AnchoredPosition;
             ap[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
             m_AnchoredPosition = ap;

@@ -47,9 +47,12 @@ namespace UnityEngine
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             bool wasActive = gameObject != null && gameObject.activeInHierarchy;
+            var old = m_Parent;
             m_Parent?.m_Children.Remove(this);
             m_Parent = p;
             p?.m_Children.Add(this);
+            old?.ChildrenChanged();
+            p?.ChildrenChanged();
             if (worldPositionStays)
             {
                 position = pos;
@@ -61,6 +64,14 @@ namespace UnityEngine
                 Lifecycle.ActivationChanged(gameObject, !wasActive);
         }
         static float Div(float a, float b) => b == 0f ? a : a / b;
+
+        // Sends OnTransformChildrenChanged to the behaviours of this object.
+        void ChildrenChanged()
+        {
+            if (gameObject == null || gameObject.m_Destroyed || !gameObject.activeInHierarchy) return;
+            foreach (var c in gameObject.m_Components.ToArray())
+                if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken) Lifecycle.CallByName(mb, "OnTransformChildrenChanged", null);
+        }
 
         public bool IsChildOf(Transform p)
         {
@@ -90,6 +101,7 @@ namespace UnityEngine
             var l = m_Parent.m_Children;
             l.Remove(this);
             l.Insert(Mathf.Clamp(index, 0, l.Count), this);
+            m_Parent.ChildrenChanged();
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
