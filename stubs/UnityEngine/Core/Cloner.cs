@@ -30,17 +30,7 @@ namespace UnityEngine
             var root = Build(srcGo, map, pairs);
             foreach (var (src, dst) in pairs) CopyFields(src, dst, map);
             root.name = srcGo.name + "(Clone)";
-            if (parent != null)
-            {
-                if (worldStays) { root.transform.SetParent(parent, true); }
-                else
-                {
-                    Vector3 lp = root.transform.localPosition, ls = root.transform.localScale;
-                    Quaternion lr = root.transform.localRotation;
-                    root.transform.SetParent(parent, false);
-                    root.transform.localPosition = lp; root.transform.localRotation = lr; root.transform.localScale = ls;
-                }
-            }
+            if (parent != null) root.transform.SetParent(parent, worldStays);
             if (pos.HasValue) root.transform.position = pos.Value;
             if (rot.HasValue) root.transform.rotation = rot.Value;
             root.m_ActiveSelf = srcGo.activeSelf;
