@@ -476,7 +476,7 @@ public abstract class BaseCommandBalloon : MonoBehaviour
             m_IsBlind = !cmdRes.IsDisp;
             BattleTeam team = SingletonMonoBehaviour<BattleManager>.Instance.GetTeamById(m_TeamId);
             // Requires the team to exist in BattleManager; a missing team throws here.
-            m_IsMob = team.TeamType == TeamType.Mob;
+            m_IsMob = team.TeamType == TeamType.MOB;
 
             return this;
         }

@@ -187,12 +187,12 @@ public class BattleCountdownStart : MonoBehaviour {
 			}
 
 			/// カウントダウン中のチームである.
-			if (m_CountdownTeam.TeamState == TeamState.CountDown)
+			if (m_CountdownTeam.TeamState == TeamState.COUNTDOWN)
 			{
 				// Set once the countdown phase is seen. CloseCountdown then adds the jump sound
 				// only for players who watched the countdown.
 				this.mFromCountdownFlg = true;
-				if(this.mPrevMyTeamState != TeamState.CountDown) {
+				if(this.mPrevMyTeamState != TeamState.COUNTDOWN) {
 					if(this.mOnShowCountdown != null) {
 						this.mOnShowCountdown();
 					}
@@ -276,11 +276,11 @@ public class BattleCountdownStart : MonoBehaviour {
 			}
 			// バトル開始後.
 			else if(
-				m_CountdownTeam.TeamState == TeamState.Playing ||
+				m_CountdownTeam.TeamState == TeamState.PLAY_QUEST ||
 				m_CountdownTeam.TeamState == TeamState.Finish )
 			{
 				// バトル開始してしまったプレイヤーはカットイン削除.
-				if(this.mPrevMyTeamState < TeamState.Playing) {
+				if(this.mPrevMyTeamState < TeamState.PLAY_QUEST) {
 					if(this.mOnCloseCountdown != null) {
 						this.mOnCloseCountdown();
 					}

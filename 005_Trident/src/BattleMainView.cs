@@ -570,13 +570,13 @@ public class BattleMainView : MonoBehaviour
             }
 
             // 自分のメインかサブ
-            if (player.PlayerType == PlayerType.Main || player.PlayerType == PlayerType.Sub)
+            if (player.PlayerType == PlayerType.MAIN || player.PlayerType == PlayerType.SUB)
             {
                 // Only the current user's own characters map to the large buttons. Other main or
                 // sub players on the team fall through to the member list.
                 if (player.UniqueUserId == SingletonMonoBehaviour<BattleManager>.Instance.UserId)
                 {
-                    var buttons = (player.PlayerType == PlayerType.Main) ? m_MainBattleCommandBtns : m_SubBattleCommandBtns;
+                    var buttons = (player.PlayerType == PlayerType.MAIN) ? m_MainBattleCommandBtns : m_SubBattleCommandBtns;
                     BattleCommandButton btn = GetCommandButtonByCommandNumber(buttons, commandNumber);
                     if (btn != null && effectData.EffectGroupId == EffectGroupID.Paralysis)
                     {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using ASClientOperations.ASHTTP;
 using System.Collections.Generic;
 using ASClientOperations;
 using ASClientOperations.Room;
@@ -8,7 +7,6 @@ using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.RequestEvent;
 using ASBattleMasterData;
-using Define;
 using ASClientOperations.Room.Game;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -1035,7 +1033,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
             {
                 BattleTeam _team = m_TeamList[i];
                 if (_team.IsMyTeam) { continue; }
-                if (_team.TeamState != TeamState.Standby) { continue; }
+                if (_team.TeamState != TeamState.STANDBY) { continue; }
 
                 float distance = Mathf.Abs(myTeam.Position.x - _team.Position.x);
                 if (distance < _nearestDistance)
@@ -1154,7 +1152,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mGameCtrl != null)
         {
-            mGameCtrl.SetGameState(GameCtrlState.None);
+            mGameCtrl.SetGameState(GameCtrlState.INIT);
             mGameCtrl.InitCtrl(IsReplay, mStartMoveCountTotal);
         }
 
@@ -1443,7 +1441,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
             if (IsEventState(eEventState.SyncAllReceive))
             {
                 RestartBgm();
-                mGameCtrl.SetGameState(GameCtrlState.Play);
+                mGameCtrl.SetGameState(GameCtrlState.IDLE);
 
                 SyncCommandSetFromCommandReservation();
 
@@ -1666,11 +1664,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.BattleWin, stream, updateCntTotal, 0, 0);
+            mGameCtrl.AddMessage(OperationGameCode.BATTLE_WIN, stream, updateCntTotal, 0, 0);
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.BattleWin, stream, updateCntTotal);
+            SetMessageNextFrame(OperationGameCode.BATTLE_WIN, stream, updateCntTotal);
         }
     }
 
@@ -1678,11 +1676,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.JoinWait, stream, updateCntTotal, 0, 0);
+            mGameCtrl.AddMessage(OperationGameCode.JOIN_WAIT, stream, updateCntTotal, 0, 0);
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.JoinWait, stream, updateCntTotal);
+            SetMessageNextFrame(OperationGameCode.JOIN_WAIT, stream, updateCntTotal);
         }
     }
 
@@ -1971,7 +1969,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.ActivatedCommand, stream, updateCntTotal, userId, teamId);
+            mGameCtrl.AddMessage(OperationGameCode.ACTIVATE_COMMAND, stream, updateCntTotal, userId, teamId);
             if (teamId == myTeamId)
             {
                 menu.MainView.SetReceievedActivateData(userId);
@@ -1979,7 +1977,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.ActivatedCommand, stream, updateCntTotal, userId, teamId);
+            SetMessageNextFrame(OperationGameCode.ACTIVATE_COMMAND, stream, updateCntTotal, userId, teamId);
         }
     }
 
@@ -1987,11 +1985,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.CommandResult, stream, updateCntTotal, 0, 0);
+            mGameCtrl.AddMessage(OperationGameCode.COMMAND_RESULT, stream, updateCntTotal, 0, 0);
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.CommandResult, stream, updateCntTotal);
+            SetMessageNextFrame(OperationGameCode.COMMAND_RESULT, stream, updateCntTotal);
         }
     }
 
@@ -1999,11 +1997,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.ActivatedCommandObject, stream, updateCntTotal, 0, 0);
+            mGameCtrl.AddMessage(OperationGameCode.ACTIVATE_COMMAND_OBJECT, stream, updateCntTotal, 0, 0);
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.ActivatedCommandObject, stream, updateCntTotal);
+            SetMessageNextFrame(OperationGameCode.ACTIVATE_COMMAND_OBJECT, stream, updateCntTotal);
         }
     }
 
@@ -2011,11 +2009,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.CommandObjectResult, stream, updateCntTotal, 0, 0);
+            mGameCtrl.AddMessage(OperationGameCode.COMMAND_OBJECT_RESULT, stream, updateCntTotal, 0, 0);
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.CommandObjectResult, stream, updateCntTotal);
+            SetMessageNextFrame(OperationGameCode.COMMAND_OBJECT_RESULT, stream, updateCntTotal);
         }
     }
 
@@ -2023,11 +2021,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.CommandObjectRemove, stream, updateCntTotal, 0, 0);
+            mGameCtrl.AddMessage(OperationGameCode.COMMAND_OBJECT_REMOVE, stream, updateCntTotal, 0, 0);
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.CommandObjectRemove, stream, updateCntTotal);
+            SetMessageNextFrame(OperationGameCode.COMMAND_OBJECT_REMOVE, stream, updateCntTotal);
         }
     }
 
@@ -2088,11 +2086,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.Effect, stream, updateCntTotal, 0, 0);
+            mGameCtrl.AddMessage(OperationGameCode.EFFECT, stream, updateCntTotal, 0, 0);
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.Effect, stream, updateCntTotal);
+            SetMessageNextFrame(OperationGameCode.EFFECT, stream, updateCntTotal);
         }
     }
 
@@ -2301,7 +2299,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
                 // Results are held back until the frame's update count has reached the one the
                 // server stamped on them, and until the team has reached Standby. Unresolved
                 // entries stay in the list and are tried again next frame.
-                if (result.data == null || result.team == null || result.updateCntTotal > updateCntTotal || result.team.TeamState < TeamState.Standby)
+                if (result.data == null || result.team == null || result.updateCntTotal > updateCntTotal || result.team.TeamState < TeamState.STANDBY)
                 {
                     continue;
                 }
@@ -2377,11 +2375,11 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState > eState.SyncAllWait)
         {
-            mGameCtrl.AddMessage(OperationGameCode.ChangePlayMode, stream, updateCntTotal, userId, teamId); 
+            mGameCtrl.AddMessage(OperationGameCode.CHANGE_PLAYMODE, stream, updateCntTotal, userId, teamId); 
         }
         else if (IsEventState(eEventState.SyncAllReceive))
         {
-            SetMessageNextFrame(OperationGameCode.ChangePlayMode, stream, updateCntTotal, userId, teamId);
+            SetMessageNextFrame(OperationGameCode.CHANGE_PLAYMODE, stream, updateCntTotal, userId, teamId);
         }
     }
     #endregion
@@ -2436,10 +2434,10 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
                         var player = players[i];
                         switch (player.PlayerType)
                         {
-                            case PlayerType.Main:
+                            case PlayerType.MAIN:
                                 mMyMainPlayer = player;
                                 break;
-                            case PlayerType.Sub:
+                            case PlayerType.SUB:
                                 mMySubPlayer = player;
                                 break;
                         }
@@ -2493,7 +2491,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
                 string userName;
                 switch (teamData.TeamType)
                 {
-                    case TeamType.Player: userName = newEntryUserDataList[0].UserName; break;
+                    case TeamType.PLAYER: userName = newEntryUserDataList[0].UserName; break;
                     case TeamType.Virtual: userName = TextGetter.Get("Battle_Enemy_Team_Name"); break;
                     default: userName = string.Empty; break;
                 }
@@ -2526,7 +2524,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
         // チーム簡易情報を登録
         BattleTeamSimplicity.InitData initData = new BattleTeamSimplicity.InitData();
         initData.m_TeamId = teamData.TeamId;
-        initData.m_IsPlayer = teamData.TeamType == TeamType.Player || teamData.TeamType == TeamType.Reference ? true : false;
+        initData.m_IsPlayer = teamData.TeamType == TeamType.PLAYER || teamData.TeamType == TeamType.Reference ? true : false;
         if (initData.m_IsPlayer)
         {
             initData.m_PlayerDataList = new List<BattleTeamSimplicity.InitData.PlayerInitData>();
@@ -2579,9 +2577,9 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
         {
             switch (removeCon)
             {
-                case RemoveCondition.Activate: m_TeamList[i].NotifyCommandCanceled(commandReservationIndex); break;
+                case RemoveCondition.CANCELLATION: m_TeamList[i].NotifyCommandCanceled(commandReservationIndex); break;
                 case RemoveCondition.MoveCount: break;
-                case RemoveCondition.Execution: m_TeamList[i].NotifyRemoveCommand(commandReservationIndex, removeCon); break;
+                case RemoveCondition.EXECUTION: m_TeamList[i].NotifyRemoveCommand(commandReservationIndex, removeCon); break;
             }
         }
     }
@@ -2872,7 +2870,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
             int _winCount = team.GetData().mWinCount;
             int _maxWinCount = team.GetData().mMaxWinCount;
             int _countTime;
-            if (team.OldTeamState == TeamState.Standby)
+            if (team.OldTeamState == TeamState.STANDBY)
             {
                 // Coming from Standby, there is a 3 s wait while the BGM fades out, and the win
                 // banner shows afterwards.
@@ -3016,13 +3014,13 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         switch (state)
         {
-            case GoalProgressState.GetTreasureIsNear:
+            case GoalProgressState.STOP:
                 break;
 
-            case GoalProgressState.GetTreasureIsFar:
+            case GoalProgressState.WAIT:
                 break;
 
-            case GoalProgressState.BattleWon:
+            case GoalProgressState.REACTION:
 
                 // ゴール演出開始(表示が完了したらEndGoalReactionで止める)
                 SingletonMonoBehaviour<BattleCamera>.Instance.StartGoalReaction();
@@ -3031,14 +3029,14 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
 
                 break;
 
-            case GoalProgressState.GetTreasureInterrupt:
+            case GoalProgressState.STOP2:
 
                 // 宝を取る前に他のチームに先を越された演出
                 m_EndGoalReactionFlag = true;
 
                 break;
 
-            case GoalProgressState.GoalWaiting:
+            case GoalProgressState.END:
                 break;
         }
     }
@@ -3265,7 +3263,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
             foreach (BattleTeam _team in teamList)
             {
                 if (_team.TeamId == myTeam.TeamId) { continue; }
-                if (_team.TeamState != TeamState.Standby) { continue; }
+                if (_team.TeamState != TeamState.STANDBY) { continue; }
 
                 float distance = Mathf.Abs(myTeam.Position.x - _team.Position.x);
                 if (distance < _nearestDistance)
@@ -3285,7 +3283,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
         }
 
         // When the own team is not in Standby, 99999 is always returned.
-        if (myTeam.TeamState != TeamState.Standby)
+        if (myTeam.TeamState != TeamState.STANDBY)
         {
             _nearestDistance = 99999;
         }

@@ -1965,7 +1965,7 @@ public class BattleMenu : BaseBattleMenu
 
         // When the battle starts, the countdown UI is destroyed and the music begins. A destroyed
         // Unity object compares equal to null, so IsCountdown returns false afterwards.
-        if (countdownTeam.TeamState == TeamState.BATTLE_START)
+        if (countdownTeam.TeamState == TeamState.PLAY_QUEST)
         {
             if (m_CountdownStart != null)
             {
@@ -1976,7 +1976,7 @@ public class BattleMenu : BaseBattleMenu
         }
 
         // This relies on the TeamState order: every pre-start state compares below BATTLE_START.
-        if (countdownTeam.TeamState < TeamState.BATTLE_START)
+        if (countdownTeam.TeamState < TeamState.PLAY_QUEST)
         {
             if (m_CountdownStart == null)
             {

@@ -32,7 +32,7 @@ public class BattleNewEntryPlayer : MonoBehaviour
         // One IconResource per team type, so enemy and player atlases are loaded and released on
         // their own.
         this.m_IconResourceDict[(uint)ASClientOperations.Room.Game.Base.TeamType.Enemy] = new IconResource(20u, this, this.OnLoadedIcon, this.gameObject);
-        this.m_IconResourceDict[(uint)ASClientOperations.Room.Game.Base.TeamType.Player] = new IconResource(1u, this, this.OnLoadedIcon, this.gameObject);
+        this.m_IconResourceDict[(uint)ASClientOperations.Room.Game.Base.TeamType.PLAYER] = new IconResource(1u, this, this.OnLoadedIcon, this.gameObject);
 	}
 
 	private void OnDestroy()
@@ -61,7 +61,7 @@ public class BattleNewEntryPlayer : MonoBehaviour
 		this.m_TeamType = (uint)type;
 		switch( type )
 		{
-			case ASClientOperations.Room.Game.Base.TeamType.Player:
+			case ASClientOperations.Room.Game.Base.TeamType.PLAYER:
 			{
 				// Player icons take both the atlas and the sprite name from the unit master data.
 				MasterUnit.MasterUnitData masterUnitData = MasterBase<MasterUnit, MasterUnit.MasterUnitData>.Get(this.m_Id.ToString());
@@ -89,7 +89,7 @@ public class BattleNewEntryPlayer : MonoBehaviour
 
         switch( (ASClientOperations.Room.Game.Base.TeamType)this.m_TeamType )
 		{
-		case ASClientOperations.Room.Game.Base.TeamType.Player:
+		case ASClientOperations.Room.Game.Base.TeamType.PLAYER:
                 assetType = eAssetType.CharaIcon;
                 break;
 

@@ -147,7 +147,7 @@ public class BattlePlayer : BattleObject
         get
         {
             if (m_Data == null) { return false; }
-            return m_Data.PlayerType == PlayerType.npc;
+            return m_Data.PlayerType == PlayerType.NPC;
         }
     }
 

@@ -82,7 +82,7 @@ public class BattlePositionBalloon : MonoBehaviour
 		switch (this.mTeam.TeamType)
 		{
 			case TeamType.Snipe:
-			case TeamType.Mob:
+			case TeamType.MOB:
 				mTreasureIconName = TREASURE_ENEMY_ICON_NAME;
 				break;
 			case TeamType.Human:
@@ -111,7 +111,7 @@ public class BattlePositionBalloon : MonoBehaviour
 		switch (this.mTeam.TeamType)
 		{
 			case TeamType.Snipe:
-			case TeamType.Mob:
+			case TeamType.MOB:
 				foregroundName = "TorokkoIcon_BG_Mob";
 				break;
 			case TeamType.Human:
@@ -129,7 +129,7 @@ public class BattlePositionBalloon : MonoBehaviour
 		switch (this.mTeam.TeamType)
 		{
 			case TeamType.Snipe:
-			case TeamType.Mob:
+			case TeamType.MOB:
 				mTeamIconName = "TorokkoIcon_e";
 				break;
 			case TeamType.Human:
@@ -202,7 +202,7 @@ public class BattlePositionBalloon : MonoBehaviour
 		switch (this.mTeam.TeamType)
 		{
 			// Mob teams never show the treasure icon; Snipe and Human teams can.
-			case TeamType.Mob:
+			case TeamType.MOB:
 			{
 				icon = mTeamIconName;
 			}

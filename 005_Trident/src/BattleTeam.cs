@@ -438,18 +438,18 @@ public class BattleTeam : BattleObject
 			switch(TeamState)
 			{
 			//スタンバイ(スタート終了した直後)
-			case ASClientOperations.Room.Game.Base.TeamState.Standby:
+			case ASClientOperations.Room.Game.Base.TeamState.STANDBY:
 				if(!this.IsTriggerOn(eTrigger.Standby))
 					this.OnTriggerAction(eTrigger.Standby);
 				break;
 			//カウントダウン
-			case ASClientOperations.Room.Game.Base.TeamState.Countdown:
+			case ASClientOperations.Room.Game.Base.TeamState.COUNTDOWN:
 				if(!this.IsTriggerOn(eTrigger.Countdown))
 					this.OnTriggerAction(eTrigger.Countdown);
 				
 				break;
 			//プレイ開始
-			case ASClientOperations.Room.Game.Base.TeamState.PlayStart:
+			case ASClientOperations.Room.Game.Base.TeamState.PLAY_QUEST:
 				if(!this.IsTriggerOn(eTrigger.PlayStart))
 					this.OnTriggerAction(eTrigger.PlayStart);
 
@@ -461,29 +461,29 @@ public class BattleTeam : BattleObject
 				
 				break;
 			//ゴール
-			case ASClientOperations.Room.Game.Base.TeamState.Goal:
+			case ASClientOperations.Room.Game.Base.TeamState.GOAL:
 				if(!this.IsTriggerOn(eTrigger.Goal))
 					this.OnTriggerAction(eTrigger.Goal);
 
 				break;
 			//リタイヤ
-			case ASClientOperations.Room.Game.Base.TeamState.Retire:
+			case ASClientOperations.Room.Game.Base.TeamState.RETIRE:
 				if(!this.IsTriggerOn(eTrigger.Retire))
 					this.OnTriggerAction(eTrigger.Retire);
 
 				break;
 			//リスタート中
-			case ASClientOperations.Room.Game.Base.TeamState.Restarting:
+			case ASClientOperations.Room.Game.Base.TeamState.RESTARTING:
 				if(!this.IsTriggerOn(eTrigger.Restarting))
 					this.OnTriggerAction(eTrigger.Restarting);
 
 				break;
-			case ASClientOperations.Room.Game.Base.TeamState.BattleWin:
+			case ASClientOperations.Room.Game.Base.TeamState.BATTLE_WIN:
 				if(!this.IsTriggerOn(eTrigger.BattleWin))
 					this.OnTriggerAction(eTrigger.BattleWin);
 
 				break;
-			case ASClientOperations.Room.Game.Base.TeamState.JoinWait:
+			case ASClientOperations.Room.Game.Base.TeamState.JOIN_WAIT:
 				if(!this.IsTriggerOn(eTrigger.JoinWait))
 					this.OnTriggerAction(eTrigger.JoinWait);
 
@@ -907,7 +907,7 @@ public class BattleTeam : BattleObject
 	}
 
 	public void NotifyRemoveCommand(uint commandReservationIndex,
-	                                ASClientOperations.Room.Game.Base.RemoveCondition removeCon = ASClientOperations.Room.Game.Base.RemoveCondition.None) {
+	                                ASClientOperations.Room.Game.Base.RemoveCondition removeCon = ASClientOperations.Room.Game.Base.RemoveCondition.NONE) {
 		for (int i = 0; i < m_PlayerList.Count; i++) {
 			BattlePlayer player = m_PlayerList [i];
 			CommandBalloonCancel(player, commandReservationIndex);

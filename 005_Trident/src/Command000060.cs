@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ASClientOperations.Room.Battle;
 using ASClientOperations.Room.Game.Base;
-using ASDefine;
 
 /// <summary>
 /// ダンゴおウシろあシ

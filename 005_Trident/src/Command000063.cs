@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ASClientOperations;
 using ASClientOperations.Room.Game.Base;
-using ASClientOperations.Room.Battle;
-using ASDefine;
 
 /// <summary>
 /// しやがむ

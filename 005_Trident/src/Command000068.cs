@@ -1,8 +1,6 @@
 using UnityEngine;
 using ASClientOperations;
 using ASClientOperations.Room.Game.Base;
-using ASClientOperations.Room.Battle;
-using ASDefine;
 
 /// <summary>
 /// そんちょーしきれい

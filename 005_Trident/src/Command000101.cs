@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ASClientOperations;
-using ASClientOperations.Room.Battle;
 using ASClientOperations.Room.Game.Base;
-using ASDefine;
 
 /// <summary>
 /// ずんパタンふた

@@ -1,7 +1,5 @@
 using ASClientOperations;
-using ASClientOperations.Room.Battle;
 using ASClientOperations.Room.Game.Base;
-using ASDefine;
 using UnityEngine;
 
 /// <summary>

@@ -127,7 +127,7 @@ public class CommandObjectObserver
         switch (removeCon)
         {
             // 効果時間の経過
-            case RemoveCondition.TimeLimit:
+            case RemoveCondition.TIMEOUT:
             case RemoveCondition.Distance:
             // 先頭プレイヤーが通過した場合
             case RemoveCondition.FirstPass:

@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
-using ExtensionMethods;
 
 /// <summary>
 /// Flame boost: a one-shot start effect, a looping boost effect with a looping execute sound, two

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
-using ExtensionMethods;
 
 /// <summary>
 /// Adds no visuals; it only tells the activating player when the effect group begins and ends.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
 
 /// <summary>
 /// Shows a looping effect above the team, which plays its loop end when the group is removed.

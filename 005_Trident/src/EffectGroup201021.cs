@@ -1,6 +1,5 @@
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
-using ExtensionMethods;
 
 /// <summary>
 /// Remove does not call base.Remove; it only sends the end notice. Add calls base first.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
-using ExtensionMethods;
 
 /// <summary>
 /// Plays the shared buff effect (code 15) on the team and uses the sound of group 201004, not of

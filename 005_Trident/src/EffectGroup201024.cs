@@ -1,8 +1,6 @@
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
-using ExtensionMethods;
 
 /// <summary>
 /// Same as 201023 with a different icon; the effect and its sound wait 0.5 s.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
-using ExtensionMethods;
 
 /// <summary>
 /// Only sets the status icon; all behaviour comes from the base class.

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
-using ExtensionMethods;
 
 /// <summary>
 /// Plays the main effect, and when it starts, a buff effect and the command activate sound.

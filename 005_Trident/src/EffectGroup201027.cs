@@ -1,8 +1,6 @@
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
-using ExtensionMethods;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
-using GameAssets.Battle;
-using ExtensionMethods;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using BattleResponseDatas;
 
 /// <summary>
 /// ステータス変化反撃(ID:20103401).

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using BattleResponseDatas;
 
 /// <summary>
 /// ステータス変化UP(ID:20103501).

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ASClientOperations.Room;
 using ASClientOperations.Room.Event;
+using ASClientOperations.Room.Game;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Game.NormalBattle;
 using ASBattleMasterData;
@@ -249,7 +250,7 @@ public class NormalBattleGameCtrl : NormalBattleGameCtrlBase, IGameCtrl
 				{
 					switch (d.Key)
 					{
-						case EventOperationCode.Move:
+						case EventOperationCode.EVENT:
 							{
 								// Assumes the recorded parameters were stored as a
 								// Dictionary<byte, object>. Any other type makes this cast throw.
@@ -512,7 +513,7 @@ public class NormalBattleGameCtrl : NormalBattleGameCtrlBase, IGameCtrl
 	/// </summary>
 	protected override void CallbackRemoveEffect(ulong teamId, EffectData effectData, eRemoveType type)
 	{
-		SingletonMonoBehaviour<BattleManager>.Instance.effectGroupObserver.Remove(teamId, effectData, true, (type == eRemoveType.Immediate));
+		SingletonMonoBehaviour<BattleManager>.Instance.effectGroupObserver.Remove(teamId, effectData, true, (type == eRemoveType.FORCE));
 	}
 
 	/// <summary>
@@ -642,7 +643,7 @@ public class NormalBattleGameCtrl : NormalBattleGameCtrlBase, IGameCtrl
 	{
 		// Only HealCommand recovery is reported as a command heal. Every other recovery type is
 		// passed as false.
-		SingletonMonoBehaviour<BattleManager>.Instance.CtrlCallbackHealExecution(myTeam.TeamId, healPower, type == eRecoveryType.HealCommand);
+		SingletonMonoBehaviour<BattleManager>.Instance.CtrlCallbackHealExecution(myTeam.TeamId, healPower, type == eRecoveryType.TEXT);
 	}
 
 	/// <summary>

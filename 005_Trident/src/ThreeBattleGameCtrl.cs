@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using ASClientOperations.Room;
+using ASClientOperations.Room.Game;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.Game.ThreeBattle;
@@ -178,11 +179,11 @@ public class ThreeBattleGameCtrl : ThreeBattleGameCtrlBase, IGameCtrl
                 //イベントRPCのみ
                 foreach (var data in eventData)
                 {
-                    // Only Event entries are re-sent through the peer parser. All other operation
+                    // Only EVENT entries are re-sent through the peer parser. All other operation
                     // codes in the recorded data are skipped here.
                     switch (data.Key)
                     {
-                        case EventOperationCode.Event:
+                        case EventOperationCode.EVENT:
                             {
                                 BattleManager.Instance.peer.ParseEvent(data.Value.Parameters);
                                 break;
@@ -630,7 +631,7 @@ public class ThreeBattleGameCtrl : ThreeBattleGameCtrlBase, IGameCtrl
     protected override void CallbackRemoveEffect(ulong teamId, EffectData effectData, eRemoveType type)
     {
         //エフェクト削除
-        BattleManager.Instance.effectGroupObserver.Remove(teamId, effectData, true, type == eRemoveType.Denial);
+        BattleManager.Instance.effectGroupObserver.Remove(teamId, effectData, true, type == eRemoveType.FORCE);
     }
 
     #endregion エフェクト
@@ -882,7 +883,7 @@ public class ThreeBattleGameCtrl : ThreeBattleGameCtrlBase, IGameCtrl
     protected override void CallbackRecoveryHpExecution(TeamCtrl myTeam, int healPower, eRecoveryType type)
     {
         // The bool sent on is true only for the Onstage recovery type.
-        BattleManager.Instance.CtrlCallbackHealExecution(myTeam.TeamId, healPower, type == eRecoveryType.Onstage);
+        BattleManager.Instance.CtrlCallbackHealExecution(myTeam.TeamId, healPower, type == eRecoveryType.TEXT);
     }
 
     #endregion 回復

@@ -4,16 +4,13 @@ using System;
 using System.Diagnostics;
 using ExitGames.Client.Photon;
 
-using ASProtocol;
 using ASClientOperations;
 using ASClientOperations.Room;
 using ASClientOperations.Lobby;
 using ASClientOperations.Room.RequestEvent;
-using ASClientOperations.Shopping.Request;
 using ASClientOperations.Room.Request;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.Game;
-using ASClientOperations.Room.Game.Chat;
 
 using Debug = UnityEngine.Debug;
 using UnityEngine;
@@ -211,7 +208,7 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 
 	private void OnReceiveRoomServerIp(OperationResponse operationResponse)
 	{
-		if( (ErrorCode)operationResponse.ReturnCode == ErrorCode.OK)
+		if( (ErrorCode)operationResponse.ReturnCode == ErrorCode.NONE)
 		{
 			// ok
 			OperationResponseRoomServer response = new OperationResponseRoomServer();
@@ -258,7 +255,7 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 
 	private void OnRoomJoin(OperationResponse operationResponse)
 	{
-		if( (ErrorCode)operationResponse.ReturnCode == ErrorCode.OK)
+		if( (ErrorCode)operationResponse.ReturnCode == ErrorCode.NONE)
 		{
 			// ok
 			if ( m_Listener != null )
@@ -399,39 +396,39 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 			switch (code)
 			{
 				// 同期用パケット
-				case (short)eEventType.TemplateReceiveGameSyncAll:
+				case (short)EventCode.GAME_SYNC_ALL:
 					// 最初に一回分のイベントとして送られて来る
 					m_Listener.PhotonCallbackGameSyncAll(sourceArray, (int)Header.ReadType.CodeAndTotalCount);
 					break;
 
 
-				case (short)eEventType.SynObjJoinNewTeam:
+				case (short)EventCode.JOIN_NEW_TEAM:
 					// 新規参加
 					m_Listener.PhotonCallbackJoinNewTeam(sourceArray, (int)Header.ReadType.CodeAndTotalCount);
 					break;
 
 
-				case (short)eEventType.TemplateReceiveQuestData:
+				case (short)EventCode.GET_QUEST_DATA:
 					// クエストデータ
 					m_Listener.PhotonCallbackReceiveQuestData(sourceArray, (int)Header.ReadType.CodeAndTotalCount);
 					break;
 
 					
-				case (short)eEventType.TemplateReceiveEndGame:
+				case (short)EventCode.END_GAME:
 					m_Listener.PhotonCallbackReceiveEndGame();
 					break;
 
-				case (short)eEventType.Error:
+				case (short)EventCode.ERROR:
 					m_Listener.PhotonCallbackError(Deserialize<EventError>(sourceArray));
 					break;
 
 					// ==== キャラの操作用
 
-				case (short)eEventType.Cancel:
+				case (short)EventCode.CANCEL:
 					m_Listener.PhotonCallbackReceiveCancel(Deserialize<EventCancel>(sourceArray));
 					break;
 
-				case (short)eEventType.TemplateGameSync:
+				case (short)EventCode.GAME_SYNC:
 					// Team number stays 0 when the entry holds nothing past the header.
 					byte teamNo = 0;
 					if( sourceArray.Length > (int)Header.ReadType.CodeAndTotalCount )
@@ -447,7 +444,7 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 					m_Listener.PhotonCallbackGameSync(teamNo, byteArray, updateCntTotal);
 					break;
 
-				case (short)eEventType.TemplateReceiveCommand:
+				case (short)EventCode.ACTIVATED_COMMAND:
 					ulong userId;
 					ulong teamId;
 					byte[] resultArray;
@@ -456,28 +453,28 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 					m_Listener.PhotonCallbackActivatedCommand(userId, teamId, resultArray, updateCntTotal);
 					break;
 
-				case (short)eEventType.TemplateComResultResView:
+				case (short)EventCode.COMMAND_RESULT:
 					// コマンドの結果
 					m_Listener.PhotonCallbackCommandResult(ReadBytes(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.TemplateReceiveCommandObject:
+				case (short)EventCode.ACTIVATED_COMMAND_OBJECT:
 					m_Listener.PhotonCallbackActivatedCommandObject(ReadBytes(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.TemplateComResultObjRes:
+				case (short)EventCode.COMMAND_OBJECT_RESULT:
 					m_Listener.PhotonCallbackCommandObjectResult(ReadBytes(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.TemplateComRemoveObjRes:
+				case (short)EventCode.COMMAND_OBJECT_REMOVE:
 					m_Listener.PhotonCallbackCommandObjectRemove(ReadBytes(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.TemplateReceivePhrase:
+				case (short)EventCode.RECEIVE_PHRASE:
 					// チャット文字発声
 					// 先頭6バイト
 					int index = (int)Header.ReadType.CodeAndTotalCount;
@@ -495,42 +492,42 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 					break;
 
 
-				case (short)eEventType.TemplateReceiveGoal:
+				case (short)EventCode.GOAL:
 					m_Listener.PhotonCallbackReceiveGoal(Deserialize<EventGoal>(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.TemplateReceiveFromRestart:
+				case (short)EventCode.FROM_RESTARTING:
 					m_Listener.PhotonCallbackReceiveFromRestart(Deserialize<EventFromRestarting>(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.TemplateReceiveToRestart:
+				case (short)EventCode.TO_RESTARTING:
 					m_Listener.PhotonCallbackReceiveToRestart(Deserialize<EventToRestarting>(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.TemplateReceiveRetire:
+				case (short)EventCode.RETIRE:
 					m_Listener.PhotonCallbackReceiveRetire(Deserialize<EventRetire>(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.ClearNotice:
+				case (short)EventCode.CLEAR:
 					m_Listener.PhotonCallbackReceiveClear(Deserialize<EventClear>(sourceArray), updateCntTotal);
 					break;
 
 
-				case (short)eEventType.TemplateReceiveMission:
+				case (short)EventCode.COMMAND_MISSING:
 					m_Listener.PhotonCallbackReceiveCommandMission();
 					break;
 
 
-				case (short)eEventType.TemplateReceiveChangeTutorialState:
+				case (short)EventCode.CHANGE_TUTORIAL_STATE:
 					m_Listener.PhotonCallbackReceiveChangeTutorialState(Deserialize<EventChangeTutorialState>(sourceArray));
 					break;
 
 
-				case (short)eEventType.TemplateReceiveChangePlayMode:
+				case (short)EventCode.CHANGE_PLAY_MODE:
 					ulong userIdPlayMode;
 					ulong teamIdPlayMode;
 					byte[] resultArray2;
@@ -540,11 +537,11 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 					break;
 
 
-				case (short)eEventType.TemplateReceiveEffect:
+				case (short)EventCode.EFFECT:
 					m_Listener.PhotonCallbackReceiveEffect(ReadBytes(sourceArray), updateCntTotal);
 					break;
 
-				case (short)eEventType.TemplateReceiveRematchState:
+				case (short)EventCode.RECEIVE_REMATCH_STATE:
 					int indexRematchState = (int)Header.ReadType.CodeAndTotalCount;
 
 					ulong userIdRematchState = BitConverter.ToUInt64(sourceArray, indexRematchState);
@@ -568,11 +565,11 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 					m_Listener.PhotonCallbackReceiveRematchState(userIdRematchState, teamIdRematchState, sendRematchState);
 					break;
 
-				case (short)eEventType.TemplateBattleWin:
+				case (short)EventCode.BATTLE_WIN:
 					m_Listener.PhotonCallbackBattleWin(ReadBytes(sourceArray), updateCntTotal);
 					break;
 
-				case (short)eEventType.TemplateJoinWait:
+				case (short)EventCode.JOIN_WAIT:
 					m_Listener.PhotonCallbackJoinWait(ReadBytes(sourceArray), updateCntTotal);
 					break;
 				default:

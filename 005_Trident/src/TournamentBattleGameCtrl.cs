@@ -1,3 +1,4 @@
+using ASClientOperations.Room.Game;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Game.TournamentBattle;
 using ASClientOperations.Room.Event;
@@ -212,10 +213,10 @@ public class TournamentBattleGameCtrl : TournamentBattleGameCtrlBase, IGameCtrl
                 foreach (var key in evData)
                 {
                     EventOperationCode eventKey = key.Key;
-                    // Only BattleEvent entries are replayed; other event codes are ignored here.
+                    // Only EVENT entries are replayed; other event codes are ignored here.
                     switch (eventKey)
                     {
-                        case EventOperationCode.BattleEvent:
+                        case EventOperationCode.EVENT:
                             {
                                 //イベント受信は各プレイヤーの呼び出し毎にUpdateCntTotalカウント.
                                 SingletonMonoBehaviour<BattleManager>.Instance.peer.ParseEvent((Dictionary<byte, object>)key.Value.Parameters);
@@ -463,7 +464,7 @@ public class TournamentBattleGameCtrl : TournamentBattleGameCtrlBase, IGameCtrl
     protected override void CallbackRemoveEffect(UInt64 teamId, EffectData effectData, eRemoveType type)
     {
         // The last argument marks removal caused by death.
-        SingletonMonoBehaviour<BattleManager>.Instance.effectGroupObserver.Remove(teamId, effectData, true, type == eRemoveType.Death);
+        SingletonMonoBehaviour<BattleManager>.Instance.effectGroupObserver.Remove(teamId, effectData, true, type == eRemoveType.FORCE);
     }
 
     public override void CallbackLandingVehicle(TeamCtrl team)
@@ -575,7 +576,7 @@ public class TournamentBattleGameCtrl : TournamentBattleGameCtrlBase, IGameCtrl
     protected override void CallbackRecoveryHpExecution(TeamCtrl myTeam, int healPower, eRecoveryType type)
     {
         // The final flag is true only for recovery of type Death.
-        SingletonMonoBehaviour<BattleManager>.Instance.CtrlCallbackHealExecution(myTeam.TeamId, healPower, (type == eRecoveryType.Death));
+        SingletonMonoBehaviour<BattleManager>.Instance.CtrlCallbackHealExecution(myTeam.TeamId, healPower, (type == eRecoveryType.TEXT));
     }
 
     protected override void CallbackResetCoolTime(TeamCtrl myTeam, Player player, byte commandNumber)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ASClientOperations.Room;
 using ASClientOperations.Room.Event;
+using ASClientOperations.Room.Game;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Game.TutorialBattle;
 using ASBattleMasterData;
@@ -124,14 +125,14 @@ public class TutorialBattleGameCtrl:TutorialBattleGameCtrlBase, IGameCtrl
             // carried over, so that step runs on a later frame instead of being cut short.
             if( ms + loopTotalMs > millisec ) break;
             // Recorded events for this move count are sent back through the peer before the step,
-            // so they arrive the same way a live network event would. Only CREATE_COMMAND_OBJECT
+            // so they arrive the same way a live network event would. Only EVENT
             // is played again here, and any other code is ignored.
             var eventData = replayMgr.GetEventData(FrameMoveCountTotal, teamId, userId);
             if( eventData != null ) {
                 foreach( var e in eventData ) {
                     var ev = e.Key;
                     switch( ev ) {
-                    case EventOperationCode.CREATE_COMMAND_OBJECT:
+                    case EventOperationCode.EVENT:
                         BattleManager.Instance.peer.ParseEvent( (Dictionary<byte, object>)e.Value.Parameters );
                         break; 
                     }
@@ -391,7 +392,7 @@ public class TutorialBattleGameCtrl:TutorialBattleGameCtrlBase, IGameCtrl
     protected override void CallbackRemoveEffect(ulong teamId, EffectData effectData,eRemoveType type) {
         // The forced flag is true only for COMPULSIONREMOVE. An end of countdown is passed as
         // neither forced nor a normal removal.
-        BattleManager.Instance.effectGroupObserver.Remove(teamId, effectData, true, type == eRemoveType.COMPULSIONREMOVE ? true : false);
+        BattleManager.Instance.effectGroupObserver.Remove(teamId, effectData, true, type == eRemoveType.FORCE ? true : false);
     }
     public override void CallbackLandingVehicle(TeamCtrl team) {
         mUpdateWatch.Stop();
@@ -469,8 +470,8 @@ public class TutorialBattleGameCtrl:TutorialBattleGameCtrlBase, IGameCtrl
 		return this;
 	}
     protected override void CallbackRecoveryHpExecution(TeamCtrl myTeam, int healPower, eRecoveryType type) {
-        // The overheal flag is true only for eRecoveryType.OVERHEAL.
-        BattleManager.Instance.CtrlCallbackHealExecution(myTeam.TeamId,healPower,type == eRecoveryType.OVERHEAL ? true : false);
+        // The overheal flag is true only for eRecoveryType.TEXT.
+        BattleManager.Instance.CtrlCallbackHealExecution(myTeam.TeamId,healPower,type == eRecoveryType.TEXT ? true : false);
     }
     protected override void CallbackResetCoolTime(TeamCtrl myTeam, Player player, byte commandNumber) {
         BattleManager.Instance.CtrlCallbackResetCoolTime(myTeam,player,commandNumber);

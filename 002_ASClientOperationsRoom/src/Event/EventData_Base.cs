@@ -948,6 +948,7 @@ namespace ASClientOperations.Room.Event
         JOIN_TEAM_ALREADY_END_GAME = 30,      ///< 参加しようとしたイベントの終了フラグが立っている
         FAILED_SEND_QUEST_RESULT = 40,        ///< クエスト結果送信に失敗したため、通信を切断
         TUTORIAL_LEAVE_ALONE = 50,            ///< チュートリアルで、長時間操作がないため、ルームから退出させられたユーザがいる
+        RoomNotFound = 60,
     }
 
     // @brief  参加待ちイベントデータ

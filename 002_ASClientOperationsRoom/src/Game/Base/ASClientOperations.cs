@@ -516,6 +516,8 @@ namespace ASClientOperations.Room.Game.Base
         WARN = 3,    //System.out.println()
         ERROR = 4,    // System.err.println()
         FATAL = 5,    //System.err.println() & 強制終了
+        NORMAL = 6,
+        ALL = 7,
     }
 
     /// <summary>
@@ -772,7 +774,8 @@ namespace ASClientOperations.Room.Game.Base
         NONE = 0,
         MAIN = 1,
         SUB = 2,
-        NPC = 3
+        NPC = 3,
+        Player = 4, User = 5, WatchGame = 6, player = 7
     }
 
     public enum Playmode
@@ -799,7 +802,8 @@ namespace ASClientOperations.Room.Game.Base
         //タイムアウト
         TIMEOUT = 4,
         //ぶれーく
-        BREAK = 5
+        BREAK = 5,
+        ALL_PLAYER = 6, Command = 7, ActiveFinish = 8, WAIT = 9, MoveCount = 10, Distance = 11, FirstPass = 12, Hit = 13, Constant = 14
     }
 
     /// <summary>
@@ -914,7 +918,8 @@ namespace ASClientOperations.Room.Game.Base
         BATTLE_WIN = 170,
         JOIN_WAIT = 180,
 
-        END = 200
+        END = 200,
+        NONE = 201, Invalid = 202, Finish = 203, CountdownAndJoin = 204, Wait = 205, Death = 206, EscapeSuccess = 207, EscapeGameOver = 208, SELECTED = 209, MAX_WIN = 210, GAME_WIN = 211, Pon = 212, WaitOtherPlayerJoin = 213
     }
 
     /// <summary>
@@ -926,7 +931,8 @@ namespace ASClientOperations.Room.Game.Base
 		PLAYER = 1,
 		MOB = 2,
 		BOSS = 3,
-		NPC = 4
+		NPC = 4,
+		Enemy = 5, Human = 6, INITIAL_BENEFITS = 7, RIGHT = 8, Reference = 9, START_P1 = 10, START_P2 = 11, Snipe = 12, TEAM_1 = 13, TEAM_2 = 14, USER_TEAM = 15, Virtual = 16
 	}
 
     /// <summary>

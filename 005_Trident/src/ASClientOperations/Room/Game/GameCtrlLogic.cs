@@ -95,7 +95,7 @@ namespace ASClientOperations.Room.Game {
             switch (SystemManager.Mode) {
                 case global::Configuration.eSystemMode.Product:
                     gameCtrlSetData.debugFlg = false;
-                    gameCtrlSetData.logLevel = LogLevel.NON;
+                    gameCtrlSetData.logLevel = LogLevel.NONE;
                     gameCtrlSetData.serverFlg = false;
                     break;
 
@@ -283,7 +283,7 @@ namespace ASClientOperations.Room.Game {
         public void SyncData(byte torokkoState, byte[] syncData, bool notSet, uint updateCntTotal) {
             this.mTorokkoState = torokkoState;
             if (!notSet) {
-                this.AddMessage(OperationGameCode.SYNC_DATA, syncData, updateCntTotal);
+                this.AddMessage(OperationGameCode.SYNC, syncData, updateCntTotal);
             }
         }
 
