@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using ASClientOperations.Room;
+using RequestEvent = ASClientOperations.Room.RequestEvent;
 
 public class BattleGameResult2 : MonoBehaviour
 {
@@ -184,7 +185,7 @@ public class BattleGameResult2 : MonoBehaviour
                 {
                     SetRematchState(i, m_PlayerList[i].RematchState);
                 }
-                if (m_PlayerRematchStateList[i] == RequestEvent.RematchState.Ok || m_PlayerRematchStateList[i] == RequestEvent.RematchState.Ng)
+                if (m_PlayerRematchStateList[i] == RequestEvent.RematchState.OK || m_PlayerRematchStateList[i] == RequestEvent.RematchState.NG)
                     count++;
             }
             // Once every player has answered Ok or Ng, the remaining time drops to 2000 ms and the
@@ -206,15 +207,15 @@ public class BattleGameResult2 : MonoBehaviour
     {
         switch (state)
         {
-            case RequestEvent.RematchState.Ok:
+            case RequestEvent.RematchState.OK:
                 m_StateAnimator[num].Play("ResultOk");
                 SoundManager.PlaySE(SoundConst.ResultMiniTreasureOpen);
                 break;
-            case RequestEvent.RematchState.Ng:
+            case RequestEvent.RematchState.NG:
                 m_StateAnimator[num].Play("ResultNg");
                 SoundManager.PlaySE(SoundConst.ResultCountStop);
                 break;
-            case RequestEvent.RematchState.Waiting:
+            case RequestEvent.RematchState.THINKING:
                 m_StateAnimator[num].Play("ResultThink");
                 break;
         }

@@ -945,7 +945,7 @@ public class BattleMainView : MonoBehaviour
 
         if(isHowToShout)
         {
-            SingletonMonoBehaviour<BattleManager>.Instance.SendPhrase( PhraseType.HowToShout, commandNo, userId);
+            SingletonMonoBehaviour<BattleManager>.Instance.SendPhrase( PhraseType.COMMAND_PHRASE, commandNo, userId);
         }
     }
 

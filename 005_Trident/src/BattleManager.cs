@@ -6,6 +6,7 @@ using ASClientOperations.Room;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.RequestEvent;
+using RequestEvent = ASClientOperations.Room.RequestEvent;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game;
 using UnityEngine;
@@ -1447,7 +1448,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
 
                 SetSpeedRate(SlowRate * MasterPlaySpeed);
 
-                if (isTutorial && IsTutorialStep(ASClientOperations.Room.Game.TutorialBattle.eTutorialState.Step_1_A_1))
+                if (isTutorial && IsTutorialStep(ASClientOperations.Room.Game.TutorialBattle.eTutorialState.STEP_2_1_0))
                 {
                     menu.SetCountdownTeam(GetTeamByFirstEnemy());
                 }
@@ -1553,10 +1554,10 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
 
             switch (phrase.type)
             {
-                case RequestEvent.PhraseType.Normal:
+                case RequestEvent.PhraseType.STAMP:
                     menu.MainView.ShowPhrase(true, phrase.userId, MyMainPlayer.GetPhraseStringByNumber(phrase.phraseNumber));
                     break;
-                case RequestEvent.PhraseType.Command:
+                case RequestEvent.PhraseType.COMMAND_PHRASE:
                     CommandID commandId = CommandID.Invalid;
                     if (phrase.userId == MyMainPlayer.UserId)
                     {
@@ -1585,10 +1586,10 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
             var phrase = mGameCtrl.GetBase().GetPhrase(teamId, userId, stream, readStartIndex);
             switch (phrase.type)
             {
-                case RequestEvent.PhraseType.Normal:
+                case RequestEvent.PhraseType.STAMP:
                     menu.MainView.ShowPhrase(false, userId, phrase.message);
                     break;
-                case RequestEvent.PhraseType.Command:
+                case RequestEvent.PhraseType.COMMAND_PHRASE:
                     var commandData = MasterCommand.Get(((uint)phrase.cmdId).ToString());
                     string message = string.Empty;
                     if (commandData != null)
@@ -1614,7 +1615,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
 
     public bool SendRematchState(RequestEvent.RematchState state)
     {
-        if (MyMainPlayer.RematchState == RequestEvent.RematchState.NORMAL)
+        if (MyMainPlayer.RematchState == RequestEvent.RematchState.NONE)
         {
             m_Peer.OpSendRematchState(state, MyMainPlayer.UserId);
         }
@@ -3107,7 +3108,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
         if (!IsReplay)
         {
             // リザルト画面からの戻るタップ
-            SendRematchState(RequestEvent.RematchState.BACK_ROOM);
+            SendRematchState(RequestEvent.RematchState.NG);
 
             EndBattle();
         }
@@ -3122,7 +3123,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
         if (!IsReplay)
         {
             // リザルト画面からの「次も遊ぶ」タップ
-            SendRematchState(RequestEvent.RematchState.REMATCHING);
+            SendRematchState(RequestEvent.RematchState.OK);
         }
         else
         {
@@ -3339,7 +3340,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         if (mState < eState.SyncAllWait) { return; }
 
-        menu.SetTutorialStep(state, oldState);
+        menu.SetTutorialStep((eTutorialState)state, (eTutorialState)oldState);
     }
 
     private bool IsTutorialStep(ASClientOperations.Room.Game.TutorialBattle.eTutorialState tutorialState)

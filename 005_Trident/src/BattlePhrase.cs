@@ -170,7 +170,7 @@ public class BattlePhrase : MonoBehaviour
 
 	public void OnClickPhrase( Phrase phrase )
 	{
-		SingletonMonoBehaviour<BattleManager>.Instance.SendPhrase(ASClientOperations.Room.RequestEvent.PhraseType.Stamp, phrase.PhraseNumber, SingletonMonoBehaviour<BattleManager>.Instance.MyMainPlayer.UserId);
+		SingletonMonoBehaviour<BattleManager>.Instance.SendPhrase(ASClientOperations.Room.RequestEvent.PhraseType.STAMP, phrase.PhraseNumber, SingletonMonoBehaviour<BattleManager>.Instance.MyMainPlayer.UserId);
 		OpenMenu( false );
 	}
 

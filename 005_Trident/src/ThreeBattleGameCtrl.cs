@@ -203,7 +203,7 @@ public class ThreeBattleGameCtrl : ThreeBattleGameCtrlBase, IGameCtrl
                 updateCntTotal = removeUpdate;
             }
             //最大フレーム数が無効になる作りの為、先に増やしてチェック時に合計を再確認するようにする
-            Update(elapsed);
+            Update(elapsed, false);
 
             mMoveCountFrame += MoveCount;
 

@@ -454,7 +454,7 @@ public class TutorialBattleGameCtrl:TutorialBattleGameCtrlBase, IGameCtrl
 	{
 		BattleManager.Instance.CtrlCallbackAllTeamGoalComplete ();
 	}
-    protected override void CallbackChangeTutorialState(eTutorialState state, eTutorialState oldState)
+    protected override void CallbackChangeTutorialState(ASClientOperations.Room.Game.TutorialBattle.eTutorialState state, ASClientOperations.Room.Game.TutorialBattle.eTutorialState oldState)
     {
         BattleManager.Instance.CtrlCallbackTutorialStateChanged(state,oldState);
     }

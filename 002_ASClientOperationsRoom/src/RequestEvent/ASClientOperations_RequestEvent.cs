@@ -25,6 +25,7 @@ namespace ASClientOperations.Room.RequestEvent
         /// </summary>
         OK = 2,         //メンバー全員のリクエストが受理された状態
         NG = 3,         //OKにならなかったら NG！失敗！
-        TO_RESULT = 4   //リザルト画面へ
+        TO_RESULT = 4,  //リザルト画面へ
+        Disconnect = 5
     }
 }

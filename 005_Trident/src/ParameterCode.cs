@@ -1,0 +1,8 @@
+/// <summary>
+/// Photonオペレーションのパラメータキー
+/// </summary>
+public enum ParameterCode : byte
+{
+	// シリアライズ済みデータ
+	Data,
+}
