@@ -1,5 +1,4 @@
 using System;
-using System.ServiceModel.Web;
 using System.Collections.Generic;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.Game.Base;

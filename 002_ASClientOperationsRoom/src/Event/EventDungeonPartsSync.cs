@@ -15,6 +15,17 @@ namespace ASClientOperations.Room.Event
         public float rotate;
         public Vector2[] heightMap;
 
+        /// <summary>単体では全同期として読み書きする。</summary>
+        public override int Deserialize(byte[] byteArray, int readStartIndexNum, out bool successFlg)
+        {
+            return Deserialize(true, byteArray, readStartIndexNum, out successFlg);
+        }
+
+        public override byte[] Serialize()
+        {
+            return Serialize(true);
+        }
+
         public int Deserialize(bool syncAllFlg, byte[] byteArray, int readStartIndexNum, out bool successFlg)
         {
             successFlg = true;

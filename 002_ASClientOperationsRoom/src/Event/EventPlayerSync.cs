@@ -36,6 +36,17 @@ namespace ASClientOperations.Room.Event
             commandStateArray = new List<EventCommandStateSync>( Player.MAX_COMMAND_COUNT );
         }
 
+        /// <summary>単体では全同期として読み書きする。</summary>
+        public override int Deserialize( byte[] byteArray, int readStartIndexNum, out bool successFlg )
+        {
+            return Deserialize( true, byteArray, readStartIndexNum, out successFlg );
+        }
+
+        public override byte[] Serialize()
+        {
+            return Serialize( true );
+        }
+
         /// <summary>
         /// バイト配列をデシリアライズする。
         /// </summary>
@@ -186,6 +197,17 @@ namespace ASClientOperations.Room.Event
         public byte   commandNumber;        // コマンド番号
         public int    reuseCounterMs;       // 再使用禁止時間残り(ms)
         
+        /// <summary>単体では全同期として読み書きする。</summary>
+        public override int Deserialize( byte[] byteArray, int readStartIndexNum, out bool successFlg )
+        {
+            return Deserialize( true, byteArray, readStartIndexNum, out successFlg );
+        }
+
+        public override byte[] Serialize()
+        {
+            return Serialize( true );
+        }
+
         /// <summary>
         /// バイト配列をデシリアライズする。
         /// </summary>

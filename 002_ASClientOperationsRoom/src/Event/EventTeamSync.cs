@@ -55,6 +55,17 @@ namespace ASClientOperations.Room.Event
             actionCountArray = new int[Enum.GetValues( typeof( ActionId ) ).Length];
         }
 
+        /// <summary>単体では全同期として読み書きする。</summary>
+        public override int Deserialize( byte[] byteArray, int readStartIndexNum, out bool successFlg )
+        {
+            return Deserialize( true, byteArray, readStartIndexNum, out successFlg );
+        }
+
+        public override byte[] Serialize()
+        {
+            return Serialize( true );
+        }
+
         /// <summary>
         /// バイト配列をデシリアライズする。
         /// </summary>

@@ -18,6 +18,17 @@ namespace ASClientOperations.Room.Event
         public int              currentHp;      // HP
         
         
+        /// <summary>単体では全同期として読み書きする。</summary>
+        public override int Deserialize( byte[] byteArray, int readStartIndexNum, out bool successFlg )
+        {
+            return Deserialize( true, byteArray, readStartIndexNum, out successFlg );
+        }
+
+        public override byte[] Serialize()
+        {
+            return Serialize( true );
+        }
+
         /// <summary>
         /// バイト配列をデシリアライズする。
         /// </summary>

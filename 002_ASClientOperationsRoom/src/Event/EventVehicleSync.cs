@@ -21,6 +21,17 @@ namespace ASClientOperations.Room.Event
         public Vector2 norAccelVector;          // 正規化した加速方向
         public double fluctAccelPower;         // 加速を揺らす乱数値(0.0～1.0)
 
+        /// <summary>単体では全同期として読み書きする。</summary>
+        public override int Deserialize( byte[] byteArray, int readStartIndexNum, out bool successFlg )
+        {
+            return Deserialize( true, byteArray, readStartIndexNum, out successFlg );
+        }
+
+        public override byte[] Serialize()
+        {
+            return Serialize( true );
+        }
+
         /// <summary>
         /// バイト配列をデシリアライズする。
         /// </summary>

@@ -516,6 +516,8 @@ namespace ASClientOperations.Room.Game.Base
         WARN = 3,    //System.out.println()
         ERROR = 4,    // System.err.println()
         FATAL = 5,    //System.err.println() & 強制終了
+        INFOMATION = 6,
+        TRACE = 7,
     }
 
     /// <summary>

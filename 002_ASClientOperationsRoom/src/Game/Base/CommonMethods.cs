@@ -291,7 +291,7 @@ namespace ASClientOperations.Room.Game.Base
             }
 
             //v1:Leftside ベクトルデータをチェック
-            if (type == eTerrainCheckType.ALL || type == eTerrainCheckType.CHECK_V1LIST)
+            if (type == eTerrainCheckType.CHECK_ALL || type == eTerrainCheckType.CHECK_V1LIST)
             {
                 // Each pair of neighbouring points in v1List is checked, from index 0 to 1 up to
                 // the last pair.
@@ -319,7 +319,7 @@ namespace ASClientOperations.Room.Game.Base
             }
 
             //v2:Rightside ベクトルデータをチェック
-            if (type == eTerrainCheckType.ALL || type == eTerrainCheckType.CHECK_V2LIST)
+            if (type == eTerrainCheckType.CHECK_ALL || type == eTerrainCheckType.CHECK_V2LIST)
             {
                 for (int i = 0; i < v2MaxNum; i++)
                 {

@@ -4,7 +4,6 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.RequestEvent;
-using System.ServiceModel.Web;
 
 
 
@@ -12,29 +11,6 @@ namespace ASClientOperations.Room.Game.Base
 {
     public partial class GameCtrlBase : ReuseObject
     {
-        public GameCtrlState MyState
-        {
-            get;
-            private set;
-        }
-
-        protected Treasure mTreasure = null; // 共通宝箱
-
-        protected CommandReservation[] mCommandReservationArray = null; // コマンド予約
-        protected List<CommandReservation> mCommandReservationList = new List<CommandReservation>(); // コマンド予約
-        protected CommandResult[] mCommandResultArray = null; // コマンド結果
-        protected List<CommandResult> mCommandResultList = new List<CommandResult>(); // コマンド結果
-        protected CommandObject[] mCommandObjectArray = null; // コマンド設置物
-        protected List<CommandObject> mCommandObjectList = new List<CommandObject>(); // コマンド設置物
-        protected List<CommandObjectReservation> mCommandObjectReservationList = new List<CommandObjectReservation>(); // コマンド設置物操作
-        protected CommandObjectResult[] mCommandObjectResultArray = null; // コマンド設置物結果
-        protected List<CommandObjectResult> mCommandObjectResultList = new List<CommandObjectResult>(); // コマンド設置物結果
-
-        protected UInt32 mCommandReservationCount = 0; // コマンド予約のカウント
-
-        protected List<CreateHitArea> mDispCreateAreaList = new List<CreateHitArea>();
-        protected List<DispHitArea> mDispHitAreaList = new List<DispHitArea>();
-
         public List<DispHitArea> GetDispCreateCommandArea(TeamCtrl myTeam, Player myPlayer, byte commandNumber)
         {
             mDispCreateAreaList.Clear();

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using System.ServiceModel.Web;
 using System.Runtime.Serialization.Json;
 
 using ASBattleMasterData;

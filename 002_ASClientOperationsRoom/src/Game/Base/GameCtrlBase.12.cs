@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ASClientOperations.Room.Event;
-using ASClientOperations.Room.Listener;
 
 using ASBattleMasterData;
-using static ASClientOperations.Room.Event.EventAbility;
 
 namespace ASClientOperations.Room.Game.Base {
     public partial class GameCtrlBase:ReuseObject {
@@ -184,7 +182,7 @@ namespace ASClientOperations.Room.Game.Base {
             }
 
             float atkParam = 0.0f;
-            if (giveDamageParam.damageType == DamageType.NORMAL) {
+            if (giveDamageParam.damageType == DamageType.NORMAL_ATTACK) {
                 // 通常ダメージ計算
                 atkParam = CommonMethods.GetBasicParam(ParamKind.ATTACK, attackPlayer.Level);
 

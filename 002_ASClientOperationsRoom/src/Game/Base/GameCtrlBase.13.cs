@@ -117,7 +117,7 @@ namespace ASClientOperations.Room.Game.Base
 
                     // A strict greater-than means a tie keeps the current holder. A null giveTeam
                     // leaves the holder unchanged.
-                    if (giveTeam != null && mMaxDamageTeam.mActionCountArray[(int)ActionCountId.MAX_GIVE_DAMAGE] < giveTeam.mActionCountArray[(int)ActionCountId.MAX_GIVE_DAMAGE])
+                    if (giveTeam != null && mMaxDamageTeam.mActionCountArray[(int)ActionId.MAX_GIVE_DAMAGE] < giveTeam.mActionCountArray[(int)ActionId.MAX_GIVE_DAMAGE])
                     {
                         mMaxDamageTeam = giveTeam;
                     }
@@ -131,9 +131,9 @@ namespace ASClientOperations.Room.Game.Base
 
                     foreach (TeamCtrl teamCtrl in mTeamCtrlList)
                     {
-                        if (teamCtrl.IsRetire() == false && teamCtrl.mActionCountArray[(int)ActionCountId.MAX_GIVE_DAMAGE] > 0)
+                        if (teamCtrl.IsRetire() == false && teamCtrl.mActionCountArray[(int)ActionId.MAX_GIVE_DAMAGE] > 0)
                         {
-                            if (mMaxDamageTeam == null || mMaxDamageTeam.mActionCountArray[(int)ActionCountId.MAX_GIVE_DAMAGE] < teamCtrl.mActionCountArray[(int)ActionCountId.MAX_GIVE_DAMAGE])
+                            if (mMaxDamageTeam == null || mMaxDamageTeam.mActionCountArray[(int)ActionId.MAX_GIVE_DAMAGE] < teamCtrl.mActionCountArray[(int)ActionId.MAX_GIVE_DAMAGE])
                             {
                                 mMaxDamageTeam = teamCtrl;
                             }
@@ -154,7 +154,7 @@ namespace ASClientOperations.Room.Game.Base
                     mLargestShieldTeam.isLargestShield = false;
 
                     // A strict comparison keeps the current holder on a tie.
-                    if (receiveTeam != null && mLargestShieldTeam.mActionCountArray[(int)ActionCountId.EVASION_SUCCES] < receiveTeam.mActionCountArray[(int)ActionCountId.EVASION_SUCCES])
+                    if (receiveTeam != null && mLargestShieldTeam.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT] < receiveTeam.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT])
                     {
                         mLargestShieldTeam = receiveTeam;
                     }
@@ -168,9 +168,9 @@ namespace ASClientOperations.Room.Game.Base
 
                     foreach (TeamCtrl teamCtrl in mTeamCtrlList)
                     {
-                        if (teamCtrl.IsRetire() == false && teamCtrl.mActionCountArray[(int)ActionCountId.EVASION_SUCCES] > 0)
+                        if (teamCtrl.IsRetire() == false && teamCtrl.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT] > 0)
                         {
-                            if (mLargestShieldTeam == null || mLargestShieldTeam.mActionCountArray[(int)ActionCountId.EVASION_SUCCES] < teamCtrl.mActionCountArray[(int)ActionCountId.EVASION_SUCCES])
+                            if (mLargestShieldTeam == null || mLargestShieldTeam.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT] < teamCtrl.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT])
                             {
                                 mLargestShieldTeam = teamCtrl;
                             }

@@ -5,10 +5,8 @@ using ASClientOperations.Room.Event;
 
 namespace ASClientOperations.Room.Game.Base
 {
-    public class GameCtrlBase : ReuseObject
+    public partial class GameCtrlBase : ReuseObject
     {
-        protected EffectResultBaseData mEffectResultData;
-
         /// <summary>麻痺エフェクトをチーム効果に設定</summary>
         protected EffectSetData CreateParalysisEffectData(TeamCtrl team)
         {

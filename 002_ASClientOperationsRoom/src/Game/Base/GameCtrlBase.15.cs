@@ -1,8 +1,6 @@
 using System;
-using AppCenter;
 
 using ASBattleMasterData;
-using ASClientLib.Base;
 
 namespace ASClientOperations.Room.Game.Base
 {
@@ -607,7 +605,7 @@ namespace ASClientOperations.Room.Game.Base
 							// This is the only case here that passes the player's own UserId as
 							// the second argument; the others pass 0.
 							AddEffect(team, player.UserId, team.TeamId, player.UserId, abilityData.mAbilityNumber,
-								EffectGroupID.RETURN_TO_BASE_HP_REGENE, EffectID.RETURN_TO_BASE_HP_REGENE, true);
+								EffectGroupID.RETURN_TO_BASE_HP_REGENE, EffectID.RETURN_TO_BASE_HP_REGENE, true, 0);
 							break;
 
 						// アイテムドロップ率増
@@ -631,7 +629,7 @@ namespace ASClientOperations.Room.Game.Base
 						// 落とし物ドロップ(灰になった時)
 						case AbilityID.CHARM_DROP_ITEM_WHEN_REBORN_ASH_4P:
 							AddEffect(team, 0, team.TeamId, player.UserId, abilityData.mAbilityNumber,
-								EffectGroupID.CHARM_DROP_ITEM_WHEN_REBORN_ASH_4P, EffectID.CHARM_DROP_ITEM_WHEN_REBORN_ASH_4P, true);
+								EffectGroupID.CHARM_DROP_ITEM_WHEN_REBORN_ASH_4P, EffectID.CHARM_DROP_ITEM_WHEN_REBORN_ASH_4P, true, 0);
 							break;
 
 						// 能力封印防止(灰になった時)
@@ -646,7 +644,7 @@ namespace ASClientOperations.Room.Game.Base
 						// レベルスタートレベル倍
 						case AbilityID.CHARM_LEVEL_START_LEVEL_DOUBLE_1P:
 							AddEffect(team, 0, team.TeamId, player.UserId, abilityData.mAbilityNumber,
-								EffectGroupID.CHARM_LEVEL_START_LEVEL_DOUBLE_1P, EffectID.CHARM_LEVEL_START_LEVEL_DOUBLE_1P, true);
+								EffectGroupID.CHARM_LEVEL_START_LEVEL_DOUBLE_1P, EffectID.CHARM_LEVEL_START_LEVEL_DOUBLE_1P, true, 0);
 							break;
 					}
 

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using System.ServiceModel.Web;
-using ASClientOperations.Room.Game.Interface;
-using ASClientOperations.Room.Game.EventCtrl;
 using ASClientOperations.Room.Event;
 
 using ASBattleMasterData;

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.RequestEvent;
-using ASClientOperations.Room.Master;
 
 namespace ASClientOperations.Room.Game.Base {
 

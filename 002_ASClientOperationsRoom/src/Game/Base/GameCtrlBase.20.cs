@@ -159,7 +159,7 @@ namespace ASClientOperations.Room.Game.Base
                 // A fixed attenuation rate lets the vehicle slow down after reaching its reaction
                 // target.
                 team.mVehicle.mMoveAttenuationRate = 0.92;
-                Log(ASBattleMasterData.LogLevel.INFO, "id[{0}] state[{1}] #3", team.TeamId, team.mGoalProgress);
+                Log(LogLevel.INFO, "id[{0}] state[{1}] #3", team.TeamId, team.mGoalProgress);
             }
             team.mGoalProgress = state;
             CallbackChangeGoalProgressTeam(team, state);
@@ -216,7 +216,7 @@ namespace ASClientOperations.Room.Game.Base
         { }
         protected virtual void CallbackAllTeamGoalComplete()
         {
-            Log(ASBattleMasterData.LogLevel.INFO, "[CallbackAllTeamGoalComplete]");
+            Log(LogLevel.INFO, "[CallbackAllTeamGoalComplete]");
         }
         //------------------------------------------------------------------------------------------
         /// <summary>コマンド・エフェクト関係の更新
@@ -351,7 +351,7 @@ namespace ASClientOperations.Room.Game.Base
             }
             bool actFlg = true;
             byte actIndex = (byte)actId;
-            Log(ASBattleMasterData.LogLevel.INFO, "[ActionCounter]TODO: teamId[{0}],actId[{1}], param[{2}]", team.TeamId, actId, param);
+            Log(LogLevel.INFO, "[ActionCounter]TODO: teamId[{0}],actId[{1}], param[{2}]", team.TeamId, actId, param);
             switch (actId)
             {
                 case ActionId.ATTACK_COUNT:
@@ -392,7 +392,7 @@ namespace ASClientOperations.Room.Game.Base
                     }
                     else
                     {
-                        Log(ASBattleMasterData.LogLevel.WARN, "[ActionCounter]Code that must not be reached.");
+                        Log(LogLevel.WARN, "[ActionCounter]Code that must not be reached.");
                     }
                     break;
             }
@@ -436,7 +436,7 @@ namespace ASClientOperations.Room.Game.Base
                             {
                                 team.mPlayerList[j].mMissionList[k].ChangeMissionState(achievement);
 
-                                Log(ASBattleMasterData.LogLevel.INFO, "[CheckMissionComplete]TODO: {0}",
+                                Log(LogLevel.INFO, "[CheckMissionComplete]TODO: {0}",
                                    team.mPlayerList[j].mMissionList[k].Kind.ToString());
                             }
                         }
@@ -880,7 +880,7 @@ namespace ASClientOperations.Room.Game.Base
             TeamCtrl team = GetTeam(teamId);
             if (team == null)
             {
-                Log(ASBattleMasterData.LogLevel.ERROR, "[RetireTeam]Team is Null. teamId:{0}", teamId);
+                Log(LogLevel.ERROR, "[RetireTeam]Team is Null. teamId:{0}", teamId);
                 return;
             }
             // ステート変更
@@ -915,7 +915,7 @@ namespace ASClientOperations.Room.Game.Base
             TeamCtrl team = GetTeam(teamId);
             if (team == null)
             {
-                Log(ASBattleMasterData.LogLevel.ERROR, "[RestartTeam]Team is Null. teamId:{0}", teamId);
+                Log(LogLevel.ERROR, "[RestartTeam]Team is Null. teamId:{0}", teamId);
                 return;
             }
             team.ChangeState(TeamState.RESTARTING);
@@ -927,7 +927,7 @@ namespace ASClientOperations.Room.Game.Base
         }
         protected virtual void CallbackToRestartingTeam(TeamCtrl team)
         {
-            Log(ASBattleMasterData.LogLevel.INFO, "[CallbackToRestartingTeam]teamId[{0}]", team.TeamId);
+            Log(LogLevel.INFO, "[CallbackToRestartingTeam]teamId[{0}]", team.TeamId);
         }
 
         //------------------------------------------------------------------------------
@@ -939,7 +939,7 @@ namespace ASClientOperations.Room.Game.Base
             TeamCtrl team = GetTeam(teamId);
             if (team == null)
             {
-                Log(ASBattleMasterData.LogLevel.ERROR, "[RestartTeam]Team is Null. teamId:{0}", teamId);
+                Log(LogLevel.ERROR, "[RestartTeam]Team is Null. teamId:{0}", teamId);
                 return;
             }
             // ステート変更
@@ -949,7 +949,7 @@ namespace ASClientOperations.Room.Game.Base
         }
         protected virtual void CallbackFromRestartingTeam(TeamCtrl team)
         {
-            Log(ASBattleMasterData.LogLevel.INFO, "[CallbackFromRestartingTeam]teamId[{0}]", team.TeamId);
+            Log(LogLevel.INFO, "[CallbackFromRestartingTeam]teamId[{0}]", team.TeamId);
         }
 
         //------------------------------------------------------------------------------

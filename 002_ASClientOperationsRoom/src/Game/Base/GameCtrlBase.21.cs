@@ -2,15 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ASBattleMasterData;
-using ASClientOperations.Client;
-using ASClientOperations.Room.DungeonData;
 using ASClientOperations.Room.Event;
-using ASClientOperations.Room.Game.Logic;
 using ASClientOperations.Room.RequestEvent;
-using ASClientOperations.Room.Response;
-using ASClientOperations.Room.Response.BattleStart;
-using CognitiveNet.Runtime;
-using LogModule;
 
 namespace ASClientOperations.Room.Game.Base
 {
@@ -216,7 +209,7 @@ namespace ASClientOperations.Room.Game.Base
 			for (int i = 0; i < cnt; i++)
 			{
 				if (mTeamCtrlList[i].EndType == TeamState.GOAL
-					&& mTeamCtrlList[i].mActionCountArray[(int)ActionCountType.goal_rank] == rank)
+					&& mTeamCtrlList[i].mActionCountArray[(int)ActionId.GOAL_RANKING] == rank)
 				{
 					result = mTeamCtrlList[i];
 				}
@@ -372,7 +365,7 @@ namespace ASClientOperations.Room.Game.Base
 					, terrainId = mEventQuestData.terrainId
 					, fileDataString = fileStr
 				};
-				if (!SetCreateDungeon(dsData, (TreasureType)mEventQuestData.treasureType))
+				if (!SetCreateDungeon(dsData, mEventQuestData.treasureType))
 				{
 					Log(LogLevel.ERROR, "[SetQuestData]Failed to Create Dungeon Data.");
 					return (int)SetError.SETQUEST_FAILED_DUNGEONSETUP;

@@ -1,8 +1,6 @@
 using System;
 using System.Security.Cryptography;
 using System.ServiceModel;
-using System.ServiceModel.Web;
-using BattleMasterData;
 
 namespace ASClientOperations.Room.Game.Base
 {
@@ -90,6 +88,7 @@ namespace ASClientOperations.Room.Game.Base
             NONE,
             ADVANCING,
             BACKWARD,
+            APPROACHING = ADVANCING | BACKWARD,
         }
 
         private enum TeamInfoType : byte {

@@ -1,7 +1,5 @@
 namespace ASClientOperations.Room.Game.Base
 {
-    using ASClientOperations.Battle;
-    using ASClientOperations.Battle.History;
     using ASBattleMasterData;
     using System.Collections.Generic;
     using System.Linq;
@@ -71,7 +69,8 @@ namespace ASClientOperations.Room.Game.Base
                         cmdRes.mAddHitAreaX,                                                // @param X座標加算値
                         MstCommandData.Instance.GetData(cmdRes.CommandId).CreateAreaType,   // @param エリア作成方法
                         myTeam,                                                             // @param 自分
-                        myPlayer                                                            // @oaran 自分
+                        myPlayer,                                                           // @oaran 自分
+                        null                                                                // @param 対象
                     );
 
                     // 最短距離のターゲットを取得
@@ -783,7 +782,7 @@ namespace ASClientOperations.Room.Game.Base
                             // キャンセル対象次コマン登録を探し、スキップ対象にする
                             for ( int i = 0; i < mCommandReservationList.Count; ++i )
                             {
-                                if ( CommandReservationState.NONE == mCommandReservationList[i].RemoveCon )
+                                if ( RemoveCondition.NONE == mCommandReservationList[i].RemoveCon )
                                 {
                                     if ( mCommandReservationList[i].TeamId == attackTargetTeam.TeamId )
                                     {
@@ -1270,7 +1269,7 @@ namespace ASClientOperations.Room.Game.Base
 
                         // This method neither clears nor fills the shared result buffer and
                         // returns null, so callers get no result data from it.
-                        CommonExecutionReflect( cmdRes, null, myTeam, myPlayer );
+                        CommonExecutionReflect( cmdRes, null, myTeam, myPlayer, null );
 
                         return null;
                     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ASBattleMasterData;
-using ASCommon;
 namespace ASClientOperations.Room.Game.Base
 {
 	public partial class GameCtrlBase : ReuseObject

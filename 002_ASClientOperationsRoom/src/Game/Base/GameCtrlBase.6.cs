@@ -394,7 +394,7 @@ namespace ASClientOperations.Room.Game.Base
 
 							// The stun flag is set even if CreateParalysisEffectData returns no
 							// effect, so the client still shows the condition.
-							pResultDamageInfo.effectBitArray |= (ulong)ConditionFlag.Flg_STAN;
+							pResultDamageInfo.effectBitArray |= (ulong)EffectBitFlg.PARALYSIS;
 						}
 						break;
 					
@@ -425,7 +425,7 @@ namespace ASClientOperations.Room.Game.Base
 								SetAddEffectData(resEffectSetData, pResultTeamInfo);
 							}
 
-							pResultDamageInfo.effectBitArray |= (ulong)ConditionFlag.Flg_ACID;
+							pResultDamageInfo.effectBitArray |= (ulong)EffectBitFlg.POISON;
 						}
 						break;
 					}
@@ -945,7 +945,7 @@ namespace ASClientOperations.Room.Game.Base
             EffectData pEffectSetDataInfo;
             EffectData pEffectSetDataInfo1;
             ResultTeamInfo pResultTeamInfo;
-            ResultCommonEffectInfo pComEfcInfo;
+            ResultEffectInfo pComEfcInfo;
 
             CommandObject pCommandObject;
             CommandObjectReservation pCommandObjectReservation;

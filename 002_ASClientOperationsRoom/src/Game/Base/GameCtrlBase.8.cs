@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using asgame.define;
-using asgame.game.data;
-using asgame.game.master.map;
-using ASClientOperations.Base.Game;
-using ASGameBuilder.Client.Game;
 using ASBattleMasterData;
 
 namespace ASClientOperations.Room.Game.Base

@@ -245,7 +245,7 @@ namespace ASClientOperations.Room.Game.Base
                             // CMEB_1 on a receiver's combined damage info means the hit was
                             // guarded, so the defender earns a shield success and the attacker
                             // earns no attack success for that team.
-                            if ((resultData.receiveTeamInfoList[i].GetDamageInfoAll().effectBitArray & (ulong)CommonEffectBit.CMEB_1) > 0)
+                            if ((resultData.receiveTeamInfoList[i].GetDamageInfoAll().effectBitArray & (ulong)EffectBitFlg.SHIELD) > 0)
                             {
                                 //ガード成功
                                 ActionCounter(recvTeam, ActionId.SUCCESS_SHIELD_COUNT, 1);
@@ -253,7 +253,7 @@ namespace ASClientOperations.Room.Game.Base
                             else
                             {
                                 //反撃の盾専用効果
-                                if ((resultData.receiveTeamInfoList[i].GetDamageInfoAll().effectBitArray & (ulong)CommonEffectBit.CMEB_2048) == 0)
+                                if ((resultData.receiveTeamInfoList[i].GetDamageInfoAll().effectBitArray & (ulong)EffectBitFlg.MISS) == 0)
                                 {
                                     // Group 101002 is removed only when the hit was neither
                                     // guarded nor flagged CMEB_2048, so a CMEB_2048 hit leaves
@@ -299,7 +299,7 @@ namespace ASClientOperations.Room.Game.Base
             // entries keep their shields.
             for (int i = 0; i < resultData.receiveTeamInfoList.Count; i++)
             {
-                if ((resultData.receiveTeamInfoList[i].GetDamageInfoAll().effectBitArray & (ulong)CommonEffectBit.CMEB_4096) > 0)
+                if ((resultData.receiveTeamInfoList[i].GetDamageInfoAll().effectBitArray & (ulong)EffectBitFlg.BREAK_GUARD) > 0)
                 {
                     hitCount--;
                     continue;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
-using ASClientOperations.Room.Game.Client;
 
 namespace ASClientOperations.Room.Game.Base
 {

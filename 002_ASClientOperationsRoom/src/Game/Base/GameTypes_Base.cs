@@ -77,7 +77,7 @@ namespace ASClientOperations.Room.Game.Base
     public enum ActionId : ushort
     {
         /// <summary>
-        /// Values run in sequence from 0 to 17 and are used as identifiers, so new entries go at
+        /// Values run in sequence from 0 to 18 and are used as identifiers, so new entries go at
         /// the end.
         /// </summary>
         ATTACK_COUNT                  = 0,     //!< 攻撃した回数
@@ -98,6 +98,7 @@ namespace ASClientOperations.Room.Game.Base
         TREASURE_DEPRIVED_COUNT       = 15,	//!< 宝を奪われた回数
         TREASURE_GET_COUNT            = 16,	//!< 宝を手に入れた回数
         DAMAGE_CUT_COUNT              = 17,	//!< 与えたダメージをカットされた回数
+        EVENT_BOSS_GOAL_COUNT         = 18,	//!< 子ボスゴールカウントイベントでのゴール回数
     };
 
     // =========================================

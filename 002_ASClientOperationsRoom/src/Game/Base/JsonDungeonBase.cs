@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using ASClientOperations.Protocol;
-using ASMasterData;
 
 namespace ASClientOperations.Room.Game.Base
 {

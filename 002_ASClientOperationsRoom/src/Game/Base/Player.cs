@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ASClientOperations.Lib;
 using ASBattleMasterData;
 using ASClientOperations.Room.Event;
 

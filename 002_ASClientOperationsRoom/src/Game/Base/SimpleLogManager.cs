@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ASMasterData;
 
 namespace ASClientOperations.Room.Game.Base
 {

@@ -40,6 +40,7 @@ namespace ASClientOperations.Room.Game.Base
 		public MoveType mMoveType;					// 移動種別
 		public VehicleMoveBase mMoveData;			// 車両移動情報
 		public double mMyGoalPosition;				// ゴールまでの距離を更新
+		public bool mEdgeCollision;					// 端衝突判定
 
 		/// <summary>
 		/// 車両ID を取得する.

@@ -39,7 +39,7 @@ namespace ASClientOperations.Room.Game.NormalBattle
             else if (team.MyState == TeamState.GOAL)
             {
                 // 子ボスゴールカウントイベントでゴールした場合は、イベントカウントによって加速処理を行う。
-                switch (team.ActionCountArray[(int)eActionCountType.EVENT_BOSS_GOAL_COUNT])
+                switch (team.ActionCountArray[(int)ActionId.EVENT_BOSS_GOAL_COUNT])
                 {
                     case 1: // 4キャラ分ずらした位置より手前なら加速
                         if (team.Vehicle.Position.X + OffsetXTotal >= Dungeon.GoalPosition + 11)

@@ -4,9 +4,7 @@ using ASClientOperations.Room.Game;
 using ASClientOperations.Room.Game.Base;
 
 using ASClientOperations.Room.RequestEvent;
-using ASClientOperations.Room.EventGetInfo;
 using ASClientOperations.Room.Event;
-using ASClientOperations.Room.Game.Battle;
 using ASClientOperations.Room.Game.NormalBattle;
 
 namespace ASClientOperations.Room.Game.ThreeBattle

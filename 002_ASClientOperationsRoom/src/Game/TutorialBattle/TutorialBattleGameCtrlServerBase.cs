@@ -6,9 +6,7 @@ using ASClientOperations.Room.Game;
 using ASClientOperations.Room.Game.Base;
 
 using ASClientOperations.Room.RequestEvent;
-using ASClientOperations.Room.EventGetInfo;
 using ASClientOperations.Room.Event;
-using ASClientOperations.Room.Game.Battle;
 
 namespace ASClientOperations.Room.Game.TutorialBattle
 {
