@@ -516,8 +516,10 @@ namespace ASClientOperations.Room.Game.Base
         WARN = 3,    //System.out.println()
         ERROR = 4,    // System.err.println()
         FATAL = 5,    //System.err.println() & 強制終了
-        NORMAL = 6,
-        ALL = 7,
+        INFOMATION = 6,
+        TRACE = 7,
+        NORMAL = 8,
+        ALL = 9,
     }
 
     /// <summary>
