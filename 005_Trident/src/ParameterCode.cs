@@ -1,8 +1,11 @@
 /// <summary>
-/// Photonオペレーションのパラメータキー
+/// Keys of the parameters sent with a room operation and read from its response.
 /// </summary>
 public enum ParameterCode : byte
 {
-	// シリアライズ済みデータ
-	Data,
+	/// <summary>
+	/// The serialized payload. 0, the key under which replays keep the same payload
+	/// (ReplayDataCtrl, BattleReplayManager).
+	/// </summary>
+	Data = 0,
 }
