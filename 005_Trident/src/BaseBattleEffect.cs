@@ -152,7 +152,7 @@ public abstract class BaseBattleEffect
                         if (resultTeamInfo.GetDamageInfoAll().damage >= 0)
                         {
                             //ヒットしたので、被ダメモーション再生
-                            teamById.Vehicle.PlayVehicleAnimation(VehicleAnimListener.eSkeletonAnimType.TAKE_DAMAGE);
+                            teamById.Vehicle.PlayVehicleAnimation((int)eTeamAnimation.Damage);
                         }
 
                         BaseHit(teamById, resultTeamInfo, data.position);

@@ -204,7 +204,7 @@ public abstract class BaseBattleMenu : TorokkoBaseMenu
                 // Teams whose state is below Goal keep this far-off value, so their distance
                 // always passes the far threshold and the marker goes on the left side.
                 float posDiff = -9999.0f;
-                if (info.team.TeamState >= TeamStatus.Goal)
+                if (info.team.TeamState >= TeamState.GOAL)
                 {
                     posDiff = info.team.Position.x - SingletonMonoBehaviour<BattleCamera>.Instance.CenterX;
                 }
@@ -224,7 +224,7 @@ public abstract class BaseBattleMenu : TorokkoBaseMenu
                 // The band between the near and far thresholds keeps the current state, so a
                 // marker does not flicker at the screen edge. With a camera width of 10 the marker
                 // hides at 5 or less and shows at 8 or more; between 5 and 8 it stays as it was.
-                if (info.team.TeamState >= TeamStatus.Finishing)
+                if (info.team.TeamState >= TeamState.Finishing)
                 {
                     isShow = false;
                 }

@@ -45,6 +45,11 @@ public class BaseCommandAction : BaseBattleEffect {
 	}
 
 	/// <summary>
+	/// 地上攻撃の警告から着地までの予測時間(秒)
+	/// </summary>
+	protected const float BATTLE_GROUND_WARNING_PREDICTION_TIME = 0.2f;
+
+	/// <summary>
 	/// 着地挙動の遅延時間
 	/// </summary>
 	protected virtual float landDelay

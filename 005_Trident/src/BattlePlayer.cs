@@ -46,6 +46,7 @@ public class BattlePlayer : BattleObject
         Unique1LoopSheep_End,
         Unique1Hit,
         Max,
+        HealSkil, ProcedureCharge, FrostCharge, GuardSkill, DarknessCell,
     }
 
     /// <summary>攻撃ダウンのエフェクトビット</summary>

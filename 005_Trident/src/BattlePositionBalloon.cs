@@ -156,7 +156,7 @@ public class BattlePositionBalloon : MonoBehaviour
 			Vector3 diffPos = mTeam.transform.GetPos() - BattleCamera.Instance.transform.GetPos();
 			float posX = diffPos.x;
 			// 同心円上にない場所は力技で強硬する.
-			if (mTeam.TeamState < BattleState.Joined)
+			if (mTeam.TeamState < TeamState.PLAY_QUEST)
 			{
 				posX = -9999f;
 			}

@@ -78,7 +78,7 @@ public class EffectGroup200002 : BaseEffectGroupAction
     {
         // The dash plays the players' BRAKE animation; this pairing is swapped with the brake
         // group, which plays DASH.
-        player.PlayPlayerAnimation((int)BattlePlayer.PlayerAnimationType.BRAKE);
+        player.PlayPlayerAnimation((int)BattlePlayer.eAction.Brake);
     }
 
     /**
@@ -86,7 +86,7 @@ public class EffectGroup200002 : BaseEffectGroupAction
      */
     protected override void EffectVehicle (BattleVehicle vehicle, EffectData result)
     {
-        vehicle.PlayVehicleAnimation((int)BattleVehicle.VehicleAnimationType.DASH);
+        vehicle.PlayVehicleAnimation((int)eTeamAnimation.Dash);
         TorokkoSound.PlayEffectSe(EffectGroupID.DASH, vehicle.transform.GetWorldPos());
     }
      
@@ -117,7 +117,7 @@ public class EffectGroup200002 : BaseEffectGroupAction
         BattleVehicle vehicle = battleTeam.Vehicle;
         // The looping effect is stopped only when the dash animation finishes; if that callback
         // never fires, the loop keeps playing.
-        vehicle.PlayVehicleAnimation((int)BattleVehicle.VehicleAnimationType.DASH, (AnimationData obj) => {
+        vehicle.PlayVehicleAnimation((int)eTeamAnimation.Dash, (AnimationData obj) => {
             if( effect != null )
             {
                 SingletonMonoBehaviour<BattleEffectManager>.Instance.StopEffect(effect);

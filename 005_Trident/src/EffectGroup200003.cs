@@ -56,7 +56,7 @@ public class EffectGroup200003 : BaseEffectGroupAction
     protected override void EffectPlayer (BattlePlayer player, EffectData result)
     {
         // Players play the DASH animation here, the mirror of the dash group's use of BRAKE.
-        player.PlayPlayerAnimation((int)BattlePlayer.PlayerAnimationType.DASH);
+        player.PlayPlayerAnimation((int)BattlePlayer.eAction.Dash);
     }
 
     /**
@@ -64,7 +64,7 @@ public class EffectGroup200003 : BaseEffectGroupAction
      */
     protected override void EffectVehicle (BattleVehicle vehicle, EffectData result)
     {
-        vehicle.PlayVehicleAnimation((int)BattleVehicle.VehicleAnimationType.BRAKE);
+        vehicle.PlayVehicleAnimation((int)eTeamAnimation.Brake);
         TorokkoSound.PlayEffectSe(EffectGroupID.BRAKE, vehicle.transform.GetWorldPos());
     }
 }

@@ -48,8 +48,8 @@ public class EffectGroup300013 : BaseEffectGroupAction
 	/// <returns></returns>
 	public override bool IsSetEffectFromEffectBit(UInt32 bitArray, int combo = 0)
 	{
-		// The popup shows only when the IS_ADD_POISON bit is set in the status bit array.
-		bool result = Util.IsBit(bitArray, (UInt32)StatusIconBitType.IS_ADD_POISON);
+		// The popup shows only when the POISON bit is set in the status bit array.
+		bool result = Util.IsBit(bitArray, (UInt32)EffectBitFlg.POISON);
 		return result;
 	}
 

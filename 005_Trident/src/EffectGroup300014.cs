@@ -48,8 +48,8 @@ public class EffectGroup300014 : BaseEffectGroupAction
 	/// <returns></returns>
 	public override bool IsSetEffectFromEffectBit(UInt32 bitArray, int combo = 0)
 	{
-		// The popup shows only when the IS_ADD_STAN bit is set in the status bit array.
-		bool result = Util.IsBit(bitArray, (UInt32)StatusIconBitType.IS_ADD_STAN);
+		// The popup shows only when the PARALYSIS bit is set in the status bit array.
+		bool result = Util.IsBit(bitArray, (UInt32)EffectBitFlg.PARALYSIS);
 		return result;
 	}
 

@@ -48,8 +48,8 @@ public class EffectGroup300015 : BaseEffectGroupAction
 	/// <returns></returns>
 	public override bool IsSetEffectFromEffectBit(UInt32 bitArray, int combo = 0)
 	{
-		// The popup shows only when the IS_ADD_ICE bit is set in the status bit array.
-		var result = Util.IsBit(bitArray, (UInt32)StatusIconBitType.IS_ADD_ICE);
+		// The popup shows only when the ICECRACK bit is set in the status bit array.
+		var result = Util.IsBit(bitArray, (UInt32)EffectBitFlg.ICECRACK);
 		return result;
 	}
 
