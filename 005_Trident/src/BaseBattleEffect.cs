@@ -1,6 +1,7 @@
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Base for per-command battle effects. Subclasses override the empty hooks; SetExecuteInternalData

@@ -1,6 +1,7 @@
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// コマンドオブジェクトの挙動を定義する基底クラス

@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using UnityUI;
 using ASClientOperations.Room.Game.Base;

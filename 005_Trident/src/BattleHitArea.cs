@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
 using Vector3 = ASClientOperations.Room.Game.Base.Vector3;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using ASClientOperations.Room.Game.Base;
 using UnityUI;

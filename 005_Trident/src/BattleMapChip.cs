@@ -3,6 +3,7 @@ using ASClientOperations.Room.Game.Base;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using UnityEngine.UI;
 
 /// <summary>

@@ -7,6 +7,7 @@ using ASClientOperations.Room.Game.Utils;
 using ASClientOperations.Room.Game.Base;
 
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using UnityEngine.UI;
 
 using UnityUI;

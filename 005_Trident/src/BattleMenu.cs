@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using ASClientOperations.Room.Game.TutorialBattle;
 using ASClientOperations.Room.Game.Base;

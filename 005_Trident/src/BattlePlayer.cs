@@ -1,5 +1,6 @@
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using System.Collections;
 using System.Collections.Generic;
 using ASClientOperations.Room.RequestEvent;

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
+using Vector2 = UnityEngine.Vector2;
 using ASClientOperations.Room.Game.Base;
 
 /// <summary>

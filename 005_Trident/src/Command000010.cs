@@ -3,6 +3,7 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Basic jumping slash. It chooses front or back placement, tracks the combo count and plays hit,

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ASClientOperations;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// しばりつける

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASClientOperations;
 using ASClientOperations.Room.Game.Base;
 

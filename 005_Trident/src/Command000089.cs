@@ -3,6 +3,7 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Jumping seal shot. It turns toward the target and mirrors the projectile to match.

@@ -2,6 +2,7 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Jumping bomb bolt. The same impact effect and execute sound serve both hits and misses.

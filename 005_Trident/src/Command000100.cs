@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASBattleMasterData;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// コマンド名「3速錬金の削岩」[123]用クラス

@@ -2,6 +2,7 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Jumping thrust impact. The cast effect is attached to the player, and the impact is placed at

@@ -4,6 +4,7 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Game;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// コマンド名「つゆはらい（180と170のみ使用する）」[143]用クラス

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// コマンド名「ひつじ光壁（180のみ使用する。LvLimitが0なのでステータスになくてもよい）」[144]用クラス

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 public class Command400008 : BaseCommandAction
 {

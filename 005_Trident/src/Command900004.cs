@@ -2,6 +2,7 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Repeat stage of the saber combo. Each remaining repeat count picks its own animation, effect and

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Tracks the BattleCommandObject instances shown in the battle and the per-ID action objects used

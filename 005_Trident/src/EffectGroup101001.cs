@@ -1,6 +1,7 @@
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Team status with a looping effect, sound and badge icon "icon_st_02"; on removal it plays a

@@ -1,6 +1,7 @@
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Frost status: looping effect, frosted vehicle and badge "icon_st_03"; removal clears frost and

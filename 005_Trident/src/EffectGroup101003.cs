@@ -1,6 +1,7 @@
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Poison status: looping effect, poisoned vehicle and badge "icon_st_01"; removal clears poison

@@ -6,6 +6,7 @@
 /******************************************************************************************************************/
 
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using System.Collections;
 using System.Collections.Generic;
 using ASClientOperations.Room.Game.Base;

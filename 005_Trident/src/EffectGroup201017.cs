@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using System.Collections;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
 using System.Collections.Generic;

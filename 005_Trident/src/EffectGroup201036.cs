@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
 
