@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
-using MasterAbility;
+using static MasterAbility;
 
 public class BattleTeamStatus : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
 using UnityEngine.Assertions;
-using AnimationJsonData;
 
 public class Command000019 : BaseCommandAction
 {

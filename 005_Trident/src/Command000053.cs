@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000053】掌破
 public class Command000053 : BaseCommandAction

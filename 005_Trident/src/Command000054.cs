@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000054】ハイキック
 public class Command000054 : BaseCommandAction

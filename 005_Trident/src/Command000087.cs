@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000087】スプラッシュショット
 public class Command000087 : BaseCommandAction

@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000088】アイススパイク
 public class Command000088 : BaseCommandAction

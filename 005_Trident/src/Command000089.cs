@@ -1,4 +1,4 @@
-using AnimationJsonData;
+using static AnimationJsonData;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000091】ロスパワー
 public class Command000091 : BaseCommandAction

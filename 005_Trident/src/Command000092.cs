@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000092】S：攻撃補助
 public class Command000092 : BaseCommandAction

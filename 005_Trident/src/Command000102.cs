@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000102】ロックスパイク
 public class Command000102 : BaseCommandAction

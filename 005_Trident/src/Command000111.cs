@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000111】光彩
 public class Command000111 : BaseCommandAction

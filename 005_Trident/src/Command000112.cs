@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000112】追いすがる
 public class Command000112 : BaseCommandAction

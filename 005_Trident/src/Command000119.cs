@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000119】超次元
 public class Command000119 : BaseCommandAction

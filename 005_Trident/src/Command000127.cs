@@ -1,5 +1,5 @@
 using UnityEngine;
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000127】ロングインパクト・チャージGO
 // シューティングスターの時はこちら。

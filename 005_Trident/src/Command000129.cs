@@ -1,4 +1,4 @@
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000129】氷原
 public class Command000129 : BaseCommandAction

@@ -1,5 +1,5 @@
 using UnityEngine;
-using static ASBattleMasterData;
+using ASBattleMasterData;
 
 // 【000130】フリジッドコール
 public class Command000130 : BaseCommandAction

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using ASBattleMasterData;
 using UnityEngine;
+using ASClientOperations.Room.Game.Base;
+using Vector3 = UnityEngine.Vector3;
 
 public class Command400005 : BaseCommandAction
 {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using ASBattleMasterData;
 using UnityEngine;
+using ASClientOperations.Room.Game.Base;
+using Vector3 = UnityEngine.Vector3;
 
 public class Command400006 : BaseCommandAction
 {
