@@ -31,7 +31,7 @@ public abstract class BaseBattleEffect
             m_BaseData = resultData;
             if (resultData != null)
             {
-                SetPosition(resultData.cmdPosition.CastVector3FromASClientVector3());
+                SetPosition(TorokkoUtil.CastVector3FromASClientVector3(resultData.cmdPosition));
             }
         }
 

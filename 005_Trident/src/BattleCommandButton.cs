@@ -354,7 +354,7 @@ public class BattleCommandButton : MonoBehaviour
         m_CommandDispNumber = m_CommandState.DispNumber;
         m_OnClickCommandListener = onClickCommandListener;
 
-        m_MstData = MasterCommand.MasterCommandData.Get(((uint)m_CommandState.CommandId).ToString());
+        m_MstData = MasterCommand.Get(((uint)m_CommandState.CommandId).ToString());
 
         // A locked button is shown at the enabled height with only the lock image. UpdateObject
         // and input handling return early for it.

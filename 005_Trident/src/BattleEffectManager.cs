@@ -29,6 +29,8 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
         Guard,
         Heal,
         Regene,
+        BreakLight,
+        BreakNormal,
     }
 
     /// <summary>

@@ -5,7 +5,6 @@ using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using ASClientOperations.Room.Game.TutorialBattle;
 using ASClientOperations.Room.Game.Base;
-using ASClientOperations.Room.Game.CommandEffect;
 using ASBattleMasterData;
 
 public class BattleMenu : BaseBattleMenu
@@ -670,7 +669,7 @@ public class BattleMenu : BaseBattleMenu
                 // The popup is moved to the first sibling so it sits behind the other UI under the
                 // same parent. Play stays at speed 0 until
                 // FREEPLAY_RECEIVE_FinishAfterTreasureReceive closes the popup and resumes.
-                m_HowToBattlePopup = MenuManager.OpenExclusivePopup<HowToBattlePopup>();
+                m_HowToBattlePopup = MenuManager.OpenExclusivePopup<HowToBattlePopup>(null);
                 m_HowToBattlePopup.transform.SetAsFirstSibling();
                 BattleManager.Instance.ChangePlaySpeed(0f);
             }
@@ -1552,7 +1551,7 @@ public class BattleMenu : BaseBattleMenu
                 TutorialCommandButton.SetOnActiveListener((b) =>
                     {
                         b.gameObject.SetActive(true);
-                        b.Show();
+                        b.Show(0f);
                     });
                 m_CommandBtnBalloonDict.Add(MESSAGE_KEY, balloon);
                 break;
@@ -1593,7 +1592,7 @@ public class BattleMenu : BaseBattleMenu
                 TutorialCommandButton.SetOnActiveListener((b) =>
                     {
                         b.gameObject.SetActive(true);
-                        b.Show();
+                        b.Show(0f);
                     });
                 m_CommandBtnBalloonDict.Add(MESSAGE_KEY, balloon);
                 break;
@@ -1634,7 +1633,7 @@ public class BattleMenu : BaseBattleMenu
                 TutorialCommandButton.SetOnActiveListener((b) =>
                     {
                         b.gameObject.SetActive(true);
-                        b.Show();
+                        b.Show(0f);
                     });
                 m_CommandBtnBalloonDict.Add(MESSAGE_KEY, balloon);
                 break;
@@ -1675,7 +1674,7 @@ public class BattleMenu : BaseBattleMenu
                 TutorialCommandButton.SetOnActiveListener((b) =>
                     {
                         b.gameObject.SetActive(true);
-                        b.Show();
+                        b.Show(0f);
                     });
                 m_CommandBtnBalloonDict.Add(MESSAGE_KEY, balloon);
                 break;

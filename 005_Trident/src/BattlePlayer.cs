@@ -159,7 +159,7 @@ public class BattlePlayer : BattleObject
         get
         {
             if (m_Data == null) { return false; }
-            return m_Data.Playmode == Playmode.auto;
+            return m_Data.Playmode == Playmode.AUTO;
         }
     }
 
@@ -657,25 +657,25 @@ public class BattlePlayer : BattleObject
     }
 
     /// <summary>
-    /// Turns the player about Y based on the direction bits. With Back and Front both set, the
+    /// Turns the player about Y based on the direction bits. With Behind and InFront both set, the
     /// player turns toward the target along Z: 90 when the target is at or behind the base, and -90
-    /// otherwise. With Left and Right both set, the turn uses X instead. The IsCor bit makes the
+    /// otherwise. With Left and Right both set, the turn uses X instead. The Smooth bit makes the
     /// turn take 0.5 s; otherwise it is instant. With no direction bit set, the player turns back
     /// to 0.
     /// </summary>
     public void ChangeDirection(AnimationJsonData.ActionData.DirectionFlag flag, Transform target)
     {
-        bool isCor = ((int)AnimationJsonData.ActionData.DirectionFlag.IsCor == ((int)AnimationJsonData.ActionData.DirectionFlag.IsCor & (int)flag));
+        bool isCor = ((int)AnimationJsonData.ActionData.DirectionFlag.Smooth == ((int)AnimationJsonData.ActionData.DirectionFlag.Smooth & (int)flag));
         var to = new Vector3(0, 0, 0);
         Transform teamTransform = CachedTransform;
-        if (((int)AnimationJsonData.ActionData.DirectionFlag.OriginTeam == ((int)AnimationJsonData.ActionData.DirectionFlag.OriginTeam & (int)flag)) && mTeam != null)
+        if (((int)AnimationJsonData.ActionData.DirectionFlag.TriggerTeam == ((int)AnimationJsonData.ActionData.DirectionFlag.TriggerTeam & (int)flag)) && mTeam != null)
         {
             teamTransform = mTeam.CachedTransform; // チームの位置を基準にする
         }
 
         bool[] flags = new bool[] {
-            ((int)AnimationJsonData.ActionData.DirectionFlag.Back == ((int)AnimationJsonData.ActionData.DirectionFlag.Back & (int)flag)),
-            ((int)AnimationJsonData.ActionData.DirectionFlag.Front == ((int)AnimationJsonData.ActionData.DirectionFlag.Front & (int)flag)),
+            ((int)AnimationJsonData.ActionData.DirectionFlag.Behind == ((int)AnimationJsonData.ActionData.DirectionFlag.Behind & (int)flag)),
+            ((int)AnimationJsonData.ActionData.DirectionFlag.InFront == ((int)AnimationJsonData.ActionData.DirectionFlag.InFront & (int)flag)),
             ((int)AnimationJsonData.ActionData.DirectionFlag.Left == ((int)AnimationJsonData.ActionData.DirectionFlag.Left & (int)flag)),
             ((int)AnimationJsonData.ActionData.DirectionFlag.Right == ((int)AnimationJsonData.ActionData.DirectionFlag.Right & (int)flag))
         };

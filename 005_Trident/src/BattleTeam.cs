@@ -1495,7 +1495,7 @@ public class BattleTeam : BattleObject
 	 * ダメージまたは防御の数字演出を出す
 	 */
 	public void ShowDamageOrGuard(ASBattleMasterData.CommandID commandId, ASClientOperations.Room.Game.Base.ResultTeamInfo hitInfo, object clientSetParam = null) {
-		bool hasEvasionBitFlag = Util.IsBit((uint)hitInfo.GetDamageInfoAll().effectBitArray, (uint)ASBattleMasterData.DamageResultEffectId.EVASION);
+		bool hasEvasionBitFlag = Util.IsBit((uint)hitInfo.GetDamageInfoAll().effectBitArray, (uint)ASClientOperations.Room.Game.Base.EffectBitFlg.MISS);
 
 		// An evasion is shown even when the damage is negative. Otherwise, negative damage shows
 		// nothing at all.
@@ -1526,7 +1526,7 @@ public class BattleTeam : BattleObject
 				// Guard styling is applied only when the hit was not evaded. An evaded hit always
 				// uses the Attack type.
 				if (!hasEvasionBitFlag) {
-					if(Util.IsBit((uint)hitInfo.GetDamageInfoAll().effectBitArray, (uint)ASBattleMasterData.DamageResultEffectId.GUARD)) {
+					if(Util.IsBit((uint)hitInfo.GetDamageInfoAll().effectBitArray, (uint)ASClientOperations.Room.Game.Base.EffectBitFlg.SHIELD)) {
 						// 防御の表示を違う形にしたい
 						type = BattleEffectManager.eDamageType.Guard;
 					}

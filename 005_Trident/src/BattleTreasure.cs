@@ -144,7 +144,7 @@ public class BattleTreasure : BattleObject
             {
                 return m_IsRare;
             }
-            return mTreasure.TreasureType == ASClientOperations.Room.Game.Base.TreasureType.Rare;
+            return mTreasure.TreasureType == ASClientOperations.Room.Game.Base.TreasureType.RARE;
         }
     }
 

@@ -65,7 +65,7 @@ public class BattleVehicle : BattleObject
 	{
 		// Builds index-to-name entries so an int action index can be looked up as an
 		// eTeamAnimation name in the animation JSON.
-		for(int i = 0,max = (int)eTeamAnimation.Max;i < max;++i)
+		for(int i = 0,max = (int)eTeamAnimation.Num;i < max;++i)
 		{
 			mTeamAnimationNameDict.Add(i, ((eTeamAnimation)i).ToString());
 		}
@@ -480,7 +480,7 @@ public class BattleVehicle : BattleObject
 		mRestarting	=	true;
 		
 		//	スタートアニメーション
-		PlayVehicleAnimation( (int)eTeamAnimation.ReadyToRestart );
+		PlayVehicleAnimation( (int)eTeamAnimation.Restarting );
 	}
 	
 	/// <summary>

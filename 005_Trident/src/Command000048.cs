@@ -46,7 +46,7 @@ public class Command000048 : BaseCommandAction {
         m_Player.PlayPlayerAnimation((int)AnimationJsonData.AnimationType.ATK2);
         // The player is turned right before the effect plays, so the effect, placed relative to
         // the player, shows with that facing.
-        m_Player.ChangeDirection(AnimationJsonData.ActionData.DirectionFlag.Right);
+        m_Player.ChangeDirection(AnimationJsonData.ActionData.DirectionFlag.Right, m_Player.transform);
         SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
             SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
             .SetCode(KEY_EFFECT_ID)

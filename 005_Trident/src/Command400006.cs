@@ -150,7 +150,7 @@ public class Command400006 : BaseCommandAction
     {
         // Returned by PlayJointEffect and read inside the play callback below, so the callback
         // must not run before this assignment completes.
-        m_JointInvoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayJointEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetJointBuilder()
+        m_JointInvoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayJointEffect((JointEffectInvoker.JointBuilder)SingletonMonoBehaviour<BattleEffectManager>.Instance.GetJointBuilder()
                             .SetTarget(targetTeam)
                             .SetOwnTeam(m_Player.Team)
                             .SetJointListener(OnJoint)
@@ -306,7 +306,7 @@ public class Command400006 : BaseCommandAction
 
         m_TargetTeam = target;
         m_JointInvoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayJointEffect(
-            SingletonMonoBehaviour<BattleEffectManager>.Instance.GetJointBuilder()
+            (JointEffectInvoker.JointBuilder)SingletonMonoBehaviour<BattleEffectManager>.Instance.GetJointBuilder()
             .SetTarget(target)
             .SetOwnTeam(m_Player.Team)
             .SetJointListener(OnJoint)

@@ -26,6 +26,7 @@ public class HitAreaAnimation :MonoBehaviour {
 		RightToLeft,
 		FrontToBack,
 		BackToFront,
+		Expand,
 	}
 
 	private enum eStatus {
