@@ -112,7 +112,7 @@ public class BattleGameResult2 : MonoBehaviour
     {
         for (int i = 0; i < m_PlayerList.Count; ++i)
         {
-            m_IconList[i].InitUserIcon_Type_None(MasterUserIcons.GetIconName(m_PlayerList[i].PlayerIcon), MasterUserIcons.GetAtlasName(), GetAtlas);
+            m_IconList[i].InitUserIcon_Type_None(MasterUserIcons.GetIconName(m_PlayerList[i].PlayerIcon), MasterUserIcons.GetAtlasName(), GetAtlas, null);
         }
     }
 

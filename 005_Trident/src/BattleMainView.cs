@@ -41,7 +41,7 @@ public class BattleMainView : MonoBehaviour
             // The unit id is turned into a string because the master table is looked up by string
             // key.
             MasterUnit.MasterUnitData masterUnitData    = MasterUnit.Get( m_UnitId.ToString());
-            m_Icon.Initialize(masterUnitData.iconName, masterUnitData.atlasName, m_Resource.LoadAtlas);
+            m_Icon.Initialize(masterUnitData.iconName, masterUnitData.atlasName, m_Resource.LoadAtlas, null);
         }
 
         // 現在リソースをロードしています.
@@ -240,6 +240,7 @@ public class BattleMainView : MonoBehaviour
                 // rebuilt with the stamps available.
                 m_BattlePhrase.Create(myMainPlayer.GetPhraseList(), GetStampAtlas);
             },
+            null,
             gameObject
         );
         // This builds the phrase list right away without waiting for the stamp load. The callback
@@ -581,7 +582,7 @@ public class BattleMainView : MonoBehaviour
                     BattleCommandButton btn = GetCommandButtonByCommandNumber(buttons, commandNumber);
                     if (btn != null && effectData.EffectGroupId == EffectGroupID.Paralysis)
                     {
-                        btn.SetCondtionEffect(effectData, GetConditionEffectObject(effectData), isRotate:false);
+                        btn.SetCondtionEffect(effectData, GetConditionEffectObject(effectData), _isGrayBtn:false);
                     }
                     // This skips the member-list path, so the player's own paralysed command is
                     // never marked twice.
@@ -793,7 +794,7 @@ public class BattleMainView : MonoBehaviour
             {
                 m_LongTappingCommandButton = button;
                 m_CommandInfo.SetMasterData(button.GetMasterData());
-                m_CommandInfo.Show();
+                m_CommandInfo.Show(false);
                 if (m_IsNavigate)
                 {
                     m_Navigate.SetActive( false );
@@ -830,7 +831,7 @@ public class BattleMainView : MonoBehaviour
             if( m_LongTappingCommandButton == button)
             {
                 m_LongTappingCommandButton = null;
-                m_CommandInfo.Close();
+                m_CommandInfo.Close(false);
                 if (m_IsNavigate)
                 {
                     m_Navigate.SetActive(true);

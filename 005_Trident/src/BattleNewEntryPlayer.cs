@@ -80,7 +80,7 @@ public class BattleNewEntryPlayer : MonoBehaviour
 			return;
 		}
 
-		this.m_CharacterIcon.InitUserIcon_Type_None( this.m_SpriteName, this.m_AtlasName, this.LoadAtlas ); 
+		this.m_CharacterIcon.InitUserIcon_Type_None( this.m_SpriteName, this.m_AtlasName, this.LoadAtlas, null ); 
 	}
 	
 	private AlphaSplitAtlas LoadAtlas(string atlasName)
@@ -112,7 +112,7 @@ public class BattleNewEntryPlayer : MonoBehaviour
 		// Does nothing if the stored team type has no resource.
 		if( !this.m_IconResourceDict.TryGetValue( this.m_TeamType, out resource ) ) return;
 
-		this.m_CharacterIcon.Initialize( this.m_SpriteName, this.m_AtlasName, this.LoadAtlas );
+		this.m_CharacterIcon.Initialize( this.m_SpriteName, this.m_AtlasName, this.LoadAtlas, null );
 	}
 
 	public class NewEntryUserData

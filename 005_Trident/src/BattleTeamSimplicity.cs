@@ -149,7 +149,7 @@ public class BattleTeamSimplicity : MonoBehaviour {
     private void SetUserIcon() {
         for( int i = 0; i < m_PlayerInitData.Count; ++i ) {
             //人数分作る.
-            m_PlayerIconList[i].InitUserIcon_Type_None( MasterUserIcons.GetIconName( m_PlayerInitData[i].m_IconId ), MasterUserIcons.GetAtlasName(), GetAtlas );
+            m_PlayerIconList[i].InitUserIcon_Type_None( MasterUserIcons.GetIconName( m_PlayerInitData[i].m_IconId ), MasterUserIcons.GetAtlasName(), GetAtlas, null );
         }
     }
 
