@@ -50,6 +50,13 @@ public class BattlePlayer : BattleObject
         HealSkil, ProcedureCharge, FrostCharge, GuardSkill, DarknessCell,
     }
 
+    /// <summary>アニメーション番号(eAction に続く番号)</summary>
+    public static class eAnimId
+    {
+        public const int STAGGER = (int)eAction.DarknessCell + 1;
+        public const int STAGGER_NO_TEXT = STAGGER + 1;
+    }
+
     /// <summary>攻撃ダウンのエフェクトビット</summary>
     private const uint EFFECT_BIT_ATTACK_DOWN = 1u;
 
