@@ -1,5 +1,4 @@
 using ASClientOperations.Room.Game.Base;
-using ASClientOperations.Room.Game.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using ASClientOperations.Room.Game.Utils;
 using ASClientOperations.Room.Game.Base;
 
 using UnityEngine;
@@ -792,7 +791,7 @@ public class BattleMemberListItem : MonoBehaviour
             iconName = unitData.iconName;
             atlasName = unitData.atlasName;
         }
-        this.m_Icon.InitUnitIcon_Type_None(iconName, atlasName, GetAtlas);
+        this.m_Icon.InitUnitIcon_Type_None(iconName, atlasName, GetAtlas, null);
     }
 
     AlphaSplitAtlas GetAtlas(string atlasName)

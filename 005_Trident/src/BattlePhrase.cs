@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using UnityUI;
 
-using ASClientOperations.Room.Game.Chat;
 using ASClientOperations.Room.Game.Base;
 public class BattlePhrase : MonoBehaviour
 {

@@ -34,7 +34,7 @@ public class BattleScene : BaseScene
 		m_CurrentMenu.InitializeEnable();
 
 		//画面移動時、パディングが崩れるので、再度補正を掛ける
-		var rectTransform = m_CurrentMenu.GetComponent<RectTransform>();
+		var rectTransform = m_CurrentMenu.GetComponent<UnityEngine.RectTransform>();
 		rectTransform.offsetMax = UnityEngine.Vector2.zero;
 		rectTransform.offsetMin = UnityEngine.Vector2.zero;
 	}

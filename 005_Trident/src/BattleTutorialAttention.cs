@@ -1,5 +1,4 @@
 using UnityEngine;
-using MasterParameterExtension;
 
 /// <summary>
 /// Empty behaviour with no logic yet.
