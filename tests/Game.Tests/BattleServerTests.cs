@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.Linq;
+using ASBattleMasterData;
+using ASClientOperations.Room.Event;
+using ASClientOperations.Room.Game.Base;
+using ASClientOperations.Room.Game.NormalBattle;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    /// <summary>Normal mode on the room server: what it sends out is recorded as the room server would send it.</summary>
+    public class NormalServer : NormalBattleGameCtrlServerBase
+    {
+        public readonly List<Sent> Out = new List<Sent>();
+        public readonly List<string> Lines = new List<string>();
+        public int AllGoal;
+
+        void Send(EventCode code, byte[] data, ulong teamId = 0) { Out.Add(new Sent { Frame = UpdateCountTotal, Code = code, Data = data, TeamId = teamId }); }
+        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
+        protected override void CallbackSetCreateDungeon(Dungeon dungeon, string f, string b, string bg) { LoadingDungeonData(); }
+        protected override void CallbackActivateCommand(CommandReservation cmdRes, bool useCommandId = false) { Send(EventCode.ACTIVATED_COMMAND, BattleRig.Activated(cmdRes, useCommandId), cmdRes.TeamId); }
+        protected override void CallbackSendCommandResult(CommandID commandId, uint index, CommandResultBaseData data) { Send(EventCode.COMMAND_RESULT, BattleRig.Result(commandId, index, data)); }
+        protected override void CallbackGoalTeam(TeamCtrl team, int rank) { Send(EventCode.GOAL, new EventGoal { teamId = team.TeamId, rank = rank }.Serialize(), team.TeamId); }
+        protected override void CallbackAllTeamGoalComplete() { AllGoal++; }
+        public override void CallbackLog(LogLevel level, string message) { Lines.Add(level + " " + message); }
+    }
+
+    [Collection("battle")]
+    public class BattleServerTests
+    {
+        readonly ITestOutputHelper output;
+        public BattleServerTests(ITestOutputHelper output) { this.output = output; }
+
+        [Fact]
+        public void NormalBattleOnTheServerSendsResultEffectAndGoal()
+        {
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            Assert.Equal((int)SetError.SETQUEST_SUCCESS, s.SetQuestData(BattleRig.Quest(
+                BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK, CommandID.SHIELD), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK))));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            BattleRig.Frames(s, 100);
+            var target = s.GetTeam(100001);
+            int hpBefore = target.CurrentHP;
+
+            s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
+            BattleRig.Until(s, () => s.Out.Any(e => e.Code == EventCode.COMMAND_RESULT));
+
+            var activated = s.Out.Single(e => e.Code == EventCode.ACTIVATED_COMMAND);
+            var result = new EventCommandResult();
+            Assert.True(result.TryDeserialize(s.Out.Single(e => e.Code == EventCode.COMMAND_RESULT).Data));
+            var hit = result.commandResultData.receiveTeamInfoList.Single();
+            int damage = hit.GetDamageInfoAll().damage;
+            output.WriteLine("activated {0} at frame {1}; result {2}: team {3} damage {4}, effects [{5}]; hp {6} -> {7}",
+                activated.TeamId, activated.Frame, result.commandId, hit.teamId, damage,
+                string.Join(",", hit.addEffectList.Select(x => x.effectId)), hpBefore, target.CurrentHP);
+            Assert.Equal(100002UL, activated.TeamId);
+            Assert.Equal(100001UL, hit.teamId);
+            Assert.True(damage > 0);
+            Assert.Equal(hpBefore - damage, target.CurrentHP);
+            s.SetMessage(BattleRig.UseCommand(100001, 2, 100001));
+            BattleRig.Until(s, () => s.Out.Count(e => e.Code == EventCode.COMMAND_RESULT) == 2);
+            var shield = new EventCommandResult();
+            Assert.True(shield.TryDeserialize(s.Out.Last(e => e.Code == EventCode.COMMAND_RESULT).Data));
+            foreach (var ti in shield.commandResultData.receiveTeamInfoList) output.WriteLine("shield {0} -> team {1} effects [{2}]", shield.commandId, ti.teamId, string.Join(",", ti.addEffectList.Select(x => x.effectId + "/" + x.effectGroupId)));
+            Assert.Contains(shield.commandResultData.receiveTeamInfoList, ti => ti.teamId == 100001 && ti.addEffectList.Any(x => x.effectGroupId == EffectGroupID.SHIELD));
+
+            BattleRig.Until(s, () => s.AllGoal > 0, 40000);
+            var goals = s.Out.Where(e => e.Code == EventCode.GOAL).Select(e => { var g = new EventGoal(); g.TryDeserialize(e.Data); return g; }).ToList();
+            foreach (var g in goals) output.WriteLine("goal team {0} rank {1}", g.teamId, g.rank);
+            Assert.Equal(new[] { 1, 2 }, goals.Select(g => g.rank));
+            Assert.All(s.TeamCtrlArray, t => Assert.Equal(TeamState.GOAL, t.MyState));
+            Assert.DoesNotContain(s.Lines, l => l.StartsWith("FATAL") || l.StartsWith("ERROR"));
+        }
+    }
+}
