@@ -135,7 +135,7 @@ namespace Game.Tests
                 updateCountTotal = s.UpdateCountTotal, slowCountdownMs = s.SlowPlayCountdownMs,
                 dungeonPartsFrontNumber = s.Dungeon.DungeonSetFrontNumber, dungeonPartsRearNumber = s.Dungeon.DungeonSetRearNumber,
                 dungeonGoalPartsReadIndex = s.Dungeon.mGoalPartsReadIndex, dungeonGoalPosX = s.Dungeon.GoalPosition,
-                dungeonLastParts = s.Dungeon.DungeonPartsArray.Last().GetEventDungeonPartsSync(),
+                dungeonLastParts = s.Dungeon.DungeonPartsArray[0].GetEventDungeonPartsSync(), // the rear part: SyncAll reads the rest after it
                 treasure = s.Treasure.GetEventTreasureSync()
             };
             foreach (var t in s.TeamCtrlArray) sync.teamArray.Add(t.GetEventTeamSync(true));

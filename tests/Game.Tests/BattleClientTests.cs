@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Linq;
+using ASClientOperations.Room;
+using ASBattleMasterData;
+using ASClientOperations.Room.Event;
+using ASClientOperations.Room.Game.Base;
+using ASClientOperations.Room.Game.NormalBattle;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    /// <summary>The client's Normal controller, as 005's NormalBattleGameCtrl reads its course.</summary>
+    public class NormalClient : NormalBattleGameCtrlBase
+    {
+        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
+    }
+
+    [Collection("battle")]
+    public class BattleClientTests
+    {
+        readonly ITestOutputHelper output;
+        public BattleClientTests(ITestOutputHelper output) { this.output = output; }
+
+        [Fact]
+        public void ClientMirrorsTheServersCommandThroughTheWire()
+        {
+            var quest = BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK));
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            s.SetQuestData(quest);
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            BattleRig.Frames(s, 100);
+            var syncAll = BattleRig.SyncAll(s);
+
+            var c = new NormalClient();
+            BattleRig.Start(c, false);
+            Assert.Equal((int)SetError.SETQUEST_SUCCESS, c.SetQuestData(quest));
+            c.ChangeState(GameCtrlState.IDLE);
+            Assert.True(c.SyncAll(syncAll));
+            Assert.Equal(s.GetTeam(100002).mVehicle.mPosition.X, c.GetTeam(100002).mVehicle.mPosition.X);
+            Assert.Equal(TeamState.PLAY_QUEST, c.GetTeam(100001).MyState);
+
+            BattleRig.Side(true);
+            s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
+            BattleRig.Until(s, () => s.Out.Any(e => e.Code == EventCode.COMMAND_RESULT));
+
+            BattleRig.Side(false);
+            int before = c.GetTeam(100001).CurrentHP;
+            foreach (var e in s.Out) BattleRig.Deliver(c, BattleRig.Wire(e));
+            BattleRig.Until(c, () => c.GetTeam(100001).CurrentHP != before, 500);
+            output.WriteLine("events {0}; client hp {1} -> {2}, server hp {3}", string.Join(",", s.Out.Select(e => e.Code)),
+                before, c.GetTeam(100001).CurrentHP, s.GetTeam(100001).CurrentHP);
+            Assert.Equal(s.GetTeam(100001).CurrentHP, c.GetTeam(100001).CurrentHP);
+        }
+    
+        [Fact]
+        public void ReplayPlaysBackTheRecordedFrames()
+        {
+            var quest = BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK));
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            var rec = new TeamReplayDataCtrl();
+            rec.Init();
+            rec.Set();
+            s.SetQuestData(quest);
+            rec.AddEventAndSerialize(new ReplayData { updateCount = s.UpdateCountTotal, sendType = SendType.MY_USER, teamId = 100001, userId = 1000010, opCode = EventOperationCode.EVENT, eventCode = EventCode.GET_QUEST_DATA, data = quest });
+            rec.AddEventSyncAllAndSerialize(new ReplayData { updateCount = s.UpdateCountTotal, sendType = SendType.MY_USER, teamId = 100001, userId = 1000010, opCode = EventOperationCode.EVENT, eventCode = EventCode.GAME_SYNC_ALL, data = BattleRig.SyncAll(s) });
+            s.ChangeState(GameCtrlState.IDLE);
+            int sent = 0;
+            var track = new List<string>();
+            for (int frame = 0; frame < 1600; frame++)
+            {
+                if (frame == 1100) s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
+                rec.AddUpdateCountAndSerialize((ushort)s.Update(1000, true));
+                for (; sent < s.Out.Count; sent++)
+                    rec.AddEventAndSerialize(new ReplayData { updateCount = s.Out[sent].Frame, sendType = SendType.ALL_USER, opCode = EventOperationCode.EVENT, eventCode = s.Out[sent].Code, data = BattleRig.Wire(s.Out[sent]) });
+                if (frame % 400 == 399) track.Add(string.Join(" ", s.TeamCtrlArray.Select(t => t.CurrentHP + "@" + (t.mVehicle.mPosition.X + s.OffsetXTotal).ToString("F3"))));
+            }
+            var bytes = rec.Serialize();
+
+            var replay = new ReplayDataCtrl();
+            replay.Init();
+            Assert.True(replay.Deserialize(bytes));
+            var c = new NormalClient();
+            BattleRig.Start(c, false, replay: true);
+            Assert.Equal((int)SetError.SETQUEST_SUCCESS, c.SetQuestData((byte[])replay.GetQuestData(100001).Parameters[0]));
+            c.ChangeState(GameCtrlState.IDLE);
+            Assert.True(c.SyncAll((byte[])replay.GetGameSyncAll(100001).Parameters[0]));
+            var played = new List<string>();
+            for (uint frame = replay.GetStartUpdateCountTotal(100001); frame < 1600; frame++)
+            {
+                var events = replay.GetEventData(frame, 100001, 1000010);
+                if (events != null)
+                    foreach (var data in events[EventOperationCode.EVENT].Parameters.Values) BattleRig.Deliver(c, (byte[])data);
+                c.Update(replay.GetIntervalMs(frame), false);
+                if (frame % 400 == 399) played.Add(string.Join(" ", c.TeamCtrlArray.Select(t => t.CurrentHP + "@" + (t.mVehicle.mPosition.X + c.OffsetXTotal).ToString("F3"))));
+            }
+            output.WriteLine("{0} bytes; live   {1}", bytes.Length, string.Join(" | ", track));
+            output.WriteLine("{0} bytes; replay {1}", bytes.Length, string.Join(" | ", played));
+            Assert.Equal(track, played);
+        }
+    }
+}
