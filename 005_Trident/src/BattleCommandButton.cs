@@ -443,9 +443,9 @@ public class BattleCommandButton : MonoBehaviour
 
         TeamState teamState = BattleManager.Instance.myTeam.TeamState;
 
-        // In any team state other than Wait, an active long press is released every frame, so an
-        // open long-press display cannot persist outside Wait.
-        if (TeamState.Wait != teamState)
+        // In any team state other than PLAY_QUEST, an active long press is released every frame, so an
+        // open long-press display cannot persist outside PLAY_QUEST.
+        if (TeamState.PLAY_QUEST != teamState)
         {
             OnLongTapUpCommand();
         }
@@ -795,7 +795,7 @@ public class BattleCommandButton : MonoBehaviour
         }
 
         TeamState teamState = BattleManager.Instance.myTeam.TeamState;
-        if((TeamState.Wait != teamState)){
+        if((TeamState.PLAY_QUEST != teamState)){
             return;
         }
 
@@ -1132,7 +1132,7 @@ public class BattleCommandButton : MonoBehaviour
     public void OnLongTapDownCommand()
     {
         TeamState teamState = BattleManager.Instance.myTeam.TeamState;
-        if ((TeamState.Wait != teamState))
+        if ((TeamState.PLAY_QUEST != teamState))
         {
             return;
         }

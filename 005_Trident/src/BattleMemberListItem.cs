@@ -832,9 +832,9 @@ public class BattleMemberListItem : MonoBehaviour
     public void OnLongTapDownCommand(int index)
     {
         var teamState = BattleManager.Instance.myTeam.TeamState;
-        // Long-press down works only while the local team is in the Pon state; release is not
+        // Long-press down works only while the local team is in PLAY_QUEST; release is not
         // gated, so a press already begun can always end.
-        if (teamState != TeamState.Pon) return;
+        if (teamState != TeamState.PLAY_QUEST) return;
 
         if (index >= m_CommandList.Count || !m_CommandList[index].data.IsUse) return;
 

@@ -921,7 +921,7 @@ namespace ASClientOperations.Room.Game.Base
         JOIN_WAIT = 180,
 
         END = 200,
-        NONE = 201, Invalid = 202, Finish = 203, CountdownAndJoin = 204, Wait = 205, Death = 206, EscapeSuccess = 207, EscapeGameOver = 208, SELECTED = 209, MAX_WIN = 210, GAME_WIN = 211, Pon = 212, WaitOtherPlayerJoin = 213, Finishing = 214
+        NONE = 201, Invalid = 202, Finish = 203, CountdownAndJoin = 204, Death = 205, EscapeSuccess = 206, EscapeGameOver = 207, SELECTED = 208, MAX_WIN = 209, GAME_WIN = 210, WaitOtherPlayerJoin = 211, Finishing = 212
     }
 
     /// <summary>
