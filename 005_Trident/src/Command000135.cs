@@ -39,7 +39,7 @@ public class Command000135 : BaseCommandAction
 	public override void Activate(BattleTeam targetTeam)
 	{
 		// Enters the Activate jump state and then waits. Remove releases it when called with
-		// ActiveFinish.
+		// EXECUTION.
 		m_Player.SetJumpAction(eActionMotionState.Activate, eActionMotionState.Wait, null, 0f, true);
 		m_Player.PlayPlayerAnimation(29);
 		TorokkoSound.PlayCommandActivateSe(m_CommandId, GetPosition());
@@ -73,9 +73,9 @@ public class Command000135 : BaseCommandAction
 
 	public override void Remove(RemoveCondition removeCon = RemoveCondition.Command)
 	{
-		// Only ActiveFinish moves the jump into Execute. Other removal reasons leave the jump
+		// Only EXECUTION moves the jump into Execute. Other removal reasons leave the jump
 		// state untouched.
-		if (removeCon == RemoveCondition.ActiveFinish)
+		if (removeCon == RemoveCondition.EXECUTION)
 		{
 			m_Player.SetJumpAction(eActionMotionState.Execute, eActionMotionState.None);
 		}

@@ -36,7 +36,7 @@ public class Command000141 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		// Holds the player in a jump-wait state until Remove is called with ActiveFinish.
+		// Holds the player in a jump-wait state until Remove is called with EXECUTION.
 		m_Player.SetJumpAction(eActionMotionState.Activate, eActionMotionState.Wait, null, 0f, true);
 		// Animation 21 is played with the true flag that the repeat stages also pass.
 		m_Player.PlayPlayerAnimation(21, true);
@@ -66,7 +66,7 @@ public class Command000141 : BaseCommandAction
 
 	public override void Remove(RemoveCondition removeCon = RemoveCondition.Command)
 	{
-		if (removeCon == RemoveCondition.ActiveFinish)
+		if (removeCon == RemoveCondition.EXECUTION)
 		{
 			m_Player.SetJumpAction(eActionMotionState.Execute, eActionMotionState.None);
 		}

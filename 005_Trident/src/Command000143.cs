@@ -146,8 +146,8 @@ public class Command000143 : BaseCommandAction
     //解除時の処理
 	public override void Remove(RemoveCondition removeCon = RemoveCondition.NONE)
 	{
-		// Only a WAIT removal ends the loop here; all other conditions leave the bell running.
-		if (removeCon == RemoveCondition.WAIT)
+		// Only an EXECUTION removal ends the loop here; all other conditions leave the bell running.
+		if (removeCon == RemoveCondition.EXECUTION)
 		{
             m_Player.PlayPlayerAnimation(32, false, 1f);
             if(s_LoopInvoker != null)

@@ -107,7 +107,7 @@ public class Command900004 : BaseCommandAction
 
 	public override void Remove(RemoveCondition removeCon = RemoveCondition.Command)
 	{
-		if (removeCon == RemoveCondition.ActiveFinish)
+		if (removeCon == RemoveCondition.EXECUTION)
 		{
 			m_Player.SetJumpAction(eActionMotionState.Execute, eActionMotionState.None);
 		}

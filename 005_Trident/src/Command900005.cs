@@ -120,7 +120,7 @@ public class Command900005 : BaseCommandAction
 	{
 		// This is the same cancel path as in Command000143, and it also plays the end bell.
 		// Whichever of the two runs first removes the entry, so the other then finds nothing.
-		if (removeCon == RemoveCondition.WAIT)
+		if (removeCon == RemoveCondition.EXECUTION)
 		{
             m_Player.PlayPlayerAnimation(32, false, 1f);
             if (Command000143.s_LoopInvoker != null)

@@ -129,13 +129,13 @@ public class CommandObjectObserver
         {
             // 効果時間の経過
             case RemoveCondition.TIMEOUT:
-            case RemoveCondition.Distance:
+            case RemoveCondition.BREAK:
             // 先頭プレイヤーが通過した場合
             case RemoveCondition.FirstPass:
                 commandObject.NotifyRemove();
                 break;
             // 被弾
-            case RemoveCondition.Hit:
+            case RemoveCondition.EXECUTION:
             // 常時発動
             case RemoveCondition.Constant:
                 commandObject.NotifyRemove();

@@ -805,7 +805,7 @@ namespace ASClientOperations.Room.Game.Base
         TIMEOUT = 4,
         //ぶれーく
         BREAK = 5,
-        ALL_PLAYER = 6, Command = 7, ActiveFinish = 8, WAIT = 9, MoveCount = 10, Distance = 11, FirstPass = 12, Hit = 13, Constant = 14
+        ALL_PLAYER = 6, Command = 7, MoveCount = 8, FirstPass = 9, Constant = 10
     }
 
     /// <summary>
