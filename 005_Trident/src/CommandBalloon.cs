@@ -2,6 +2,7 @@ using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
 
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using UnityUI;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using UnityUI;
 
 public class RobberedCommandBalloon : BaseCommandBalloon
