@@ -1,6 +1,7 @@
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Base for per-command battle effects. Subclasses override the empty hooks; SetExecuteInternalData
@@ -30,7 +31,7 @@ public abstract class BaseBattleEffect
             m_BaseData = resultData;
             if (resultData != null)
             {
-                SetPosition(resultData.cmdPosition.CastVector3FromASClientVector3());
+                SetPosition(TorokkoUtil.CastVector3FromASClientVector3(resultData.cmdPosition));
             }
         }
 
@@ -152,7 +153,7 @@ public abstract class BaseBattleEffect
                         if (resultTeamInfo.GetDamageInfoAll().damage >= 0)
                         {
                             //ヒットしたので、被ダメモーション再生
-                            teamById.Vehicle.PlayVehicleAnimation(VehicleAnimListener.eSkeletonAnimType.TAKE_DAMAGE);
+                            teamById.Vehicle.PlayVehicleAnimation((int)eTeamAnimation.Damage);
                         }
 
                         BaseHit(teamById, resultTeamInfo, data.position);

@@ -5,6 +5,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityUI;
@@ -352,7 +354,7 @@ public class BattleCommandButton : MonoBehaviour
         m_CommandDispNumber = m_CommandState.DispNumber;
         m_OnClickCommandListener = onClickCommandListener;
 
-        m_MstData = MasterCommand.MasterCommandData.Get(((uint)m_CommandState.CommandId).ToString());
+        m_MstData = MasterCommand.Get(((uint)m_CommandState.CommandId).ToString());
 
         // A locked button is shown at the enabled height with only the lock image. UpdateObject
         // and input handling return early for it.
@@ -441,9 +443,9 @@ public class BattleCommandButton : MonoBehaviour
 
         TeamState teamState = BattleManager.Instance.myTeam.TeamState;
 
-        // In any team state other than Wait, an active long press is released every frame, so an
-        // open long-press display cannot persist outside Wait.
-        if (TeamState.Wait != teamState)
+        // In any team state other than PLAY_QUEST, an active long press is released every frame, so an
+        // open long-press display cannot persist outside PLAY_QUEST.
+        if (TeamState.PLAY_QUEST != teamState)
         {
             OnLongTapUpCommand();
         }
@@ -793,7 +795,7 @@ public class BattleCommandButton : MonoBehaviour
         }
 
         TeamState teamState = BattleManager.Instance.myTeam.TeamState;
-        if((TeamState.Wait != teamState)){
+        if((TeamState.PLAY_QUEST != teamState)){
             return;
         }
 
@@ -1130,7 +1132,7 @@ public class BattleCommandButton : MonoBehaviour
     public void OnLongTapDownCommand()
     {
         TeamState teamState = BattleManager.Instance.myTeam.TeamState;
-        if ((TeamState.Wait != teamState))
+        if ((TeamState.PLAY_QUEST != teamState))
         {
             return;
         }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ASDataTable;
 
 /// <summary>
 /// バトルのエフェクト再生を管理する.
@@ -29,6 +28,8 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
         Guard,
         Heal,
         Regene,
+        BreakLight,
+        BreakNormal,
     }
 
     /// <summary>

@@ -3,10 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using ASClientOperations.Room.Game.Utils;
 using ASClientOperations.Room.Game.Base;
 
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using UnityEngine.UI;
 
 using UnityUI;
@@ -791,7 +791,7 @@ public class BattleMemberListItem : MonoBehaviour
             iconName = unitData.iconName;
             atlasName = unitData.atlasName;
         }
-        this.m_Icon.InitUnitIcon_Type_None(iconName, atlasName, GetAtlas);
+        this.m_Icon.InitUnitIcon_Type_None(iconName, atlasName, GetAtlas, null);
     }
 
     AlphaSplitAtlas GetAtlas(string atlasName)
@@ -832,9 +832,9 @@ public class BattleMemberListItem : MonoBehaviour
     public void OnLongTapDownCommand(int index)
     {
         var teamState = BattleManager.Instance.myTeam.TeamState;
-        // Long-press down works only while the local team is in the Pon state; release is not
+        // Long-press down works only while the local team is in PLAY_QUEST; release is not
         // gated, so a press already begun can always end.
-        if (teamState != TeamState.Pon) return;
+        if (teamState != TeamState.PLAY_QUEST) return;
 
         if (index >= m_CommandList.Count || !m_CommandList[index].data.IsUse) return;
 

@@ -1,10 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using ASClientOperations.Room.Game.TutorialBattle;
 using ASClientOperations.Room.Game.Base;
-using ASClientOperations.Room.Game.CommandEffect;
 using ASBattleMasterData;
 
 public class BattleMenu : BaseBattleMenu
@@ -669,7 +669,7 @@ public class BattleMenu : BaseBattleMenu
                 // The popup is moved to the first sibling so it sits behind the other UI under the
                 // same parent. Play stays at speed 0 until
                 // FREEPLAY_RECEIVE_FinishAfterTreasureReceive closes the popup and resumes.
-                m_HowToBattlePopup = MenuManager.OpenExclusivePopup<HowToBattlePopup>();
+                m_HowToBattlePopup = MenuManager.OpenExclusivePopup<HowToBattlePopup>(null);
                 m_HowToBattlePopup.transform.SetAsFirstSibling();
                 BattleManager.Instance.ChangePlaySpeed(0f);
             }
@@ -1551,7 +1551,7 @@ public class BattleMenu : BaseBattleMenu
                 TutorialCommandButton.SetOnActiveListener((b) =>
                     {
                         b.gameObject.SetActive(true);
-                        b.Show();
+                        b.Show(0f);
                     });
                 m_CommandBtnBalloonDict.Add(MESSAGE_KEY, balloon);
                 break;
@@ -1592,7 +1592,7 @@ public class BattleMenu : BaseBattleMenu
                 TutorialCommandButton.SetOnActiveListener((b) =>
                     {
                         b.gameObject.SetActive(true);
-                        b.Show();
+                        b.Show(0f);
                     });
                 m_CommandBtnBalloonDict.Add(MESSAGE_KEY, balloon);
                 break;
@@ -1633,7 +1633,7 @@ public class BattleMenu : BaseBattleMenu
                 TutorialCommandButton.SetOnActiveListener((b) =>
                     {
                         b.gameObject.SetActive(true);
-                        b.Show();
+                        b.Show(0f);
                     });
                 m_CommandBtnBalloonDict.Add(MESSAGE_KEY, balloon);
                 break;
@@ -1674,7 +1674,7 @@ public class BattleMenu : BaseBattleMenu
                 TutorialCommandButton.SetOnActiveListener((b) =>
                     {
                         b.gameObject.SetActive(true);
-                        b.Show();
+                        b.Show(0f);
                     });
                 m_CommandBtnBalloonDict.Add(MESSAGE_KEY, balloon);
                 break;
@@ -1965,7 +1965,7 @@ public class BattleMenu : BaseBattleMenu
 
         // When the battle starts, the countdown UI is destroyed and the music begins. A destroyed
         // Unity object compares equal to null, so IsCountdown returns false afterwards.
-        if (countdownTeam.TeamState == TeamState.BATTLE_START)
+        if (countdownTeam.TeamState == TeamState.PLAY_QUEST)
         {
             if (m_CountdownStart != null)
             {
@@ -1976,7 +1976,7 @@ public class BattleMenu : BaseBattleMenu
         }
 
         // This relies on the TeamState order: every pre-start state compares below BATTLE_START.
-        if (countdownTeam.TeamState < TeamState.BATTLE_START)
+        if (countdownTeam.TeamState < TeamState.PLAY_QUEST)
         {
             if (m_CountdownStart == null)
             {

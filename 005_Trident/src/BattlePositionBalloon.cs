@@ -1,5 +1,6 @@
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using UnityUI;
 
 /// <summary>
@@ -82,7 +83,7 @@ public class BattlePositionBalloon : MonoBehaviour
 		switch (this.mTeam.TeamType)
 		{
 			case TeamType.Snipe:
-			case TeamType.Mob:
+			case TeamType.MOB:
 				mTreasureIconName = TREASURE_ENEMY_ICON_NAME;
 				break;
 			case TeamType.Human:
@@ -111,7 +112,7 @@ public class BattlePositionBalloon : MonoBehaviour
 		switch (this.mTeam.TeamType)
 		{
 			case TeamType.Snipe:
-			case TeamType.Mob:
+			case TeamType.MOB:
 				foregroundName = "TorokkoIcon_BG_Mob";
 				break;
 			case TeamType.Human:
@@ -129,7 +130,7 @@ public class BattlePositionBalloon : MonoBehaviour
 		switch (this.mTeam.TeamType)
 		{
 			case TeamType.Snipe:
-			case TeamType.Mob:
+			case TeamType.MOB:
 				mTeamIconName = "TorokkoIcon_e";
 				break;
 			case TeamType.Human:
@@ -156,7 +157,7 @@ public class BattlePositionBalloon : MonoBehaviour
 			Vector3 diffPos = mTeam.transform.GetPos() - BattleCamera.Instance.transform.GetPos();
 			float posX = diffPos.x;
 			// 同心円上にない場所は力技で強硬する.
-			if (mTeam.TeamState < BattleState.Joined)
+			if (mTeam.TeamState < TeamState.PLAY_QUEST)
 			{
 				posX = -9999f;
 			}
@@ -202,7 +203,7 @@ public class BattlePositionBalloon : MonoBehaviour
 		switch (this.mTeam.TeamType)
 		{
 			// Mob teams never show the treasure icon; Snipe and Human teams can.
-			case TeamType.Mob:
+			case TeamType.MOB:
 			{
 				icon = mTeamIconName;
 			}

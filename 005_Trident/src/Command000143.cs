@@ -4,6 +4,7 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Game;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// コマンド名「つゆはらい（180と170のみ使用する）」[143]用クラス
@@ -145,8 +146,8 @@ public class Command000143 : BaseCommandAction
     //解除時の処理
 	public override void Remove(RemoveCondition removeCon = RemoveCondition.NONE)
 	{
-		// Only a WAIT removal ends the loop here; all other conditions leave the bell running.
-		if (removeCon == RemoveCondition.WAIT)
+		// Only an EXECUTION removal ends the loop here; all other conditions leave the bell running.
+		if (removeCon == RemoveCondition.EXECUTION)
 		{
             m_Player.PlayPlayerAnimation(32, false, 1f);
             if(s_LoopInvoker != null)

@@ -2,6 +2,7 @@ using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Repeat stage of the saber combo. Each remaining repeat count picks its own animation, effect and
@@ -106,7 +107,7 @@ public class Command900004 : BaseCommandAction
 
 	public override void Remove(RemoveCondition removeCon = RemoveCondition.Command)
 	{
-		if (removeCon == RemoveCondition.ActiveFinish)
+		if (removeCon == RemoveCondition.EXECUTION)
 		{
 			m_Player.SetJumpAction(eActionMotionState.Execute, eActionMotionState.None);
 		}

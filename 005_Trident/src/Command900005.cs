@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// コマンド名「ひつじの連撃」[900005]用クラス
@@ -119,7 +120,7 @@ public class Command900005 : BaseCommandAction
 	{
 		// This is the same cancel path as in Command000143, and it also plays the end bell.
 		// Whichever of the two runs first removes the entry, so the other then finds nothing.
-		if (removeCon == RemoveCondition.WAIT)
+		if (removeCon == RemoveCondition.EXECUTION)
 		{
             m_Player.PlayPlayerAnimation(32, false, 1f);
             if (Command000143.s_LoopInvoker != null)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Tracks the BattleCommandObject instances shown in the battle and the per-ID action objects used
@@ -127,14 +128,14 @@ public class CommandObjectObserver
         switch (removeCon)
         {
             // 効果時間の経過
-            case RemoveCondition.TimeLimit:
-            case RemoveCondition.Distance:
+            case RemoveCondition.TIMEOUT:
+            case RemoveCondition.BREAK:
             // 先頭プレイヤーが通過した場合
             case RemoveCondition.FirstPass:
                 commandObject.NotifyRemove();
                 break;
             // 被弾
-            case RemoveCondition.Hit:
+            case RemoveCondition.EXECUTION:
             // 常時発動
             case RemoveCondition.Constant:
                 commandObject.NotifyRemove();

@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using System.Collections;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
-using ExtensionMethods;
 
 /// <summary>
 /// Flame boost: a one-shot start effect, a looping boost effect with a looping execute sound, two

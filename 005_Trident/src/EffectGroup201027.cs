@@ -1,8 +1,7 @@
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
-using ExtensionMethods;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
 
@@ -48,8 +49,8 @@ public class EffectGroup300015 : BaseEffectGroupAction
 	/// <returns></returns>
 	public override bool IsSetEffectFromEffectBit(UInt32 bitArray, int combo = 0)
 	{
-		// The popup shows only when the IS_ADD_ICE bit is set in the status bit array.
-		var result = Util.IsBit(bitArray, (UInt32)StatusIconBitType.IS_ADD_ICE);
+		// The popup shows only when the ICECRACK bit is set in the status bit array.
+		var result = Util.IsBit(bitArray, (UInt32)EffectBitFlg.ICECRACK);
 		return result;
 	}
 

@@ -516,6 +516,10 @@ namespace ASClientOperations.Room.Game.Base
         WARN = 3,    //System.out.println()
         ERROR = 4,    // System.err.println()
         FATAL = 5,    //System.err.println() & 強制終了
+        INFOMATION = 6,
+        TRACE = 7,
+        NORMAL = 8,
+        ALL = 9,
     }
 
     /// <summary>
@@ -772,7 +776,8 @@ namespace ASClientOperations.Room.Game.Base
         NONE = 0,
         MAIN = 1,
         SUB = 2,
-        NPC = 3
+        NPC = 3,
+        Player = 4, User = 5, WatchGame = 6, player = 7
     }
 
     public enum Playmode
@@ -799,7 +804,8 @@ namespace ASClientOperations.Room.Game.Base
         //タイムアウト
         TIMEOUT = 4,
         //ぶれーく
-        BREAK = 5
+        BREAK = 5,
+        ALL_PLAYER = 6, Command = 7, MoveCount = 8, FirstPass = 9, Constant = 10
     }
 
     /// <summary>
@@ -914,7 +920,8 @@ namespace ASClientOperations.Room.Game.Base
         BATTLE_WIN = 170,
         JOIN_WAIT = 180,
 
-        END = 200
+        END = 200,
+        NONE = 201, Invalid = 202, Finish = 203, CountdownAndJoin = 204, Death = 205, EscapeSuccess = 206, EscapeGameOver = 207, SELECTED = 208, MAX_WIN = 209, GAME_WIN = 210, WaitOtherPlayerJoin = 211, Finishing = 212
     }
 
     /// <summary>
@@ -926,7 +933,8 @@ namespace ASClientOperations.Room.Game.Base
 		PLAYER = 1,
 		MOB = 2,
 		BOSS = 3,
-		NPC = 4
+		NPC = 4,
+		Enemy = 5, Human = 6, INITIAL_BENEFITS = 7, RIGHT = 8, Reference = 9, START_P1 = 10, START_P2 = 11, Snipe = 12, TEAM_1 = 13, TEAM_2 = 14, USER_TEAM = 15, Virtual = 16
 	}
 
     /// <summary>
