@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using JsonSerializer;
 
 [Serializable]
 public abstract class BaseResponseData

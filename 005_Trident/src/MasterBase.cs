@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FileIO;
+using static FileIO;
 
 /// <summary>
 /// T must derive from MasterBase&lt;T, U&gt;, or the "as" cast gives null. Each T has one shared

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Networking;
 
-public class NetworkAPI : Communication.Server
+public class NetworkAPI : Server
 {
 	/// <summary>
 	/// Written only by SetServerTime, which the response parser calls whenever a reply includes
@@ -20,7 +20,7 @@ public class NetworkAPI : Communication.Server
 
 	/// <summary>
 	/// The singleton and name arguments are passed through unchanged to
-	/// Communication.Server.Request.
+	/// Server.Request.
 	/// </summary>
 	public static void StartApi(string url, Hashtable hash, Action<uint> end, Action<UnityWebRequest> success, Func<long, string, IEnumerator> failed, bool retry, uint procCode, bool singleton = true, string name = "")
 	{

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using CLWebClientOperations;
 
 /// <summary>
 /// Rental list request; the response is left for the caller's callbacks.

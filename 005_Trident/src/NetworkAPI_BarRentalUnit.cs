@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using CLWebClientOperations;
 
 /// <summary>
 /// Rents a unit and applies the returned units and items.

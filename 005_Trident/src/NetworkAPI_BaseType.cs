@@ -1,9 +1,7 @@
 using UnityEngine.Networking;
 using UnityEngine;
-using BattleMasterData;
 using System.Collections;
 using System.Collections.Generic;
-using AsClientOperations;
 
 /// <summary>
 /// Base for one API call: copies the caller's parameters, sends them to GetUrl(), then checks the

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using AsClientOperations;
 
 /// <summary>
 /// 交換品一覧取得API.

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using AsClientOperations;
 
 /// <summary>
 /// プッシュフラグ変更API

@@ -1,8 +1,5 @@
-using ResponseData_GuildCompetition;
-using ASClientOperations.GuildCompertition;
 using System;
 using System.Collections;
-using ResponseData_BattleCampaign;
 
 public class NetworkAPI_GuildCompetitionGetResult : NetworkAPI_BaseType<GuildCompetitionFinalResultData> {
 

@@ -1,5 +1,3 @@
-using ASClientOperations.GuildCompertition;
-using ResponseData_GuildCompetition;
 using System;
 using System.Collections;
 

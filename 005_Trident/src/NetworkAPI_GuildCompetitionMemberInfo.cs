@@ -1,5 +1,3 @@
-using ResponseData_GuildCompetition;
-using ResponseData_BattleCampaign;
 using System;
 using System.Collections;
 

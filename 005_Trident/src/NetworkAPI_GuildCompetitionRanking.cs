@@ -1,4 +1,3 @@
-using ResponseData_GuildCompetition;
 using System;
 using System.Collections;
 

@@ -1,4 +1,3 @@
-using ASSharedLibraryMasterData.Guild;
 using System;
 using System.Collections;
 using System.Collections.Generic;

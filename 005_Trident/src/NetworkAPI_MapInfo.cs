@@ -1,5 +1,4 @@
 using System.Collections;
-using AsClientOperations;
 
 /// <summary>
 /// マップ情報取得のAPIクラス

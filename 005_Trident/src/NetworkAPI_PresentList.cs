@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using AsClientOperations;
 
 public class NetworkAPI_PresentList : NetworkAPI_Base
 {
