@@ -1,0 +1,29 @@
+using System;
+using System.Collections;
+
+/// <summary>
+/// Registers a new player under the given name, with the fields UserRegistMenu.GetInfo lists.
+/// </summary>
+public class NetworkAPI_UserRegist : NetworkAPI_Base
+{
+	protected override string GetURL()
+	{
+		return SystemManager.GetApiUrl("user/regist");
+	}
+
+	public void Run(string name, Action<NetworkAPI_Base> onSuccess, Action<NetworkAPI_Base> onError)
+	{
+		Hashtable hash = new Hashtable();
+		hash["name"] = name;
+		hash["appVersion"] = "1.5.0";
+		hash["deviceCd"] = Util.GetOSType();
+		hash["deviceModel"] = SysInfo.deviceModel;
+		hash["deviceVersion"] = SysInfo.operatingSystem;
+
+		Run(hash, false, onSuccess, onError, true);
+	}
+
+	protected override void OnSuccess(ResponseData resData)
+	{
+	}
+}
