@@ -36,8 +36,8 @@ public class NetworkAPI_PresentReceive : NetworkAPI_Base
 	{
 		Dictionary<string, object> result = resData.GetResult();
 		m_presentCount = DataGetter.GetDictData<int>(result, "presentCount");
-		m_RewardDataList = DataGetter.GetDictDataList<RewardData>(result, "rewardList", d => new RewardData(d as Dictionary<string, object>));
-		m_GetUnitDataList = DataGetter.GetDictDataList<GetUnitData>(result, "getList", d => new GetUnitData(d as Dictionary<string, object>));
+		m_RewardDataList = DataGetter.GetDictDataList<RewardData>(result, "rewardList", d => new RewardData(d as Dictionary<string, object>)) ?? new List<RewardData>();
+		m_GetUnitDataList = DataGetter.GetDictDataList<GetUnitData>(result, "getList", d => new GetUnitData(d as Dictionary<string, object>)) ?? new List<GetUnitData>();
 
 		PlayerManager.Instance.UpdateMyData(DataGetter.GetDictData<Dictionary<string, object>>(result, "userData"));
 		if (result.ContainsKey("userUnitList"))
