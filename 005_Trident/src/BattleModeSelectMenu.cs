@@ -1126,9 +1126,9 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		{
 			MenuManager.CloseTapGuard();
 			string leftName = string.Empty;
-			if (api != null && api.GetPopupData(main: true) != null && !string.IsNullOrEmpty(api.GetPopupData(main: true).leftBtnName))
+			if (api != null && api.GetPopupData(true) != null && !string.IsNullOrEmpty(api.GetPopupData(true).leftBtnName))
 			{
-				leftName = api.GetPopupData(main: true).leftBtnName;
+				leftName = api.GetPopupData(true).leftBtnName;
 			}
 			else
 			{
