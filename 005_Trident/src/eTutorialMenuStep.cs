@@ -55,4 +55,10 @@ public enum eTutorialMenuStep : int
 	/// </summary>
 	Finished,
 
+	/// <summary>
+	/// Names for existing steps; they take no value of their own so Finished stays the largest.
+	/// </summary>
+	DungeonInfo_2 = DungeonInfo_1_1,
+	Battle_1 = FreePlay_1_5,
+
 }
