@@ -1,4 +1,3 @@
-using FileIO;
 using ASClientOperations;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TorokkoBattleMasterData;
-using TorokkoConst;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ListView;
+using static ListView;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;
-using FileIO;
 using JsonClassDefine;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ListView;
+using static ListView;
 
 /// <summary>
 /// チャットグループ一覧画面で表示するチャットグループ用ListView

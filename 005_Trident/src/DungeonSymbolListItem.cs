@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DungeonListMenu;
-using ListView;
 using UnityEngine;
 using UnityUI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TorokkoConst;
 using System;
 
 /// <summary>

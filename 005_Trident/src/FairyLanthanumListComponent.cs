@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityUI;
-using ListView;
+using static ListView;
 
 // 妖精リストの制御(コントロールクラス)
 public class FairyLanthanumListComponent : SortListComponent, ListView.IListController {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
-using ListView;
 
 /// <summary>
 /// Holds one member's competition data for a list item.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ListView;
+using static ListView;
 using UnityEngine;
 using UnityEngine.UI;
 

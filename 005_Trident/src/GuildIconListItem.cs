@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using GameDataStore;
-using ListView;
 using UnityUI;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ListView;
 using System;
 using AnnounceOperations;
 using GameDataStore;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using FileIO;
+using static FileIO;
 using UnityEngine;
 using Checker;
 

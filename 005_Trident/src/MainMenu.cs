@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using UnityUI;
 
-using FileIO;
 
 /// <summary>
 /// マイページメニュー.

@@ -353,11 +353,15 @@ public class TutorialController : SingletonMonoBehaviour<TutorialController>
 	}
 
 	/// <summary>
-	/// 表示を片付けてステップを最初に戻す
+	/// 表示を片付けて案内役も破棄する
 	/// </summary>
 	public void Clear()
 	{
 		ClearAllShowingObject();
-		m_CurrentStep = eTutorialMenuStep.None;
+		if (m_Operator != null)
+		{
+			Destroy(m_Operator.gameObject);
+			m_Operator = null;
+		}
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using ListView;            
+using static ListView;            
 using UnityUI;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using ListView;
 using UnityUI;
 using UnityEngine.UI;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FileIO;
+using static FileIO;
 using System.IO;
 
 /// <summary>
