@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MasterDungeonSymbol;
+using static MasterDungeonSymbol;
 
 /// <summary>
 /// Fills four attribute value labels for a dungeon symbol.

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using UnityUI = UnityEngine.UI;
 
 /// <summary>
 /// BC:セット終了時の結果ポップアップ

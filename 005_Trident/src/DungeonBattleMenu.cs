@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityUI;
 
 /// <summary>
 /// バトルモードメニュー画面(通常ダンジョン)

@@ -17,6 +17,7 @@ public class DungeonListMenu : TorokkoBaseMenu
 		Guild		= 0x04,
 		NewIcon		= 0x08,
 		LineFriend	= 0x16,
+		New			= NewIcon,
 	}
 
 	public enum eDungeonStatus : byte

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DungeonListMenu;
+using static DungeonListMenu;
 using UnityEngine;
 using UnityUI;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using MasterUnit;
+using static MasterUnit;
 
 /// <summary>
 /// Level-up popup driven frame by frame from Update: slides in the banner and level, rolls the old

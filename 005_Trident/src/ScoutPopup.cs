@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using UnityUI;
 using System.Linq;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
-using MasterData;
 
 /// <summary>
 /// Detail panel for a selected unit. It slides between a height of 38 and 75 while fading, whenever

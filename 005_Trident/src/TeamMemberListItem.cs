@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
-using MasterData;
 using ASApi;
 using ASUtility;
 using ASStorageSingleton;

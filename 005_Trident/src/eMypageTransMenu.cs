@@ -1,0 +1,7 @@
+/// <summary>
+/// マイページに戻った時に開くメニュー
+/// </summary>
+public enum eMypageTransMenu
+{
+	None = 0,
+}
