@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 画面下に常に出ている全体チャット
+/// </summary>
+public class ChatMenu : BaseChatMenu
+{
+	public enum eChatBgColor
+	{
+		Black = 0,
+		Beige,
+	}
+
+	/// <summary>
+	/// 開閉アニメーションするルート
+	/// </summary>
+	[SerializeField]
+	private GameObject m_AnimationRoot = null;
+
+	/// <summary>
+	/// 背景色の切り替え(eChatBgColorの順)
+	/// </summary>
+	[SerializeField]
+	private GameObject[] m_BgList = null;
+
+	/// <summary>
+	/// Initが終わったか
+	/// </summary>
+	public bool initialized { get; private set; }
+
+	/// <summary>
+	/// 開いているチャットビューの最初のリスト作成が終わったか(開いていなければ待たない)
+	/// </summary>
+	public bool IsChatViewInitCreateList
+	{
+		get { return m_ChatView == null || m_ChatView.IsEndInitCreateList; }
+	}
+
+	protected override void Init()
+	{
+		base.Init();
+		initialized = true;
+	}
+
+	public void SetAcriveAnimationRoot(bool isActive)
+	{
+		m_AnimationRoot.SetActive(isActive);
+	}
+
+	public void SetBgColor(eChatBgColor color)
+	{
+		for (int i = 0; i < m_BgList.Length; i++)
+		{
+			m_BgList[i].SetActive(i == (int)color);
+		}
+	}
+}
