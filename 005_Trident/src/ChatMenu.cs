@@ -25,6 +25,12 @@ public class ChatMenu : BaseChatMenu
 	private GameObject[] m_BgList = null;
 
 	/// <summary>
+	/// チャットを開くボタン
+	/// </summary>
+	[SerializeField]
+	private Button m_OpenButton = null;
+
+	/// <summary>
 	/// Initが終わったか
 	/// </summary>
 	public bool initialized { get; private set; }
@@ -35,6 +41,24 @@ public class ChatMenu : BaseChatMenu
 	public bool IsChatViewInitCreateList
 	{
 		get { return m_ChatView == null || m_ChatView.IsEndInitCreateList; }
+	}
+
+	/// <summary>
+	/// チャットを開くボタンを押せるか
+	/// </summary>
+	public bool IsAbleOpenButton
+	{
+		get { return m_OpenButton.interactable; }
+		set { m_OpenButton.interactable = value; }
+	}
+
+	/// <summary>
+	/// そのチャットグループが指定の種類か. 知らないグループはfalse
+	/// </summary>
+	public bool IsChatKind(ulong chatGroupId, eChatKind kind)
+	{
+		ChatIdData data;
+		return m_ChatIdDataDict.TryGetValue(chatGroupId, out data) && data.ChatGroup.kind == kind;
 	}
 
 	protected override void Init()

@@ -37,7 +37,7 @@ public class FixedScrollRect : ScrollRect
 	/// <summary>
 	/// 次(右)の要素へ
 	/// </summary>
-	public void NextScroll(bool isAnimation)
+	public void NextScroll(bool isAnimation = true)
 	{
 		MoveTo(Snap(m_TargetPosition) - m_ItemWidth, isAnimation);
 	}
@@ -45,7 +45,7 @@ public class FixedScrollRect : ScrollRect
 	/// <summary>
 	/// 前(左)の要素へ
 	/// </summary>
-	public void ReturnScroll(bool isAnimation)
+	public void ReturnScroll(bool isAnimation = true)
 	{
 		MoveTo(Snap(m_TargetPosition) + m_ItemWidth, isAnimation);
 	}
