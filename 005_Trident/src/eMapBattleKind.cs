@@ -1,0 +1,8 @@
+/// <summary>
+/// マップマスターのbattleKind
+/// </summary>
+public enum eMapBattleKind : uint
+{
+	GuildCompetitionBattle = eBattleKind.GuildCompetition,
+	BossSupportBattle = eBattleKind.GuildBossBattle,
+}
