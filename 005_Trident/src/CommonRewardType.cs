@@ -6,12 +6,12 @@ public class CommonRewardType
 	/// <summary>
 	/// マスターのrewardKind(TorokkoConst.eRewardTypeと同じ値). Stoneは石(ゴールド)
 	/// </summary>
-	public enum MasterRewardKind : byte
+	public static class MasterRewardKind
 	{
-		Chara = TorokkoConst.eRewardType.Chara,
-		Item = TorokkoConst.eRewardType.Item,
-		Stone = TorokkoConst.eRewardType.GOLD,
-		CharaAvatar = TorokkoConst.eRewardType.CharaAvatar,
-		Vehicle = TorokkoConst.eRewardType.TorokkoAvatar,
+		public const byte Chara = (byte)TorokkoConst.eRewardType.Chara;
+		public const byte Item = (byte)TorokkoConst.eRewardType.Item;
+		public const byte Stone = (byte)TorokkoConst.eRewardType.GOLD;
+		public const byte CharaAvatar = (byte)TorokkoConst.eRewardType.CharaAvatar;
+		public const byte Vehicle = (byte)TorokkoConst.eRewardType.TorokkoAvatar;
 	}
 }

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// ゲーム内で投げる例外
+/// </summary>
+public class CustomException : Exception
+{
+	public CustomException(string message) : base(message)
+	{
+	}
+}
