@@ -30,17 +30,7 @@ namespace UnityEngine
             var root = Build(srcGo, map, pairs);
             foreach (var (src, dst) in pairs) CopyFields(src, dst, map);
             root.name = srcGo.name + "(Clone)";
-            if (parent != null)
-            {
-                if (worldStays) { root.transform.SetParent(parent, true); }
-                else
-                {
-                    Vector3 lp = root.transform.localPosition, ls = root.transform.localScale;
-                    Quaternion lr = root.transform.localRotation;
-                    root.transform.SetParent(parent, false);
-                    root.transform.localPosition = lp; root.transform.localRotation = lr; root.transform.localScale = ls;
-                }
-            }
+            if (parent != null) root.transform.SetParent(parent, worldStays);
             if (pos.HasValue) root.transform.position = pos.Value;
             if (rot.HasValue) root.transform.rotation = rot.Value;
             root.m_ActiveSelf = srcGo.activeSelf;
@@ -72,8 +62,8 @@ namespace UnityEngine
             foreach (var child in src.transform.m_Children)
             {
                 var cg = Build(child.gameObject, map, pairs);
-                cg.m_ActiveSelf = child.gameObject.activeSelf;
                 cg.transform.SetParent(go.transform, false);
+                cg.m_ActiveSelf = child.gameObject.activeSelf;
                 cg.transform.CopyFrom(child);
             }
             return go;
@@ -121,9 +111,8 @@ namespace UnityEngine
                 foreach (var e in (IList)v) { var c = Copy(e, map, engine); if (c != Skip) nl.Add(c); }
                 return nl;
             }
-            bool serializable = t.IsSerializable && !t.IsGenericType && t.Namespace != null && !t.Namespace.StartsWith("System");
-            serializable |= t.IsSerializable && t.Namespace == null;
-            if (!serializable && !(engine && t.Assembly == s_Engine)) return engine ? v : Skip;
+            bool serializable = (t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System"))) || t.Assembly == s_Engine;
+            if (!serializable) return engine ? v : Skip;
             if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return engine ? v : Skip;
             var n = Activator.CreateInstance(t, true);
             map[v] = n;

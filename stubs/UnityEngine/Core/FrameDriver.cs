@@ -16,8 +16,9 @@ namespace UnityEngine
         static bool s_Started;
         static double s_NextFrameAt;
 
-        // When set, Step waits so that frames follow the wall clock at Application.targetFrameRate.
-        public static bool PaceRealTime { get; set; }
+        // While set (the default), Step waits so that frames follow the wall clock at Application.targetFrameRate;
+        // cleared, frames run back to back (game time then runs ahead of the wall clock).
+        public static bool PaceRealTime { get; set; } = true;
 
         public static bool QuitRequested { get; internal set; }
 
@@ -30,11 +31,12 @@ namespace UnityEngine
             s_Started = true;
             var before = new List<MethodInfo>();
             var after = new List<MethodInfo>();
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (var asm in LoadedWithReferences())
             {
                 Type[] types;
                 try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
                 foreach (var t in types)
+                    if (!t.ContainsGenericParameters)
                     foreach (var m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         var a = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
@@ -46,6 +48,21 @@ namespace UnityEngine
             foreach (var m in after) Run(m);
         }
 
+        // The loaded assemblies and, as the engine loads every script assembly at start, those they reference.
+        static List<Assembly> LoadedWithReferences()
+        {
+            var all = new List<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+            var names = new HashSet<string>();
+            foreach (var a in all) names.Add(a.GetName().Name);
+            for (int i = 0; i < all.Count; i++)
+                foreach (var r in all[i].GetReferencedAssemblies())
+                {
+                    if (r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name == "netstandard" || !names.Add(r.Name)) continue;
+                    try { all.Add(Assembly.Load(r)); } catch (System.IO.IOException) { } catch (BadImageFormatException) { }
+                }
+            return all;
+        }
+
         static void Run(MethodInfo m)
         {
             try { m.Invoke(null, null); }
@@ -55,7 +72,7 @@ namespace UnityEngine
         // Steps one frame: Start, Update, Invoke, coroutines, LateUpdate, destroys, end-of-frame coroutines.
         public static void Step()
         {
-            float dt = Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 60f;
+            float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
             if (PaceRealTime)
             {
                 double now = RealSeconds;
@@ -95,6 +112,30 @@ namespace UnityEngine
         public static void Run()
         {
             while (!QuitRequested) Step();
+        }
+
+        // Steps frames for the given seconds of game time, or until Application.Quit is called.
+        public static void RunFor(float seconds)
+        {
+            float end = Time.time + seconds;
+            while (!QuitRequested && Time.time < end) Step();
+        }
+
+        // Destroys every GameObject (kept ones too) and drops pending destroys, invokes, scene loads and input:
+        // the state of a player just started. Time goes on.
+        public static void Reset()
+        {
+            foreach (var go in GameObject.s_All.ToArray())
+                if (go.transform.parent == null) Object.DestroyImmediate(go);
+            s_Destroy.Clear();
+            while (s_Posted.TryDequeue(out _)) { }
+            Coroutine.StopWhere(c => true);
+            Invoker.Cancel(null, null);
+            SceneManagement.SceneManager.ClearPending();
+            Input.SetTouches();
+            Input.SetAcceleration();
+            Input.EndFrame();
+            QuitRequested = false;
         }
 
         // Tells every behaviour that the application was paused or resumed (OnApplicationPause, OnApplicationFocus).

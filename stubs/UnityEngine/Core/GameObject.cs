@@ -51,7 +51,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                    if (rt != null && !rt.IsAbstract && !rt.IsInterface && GetComponent(rt) == null) AddComponent(rt);
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 if (type == typeof(RectTransform) && !(m_Transform is RectTransform)) ReplaceTransform(new RectTransform());
@@ -200,10 +200,10 @@ namespace UnityEngine
             bool active = activeInHierarchy;
             foreach (var child in m_Transform.m_Children.ToArray()) child.gameObject.DestroyNow();
             Lifecycle.Destroying(this, active);
-            m_Transform.SetParent(null, false);
-            s_All.Remove(this);
             foreach (var c in m_Components) c.m_Destroyed = true;
             m_Destroyed = true;
+            m_Transform.SetParent(null, false);
+            s_All.Remove(this);
         }
     }
 }

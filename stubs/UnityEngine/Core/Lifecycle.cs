@@ -26,7 +26,9 @@ namespace UnityEngine
         {
             var mi = Find(mb.GetType(), name);
             if (mi == null) return null;
-            try { return mi.Invoke(mi.IsStatic ? null : mb, mi.GetParameters().Length == 0 ? null : new[] { arg }); }
+            var ps = mi.GetParameters();
+            if (ps.Length == 1 && arg == null && ps[0].ParameterType.IsValueType) arg = Activator.CreateInstance(ps[0].ParameterType);
+            try { return mi.Invoke(mi.IsStatic ? null : mb, ps.Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
 
@@ -137,7 +139,8 @@ namespace UnityEngine
         internal static void Add(MonoBehaviour mb, string name, float time, float repeat)
             => s_Entries.Add(new Entry { mb = mb, name = name, at = Time.time + time, repeat = repeat });
 
-        internal static void Cancel(MonoBehaviour mb, string name) => s_Entries.RemoveAll(e => e.mb == (object)mb && (name == null || e.name == name));
+        // A null behaviour cancels every pending call.
+        internal static void Cancel(MonoBehaviour mb, string name) => s_Entries.RemoveAll(e => (mb is null || e.mb == (object)mb) && (name == null || e.name == name));
 
         internal static bool IsInvoking(MonoBehaviour mb, string name) => s_Entries.Exists(e => e.mb == (object)mb && (name == null || e.name == name));
 
