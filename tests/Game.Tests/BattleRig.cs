@@ -93,7 +93,7 @@ namespace Game.Tests
             for (int i = 0; i < count; i++)
             {
                 ctrl.Update(1000, true);
-                if (!judgeGoal) continue;
+                if (!judgeGoal || ctrl.Dungeon.GoalPosition <= -1f) continue; // -1: no goal set
                 foreach (var t in ctrl.TeamCtrlArray.ToArray())
                     if (t.MyState == TeamState.PLAY_QUEST && t.mVehicle.mPosition.X + ctrl.OffsetXTotal >= ctrl.Dungeon.GoalPosition)
                         ctrl.GoalTeam(new EventGoal { teamId = t.TeamId });

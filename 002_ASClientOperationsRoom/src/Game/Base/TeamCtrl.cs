@@ -497,7 +497,7 @@ namespace ASClientOperations.Room.Game.Base
         {
             get
             {
-                if(TeamType == TeamType.NPC)
+                if(TeamType == TeamType.BOSS || TeamType == TeamType.MOB)
                 {
                     return true;
                 }

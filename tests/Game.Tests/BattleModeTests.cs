@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Linq;
+using ASBattleMasterData;
+using ASClientOperations.Room.Event;
+using ASClientOperations.Room.Game.Base;
+using ASClientOperations.Room.Game.BossBattle;
+using ASClientOperations.Room.Game.GuildBossBattle;
+using ASClientOperations.Room.Game.TournamentBattle;
+using ASClientOperations.Room.Game.TutorialBattle;
+using ASClientOperations.Room.RequestEvent;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    public class TournamentServer : TournamentBattleGameCtrlServerBase
+    {
+        public readonly List<string> Out = new List<string>();
+        public TournamentServer()
+        {
+            delegateBattleStartNortify = () => Out.Add("start");
+            delegateBattleEndNotify = (isGoal, team) => { Out.Add("end " + team.TeamId + " goal=" + isGoal); return true; };
+            delegateRemoveTeamCtrlNortify = teamId => Out.Add("remove " + teamId);
+        }
+        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
+        protected override void CallbackSetCreateDungeon(Dungeon dungeon, string f, string b, string bg) { LoadingDungeonData(); }
+        protected override void CallbackSendBattleWin(ulong teamId, byte winCount, bool isGoal, int goalReadIndex, float goalPosX) { Out.Add("win " + teamId + " count=" + winCount + " goal=" + isGoal); }
+    }
+
+    public class TutorialServer : TutorialBattleGameCtrlServerBase
+    {
+        public readonly List<Sent> Out = new List<Sent>();
+        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
+        protected override void CallbackSetCreateDungeon(Dungeon dungeon, string f, string b, string bg) { LoadingDungeonData(); }
+        public readonly List<string> Lines = new List<string>();
+        public override void CallbackLog(LogLevel level, string message) { Lines.Add(level + " " + message); }
+        protected override void CallbackActivateCommand(CommandReservation cmdRes, bool useCommandId = false) { Out.Add(new Sent { Frame = UpdateCountTotal, Code = EventCode.ACTIVATED_COMMAND, TeamId = cmdRes.TeamId, Data = BattleRig.Activated(cmdRes, useCommandId) }); }
+    }
+
+    public class BossServer : BossBattleGameCtrlServerBase
+    {
+        public readonly List<string> Out = new List<string>();
+        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
+        protected override void CallbackSetCreateDungeon(Dungeon dungeon, string f, string b, string bg) { LoadingDungeonData(); }
+        protected override void CallbackSendCommandResult(CommandID commandId, uint index, CommandResultBaseData data) { Out.Add("result " + commandId + " " + string.Join(",", data.receiveTeamInfoList.Select(t => t.teamId + ":" + t.GetDamageInfoAll().damage))); }
+        public override void CallbackLog(LogLevel level, string message) { Out.Add(level + " " + message); }
+    }
+
+    public class GuildBossServer : GuildBossBattleGameCtrlServerBase
+    {
+        public readonly List<string> Out = new List<string>();
+        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
+        protected override void CallbackSetCreateDungeon(Dungeon dungeon, string f, string b, string bg) { LoadingDungeonData(); }
+        protected override void CallbackSendCommandResult(CommandID commandId, uint index, CommandResultBaseData data) { Out.Add("result " + commandId + " " + string.Join(",", data.receiveTeamInfoList.Select(t => t.teamId + ":" + t.GetDamageInfoAll().damage))); }
+        public override void CallbackLog(LogLevel level, string message) { Out.Add(level + " " + message); }
+    }
+
+    [Collection("battle")]
+    public class BattleModeTests
+    {
+        readonly ITestOutputHelper output;
+        public BattleModeTests(ITestOutputHelper output) { this.output = output; }
+
+        static string States(GameCtrlBase s) { return string.Join(" ", s.TeamCtrlArray.Select(t => t.TeamId + ":" + t.MyState + ":" + t.CurrentHP)); }
+
+        [Fact]
+        public void TournamentStartsFromStandbyAndTheLastPlayerStandingWins()
+        {
+            var s = new TournamentServer();
+            BattleRig.Start(s, true);
+            var a = BattleRig.Team(2, 100001, CommandID.NORMAL_ATTACK); a.maxWinCount = 1;
+            var b = BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK); b.maxWinCount = 1;
+            s.SetQuestData(BattleRig.Quest(a, b));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Frames(s, 1, false);
+            Assert.All(s.TeamCtrlArray, t => Assert.Equal(TeamState.STANDBY, t.MyState));
+            BattleRig.Frames(s, 1200, false);
+            output.WriteLine("playing: {0} | {1}", States(s), string.Join(",", s.Out));
+            Assert.All(s.TeamCtrlArray, t => Assert.Equal(TeamState.PLAY_QUEST, t.MyState));
+            Assert.DoesNotContain(s.Out, o => o.StartsWith("win"));
+
+            s.RetireTeam(new EventRetire { teamId = 100002 }, false);
+            BattleRig.Frames(s, 2, false);
+            output.WriteLine("after retire: {0} | {1}", States(s), string.Join(",", s.Out));
+            Assert.Equal(TeamState.BATTLE_WIN, s.GetTeam(100001).MyState);
+            Assert.Equal(new[] { "start", "end 100001 goal=True", "win 100001 count=1 goal=True" }, s.Out);
+        }
+
+        [Fact]
+        public void TutorialTakesOnlyTheStepsCommandAndTheEnemyAttacksOnCue()
+        {
+            var s = new TutorialServer();
+            BattleRig.Start(s, true);
+            s.mTutorialState = eTutorialState.STEP_4_2_0;
+            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK, CommandID.CID_ATK_01S), BattleRig.Team(2, 10001, CommandID.CID_ATK_02S)));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Frames(s, 1100, false);
+            s.SetMessage(BattleRig.UseCommand(100001, 1, 10001));
+            BattleRig.Frames(s, 100, false);
+            Assert.Empty(s.Out);
+            Assert.Equal(eTutorialState.STEP_4_2_0, s.TutorialState);
+
+            s.SetMessage(BattleRig.UseCommand(100001, 2, 10001));
+            uint asked = s.UpdateCountTotal;
+            BattleRig.Frames(s, 1, false);
+            Assert.Equal(eTutorialState.STEP_4_3_0, s.TutorialState);
+            BattleRig.Until(s, () => s.Out.Any(e => e.TeamId == 10001), 200);
+            var enemy = s.Out.Single(e => e.TeamId == 10001);
+            var cmd = new SendCommand();
+            Assert.True(cmd.TryDeserialize(enemy.Data));
+            output.WriteLine("player's command at frame {0}; enemy {1} used its command {2} on {3} at frame {4}; step {5}", asked, enemy.TeamId, cmd.commandNumber, cmd.targetTeamId, enemy.Frame, s.TutorialState);
+            Assert.Equal(1, cmd.commandNumber); // the enemy's CID_ATK_02S
+            Assert.Equal(100001UL, cmd.targetTeamId);
+            Assert.InRange((enemy.Frame - asked) * 11, 500u, 600u);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PlayersHitTheBossAndGuildBossDamageBecomesBattlePoints(bool guild)
+        {
+            GameCtrlBase s = guild ? (GameCtrlBase)new GuildBossServer() : new BossServer();
+            BattleRig.Start(s, true);
+            var boss = BattleRig.Team(2, 1); boss.bossType = (uint)BossType.MOLE_RIDER; boss.vehicleInfo.vehicleId = VehicleID.MOLE_RIDER;
+            s.SetQuestData(BattleRig.Quest(boss, BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK)));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Frames(s, 1200, false);
+            Assert.Equal(TeamType.BOSS, s.GetTeam(1).TeamType);
+            int hp = s.GetTeam(1).CurrentHP;
+            s.SetMessage(BattleRig.UseCommand(100001, 1, 1));
+            BattleRig.Frames(s, 300, false);
+            var outs = guild ? ((GuildBossServer)s).Out : ((BossServer)s).Out;
+            string result = outs.Single(o => o.StartsWith("result"));
+            int damage = int.Parse(result.Substring(result.IndexOf("1:") + 2));
+            output.WriteLine("{0}: {1}; boss hp {2} -> {3}, battle points {4}", guild ? "guild boss" : "boss", result, hp, s.GetTeam(1).CurrentHP, s.BattlePoint);
+            Assert.True(damage > 0);
+            Assert.Equal(guild ? hp : hp - damage, s.GetTeam(1).CurrentHP);
+            Assert.Equal(guild ? damage : 0, s.BattlePoint);
+        }
+    }
+}
