@@ -32,6 +32,7 @@ namespace Game.Tests
             s.ChangeState(GameCtrlState.IDLE);
             BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
             BattleRig.Frames(s, 100);
+            BattleRig.SideBySide(s, 100002, 100001);
             var syncAll = BattleRig.SyncAll(s);
 
             var c = new NormalClient();
@@ -61,22 +62,26 @@ namespace Game.Tests
             var quest = BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK));
             var s = new NormalServer();
             BattleRig.Start(s, true);
+            s.SetQuestData(quest);
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            BattleRig.SideBySide(s, 100002, 100001);
+            // team 100001's replay starts where it got the quest and the full snapshot
             var rec = new TeamReplayDataCtrl();
             rec.Init();
             rec.Set();
-            s.SetQuestData(quest);
+            rec.mStartUpdateCountTotal = s.UpdateCountTotal;
             rec.AddEventAndSerialize(new ReplayData { updateCount = s.UpdateCountTotal, sendType = SendType.MY_USER, teamId = 100001, userId = 1000010, opCode = EventOperationCode.EVENT, eventCode = EventCode.GET_QUEST_DATA, data = quest });
             rec.AddEventSyncAllAndSerialize(new ReplayData { updateCount = s.UpdateCountTotal, sendType = SendType.MY_USER, teamId = 100001, userId = 1000010, opCode = EventOperationCode.EVENT, eventCode = EventCode.GAME_SYNC_ALL, data = BattleRig.SyncAll(s) });
-            s.ChangeState(GameCtrlState.IDLE);
-            int sent = 0;
+            uint start = s.UpdateCountTotal, end = start + 600;
             var track = new List<string>();
-            for (int frame = 0; frame < 1600; frame++)
+            s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
+            for (int sent = 0; s.UpdateCountTotal < end; )
             {
-                if (frame == 1100) s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
                 rec.AddUpdateCountAndSerialize((ushort)s.Update(1000, true));
                 for (; sent < s.Out.Count; sent++)
                     rec.AddEventAndSerialize(new ReplayData { updateCount = s.Out[sent].Frame, sendType = SendType.ALL_USER, opCode = EventOperationCode.EVENT, eventCode = s.Out[sent].Code, data = BattleRig.Wire(s.Out[sent]) });
-                if (frame % 400 == 399) track.Add(string.Join(" ", s.TeamCtrlArray.Select(t => t.CurrentHP + "@" + (t.mVehicle.mPosition.X + s.OffsetXTotal).ToString("F3"))));
+                if (s.UpdateCountTotal % 100 == 0) track.Add(string.Join(" ", s.TeamCtrlArray.Select(t => t.CurrentHP + "@" + (t.mVehicle.mPosition.X + s.OffsetXTotal).ToString("F3"))));
             }
             var bytes = rec.Serialize();
 
@@ -89,13 +94,14 @@ namespace Game.Tests
             c.ChangeState(GameCtrlState.IDLE);
             Assert.True(c.SyncAll((byte[])replay.GetGameSyncAll(100001).Parameters[0]));
             var played = new List<string>();
-            for (uint frame = replay.GetStartUpdateCountTotal(100001); frame < 1600; frame++)
+            Assert.Equal(start, replay.GetStartUpdateCountTotal(100001));
+            for (uint frame = start; frame < end; frame++)
             {
                 var events = replay.GetEventData(frame, 100001, 1000010);
                 if (events != null)
                     foreach (var data in events[EventOperationCode.EVENT].Parameters.Values) BattleRig.Deliver(c, (byte[])data);
                 c.Update(replay.GetIntervalMs(frame), false);
-                if (frame % 400 == 399) played.Add(string.Join(" ", c.TeamCtrlArray.Select(t => t.CurrentHP + "@" + (t.mVehicle.mPosition.X + c.OffsetXTotal).ToString("F3"))));
+                if (c.UpdateCountTotal % 100 == 0) played.Add(string.Join(" ", c.TeamCtrlArray.Select(t => t.CurrentHP + "@" + (t.mVehicle.mPosition.X + c.OffsetXTotal).ToString("F3"))));
             }
             output.WriteLine("{0} bytes; live   {1}", bytes.Length, string.Join(" | ", track));
             output.WriteLine("{0} bytes; replay {1}", bytes.Length, string.Join(" | ", played));

@@ -127,6 +127,7 @@ namespace Game.Tests
             BattleRig.Frames(s, 1200, false);
             Assert.Equal(TeamType.BOSS, s.GetTeam(1).TeamType);
             int hp = s.GetTeam(1).CurrentHP;
+            BattleRig.SideBySide(s, 100001, 1);
             s.SetMessage(BattleRig.UseCommand(100001, 1, 1));
             BattleRig.Frames(s, 300, false);
             var outs = guild ? ((GuildBossServer)s).Out : ((BossServer)s).Out;

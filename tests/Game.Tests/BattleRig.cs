@@ -106,6 +106,12 @@ namespace Game.Tests
             Assert.True(done());
         }
 
+        /// <summary>Setup: a joining team starts 17.6 behind the last one; put the attacker 2 behind its target.</summary>
+        public static void SideBySide(GameCtrlBase ctrl, ulong attackerId, ulong targetId)
+        {
+            ctrl.GetTeam(attackerId).mVehicle.mPosition.X = ctrl.GetTeam(targetId).mVehicle.mPosition.X - 2;
+        }
+
         // ---- what the room server makes of the callbacks ----
 
         public static byte[] Activated(CommandReservation cmdRes, bool useCommandId)

@@ -42,6 +42,7 @@ namespace Game.Tests
             s.ChangeState(GameCtrlState.IDLE);
             BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
             BattleRig.Frames(s, 100);
+            BattleRig.SideBySide(s, 100002, 100001);
             var target = s.GetTeam(100001);
             int hpBefore = target.CurrentHP;
 
