@@ -37,7 +37,7 @@ namespace Game.Tests
         {
             var s = new NormalServer();
             BattleRig.Start(s, true);
-            Assert.Equal((int)SetError.SETQUEST_SUCCESS, s.SetQuestData(BattleRig.Quest(
+            Assert.Equal(0, s.SetQuestData(BattleRig.Quest( // 005's BattleManager takes anything but 0 as failure
                 BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK, CommandID.SHIELD), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK))));
             s.ChangeState(GameCtrlState.IDLE);
             BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));

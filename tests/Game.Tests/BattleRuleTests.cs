@@ -1,0 +1,159 @@
+using System;
+using System.Linq;
+using ASBattleMasterData;
+using ASClientOperations.Room.Event;
+using ASClientOperations.Room.Game.Base;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    /// <summary>The rules the battle jobs rest on: damage, effects, hit areas, goal and retire, quest setup.</summary>
+    [Collection("battle")]
+    public class BattleRuleTests
+    {
+        readonly ITestOutputHelper output;
+        public BattleRuleTests(ITestOutputHelper output) { this.output = output; }
+
+        /// <summary>Team 100001 (optionally shielded) is hit by team 100002's normal attack from the given distance.</summary>
+        static NormalServer Hit(byte level = 10, float atk = 100, bool shield = false, double gap = 2)
+        {
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            var attacker = BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK);
+            attacker.playerInstanceArray[0].level = level;
+            attacker.playerInstanceArray[0].atk = atk;
+            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.SHIELD), attacker));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            BattleRig.Frames(s, 200);
+            s.GetTeam(100002).mVehicle.mPosition.X = s.GetTeam(100001).mVehicle.mPosition.X - gap;
+            if (shield)
+            {
+                s.SetMessage(BattleRig.UseCommand(100001, 1, 100001));
+                BattleRig.Until(s, () => s.IsEffectGroup(s.GetTeam(100001), EffectGroupID.SHIELD), 100);
+            }
+            s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
+            BattleRig.Until(s, () => s.Out.Any(e => e.Code == EventCode.COMMAND_RESULT && BitConverter.ToUInt32(e.Data, 4) == (uint)CommandID.NORMAL_ATTACK), 200);
+            return s;
+        }
+
+        static ResultDamageInfo Damage(Sent e)
+        {
+            var r = new EventCommandResult();
+            r.TryDeserialize(e.Data);
+            return r.commandId == CommandID.NORMAL_ATTACK ? r.commandResultData.receiveTeamInfoList.FirstOrDefault()?.GetDamageInfoAll() : null;
+        }
+
+        static ResultDamageInfo Damage(NormalServer s) { return s.Out.Select(Damage).LastOrDefault(d => d != null); }
+
+        [Fact]
+        public void NormalAttackDamageFollowsLevelNotAttackAndAShieldCutsIt()
+        {
+            var plain = Hit();
+            var strong = Hit(atk: 300);
+            var higher = Hit(level: 30);
+            var shielded = Hit(shield: true);
+            output.WriteLine("lv10 atk100 {0}, lv10 atk300 {1}, lv30 {2}, shielded {3} (bits {4})",
+                Damage(plain).damage, Damage(strong).damage, Damage(higher).damage, Damage(shielded).damage, Damage(shielded).effectBitArray);
+            Assert.Equal(Damage(plain).damage, Damage(strong).damage);
+            Assert.True(Damage(higher).damage > Damage(plain).damage);
+            Assert.Equal(1500 - Damage(plain).damage, plain.GetTeam(100001).CurrentHP);
+            Assert.Equal(plain.GetTeam(100002), plain.MaxDamageTeam);
+            Assert.InRange(Damage(shielded).damage, 1, Damage(plain).damage - 1);
+            Assert.Equal((ulong)EffectBitFlg.SHIELD, Damage(shielded).effectBitArray & (ulong)EffectBitFlg.SHIELD);
+            Assert.Equal(1, shielded.GetTeam(100001).ActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT]);
+            Assert.Equal(0, plain.GetTeam(100001).ActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT]);
+        }
+
+        [Fact]
+        public void ShieldEffectEndsAfterItsMasterTime()
+        {
+            var s = Hit(shield: true);
+            var team = s.GetTeam(100001);
+            var effect = team.mCommonEffectList.Single(e => e.mEffectGroupId == EffectGroupID.SHIELD);
+            int ms = MstEffectData.Instance.GetData(EffectGroupID.SHIELD, effect.mEffectId).EffectTime;
+            output.WriteLine("shield {0} lasts {1} ms", effect.mEffectId, ms);
+            Assert.True(ms > 0);
+            BattleRig.Frames(s, ms / 11 + 10);
+            Assert.False(s.IsEffectGroup(team, EffectGroupID.SHIELD));
+        }
+
+        [Fact]
+        public void NormalAttackReachesANeighbourButNotATeamSixAway()
+        {
+            var near = Hit(gap: 2);
+            var far = Hit(gap: 6);
+            output.WriteLine("gap 2: hp {0}; gap 6: hp {1}, receivers {2}", near.GetTeam(100001).CurrentHP, far.GetTeam(100001).CurrentHP, Damage(far)?.damage);
+            Assert.True(near.GetTeam(100001).CurrentHP < 1500);
+            Assert.Equal(1500, far.GetTeam(100001).CurrentHP);
+        }
+
+        [Fact]
+        public void ARetiredTeamStopsCountingAndTheOtherTakesFirstPlace()
+        {
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK)));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            s.RetireTeam(new EventRetire { teamId = 100002 }, false);
+            Assert.Equal(TeamState.RETIRE, s.GetTeam(100002).MyState);
+            Assert.Equal(1, s.GetTeam(100002).ActionCountArray[(int)ActionId.RETIRE_COUNT]);
+            s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
+            BattleRig.Frames(s, 100);
+            Assert.DoesNotContain(s.Out, e => e.Code == EventCode.ACTIVATED_COMMAND);
+            BattleRig.Until(s, () => s.Out.Any(e => e.Code == EventCode.GOAL), 10000);
+            BattleRig.Frames(s, 2000);
+            output.WriteLine("goals: {0}; rank 1 = {1}", string.Join(",", s.Out.Where(e => e.Code == EventCode.GOAL).Select(e => e.TeamId)), s.GetTeamFromRank(1)?.TeamId);
+            Assert.Equal(new[] { 100001UL }, s.Out.Where(e => e.Code == EventCode.GOAL).Select(e => e.TeamId));
+            Assert.Equal(s.GetTeam(100001), s.GetTeamFromRank(1));
+            Assert.Null(s.GetTeamFromRank(2));
+        }
+
+        class NoCourse : NormalServer
+        {
+            public string Course;
+            protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return Course; }
+        }
+
+        [Fact]
+        public void SetQuestDataReportsEachFailure()
+        {
+            var quest = BattleRig.Quest(BattleRig.Team(1, 100001));
+            int Try(string course, byte[] data)
+            {
+                var s = new NoCourse { Course = course };
+                BattleRig.Start(s, true);
+                return s.SetQuestData(data);
+            }
+            string noGoal = string.Join("<br>", BattleRig.Course().Split("<br>").Where(row => !row.Contains("\"partsId\":107")));
+            var ok = new NoCourse { Course = BattleRig.Course() };
+            BattleRig.Start(ok, true);
+            Assert.Equal((int)SetError.SETQUEST_SUCCESS, ok.SetQuestData(quest));
+            Assert.Equal((int)SetError.SETQUEST_CREATED, ok.SetQuestData(quest));
+            Assert.Equal((int)SetError.SETQUEST_NOT_EXIST_DUNGEONFILEDATA, Try(null, quest));
+            Assert.Equal((int)SetError.SETQUEST_FAILED_DUNGEONSETUP, Try(noGoal, quest));
+            Assert.Equal((int)SetError.SETQUEST_NOT_DESERIALIZE, Try(BattleRig.Course(), quest.Take(6).ToArray()));
+            Assert.Equal((int)SetError.SETQUEST_FAILED_TEAMSETUP, Try(BattleRig.Course(), BattleRig.Quest(BattleRig.Team(1, 100001), BattleRig.Team(2, 100001))));
+        }
+
+        [Fact]
+        public void SyncPartsReadBackWholeThroughTheBaseSerializer()
+        {
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK)));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.GetTeam(100001).MyState == TeamState.PLAY_QUEST);
+            BattleRig.Frames(s, 50);
+            ASClientOperations.CommunicationSerializer sent = s.GetTeam(100001).GetEventTeamSync(true);
+            var bytes = sent.Serialize();
+            var back = new EventTeamSync();
+            Assert.True(back.TryDeserialize(bytes));
+            Assert.Equal(bytes, back.Serialize());
+            Assert.Equal(s.GetTeam(100001).mVehicle.mPosition.X, back.vehicleSync.position.X);
+            Assert.Equal(TeamState.PLAY_QUEST, back.teamState);
+        }
+    }
+}
