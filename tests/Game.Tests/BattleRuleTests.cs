@@ -64,6 +64,8 @@ namespace Game.Tests
             Assert.Equal((ulong)EffectBitFlg.SHIELD, Damage(shielded).effectBitArray & (ulong)EffectBitFlg.SHIELD);
             Assert.Equal(1, shielded.GetTeam(100001).ActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT]);
             Assert.Equal(0, plain.GetTeam(100001).ActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT]);
+            Assert.Equal(shielded.GetTeam(100001), shielded.LargestShieldTeam);
+            Assert.Null(plain.LargestShieldTeam);
         }
 
         [Fact]

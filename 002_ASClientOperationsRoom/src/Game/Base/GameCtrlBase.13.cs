@@ -150,11 +150,12 @@ namespace ASClientOperations.Room.Game.Base
                 if (mLargestShieldTeam != null)
                 {
                     // This follows the same pattern as the damage record above but uses
-                    // EVASION_SUCCES. It is refreshed on every hit a non-boss team receives.
+                    // DAMAGE_CUT_COUNT, the damage shields cut. It is refreshed on every hit a non-boss
+                    // team receives.
                     mLargestShieldTeam.isLargestShield = false;
 
                     // A strict comparison keeps the current holder on a tie.
-                    if (receiveTeam != null && mLargestShieldTeam.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT] < receiveTeam.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT])
+                    if (receiveTeam != null && mLargestShieldTeam.mActionCountArray[(int)ActionId.DAMAGE_CUT_COUNT] < receiveTeam.mActionCountArray[(int)ActionId.DAMAGE_CUT_COUNT])
                     {
                         mLargestShieldTeam = receiveTeam;
                     }
@@ -168,9 +169,9 @@ namespace ASClientOperations.Room.Game.Base
 
                     foreach (TeamCtrl teamCtrl in mTeamCtrlList)
                     {
-                        if (teamCtrl.IsRetire() == false && teamCtrl.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT] > 0)
+                        if (teamCtrl.IsRetire() == false && teamCtrl.mActionCountArray[(int)ActionId.DAMAGE_CUT_COUNT] > 0)
                         {
-                            if (mLargestShieldTeam == null || mLargestShieldTeam.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT] < teamCtrl.mActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT])
+                            if (mLargestShieldTeam == null || mLargestShieldTeam.mActionCountArray[(int)ActionId.DAMAGE_CUT_COUNT] < teamCtrl.mActionCountArray[(int)ActionId.DAMAGE_CUT_COUNT])
                             {
                                 mLargestShieldTeam = teamCtrl;
                             }
