@@ -34,6 +34,8 @@ public abstract class BaseBattleFrontSubMenu : MonoBehaviour
 	/// </summary>	
     public virtual int HelpId { get { return -1;}}
 
+    protected RectTransform GetRectTransform() { return (RectTransform)transform; }
+
 
 	/// <summary>
 	/// 準備処理

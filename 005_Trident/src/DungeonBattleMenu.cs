@@ -577,7 +577,7 @@ public class DungeonBattleMenu : TorokkoBaseMenu
         int i;
         if (m_data != null)
         {
-			List<Reward> rewardList = m_data.NormalDungeonData.RewardList;
+			List<NewRewardData> rewardList = m_data.NormalDungeonData.RewardList;
 			for (i = 0; i < rewardList.Count; i++)
 			{
 				ResultRewardItem item;

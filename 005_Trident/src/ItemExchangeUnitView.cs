@@ -42,6 +42,10 @@ public class ItemExchangeUnitView : BaseUnitListView
 	// ユニットパワーアップ演出用
 	private UnitEffectPowerUp m_PowerUpEffect;
 
+	// 選択中のユニット(基底のm_ActiveUserUnit)と, 閉じる時に止めるコルーチン(基底のm_Coroutine)
+	private UserUnitData SelectUnit { get { return m_ActiveUserUnit; } set { m_ActiveUserUnit = value; } }
+	private Coroutine m_IENextPreview { get { return m_Coroutine; } set { m_Coroutine = value; } }
+
 	protected override ulong ActiveUserUnitId
 	{
 		get

@@ -508,6 +508,11 @@ public class SceneControlManager : SingletonMonoBehaviour<SceneControlManager>
         ScreenTransitionFoward(screenId, true, setQueue);
     }
 
+    public void ScreenTransitionFoward(uint screenId, bool setQueue)
+    {
+        ScreenTransitionFoward((int)screenId, setQueue);
+    }
+
     /// <summary>
     /// 画面遷移フォワード.
     /// </summary>

@@ -99,7 +99,7 @@ public class SelectUnitDetail : MonoBehaviour
         }
 
         // MasterData
-        MasterUnit.MasterUnitData md = MasterData.MasterUnit.Get(m_UnitData.unitId.ToString());
+        MasterUnit.MasterUnitData md = MasterUnit.Get(m_UnitData.unitId.ToString());
 
         // アイコン
         m_IconComponent.gameObject.SetActive(true);
@@ -129,7 +129,7 @@ public class SelectUnitDetail : MonoBehaviour
         if (m_UnitData != null && m_GetUnitAtlas != null)
         {
             // MasterData
-            MasterUnit.MasterUnitData md = MasterData.MasterUnit.Get(m_UnitData.unitId.ToString());
+            MasterUnit.MasterUnitData md = MasterUnit.Get(m_UnitData.unitId.ToString());
 
             // アイコン
             m_IconComponent.Initialize( md.iconName, md.atlasName, false, m_GetUnitAtlas);

@@ -318,7 +318,7 @@ public class TeamMemberListItem : BaseListItem
         m_PlayerNameTxt.color = (mIsLeader) ? new Color32(240,255,148,255) : new Color32(255,255,255,255);
 
         if (isUnitLoaded) {
-            MasterUnit.MasterUnitData master = MasterData.MasterUnit.Get(mData.UserUnitData.unitId.ToString());
+            MasterUnit.MasterUnitData master = MasterUnit.Get(mData.UserUnitData.unitId.ToString());
             // ユニットの性能
             m_UnitNameTxt.text = master.name;
             // The level, type and element are rewritten only when they change. The caches persist

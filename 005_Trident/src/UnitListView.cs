@@ -23,6 +23,9 @@ public class UnitListView : BaseUnitListView
 	/// </summary>
 	private const uint MARIN_UNIT_ID = 20010U;
 
+	// 選択中のユニット(基底のm_ActiveUserUnit)
+	private UserUnitData m_RepresentationUserUnitData { get { return m_ActiveUserUnit; } set { m_ActiveUserUnit = value; } }
+
 	[SerializeField]
 	private UnitGroupingListComponent m_ListParts= default(UnitGroupingListComponent);
 	[SerializeField]

@@ -10,6 +10,9 @@ public class UnitMenuUnitListView : BaseUnitListView
 {
 	[SerializeField] UnitMenuUnitListComponent m_ListParts = null;
 
+	// 選択中のユニット(基底のm_ActiveUserUnit)
+	private UserUnitData ActiveUserUnitData { get { return m_ActiveUserUnit; } set { m_ActiveUserUnit = value; } }
+
 	/// <summary>
 	/// 表示直後に呼ばれる
 	/// </summary>

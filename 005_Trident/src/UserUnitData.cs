@@ -4,6 +4,9 @@
 /// </summary>
 public class UserUnitData : BaseData
 {
+    /// <summary>rentalFlagの値. onはレンタル中</summary>
+    public enum eRentalFlag { off = 0, on = 1 }
+
     //=========================================================================
     // Constructors
 

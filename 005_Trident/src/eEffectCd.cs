@@ -89,6 +89,39 @@ public enum eEffectCd : int
 	/// <summary> フェアリー(進行方向表示)のエフェクト </summary>
 	FairyGetTrail,
 
+	/// <summary> 攻撃コマンドの取り消し(青) </summary>
+	AttackCommandCancelAttack,
+
+	/// <summary> 攻撃コマンドの取り消し(赤) </summary>
+	AttackCommandCanceldef,
+
+	/// <summary> 重り命中 </summary>
+	SpecialAttackWeight,
+
+	/// <summary> 武器モデル </summary>
+	SpecialAttackQuaverweapon,
+
+	// 以下は読み込む画像が同じ既存のコードの別名.
+	Dust = MoleWind,
+	Trail_Break = Brake,
+	Trail_Dash1 = Dash1,
+	Trail_Dash2 = Dash2,
+	ByAttackMovementParticleSpeedUp = AtkUp,
+	ByAttackMovementParticleDefenseUp = DefUp,
+	ByAttackMovementParticleSpeedDown = AtkDown,
+	ByAttackMovementParticlePoison = Poison,
+	ByAttackMovementParticleSleep = Sleep,
+	ByAttackMovementParticleParalysis = Paralysis,
+	ByAttackMovementParticleFreeze = Ice,
+	ByAttackMovementParticleHeal = StatusRecovery,
+	SpecialAttackPoison = PoisonBallHit,
+	SpecialAttackConfetti = Cracker,
+	SpecialAttackGlitter = Glitter,
+	MovementParticleAttack = DamageAttack,
+	MovementParticleDef = DamageShield,
+	MovementParticleHeal = DamageHeal,
+	MovementParticleRegene = DamageRegene,
+
 	/// <summary> 通常不使用コード.</summary>
 	Limit = 999,
 }

@@ -91,4 +91,8 @@ public enum eScreenId : int
 
 	/// <summary> ダンジョンメニュー. </summary>
 	DungeonBattleMenu = 12000,
+
+	/// <summary> 画面へ戻る時の別名. </summary>
+	GuildTopMenu = GuildMenu,
+	DungeonSelectMenu = DungeonListMenu,
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// ユニットの状態フラグ(rentalFlagと同じ値). Rentalはレンタル中
+/// </summary>
+public enum eBHV_SkillSetFlag : byte
+{
+	Rental = 1,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 遷移先の画面番号
+/// </summary>
+public enum eScene : uint
+{
+	TITLE_SCENE = eScreenId.TitleMenu,
+}

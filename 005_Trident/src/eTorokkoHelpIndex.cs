@@ -1,0 +1,7 @@
+/// <summary>
+/// ヘルプID(ヘルプマスターのID)
+/// </summary>
+public enum eTorokkoHelpIndex
+{
+	BattleCampaignIcon = 1,
+}
