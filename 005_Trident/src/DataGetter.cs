@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public static class DataGetter
 {
-	public static T GetDictData<T>(Dictionary<string, object> dict, string key, bool nullable = false)
+	public static T GetDictData<T>(this Dictionary<string, object> dict, string key, bool nullable = false)
 	{
 		object value;
 		if (dict == null || !dict.TryGetValue(key, out value) || value == null)
@@ -24,7 +24,7 @@ public static class DataGetter
 	}
 
 	// 無い場合は0
-	public static int GetDictDataIntZ(Dictionary<string, object> dict, string key)
+	public static int GetDictDataIntZ(this Dictionary<string, object> dict, string key)
 	{
 		return GetDictData<int>(dict, key, true);
 	}

@@ -513,6 +513,11 @@ public class SceneControlManager : SingletonMonoBehaviour<SceneControlManager>
         ScreenTransitionFoward((int)screenId, setQueue);
     }
 
+    public void ScreenTransitionFoward(eScreenId screenId, bool setQueue)
+    {
+        ScreenTransitionFoward((int)screenId, setQueue);
+    }
+
     /// <summary>
     /// 画面遷移フォワード.
     /// </summary>

@@ -800,9 +800,17 @@ public static class TorokkoUtil
     }
 
     /// <summary>
+    /// string.Formatの省略形
+    /// </summary>
+    public static string F(this string format, params object[] args)
+    {
+        return string.Format(format, args);
+    }
+
+    /// <summary>
     /// ゲーム内文字置き換え用処理(日本語・特殊記号・私用領域・絵文字のみ表示)
     /// </summary>
-    public static string GetRemoveEnvironmentChar(string text)
+    public static string GetRemoveEnvironmentChar(this string text)
     {
         // An empty string is returned as it is. A null text throws here.
         if (text.Length <= 0)
@@ -1131,7 +1139,7 @@ public static class TorokkoUtil
     /// <summary>
     /// メンバーの上側の線の色
     /// </summary>
-    public static string GetUserTopColorImage(eMemberKind _kind, bool enable)
+    public static string GetUserTopColorImage(this eMemberKind _kind, bool enable)
     {
         // A disabled member always gets the grey line, whatever its kind.
         if (enable == true)
@@ -1154,7 +1162,7 @@ public static class TorokkoUtil
     /// <summary>
     /// メンバーの下側の線の色
     /// </summary>
-    public static string GetUserBottomColorImage(eMemberKind _kind, bool enable)
+    public static string GetUserBottomColorImage(this eMemberKind _kind, bool enable)
     {
         // A disabled member always gets the grey line, whatever its kind.
         if (enable == true)
@@ -1173,7 +1181,7 @@ public static class TorokkoUtil
         return "dot_998E8E";
     }
 
-    public static string GetUserFrameImage(eMemberKind _kind)
+    public static string GetUserFrameImage(this eMemberKind _kind)
     {
         // Only the player's own entry uses the user frame; every other kind shares the friend
         // frame.
@@ -1184,7 +1192,7 @@ public static class TorokkoUtil
     /// <summary>
     /// ギルドメンバーの上側の線の色
     /// </summary>
-    public static string GetGuildTopColorImage(ulong _guildId)
+    public static string GetGuildTopColorImage(this ulong _guildId)
     {
         // The same colors as the Guild kind in GetUserTopColorImage, and the neutral color
         // otherwise. PlayerManager.Instance must exist.
@@ -1198,7 +1206,7 @@ public static class TorokkoUtil
     /// <summary>
     /// ギルドメンバーの下側の線の色
     /// </summary>
-    public static string GetGuildBottomColorImage(ulong _guildId)
+    public static string GetGuildBottomColorImage(this ulong _guildId)
     {
         // Matches the Guild colors in GetUserBottomColorImage.
         if (_guildId == PlayerManager.Instance.GuildId)
@@ -1209,7 +1217,7 @@ public static class TorokkoUtil
 
     }
 
-    public static string GetGuildFrameImage(ulong _guildId)
+    public static string GetGuildFrameImage(this ulong _guildId)
     {
         // The player's own guild gets the guild frame; every other guild uses the plain friend
         // frame.
