@@ -7,6 +7,9 @@ using UnityEngine;
 [Serializable]
 public class BattleCampaignData : BaseAPIDeserializeData
 {
+	/// <summary>開始クラス(StartClass). eClassKindと同じ値</summary>
+	public enum eClass { CLASS_S = eClassKind.S, CLASS_A = eClassKind.A, CLASS_B = eClassKind.B, CLASS_C = eClassKind.C, CLASS_D = eClassKind.D }
+
 	#region Fields
 
 	[SerializeField]

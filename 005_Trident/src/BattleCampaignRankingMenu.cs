@@ -31,6 +31,9 @@ public class BattleCampaignRankingMenu : BaseBattleFrontSubMenu
     {
 		myRanking  = 0,
 		topRanking = 1,
+		// 自分の周り(自動で自分の位置へスクロールする)の別名
+		IN = myRanking,
+		GUILD = myRanking,
 	}
 
 	#region Serialize

@@ -13,7 +13,10 @@ public class GuildCompetitionRankingMenu : BaseBattleFrontSubMenu
     public enum eGuildCompetitionRankingListType
     {
         myRanking,
-        topRanking
+        topRanking,
+        // 自分のギルドの周り(自動で自分の位置へスクロールする)の別名
+        RANKING = myRanking,
+        GUILD = myRanking,
     }
 
 	/// <summary>

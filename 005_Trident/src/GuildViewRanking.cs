@@ -13,6 +13,7 @@ public class GuildViewRanking : BasePopupView
     {
         AroundMyGuild,  ///< One's guild surrounding
         TopGuild,       ///< Top ranking guild
+        GUILD = AroundMyGuild,  ///< 自分のギルドの周りの別名
     };
 
     /// <summary>

@@ -9,6 +9,9 @@ using System.Collections.Generic;
 /// </summary>
 public class IconResource
 {
+	/// <summary>一覧のアイコンのサブグループ. SMALLはユーザーアイコン, MIDDLEはユニットアイコン</summary>
+	public enum eResSubGroup : uint { SMALL = eResourceSubId.USER_ICON, MIDDLE = eResourceSubId.UNIT }
+
 	private Action m_OnLoadedResource;
 	private Action m_OnNotFoundImage;
 	private MonoBehaviour m_CoroutineCareer;

@@ -19,6 +19,9 @@ using UnityUI;
 //----------------------------------------------------------------------------------------------------
 public class MenuManager : SingletonMonoBehaviour<MenuManager>
 {
+	/// <summary>背景ID(m_BackgroundPathDictのキー). DELETEは背景なし</summary>
+	public enum canvasId : uint { DELETE = 0, GUILD = 3 }
+
 	private const float		BG_INIT_WIDTH	= 1386.0f;
 	private const float		BG_INIT_HEIGHT	= 640.0f;
 

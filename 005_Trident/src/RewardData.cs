@@ -10,6 +10,9 @@ using UnityEngine;
 /// </summary>
 public class RewardData : BaseData 
 {
+	/// <summary>報酬種別. DAILY_MISSION_PTはキャラ背景を付ける種別(6)</summary>
+	public enum eKind : byte { UNIT = TorokkoConst.eRewardType.UNIT, ITEM = TorokkoConst.eRewardType.ITEM, DAILY_MISSION_PT = TorokkoConst.eRewardType.AVATAR }
+
 	#region Member Valiables
 
 	/// <summary>

@@ -30,6 +30,9 @@ public class UserConfigData : BaseData
 	const string KEY_CHATBALLOON_ALL_VALIDITY = "CHAT_BALLOON_ALL_VALIDITY";
 	const string KEY_CHATBALLOON_GUILD_VALIDITY = "CHAT_BALLOON_GUILD_VALIDITY";
 
+	/// <summary>ユニットのソートの種類</summary>
+	public enum eSortType { TIME = 0, COST, UNIT_LEVEL, UNIT_RARITY }
+
 	public enum eSortScene
 	{
 		Unit = 0,       // ユニット sortList を分割して使っているので 0 は使っていない

@@ -23,4 +23,9 @@ public enum eBattleKind : byte
 	TournamentBattle = 14,//闘技場
 
 	DebugBattle = 99,// テストクエスト
+
+	// 別名
+	Nothing = NoneBattle,
+	BATTLE_KIND_FREE = FreeBattle,
+	DEBUG = DebugBattle,
 }

@@ -8,5 +8,6 @@ public enum eClassKind : byte
 	A = 2,
 	B = 3,
 	C = 4,
-	D = 5
+	D = 5,
+	Rank_S = S,
 }

@@ -11,5 +11,11 @@ public enum eMemberKind : int
 	Guild,// ギルド
 	Other,// その他
 	Mine,// 自分
-	LineFriend	// LINEフレンド
+	LineFriend,	// LINEフレンド
+	Random,	// ランダム
+	Coop,	// 協力
+	MINE = Mine,	// 自分
+	GUILD_MINE = Mine,	// 自分のギルド
+	GUILD_OTHER = Other,	// 他のギルド
+	Member = Guild,	// ギルドメンバー
 }
