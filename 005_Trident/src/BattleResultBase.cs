@@ -34,6 +34,8 @@ public abstract class BattleResultBase : MonoBehaviour
     protected const int ANIM_MVP = 2;
     protected const int ANIM_FIRST = 3;
     protected const int ANIM_END = 9999;
+    protected const int NONE = ANIM_NONE;
+    protected const int GET_GAME_TEXT = 4;
 
     private static readonly int EXP_ANIMATION_START_TRIGGER = Animator.StringToHash("Start");
     //--- Constant --------------------------------------

@@ -6,6 +6,9 @@ using System.Collections.Generic;
 /// </summary>
 public class ChatGroupData : BaseData
 {
+	/// <summary>チャットの種類の区切り. PARTYから後はユーザーが作ったグループ</summary>
+	public static class eKind { public const BaseChatMenu.eChatKind PARTY = BaseChatMenu.eChatKind.Normal; }
+
 	public ChatGroupData(Dictionary<string, object> data)
 	{
 		this.chatGroupId = DataGetter.GetDictData<ulong>(data, "chatGroupId");

@@ -40,6 +40,8 @@ public class ChatMemberView : BasePopupView
 		CraeteGroup,
 		InviteGroup,
 		GroupMemberFind,
+		GroupCreate = CraeteGroup,
+		InviteAdd = InviteGroup,
 	}
 
 	private enum eTabType

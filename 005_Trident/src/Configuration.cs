@@ -29,6 +29,8 @@ public class Configuration {
         Num         ,
         
         Produce     ,           //!< サーバー：製品版
+        Max = Num,              //!< 切り替えられるモードの数
+        Dev = UnityDev,         //!< 切り替えの最初の開発環境
     };
 
 

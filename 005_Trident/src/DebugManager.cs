@@ -27,6 +27,10 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager>
         /** デバッグ表示：ネイティブヒープ情報を表示 */ EnableDebug_DispSubMemory = 1 << 9,
         /** デバッグ表示：ガベージコレクション情報を表示 */ EnableDebug_DispGC = 1 << 10,
         /** デバッグ表示：作成日時を表示 */ EnableDebug_DispBuildTime = 1 << 11,
+        /** デバッグ表示：バージョンを表示 */ EnableDebug_DispVersion = 1 << 12,
+        /** デバッグ表示：ユーザー情報を表示 */ EnableDebug_DispUserInfo = 1 << 13,
+        /** デバッグ表示：AssetBundleキャッシュを表示 */ EnableDebug_DispAssetBundleCache = 1 << 14,
+        /** デバッグ表示：画像メモリを表示 */ EnableDebug_DispImageMemory = 1 << 15,
         /** 通常デバッグメッセージ出力状態 */ EnableDebug_DispAll = EnableDebug_DispFps | EnableDebug_DispMemory | EnableDebug_DispSubMemory | EnableDebug_DispGC | EnableDebug_DispBuildTime,
         /// <summary>
         /// Every log flag sits at bit 1 or above, so bit 0 is never set by any member of this enum.

@@ -31,6 +31,10 @@ public class FairyLanthanumUserData : BaseData
         /// 挑戦中
         /// </summary>
         NowChallenge,
+        /// <summary>
+        /// 送れる(送れない理由が無い)
+        /// </summary>
+        Send = None,
     }
 
     #region Member Valiables

@@ -24,7 +24,9 @@ public class StatusBar : MonoBehaviour {
         Defence,
         Team2HP,
         Team4HP,
-        None
+        None,
+        TeamHp = Team2HP,
+        MultiTeamHp = Team4HP,
     }
 
     [Header("----- StatusBar -----------------")]

@@ -882,7 +882,7 @@ public static class TorokkoUtil
     /// <summary>
     /// ゲーム内金表示処理(カンマ区切り)
     /// </summary>
-    public static string GetSpaceFormatGold(int _gold)
+    public static string GetSpaceFormatGold(this int _gold)
     {
         // 1234567 gives "1,234,567" and -5000 gives "-5,000". The separator comes from the current
         // culture.

@@ -8,6 +8,10 @@ using UnityEngine;
 [Serializable]
 public class TreasureJsonData : ISerializationCallbackReceiver
 {
+    /// <summary>宝箱の種類(treasureType). 通常0, レア1</summary>
+    public const byte TYPE_TREASURE_NORMAL = 0;
+    public const byte TYPE_TREASURE_RARE = 1;
+
     /// <summary>
     /// Dungeonデータ.
     /// </summary>

@@ -8,6 +8,9 @@ using UnityEngine.UI;
 /// </summary>
 public class UnitEffectPowerUp : UnitEffectProduct
 {
+    /// <summary>演出の種類. 値はソート順のずらし</summary>
+    public enum eType { Normal = 0, Exchange }
+
     public enum eState
     {
         StartWait = 0,

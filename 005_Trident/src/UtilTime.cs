@@ -7,12 +7,14 @@ public static class UtilTime
     {
         Japanese,   // 日本語
         English,    // 英語
+        JP = Japanese,
     }
     public enum eFormat
     {
         None,
         Remaining,
         RemainingNewLine,
+        HMS_Multi = RemainingNewLine,
     }
 
     /// <summary>

@@ -8,5 +8,6 @@ public enum eGroupingType : byte
 	/// </summary>
 	None,
 	Quest,
-	Free
+	Free,
+	FreeBattle = Free,
 }

@@ -5,4 +5,7 @@ public enum eVehicleTextureType : int
 {
 	/// <summary> スタンダード </summary>
 	Standard = 0,
+
+	/// <summary> 合成テクスチャ </summary>
+	COMP,
 }
