@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> s_All = new List<GameObject>();
         internal readonly List<Component> m_Components = new List<Component>();
-        internal bool m_KeepOnLoad;
+        internal bool m_KeepOnLoad, m_IsAsset;
         internal bool m_ActiveSelf = true;
         Transform m_Transform;
 
@@ -33,7 +33,19 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool isStatic { get; set; }
         public bool activeSelf => m_ActiveSelf;
-        public bool activeInHierarchy => m_ActiveSelf && !m_Destroyed && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => m_ActiveSelf && !m_Destroyed && !m_IsAsset && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
+
+        // Takes the object and its children out of the scene as an asset: no messages, not found, not unloaded.
+        internal void MakeAsset()
+        {
+            var root = m_Transform.root.gameObject;
+            if (root.activeInHierarchy) Lifecycle.ActivationChanged(root, false);
+            foreach (var t in root.GetComponentsInChildren<Transform>(true))
+            {
+                t.gameObject.m_IsAsset = true;
+                s_All.Remove(t.gameObject);
+            }
+        }
         public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
         public bool CompareTag(string t) => tag == t;
 

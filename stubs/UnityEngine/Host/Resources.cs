@@ -20,8 +20,14 @@ namespace UnityEngine
             }
         }
 
-        // Puts an object the host made under a resources path, as if it were an asset there.
-        public static void Provide(string path, Object asset) => s_Provided[AssetFiles.Strip(path)] = asset;
+        // Puts an object the host made under a resources path, as if it were an asset there. A GameObject
+        // (with its hierarchy) leaves the scene: it gets no more messages and Instantiate copies it with its
+        // own active flag, so build it inactive where its Awake must not run.
+        public static void Provide(string path, Object asset)
+        {
+            (asset as GameObject ?? (asset as Component)?.gameObject)?.MakeAsset();
+            s_Provided[AssetFiles.Strip(path)] = asset;
+        }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));
