@@ -36,7 +36,7 @@ namespace UnityEngine
             if (obj == null) return "";
             var ms = new MemoryStream();
             using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-                WriteObject(w, obj);
+                WriteObject(w, obj, 0);
             return Encoding.UTF8.GetString(ms.ToArray());
         }
 
@@ -93,19 +93,25 @@ namespace UnityEngine
                 var cur = f.GetValue(target);
                 if (TryRead(p.Value, f.FieldType, cur, out var v)) f.SetValue(target, v);
             }
-            foreach (var f in fields.Values)
-                if (f.GetValue(target) == null && !typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(string))
-                    f.SetValue(target, Empty(f.FieldType));
+            FillNulls(target, 0);
             (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
             return target;
         }
 
-        static object Empty(Type t)
+        // As in the engine, serialized class, array and list fields are never left null (to a depth of 10).
+        static void FillNulls(object o, int depth)
         {
-            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
-            var o = Activator.CreateInstance(t, true);
-            if (!IsList(t)) foreach (var f in Fields(t)) if (f.GetValue(o) == null && !typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(string)) f.SetValue(o, Empty(f.FieldType));
-            return o;
+            if (depth >= 10) return;
+            foreach (var f in Fields(o.GetType()))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(o) != null || t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) continue;
+                if (t.IsArray) { f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0)); continue; }
+                if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
+                var v = Activator.CreateInstance(t, true);
+                if (!IsList(t)) FillNulls(v, depth + 1);
+                f.SetValue(o, v);
+            }
         }
 
         static bool TryRead(JsonElement e, Type t, object current, out object value)
@@ -171,25 +177,26 @@ namespace UnityEngine
         }
 
         // ---- writing ----
-        static void WriteObject(Utf8JsonWriter w, object obj)
+        static void WriteObject(Utf8JsonWriter w, object obj, int depth)
         {
             (obj as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             w.WriteStartObject();
-            foreach (var f in Fields(obj.GetType()))
-            {
-                w.WritePropertyName(f.Name);
-                WriteValue(w, f.GetValue(obj), f.FieldType);
-            }
+            if (depth < 10)
+                foreach (var f in Fields(obj.GetType()))
+                {
+                    w.WritePropertyName(f.Name);
+                    WriteValue(w, f.GetValue(obj), f.FieldType, depth + 1);
+                }
             w.WriteEndObject();
         }
 
-        static void WriteValue(Utf8JsonWriter w, object v, Type t)
+        static void WriteValue(Utf8JsonWriter w, object v, Type t, int depth)
         {
             if (t.IsArray || IsList(t))
             {
                 w.WriteStartArray();
                 var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                if (v != null) foreach (var item in (IEnumerable)v) WriteValue(w, item, et);
+                if (v != null) foreach (var item in (IEnumerable)v) WriteValue(w, item, et, depth);
                 w.WriteEndArray();
             }
             else if (t == typeof(string)) w.WriteStringValue((string)v ?? "");
@@ -206,7 +213,9 @@ namespace UnityEngine
                 w.WriteNumber("instanceID", v is Object o && o != null ? o.GetInstanceID() : 0);
                 w.WriteEndObject();
             }
-            else WriteObject(w, v ?? Activator.CreateInstance(t, true));
+            else if (v != null) WriteObject(w, v, depth);
+            else if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) { w.WriteStartObject(); w.WriteEndObject(); }
+            else WriteObject(w, Activator.CreateInstance(t, true), depth);
         }
     }
 

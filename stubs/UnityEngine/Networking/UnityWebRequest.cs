@@ -85,6 +85,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
+        public override float progress => isDone ? 1f : Mathf.Max(0f, webRequest.downloadProgress);
     }
 
     public class DownloadHandler : IDisposable
