@@ -29,13 +29,14 @@ namespace UnityEngine
             {
                 float sx = Mathf.Clamp(2f * (w * x - y * z), -1f, 1f);
                 float ex = Mathf.Asin(sx), ey, ez;
-                if (Mathf.Abs(sx) < 0.9999f)
+                if (Mathf.Abs(sx) < 0.999999f)
                 {
                     ey = Mathf.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
                     ez = Mathf.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
                 }
                 else
                 {
+                    ex = Mathf.Sign(sx) * Mathf.PI / 2f;
                     ey = Mathf.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
                     ez = 0f;
                 }
