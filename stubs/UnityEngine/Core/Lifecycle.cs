@@ -30,6 +30,7 @@ namespace UnityEngine
             if (ps.Length == 1 && arg == null && ps[0].ParameterType.IsValueType) arg = Activator.CreateInstance(ps[0].ParameterType);
             try { return mi.Invoke(mi.IsStatic ? null : mb, ps.Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+            catch (ArgumentException e) { Debug.LogError(mb.GetType().Name + "." + name + ": " + e.Message); return null; }
         }
 
         internal static bool CallByName(MonoBehaviour mb, string name, object arg)
