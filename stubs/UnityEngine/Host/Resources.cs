@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: UnityEngine.Resources over a folder on this machine
-// (GAME_RESOURCES_PATH, default ./GameData/Resources). A file "a/b.txt" loads as "a/b". Objects the host
+// (GAME_RESOURCES_PATH, default ./GameData/Resources). A file "a/b.txt" loads as "a/b" (not as "a/b.txt"). Objects the host
 // builds in code (prefabs) can be placed under a path with Provide. What isn't there loads as null.
 using System;
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ namespace UnityEngine
         public static void Provide(string path, Object asset)
         {
             (asset as GameObject ?? (asset as Component)?.gameObject)?.MakeAsset();
-            s_Provided[AssetFiles.Strip(path)] = asset;
+            s_Provided[Key(path)] = asset;
         }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -34,18 +34,21 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path)) return null;
-            var key = AssetFiles.Strip(path);
+            var key = Key(path);
             if (s_Provided.TryGetValue(key, out var o) && o != null) return Pick(o, systemTypeInstance);
             var dir = Path.Combine(Root, Path.GetDirectoryName(key) ?? "");
             if (!Directory.Exists(dir)) return null;
             foreach (var file in Directory.GetFiles(dir, Path.GetFileName(key) + ".*"))
             {
-                if (file.EndsWith(".meta")) continue;
+                if (file.EndsWith(".meta") || Path.GetFileNameWithoutExtension(file) != Path.GetFileName(key)) continue;
                 var asset = AssetFiles.Make(Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), File.ReadAllBytes(file), systemTypeInstance);
                 if (asset != null) return asset;
             }
             return null;
         }
+
+        // As in the engine, a path names the asset without its file extension.
+        static string Key(string path) => path.Replace('\\', '/');
 
         // A prefab asked for by one of its component types gives that component.
         static Object Pick(Object o, Type type)
@@ -60,7 +63,7 @@ namespace UnityEngine
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var list = new List<Object>();
-            var key = AssetFiles.Strip(path ?? "").TrimEnd('/');
+            var key = Key(path ?? "").TrimEnd('/');
             foreach (var kv in s_Provided)
                 if ((key == "" || kv.Key.StartsWith(key + "/")) && kv.Value != null && Pick(kv.Value, systemTypeInstance) is Object p) list.Add(p);
             var dir = Path.Combine(Root, key);
