@@ -11,10 +11,6 @@ namespace UnityEngine.Assertions
             if (value == null || (value is Object o && o == null))
                 throw new AssertionException("Value was Null", message);
         }
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition) throw new AssertionException("Value was False", message);
-        }
     }
 
     public class AssertionException : Exception

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public sealed class Coroutine : YieldInstruction
     {
-        enum Wait { Frame, Seconds, Realtime, EndOfFrame, Routine, Operation }
+        enum Wait { Frame, Seconds, EndOfFrame, Routine, Operation }
 
         static readonly List<Coroutine> s_Running = new List<Coroutine>();
 
@@ -72,7 +72,6 @@ namespace UnityEngine
                 {
                     case null: m_Wait = Wait.Frame; return;
                     case WaitForSeconds w: m_Wait = Wait.Seconds; m_Until = Time.time + w.m_Seconds; return;
-                    case WaitForSecondsRealtime w: m_Wait = Wait.Realtime; m_Until = Time.realtimeSinceStartup + w.m_Seconds; return;
                     case WaitForEndOfFrame _: m_Wait = Wait.EndOfFrame; return;
                     case Coroutine c: if (c.m_Done) continue; m_Wait = Wait.Routine; m_WaitRoutine = c; return;
                     case AsyncOperation op: m_Wait = Wait.Operation; m_WaitOp = op; return;
@@ -88,7 +87,6 @@ namespace UnityEngine
             {
                 case Wait.Frame: return Time.frameCount > m_Frame;
                 case Wait.Seconds: return Time.frameCount > m_Frame && Time.time >= m_Until;
-                case Wait.Realtime: return Time.realtimeSinceStartup >= m_Until;
                 case Wait.Routine: return m_WaitRoutine.m_Done;
                 case Wait.Operation: return m_WaitOp.isDone;
                 default: return false;
@@ -114,26 +112,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        internal float m_Seconds;
-        float m_Until = -1f;
-        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_Until < 0f) m_Until = Time.realtimeSinceStartup + m_Seconds;
-                if (Time.realtimeSinceStartup < m_Until) return true;
-                m_Until = -1f;
-                return false;
-            }
-        }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -141,19 +120,5 @@ namespace UnityEngine
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
     }
 }

@@ -28,16 +28,9 @@ namespace UnityEngine
 
         public static RuntimePlatform platform
             => Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static bool isPlaying => true;
-        public static string version { get; set; } = "1.0.0";
-        public static string identifier { get; set; } = "com.example.game";
-        public static string unityVersion => "stand-in";
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 
         // The engine's Pro licence: this stand-in holds none, so the check answers no.

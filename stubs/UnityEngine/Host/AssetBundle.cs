@@ -42,23 +42,10 @@ namespace UnityEngine
             return ab;
         }
 
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
-            r.Complete();
-            return r;
-        }
-
-        public static AssetBundle[] GetAllLoadedAssetBundles() => s_Loaded.ToArray();
-
         void Add(string path, byte[] data) => m_Entries[AssetFiles.Strip(Path.GetFileName(path))] = (Path.GetExtension(path), data);
 
         public Object mainAsset => LoadAllAssets().Length > 0 ? LoadAllAssets()[0] : null;
-        public string[] GetAllAssetNames() => new List<string>(m_Entries.Keys).ToArray();
-        public bool Contains(string name) => m_Entries.ContainsKey(AssetFiles.Strip(Path.GetFileName(name)));
 
-        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public Object LoadAsset(string name, Type type)
         {
             if (!m_Entries.TryGetValue(AssetFiles.Strip(Path.GetFileName(name)), out var e)) return null;
@@ -68,7 +55,6 @@ namespace UnityEngine
         }
 
         public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-        public T[] LoadAllAssets<T>() where T : Object => Array.ConvertAll(LoadAllAssets(typeof(T)), x => (T)x);
         public Object[] LoadAllAssets(Type type)
         {
             var list = new List<Object>();
@@ -80,12 +66,8 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-        public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) => AssetBundleRequest.Done(LoadAsset(name, type) is Object o ? new[] { o } : new Object[0]);
         public AssetBundleRequest LoadAllAssetsAsync() => AssetBundleRequest.Done(LoadAllAssets());
         public AssetBundleRequest LoadAllAssetsAsync<T>() => AssetBundleRequest.Done(LoadAllAssets(typeof(T)));
-        public AssetBundleRequest LoadAllAssetsAsync(Type type) => AssetBundleRequest.Done(LoadAllAssets(type));
 
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -95,14 +77,8 @@ namespace UnityEngine
         }
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
-    }
-
     public class AssetBundleRequest : AsyncOperation
     {
-        public Object asset => allAssets.Length > 0 ? allAssets[0] : null;
         public Object[] allAssets { get; private set; }
 
         internal static AssetBundleRequest Done(Object[] assets)
@@ -120,6 +96,5 @@ namespace UnityEngine
         internal AssetBundleManifest(string[] bundles) { m_Bundles = bundles; name = "AssetBundleManifest"; }
 
         public string[] GetAllAssetBundles() => (string[])m_Bundles.Clone();
-        public string[] GetAllDependencies(string assetBundleName) => new string[0];
     }
 }

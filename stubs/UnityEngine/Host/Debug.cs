@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
 
         static void Write(LogType type, string text)
         {
@@ -16,19 +15,11 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception?.ToString());
         public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void LogAssertion(object message) => Write(LogType.Assert, message?.ToString());
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message?.ToString()); }
         public static void Break() => Write(LogType.Warning, "Debug.Break");
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }

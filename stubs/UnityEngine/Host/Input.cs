@@ -15,7 +15,6 @@ namespace UnityEngine
         public static bool compensateSensors { get; set; } = true;
         public static string inputString { get; private set; } = "";
         public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
-        public static Vector3 mousePosition { get; set; }
 
         public static int touchCount => s_Touches.Length;
         public static Touch[] touches => (Touch[])s_Touches.Clone();
@@ -24,10 +23,6 @@ namespace UnityEngine
         public static bool anyKey => s_KeysHeld.Count > 0 || s_Touches.Length > 0;
         public static bool anyKeyDown => s_KeysDown.Count > 0;
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => s_KeysHeld.Contains(key);
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
 
         public static Vector3 acceleration => s_Acceleration.Length > 0 ? s_Acceleration[s_Acceleration.Length - 1].acceleration : Vector3.zero;
         public static int accelerationEventCount => s_Acceleration.Length;
@@ -48,14 +43,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
     }
 
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }

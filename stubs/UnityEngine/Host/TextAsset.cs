@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
 
@@ -19,7 +18,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
             }
         }
-        public byte[] bytes => (byte[])m_Bytes.Clone();
         public override string ToString() => text;
     }
 }

@@ -37,12 +37,9 @@ namespace UnityEngine
                 Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time));
             }
         }
-        public int length => m_Curve.Length;
-        public Keyframe this[int index] => m_Curve[index];
         public WrapMode preWrapMode { get; set; }
         public WrapMode postWrapMode { get; set; }
 
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
         public int AddKey(Keyframe key)
         {
             foreach (var k in m_Curve) if (k.time == key.time) return -1;

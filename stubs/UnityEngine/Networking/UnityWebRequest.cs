@@ -7,46 +7,32 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE", kHttpVerbHEAD = "HEAD";
-
         readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
         HttpTransfer m_Transfer;
         UnityWebRequestAsyncOperation m_Operation;
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
         }
 
         public string url { get; set; }
-        public string method { get; set; } = kHttpVerbGET;
+        public string method { get; set; } = "GET";
         public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
+            var r = new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
             foreach (var h in formData.headers) r.SetRequestHeader(h.Key, h.Value);
-            return r;
-        }
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(WWWForm.Escape(postData))));
-            r.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
             return r;
         }
 
         public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
-        public string GetRequestHeader(string name) => m_Headers.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => m_Transfer != null && m_Transfer.isDone && m_Transfer.responseHeaders.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => m_Transfer != null && m_Transfer.isDone ? new Dictionary<string, string>(m_Transfer.responseHeaders) : null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -63,16 +49,12 @@ namespace UnityEngine.Networking
             return m_Operation;
         }
         public UnityWebRequestAsyncOperation Send() => SendWebRequest();
-        public void Abort() => m_Transfer?.Abort();
 
         public bool isDone => m_Transfer != null && m_Transfer.isDone;
         public string error => isDone ? m_Transfer.error : null;
         public long responseCode => isDone ? m_Transfer.responseCode : -1;
-        public bool isNetworkError => isDone && m_Transfer.networkError;
-        public bool isHttpError => isDone && !m_Transfer.networkError && m_Transfer.responseCode >= 400;
         public float downloadProgress => m_Transfer == null ? -1f : m_Transfer.downloadProgress;
         public float uploadProgress => m_Transfer == null ? -1f : m_Transfer.uploadProgress;
-        public ulong downloadedBytes => m_Transfer == null ? 0 : m_Transfer.downloadedBytes;
 
         public void Dispose()
         {
@@ -93,7 +75,6 @@ namespace UnityEngine.Networking
         byte[] m_Data;
 
         internal void Receive(byte[] bytes) => m_Data = bytes;
-        public bool isDone => m_Data != null;
         public byte[] data => m_Data;
         public string text => m_Data == null ? null : Encoding.UTF8.GetString(m_Data);
         public void Dispose() { }

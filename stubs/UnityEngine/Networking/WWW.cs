@@ -12,7 +12,6 @@ namespace UnityEngine
         readonly HttpTransfer m_Transfer = new HttpTransfer();
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -25,12 +24,9 @@ namespace UnityEngine
         public string url { get; }
         public override bool keepWaiting => !m_Transfer.isDone;
         public bool isDone => m_Transfer.isDone;
-        public float progress => m_Transfer.downloadProgress;
-        public float uploadProgress => m_Transfer.uploadProgress;
         public string error => isDone ? m_Transfer.error : null;
         public byte[] bytes => isDone ? m_Transfer.data ?? new byte[0] : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
-        public Dictionary<string, string> responseHeaders => new Dictionary<string, string>(m_Transfer.responseHeaders);
         public Texture2D texture => MakeTexture();
         public Texture2D textureNonReadable => MakeTexture();
 
@@ -48,7 +44,6 @@ namespace UnityEngine
             texture.height = (int)size.y;
         }
 
-        public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
         public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
 
         public void Dispose() => m_Transfer.Abort();

@@ -6,7 +6,6 @@ namespace UnityEngine.Profiling
     public static class Profiler
     {
         public static uint usedHeapSize => (uint)Math.Min(uint.MaxValue, GC.GetTotalMemory(false));
-        public static long usedHeapSizeLong => GC.GetTotalMemory(false);
         public static long GetMonoHeapSizeLong() => GC.GetGCMemoryInfo().HeapSizeBytes;
         public static uint GetMonoHeapSize() => (uint)Math.Min(uint.MaxValue, GetMonoHeapSizeLong());
         public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
