@@ -7,5 +7,7 @@ namespace UnityEngine
     {
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
         public static int graphicsMemorySize => 0;
+        public static string deviceModel => "PC";
+        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 }
