@@ -1,6 +1,5 @@
 // Stands in for the Unity engine's player loop: runs [RuntimeInitializeOnLoadMethod] methods, then steps frames.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
@@ -11,7 +10,6 @@ namespace UnityEngine
     public static class FrameDriver
     {
         static readonly List<(Object obj, float at)> s_Destroy = new List<(Object, float)>();
-        static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static bool s_Started;
         static double s_NextFrameAt;
@@ -81,7 +79,6 @@ namespace UnityEngine
             }
             Time.Advance(dt);
             SceneManagement.SceneManager.RunPending();
-            while (s_Posted.TryDequeue(out var a)) a();
             Lifecycle.RunStarts();
             Lifecycle.Broadcast("Update");
             Invoker.Run();
@@ -128,7 +125,6 @@ namespace UnityEngine
             foreach (var go in GameObject.s_All.ToArray())
                 if (go.transform.parent == null) Object.DestroyImmediate(go);
             s_Destroy.Clear();
-            while (s_Posted.TryDequeue(out _)) { }
             Coroutine.StopWhere(c => true);
             Invoker.Cancel(null, null);
             SceneManagement.SceneManager.ClearPending();
@@ -144,9 +140,6 @@ namespace UnityEngine
             Lifecycle.BroadcastArg("OnApplicationPause", paused);
             Lifecycle.BroadcastArg("OnApplicationFocus", !paused);
         }
-
-        // Runs an action on the frame thread at the start of the next frame.
-        internal static void Post(Action a) => s_Posted.Enqueue(a);
 
         internal static void ScheduleDestroy(Object obj, float at) => s_Destroy.Add((obj, at));
 
