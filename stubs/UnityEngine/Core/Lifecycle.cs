@@ -143,8 +143,6 @@ namespace UnityEngine
         // A null behaviour cancels every pending call.
         internal static void Cancel(MonoBehaviour mb, string name) => s_Entries.RemoveAll(e => (mb is null || e.mb == (object)mb) && (name == null || e.name == name));
 
-        internal static bool IsInvoking(MonoBehaviour mb, string name) => s_Entries.Exists(e => e.mb == (object)mb && (name == null || e.name == name));
-
         internal static void Run()
         {
             foreach (var e in s_Entries.ToArray())

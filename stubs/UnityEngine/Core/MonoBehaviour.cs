@@ -27,11 +27,8 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) => Coroutine.StopWhere(c => c.m_Owner == this && c.m_Routine == routine);
-        public void StopCoroutine(string methodName) => Coroutine.StopWhere(c => c.m_Owner == this && c.m_MethodName == methodName);
         public void StopAllCoroutines() => Coroutine.StopWhere(c => c.m_Owner == this);
 
         public void Invoke(string methodName, float time) => Invoker.Add(this, methodName, time, -1f);
-        public void CancelInvoke() => Invoker.Cancel(this, null);
-        public void CancelInvoke(string methodName) => Invoker.Cancel(this, methodName);
     }
 }

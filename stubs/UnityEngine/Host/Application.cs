@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: UnityEngine.Application. Folders come from environment variables
-// (GAME_DATA_PATH, GAME_PERSISTENT_DATA_PATH, GAME_STREAMING_ASSETS_PATH, GAME_TEMPORARY_CACHE_PATH),
+// (GAME_PERSISTENT_DATA_PATH, GAME_STREAMING_ASSETS_PATH, GAME_TEMPORARY_CACHE_PATH),
 // by default under ./GameData in the working folder; GAME_PLATFORM names the RuntimePlatform (default Android).
 using System;
 using System.IO;
@@ -21,7 +21,6 @@ namespace UnityEngine
             return path.Replace('\\', '/').TrimEnd('/');
         }
 
-        public static string dataPath => Folder("GAME_DATA_PATH", "Data");
         public static string persistentDataPath => Folder("GAME_PERSISTENT_DATA_PATH", "Persistent");
         public static string streamingAssetsPath => Folder("GAME_STREAMING_ASSETS_PATH", "StreamingAssets");
         public static string temporaryCachePath => Folder("GAME_TEMPORARY_CACHE_PATH", "Cache");

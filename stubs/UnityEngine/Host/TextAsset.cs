@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
 
         public string text

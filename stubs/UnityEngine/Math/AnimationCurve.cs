@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         [SerializeField] float m_Time, m_Value, m_InTangent, m_OutTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             m_Time = time; m_Value = value; m_InTangent = inTangent; m_OutTangent = outTangent;
@@ -39,14 +38,6 @@ namespace UnityEngine
         }
         public WrapMode preWrapMode { get; set; }
         public WrapMode postWrapMode { get; set; }
-
-        public int AddKey(Keyframe key)
-        {
-            foreach (var k in m_Curve) if (k.time == key.time) return -1;
-            var l = new System.Collections.Generic.List<Keyframe>(m_Curve) { key };
-            keys = l.ToArray();
-            return Array.FindIndex(m_Curve, k => k.time == key.time);
-        }
 
         public float Evaluate(float time)
         {

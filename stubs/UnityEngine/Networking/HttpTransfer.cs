@@ -24,7 +24,6 @@ namespace UnityEngine.Networking
         public bool networkError { get; private set; }
         public float uploadProgress { get; private set; }
         public float downloadProgress => m_Done ? 1f : m_Length > 0 ? (float)Interlocked.Read(ref m_Received) / m_Length : 0f;
-        public ulong downloadedBytes => (ulong)Interlocked.Read(ref m_Received);
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         // onData runs before isDone turns true, onDone after.
         public Action onData, onDone;
