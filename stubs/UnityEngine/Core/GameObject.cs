@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> s_All = new List<GameObject>();
         internal readonly List<Component> m_Components = new List<Component>();
-        internal bool m_KeepOnLoad;
+        internal bool m_KeepOnLoad, m_IsAsset;
         internal bool m_ActiveSelf = true;
         Transform m_Transform;
 
@@ -31,10 +31,20 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
         public bool activeSelf => m_ActiveSelf;
-        public bool activeInHierarchy => m_ActiveSelf && !m_Destroyed && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
+        public bool activeInHierarchy => m_ActiveSelf && !m_Destroyed && !m_IsAsset && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
+
+        // Takes the object and its children out of the scene as an asset: no messages, not found, not unloaded.
+        internal void MakeAsset()
+        {
+            var root = m_Transform.root.gameObject;
+            if (root.activeInHierarchy) Lifecycle.ActivationChanged(root, false);
+            foreach (var t in root.GetComponentsInChildren<Transform>(true))
+            {
+                t.gameObject.m_IsAsset = true;
+                s_All.Remove(t.gameObject);
+            }
+        }
         public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
@@ -51,7 +61,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                    if (rt != null && !rt.IsAbstract && !rt.IsInterface && GetComponent(rt) == null) AddComponent(rt);
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 if (type == typeof(RectTransform) && !(m_Transform is RectTransform)) ReplaceTransform(new RectTransform());
@@ -83,17 +93,9 @@ namespace UnityEngine
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components)
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() => ToArray<T>(Collect(typeof(T), false, true, false));
-        public Component[] GetComponents(Type type) => Collect(type, false, true, false).ToArray();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var l = Collect(type, true, includeInactive, true);
@@ -101,9 +103,6 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => ToArray<T>(Collect(typeof(T), true, includeInactive, false));
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect(type, true, includeInactive, false).ToArray();
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
         public Component GetComponentInParent(Type type)
         {
@@ -114,13 +113,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<Component>();
-            for (var t = m_Transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents(typeof(T)));
-            return ToArray<T>(l);
         }
 
         List<Component> Collect(Type type, bool children, bool includeInactive, bool firstOnly)
@@ -152,10 +144,6 @@ namespace UnityEngine
             return a;
         }
 
-        // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool found = false;
@@ -163,11 +151,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !c.m_Destroyed) found |= Lifecycle.CallByName(mb, methodName, value);
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var mb in GetComponentsInChildren<MonoBehaviour>())
-                Lifecycle.CallByName(mb, methodName, parameter);
         }
 
         // ---- lookup ----
@@ -188,9 +171,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => s_All.Find(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => s_All.FindAll(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
 
@@ -200,10 +180,10 @@ namespace UnityEngine
             bool active = activeInHierarchy;
             foreach (var child in m_Transform.m_Children.ToArray()) child.gameObject.DestroyNow();
             Lifecycle.Destroying(this, active);
-            m_Transform.SetParent(null, false);
-            s_All.Remove(this);
             foreach (var c in m_Components) c.m_Destroyed = true;
             m_Destroyed = true;
+            m_Transform.SetParent(null, false);
+            s_All.Remove(this);
         }
     }
 }

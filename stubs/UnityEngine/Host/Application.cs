@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: UnityEngine.Application. Folders come from environment variables
-// (GAME_DATA_PATH, GAME_PERSISTENT_DATA_PATH, GAME_STREAMING_ASSETS_PATH, GAME_TEMPORARY_CACHE_PATH),
+// (GAME_PERSISTENT_DATA_PATH, GAME_STREAMING_ASSETS_PATH, GAME_TEMPORARY_CACHE_PATH),
 // by default under ./GameData in the working folder; GAME_PLATFORM names the RuntimePlatform (default Android).
 using System;
 using System.IO;
@@ -21,24 +21,19 @@ namespace UnityEngine
             return path.Replace('\\', '/').TrimEnd('/');
         }
 
-        public static string dataPath => Folder("GAME_DATA_PATH", "Data");
         public static string persistentDataPath => Folder("GAME_PERSISTENT_DATA_PATH", "Persistent");
         public static string streamingAssetsPath => Folder("GAME_STREAMING_ASSETS_PATH", "StreamingAssets");
         public static string temporaryCachePath => Folder("GAME_TEMPORARY_CACHE_PATH", "Cache");
 
         public static RuntimePlatform platform
             => Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static bool isPlaying => true;
-        public static string version { get; set; } = "1.0.0";
-        public static string identifier { get; set; } = "com.example.game";
-        public static string unityVersion => "stand-in";
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
+
+        // The engine's Pro licence: this stand-in holds none, so the check answers no.
+        public static bool HasProLicense() => false;
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
         public static void Quit() => FrameDriver.Quit();

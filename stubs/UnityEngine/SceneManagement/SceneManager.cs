@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
         public int buildIndex { get; }
         internal int handle { get; }
-        public bool isLoaded => true;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
@@ -40,6 +38,8 @@ namespace UnityEngine.SceneManagement
             s_Pending.Add((sceneName, mode, op));
             return op;
         }
+
+        internal static void ClearPending() => s_Pending.Clear();
 
         internal static void RunPending()
         {

@@ -1,0 +1,7 @@
+// Stands in for the Unity engine: UnityEngine.ScriptableObject (a data asset).
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+    }
+}
