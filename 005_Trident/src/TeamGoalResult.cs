@@ -114,7 +114,7 @@ public class TeamGoalResult : MonoBehaviour
     {
         string spriteName;
 
-        BattleTreasureModel fairyLanthanum = SingletonMonoBehaviour<BattleManager>.Instance.BattleTreasure;
+        BattleTreasure fairyLanthanum = SingletonMonoBehaviour<BattleManager>.Instance.BattleTreasure;
 
         // A rare treasure gets the lantern mark in place of the ordinary treasure mark.
         if (fairyLanthanum.IsRare)
