@@ -24,8 +24,10 @@ public class TutorialController : SingletonMonoBehaviour<TutorialController>
 	/// </summary>
 	private static readonly Color MASK_COLOR = Color.black;
 
-	[SerializeField]
-	private TutorialOperator m_OperatorPrefab = null;
+	/// <summary>
+	/// 案内役のプレハブ(Resources)
+	/// </summary>
+	private const string OPERATOR_PREFAB_PATH = "Tutorial/TutorialOperator";
 
 	private eTutorialMenuStep m_CurrentStep = eTutorialMenuStep.None;
 
@@ -312,7 +314,7 @@ public class TutorialController : SingletonMonoBehaviour<TutorialController>
 	{
 		if (m_Operator == null)
 		{
-			m_Operator = Instantiate(m_OperatorPrefab);
+			m_Operator = Instantiate(Resources.Load<TutorialOperator>(OPERATOR_PREFAB_PATH));
 		}
 		m_Operator.Show(MenuManager.RootUI, anchor, position, rotation);
 	}
