@@ -30,6 +30,7 @@ namespace UnityEngine
             if (ps.Length == 1 && arg == null && ps[0].ParameterType.IsValueType) arg = Activator.CreateInstance(ps[0].ParameterType);
             try { return mi.Invoke(mi.IsStatic ? null : mb, ps.Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+            catch (ArgumentException e) { Debug.LogError(mb.GetType().Name + "." + name + ": " + e.Message); return null; }
         }
 
         internal static bool CallByName(MonoBehaviour mb, string name, object arg)
@@ -141,8 +142,6 @@ namespace UnityEngine
 
         // A null behaviour cancels every pending call.
         internal static void Cancel(MonoBehaviour mb, string name) => s_Entries.RemoveAll(e => (mb is null || e.mb == (object)mb) && (name == null || e.name == name));
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name) => s_Entries.Exists(e => e.mb == (object)mb && (name == null || e.name == name));
 
         internal static void Run()
         {

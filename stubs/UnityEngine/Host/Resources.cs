@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: UnityEngine.Resources over a folder on this machine
-// (GAME_RESOURCES_PATH, default ./GameData/Resources). A file "a/b.txt" loads as "a/b". Objects the host
+// (GAME_RESOURCES_PATH, default ./GameData/Resources). A file "a/b.txt" loads as "a/b" (not as "a/b.txt"). Objects the host
 // builds in code (prefabs) can be placed under a path with Provide. What isn't there loads as null.
 using System;
 using System.Collections.Generic;
@@ -20,26 +20,35 @@ namespace UnityEngine
             }
         }
 
-        // Puts an object the host made under a resources path, as if it were an asset there.
-        public static void Provide(string path, Object asset) => s_Provided[AssetFiles.Strip(path)] = asset;
+        // Puts an object the host made under a resources path, as if it were an asset there. A GameObject
+        // (with its hierarchy) leaves the scene: it gets no more messages and Instantiate copies it with its
+        // own active flag, so build it inactive where its Awake must not run.
+        public static void Provide(string path, Object asset)
+        {
+            (asset as GameObject ?? (asset as Component)?.gameObject)?.MakeAsset();
+            s_Provided[Key(path)] = asset;
+        }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path)) return null;
-            var key = AssetFiles.Strip(path);
+            var key = Key(path);
             if (s_Provided.TryGetValue(key, out var o) && o != null) return Pick(o, systemTypeInstance);
             var dir = Path.Combine(Root, Path.GetDirectoryName(key) ?? "");
             if (!Directory.Exists(dir)) return null;
             foreach (var file in Directory.GetFiles(dir, Path.GetFileName(key) + ".*"))
             {
-                if (file.EndsWith(".meta")) continue;
+                if (file.EndsWith(".meta") || Path.GetFileNameWithoutExtension(file) != Path.GetFileName(key)) continue;
                 var asset = AssetFiles.Make(Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), File.ReadAllBytes(file), systemTypeInstance);
                 if (asset != null) return asset;
             }
             return null;
         }
+
+        // As in the engine, a path names the asset without its file extension.
+        static string Key(string path) => path.Replace('\\', '/');
 
         // A prefab asked for by one of its component types gives that component.
         static Object Pick(Object o, Type type)
@@ -49,12 +58,11 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), x => (T)x);
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             var list = new List<Object>();
-            var key = AssetFiles.Strip(path ?? "").TrimEnd('/');
+            var key = Key(path ?? "").TrimEnd('/');
             foreach (var kv in s_Provided)
                 if ((key == "" || kv.Key.StartsWith(key + "/")) && kv.Value != null && Pick(kv.Value, systemTypeInstance) is Object p) list.Add(p);
             var dir = Path.Combine(Root, key);

@@ -29,13 +29,14 @@ namespace UnityEngine
             {
                 float sx = Mathf.Clamp(2f * (w * x - y * z), -1f, 1f);
                 float ex = Mathf.Asin(sx), ey, ez;
-                if (Mathf.Abs(sx) < 0.9999f)
+                if (Mathf.Abs(sx) < 0.999999f)
                 {
                     ey = Mathf.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
                     ez = Mathf.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
                 }
                 else
                 {
+                    ex = Mathf.Sign(sx) * Mathf.PI / 2f;
                     ey = Mathf.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
                     ez = 0f;
                 }
@@ -51,18 +52,12 @@ namespace UnityEngine
             return n == 0f ? q : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-            return d > 0.999999f ? 0f : Mathf.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
         static Quaternion Normalize(Quaternion q)
         {
             float m = Mathf.Sqrt(Dot(q, q));
             return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
@@ -77,11 +72,6 @@ namespace UnityEngine
             float th = Mathf.Acos(cos), s = Mathf.Sin(th);
             float wa = Mathf.Sin((1f - t) * th) / s, wb = Mathf.Sin(t * th) / s;
             return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-        }
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            return angle == 0f ? to : SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
         }
 
         public static Quaternion FromToRotation(Vector3 from, Vector3 to)
