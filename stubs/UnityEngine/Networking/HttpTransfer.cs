@@ -85,10 +85,10 @@ namespace UnityEngine.Networking
                 }
             }
             catch (OperationCanceledException) { networkError = true; error = m_Aborted ? "Request aborted" : "Request timeout"; }
-            catch (Exception e) when (e is HttpRequestException || e is IOException)
+            catch (Exception e)
             {
                 networkError = true;
-                error = "Cannot connect to destination host";
+                error = e is HttpRequestException || e is IOException ? "Cannot connect to destination host" : e.Message;
             }
             finally
             {
