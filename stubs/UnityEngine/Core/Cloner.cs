@@ -84,7 +84,7 @@ namespace UnityEngine
         }
 
         static bool Serialized(FieldInfo f)
-            => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+            => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
         static object Copy(object v, Dictionary<object, object> map, bool engine)
         {
@@ -111,7 +111,7 @@ namespace UnityEngine
                 foreach (var e in (IList)v) { var c = Copy(e, map, engine); if (c != Skip) nl.Add(c); }
                 return nl;
             }
-            bool serializable = (t.IsSerializable && (t.Namespace == null || !t.Namespace.StartsWith("System"))) || t.Assembly == s_Engine;
+            bool serializable = (t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"))) || t.Assembly == s_Engine;
             if (!serializable) return engine ? v : Skip;
             if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return engine ? v : Skip;
             var n = Activator.CreateInstance(t, true);

@@ -65,7 +65,7 @@ namespace UnityEngine
                 chain.Insert(0, t);
             foreach (var t in chain)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Supported(f.FieldType))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Supported(f.FieldType))
                         yield return f;
         }
 
@@ -77,7 +77,7 @@ namespace UnityEngine
         }
         static bool Element(Type t)
             => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-               || (t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !t.IsArray && !IsList(t) && !t.IsInterface && !t.IsAbstract
+               || (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsArray && !IsList(t) && !t.IsInterface && !t.IsAbstract
                    && (t.Namespace == null || !t.Namespace.StartsWith("System")));
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
