@@ -510,469 +510,98 @@ namespace ASBattleMasterData
         /// </summary>
         WHEN_200METERS_TO_GOAL_GET_30SEC_DAMAGE_20RATE_UP = 1000548,
 
-        /// <summary>
-        /// anti debuff
-        /// </summary>
         ANTI_DEBUFF = 1000549,
-
-        /// <summary>
-        /// charm damage reduction my team return to base much 75 rate 4p
-        /// </summary>
         CHARM_DAMAGE_REDUCTION_MY_TEAM_RETURN_TO_BASE_MUCH_75_RATE_4P = 1000550,
-
-        /// <summary>
-        /// charm damage reduction my team return to sub 4p
-        /// </summary>
         CHARM_DAMAGE_REDUCTION_MY_TEAM_RETURN_TO_SUB_4P = 1000551,
-
-        /// <summary>
-        /// charm damage reduction thanks to defense success 4p
-        /// </summary>
         CHARM_DAMAGE_REDUCTION_THANKS_TO_DEFENSE_SUCCESS_4P = 1000552,
-
-        /// <summary>
-        /// charm damage reduction until my hp 25 rate 4p
-        /// </summary>
         CHARM_DAMAGE_REDUCTION_UNTIL_MY_HP_25_RATE_4P = 1000553,
-
-        /// <summary>
-        /// charm damage reduction until recieve damage 1p
-        /// </summary>
         CHARM_DAMAGE_REDUCTION_UNTIL_RECIEVE_DAMAGE_1P = 1000554,
-
-        /// <summary>
-        /// charm damage reduction when my hp 25 rate 4p
-        /// </summary>
         CHARM_DAMAGE_REDUCTION_WHEN_MY_HP_25_RATE_4P = 1000555,
-
-        /// <summary>
-        /// charm damage reduction when my team get treasure 4p
-        /// </summary>
         CHARM_DAMAGE_REDUCTION_WHEN_MY_TEAM_GET_TREASURE_4P = 1000556,
-
-        /// <summary>
-        /// charm damage reduction when reborn ash 4p
-        /// </summary>
         CHARM_DAMAGE_REDUCTION_WHEN_REBORN_ASH_4P = 1000557,
-
-        /// <summary>
-        /// charm defense seal kai 4p
-        /// </summary>
         CHARM_DEFENSE_SEAL_KAI_4P = 1000558,
-
-        /// <summary>
-        /// charm defense seal when status ailment kai 4p
-        /// </summary>
         CHARM_DEFENSE_SEAL_WHEN_STATUS_AILMENT_KAI_4P = 1000559,
-
-        /// <summary>
-        /// charm defense up until my hp 25 rate 4p
-        /// </summary>
         CHARM_DEFENSE_UP_UNTIL_MY_HP_25_RATE_4P = 1000560,
-
-        /// <summary>
-        /// charm defense up when enemy team get treasure 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_ENEMY_TEAM_GET_TREASURE_4P = 1000561,
-
-        /// <summary>
-        /// charm defense up when get status ailment 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_GET_STATUS_AILMENT_4P = 1000562,
-
-        /// <summary>
-        /// charm defense up when get status ailment all team
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_GET_STATUS_AILMENT_ALL_TEAM = 1000563,
-
-        /// <summary>
-        /// charm defense up when max hp only 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_MAX_HP_ONLY_4P = 1000564,
-
-        /// <summary>
-        /// charm defense up when my hp 25 rate 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_MY_HP_25_RATE_4P = 1000565,
-
-        /// <summary>
-        /// charm defense up when my hp not greater 2 rate 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_MY_HP_NOT_GREATER_2_RATE_4P = 1000566,
-
-        /// <summary>
-        /// charm defense up when my team get treasure 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_MY_TEAM_GET_TREASURE_4P = 1000567,
-
-        /// <summary>
-        /// charm defense up when reborn ash 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_REBORN_ASH_4P = 1000568,
-
-        /// <summary>
-        /// charm defense up when we move
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_WE_MOVE = 1000569,
-
-        /// <summary>
-        /// charm defense up when we move 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHEN_WE_MOVE_4P = 1000570,
-
-        /// <summary>
-        /// charm defense up while my team hold treasure 4p
-        /// </summary>
         CHARM_DEFENSE_UP_WHILE_MY_TEAM_HOLD_TREASURE_4P = 1000571,
-
-        /// <summary>
-        /// charm drop item after second tiem 1p
-        /// </summary>
         CHARM_DROP_ITEM_AFTER_SECOND_TIEM_1P = 1000572,
-
-        /// <summary>
-        /// charm drop item when reborn ash 4p
-        /// </summary>
         CHARM_DROP_ITEM_WHEN_REBORN_ASH_4P = 1000573,
-
-        /// <summary>
-        /// charm extend transmit efect hour 4p
-        /// </summary>
         CHARM_EXTEND_TRANSMIT_EFECT_HOUR_4P = 1000574,
-
-        /// <summary>
-        /// charm extend transmit supply hour 4p
-        /// </summary>
         CHARM_EXTEND_TRANSMIT_SUPPLY_HOUR_4P = 1000575,
-
-        /// <summary>
-        /// charm gr bond command 1p
-        /// </summary>
         CHARM_GR_BOND_COMMAND_1P = 1000576,
-
-        /// <summary>
-        /// charm hp regene up 1p
-        /// </summary>
         CHARM_HP_REGENE_UP_1P = 1000577,
-
-        /// <summary>
-        /// charm ignore defense 15 percent when enemy team get treasure 1p
-        /// </summary>
         CHARM_IGNORE_DEFENSE_15_PERCENT_WHEN_ENEMY_TEAM_GET_TREASURE_1P = 1000578,
-
-        /// <summary>
-        /// charm ignore defense 15 percent when get stat ailment all team 1p
-        /// </summary>
         CHARM_IGNORE_DEFENSE_15_PERCENT_WHEN_GET_STAT_AILMENT_ALL_TEAM_1P = 1000579,
-
-        /// <summary>
-        /// charm ignore defense 15 percent when my team get treasure 1p
-        /// </summary>
         CHARM_IGNORE_DEFENSE_15_PERCENT_WHEN_MY_TEAM_GET_TREASURE_1P = 1000580,
-
-        /// <summary>
-        /// charm ignore defense when get status ailment 4p
-        /// </summary>
         CHARM_IGNORE_DEFENSE_WHEN_GET_STATUS_AILMENT_4P = 1000581,
-
-        /// <summary>
-        /// charm ignore defense when get treasure 4p
-        /// </summary>
         CHARM_IGNORE_DEFENSE_WHEN_GET_TREASURE_4P = 1000582,
-
-        /// <summary>
-        /// charm ignore defense when reborn ash 4p
-        /// </summary>
         CHARM_IGNORE_DEFENSE_WHEN_REBORN_ASH_4P = 1000583,
-
-        /// <summary>
-        /// charm increase inhibit 4p
-        /// </summary>
         CHARM_INCREASE_INHIBIT_4P = 1000584,
-
-        /// <summary>
-        /// charm inhibit up multiple times 4p
-        /// </summary>
         CHARM_INHIBIT_UP_MULTIPLE_TIMES_4P = 1000585,
-
-        /// <summary>
-        /// charm level start level double 1p
-        /// </summary>
         CHARM_LEVEL_START_LEVEL_DOUBLE_1P = 1000586,
-
-        /// <summary>
-        /// charm mob power up until my hp 25 rate 4p
-        /// </summary>
         CHARM_MOB_POWER_UP_UNTIL_MY_HP_25_RATE_4P = 1000587,
-
-        /// <summary>
-        /// charm mob power up when max hp only 4p
-        /// </summary>
         CHARM_MOB_POWER_UP_WHEN_MAX_HP_ONLY_4P = 1000588,
-
-        /// <summary>
-        /// charm mob power up when my hp 25 rate 4p
-        /// </summary>
         CHARM_MOB_POWER_UP_WHEN_MY_HP_25_RATE_4P = 1000589,
-
-        /// <summary>
-        /// charm mob power up when my team get treasure 4p
-        /// </summary>
         CHARM_MOB_POWER_UP_WHEN_MY_TEAM_GET_TREASURE_4P = 1000590,
-
-        /// <summary>
-        /// charm mob power up when reborn ash 4p
-        /// </summary>
         CHARM_MOB_POWER_UP_WHEN_REBORN_ASH_4P = 1000591,
-
-        /// <summary>
-        /// charm mob power up when we move 4p
-        /// </summary>
         CHARM_MOB_POWER_UP_WHEN_WE_MOVE_4P = 1000592,
-
-        /// <summary>
-        /// charm recover ability command 4p
-        /// </summary>
         CHARM_RECOVER_ABILITY_COMMAND_4P = 1000593,
-
-        /// <summary>
-        /// charm recover ability cut off 4p
-        /// </summary>
         CHARM_RECOVER_ABILITY_CUT_OFF_4P = 1000594,
-
-        /// <summary>
-        /// charm recover ability when get point 4p
-        /// </summary>
         CHARM_RECOVER_ABILITY_WHEN_GET_POINT_4P = 1000595,
-
-        /// <summary>
-        /// charm regeneration when my hp 25 rate 4p
-        /// </summary>
         CHARM_REGENERATION_WHEN_MY_HP_25_RATE_4P = 1000596,
-
-        /// <summary>
-        /// charm regeneration when my team get treasure 4p
-        /// </summary>
         CHARM_REGENERATION_WHEN_MY_TEAM_GET_TREASURE_4P = 1000597,
-
-        /// <summary>
-        /// charm regeneration when reborn ash 4p
-        /// </summary>
         CHARM_REGENERATION_WHEN_REBORN_ASH_4P = 1000598,
-
-        /// <summary>
-        /// charm reseption back 4p
-        /// </summary>
         CHARM_RESEPTION_BACK_4P = 1000599,
-
-        /// <summary>
-        /// charm reseption heal up 4p
-        /// </summary>
         CHARM_RESEPTION_HEAL_UP_4P = 1000600,
-
-        /// <summary>
-        /// charm shimmering shield in attack 4p
-        /// </summary>
         CHARM_SHIMMERING_SHIELD_IN_ATTACK_4P = 1000601,
-
-        /// <summary>
-        /// charm skill deny stat ailment all enemy 1p
-        /// </summary>
         CHARM_SKILL_DENY_STAT_AILMENT_ALL_ENEMY_1P = 1000602,
-
-        /// <summary>
-        /// charm strength double when atack success 1p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_ATACK_SUCCESS_1P = 1000603,
-
-        /// <summary>
-        /// charm strength double when enemy team get treasure 4p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_ENEMY_TEAM_GET_TREASURE_4P = 1000604,
-
-        /// <summary>
-        /// charm strength double when get status ailment 4p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_GET_STATUS_AILMENT_4P = 1000605,
-
-        /// <summary>
-        /// charm strength double when get status ailment all team
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_GET_STATUS_AILMENT_ALL_TEAM = 1000606,
-
-        /// <summary>
-        /// charm strength double when my hp 25 rate 4p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_MY_HP_25_RATE_4P = 1000607,
-
-        /// <summary>
-        /// charm strength double when my hp not greater 2 rate 4p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_MY_HP_NOT_GREATER_2_RATE_4P = 1000608,
-
-        /// <summary>
-        /// charm strength double when my team get treasure 4p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_MY_TEAM_GET_TREASURE_4P = 1000609,
-
-        /// <summary>
-        /// charm strength double when reborn ash 4p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_REBORN_ASH_4P = 1000610,
-
-        /// <summary>
-        /// charm strength double when return to base 200 1p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHEN_RETURN_TO_BASE_200_1P = 1000611,
-
-        /// <summary>
-        /// charm strength double while my team hold treasure 4p
-        /// </summary>
         CHARM_STRENGTH_DOUBLE_WHILE_MY_TEAM_HOLD_TREASURE_4P = 1000612,
-
-        /// <summary>
-        /// charm transmit hit 4p
-        /// </summary>
         CHARM_TRANSMIT_HIT_4P = 1000613,
-
-        /// <summary>
-        /// charm transmit supply up 4p
-        /// </summary>
         CHARM_TRANSMIT_SUPPLY_UP_4P = 1000614,
-
-        /// <summary>
-        /// charm undefensed stat ailment all enemy 1p
-        /// </summary>
         CHARM_UNDEFENSED_STAT_AILMENT_ALL_ENEMY_1P = 1000615,
-
-        /// <summary>
-        /// charm unseal ability when reborn ash 4p
-        /// </summary>
         CHARM_UNSEAL_ABILITY_WHEN_REBORN_ASH_4P = 1000616,
-
-        /// <summary>
-        /// charm weak damage stat ailment all enemy 1p
-        /// </summary>
         CHARM_WEAK_DAMAGE_STAT_AILMENT_ALL_ENEMY_1P = 1000617,
-
-        /// <summary>
-        /// city combat command player1
-        /// </summary>
         CITY_COMBAT_COMMAND_PLAYER1 = 1000618,
-
-        /// <summary>
-        /// city combat command player2
-        /// </summary>
         CITY_COMBAT_COMMAND_PLAYER2 = 1000619,
-
-        /// <summary>
-        /// city combat command player3
-        /// </summary>
         CITY_COMBAT_COMMAND_PLAYER3 = 1000620,
-
-        /// <summary>
-        /// city combat command player4
-        /// </summary>
         CITY_COMBAT_COMMAND_PLAYER4 = 1000621,
-
-        /// <summary>
-        /// combat training combat command
-        /// </summary>
         COMBAT_TRAINING_COMBAT_COMMAND = 1000622,
-
-        /// <summary>
-        /// combat training team
-        /// </summary>
         COMBAT_TRAINING_TEAM = 1000623,
-
-        /// <summary>
-        /// fei mad
-        /// </summary>
         FEI_MAD = 1000624,
-
-        /// <summary>
-        /// impact counter
-        /// </summary>
         IMPACT_COUNTER = 1000625,
-
-        /// <summary>
-        /// increased item drop rate
-        /// </summary>
         INCREASED_ITEM_DROP_RATE = 1000626,
-
-        /// <summary>
-        /// increased item drop rate posses treasure
-        /// </summary>
         INCREASED_ITEM_DROP_RATE_POSSES_TREASURE = 1000627,
-
-        /// <summary>
-        /// increased item drop rate until reborn ash
-        /// </summary>
         INCREASED_ITEM_DROP_RATE_UNTIL_REBORN_ASH = 1000628,
-
-        /// <summary>
-        /// increased item rarity
-        /// </summary>
         INCREASED_ITEM_RARITY = 1000629,
-
-        /// <summary>
-        /// increased material
-        /// </summary>
         INCREASED_MATERIAL = 1000630,
-
-        /// <summary>
-        /// ivsa a1 09 batu 20170414
-        /// </summary>
         IVSA_A1_09_BATU_20170414 = 1000631,
-
-        /// <summary>
-        /// ivsa a1 21 ubateru 20170414
-        /// </summary>
         IVSA_A1_21_UBATERU_20170414 = 1000632,
-
-        /// <summary>
-        /// mori no kenja
-        /// </summary>
         MORI_NO_KENJA = 1000633,
-
-        /// <summary>
-        /// reakuto boutou
-        /// </summary>
         REAKUTO_BOUTOU = 1000634,
-
-        /// <summary>
-        /// return to base hp regene
-        /// </summary>
         RETURN_TO_BASE_HP_REGENE = 1000635,
-
-        /// <summary>
-        /// switch fighter formation
-        /// </summary>
         SWITCH_FIGHTER_FORMATION = 1000636,
-
-        /// <summary>
-        /// switch gunner formation
-        /// </summary>
         SWITCH_GUNNER_FORMATION = 1000637,
-
-        /// <summary>
-        /// switch magician formation
-        /// </summary>
         SWITCH_MAGICIAN_FORMATION = 1000638,
-
-        /// <summary>
-        /// switch ranger formation
-        /// </summary>
         SWITCH_RANGER_FORMATION = 1000639,
-
-        /// <summary>
-        /// treasure guard heal
-        /// </summary>
         TREASURE_GUARD_HEAL = 1000640,
-
-        /// <summary>
-        /// wild beak team
-        /// </summary>
         WILD_BEAK_TEAM = 1000641,
     }
 }

@@ -14,6 +14,8 @@ namespace Game.Tests
     public class NormalClient : NormalBattleGameCtrlBase
     {
         protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
+        public readonly List<string> Effects = new List<string>(); // what 005's view is handed to show
+        protected override void CallbackAddEffect(ulong teamId, EffectData effectData, CommandID commandId, bool isSync = false) { Effects.Add(teamId + " " + (uint)commandId + " " + (uint)effectData.EffectGroupId + " " + effectData.EffectType); }
     }
 
     [Collection("battle")]
@@ -25,7 +27,7 @@ namespace Game.Tests
         [Fact]
         public void ClientMirrorsTheServersCommandThroughTheWire()
         {
-            var quest = BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK));
+            var quest = BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK, CommandID.DASH), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK));
             var s = new NormalServer();
             BattleRig.Start(s, true);
             s.SetQuestData(quest);
@@ -54,6 +56,16 @@ namespace Game.Tests
             output.WriteLine("events {0}; client hp {1} -> {2}, server hp {3}", string.Join(",", s.Out.Select(e => e.Code)),
                 before, c.GetTeam(100001).CurrentHP, s.GetTeam(100001).CurrentHP);
             Assert.Equal(s.GetTeam(100001).CurrentHP, c.GetTeam(100001).CurrentHP);
+
+            BattleRig.Side(true);
+            int sent = s.Out.Count;
+            s.SetMessage(BattleRig.UseCommand(100001, 2, 100001));
+            BattleRig.Until(s, () => s.Out.Count(e => e.Code == EventCode.COMMAND_RESULT) == 2);
+            BattleRig.Side(false);
+            foreach (var e in s.Out.Skip(sent)) BattleRig.Deliver(c, BattleRig.Wire(e));
+            BattleRig.Frames(c, 50);
+            output.WriteLine("client effects: {0}", string.Join(" | ", c.Effects));
+            Assert.Contains("100001 12 200002 FRONT_MOVE", c.Effects); // the dash group 005's EffectGroup200002 plays
         }
     
         [Fact]

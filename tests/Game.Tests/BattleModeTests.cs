@@ -87,12 +87,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TutorialTakesOnlyTheStepsCommandAndTheEnemyAttacksOnCue()
+        public void TutorialTakesOnlyTheStepsCommandAndTheEnemyAnswersOnCue()
         {
             var s = new TutorialServer();
             BattleRig.Start(s, true);
             s.mTutorialState = eTutorialState.STEP_4_2_0;
-            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK, CommandID.CID_ATK_01S), BattleRig.Team(2, 10001, CommandID.CID_ATK_02S)));
+            var player = BattleRig.Team(1, 100001, CommandID.CID_ATK_02S, CommandID.CID_ATK_01S);
+            var sub = player.playerInstanceArray[1]; // the SUB breaks the shield in step 4_5
+            sub.no = 2; sub.userId = sub.uniqueUserId = 1000011; sub.playerType = PlayerType.SUB; sub.playmode = Playmode.MANUAL; sub.userName = "sub"; sub.hp = 500; sub.level = 10;
+            var c = sub.commandInstanceArray[0]; c.commandNumber = c.dispNumber = 1; c.commandId = CommandID.CID_ATK_03S; c.useFlg = true; sub.commandInfoArray.Add(c);
+            player.playerInfoArray.Add(sub);
+            s.SetQuestData(BattleRig.Quest(player, BattleRig.Team(2, 10001, CommandID.CID_ATK_02S)));
             s.ChangeState(GameCtrlState.IDLE);
             BattleRig.Frames(s, 1100, false);
             s.SetMessage(BattleRig.UseCommand(100001, 1, 10001));
@@ -102,16 +107,26 @@ namespace Game.Tests
 
             s.SetMessage(BattleRig.UseCommand(100001, 2, 10001));
             uint asked = s.UpdateCountTotal;
-            BattleRig.Frames(s, 1, false);
+            int ms = s.Update(1000, true); // the real time each frame takes: the tutorial's waits count it (frames stretch in slow play)
             Assert.Equal(eTutorialState.STEP_4_3_0, s.TutorialState);
-            BattleRig.Until(s, () => s.Out.Any(e => e.TeamId == 10001), 200);
+            while (!s.Out.Any(e => e.TeamId == 10001) && ms < 5000) ms += s.Update(1000, true);
             var enemy = s.Out.Single(e => e.TeamId == 10001);
             var cmd = new SendCommand();
             Assert.True(cmd.TryDeserialize(enemy.Data));
-            output.WriteLine("player's command at frame {0}; enemy {1} used its command {2} on {3} at frame {4}; step {5}", asked, enemy.TeamId, cmd.commandNumber, cmd.targetTeamId, enemy.Frame, s.TutorialState);
-            Assert.Equal(1, cmd.commandNumber); // the enemy's CID_ATK_02S
+            output.WriteLine("player's command at frame {0}; enemy {1} used its command {2} on {3} at frame {4}, {5} ms later; step {6}", asked, enemy.TeamId, cmd.commandNumber, cmd.targetTeamId, enemy.Frame, ms, s.TutorialState);
+            Assert.Equal(1, cmd.commandNumber); // the enemy's CID_ATK_02S, its shield against the attack
             Assert.Equal(100001UL, cmd.targetTeamId);
-            Assert.InRange((enemy.Frame - asked) * 11, 500u, 600u);
+            Assert.InRange(ms, 500, 600);
+
+            BattleRig.Until(s, () => s.TutorialState == eTutorialState.STEP_4_5_0, 200);
+            s.SetMessage(new OperationGameMessage(OperationGameCode.USE_COMMAND, new SendCommand { commandNumber = 1, userId = 1000011, targetTeamId = 10001 }.Serialize(), 1000011, 100001));
+            BattleRig.Frames(s, 300, false);
+            int[] mine = s.GetTeam(100001).ActionCountArray, enemys = s.GetTeam(10001).ActionCountArray;
+            output.WriteLine("step {0}; player attacks {1}, shield breaks {2}; enemy shields {3}; {4}", s.TutorialState, mine[(int)ActionId.ATTACK_COUNT],
+                mine[(int)ActionId.SHIELD_BREAK_COUNT], enemys[(int)ActionId.SHIELD_COUNT], string.Join(" | ", s.Lines));
+            Assert.Equal(eTutorialState.STEP_4_6_0, s.TutorialState);
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { mine[(int)ActionId.ATTACK_COUNT], mine[(int)ActionId.SHIELD_BREAK_COUNT], enemys[(int)ActionId.SHIELD_COUNT] });
+            Assert.DoesNotContain(s.Lines, l => l.StartsWith("FATAL"));
         }
 
         [Theory]
