@@ -121,11 +121,12 @@ namespace ASBattleMasterData {
 		USER_DEFENSE_PARAM_UP_RATE = DEF_PARAM_UP,
 		USER_MAX_HP_DOWN_RATE = HP_PARAM_DOWN,
 		USER_MAX_HP_UP_RATE = HP_PARAM_UP,
+		ACCEL = DASH,
+		BRAKE_POWER = BRAKE,
 		/// <summary>
 		/// Further members the battle code uses; no master row or cast gives their numbers, so
 		/// they follow the existing ones.
 		/// </summary>
-		ACCEL = 500103,
 		ADD_CMD_HIT_SCALE_X = 500104,
 		ADD_HIT_RANGE = 500105,
 		ALPHA = 500106,
@@ -140,7 +141,6 @@ namespace ASBattleMasterData {
 		AllPlayerHithpMaxGame = 500115,
 		BERSERK = 500116,
 		BM_EFF_HEAL = 500117,
-		BRAKE_POWER = 500118,
 		BREAKTHROUGH = 500119,
 		BSM_EFF_DEFENCE = 500120,
 		BUF_ATK = 500121,
