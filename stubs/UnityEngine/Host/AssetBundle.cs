@@ -54,6 +54,8 @@ namespace UnityEngine
             return AssetFiles.Make(AssetFiles.Strip(Path.GetFileName(name)), e.ext, e.data, type);
         }
 
+        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
+
         public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
         public Object[] LoadAllAssets(Type type)
         {

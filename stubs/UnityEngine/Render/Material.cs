@@ -40,7 +40,9 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { m_Values[Shader.PropertyToID(name)] = value; }
         public void SetFloat(int nameID, float value) { m_Values[nameID] = value; }
         public void SetVector(string name, Vector4 value) { m_Values[Shader.PropertyToID(name)] = value; }
+        public void SetVector(int nameID, Vector4 value) { m_Values[nameID] = value; }
         public void SetTexture(string name, Texture value) { m_Values[Shader.PropertyToID(name)] = value; }
+        public void SetTexture(int nameID, Texture value) { m_Values[nameID] = value; }
         public void SetTextureOffset(string name, Vector2 value) { m_Values[Shader.PropertyToID(name + "_ST_Offset")] = value; }
 
         public bool SetPass(int pass) { return true; }
