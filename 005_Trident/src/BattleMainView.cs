@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using ASClientOperations.Room.Game.Base;
 using UnityUI;
@@ -40,7 +41,7 @@ public class BattleMainView : MonoBehaviour
             // The unit id is turned into a string because the master table is looked up by string
             // key.
             MasterUnit.MasterUnitData masterUnitData    = MasterUnit.Get( m_UnitId.ToString());
-            m_Icon.Initialize(masterUnitData.iconName, masterUnitData.atlasName, m_Resource.LoadAtlas);
+            m_Icon.Initialize(masterUnitData.iconName, masterUnitData.atlasName, m_Resource.LoadAtlas, null);
         }
 
         // 現在リソースをロードしています.
@@ -239,6 +240,7 @@ public class BattleMainView : MonoBehaviour
                 // rebuilt with the stamps available.
                 m_BattlePhrase.Create(myMainPlayer.GetPhraseList(), GetStampAtlas);
             },
+            null,
             gameObject
         );
         // This builds the phrase list right away without waiting for the stamp load. The callback
@@ -570,17 +572,17 @@ public class BattleMainView : MonoBehaviour
             }
 
             // 自分のメインかサブ
-            if (player.PlayerType == PlayerType.Main || player.PlayerType == PlayerType.Sub)
+            if (player.PlayerType == PlayerType.MAIN || player.PlayerType == PlayerType.SUB)
             {
                 // Only the current user's own characters map to the large buttons. Other main or
                 // sub players on the team fall through to the member list.
                 if (player.UniqueUserId == SingletonMonoBehaviour<BattleManager>.Instance.UserId)
                 {
-                    var buttons = (player.PlayerType == PlayerType.Main) ? m_MainBattleCommandBtns : m_SubBattleCommandBtns;
+                    var buttons = (player.PlayerType == PlayerType.MAIN) ? m_MainBattleCommandBtns : m_SubBattleCommandBtns;
                     BattleCommandButton btn = GetCommandButtonByCommandNumber(buttons, commandNumber);
                     if (btn != null && effectData.EffectGroupId == EffectGroupID.Paralysis)
                     {
-                        btn.SetCondtionEffect(effectData, GetConditionEffectObject(effectData), isRotate:false);
+                        btn.SetCondtionEffect(effectData, GetConditionEffectObject(effectData), _isGrayBtn:false);
                     }
                     // This skips the member-list path, so the player's own paralysed command is
                     // never marked twice.
@@ -792,7 +794,7 @@ public class BattleMainView : MonoBehaviour
             {
                 m_LongTappingCommandButton = button;
                 m_CommandInfo.SetMasterData(button.GetMasterData());
-                m_CommandInfo.Show();
+                m_CommandInfo.Show(false);
                 if (m_IsNavigate)
                 {
                     m_Navigate.SetActive( false );
@@ -829,7 +831,7 @@ public class BattleMainView : MonoBehaviour
             if( m_LongTappingCommandButton == button)
             {
                 m_LongTappingCommandButton = null;
-                m_CommandInfo.Close();
+                m_CommandInfo.Close(false);
                 if (m_IsNavigate)
                 {
                     m_Navigate.SetActive(true);
@@ -945,7 +947,7 @@ public class BattleMainView : MonoBehaviour
 
         if(isHowToShout)
         {
-            SingletonMonoBehaviour<BattleManager>.Instance.SendPhrase( PhraseType.HowToShout, commandNo, userId);
+            SingletonMonoBehaviour<BattleManager>.Instance.SendPhrase( PhraseType.COMMAND_PHRASE, commandNo, userId);
         }
     }
 

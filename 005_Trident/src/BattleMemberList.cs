@@ -1,9 +1,9 @@
 using ASClientOperations.Room.Game.Base;
-using ASClientOperations.Room.Game.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using UnityUI;
 

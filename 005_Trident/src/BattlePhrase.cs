@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 
 using UnityUI;
 
-using ASClientOperations.Room.Game.Chat;
 using ASClientOperations.Room.Game.Base;
 public class BattlePhrase : MonoBehaviour
 {
@@ -170,7 +170,7 @@ public class BattlePhrase : MonoBehaviour
 
 	public void OnClickPhrase( Phrase phrase )
 	{
-		SingletonMonoBehaviour<BattleManager>.Instance.SendPhrase(ASClientOperations.Room.RequestEvent.PhraseType.Stamp, phrase.PhraseNumber, SingletonMonoBehaviour<BattleManager>.Instance.MyMainPlayer.UserId);
+		SingletonMonoBehaviour<BattleManager>.Instance.SendPhrase(ASClientOperations.Room.RequestEvent.PhraseType.STAMP, phrase.PhraseNumber, SingletonMonoBehaviour<BattleManager>.Instance.MyMainPlayer.UserId);
 		OpenMenu( false );
 	}
 

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ASClientOperations.Room.Battle;
+using Vector3 = UnityEngine.Vector3;
 using ASClientOperations.Room.Game.Base;
-using ASDefine;
 
 /// <summary>
 /// ダンゴおウシろあシ

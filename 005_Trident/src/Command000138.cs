@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using ASClientOperations;
-using ASClientOperations.Room.Battle;
 using ASClientOperations.Room.Game.Base;
-using ASDefine;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// ばいそん

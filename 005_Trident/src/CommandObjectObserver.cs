@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 
 /// <summary>
 /// Tracks the BattleCommandObject instances shown in the battle and the per-ID action objects used
@@ -127,7 +128,7 @@ public class CommandObjectObserver
         switch (removeCon)
         {
             // 効果時間の経過
-            case RemoveCondition.TimeLimit:
+            case RemoveCondition.TIMEOUT:
             case RemoveCondition.Distance:
             // 先頭プレイヤーが通過した場合
             case RemoveCondition.FirstPass:

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
-using GameAssets.Battle;
 
 /// <summary>
 /// Shows a looping effect above the team, which plays its loop end when the group is removed.

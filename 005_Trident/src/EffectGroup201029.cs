@@ -1,8 +1,7 @@
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASBattleMasterData;
 using ASClientOperations.Room.Game.Base;
-using GameAssets.Battle;
-using ExtensionMethods;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using ASClientOperations.Room.Game.Base;
 using ASBattleMasterData;
 
@@ -48,8 +49,8 @@ public class EffectGroup300013 : BaseEffectGroupAction
 	/// <returns></returns>
 	public override bool IsSetEffectFromEffectBit(UInt32 bitArray, int combo = 0)
 	{
-		// The popup shows only when the IS_ADD_POISON bit is set in the status bit array.
-		bool result = Util.IsBit(bitArray, (UInt32)StatusIconBitType.IS_ADD_POISON);
+		// The popup shows only when the POISON bit is set in the status bit array.
+		bool result = Util.IsBit(bitArray, (UInt32)EffectBitFlg.POISON);
 		return result;
 	}
 
