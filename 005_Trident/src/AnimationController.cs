@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+#if false // a second AnimationData: the one built is AnimationData.cs, whose members its callers use
 /// <summary>
 /// アニメーションデータ
 /// </summary>
@@ -150,6 +151,7 @@ public class AnimationData
     }
     #endregion
 }
+#endif
 
 /// <summary>
 /// アニメーション再生管理

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
 using System.Linq;
-using SkillData;
-using ElementData;
 
 public class BATournamentView : BABaseBriefingView
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
-using Master;
-using Message;
 
 /// <summary>
 /// BCリザルトポップアップ[Final]

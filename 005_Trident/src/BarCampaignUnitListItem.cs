@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TransitionManager;
 
 public class BarCampaignUnitListItem : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SFramework;
 
 /// <summary>
 /// Frontメニューサブクラス

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using WebAPIRequest;
 using UnityUI;
 
 /// <summary>

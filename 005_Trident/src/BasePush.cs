@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System;
-using ASLib;
 
 /// <summary>
 /// Shared push logic. Subclasses supply registration and the native calls that set, cancel and read

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TorokkoBattleMasterData;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ASClientOperations.Common;
 
 public class BattleArenaMenuScene : BaseScene
 {

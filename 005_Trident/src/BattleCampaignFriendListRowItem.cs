@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
-using UnityUI.Extensions;
 
 /// <summary>
 /// A single friend entry: name, guild, points or the battles left before a rank-up, ranking badge

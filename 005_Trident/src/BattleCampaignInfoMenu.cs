@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityUI;
-using IxtaDex;
 
 /// <summary>
 /// Campaign details tab; rebuilds its description and reward rows from the campaign data on every

@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using IxtaDex;
-using Sheets;
-using AppUtil;
 
 /// <summary>
 /// Tab host for the campaign screen; it fetches campaign data, shows any pending result popups,

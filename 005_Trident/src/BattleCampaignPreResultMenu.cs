@@ -1,9 +1,5 @@
-using AsLanguage;
-using AsUtils;
 using UnityEngine;
 using UnityEngine.UI;
-using AsCommon;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityUI;
 
 /// <summary>

@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityUI;
-using AsUtils;
-using AsCommon;
 using System.Collections;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 
 /// <summary>

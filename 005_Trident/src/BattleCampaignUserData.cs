@@ -1,5 +1,4 @@
 using System;
-using DesignDataStruct;
 using UnityEngine;
 
 /// <summary>

@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PacketStruct;
-using PacketCswPartyBtlParam;
-using DataContainer;
-using Serenity_ConstValues;
 
 public class BattleFrontScene : BaseScene
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 
-using CommonData;
 
 //! バトルフロントメニュー
 public class BattleFrontTopMenu : TorokkoBaseMenu 

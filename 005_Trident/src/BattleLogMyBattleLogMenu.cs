@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JsonClassDefine;
 
 /// <summary>
 /// BattleFront内の自分の対戦履歴画面のメニュー

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;
-using JsonClassDefine;
 
 /// <summary>
 /// BattleFront内の対戦履歴画面のメニュー

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityUI;
 using UnityEngine;
-using Extensions;
 using UnityEngine.UI;
 
 /// <summary>

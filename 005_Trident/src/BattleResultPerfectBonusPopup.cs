@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using ASCommon;
 
 /// <summary>
 /// パーフェクトボーナスリザルト報酬ポップアップ.

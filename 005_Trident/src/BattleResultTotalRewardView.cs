@@ -1,4 +1,3 @@
-using WebAPIRequest;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
-using PlayerParams;
 using UnityUI;
 
 /// <summary>

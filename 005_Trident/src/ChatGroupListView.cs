@@ -5,9 +5,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 
-using XUPorterJSON;
 
-using ButtonEvent = SelectButtonSwitcher.ButtonEvent;
 
 /// <summary>
 /// チャットグループリストビュー

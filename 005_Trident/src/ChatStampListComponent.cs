@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ASMotionBlur;
 using System;
 using System.Collections.Generic;
 

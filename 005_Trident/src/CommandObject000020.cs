@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ASBattleMasterData;
-using BattleCommon;
 using UnityEngine;
 [System.Serializable]
 public class CommandObject000020 : BaseCommandObjectAction 

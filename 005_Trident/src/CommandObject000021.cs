@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BattleCommon;
 
 [System.Serializable]
 public class CommandObject000021 : BaseCommandObjectAction

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ASBattleMasterData;
-using BattleCommon;
 using UnityEngine;
 using System.Collections;
 

@@ -1,6 +1,3 @@
-using PacketCswPartyBtlParam;
-using PacketStruct;
-using Serenity_ConstValues;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using ASClientOperations.Room.Game.Utils;
 using System;
 using UnityEngine;
 using UnityUI;

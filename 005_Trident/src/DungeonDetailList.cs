@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityUI;
 using UnityEngine;
 using UnityEngine.UI;
-using WWWTypes;
 
 /// <summary>
 /// Shows up to five course slots for one dungeon. Slots left over after the data runs out are

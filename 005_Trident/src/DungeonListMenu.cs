@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using ASCommon;
-using ASUtil.IO;
 
 public class DungeonListMenu : TorokkoBaseMenu 
 {

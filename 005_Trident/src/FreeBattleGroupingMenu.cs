@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Template;
 using UnityUI;
-using AESpriteAnimation;
-using DeviceKit;
 
 /// <summary>
 /// フリーバトルのグルーピングメニュー

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MaterialUI;
 
 /// <summary>
 /// フリーバトルルーム参加画面

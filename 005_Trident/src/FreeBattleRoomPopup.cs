@@ -5,10 +5,6 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
-using Master;
-using ASApi;
-using Bright;
-using JsonData;
 
 // *************************************************************************************
 // FreeBattleRoomPopup.cs

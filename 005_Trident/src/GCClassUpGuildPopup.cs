@@ -1,5 +1,4 @@
 using UnityEngine;
-using ASCommon;
 using System.Collections;
 using System.Collections.Generic;
 

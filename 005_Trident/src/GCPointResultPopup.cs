@@ -1,5 +1,4 @@
 using System.Collections;
-using ASCommon;
 using System.Diagnostics;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using System.Text;
-using SRPG;
-using ApplicationResponse;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

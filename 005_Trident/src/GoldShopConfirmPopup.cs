@@ -1,5 +1,4 @@
 using System;
-using SRPG;
 using UnityEngine;
 using UnityEngine.UI;
 

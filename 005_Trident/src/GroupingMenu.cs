@@ -1,5 +1,3 @@
-using Torokko.Constant;
-using CommonLogic;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

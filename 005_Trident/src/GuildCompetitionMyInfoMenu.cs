@@ -1,4 +1,3 @@
-using SRPG;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

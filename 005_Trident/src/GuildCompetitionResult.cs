@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ASSet;
-using ASUnitMasterData;
-using BattleUserInfo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataStore;
 
 /// <summary>
 /// Single-column guild list; it is shown in the order given, because Sort and SetSortParam do

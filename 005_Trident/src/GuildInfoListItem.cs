@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataStore;
-using AnnounceOperations;
-using GuildOperations;
 using UnityUI;
 
 /// <summary>

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataStore;
-using GuildOperations;
 
 /// <summary>
 /// Member list with one row per entry, using SizeListView for variable row heights when it is

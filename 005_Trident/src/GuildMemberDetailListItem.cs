@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataStore;
-using GuildOperations;
 using UnityUI;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataStore;
 
 /// <summary>
 /// Join requests shown in rows of 4, with approve/reject callbacks and paging buttons.

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System;
-using AnnounceOperations;
-using GameDataStore;
 
 //! ギルドニュースを一覧表示するリストコンポーネント
 public class GuildNewsComponent : SortListComponent , ListView.IListController

@@ -1,4 +1,3 @@
-using ASMaster;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;

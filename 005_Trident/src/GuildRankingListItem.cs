@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
 using System;
-using Galvitia;
 
 /// <summary>
 /// One row of the guild ranking list; the displayed rank is the list index plus one.

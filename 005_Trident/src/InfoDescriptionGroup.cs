@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TimeOffsetInterface;
 
 /// <summary>
 /// 個別でのお知らせ

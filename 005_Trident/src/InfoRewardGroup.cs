@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TimeOffsetInterface;
 using System;
 using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityUI;
 using System;
 using System.Collections.Generic;
-using Galvitia;
 
 /// <summary>
 /// 交換先モンスターをスクロール一覧で表示するコンポーネント.

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ASObscured;
-using ASTableData;
-using ASView;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using static FileIO;
 using UnityEngine;
-using Checker;
 
 /// <summary>
 /// 制限モードJsonデータ解析.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CLMiniJSON;
-using AsUdp;
-using ASPolygon;
 
 /// <summary>
 /// コマンドマスター

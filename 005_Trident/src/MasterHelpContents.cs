@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using CLMiniJSON;
-using AsUdp;
-using ASPolygon;
 
 /// <summary>
 /// ヘルプコンテンツデータ

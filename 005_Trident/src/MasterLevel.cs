@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using CLMiniJSON;
-using AsUdp;
-using ASPolygon;
 
 /// <summary>
 /// Player level table; each row holds the exp value paired with one level.

@@ -6,12 +6,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 
-using ASCommon;
-using ASDefine;
-using ASGame;
-using ASModel.Battle;
-using ASNetwork;
-using ASNetwork.V020;
 using UnityUI;
 
 //----------------------------------------------------------------------------------------------------

@@ -1,4 +1,3 @@
-using JsonUnityUtil;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using ServerDataDefine;
 
 /// <summary>
 /// A present row from the server; dates are parsed with the device culture by DateTime.Parse and

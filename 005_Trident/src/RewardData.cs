@@ -1,4 +1,3 @@
-using GameWebAPI;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ASNetwork;
 
 /// <summary>
 /// ショップのアイテム一覧コンポーネント

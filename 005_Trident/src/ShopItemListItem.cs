@@ -2,7 +2,6 @@ using System;
 // uGUI
 using UnityEngine;
 using UnityEngine.UI;
-using ASClientOperationDefine;
 using ASClientOperations;
 using UnityUI;
 

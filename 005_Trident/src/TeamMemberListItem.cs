@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityUI;
-using ASApi;
-using ASUtility;
-using ASStorageSingleton;
 
 /// <summary>
 /// One lobby slot. SetData runs its work in a coroutine, and only one may run at a time. The

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using ASCommonData;
 using ASClientOperations;
 using UnityEngine.UI;
 using Trident;

@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine.UI;
 using ASClientOperations;
 using System;
-using DeviceKit;
 
 /// <summary>
 /// エフェクト演出

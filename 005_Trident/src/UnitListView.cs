@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Network;
 using UnityUI;
 using Coroutine = System.Collections.IEnumerator;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Modules.Utils.AESCryptography;
 
 /// <summary>
 /// One stack of an item the player holds: a row id, the item's master id and its count.
