@@ -21,7 +21,7 @@ public class GuildCompetitionMemberListComponent : BaseListComponent, IListContr
     /// <summary>
     /// ListView
     /// </summary>
-    public ListView.ListView View
+    public ListView View
     {
         get { return m_ListView; }
     }

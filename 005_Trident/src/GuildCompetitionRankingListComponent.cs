@@ -117,7 +117,7 @@ public class GuildCompetitionRankingListComponent : BaseListComponent, IListCont
         IsInit = true;
     }
 
-    private void OnListInitialized(ListView.ListView listView)
+    private void OnListInitialized(ListView listView)
     {
         m_ScrollTrans = m_ListView.GetRectTransform();
 

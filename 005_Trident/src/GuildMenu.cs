@@ -77,10 +77,10 @@ public class GuildMenu : TorokkoBaseMenu {
 		}
 	}
 
-	public override void OnFadeOutStart() {
+	public void OnFadeOutStart() {
 	}
 
-	public override void OnFadeOutComplete() {
+	public void OnFadeOutComplete() {
 	}
 
 	private void OnInit() {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Debug = AssetBundles.Utility.Debug;
 
 namespace AssetBundles
 {
