@@ -254,9 +254,9 @@ public class AnimationController
     /// <param name="defaultAnimation">Default animation.</param>
     public AnimationController(Animation animation
                              , AnimationData defaultAnimation
-                             , Dictionary<string, ePermission> orverridePermissionDict
-                             , ePermission defaultOverridePermission
-                             , float speedRate)
+                             , Dictionary<string, ePermission> orverridePermissionDict = null
+                             , ePermission defaultOverridePermission = ePermission.Any
+                             , float speedRate = 1.0f)
     {
         mAnimation = animation;
         // Reads mAnimation, so a null Animation throws here before the null check below is
@@ -335,7 +335,7 @@ public class AnimationController
     /// <param name="animDataList">再生アニメデータリスト</param>
     /// <param name="isForce">権限のみに適用する</param>
     /// <returns>The play.</returns>
-    public bool Play(IEnumerable<AnimationData> animDataList, bool isForce)
+    public bool Play(IEnumerable<AnimationData> animDataList, bool isForce = false)
     {
         // The permission comes from the last played animation, looked up in the override
         // dictionary in Play; Limited needs isForce.

@@ -156,7 +156,7 @@ public class AppealUnit : MonoBehaviour
 	/// </summary>
 	/// <param name="anim">再生アニメーション</param>
 	/// <param name="onFinished">再生終了後のコールバック</param>
-	public bool PlayAnimation(eAnimation anim, float delay, System.Action onFinished)
+	public bool PlayAnimation(eAnimation anim, float delay = 0f, System.Action onFinished = null)
 	{
 		// Stored before the lookup, so the callback is replaced even when this returns false.
 		m_OnAnimationFinished = onFinished;

@@ -77,7 +77,7 @@ public class BarChara : MonoBehaviour {
         }
         
         // Forced, so the jump starts even while the looping clip is playing.
-        m_AnimController.Play( m_AnimationDict[ANIM_NAME_JUMP], isForced: true );
+        m_AnimController.Play( m_AnimationDict[ANIM_NAME_JUMP], isForce: true );
     }
     
     #endregion

@@ -18,7 +18,7 @@ this.m_AssetType = eAssetType.EnemyIcon;break;case eAtlasKind.ChatStamp:
 this.m_AssetType = eAssetType.ChatStamp;break;case eAtlasKind.DungeonAtlas:
 this.m_AssetType = eAssetType.DungeonAtlas;break;case eAtlasKind.GuildIcon:
 this.m_AssetType = eAssetType.GuildIcon;break;default:
-Debug.LogError(this.m_AtlasKind + " is not expected kind.");;break;}}protected void DispSwitch(bool _isListItemFind,string _noneMessage){this.m_ListObject.SetActive(_isListItemFind);this.m_NoneObject.SetActive(!_isListItemFind);this.m_ListNoneText.text = _noneMessage;}protected abstract int ListItemCount();protected abstract int ListItemMaxCount();protected abstract int ListItemCellCount();public virtual void UpdateDispCount(int now,int max){string text = string.Format(TextGetter.Get("Common_Count_Format"),now,max);if(this.m_CountText != null){
+Debug.LogError(this.m_AtlasKind + " is not expected kind.");;break;}}protected void DispSwitch(bool _isListItemFind,string _noneMessage = ""){this.m_ListObject.SetActive(_isListItemFind);this.m_NoneObject.SetActive(!_isListItemFind);this.m_ListNoneText.text = _noneMessage;}protected abstract int ListItemCount();protected abstract int ListItemMaxCount();protected abstract int ListItemCellCount();public virtual void UpdateDispCount(int now,int max){string text = string.Format(TextGetter.Get("Common_Count_Format"),now,max);if(this.m_CountText != null){
 // The count text is optional in the prefab.
 this.m_CountText.text = text;}}public void ListRectChanged(){if(this.m_IsInisialized && !this.m_IsChanged){
 // Runs the subclass reaction only once, and only after Initialize; later rect changes are ignored.

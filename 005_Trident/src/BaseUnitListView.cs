@@ -212,7 +212,7 @@ public abstract class BaseUnitListView : BasePopupView
     /// <summary>
     /// 戻るボタンのイベントを取得
     /// </summary>
-    public virtual void Initialize(string _titleJpText, string _titleEnText, Action _onBack, string _backText, eGroupingType _groupingType)
+    public virtual void Initialize(string _titleJpText, string _titleEnText, Action _onBack, string _backText, eGroupingType _groupingType = eGroupingType.None)
     {
         m_TitleJpText.text = _titleJpText;
         m_TitleEnText.text = _titleEnText;

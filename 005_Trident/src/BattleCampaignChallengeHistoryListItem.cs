@@ -61,7 +61,7 @@ public class BattleCampaignChallengeHistoryListItem : MonoBehaviour,ListView.ILi
 
 
     /// <summary>外部から値をもらう(遊んだバトル数ごとに表示を変更する)</summary>
-    public static string GetResultIconName(uint iconType,uint index,bool initFlag)
+    public static string GetResultIconName(uint iconType,uint index,bool initFlag = false)
     {
         // With initFlag set, index is ignored and a placeholder icon is chosen for a slot not yet
         // played.

@@ -207,7 +207,7 @@ public class BattleLogListItem
                             Func<string, AlphaSplitAtlas> _getDungeonAtlas,
                             Func<string, AlphaSplitAtlas> _getUnitIconAtlas,
                             Func<string, AlphaSplitAtlas> _getEnemyIconAtlas,
-                            bool _isDummy)
+                            bool _isDummy = false)
     {
 		m_Index = _index;
 		m_IsDummy = _isDummy;

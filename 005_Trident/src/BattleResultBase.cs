@@ -899,7 +899,7 @@ public abstract class BattleResultBase : MonoBehaviour
     /// </summary>
     /// <param name="appealAnimation">再生するアニメーション</param>
     /// <param name="delay">再生までの遅延時間</param>
-    protected void PlayCharaAnimation(AppealUnit.eAnimation appealAnimation, float delay)
+    protected void PlayCharaAnimation(AppealUnit.eAnimation appealAnimation, float delay = 0f)
     {
         int charaNum = m_AppealCharacters.Count;
         for (int j = 0; j < charaNum; j++)

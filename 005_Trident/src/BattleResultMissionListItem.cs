@@ -174,7 +174,7 @@ public class BattleResultMissionListItem : MonoBehaviour
     /// The callback is always replaced, but the Animator is rebound and triggered only on the first
     /// call after Initialize, so repeated calls don't restart the animation.
     /// </summary>
-    public void PlayAnimation(Action onFinishedAnimation)
+    public void PlayAnimation(Action onFinishedAnimation = null)
     {
         m_OnFinishedAnimation = onFinishedAnimation;
 

@@ -260,7 +260,7 @@ public class ChatComponent : SortListComponent, MultiSizeListView.IMultiSizeList
 	/// <summary>
 	/// 指定の位置までスクロールする
 	/// </summary>
-	public void pointScroll( float _posY, bool _isMoveEnd )
+	public void pointScroll( float _posY, bool _isMoveEnd = true )
 	{
 		
 		m_ChatLogRect.enabled = false;

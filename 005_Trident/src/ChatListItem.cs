@@ -99,7 +99,7 @@ public class ChatListItem : MonoBehaviour, ListView.IListItem
     /// ChatIconListItemはアイコンありだけど、アイコンはないほうがいい場合があったので、とりあえず別の形にしてますがいい方法はあるかな...
     /// </summary>
     /// <param name="chatData"></param>
-    public virtual void SetData(ChatData chatData, System.Func<string, UnityUI.AlphaSplitAtlas> _getAtlas)
+    public virtual void SetData(ChatData chatData, System.Func<string, UnityUI.AlphaSplitAtlas> _getAtlas = null)
     {
         SetParam(chatData, _getAtlas);
         SetWaitForRebuild();

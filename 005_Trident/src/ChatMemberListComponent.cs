@@ -29,7 +29,7 @@ public class ChatMemberListComponent : SortListComponent, ListView.IListControll
 	/********************************
 	* 初期化
 	********************************/
-	public void Initialize(List<ChatUserData> _list, eMemberKind _tabKind, Action<object> _onItemTapCallback, Action<object> _onItemLongTapCallback, string _noneItemText, Dictionary<ulong,bool> _selectDict)
+	public void Initialize(List<ChatUserData> _list, eMemberKind _tabKind, Action<object> _onItemTapCallback, Action<object> _onItemLongTapCallback, string _noneItemText, Dictionary<ulong,bool> _selectDict = null)
 	{
 		// Both Initialize overloads share a name; this call goes to the base one.
 		Initialize(0, 0, false );		//階層や場所は別リストを特に元にする必要がない

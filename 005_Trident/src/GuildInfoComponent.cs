@@ -55,7 +55,7 @@ public class GuildInfoComponent : SortListComponent, ListView.IListController
     /// Replaces the list reference and redraws; _isListTop chooses whether to scroll back to the
     /// top.
     /// </summary>
-    public void ListRefresh(List<GuildListData> _list, bool _isListTop)
+    public void ListRefresh(List<GuildListData> _list, bool _isListTop = true)
     {
         m_List = _list;
 

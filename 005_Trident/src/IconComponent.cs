@@ -93,7 +93,7 @@ public class IconComponent : MonoBehaviour
 	/// </summary>
 	/// <param name="newDefaultAtlas"></param>
 	/// <param name="defaultSpriteName"></param>
-	public void SetDefaultDisplay(UnityUI.AlphaSplitAtlas newDefaultAtlas, string defaultSpriteName)
+	public void SetDefaultDisplay(UnityUI.AlphaSplitAtlas newDefaultAtlas, string defaultSpriteName = null)
 	{
 		if (newDefaultAtlas != null)
 		{
@@ -132,18 +132,18 @@ public class IconComponent : MonoBehaviour
 		this.InitializeBaseAlphaSplit(_spriteName, _atlasName, _isBtnEnable, _getAtlas, _onClick, null, null, null);
 	}
 	
-	public void InitUnitIcon_Type_None( string _spriteName, string _atlasName, Func<string, UnityUI.AlphaSplitAtlas> _getAtlas, string _noImage )
+	public void InitUnitIcon_Type_None( string _spriteName, string _atlasName, Func<string, UnityUI.AlphaSplitAtlas> _getAtlas, string _noImage = null )
 	{
 		this.InitializeBaseAlphaSplit( _spriteName, _atlasName, false, _getAtlas, null, null, null, _noImage );
 	}
 
 	
-	public void InitUnitIcon_Type_Click( string _spriteName, string _atlasName, Func<string, UnityUI.AlphaSplitAtlas> _getAtlas, Action _onClick, string _noImage )
+	public void InitUnitIcon_Type_Click( string _spriteName, string _atlasName, Func<string, UnityUI.AlphaSplitAtlas> _getAtlas, Action _onClick, string _noImage = null )
 	{
 		this.InitializeBaseAlphaSplit( _spriteName, _atlasName, true, _getAtlas, _onClick, null, null, _noImage );
 	}
 
-	public void InitUnitIcon_Type_ClickAndPress( string _spriteName, string _atlasName, Func<string, UnityUI.AlphaSplitAtlas> _getAtlas, Action _onClick, Action _onPress, string _noImage )
+	public void InitUnitIcon_Type_ClickAndPress( string _spriteName, string _atlasName, Func<string, UnityUI.AlphaSplitAtlas> _getAtlas, Action _onClick, Action _onPress, string _noImage = null )
 	{
 		this.InitializeBaseAlphaSplit( _spriteName, _atlasName, true, _getAtlas, _onClick, _onPress, null, _noImage );
 	}

@@ -194,7 +194,7 @@ public class ItemListItemData
     /// 売り切れ状態の設定
     /// </summary>
     /// <param name="soldOut"></param>
-    public void SetSoldOut(bool soldOut)
+    public void SetSoldOut(bool soldOut = true)
     {
         SoldOut = soldOut;
     }

@@ -476,7 +476,7 @@ public class ListView : MonoBehaviour
 	/// 最後のアイテムの下にアイテムを足された場合のみ更新してください
 	/// 最初のアイテムの上にアイテムを足された場合は更新しないでください
 	/// </summary>
-	virtual public void Refresh(int listItemCount, bool isScrollReset)
+	virtual public void Refresh(int listItemCount, bool isScrollReset = true)
 	{
 		// A negative addCount moves the window back; the comment above assumes entries are only
 		// appended.

@@ -31,7 +31,7 @@ public class RentalListComponent : HeaderAddListComponent, ListView.IListControl
 		}
 	}
 
-	public void Initialize(List<RentalUnitData> _list, Action<RentalUnitData> _select, Func<ulong, bool> _activeCheck, Action<ulong> _init)
+	public void Initialize(List<RentalUnitData> _list, Action<RentalUnitData> _select, Func<ulong, bool> _activeCheck, Action<ulong> _init = null)
 	{
 		Initialize();
 		m_List = _list;

@@ -297,7 +297,7 @@ public class ResultRewardItem : MonoBehaviour
     /// <summary>
     /// 獲得アニメーションを再生を行います
     /// </summary>
-    public void PlayGetAnimation(Action onFinished)
+    public void PlayGetAnimation(Action onFinished = null)
     {
         this.m_OnFinished = onFinished;
         this.m_Status = eAnimStatus.Playing;

@@ -122,7 +122,7 @@ public class RewardData : BaseData
 	/// <param name="_id"></param>
 	/// <param name="_count"></param>
 	/// <param name="_rewardImg"></param>
-	public RewardData(byte _kind, uint _id, int _count, string _rewardImg)
+	public RewardData(byte _kind, uint _id, int _count, string _rewardImg = null)
 	{
 		rewardKind = _kind;
 		rewardId = _id;

@@ -809,7 +809,7 @@ public class SceneControlManager : SingletonMonoBehaviour<SceneControlManager>
     }
     #endregion
 
-    public void ScreenTransitionTitle( bool _isBack, bool _isSetStack )
+    public void ScreenTransitionTitle( bool _isBack = false, bool _isSetStack = false )
     {
         if( _isBack == true )
         {

@@ -42,7 +42,7 @@ public class ScoutListComponent : HeaderAddListComponent, MultiSizeListView.IMul
 		}
 	}
 
-	public void Initialize(Action<ulong> _select, Func<ulong, bool> _activeCheck, Action<ulong> _init)
+	public void Initialize(Action<ulong> _select, Func<ulong, bool> _activeCheck, Action<ulong> _init = null)
 	{
 		Initialize();
 		m_CallbackSelect = _select;

@@ -141,7 +141,7 @@ public class ScoutPopup : BasePopupView
     /// <param name="_callbackPickup"></param>
     /// <param name="sortingLayer"></param>
     /// <param name="sortingOrder"></param>
-    public void Initialize(UserUnitData _data, Action<Dictionary<string, object>> _callback, Action<Dictionary<string, object>> _callbackPickup, Action _callbackCancel, int sortingLayer, int sortingOrder)
+    public void Initialize(UserUnitData _data, Action<Dictionary<string, object>> _callback, Action<Dictionary<string, object>> _callbackPickup, Action _callbackCancel, int sortingLayer, int sortingOrder = 0)
     {
         // The canvas setting is stored here and applied in OnPreShow, so Initialize has to be
         // called before the popup is shown.

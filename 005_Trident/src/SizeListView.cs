@@ -182,7 +182,7 @@ public class SizeListView : ListView
     }
 
     // listViewのリスト内容が更新された時に呼ぶ
-    public override void Refresh(int listItemCount, bool isScrollReset)
+    public override void Refresh(int listItemCount, bool isScrollReset = true)
     {
         // Makes PartRefresh restore the content position saved by Cleanup instead of leaving it at
         // zero.

@@ -135,7 +135,7 @@ public class UnitDetailProfileMini : UnitDetailProfileBase
     //==============================================================
 
     /// <summary> 初期化。強化、進化、合成の時に使用 </summary>
-    public void Init(UserUnitData _unitData, int _index, Action _loadCompCharaModel)
+    public void Init(UserUnitData _unitData, int _index = 0, Action _loadCompCharaModel = null)
 	{
 		// 同一だったら無駄なので飛ばす
 		if( m_UnitData != null && m_UnitData == _unitData ){ return; }

@@ -190,7 +190,7 @@ public class UnitDetailView : BasePopupView
     /// <param name="moveRightButtonCallback">右へ移動</param>
     /// <param name="moveLeftButtonCallback">左へ移動</param>
     /// <param name="changeUnitButtonCallback">キャラクター変更で対象者を変更む</param>
-    public void SetButtonCallback(Action moveRightButtonCallback, Action moveLeftButtonCallback, Action<UInt64> changeUnitButtonCallback)
+    public void SetButtonCallback(Action moveRightButtonCallback, Action moveLeftButtonCallback, Action<UInt64> changeUnitButtonCallback = null)
     {
         // A null callback keeps the matching button silent: no sound, no action.
         m_OnClickMoveRight = moveRightButtonCallback;

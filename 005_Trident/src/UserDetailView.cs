@@ -53,7 +53,7 @@ public class UserDetailView : BasePopupView
     private bool m_IsNpcPlayer;
     private bool m_IsLineUser;
 
-    public void Initialize(ulong _userId, bool isLineUser, eUserDetailType _type, System.Action<object> _closeCallback = null, UserData _guildRequestUserListData = null)
+    public void Initialize(ulong _userId, bool isLineUser = false, eUserDetailType _type = eUserDetailType.Information, System.Action<object> _closeCallback = null, UserData _guildRequestUserListData = null)
     {
         m_IsLineUser = isLineUser;
         Initialize(_type, _closeCallback);

@@ -218,7 +218,7 @@ public class UserUnitData : BaseData
     /// <summary>
     /// チュートリアルのユニットデータ
     /// </summary>
-    public bool CreateTutrialUnitData(UserUnitData _base, ushort _level)
+    public bool CreateTutrialUnitData(UserUnitData _base, ushort _level = 1)
     {
         mUserUnitId = _base.UserUnitId;
         unitId = _base.unitId;
