@@ -166,12 +166,12 @@ public class GuildOptionInfoMenu : MonoBehaviour
     {
         InputManager.StartOpenKeyboard
         (
-            currentText: m_GuildNameInputField.text,
-            kind: InputManager.eKeyboardType.Default,
-            action: GuildNameNativeKeyboardCallback,
-            autoClose: false,
+            text: m_GuildNameInputField.text,
+            type: InputManager.eKeyboardType.Default,
+            callback: GuildNameNativeKeyboardCallback,
+            isMultiLine: false,
             maxLength: CONST_GUILD_NAME_MAX_LENGTH,
-            placeholder: TextGetter.Get("Keyboard_Send_Message_Default")
+            buttonText: TextGetter.Get("Keyboard_Send_Message_Default")
         );
     }
 
@@ -219,12 +219,12 @@ public class GuildOptionInfoMenu : MonoBehaviour
              (
                         title: TextGetter.Get("Guild_Options_Name_Change_Title"),
                         message: TextGetter.Get("Guild_Options_Name_Change_Error_Popup"),
-                        firstButtonMessage: TextGetter.Get("Popup_Ok"),
-                        firstButtonCallback: (AlertDialog alert, AlertDialog.eButton which) =>
+                        positiveBtnText: TextGetter.Get("Popup_Ok"),
+                        onClickPositive: (AlertDialog alert, AlertDialog.eButton which) =>
                         {
                             alert.Dismiss();
                         },
-                        closeCallback: (Dialog d) =>
+                        onDismissListener: (Dialog d) =>
                         {
                             m_GuildNameInputField.text = m_GuildData.GuildName;
                         }
@@ -256,12 +256,12 @@ public class GuildOptionInfoMenu : MonoBehaviour
     {
         InputManager.StartOpenKeyboard
         (
-            currentText: m_GuildCommentInputField.text,
-            kind: InputManager.eKeyboardType.Default,
-            action: GuildCommentNativeKeyboardCallback,
-            autoClose: false,
+            text: m_GuildCommentInputField.text,
+            type: InputManager.eKeyboardType.Default,
+            callback: GuildCommentNativeKeyboardCallback,
+            isMultiLine: false,
             maxLength: CONST_MESSAGE_MAX_LENGTH,
-            placeholder: TextGetter.Get("Keyboard_Send_Message_Default")
+            buttonText: TextGetter.Get("Keyboard_Send_Message_Default")
         );
     }
 
@@ -301,12 +301,12 @@ public class GuildOptionInfoMenu : MonoBehaviour
              (
                         title: TextGetter.Get("Guild_Info_Message_Popup_Title"),
                         message: TextGetter.Get("Guild_Info_Message_Change_Error"),
-                        firstButtonMessage: TextGetter.Get("Popup_Ok"),
-                        firstButtonCallback: (AlertDialog alert, AlertDialog.eButton which) =>
+                        positiveBtnText: TextGetter.Get("Popup_Ok"),
+                        onClickPositive: (AlertDialog alert, AlertDialog.eButton which) =>
                         {
                             alert.Dismiss();
                         },
-                        closeCallback: (Dialog d) =>
+                        onDismissListener: (Dialog d) =>
                         {
                             m_GuildCommentInputField.text = m_GuildData.Description;
                         }

@@ -237,15 +237,15 @@ public class GuildOptionRecruitMenu : MonoBehaviour
         SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert (
                 title: TextGetter.Get("Guild_UserDetail_JoinPopup_Title"),
                 message: TextGetter.Get("Guild_UserDetail_JoinPopup_OkMessage"),
-                firstButtonMessage: TextGetter.Get("Popup_Yes"),
-                firstButtonCallback: (AlertDialog alert, AlertDialog.eButton which) => {
+                positiveBtnText: TextGetter.Get("Popup_Yes"),
+                onClickPositive: (AlertDialog alert, AlertDialog.eButton which) => {
                     alert.Dismiss();
                     // Reads the request id from the field when Yes is pressed, so a later tap on
                     // another row changes which request is sent.
                     GuildJoinApi(true, m_GuildRequestUserListData.GuildRequestId);
                 },
-                secondButtonMessage: TextGetter.Get("Popup_No"),
-                secondButtonCallback: (AlertDialog alert, AlertDialog.eButton which) => {
+                negativeBtnText: TextGetter.Get("Popup_No"),
+                onClickNegative: (AlertDialog alert, AlertDialog.eButton which) => {
                     alert.Dismiss();
                 }
              );
@@ -264,13 +264,13 @@ public class GuildOptionRecruitMenu : MonoBehaviour
         SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert (
                 title: TextGetter.Get("Guild_UserDetail_JoinPopup_Title"),
                 message: TextGetter.Get("Guild_UserDetail_JoinPopup_NoMessage"),
-                firstButtonMessage: TextGetter.Get("Popup_Yes"),
-                firstButtonCallback: (AlertDialog alert, AlertDialog.eButton which) => {
+                positiveBtnText: TextGetter.Get("Popup_Yes"),
+                onClickPositive: (AlertDialog alert, AlertDialog.eButton which) => {
                     alert.Dismiss();
                     GuildJoinApi(false, m_GuildRequestUserListData.GuildRequestId);
                 },
-                secondButtonMessage: TextGetter.Get("Popup_No"),
-                secondButtonCallback: (AlertDialog alert, AlertDialog.eButton which) => {
+                negativeBtnText: TextGetter.Get("Popup_No"),
+                onClickNegative: (AlertDialog alert, AlertDialog.eButton which) => {
                     alert.Dismiss();
                 }
              );
@@ -325,12 +325,12 @@ public class GuildOptionRecruitMenu : MonoBehaviour
     {
         InputManager.StartOpenKeyboard
         (
-            currentText: m_GuildRecruitInputField.text,
-            kind: InputManager.eKeyboardType.Default,
-            action: GuildRecruitNativeKeyboardCallback,
-            autoClose: false,
+            text: m_GuildRecruitInputField.text,
+            type: InputManager.eKeyboardType.Default,
+            callback: GuildRecruitNativeKeyboardCallback,
+            isMultiLine: false,
             maxLength: CONST_MESSAGE_MAX_LENGTH,
-            placeholder: TextGetter.Get("Keyboard_Send_Message_Default")
+            buttonText: TextGetter.Get("Keyboard_Send_Message_Default")
         );
     }
 
@@ -371,12 +371,12 @@ public class GuildOptionRecruitMenu : MonoBehaviour
              (
                         title: TextGetter.Get("Guild_User_Request_Popup_Title"),
                         message: TextGetter.Get("Guild_User_Request_Change_Error"),
-                        firstButtonMessage: TextGetter.Get("Popup_Ok"),
-                        firstButtonCallback: (AlertDialog alert, AlertDialog.eButton which) =>
+                        positiveBtnText: TextGetter.Get("Popup_Ok"),
+                        onClickPositive: (AlertDialog alert, AlertDialog.eButton which) =>
                         {
                             alert.Dismiss();
                         },
-                        closeCallback: (Dialog d) =>
+                        onDismissListener: (Dialog d) =>
                         {
                             m_GuildRecruitInputField.text = m_GuildData.Profile;
                         }
@@ -538,12 +538,12 @@ public class GuildOptionRecruitMenu : MonoBehaviour
             SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(
                 title: TextGetter.Get("Guild_UserDetail_JoinPopup_Title"),
                 message: string.Format(TextGetter.Get("Guild_UserDetail_JoinPopup_OkMessage_Success"), user.userName),
-                firstButtonMessage: TextGetter.Get("Popup_Ok"),
-                firstButtonCallback: (AlertDialog alert, AlertDialog.eButton which) =>
+                positiveBtnText: TextGetter.Get("Popup_Ok"),
+                onClickPositive: (AlertDialog alert, AlertDialog.eButton which) =>
                 {
                     alert.Dismiss();
                 },
-                closeCallback: (Dialog d) =>
+                onDismissListener: (Dialog d) =>
                 {
                     // Same duplicate check as the detail popup path, so the member is added at
                     // most once.
@@ -577,12 +577,12 @@ public class GuildOptionRecruitMenu : MonoBehaviour
             SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(
                 title: TextGetter.Get("Guild_UserDetail_JoinPopup_NgTitle"),
                 message: TextGetter.Get("Guild_UserDetail_JoinPopup_NgMessage_Successs"),
-                firstButtonMessage: TextGetter.Get("Popup_Ok"),
-                firstButtonCallback: (AlertDialog alert, AlertDialog.eButton which) =>
+                positiveBtnText: TextGetter.Get("Popup_Ok"),
+                onClickPositive: (AlertDialog alert, AlertDialog.eButton which) =>
                 {
                     alert.Dismiss();
                 },
-                closeCallback: (Dialog d) =>
+                onDismissListener: (Dialog d) =>
                 {
                     m_GuildApprovalList.Remove(m_UserData);
                     CreateList();

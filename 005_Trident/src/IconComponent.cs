@@ -122,12 +122,12 @@ public class IconComponent : MonoBehaviour
 		this.InitializeBase(_spriteName, _atlasName, true, _getSprite, _onClick, _onPress, _onNoImage, null);
 	}
 
-	public void Initialize(string _spriteName, string _atlasName, bool _isBtnEnable, Func<string, string, Sprite> _getSprite, Action _onClick)
+	public void Initialize(string _spriteName, string _atlasName, bool _isBtnEnable, Func<string, string, Sprite> _getSprite, Action _onClick = null)
 	{
 		this.InitializeBase(_spriteName, _atlasName, _isBtnEnable, _getSprite, _onClick, null, null, null);
 	}
 	
-	public void Initialize(string _spriteName, string _atlasName, bool _isBtnEnable, Func<string, UnityUI.AlphaSplitAtlas> _getAtlas, Action _onClick)
+	public void Initialize(string _spriteName, string _atlasName, bool _isBtnEnable, Func<string, UnityUI.AlphaSplitAtlas> _getAtlas, Action _onClick = null)
 	{
 		this.InitializeBaseAlphaSplit(_spriteName, _atlasName, _isBtnEnable, _getAtlas, _onClick, null, null, null);
 	}

@@ -1296,7 +1296,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	public AlertDialog OpenAlert(string title
 								, string message
 								, string positiveBtnText
-								, Action<AlertDialog, AlertDialog.eButton> onClickPositive
+								, Action<AlertDialog, AlertDialog.eButton> onClickPositive = null
 								, Action<Dialog> onDismissListener = null )
 	{
 		CloseWebviewPopup();
@@ -1546,7 +1546,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	public AlertDialog OpenSystemAlert(string title
 	                            , string message
 	                            , string positiveBtnText
-	                            , Action<AlertDialog, AlertDialog.eButton> onClickPositive
+	                            , Action<AlertDialog, AlertDialog.eButton> onClickPositive = null
 	                            , Action<Dialog> onDismissListener = null )
 	{
 		CloseWebviewPopup();
