@@ -241,32 +241,32 @@ public class BattleCampaignFriendMenu : BaseBattleFrontSubMenu {
             // is logged and the friend is dropped from the list.
             switch (m_friendBattleCampaignList[i].StartClass)
             {
-                case (int)BattleCampaignData.eClass.CLASS_S:
+                case (int)eClassKind.S:
                     BattleCampaignFriendListItemData rankSItemData = new BattleCampaignFriendListItemData();
                     FriendBattleCampaignData friendBattleCampaignDataS = m_friendBattleCampaignList[i];
                     rankSItemData.SetData(friendBattleCampaignDataS);
                     m_RankS.Add(rankSItemData);
                     break;
-                case (int)BattleCampaignData.eClass.CLASS_A:
+                case (int)eClassKind.A:
                     FriendBattleCampaignData friendBattleCampaignDataA = m_friendBattleCampaignList[i];
 
                     BattleCampaignFriendListItemData rankAItemData = new BattleCampaignFriendListItemData();
                     rankAItemData.SetData(friendBattleCampaignDataA);
                     m_RankA.Add(rankAItemData);
                     break;
-                case (int)BattleCampaignData.eClass.CLASS_B:
+                case (int)eClassKind.B:
                     BattleCampaignFriendListItemData rankBItemData = new BattleCampaignFriendListItemData();
                     FriendBattleCampaignData friendBattleCampaignDataB = m_friendBattleCampaignList[i];
                     rankBItemData.SetData(friendBattleCampaignDataB);
                     m_RankB.Add(rankBItemData);
                     break;
-                case (int)BattleCampaignData.eClass.CLASS_C:
+                case (int)eClassKind.C:
                     BattleCampaignFriendListItemData rankCItemData = new BattleCampaignFriendListItemData();
                     FriendBattleCampaignData friendBattleCampaignDataC = m_friendBattleCampaignList[i];
                     rankCItemData.SetData(friendBattleCampaignDataC);
                     m_RankC.Add(rankCItemData);
                     break;
-                case (int)BattleCampaignData.eClass.CLASS_D:
+                case (int)eClassKind.D:
                     BattleCampaignFriendListItemData rankDItemData = new BattleCampaignFriendListItemData();
                     FriendBattleCampaignData friendBattleCampaignDataD = m_friendBattleCampaignList[i];
                     rankDItemData.SetData(friendBattleCampaignDataD);

@@ -23,9 +23,9 @@ public class DebugMenu : TorokkoBaseMenu
         int next = (int)mMode;
         next = ++next;
         // Wraps past the last mode back to Dev.
-        if (next >= (int)Configuration.eSystemMode.Max)
+        if (next >= (int)Configuration.eSystemMode.Num)
         {
-            next = (int)Configuration.eSystemMode.Dev;
+            next = (int)Configuration.eSystemMode.UnityDev;
         }
         SetEnvironmentBtn((Configuration.eSystemMode)next);
     }

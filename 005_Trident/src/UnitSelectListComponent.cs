@@ -39,12 +39,12 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
         this.m_CallbackCheck = _check;
 
         // ソートボタンにカテゴリ情報を追加
-        m_SortCategoryList.Add((int)UserConfigData.eSortType.TIME);
+        m_SortCategoryList.Add((int)eSortCategory.GetTime);
         // These categories are offered on the sort button, but SetSortParam maps every category to
         // the time comparison.
-        m_SortCategoryList.Add((int)UserConfigData.eSortType.COST);
-        m_SortCategoryList.Add((int)UserConfigData.eSortType.UNIT_LEVEL);
-        m_SortCategoryList.Add((int)UserConfigData.eSortType.UNIT_RARITY);
+        m_SortCategoryList.Add((int)eSortCategory.Cost);
+        m_SortCategoryList.Add((int)eSortCategory.Level);
+        m_SortCategoryList.Add((int)eSortCategory.Rarity);
 
         // 現在のソート情報でリストをソート
         this.Sort(this.m_SortCategory1, this.m_SortOrder1);
@@ -145,10 +145,10 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
         this.m_SortCategory1 = _category;
         this.m_SortOrder1 = _order;
 
-        UserConfigData.eSortType sortType = (UserConfigData.eSortType)_category;
+        eSortCategory sortType = (eSortCategory)_category;
         switch (sortType)
         {
-            case UserConfigData.eSortType.TIME:
+            case eSortCategory.GetTime:
                 this.m_SortAlgorithm = GetTimeSort;
                 break;
             default:
@@ -205,6 +205,6 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
     /// </summary>
     protected override uint GetResSubGroupId()
     {
-        return (uint)IconResource.eResSubGroup.MIDDLE;
+        return (uint)ResourceManager.eSubGroupId.Unit;
     }
 }

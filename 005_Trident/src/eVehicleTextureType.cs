@@ -5,4 +5,5 @@ public enum eVehicleTextureType : int
 {
 	/// <summary> スタンダード </summary>
 	Standard = 0,
+	COMP = 1,
 }
