@@ -5,5 +5,7 @@ public enum eVehicleTextureType : int
 {
 	/// <summary> スタンダード </summary>
 	Standard = 0,
-	COMP = 1,
+
+	/// <summary> 合成テクスチャ </summary>
+	COMP,
 }
