@@ -1564,7 +1564,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 			m_PlayerLoadingObjectRoot[ 1 ].SetActive( false );
 		}
 
-		m_TeamHp.SetStatusBarType((mMasterMapData.multiFlag)?StatusBar.eStatusBarType.Team4HP:StatusBar.eStatusBarType.Team2HP);
+		m_TeamHp.SetStatusBarType((mMasterMapData.multiFlag)?StatusBar.eStatusBarType.MultiTeamHp:StatusBar.eStatusBarType.TeamHp);
 		// The bar gets the summed unit HP first. When the server gives a non-negative team HP and
 		// maximum, those values take priority and also supply the displayed number.
 		m_TeamHp.SetValue((ushort)hpTotal);

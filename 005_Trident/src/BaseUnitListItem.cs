@@ -125,7 +125,7 @@ public class BaseUnitListItem : HeaderAddListRowItem
         }
 
         // レンタル有効フラグ設定.
-        if (m_UserUnitData.rentalFlag == (int)UserUnitData.eRentalFlag.off)
+        if (m_UserUnitData.rentalFlag == (int)eRentalFlag.IDLE)
         {
             m_UnitIcon.SetRental(false);
 
@@ -220,7 +220,7 @@ public class BaseUnitListItem : HeaderAddListRowItem
         {
             // The level text keeps its rental colour when greyed, using the darker variant of
             // yellow for idle and purple for rented.
-            m_LevelValue.color = (m_UserUnitData.rentalFlag == (int)UserUnitData.eRentalFlag.off) ? UtilColor.FontDarkYellow : UtilColor.FontDarkPurple;
+            m_LevelValue.color = (m_UserUnitData.rentalFlag == (int)eRentalFlag.IDLE) ? UtilColor.FontDarkYellow : UtilColor.FontDarkPurple;
         }
 
         if (m_UnitType != null)
@@ -274,7 +274,7 @@ public class BaseUnitListItem : HeaderAddListRowItem
         if (m_LevelValue != null)
         {
             // Same split as the disabled colours, with the bright variants.
-            m_LevelValue.color = (m_UserUnitData.rentalFlag == (int)UserUnitData.eRentalFlag.off) ? UtilColor.FontYellow : UtilColor.FontPurple;
+            m_LevelValue.color = (m_UserUnitData.rentalFlag == (int)eRentalFlag.IDLE) ? UtilColor.FontYellow : UtilColor.FontPurple;
         }
 
         if (m_UnitType != null)

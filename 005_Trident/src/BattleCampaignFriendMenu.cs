@@ -241,32 +241,32 @@ public class BattleCampaignFriendMenu : BaseBattleFrontSubMenu {
             // is logged and the friend is dropped from the list.
             switch (m_friendBattleCampaignList[i].StartClass)
             {
-                case (int)eClassKind.S:
+                case (int)BattleCampaignData.eClass.CLASS_S:
                     BattleCampaignFriendListItemData rankSItemData = new BattleCampaignFriendListItemData();
                     FriendBattleCampaignData friendBattleCampaignDataS = m_friendBattleCampaignList[i];
                     rankSItemData.SetData(friendBattleCampaignDataS);
                     m_RankS.Add(rankSItemData);
                     break;
-                case (int)eClassKind.A:
+                case (int)BattleCampaignData.eClass.CLASS_A:
                     FriendBattleCampaignData friendBattleCampaignDataA = m_friendBattleCampaignList[i];
 
                     BattleCampaignFriendListItemData rankAItemData = new BattleCampaignFriendListItemData();
                     rankAItemData.SetData(friendBattleCampaignDataA);
                     m_RankA.Add(rankAItemData);
                     break;
-                case (int)eClassKind.B:
+                case (int)BattleCampaignData.eClass.CLASS_B:
                     BattleCampaignFriendListItemData rankBItemData = new BattleCampaignFriendListItemData();
                     FriendBattleCampaignData friendBattleCampaignDataB = m_friendBattleCampaignList[i];
                     rankBItemData.SetData(friendBattleCampaignDataB);
                     m_RankB.Add(rankBItemData);
                     break;
-                case (int)eClassKind.C:
+                case (int)BattleCampaignData.eClass.CLASS_C:
                     BattleCampaignFriendListItemData rankCItemData = new BattleCampaignFriendListItemData();
                     FriendBattleCampaignData friendBattleCampaignDataC = m_friendBattleCampaignList[i];
                     rankCItemData.SetData(friendBattleCampaignDataC);
                     m_RankC.Add(rankCItemData);
                     break;
-                case (int)eClassKind.D:
+                case (int)BattleCampaignData.eClass.CLASS_D:
                     BattleCampaignFriendListItemData rankDItemData = new BattleCampaignFriendListItemData();
                     FriendBattleCampaignData friendBattleCampaignDataD = m_friendBattleCampaignList[i];
                     rankDItemData.SetData(friendBattleCampaignDataD);

@@ -60,7 +60,7 @@ public class BattleCampaignRankingListComponent : BaseListComponent, ListView.IL
 	{
 		// Only the IN list type animates, so a scroll started for IN stops moving once ListUpdate
 		// switches the type.
-		if( m_IsAutoScroll && m_Type == BattleCampaignRankingMenu.eBattleCampaignRankingListType.myRanking)
+		if( m_IsAutoScroll && m_Type == BattleCampaignRankingMenu.eBattleCampaignRankingListType.IN)
 		{
 			// 計測始める
 			m_ScrollTimer			+= Time.deltaTime;
@@ -124,7 +124,7 @@ public class BattleCampaignRankingListComponent : BaseListComponent, ListView.IL
 
 		// The view stays hidden until InitStartPosChange has computed the target, so the
 		// unscrolled list is not shown for a frame.
-		if( ListItemCount() > 0 && m_Type == BattleCampaignRankingMenu.eBattleCampaignRankingListType.myRanking )
+		if( ListItemCount() > 0 && m_Type == BattleCampaignRankingMenu.eBattleCampaignRankingListType.IN )
 		{
 			m_ListView.gameObject.SetActive( false );
 			StartCoroutine( InitStartPosChange() );
@@ -169,7 +169,7 @@ public class BattleCampaignRankingListComponent : BaseListComponent, ListView.IL
 
 		// Unlike OnListInitialized this does not hide the view or check for an empty list;
 		// InitStartPosChange reads m_List.Count itself.
-		if( m_Type == BattleCampaignRankingMenu.eBattleCampaignRankingListType.myRanking )
+		if( m_Type == BattleCampaignRankingMenu.eBattleCampaignRankingListType.IN )
 		{
 			StartCoroutine( InitStartPosChange() );
 		}

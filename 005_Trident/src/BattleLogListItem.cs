@@ -170,7 +170,7 @@ public class BattleLogListItem
 	private Action<object> m_TapShareCallback = null;
 
 	private BattleLogData m_BattleLogData = null;
-    private eBattleKind m_BattleKind = eBattleKind.NoneBattle;
+    private eBattleKind m_BattleKind = eBattleKind.Nothing;
     /// <summary>
     /// Reads the RectTransform once and caches it, because heights are set on every Initialize.
     /// </summary>

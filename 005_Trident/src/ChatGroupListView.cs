@@ -600,7 +600,7 @@ public class ChatGroupListView : BasePopupView
 
 		// A group id of 0 means the user list was requested for a new group, so the member view
 		// opens in GroupCreate mode; any other id opens it to add invites to that group.
-		ChatMemberView.eMemberViewType type = (chat_group_id == 0) ? ChatMemberView.eMemberViewType.CraeteGroup : ChatMemberView.eMemberViewType.InviteGroup;
+		ChatMemberView.eMemberViewType type = (chat_group_id == 0) ? ChatMemberView.eMemberViewType.GroupCreate : ChatMemberView.eMemberViewType.InviteAdd;
 
 		ChatMemberView view = MenuManager.OpenPopup<ChatMemberView>((_view) =>
 		{

@@ -230,7 +230,7 @@ public class ClassBadgeComponent : MonoBehaviour {
 			}
 
 			// クラスSのランク
-			if ( classKind == ( uint )eClassKind.S ) {
+			if ( classKind == ( uint )eClassKind.Rank_S ) {
 				// Only rank S shows the S mark and may show a ranking number; ranking 0 means not
 				// ranked.
 				m_ImgRankS.gameObject.SetActive( true );

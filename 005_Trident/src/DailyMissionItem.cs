@@ -60,8 +60,8 @@ public class DailyMissionItem : MonoBehaviour,ListView.IListItem{
 		}
 
 		//ユニット
-		if(m_Data.RewardKind == (int)TorokkoConst.eRewardType.UNIT ||
-			m_Data.RewardKind == (int)TorokkoConst.eRewardType.DAILY_MISSION_PT )
+		if(m_Data.RewardKind == (int)RewardData.eKind.UNIT ||
+			m_Data.RewardKind == (int)RewardData.eKind.DAILY_MISSION_PT )
 		{
 			m_CharaBG.gameObject.SetActive(true);
 		}

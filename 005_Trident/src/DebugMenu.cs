@@ -23,9 +23,9 @@ public class DebugMenu : TorokkoBaseMenu
         int next = (int)mMode;
         next = ++next;
         // Wraps past the last mode back to Dev.
-        if (next >= (int)Configuration.eSystemMode.Num)
+        if (next >= (int)Configuration.eSystemMode.Max)
         {
-            next = (int)Configuration.eSystemMode.UnityDev;
+            next = (int)Configuration.eSystemMode.Dev;
         }
         SetEnvironmentBtn((Configuration.eSystemMode)next);
     }

@@ -110,7 +110,7 @@ public class FairyLanthanumListItem : MonoBehaviour, ListView.IListItem
     {
         // Only the Send kind gives a tappable row; every other kind is greyed out, has no icon tap
         // handler and shows a reason text.
-        if (m_FLUserData.kind == (uint)FairyLanthanumUserData.eSendNotKind.None)
+        if (m_FLUserData.kind == (uint)FairyLanthanumUserData.eSendNotKind.Send)
         {
             // ユーザーアイコンを設定 
             m_UserIcon.Initialize(

@@ -837,7 +837,7 @@ public class FreeBattleCreateRoomMenu : BaseBattleFrontSubMenu
 			map.dungeonKind == _dungeonKind &&
 			map.mapKind == _mapKind &&
 			map.difficulty == _difficulty &&
-			map.battleKind == (uint)eBattleKind.FreeBattle &&
+			map.battleKind == (uint)eBattleKind.BATTLE_KIND_FREE &&
 			(_limitedKind == null || IsLimitedKind(map, _limitedKind))
 		);
 		MasterMap.MasterMapData selectMap = null;
@@ -873,7 +873,7 @@ public class FreeBattleCreateRoomMenu : BaseBattleFrontSubMenu
 		MasterMap.MasterMapData selectMap = System.Array.Find(maps, map =>
 			map.mapKind == _mapKind &&
 			map.difficulty == _difficulty &&
-			map.battleKind == (uint)eBattleKind.FreeBattle
+			map.battleKind == (uint)eBattleKind.BATTLE_KIND_FREE
 		);
 		return selectMap != null;
 	}

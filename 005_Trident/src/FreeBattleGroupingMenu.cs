@@ -710,7 +710,7 @@ public class FreeBattleGroupingMenu : BaseGroupingMenu
                 }, () =>
                 {
                     this.OnClickClose();
-                }, this, false, TextGetter.Get("Grouping_ReturnBack_FreeBattle"), this.MasterMapData.limitedKinds, eGroupingType.Free,
+                }, this, false, TextGetter.Get("Grouping_ReturnBack_FreeBattle"), this.MasterMapData.limitedKinds, eGroupingType.FreeBattle,
                 () =>
                 {
                     var api = new NetworkAPI_FreeBattleSetUnit();

@@ -129,8 +129,8 @@ public class FreeBattleRoomBtnItem : MonoBehaviour
                         TorokkoConst.LINE_FRIENDS_TITLE_COLOR
                         );
                     break;
-                case (uint)eMemberKind.None:
-                case (uint)eMemberKind.Other:
+                case (uint)eMemberKind.Random:
+                case (uint)eMemberKind.Coop:
                     // Random and coop players get only the two-tone background with no kind icon
                     // or title. The member kind is cast back to the enum to pick the colours.
                     SetExclusiveOther(

@@ -155,7 +155,7 @@ public class GuildCompetitionMemberListRowItem : MonoBehaviour, ListView.IListIt
 
         // The player's own row gets its own background frame; all other members use the shared
         // frame.
-        if (memberGuildCompetitionData.MemberKind == (uint)eMemberKind.Mine)
+        if (memberGuildCompetitionData.MemberKind == (uint)eMemberKind.MINE)
         {
             m_BackGround.SetSprite(CONST_MINE_BACKGROUND_SPRITE);
         }

@@ -66,7 +66,7 @@ public class GuildCompetitionRankingListComponent : BaseListComponent, IListCont
     void Update()
     {
         // オートスクロール
-        if (m_IsAutoScroll && m_Type == GuildCompetitionRankingMenu.eGuildCompetitionRankingListType.myRanking)
+        if (m_IsAutoScroll && m_Type == GuildCompetitionRankingMenu.eGuildCompetitionRankingListType.RANKING)
         {
             // スクロール実行
             m_ScrollTimer += Time.deltaTime;
@@ -122,7 +122,7 @@ public class GuildCompetitionRankingListComponent : BaseListComponent, IListCont
         m_ScrollTrans = m_ListView.GetRectTransform();
 
         // [自分のギルドの位置までスクロール] (3位以内または、ギルド所属でない場合は、スクロールしない)
-        if (ListItemCount() > 0 && m_Type == GuildCompetitionRankingMenu.eGuildCompetitionRankingListType.myRanking)
+        if (ListItemCount() > 0 && m_Type == GuildCompetitionRankingMenu.eGuildCompetitionRankingListType.RANKING)
         {
             // The list stays hidden until the scroll target is computed, so no jump from the top
             // is visible.
@@ -160,7 +160,7 @@ public class GuildCompetitionRankingListComponent : BaseListComponent, IListCont
         
         m_objIndicator.gameObject.SetActive(false);
         
-        if (m_Type == GuildCompetitionRankingMenu.eGuildCompetitionRankingListType.myRanking)
+        if (m_Type == GuildCompetitionRankingMenu.eGuildCompetitionRankingListType.RANKING)
         {
             // Scroll to the player's guild again after every ranking update.
             StartCoroutine(InitStartPosChange());

@@ -96,8 +96,8 @@ public class GuildCompetitionRankingListItem : MonoBehaviour, ListView.IListItem
         bool isMyGuild = m_RankingData.GuildId == SingletonMonoBehaviour<PlayerManager>.Instance.GuildId ? true : false;
         // 背景
         m_BG.SetSprite( isMyGuild ? CONST_FRAME_MYSELF: CONST_FRAME_OTHER);
-        m_BorderTop.SetSprite(TorokkoUtil.GetUserTopColorImage(isMyGuild ? eMemberKind.Mine : eMemberKind.Other, true));
-        m_BorderUnder.SetSprite(TorokkoUtil.GetUserBottomColorImage(isMyGuild ? eMemberKind.Mine : eMemberKind.Other, true));
+        m_BorderTop.SetSprite(TorokkoUtil.GetUserTopColorImage(isMyGuild ? eMemberKind.GUILD_MINE : eMemberKind.GUILD_OTHER, true));
+        m_BorderUnder.SetSprite(TorokkoUtil.GetUserBottomColorImage(isMyGuild ? eMemberKind.GUILD_MINE : eMemberKind.GUILD_OTHER, true));
 
         m_GuildNameValue.text = m_RankingData.GuildName;
         m_GuildMemberValue.text = m_RankingData.MemberCount.ToString();

@@ -206,7 +206,7 @@ public class GuildOptionRecruitMenu : MonoBehaviour
                         if (!isSameMember)
                         {
                             // A requester shown with kind Other joins as an ordinary Member.
-                            eMemberKind memberKind = item.GetUserMemberKind() == eMemberKind.Other ? eMemberKind.Guild : item.GetUserMemberKind();
+                            eMemberKind memberKind = item.GetUserMemberKind() == eMemberKind.Other ? eMemberKind.Member : item.GetUserMemberKind();
                             m_GuildMemberList.Add(new GuildMemberData(userInfoData.UserId, userInfoData.Name, userInfoData.IconId, userInfoData.Level, userInfoData.BadgeClass, userInfoData.BadgeRanking, memberKind));
                             // The member count is cast to byte, so a list longer than 255 wraps
                             // around.
@@ -559,7 +559,7 @@ public class GuildOptionRecruitMenu : MonoBehaviour
 
                     if (!isSameMember)
                     {
-                        eMemberKind memberKind = m_memberItem.GetUserMemberKind() == eMemberKind.Other ? eMemberKind.Guild : m_memberItem.GetUserMemberKind();
+                        eMemberKind memberKind = m_memberItem.GetUserMemberKind() == eMemberKind.Other ? eMemberKind.Member : m_memberItem.GetUserMemberKind();
                         m_GuildMemberList.Add(new GuildMemberData(user.userId, user.userName, user.IconId, user.Level, user.BadgeClass, user.BadgeRanking, memberKind));
                         m_GuildData.ChangeGuildMemberCount((byte)m_GuildMemberList.Count);
                     }

@@ -63,7 +63,7 @@ public class GuildRankingComponent : SortListComponent, ListView.IListController
 		DispSwitch(ListItemCount() > 0 ? true : false);
 
 		// 遷移位置.
-		if (_type == GuildViewRanking.eRankingListType.AroundMyGuild)
+		if (_type == GuildViewRanking.eRankingListType.GUILD)
 		{
 			// Only the GUILD ranking type jumps to _index; other types keep the scroll position
 			// set by the refresh.

@@ -99,7 +99,7 @@ public class ItemExchangeUnitView : BaseUnitListView
 		foreach (UserUnitData userUnitData in SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values)
 		{
 			// Rental units are skipped so a borrowed copy is never shown as owned.
-			if ( userUnitData.rentalFlag == (byte)UserUnitData.eRentalFlag.on )
+			if ( userUnitData.rentalFlag == (byte)eBHV_SkillSetFlag.Rental )
 			{
 				continue;
 			}

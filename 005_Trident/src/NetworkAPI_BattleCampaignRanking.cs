@@ -31,7 +31,7 @@ public class NetworkAPI_BattleCampaignRanking : NetworkAPI_BaseType<BattleCampai
 		m_Parameter["userId"] = PlayerManager.Instance.myData.userId;
 		m_Parameter["battleCampaignId"] = battleCampaignId;
 		// kind is 1 for GUILD and 2 for every other list type, so any new type is also sent as 2.
-		m_Parameter["kind"] = type == BattleCampaignRankingMenu.eBattleCampaignRankingListType.myRanking ? 1 : 2;
+		m_Parameter["kind"] = type == BattleCampaignRankingMenu.eBattleCampaignRankingListType.GUILD ? 1 : 2;
 
 		this.Run(m_Parameter, false, onSuccess, onError);
 	}

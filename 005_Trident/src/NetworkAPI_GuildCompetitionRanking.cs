@@ -15,7 +15,7 @@ public class NetworkAPI_GuildCompetitionRanking : NetworkAPI_BaseType<GuildCompe
 		param["userId"] = PlayerManager.Instance.myData.userId;
 		param["guildCompetitionId"] = guildCompetitionId;
 		// GUILD is sent as kind 1; every other list type is sent as 2.
-		param["kind"] = type == GuildCompetitionRankingMenu.eGuildCompetitionRankingListType.myRanking ? 1 : 2;
+		param["kind"] = type == GuildCompetitionRankingMenu.eGuildCompetitionRankingListType.GUILD ? 1 : 2;
 
 		Run(param, false, onSuccess, onError);
 	}

@@ -1335,6 +1335,6 @@ public static class TorokkoUtil
     {
         // The map must exist in the master; an unknown ID gives null and the next line throws.
         MasterMap.MasterMapData masterMapData = MasterMap.Get(mapId.ToString());
-        return masterMapData.battleKind == (uint)eBattleKind.DebugBattle;
+        return masterMapData.battleKind == (uint)eBattleKind.DEBUG;
     }
 }

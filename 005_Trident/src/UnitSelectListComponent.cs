@@ -39,12 +39,12 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
         this.m_CallbackCheck = _check;
 
         // ソートボタンにカテゴリ情報を追加
-        m_SortCategoryList.Add((int)eSortCategory.GetTime);
+        m_SortCategoryList.Add((int)UserConfigData.eSortType.TIME);
         // These categories are offered on the sort button, but SetSortParam maps every category to
         // the time comparison.
-        m_SortCategoryList.Add((int)eSortCategory.Cost);
-        m_SortCategoryList.Add((int)eSortCategory.Level);
-        m_SortCategoryList.Add((int)eSortCategory.Rarity);
+        m_SortCategoryList.Add((int)UserConfigData.eSortType.COST);
+        m_SortCategoryList.Add((int)UserConfigData.eSortType.UNIT_LEVEL);
+        m_SortCategoryList.Add((int)UserConfigData.eSortType.UNIT_RARITY);
 
         // 現在のソート情報でリストをソート
         this.Sort(this.m_SortCategory1, this.m_SortOrder1);
@@ -145,10 +145,10 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
         this.m_SortCategory1 = _category;
         this.m_SortOrder1 = _order;
 
-        eSortCategory sortType = (eSortCategory)_category;
+        UserConfigData.eSortType sortType = (UserConfigData.eSortType)_category;
         switch (sortType)
         {
-            case eSortCategory.GetTime:
+            case UserConfigData.eSortType.TIME:
                 this.m_SortAlgorithm = GetTimeSort;
                 break;
             default:
@@ -205,6 +205,6 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
     /// </summary>
     protected override uint GetResSubGroupId()
     {
-        return (uint)ResourceManager.eSubGroupId.Unit;
+        return (uint)IconResource.eResSubGroup.MIDDLE;
     }
 }

@@ -168,6 +168,6 @@ public class UserIconChangeListComponent : SortListComponent, ListView.IListCont
     protected override uint GetResSubGroupId()
     {
         // Icons load in the SMALL size group.
-        return (uint)ResourceManager.eSubGroupId.UserIcon;
+        return (uint)IconResource.eResSubGroup.SMALL;
     }
 }

@@ -41,7 +41,7 @@ public class UserItemData : BaseData {
 	/// Turns this stack into an ITEM reward with the same id and count, for reward displays.
 	/// </summary>
 	public RewardData CastRewardData() {
-		return new RewardData((byte)TorokkoConst.eRewardType.ITEM, itemId, count, TorokkoUtil.GetRewardItemSpriteName(itemId));
+		return new RewardData((byte)RewardData.eKind.ITEM, itemId, count, TorokkoUtil.GetRewardItemSpriteName(itemId));
 	}
 }
 

@@ -177,6 +177,6 @@ public class UserTemplateStampChangeListComponent : SortListComponent, ListView.
     /// </summary>
     protected override uint GetResSubGroupId()
     {
-        return (uint)ResourceManager.eSubGroupId.ChatStamp;
+        return (uint)IconResource.eResSubGroup.SMALL;
     }
 }

@@ -174,6 +174,6 @@ public class UserTemplateTextChangeListComponent : SortListComponent, ListView.I
     protected override uint GetResSubGroupId()
     {
         // Rows use the SMALL resource group.
-        return (uint)ResourceManager.eSubGroupId.ChatStamp;
+        return (uint)IconResource.eResSubGroup.SMALL;
     }
 }

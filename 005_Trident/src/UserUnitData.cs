@@ -130,8 +130,6 @@ public class UserUnitData : BaseData
 
     public ushort favoridFlag { get; private set; }
 
-    public enum eRentalFlag { off = 0, on = 1 }
-
     public ushort rentalFlag { get; protected set; }
 
     public System.DateTime rentalEndTime { get; private set; }

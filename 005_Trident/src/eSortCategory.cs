@@ -11,6 +11,4 @@ public enum eSortCategory : int
 	Level = 3,// レベル
 	Type = 4,// 種別(ユニットOnly)
 	Element = 5,// 属性(ユニットOnly)
-	Cost = 6,
-	Rarity = 7,
 }
