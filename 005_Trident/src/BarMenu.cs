@@ -595,7 +595,7 @@ public class BarMenu : OperateBaseMenu
                 {
                     v.Initialize(TextGetter.Get("Bar_Scout_Title"), TextGetter.Get("Bar_Scout_Title_EN"), TextGetter.Get("Back_Button_Bar"),
                         UpdateDisp, GachaDataUpdate);
-                }, Vector3.zero, backPanelColorAlpha: MASK_ALPHA, animType: MenuManager.eAnimType.FadeOnly, onCloseEnd: dialog =>
+                }, Vector3.zero, alpha: MASK_ALPHA, type: MenuManager.eAnimType.FadeOnly, onDismissListener: dialog =>
                 {
                     m_ScoutListView = null;
                 });
@@ -616,7 +616,7 @@ public class BarMenu : OperateBaseMenu
             Vector3.zero,
             0f,
             MenuManager.eAnimType.FadeOnly,
-            onCloseEnd: (dialog) =>
+            onDismissListener: (dialog) =>
             {
                 // Unsubscribes before clearing the field, so the handler added below doesn't build
                 // up over repeated opens.
@@ -649,7 +649,7 @@ public class BarMenu : OperateBaseMenu
             Vector3.zero,
             MASK_ALPHA, 
             MenuManager.eAnimType.FadeOnly, 
-            onCloseEnd: dialog => {}
+            onDismissListener: dialog => {}
         );
     }
 
@@ -706,7 +706,7 @@ public class BarMenu : OperateBaseMenu
         }, 
         Vector3.zero,
         MASK_ALPHA,
-        animType: MenuManager.eAnimType.FadeOnly);
+        type: MenuManager.eAnimType.FadeOnly);
     }
 
     #endregion

@@ -95,7 +95,7 @@ public class BattleCampaignMenu : BaseBattleFrontSubMenu
 
         m_OnCharaSelectTransitionCallback = _obj as CharaSelectTransition;
 
-        MenuManager.OpenTapGuard( 0.0f, isBackHandleNotClose: false);
+        MenuManager.OpenTapGuard( 0.0f, isTextForce: false);
 
         m_objIndicator.SetActive(true);
 
@@ -115,7 +115,7 @@ public class BattleCampaignMenu : BaseBattleFrontSubMenu
     {
         // The guard blocks taps during the switch; animated switches close it in the completion
         // handlers, others at the end of this method.
-        MenuManager.OpenTapGuard(0.0f, isBackHandleNotClose: false);
+        MenuManager.OpenTapGuard(0.0f, isTextForce: false);
         Transform prevMenu = GetMenu(this.m_eMenuType);
         Transform nextMenu = GetMenu(_menuType);
         // The current type must be updated before the switch and the animation calls, because they

@@ -419,15 +419,15 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 				{
 					if (m_ItemList[i].IsLock())
 					{
-						m_ItemList[i].SetImgColor(UtilColor.Gray80, appealBool: false);
+						m_ItemList[i].SetImgColor(UtilColor.Gray80, isAnimation: false);
 					}
 					else if (m_CurrentDungeonIdx == m_ItemList[i].GetIndex())
 					{
-						m_ItemList[i].SetImgColor(UtilColor.White, appealBool: false);
+						m_ItemList[i].SetImgColor(UtilColor.White, isAnimation: false);
 					}
 					else
 					{
-						m_ItemList[i].SetImgColor(UtilColor.Gray30, appealBool: false);
+						m_ItemList[i].SetImgColor(UtilColor.Gray30, isAnimation: false);
 					}
 				}
 				// Images are reloaded only when the centred index changes, not on every frame.
@@ -445,32 +445,32 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 					case 1000002u:
 						if (m_data.BattleCampaignData.OpenFlag == 0)
 						{
-							m_ItemList[i].SetSelectIcon(enable: false);
+							m_ItemList[i].SetSelectIcon(_flag: false);
 						}
 						else
 						{
-							m_ItemList[i].SetSelectIcon(enable: true);
+							m_ItemList[i].SetSelectIcon(_flag: true);
 						}
 						break;
 					case 1000003u:
 						if (m_data.GuildCompetitionData.OpenFlag == 0)
 						{
-							m_ItemList[i].SetSelectIcon(enable: false);
+							m_ItemList[i].SetSelectIcon(_flag: false);
 						}
 						else
 						{
-							m_ItemList[i].SetSelectIcon(enable: true);
+							m_ItemList[i].SetSelectIcon(_flag: true);
 						}
 						break;
 					case 1000001u:
 					case 1000004u:
-						m_ItemList[i].SetSelectIcon(enable: true);
+						m_ItemList[i].SetSelectIcon(_flag: true);
 						break;
 					}
 				}
 				else
 				{
-					m_ItemList[i].SetSelectIcon(enable: false);
+					m_ItemList[i].SetSelectIcon(_flag: false);
 				}
 			}
 		}
@@ -588,8 +588,8 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		// The gauge endpoints are the classes at the rank-down and rank-up edges. The fill is the
 		// points above the rank-down threshold out of the span between the thresholds. Example:
 		// now 1500, down 1000, up 2000 gives 500 out of 1000.
-		m_BAGaugeComponent.Initialize(m_data.UserBattleArenaData.ClassupData.MinFirstClass, m_data.UserBattleArenaData.ClassupData.MinSecondClass, isMin: true);
-		m_BAGaugeComponent.Initialize(m_data.UserBattleArenaData.ClassupData.MaxFirstClass, m_data.UserBattleArenaData.ClassupData.MaxSecondClass, isMin: false);
+		m_BAGaugeComponent.Initialize(m_data.UserBattleArenaData.ClassupData.MinFirstClass, m_data.UserBattleArenaData.ClassupData.MinSecondClass, _isLeftBadge: true);
+		m_BAGaugeComponent.Initialize(m_data.UserBattleArenaData.ClassupData.MaxFirstClass, m_data.UserBattleArenaData.ClassupData.MaxSecondClass, _isLeftBadge: false);
 		m_BAGaugeComponent.SetGauge(m_data.UserBattleArenaData.NowPoint - m_data.UserBattleArenaData.ClassupData.RankdownPoint, m_data.UserBattleArenaData.ClassupData.RankupPoint - m_data.UserBattleArenaData.ClassupData.RankdownPoint);
 		m_textNowArenaPoint.text = $"{m_data.UserBattleArenaData.NowPoint}";
 		m_textArenaNextClassup.text = m_data.UserBattleArenaData.ClassupData.ClassupName;
@@ -597,11 +597,11 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		// of 10000.
 		if (m_data.UserBattleArenaData.FirstClass == ArenaRankBadgeComponent.eClass.Class_Gold && m_data.UserBattleArenaData.SecondClass == 1)
 		{
-			m_BAGaugeComponent.Initialize(ArenaRankBadgeComponent.eClass.Class_Gold, 10000u, isMin: false);
+			m_BAGaugeComponent.Initialize(ArenaRankBadgeComponent.eClass.Class_Gold, 10000u, _isLeftBadge: false);
 		}
 		else if (m_data.UserBattleArenaData.FirstClass == ArenaRankBadgeComponent.eClass.Class_Training)
 		{
-			m_BAGaugeComponent.Initialize(ArenaRankBadgeComponent.eClass.Class_Training, 10000u, isMin: true);
+			m_BAGaugeComponent.Initialize(ArenaRankBadgeComponent.eClass.Class_Training, 10000u, _isLeftBadge: true);
 		}
 		SingletonMonoBehaviour<PlayerManager>.Instance.SetArenaClass(m_data.UserBattleArenaData.FirstClass, m_data.UserBattleArenaData.SecondClass);
 	}
@@ -856,7 +856,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 	private void OnTransitionGrouping()
 	{
 		SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("DUNGEON_INFO_POP", true);
-		ScreenTransitions(eScreenId.GroupingMenu, rightAway: true, isTweenOut: false);
+		ScreenTransitions(eScreenId.GroupingMenu, isHidden: true, cache: false);
 	}
 
 	/// <summary>
@@ -925,7 +925,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			MenuManager.OpenFadeView(delegate
 			{
 				SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("DUNGEON_INFO_POP", true);
-				ScreenTransitions(eScreenId.GroupingMenu, rightAway: true, isTweenOut: false);
+				ScreenTransitions(eScreenId.GroupingMenu, isHidden: true, cache: false);
 			}, 0.5f);
 		});
 	}
@@ -1365,7 +1365,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			if (alphaSplitAtlas != null)
 			{
 				m_imgDungeonSymbolLeft.Atlas = alphaSplitAtlas;
-				m_imgDungeonSymbolLeft.SetSprite(symbolImgName, setNativeSize: false);
+				m_imgDungeonSymbolLeft.SetSprite(symbolImgName, doSetNativeSize: false);
 			}
 			m_imgDungeonSymbolLeft.gameObject.SetActive(m_imgDungeonSymbolLeft.CurrentSprite != null);
 		}
@@ -1379,7 +1379,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			if (alphaSplitAtlas2 != null)
 			{
 				m_imgDungeonSymbolRight.Atlas = alphaSplitAtlas2;
-				m_imgDungeonSymbolRight.SetSprite(symbolImgName2, setNativeSize: false);
+				m_imgDungeonSymbolRight.SetSprite(symbolImgName2, doSetNativeSize: false);
 			}
 			// The right image's visibility is tested against the left image's sprite.
 			m_imgDungeonSymbolRight.gameObject.SetActive(m_imgDungeonSymbolLeft.CurrentSprite != null);
@@ -1460,7 +1460,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			view.Initialize(string.Format(TextGetter.Get("DungeonList_PromotionExamMessage"), masterMapData.mapName));
 		}, Vector3.zero, 0.85f, MenuManager.eAnimType.FadeOnly, delegate
 		{
-			ScreenTransitions(eScreenId.MainMenu, rightAway: true, isTweenOut: false);
+			ScreenTransitions(eScreenId.MainMenu, isHidden: true, cache: false);
 		});
 		m_PromotionExamMapId = 0u;
 	}
@@ -1742,20 +1742,20 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			switch (m_data.NormalDungeonData.DungeonKind)
 			{
 			case 1000001u:
-				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon01", setNativeSize: false);
-				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon01", setNativeSize: false);
+				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon01", doSetNativeSize: false);
+				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon01", doSetNativeSize: false);
 				break;
 			case 1000002u:
-				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon02", setNativeSize: false);
-				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon02", setNativeSize: false);
+				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon02", doSetNativeSize: false);
+				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon02", doSetNativeSize: false);
 				break;
 			case 1000003u:
-				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon03", setNativeSize: false);
-				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon03", setNativeSize: false);
+				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon03", doSetNativeSize: false);
+				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon03", doSetNativeSize: false);
 				break;
 			case 1000004u:
-				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon04", setNativeSize: false);
-				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon04", setNativeSize: false);
+				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon04", doSetNativeSize: false);
+				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon04", doSetNativeSize: false);
 				break;
 			}
 		}
@@ -1854,7 +1854,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		MenuManager.OpenFadeView(delegate
 		{
 			MenuManager.CloseTapGuard();
-			ScreenTransitions(eScreenId.MainMenu, rightAway: true, isTweenOut: false);
+			ScreenTransitions(eScreenId.MainMenu, isHidden: true, cache: false);
 		}, 0.5f);
 	}
 }

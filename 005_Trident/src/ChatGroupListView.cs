@@ -932,7 +932,7 @@ public class ChatGroupListView : BasePopupView
 		// チャット本体から呼ばれていた時
 		if (IsDetailChatView)
 		{
-			m_ChatView.SetUpdate(isForce: true, ulId: m_ulCurrentChatGroupId);
+			m_ChatView.SetUpdate(enable: true, _chatId: m_ulCurrentChatGroupId);
 			m_ChatView.SetParam();
 		}
 	}

@@ -355,10 +355,10 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 		var result = new BattleArenaClassChangeInfoData(data);
 
 		MenuManager.OpenPopup<BAClassChangePopup>(
-			init: (view) =>
+			onInit: (view) =>
 			{
 				view.Init(result);
-			}, onClose: (dialog) =>
+			}, onDismissListener: (dialog) =>
 	        {   //戻ってきたら更新する
 				// The arena info is fetched again after the popup closes, so the screen reflects
 				// any class change.
@@ -377,11 +377,11 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 
 		MenuManager.CloseTapGuard();
 		MenuManager.Instance.OpenAPIErrorAlert(_baseApi,
-											   onClosed: (alert, which) =>
+											   onClickPositive: (alert, which) =>
 		{
 			alert.Dismiss();
 		},
-		onCompleted: (d) =>
+		onDissmiss: (d) =>
 		{
 			// After the error alert, the app moves to the popup's left button URL, but only when
 			// the popup provides one.
@@ -415,10 +415,10 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 		var resultData = new BattleArenaFinalResultData(data);
 
 		MenuManager.OpenPopup<BAFinalResultPopup>(
-			init: (view) => 
+			onInit: (view) => 
 			{
 				view.Init(resultData);
-			}, onClose: (dialog) =>
+			}, onDismissListener: (dialog) =>
 			{   //戻ってきたら更新する
 				DownloadBattleArenaInfo();
             })
@@ -435,11 +435,11 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 
 		MenuManager.CloseTapGuard();
 		MenuManager.Instance.OpenAPIErrorAlert(_baseApi,
-											   onClosed: (alert, which) =>
+											   onClickPositive: (alert, which) =>
 		{
 			alert.Dismiss();
 		},
-		onCompleted: (d) =>
+		onDissmiss: (d) =>
 		{
 			if (popupData != null && !string.IsNullOrEmpty(popupData.leftBtnUrl))
 			{

@@ -318,8 +318,8 @@ public class DungeonSymbolListItem : MonoBehaviour, ListView.IListItem {
     m_txtDailyBattleTime.SetTime(m_Data.DailyData.extremeMapEndTime);
 
     string spriteName = TorokkoUtil.GetSepcialMapIconSpriteName(m_Data.DailyData.mapKind);
-    m_LeftCourseIcon.SetSprite( spriteName , fallback:true);   //Dungeon
-    m_RightCourseIcon.SetSprite(spriteName, fallback:true);    //Dungeon
+    m_LeftCourseIcon.SetSprite( spriteName , doSetNativeSize:true);   //Dungeon
+    m_RightCourseIcon.SetSprite(spriteName, doSetNativeSize:true);    //Dungeon
   }
 
 	// 右上のアイコン設定

@@ -358,7 +358,7 @@ public class GuildMenu : TorokkoBaseMenu {
 						}
 						else
 						{
-							SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(unLockFadeOutWaiting: true);
+							SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(isHidden: true);
 						}
 						ClearGuildChat();
 					}
@@ -482,7 +482,7 @@ public class GuildMenu : TorokkoBaseMenu {
 						ConnectGuildInfoApi();
 						return true;
 					}
-					SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(unLockFadeOutWaiting: true);
+					SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(isHidden: true);
 					return false;
 				},
 				true
@@ -502,7 +502,7 @@ public class GuildMenu : TorokkoBaseMenu {
 					else
 					{
 						ClearGuildChat();
-						SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(unLockFadeOutWaiting: true);
+						SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(isHidden: true);
 					}
 				}
 			);

@@ -817,7 +817,7 @@ public partial class MainMenu : TorokkoBaseMenu
 		SetInfoBadge( Convert.ToBoolean( result[ "newInfoFlag" ] ) );
 
 		// ヘッダーの運営ボードのバッジも更新する
-		SingletonMonoBehaviour<MenuManager>.Instance.UpdateBadge( isMypage:true );
+		SingletonMonoBehaviour<MenuManager>.Instance.UpdateBadge( isInit:true );
 
 		// フレンドバッジ
 		if( result.ContainsKey( "newFriendFlag" ) )

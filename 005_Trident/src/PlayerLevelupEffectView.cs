@@ -392,7 +392,7 @@ public class PlayerLevelupEffectView : BasePopupView
 
 				this.m_UnitIconList.Add( icon );
 
-				this.m_MstUnitData.Add( MasterUnit.MasterUnit.Get(m_UnitList[i].unitId.ToString()) );
+				this.m_MstUnitData.Add( MasterUnit.Get(m_UnitList[i].unitId.ToString()) );
 			}
 			IconLoad();
 		}

@@ -141,11 +141,11 @@ public class ShopItemListItem : MonoBehaviour, ListView.IListItem
 					MasterUnit.MasterUnitData masterUnitData = m_ItemData.UnitData;
 					// ダミー作成
 					m_DummyUnit = new UserUnitData(
-						unitId: masterUnitData.unitId,
-						avatarNo: 0,
-						lv: (ushort)(TorokkoConst.UNIT_LEVEL.Length - 1),
-						isRankMax: true,
-						pkSkillId: 0);
+						_unitId: masterUnitData.unitId,
+						_avatarNo: 0,
+						_level: (ushort)(TorokkoConst.UNIT_LEVEL.Length - 1),
+						_isMaxParam: true,
+						_userUnitId: 0);
 					m_UnitIconComponent.Initialize(	masterUnitData.iconName,
 													masterUnitData.atlasName,
 													false,
@@ -165,11 +165,11 @@ public class ShopItemListItem : MonoBehaviour, ListView.IListItem
 				m_InfoBtn.gameObject.SetActive(false);
 				// ダミー作成
 				m_DummyUnit = new UserUnitData(
-					unitId: m_ItemData.UnitAvatarData.unitId,
-					avatarNo: m_ItemData.UnitAvatarData.avatarNo,
-					lv: (ushort)(TorokkoConst.UNIT_LEVEL.Length - 1),
-					isRankMax: true,
-					pkSkillId: 0);
+					_unitId: m_ItemData.UnitAvatarData.unitId,
+					_avatarNo: m_ItemData.UnitAvatarData.avatarNo,
+					_level: (ushort)(TorokkoConst.UNIT_LEVEL.Length - 1),
+					_isMaxParam: true,
+					_userUnitId: 0);
 				m_ItemIconComponent.Initialize(rewardData, null, false);
 				break;
 
