@@ -1163,7 +1163,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
             {
                 if (mGroupingData.MemberList[i].userId == SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId)
                 {
-                    m_SelectUnitIds.Add(mGroupingData.MemberList[i].UserUnitData.UserUnitId);
+                    m_SelectUnitIds.Add((Int64)mGroupingData.MemberList[i].UserUnitData.UserUnitId);
                 }
             }
         }
@@ -1903,7 +1903,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 				{
 					if (mGroupingData.MemberList[i].userId == SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId)
 					{
-						m_SelectUnitIds.Add(mGroupingData.MemberList[i].UserUnitData.UserUnitId);
+						m_SelectUnitIds.Add((Int64)mGroupingData.MemberList[i].UserUnitData.UserUnitId);
 					} 
 				}
 				onShow ();

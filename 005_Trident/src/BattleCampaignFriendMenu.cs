@@ -279,7 +279,7 @@ public class BattleCampaignFriendMenu : BaseBattleFrontSubMenu {
         }
 
         // Only rank S is ordered by Ranking; the other ranks keep the order the server sent.
-        m_RankS.Sort((a, b) => a.BattleCampaignFriendListData.Ranking - b.BattleCampaignFriendListData.Ranking);
+        m_RankS.Sort((a, b) => (int)a.BattleCampaignFriendListData.Ranking - (int)b.BattleCampaignFriendListData.Ranking);
 
         //// RowDataの作成
         RemakeFriendListRowData();

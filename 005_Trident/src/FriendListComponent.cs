@@ -17,7 +17,7 @@ public class FriendListComponent : SortListComponent, ListView.IListController {
     /// <summary>
     /// 初期化
     /// </summary>
-    public void Initialize(List<FriendListData> _list, string noneText, Action<object> _callback, Action<object, bool> _btnTapCallback) {
+    public void Initialize(List<FriendListData> _list, string noneText, Action<object> _callback, Action<object, bool> _btnTapCallback = null) {
 
         Initialize(0, 0, false);
         

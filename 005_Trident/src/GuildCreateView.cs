@@ -59,7 +59,7 @@ public class GuildCreateView : BasePopupView
 		this.CreateList();
 
 		// ギルドアイコン画像読み込み
-		this.m_IconRes = new IconResource(eAssetType.GuildIcon, this, this.SetGuildIcon, this.gameObject);
+		this.m_IconRes = new IconResource(eAssetType.GuildIcon, this, this.SetGuildIcon, null, this.gameObject);
 		// The icon is drawn right away as well as through the resource's callback, so the top-left
 		// icon and list selection are set without waiting for the load.
 		if (this.m_IconRes != null)

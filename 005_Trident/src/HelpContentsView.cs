@@ -73,7 +73,7 @@ public class HelpContentsView : BasePopupView {
         this.Init(_categoryName, _data, _callback);
     }
     
-    public void Init(string _categoryName, MasterHelpContents.MasterHelpContentsData _data,Action<int,Action<MasterHelpContents.MasterHelpContentsData>> _callback){
+    public void Init(string _categoryName, MasterHelpContents.MasterHelpContentsData _data,Action<int,Action<MasterHelpContents.MasterHelpContentsData>> _callback = null){
 		m_HelpContentsButtonCallback = _callback;
 		m_CategoryName.text = _categoryName;
 		// The viewport height is stored here and used by DecisionScroll to decide whether

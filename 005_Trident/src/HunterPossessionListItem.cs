@@ -45,7 +45,7 @@ public class HunterPossessionListItem : MonoBehaviour
 	{
 		MenuManager.OpenPopup(delegate(UnitDetailView v)
 		{
-			v.Init(m_UserUnitData, SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId, SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName, new ButtonData[0]);
+			v.Init(m_UserUnitData, SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId, SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName, new ButtonData[0], false);
 		});
 	}
 }

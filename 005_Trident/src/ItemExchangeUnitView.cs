@@ -341,7 +341,7 @@ public class ItemExchangeUnitView : BaseUnitListView
 		m_UnitDetailPopup.Init(
 			unitData,
 			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId,
-			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName
+			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName, new ButtonData[0], false
 			);
 	}
 
@@ -351,7 +351,7 @@ public class ItemExchangeUnitView : BaseUnitListView
 		{
 			v.Init(m_LeftContent.Data,
 			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId,
-			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName);
+			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName, new ButtonData[0], false);
 
 			v.SetButtonCallback(OnShowNextUnit, OnShowPrevUnit, null);
 			m_UnitDetailCanvas.overrideSorting = true;

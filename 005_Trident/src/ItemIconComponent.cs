@@ -32,7 +32,7 @@ public class ItemIconComponent : MonoBehaviour
         }
     }
 
-    public void Initialize(RewardData rewardData, Action onNotFoundIcon, bool bigIcon = false, Action _onLoadEndCallback = null)
+    public void Initialize(RewardData rewardData, Action onNotFoundIcon = null, bool bigIcon = false, Action _onLoadEndCallback = null)
     {
         m_DisplayRewardData = rewardData;
         m_OnNotFoundIcon = onNotFoundIcon;

@@ -25,7 +25,7 @@ public class ShopListComponent : SortListComponent, ListView.IListController
 	/// <summary>
 	/// 初期化
 	/// </summary>
-	public void Initialize(List<ShopData> _list, int _sortParam, Func<bool> _ageCheck, Action<bool> _ageSet)
+	public void Initialize(List<ShopData> _list, int _sortParam = 0, Func<bool> _ageCheck = null, Action<bool> _ageSet = null)
 	{
 		base.Initialize(_sortParam);
 		SetAdditionalFunc(true, true);
@@ -58,7 +58,7 @@ public class ShopListComponent : SortListComponent, ListView.IListController
 	{
 		// On devices with a safe area, the list widens by one 110-unit cell; it is called on every
 		// refresh, so each call adds another 110.
-		Vector2 area = SafeAreaPlugin.GetSafeArea();
+		Rect area = SafeAreaPlugin.GetSafeArea();
 		if (area.y > 0)
 		{
 			float currentSize = m_ListView.transform.GetRectTransform().GetWidth();

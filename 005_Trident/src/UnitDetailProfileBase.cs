@@ -101,7 +101,7 @@ public class UnitDetailProfileBase : MonoBehaviour
         _cList.Add(command);
 
         // With no master data the id falls back to 0, which also forces rarity to 0 below.
-        uint commandid = _md?.commandIdList[_index] ?? 0;
+        uint commandid = _md?.commandIdList[(int)_index] ?? 0;
         // Only the last command slot can be locked, and only while the unit is below the unlock
         // level.
         var _lockLast = _index == TorokkoConst.LAST_COMMAND_INDEX && level < TorokkoConst.UNLOCK_LAST_COMMAND_LEVEL;
@@ -120,7 +120,7 @@ public class UnitDetailProfileBase : MonoBehaviour
         AbilityButtonData ability = new AbilityButtonData();
 
         _cList.Add(ability);        
-        uint abilityid = _md?.AbilityIdList[_index] ?? 0;
+        uint abilityid = _md?.AbilityIdList[(int)_index] ?? 0;
 
         ability.Initialize(abilityid);
     }

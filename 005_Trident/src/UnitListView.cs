@@ -263,7 +263,7 @@ public class UnitListView : BaseUnitListView
 
 			System.Text.StringBuilder builder = new System.Text.StringBuilder();
 			// サブタイトル：通常編成の時
-			builder.Append(TextGetter.Get("Map_Kind_" + (uint)EventData.eMapKind.NORMAL));
+			builder.Append(TextGetter.Get("Map_Kind_" + (uint)eMapKind.Normal));
 
 			for (int i = 0; i < m_LimitedKinds.Length; i++)
 			{

@@ -25,7 +25,7 @@ public class WebViewData
 		return new  WebViewData(url , offset , reciever , onClose);
 	}
 
-	public static WebViewData CreateData(string url, RectTransform rectTrans, RecieveWebViewMessage reciever, System.Action onClose = null)
+	public static WebViewData CreateData(string url, RectTransform rectTrans, RecieveWebViewMessage reciever = null, System.Action onClose = null)
 	{
 		Canvas canvas = rectTrans.GetComponentInParent<Canvas>();
 		Vector3 min = Vector3.zero; 

@@ -43,7 +43,7 @@ public class iPhoneXRectTransformChanger : MonoBehaviour
 
 	void Initialize()
 	{
-		Vector2 safeArea = SafeAreaPlugin.GetSafeArea();
+		Rect safeArea = SafeAreaPlugin.GetSafeArea();
 
 		// The adjustments apply only when the safe area value's y is positive.
 		if (safeArea.y <= 0)
