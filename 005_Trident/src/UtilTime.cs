@@ -59,7 +59,7 @@ public static class UtilTime
     /// <param name="locale">言語タイプ.</param>
     /// <param name="format">先頭に追加する文字.</param>
     /// <returns>残り時間を表す文字列.</returns>
-    public static string MakeRemainingTimeString(DateTime endTime, eLocale locale = eLocale.Japanese, eFormat format = eFormat.None)
+    public static string MakeRemainingTimeString(DateTime endTime, eLocale locale = eLocale.English, eFormat format = eFormat.None)
     {
         // The builder is shared and static, so calls must not overlap.
         UtilTime.s_FormatStringBuilder.Length = 0;
