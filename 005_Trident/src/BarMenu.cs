@@ -857,7 +857,7 @@ public class BarMenu : OperateBaseMenu
                     TutorialController tController = m_TutorialController;
                     if (tController.IsTutorial)
                     {
-                        tController.StepNext(push: false);
+                        tController.StepNext(isClear: false);
                     }
                     SceneControlManager.Instance.ScreenTransitionPreMainMenuBack();
                 }
