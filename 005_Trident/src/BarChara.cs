@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TransitionManager;
 
 /// <summary>バーのキャラ</summary>
 public class BarChara : MonoBehaviour {
@@ -78,7 +77,7 @@ public class BarChara : MonoBehaviour {
         }
         
         // Forced, so the jump starts even while the looping clip is playing.
-        m_AnimController.Play( m_AnimationDict[ANIM_NAME_JUMP], isForced: true );
+        m_AnimController.Play( m_AnimationDict[ANIM_NAME_JUMP], isForce: true );
     }
     
     #endregion

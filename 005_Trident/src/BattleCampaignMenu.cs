@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using IxtaDex;
-using Sheets;
-using AppUtil;
 
 /// <summary>
 /// Tab host for the campaign screen; it fetches campaign data, shows any pending result popups,
@@ -98,7 +95,7 @@ public class BattleCampaignMenu : BaseBattleFrontSubMenu
 
         m_OnCharaSelectTransitionCallback = _obj as CharaSelectTransition;
 
-        MenuManager.OpenTapGuard( 0.0f, isBackHandleNotClose: false);
+        MenuManager.OpenTapGuard( 0.0f, isTextForce: false);
 
         m_objIndicator.SetActive(true);
 
@@ -118,7 +115,7 @@ public class BattleCampaignMenu : BaseBattleFrontSubMenu
     {
         // The guard blocks taps during the switch; animated switches close it in the completion
         // handlers, others at the end of this method.
-        MenuManager.OpenTapGuard(0.0f, isBackHandleNotClose: false);
+        MenuManager.OpenTapGuard(0.0f, isTextForce: false);
         Transform prevMenu = GetMenu(this.m_eMenuType);
         Transform nextMenu = GetMenu(_menuType);
         // The current type must be updated before the switch and the animation calls, because they

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityUI;
 using UnityEngine;
-using Extensions;
 using UnityEngine.UI;
 
 /// <summary>
@@ -902,7 +901,7 @@ public abstract class BattleResultBase : MonoBehaviour
     /// </summary>
     /// <param name="appealAnimation">再生するアニメーション</param>
     /// <param name="delay">再生までの遅延時間</param>
-    protected void PlayCharaAnimation(AppealUnit.eAnimation appealAnimation, float delay)
+    protected void PlayCharaAnimation(AppealUnit.eAnimation appealAnimation, float delay = 0f)
     {
         int charaNum = m_AppealCharacters.Count;
         for (int j = 0; j < charaNum; j++)

@@ -5,9 +5,7 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 
-using XUPorterJSON;
 
-using ButtonEvent = SelectButtonSwitcher.ButtonEvent;
 
 /// <summary>
 /// チャットグループリストビュー
@@ -934,7 +932,7 @@ public class ChatGroupListView : BasePopupView
 		// チャット本体から呼ばれていた時
 		if (IsDetailChatView)
 		{
-			m_ChatView.SetUpdate(isForce: true, ulId: m_ulCurrentChatGroupId);
+			m_ChatView.SetUpdate(enable: true, _chatId: m_ulCurrentChatGroupId);
 			m_ChatView.SetParam();
 		}
 	}

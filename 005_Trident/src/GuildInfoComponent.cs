@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using GameDataStore;
 
 /// <summary>
 /// Single-column guild list; it is shown in the order given, because Sort and SetSortParam do
@@ -56,7 +55,7 @@ public class GuildInfoComponent : SortListComponent, ListView.IListController
     /// Replaces the list reference and redraws; _isListTop chooses whether to scroll back to the
     /// top.
     /// </summary>
-    public void ListRefresh(List<GuildListData> _list, bool _isListTop)
+    public void ListRefresh(List<GuildListData> _list, bool _isListTop = true)
     {
         m_List = _list;
 

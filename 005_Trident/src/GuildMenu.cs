@@ -77,10 +77,10 @@ public class GuildMenu : TorokkoBaseMenu {
 		}
 	}
 
-	public override void OnFadeOutStart() {
+	public void OnFadeOutStart() {
 	}
 
-	public override void OnFadeOutComplete() {
+	public void OnFadeOutComplete() {
 	}
 
 	private void OnInit() {
@@ -358,7 +358,7 @@ public class GuildMenu : TorokkoBaseMenu {
 						}
 						else
 						{
-							SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(unLockFadeOutWaiting: true);
+							SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(isHidden: true);
 						}
 						ClearGuildChat();
 					}
@@ -482,7 +482,7 @@ public class GuildMenu : TorokkoBaseMenu {
 						ConnectGuildInfoApi();
 						return true;
 					}
-					SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(unLockFadeOutWaiting: true);
+					SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(isHidden: true);
 					return false;
 				},
 				true
@@ -502,7 +502,7 @@ public class GuildMenu : TorokkoBaseMenu {
 					else
 					{
 						ClearGuildChat();
-						SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(unLockFadeOutWaiting: true);
+						SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(isHidden: true);
 					}
 				}
 			);

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ASObscured;
-using ASTableData;
-using ASView;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -344,7 +341,7 @@ public class ItemExchangeUnitView : BaseUnitListView
 		m_UnitDetailPopup.Init(
 			unitData,
 			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId,
-			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName
+			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName, new ButtonData[0], false
 			);
 	}
 
@@ -354,7 +351,7 @@ public class ItemExchangeUnitView : BaseUnitListView
 		{
 			v.Init(m_LeftContent.Data,
 			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId,
-			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName);
+			SingletonMonoBehaviour<PlayerManager>.Instance.myData.userName, new ButtonData[0], false);
 
 			v.SetButtonCallback(OnShowNextUnit, OnShowPrevUnit, null);
 			m_UnitDetailCanvas.overrideSorting = true;

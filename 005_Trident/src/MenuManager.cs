@@ -6,12 +6,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 
-using ASCommon;
-using ASDefine;
-using ASGame;
-using ASModel.Battle;
-using ASNetwork;
-using ASNetwork.V020;
 using UnityUI;
 
 //----------------------------------------------------------------------------------------------------
@@ -1305,7 +1299,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	public AlertDialog OpenAlert(string title
 								, string message
 								, string positiveBtnText
-								, Action<AlertDialog, AlertDialog.eButton> onClickPositive
+								, Action<AlertDialog, AlertDialog.eButton> onClickPositive = null
 								, Action<Dialog> onDismissListener = null )
 	{
 		CloseWebviewPopup();
@@ -1555,7 +1549,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	public AlertDialog OpenSystemAlert(string title
 	                            , string message
 	                            , string positiveBtnText
-	                            , Action<AlertDialog, AlertDialog.eButton> onClickPositive
+	                            , Action<AlertDialog, AlertDialog.eButton> onClickPositive = null
 	                            , Action<Dialog> onDismissListener = null )
 	{
 		CloseWebviewPopup();

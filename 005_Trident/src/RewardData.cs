@@ -1,4 +1,3 @@
-using GameWebAPI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -126,7 +125,7 @@ public class RewardData : BaseData
 	/// <param name="_id"></param>
 	/// <param name="_count"></param>
 	/// <param name="_rewardImg"></param>
-	public RewardData(byte _kind, uint _id, int _count, string _rewardImg)
+	public RewardData(byte _kind, uint _id, int _count, string _rewardImg = null)
 	{
 		rewardKind = _kind;
 		rewardId = _id;
