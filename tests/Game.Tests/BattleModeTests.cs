@@ -13,6 +13,7 @@ using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+    using eTutorialState = ASClientOperations.Room.Game.TutorialBattle.eTutorialState;
     public class TournamentServer : TournamentBattleGameCtrlServerBase
     {
         public readonly List<string> Out = new List<string>();
