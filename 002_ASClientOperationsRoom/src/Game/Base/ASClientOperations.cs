@@ -805,7 +805,7 @@ namespace ASClientOperations.Room.Game.Base
         TIMEOUT = 4,
         //ぶれーく
         BREAK = 5,
-        ALL_PLAYER = 6, Command = 7, ActiveFinish = 8, WAIT = 9, MoveCount = 10, Distance = 11, FirstPass = 12, Hit = 13, Constant = 14
+        ALL_PLAYER = 6, Command = 7, MoveCount = 8, FirstPass = 9, Constant = 10
     }
 
     /// <summary>
@@ -921,7 +921,7 @@ namespace ASClientOperations.Room.Game.Base
         JOIN_WAIT = 180,
 
         END = 200,
-        NONE = 201, Invalid = 202, Finish = 203, CountdownAndJoin = 204, Wait = 205, Death = 206, EscapeSuccess = 207, EscapeGameOver = 208, SELECTED = 209, MAX_WIN = 210, GAME_WIN = 211, Pon = 212, WaitOtherPlayerJoin = 213, Finishing = 214
+        NONE = 201, Invalid = 202, Finish = 203, CountdownAndJoin = 204, Death = 205, EscapeSuccess = 206, EscapeGameOver = 207, SELECTED = 208, MAX_WIN = 209, GAME_WIN = 210, WaitOtherPlayerJoin = 211, Finishing = 212
     }
 
     /// <summary>
