@@ -33,6 +33,8 @@ public abstract class BattleResultBase : MonoBehaviour
     protected const int ANIM_MVP = 2;
     protected const int ANIM_FIRST = 3;
     protected const int ANIM_END = 9999;
+    protected const int NONE = ANIM_NONE;
+    protected const int GET_GAME_TEXT = 4;
 
     private static readonly int EXP_ANIMATION_START_TRIGGER = Animator.StringToHash("Start");
     //--- Constant --------------------------------------
@@ -899,7 +901,7 @@ public abstract class BattleResultBase : MonoBehaviour
     /// </summary>
     /// <param name="appealAnimation">再生するアニメーション</param>
     /// <param name="delay">再生までの遅延時間</param>
-    protected void PlayCharaAnimation(AppealUnit.eAnimation appealAnimation, float delay)
+    protected void PlayCharaAnimation(AppealUnit.eAnimation appealAnimation, float delay = 0f)
     {
         int charaNum = m_AppealCharacters.Count;
         for (int j = 0; j < charaNum; j++)

@@ -13,6 +13,9 @@ using UnityUI;
 //----------------------------------------------------------------------------------------------------
 public class MenuManager : SingletonMonoBehaviour<MenuManager>
 {
+	/// <summary>背景ID(m_BackgroundPathDictのキー). DELETEは背景なし</summary>
+	public enum canvasId : uint { DELETE = 0, GUILD = 3 }
+
 	private const float		BG_INIT_WIDTH	= 1386.0f;
 	private const float		BG_INIT_HEIGHT	= 640.0f;
 
@@ -1296,7 +1299,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	public AlertDialog OpenAlert(string title
 								, string message
 								, string positiveBtnText
-								, Action<AlertDialog, AlertDialog.eButton> onClickPositive
+								, Action<AlertDialog, AlertDialog.eButton> onClickPositive = null
 								, Action<Dialog> onDismissListener = null )
 	{
 		CloseWebviewPopup();
@@ -1546,7 +1549,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	public AlertDialog OpenSystemAlert(string title
 	                            , string message
 	                            , string positiveBtnText
-	                            , Action<AlertDialog, AlertDialog.eButton> onClickPositive
+	                            , Action<AlertDialog, AlertDialog.eButton> onClickPositive = null
 	                            , Action<Dialog> onDismissListener = null )
 	{
 		CloseWebviewPopup();

@@ -9,6 +9,9 @@ using UnityEngine;
 /// </summary>
 public class RewardData : BaseData 
 {
+	/// <summary>報酬種別. DAILY_MISSION_PTはキャラ背景を付ける種別(6)</summary>
+	public enum eKind : byte { UNIT = TorokkoConst.eRewardType.UNIT, ITEM = TorokkoConst.eRewardType.ITEM, DAILY_MISSION_PT = TorokkoConst.eRewardType.AVATAR }
+
 	#region Member Valiables
 
 	/// <summary>
@@ -122,7 +125,7 @@ public class RewardData : BaseData
 	/// <param name="_id"></param>
 	/// <param name="_count"></param>
 	/// <param name="_rewardImg"></param>
-	public RewardData(byte _kind, uint _id, int _count, string _rewardImg)
+	public RewardData(byte _kind, uint _id, int _count, string _rewardImg = null)
 	{
 		rewardKind = _kind;
 		rewardId = _id;

@@ -4,6 +4,9 @@
 /// </summary>
 public class UserUnitData : BaseData
 {
+    /// <summary>rentalFlagの値. onはレンタル中</summary>
+    public enum eRentalFlag { off = 0, on = 1 }
+
     //=========================================================================
     // Constructors
 
@@ -218,7 +221,7 @@ public class UserUnitData : BaseData
     /// <summary>
     /// チュートリアルのユニットデータ
     /// </summary>
-    public bool CreateTutrialUnitData(UserUnitData _base, ushort _level)
+    public bool CreateTutrialUnitData(UserUnitData _base, ushort _level = 1)
     {
         mUserUnitId = _base.UserUnitId;
         unitId = _base.unitId;

@@ -93,7 +93,7 @@ namespace Game.Tests
             for (int i = 0; i < count; i++)
             {
                 ctrl.Update(1000, true);
-                if (!judgeGoal) continue;
+                if (!judgeGoal || ctrl.Dungeon.GoalPosition <= -1f) continue; // -1: no goal set
                 foreach (var t in ctrl.TeamCtrlArray.ToArray())
                     if (t.MyState == TeamState.PLAY_QUEST && t.mVehicle.mPosition.X + ctrl.OffsetXTotal >= ctrl.Dungeon.GoalPosition)
                         ctrl.GoalTeam(new EventGoal { teamId = t.TeamId });
@@ -104,6 +104,12 @@ namespace Game.Tests
         {
             for (int i = 0; i < max && !done(); i++) Frames(ctrl, 1);
             Assert.True(done());
+        }
+
+        /// <summary>Setup: a joining team starts 17.6 behind the last one; put the attacker 2 behind its target.</summary>
+        public static void SideBySide(GameCtrlBase ctrl, ulong attackerId, ulong targetId)
+        {
+            ctrl.GetTeam(attackerId).mVehicle.mPosition.X = ctrl.GetTeam(targetId).mVehicle.mPosition.X - 2;
         }
 
         // ---- what the room server makes of the callbacks ----
