@@ -22,7 +22,8 @@ namespace UnityEngine
 
         internal static double RealSeconds => s_Clock.Elapsed.TotalSeconds;
 
-        // Runs the [RuntimeInitializeOnLoadMethod] methods of every loaded assembly (BeforeSceneLoad first), once.
+        // Runs the [RuntimeInitializeOnLoadMethod] methods of every loaded script assembly (one that references
+        // UnityEngine; the others, a test host's among them, are not looked into), BeforeSceneLoad first, once.
         public static void Start()
         {
             if (s_Started) return;
@@ -31,6 +32,7 @@ namespace UnityEngine
             var after = new List<MethodInfo>();
             foreach (var asm in LoadedWithReferences())
             {
+                if (Array.TrueForAll(asm.GetReferencedAssemblies(), r => r.Name != "UnityEngine")) continue;
                 Type[] types;
                 try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
                 foreach (var t in types)
