@@ -1,7 +1,8 @@
 // Stands in for the Unity engine's AndroidJavaObject on a device with no Java VM behind it.
 // Known Java classes: com.unity3d.player.UnityPlayer (static field currentActivity gives AndroidActivity.current),
 // jp.clinks.lib.base.google.GoogleSignIn(activity, listener) answering as a device with no Google account,
-// jp.clinks.lib.base.google.GoogleUtil.getAndroidId(activity) reading the GAME_ANDROID_ID environment variable.
+// jp.clinks.lib.base.google.GoogleUtil.getAndroidId(activity) reading the GAME_ANDROID_ID environment variable,
+// android.os.StatFs(path) telling the free space of this machine's drive that holds the path (4 KiB blocks).
 // Any other class, method or field: the call does nothing and returns the type's default.
 using System;
 
@@ -50,6 +51,8 @@ namespace UnityEngine
                 else if (methodName == "signOut")
                     listener.Invoke("onSignOut", new object[0]);
             }
+            if (m_ClassName == "android.os.StatFs" && (methodName == "getAvailableBlocks" || methodName == "getBlockSize"))
+                return methodName == "getBlockSize" ? 4096 : (int)Math.Min(int.MaxValue, new System.IO.DriveInfo(System.IO.Path.GetFullPath((string)m_Args[0])).AvailableFreeSpace / 4096);
             return null;
         }
 
