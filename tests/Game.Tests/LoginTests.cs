@@ -1,67 +1,190 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+    // Title and login, terms and registration: the title scene's objects through the frame driver, the game
+    // server a LocalGameServer on this machine answering each "area/action" from the test's table.
     [Collection("frames")]
     public class LoginTests
     {
         static readonly string[] Folders = { "GAME_PERSISTENT_DATA_PATH", "GAME_STREAMING_ASSETS_PATH", "GAME_TEMPORARY_CACHE_PATH", "GAME_RESOURCES_PATH" };
-        readonly ITestOutputHelper m_Out;
-        public LoginTests(ITestOutputHelper output) { m_Out = output; }
 
-        [Fact]
-        public void Explore()
+        static Dictionary<string, object> Token(ulong userId, double minutes = 60) => new Dictionary<string, object> {
+            { "token", "tok" + userId }, { "expireDate", DateTime.Now.AddMinutes(minutes).ToString("yyyy/MM/dd HH:mm:ss") }, { "userId", userId } };
+
+        // Runs the title scene with the server answering from answers (path -> reply's result; a missing path
+        // answers an empty result), hands the test the server and the names of the scenes loaded so far.
+        static void RunTitle(Func<LocalGameServer.Call, object> answer, Action<LocalGameServer, List<string>> test)
         {
             string dir = Path.Combine(Path.GetTempPath(), "login-" + Guid.NewGuid().ToString("N"));
             foreach (string s in Folders) Environment.SetEnvironmentVariable(s, Path.Combine(dir, s));
             var loaded = new List<string>();
-            Application.logMessageReceived += (c, st, t) => { if (!c.StartsWith("call Title")) m_Out.WriteLine(t + ": " + c); };
-            using (var server = new LocalGameServer(call =>
-            {
-                m_Out.WriteLine("CALL " + call.Path + " " + MiniJSON.Json.Serialize(call.Params));
-                switch (call.Path)
-                {
-                    case "user/createToken": return new Dictionary<string, object> { { "token", "tok1" }, { "expireDate", DateTime.Now.AddHours(1).ToString("yyyy/MM/dd HH:mm:ss") }, { "userId", 42 } };
-                    case "user/login": return new Dictionary<string, object> { { "termsFlag", 0 } };
-                }
-                return null;
-            }))
+            Action<Scene, LoadSceneMode> recorder = (scene, mode) => loaded.Add(scene.name);
+            using (var server = new LocalGameServer(answer))
             try
             {
                 FrameDriver.Start();
-                SceneManager.sceneLoaded += LoadScene;
-                SceneManager.sceneLoaded += (scene, mode) => loaded.Add(scene.name);
                 SystemView<TapGuard>("TapGuard", "m_MaskImage", "m_ClickMessage");
                 SystemView<FadeView>("FadeView", "background", "m_ObjLoadingAnim");
                 SystemView<TipsPopup>("Tips", "rootTips");
+                AlertPrefab();
+                SceneManager.sceneLoaded += LoadScene;
+                SceneManager.sceneLoaded += recorder;
                 SceneManager.LoadScene("Title");
-                TitleMenu title = null;
-                bool ready = FrameDriver.RunUntil(() => (title = UnityEngine.Object.FindObjectOfType(typeof(TitleMenu)) as TitleMenu) != null && title.TitleGameStartEnable(), 30 * 15);
-                m_Out.WriteLine("ready " + ready + " frames " + Time.frameCount);
-                if (!ready) return;
-                title.OnClickGameStart();
-                bool moved = FrameDriver.RunUntil(() => loaded.Count > 1, 30 * 10);
-                m_Out.WriteLine("moved " + moved + " " + string.Join(",", loaded));
+                FrameDriver.Step(2);
+                test(server, loaded);
             }
             finally
             {
                 SceneManager.sceneLoaded -= LoadScene;
+                SceneManager.sceneLoaded -= recorder;
                 FrameDriver.Reset();
                 foreach (string s in Folders) Environment.SetEnvironmentVariable(s, null);
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }
 
-        // The title scene's objects as the scene would hold them (see StartTests): the managers, MenuManager's
-        // four root canvases, and TitleMenu's panels, texts and gauge that the login path reads.
+        static TitleMenu Title => (TitleMenu)UnityEngine.Object.FindObjectOfType(typeof(TitleMenu));
+
+        static string[] Paths(LocalGameServer server) { lock (server.Calls) return server.Calls.Select(c => c.Path).ToArray(); }
+
+        static string AlertMessage()
+        {
+            var alert = (AlertDialog)UnityEngine.Object.FindObjectOfType(typeof(AlertDialog));
+            return alert == null ? null : alert.m_MessageTxt.text;
+        }
+
+        [Fact]
+        public void TitleStartLogsInAndOpensTheDownloadScene()
+        {
+            RunTitle(call => call.Path == "user/createToken" ? Token(42) : call.Path == "user/login" ? new Dictionary<string, object> { { "termsFlag", 0 } } : null, (server, loaded) =>
+            {
+                // splash, copy, SDK and Line maintenance checks, then the start button shows
+                Assert.True(FrameDriver.RunUntil(() => Title.TitleGameStartEnable(), 30 * 10), "the start button never showed");
+                Title.OnClickGameStart();
+                Assert.True(FrameDriver.RunUntil(() => loaded.Count > 1, 30 * 5), "no scene followed the title");
+
+                Assert.Equal(new[] { "user/checkMaintenance", "user/createToken", "user/login" }, Paths(server));
+                Assert.Equal("1", server.Calls[1].Params["firstFlag"]);
+                Assert.Equal("42", server.Calls[2].Params["userId"]);
+                Assert.Equal("tok42", server.Calls[2].Params["t"]);
+                Assert.Equal(42ul, PlayerManager.UserId);
+                Assert.Equal(new[] { "Title", "Download" }, loaded);   // no finished download: 3000
+            });
+        }
+
+        // A download finished before (its check file is there): the start goes to the main scene (4000).
+        [Fact]
+        public void FinishedDownloadStartsInTheMainScene()
+        {
+            RunTitle(call => call.Path == "user/createToken" ? Token(42) : call.Path == "user/login" ? new Dictionary<string, object> { { "termsFlag", 0 } } : null, (server, loaded) =>
+            {
+                Directory.CreateDirectory(PathConst.LOCAL_DLVER_PATH);
+                File.WriteAllText(Path.Combine(PathConst.LOCAL_DLVER_PATH, "dllist.txt"), "");
+                Title.OnClickGameStart();
+                Assert.True(FrameDriver.RunUntil(() => loaded.Count > 1, 30 * 5), "no scene followed the title");
+                Assert.Equal("Main", loaded[1]);
+            });
+        }
+
+        // Terms (job 2): the login asks for terms version 3; the start waits on an alert; the terms popup's start
+        // sends that version for the user, and the login is run again and goes on to the main scene.
+        [Fact]
+        public void TermsAskedAtLoginAreAcceptedThenTheGameStarts()
+        {
+            int logins = 0;
+            RunTitle(call =>
+            {
+                if (call.Path == "user/createToken") return Token(42);
+                if (call.Path == "user/login") return ++logins == 1
+                    ? new Dictionary<string, object> { { "termsFlag", 1 }, { "termsVersion", 3 }, { "termsTitle", "Terms" }, { "termsMsg", "Read me" } }
+                    : new Dictionary<string, object> { { "termsFlag", 0 } };
+                return null;
+            }, (server, loaded) =>
+            {
+                Title.OnClickGameStart();
+                Assert.True(FrameDriver.RunUntil(() => AlertMessage() != null, 30 * 5), "no terms alert");
+                Assert.True(PlayerManager.Instance.TermsFlag);
+                Assert.Single(loaded);
+
+                new GameObject("TermsOfChatPopup").AddComponent<TermsOfChatPopup>().OnClickStart();
+                Assert.True(FrameDriver.RunUntil(() => loaded.Count > 1, 30 * 5), "no scene followed the terms");
+
+                LocalGameServer.Call[] calls = server.Calls.Where(c => c.Path != "user/checkMaintenance").ToArray();
+                Assert.Equal(new[] { "user/createToken", "user/login", "user/setTermsVersion", "user/createToken", "user/login" }, calls.Select(c => c.Path));
+                Assert.Equal("3", calls[2].Params["termsVersion"]);
+                Assert.Equal("42", calls[2].Params["userId"]);
+                Assert.False(PlayerManager.Instance.TermsFlag);
+                Assert.Equal("Main", loaded[1]);
+            });
+        }
+
+        // Registration (job 2): a user without an account (user 0, as the title leaves it) registers the name
+        // entered in the registration menu, and the download scene follows.
+        [Fact]
+        public void NewUserRegistersTheNameEntered()
+        {
+            RunTitle(call => null, (server, loaded) =>
+            {
+                var go = new GameObject("UserRegistMenu");
+                go.SetActive(false);
+                UserRegistMenu regist = go.AddComponent<UserRegistMenu>();
+                Set(regist, "input", new GameObject("Input").AddComponent<InputField>());
+                Set(regist, "m_objNativeKeyboardBtn", new GameObject("Keyboard"));
+                go.SetActive(true);
+                regist.OnInputChangeUserName("Rider");
+                regist.OnClickRegist();
+                Assert.True(FrameDriver.RunUntil(() => loaded.Count > 1, 30 * 5), "no scene followed the registration");
+
+                Assert.Equal("Rider", server.Calls.Last().Params["name"]);
+                Assert.Equal("user/regist", server.Calls.Last().Path);
+                Assert.Equal("Download", loaded[1]);
+            });
+        }
+
+        // Codes the web API path handles itself: token expired or account reset (54/57), app update (90/91), fatal
+        // (-101/-102). Each opens its alert and neither the login's own success nor its error callback runs.
+        [Theory]
+        [InlineData(57, "Log in again")]
+        [InlineData(91, "Update the app")]
+        [InlineData(-102, null)]
+        public void ServerCodesOpenTheirOwnAlerts(int code, string message)
+        {
+            RunTitle(call => new Dictionary<string, object> { { "popupData", new Dictionary<string, object> { { "message", message ?? "" }, { "leftBtnName", "OK" }, { "leftBtnUrl", "TitleMenu" } } } }, (server, loaded) =>
+            {
+                server.Code = code;
+                int callbacks = 0;
+                PlayerManager.Instance.UserLogin(api => callbacks++, api => callbacks++);
+                Assert.True(FrameDriver.RunUntil(() => AlertMessage() != null, 30 * 5), "no alert");
+                FrameDriver.Step(5);
+                Assert.Equal(0, callbacks);
+                if (message != null) Assert.Equal(message, AlertMessage());
+            });
+        }
+
+        // A token is fetched again in the background from three minutes before it expires, once the title has
+        // started the game with it.
+        [Fact]
+        public void TokenNearItsExpiryIsFetchedAgain()
+        {
+            RunTitle(call => call.Path == "user/createToken" ? Token(42, 2) : call.Path == "user/login" ? new Dictionary<string, object> { { "termsFlag", 0 } } : null, (server, loaded) =>
+            {
+                Title.OnClickGameStart();
+                Assert.True(FrameDriver.RunUntil(() => Paths(server).Count(p => p == "user/createToken") == 2, 30 * 5), "the token was not fetched again");
+                Assert.Equal("0", server.Calls.Last(c => c.Path == "user/createToken").Params["firstFlag"]);
+            });
+        }
+
+        // The scenes' objects as each scene would hold them: MenuManager with its root canvases in every scene;
+        // in the title scene also the managers and TitleMenu's panels, texts and gauge that the login path reads.
         static void LoadScene(Scene scene, LoadSceneMode mode)
         {
             if (scene.name == "Title") new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
@@ -105,6 +228,21 @@ namespace Game.Tests
             }
             Resources.Provide("Common/Popup/" + name, view.gameObject);
             view.gameObject.SetActive(true);
+        }
+
+        // The alert prefab: title and message texts, dialog body, three buttons with their labels, tap guard.
+        static void AlertPrefab()
+        {
+            AlertDialog alert = Inactive<AlertDialog>("AlertDialog");
+            Set(alert, "m_TitleTxt", Child<Text>(alert.transform));
+            Set(alert, "m_Dialog", Child<RectTransform>(alert.transform));
+            alert.m_MessageTxt = Child<Text>(alert.transform);
+            var buttons = new Button[3];
+            for (int i = 0; i < 3; i++) { buttons[i] = Child<Button>(alert.transform); Child<Text>(buttons[i].transform); }
+            Set(alert, "m_Buttons", buttons);
+            Set(alert, "tapGuard", Child<Image>(alert.transform).gameObject);
+            Resources.Provide("Common/Popup/AlertDialog", alert.gameObject);
+            alert.gameObject.SetActive(true);
         }
 
         static T Inactive<T>(string name) where T : Component
