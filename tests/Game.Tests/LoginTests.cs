@@ -17,12 +17,12 @@ namespace Game.Tests
     {
         static readonly string[] Folders = { "GAME_PERSISTENT_DATA_PATH", "GAME_STREAMING_ASSETS_PATH", "GAME_TEMPORARY_CACHE_PATH", "GAME_RESOURCES_PATH" };
 
-        static Dictionary<string, object> Token(ulong userId, double minutes = 60) => new Dictionary<string, object> {
+        internal static Dictionary<string, object> Token(ulong userId, double minutes = 60) => new Dictionary<string, object> {
             { "token", "tok" + userId }, { "expireDate", DateTime.Now.AddMinutes(minutes).ToString("yyyy/MM/dd HH:mm:ss") }, { "userId", userId } };
 
         // Runs the title scene with the server answering from answers (path -> reply's result; a missing path
         // answers an empty result), hands the test the server and the names of the scenes loaded so far.
-        static void RunTitle(Func<LocalGameServer.Call, object> answer, Action<LocalGameServer, List<string>> test)
+        internal static void RunTitle(Func<LocalGameServer.Call, object> answer, Action<LocalGameServer, List<string>> test)
         {
             string dir = Path.Combine(Path.GetTempPath(), "login-" + Guid.NewGuid().ToString("N"));
             foreach (string s in Folders) Environment.SetEnvironmentVariable(s, Path.Combine(dir, s));
@@ -52,9 +52,9 @@ namespace Game.Tests
             }
         }
 
-        static TitleMenu Title => (TitleMenu)UnityEngine.Object.FindObjectOfType(typeof(TitleMenu));
+        internal static TitleMenu Title => (TitleMenu)UnityEngine.Object.FindObjectOfType(typeof(TitleMenu));
 
-        static string[] Paths(LocalGameServer server) { lock (server.Calls) return server.Calls.Select(c => c.Path).ToArray(); }
+        internal static string[] Paths(LocalGameServer server) { lock (server.Calls) return server.Calls.Select(c => c.Path).ToArray(); }
 
         static string AlertMessage()
         {
@@ -183,7 +183,8 @@ namespace Game.Tests
             });
         }
 
-        // The scenes' objects as each scene would hold them: MenuManager with its root canvases in every scene;
+        // The scenes' objects as each scene would hold them: MenuManager with its root canvases, DebugLogView and
+        // TutorialController in every scene;
         // in the title scene also the managers and TitleMenu's panels, texts and gauge that the login path reads.
         static void LoadScene(Scene scene, LoadSceneMode mode)
         {
@@ -204,8 +205,9 @@ namespace Game.Tests
             Set(menu, "m_Mask", Child<RectTransform>(roots[0]).gameObject);
             menu.gameObject.SetActive(true);
             new GameObject("DebugLogView").AddComponent<DebugLogView>();
-            if (scene.name != "Title") return;
             new GameObject("TutorialController").AddComponent<TutorialController>();
+            if (scene.name == "Download") DownloadTests.LoadDownloadScene();
+            if (scene.name != "Title") return;
             TitleMenu title = Inactive<TitleMenu>("TitleMenu");
             title.screenState = eScreenId.TitleMenu;
             foreach (string name in new[] { "m_TitleParent", "m_LineLogoParent", "m_LogoParent", "m_GameStartRoot", "m_Mask", "m_GaugeRoot", "m_LineLoginParent", "m_GameLoginParent" })
@@ -245,21 +247,21 @@ namespace Game.Tests
             alert.gameObject.SetActive(true);
         }
 
-        static T Inactive<T>(string name) where T : Component
+        internal static T Inactive<T>(string name) where T : Component
         {
             var go = new GameObject(name, typeof(RectTransform));
             go.SetActive(false);
             return go.AddComponent<T>();
         }
 
-        static T Child<T>(Transform parent) where T : Component
+        internal static T Child<T>(Transform parent) where T : Component
         {
             var go = new GameObject(typeof(T).Name, typeof(RectTransform));
             go.transform.SetParent(parent, false);
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
-        static void Set(object target, string field, object value)
+        internal static void Set(object target, string field, object value)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
