@@ -183,6 +183,57 @@ namespace Game.Tests
             });
         }
 
+        // A guest signed in through the SDK: the title asks the game server whether the SDK's access token still
+        // holds (sent in the accessToken header); it holds: the SDK login is refreshed and the game login panel
+        // shows; it doesn't: the Line login panel shows.
+        [Theory]
+        [InlineData(1, true)]
+        [InlineData(0, false)]
+        public void SignedInGuestIsCheckedAtTheTitle(int successFlag, bool gameLogin)
+        {
+            RunTitle(call => call.Path == "user/checkAccessToken" ? new Dictionary<string, object> { { "successFlag", successFlag } } : null, (server, loaded) =>
+            {
+                try
+                {
+                    LineConnectManager.LineGuestLogin(() => { }, error => { });
+                    string token = LineConnectManager.AccessToken();
+                    Assert.True(FrameDriver.RunUntil(() => Title.TitleGameStartEnable(), 30 * 10), "the start button never showed");
+
+                    Assert.False(string.IsNullOrEmpty(token));
+                    Assert.Equal(token, server.Calls.Single(c => c.Path == "user/checkAccessToken").Headers["accessToken"]);
+                    Assert.Equal(gameLogin, Get<GameObject>(Title, "m_GameLoginParent").activeSelf);
+                    Assert.Equal(!gameLogin, Get<GameObject>(Title, "m_LineLoginParent").activeSelf);
+                }
+                finally { LineConnectManager.LineSignOut(); }
+            });
+        }
+
+        // Back from the background away from the title, a signed-in user's items are fetched again (user/onResume)
+        // and the trophies the reply lists reach the player's data.
+        [Fact]
+        public void ResumeFetchesTheItemsAgain()
+        {
+            var items = new List<object> { new Dictionary<string, object> { { "id", 1 }, { "itemId", TorokkoConst.ITEM_TROPHY_ID }, { "count", 12 } } };
+            RunTitle(call => call.Path == "user/createToken" ? Token(42) : call.Path == "user/login" ? new Dictionary<string, object> { { "termsFlag", 0 } }
+                : call.Path == "user/onResume" ? new Dictionary<string, object> { { "userItemList", items } } : null, (server, loaded) =>
+            {
+                try
+                {
+                    LineConnectManager.LineGuestLogin(() => { }, error => { });
+                    Title.OnClickGameStart();
+                    Assert.True(FrameDriver.RunUntil(() => loaded.Count > 1 && SceneControlManager.currentMenu != null, 30 * 5), "no scene followed the title");
+                    FrameDriver.Pause(true);
+                    FrameDriver.Pause(false);
+                    Assert.True(FrameDriver.RunUntil(() => PlayerManager.Instance.myData.trophyCount == 12, 30 * 5), "the items were not updated");
+                    Assert.Equal("42", server.Calls.Single(c => c.Path == "user/onResume").Params["userId"]);
+                }
+                finally { LineConnectManager.LineSignOut(); }
+            });
+        }
+
+        static T Get<T>(object target, string field) =>
+            (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
         // The scenes' objects as each scene would hold them: MenuManager with its root canvases, DebugLogView and
         // TutorialController in every scene;
         // in the title scene also the managers and TitleMenu's panels, texts and gauge that the login path reads.
