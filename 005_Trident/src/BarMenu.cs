@@ -857,7 +857,7 @@ public class BarMenu : OperateBaseMenu
                     TutorialController tController = m_TutorialController;
                     if (tController.IsTutorial)
                     {
-                        tController.StepNext(isClear: false);
+                        tController.StepNext(push: false);
                     }
                     SceneControlManager.Instance.ScreenTransitionPreMainMenuBack();
                 }

@@ -121,11 +121,11 @@ public class TutorialController : SingletonMonoBehaviour<TutorialController>
 	}
 
 	/// <summary>
-	/// 次のステップへ. isClearなら表示中のものを片付ける
+	/// 次のステップへ. pushなら表示中のものを片付ける
 	/// </summary>
-	public void StepNext(bool isClear = true)
+	public void StepNext(bool push = true)
 	{
-		if (isClear)
+		if (push)
 		{
 			ClearAllShowingObject();
 		}
