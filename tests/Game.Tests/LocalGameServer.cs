@@ -62,9 +62,13 @@ namespace Game.Tests
                     { "code", Code }, { "maintenance", Maintenance },
                     { "serverTime", DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") }, { "result", result ?? new Dictionary<string, object>() } };
                 byte[] bytes = System.Text.Encoding.UTF8.GetBytes(Aes.Encrypt(MiniJSON.Json.Serialize(reply), TorokkoConst.AesPassword));
-                ctx.Response.ContentLength64 = bytes.Length;
-                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                ctx.Response.Close();
+                try
+                {
+                    ctx.Response.ContentLength64 = bytes.Length;
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+                catch (Exception) { return; }    // closed by Dispose while answering
             }
         }
 
