@@ -41,6 +41,8 @@ namespace Game.Tests
                 SceneManager.LoadScene("Title");
                 FrameDriver.Step(2);
                 test(server, loaded);
+                // no request left in flight: each call has its own queue object, which outlives the frame driver's reset
+                Assert.True(FrameDriver.RunUntil(() => Server.requestNum == 0, 30 * 5), "requests left unanswered");
             }
             finally
             {
@@ -283,13 +285,15 @@ namespace Game.Tests
             view.gameObject.SetActive(true);
         }
 
-        // The alert prefab: title and message texts, dialog body, three buttons with their labels, tap guard.
+        // The alert prefab: title and message texts, scroll area, dialog body, three buttons with their labels, tap guard.
         static void AlertPrefab()
         {
             AlertDialog alert = Inactive<AlertDialog>("AlertDialog");
             Set(alert, "m_TitleTxt", Child<Text>(alert.transform));
             Set(alert, "m_Dialog", Child<RectTransform>(alert.transform));
             alert.m_MessageTxt = Child<Text>(alert.transform);
+            alert.m_ScrollRect = Child<ScrollRect>(alert.transform);
+            alert.m_LayoutElement = Child<LayoutElement>(alert.transform);
             var buttons = new Button[3];
             for (int i = 0; i < 3; i++) { buttons[i] = Child<Button>(alert.transform); Child<Text>(buttons[i].transform); }
             Set(alert, "m_Buttons", buttons);
