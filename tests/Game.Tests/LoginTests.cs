@@ -49,6 +49,8 @@ namespace Game.Tests
                 SceneManager.sceneLoaded -= LoadScene;
                 SceneManager.sceneLoaded -= recorder;
                 FrameDriver.Reset();
+                // a request whose callback threw leaves its queue behind: the next test starts without it
+                ((System.Collections.IList)typeof(Server).GetField("sServerList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
                 foreach (string s in Folders) Environment.SetEnvironmentVariable(s, null);
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
@@ -185,9 +187,9 @@ namespace Game.Tests
             });
         }
 
-        // A guest signed in through the SDK: the title asks the game server whether the SDK's access token still
-        // holds (sent in the accessToken header); it holds: the SDK login is refreshed and the game login panel
-        // shows; it doesn't: the Line login panel shows.
+        // A guest signed in through the SDK: the sign-in clears the game token (user/clearToken); the title asks the
+        // game server whether the SDK's access token still holds (sent in the accessToken header); it holds: the
+        // SDK login is refreshed and the game login panel shows; it doesn't: the Line login panel shows.
         [Theory]
         [InlineData(1, true)]
         [InlineData(0, false)]
@@ -202,6 +204,7 @@ namespace Game.Tests
                     Assert.True(FrameDriver.RunUntil(() => Title.TitleGameStartEnable(), 30 * 10), "the start button never showed");
 
                     Assert.False(string.IsNullOrEmpty(token));
+                    Assert.Contains("user/clearToken", Paths(server));
                     Assert.Equal(token, server.Calls.Single(c => c.Path == "user/checkAccessToken").Headers["accessToken"]);
                     Assert.Equal(gameLogin, Get<GameObject>(Title, "m_GameLoginParent").activeSelf);
                     Assert.Equal(!gameLogin, Get<GameObject>(Title, "m_LineLoginParent").activeSelf);
