@@ -40,11 +40,11 @@ public class TutorialController : SingletonMonoBehaviour<TutorialController>
 	private Dictionary<eTutorialMenuStep, TutorialBalloonBase> m_BalloonDict = new Dictionary<eTutorialMenuStep, TutorialBalloonBase>();
 
 	/// <summary>
-	/// チュートリアル中か(Finishedより前)
+	/// チュートリアル中か(Finishedより前で, プレイヤーがまだ終えていない. FinishTutorialの後は終了扱い)
 	/// </summary>
 	public bool IsTutorial
 	{
-		get { return m_CurrentStep < eTutorialMenuStep.Finished; }
+		get { return m_CurrentStep < eTutorialMenuStep.Finished && !(PlayerManager.isInstance && PlayerManager.Instance.myData != null && PlayerManager.Instance.myData.tutorialState >= eTutorialState.TutorialEnd); }
 	}
 
 	/// <summary>

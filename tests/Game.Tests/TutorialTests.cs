@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.MainMenuTests;
+
+namespace Game.Tests
+{
+    // Job 5: the client-side tutorial flow (TutorialController) as the main menu steps it.
+    public class TutorialTests
+    {
+        // The tutorial's last town steps: the guide's two balloons, the second one's tap sends
+        // user/tutorialFinish, and the tutorial ends with the menu's buttons unlocked.
+        [Fact]
+        public void LastTownStepsSendTutorialFinishAndUnlockTheMenu()
+        {
+            using (var rig = new MenuRig(call => {
+                switch (call.Path)
+                {
+                    case "user/login": return LoginReply((int)eTutorialState.Gacha4End);
+                    case "mypage/info": return D("newInfoFlag", 0, "presentCount", 0, "battleKind", 0, "rentalUnitReturnFeasibleFlag", 0);
+                }
+                return null;
+            }))
+            {
+                MenuRig.TutorialPrefabs();
+                rig.Login();
+                TutorialController tutorial = TutorialController.Instance;
+                Assert.Equal(eTutorialMenuStep.Gacha_End_1, tutorial.GetCurrentStep());
+
+                rig.LoadScene<MainScene>("m_ScreenUserRegistPrefabList", Prefab());
+                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<PlayerManager>.Instance.PreMainMenuApiResult != null), "no mypage reply");
+                var menu = SceneControlManager.AsCurrentMenuType<MainMenu>();
+                Assert.Equal(eTutorialMenuStep.Town_End_1, tutorial.GetCurrentStep());   // the town's next step
+                Assert.True(((GameObject)MenuRig.Get(menu, "m_BattleFrontLockIconRoot")).activeSelf);
+
+                TapMask();
+                MenuRig.BalloonsClosed();
+                Assert.Equal(eTutorialMenuStep.Town_End_2, tutorial.GetCurrentStep());
+                TapMask();
+                Assert.True(rig.RunUntil(() => rig.Server.Calls.Exists(c => c.Path == "user/tutorialFinish")), "no tutorialFinish");
+                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<PlayerManager>.Instance.myData.tutorialState == eTutorialState.TutorialEnd), "tutorial not finished");
+                Assert.Equal("77", rig.Server.Calls.Find(c => c.Path == "user/tutorialFinish").Params["userId"].ToString());
+                MenuRig.BalloonsClosed();
+                Assert.Equal(eTutorialMenuStep.Finished, tutorial.GetCurrentStep());
+                Assert.False(tutorial.IsTutorial);
+                Assert.False(((GameObject)MenuRig.Get(menu, "m_BattleFrontLockIconRoot")).activeSelf);
+                Assert.Empty(rig.PathErrors());
+            }
+        }
+
+        static void TapMask()
+        {
+            var mask = GameObject.Find("TutorialMask");
+            Assert.NotNull(mask);
+            mask.GetComponent<Button>().onClick.Invoke();
+        }
+    }
+}
