@@ -42,5 +42,30 @@ namespace Game.Tests
                 Assert.Empty(rig.PathErrors());
             }
         }
+
+        // A team already made for the player (code 400 on team/create) is confirmed and then opened.
+        [Fact]
+        public void AnExistingTeamStillLeadsToGrouping()
+        {
+            using (var rig = new MenuRig(Answer))
+            {
+                rig.Login();
+                rig.LoadScene<MainScene>("m_ScreenUserRegistPrefabList", Prefab());
+                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<PlayerManager>.Instance.PreMainMenuApiResult != null), "no mypage reply");
+                var menu = MenuRig.Build<DungeonListMenu>(eScreenId.DungeonListMenu);
+                bool failed = false;
+
+                rig.Server.Code = 400;
+                MenuRig.Call(menu, "OnSelectMap", new UserMapData(D("mapId", 1203)), (Action)(() => failed = true));
+                Assert.True(rig.RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(AlertDialog)).Length > 0), "no alert");
+                rig.Server.Code = 0;
+                MenuRig.Press(AlertDialog.eButton.Positive);
+                var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
+                Assert.True(rig.RunUntil(() => scenes.GetTransferData("DUNGEON_INFO_POP", false) != null), "no grouping transfer");
+                Assert.Equal(5001, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
+                Assert.False(failed);
+                Assert.Empty(rig.PathErrors());
+            }
+        }
     }
 }
