@@ -28,7 +28,8 @@ namespace Game.Tests
                 "m_TxtBalloonMessage", "m_StampImage", "m_MiniIconImage", "m_PresentBadge", "m_PresentCountText", "m_InfoBadge", "m_FriendBadge",
                 "m_ObjLoginBonusBadge", "m_ObjLoginBonusBadgeCast", "m_ObjLoginBonusJump", "m_ObjLoginBonusWait", "m_ObjDailyMissionGetBalloon",
                 "m_ObjDailyMissionAddBalloon", "m_ObjDailyMissionPost", "m_ObjDailyMissionEmptyPost", "m_HunterBadge", "m_ItemBadge",
-                "m_DungeonListButtonTransform", "m_BtnBarTransform");
+                "m_DungeonListButtonTransform", "m_BtnBarTransform", "m_objBattleFrontBadge", "m_txtBattleFrontBadge", "m_ObjDungeonTeamOfferParent",
+                "m_ObjDungeonGuildTeamOfferBadge", "m_ObjDungeonFriendTeamOfferBadge", "m_ObjDungeonLineFriendTeamOfferBadge", "m_ObjBattleNowBadge");
             foreach (var b in (GameObject[])MenuRig.Get(menu, "m_ObjBalloon")) b.SetActive(false);   // hidden until chat fills them
             return menu;
         }
@@ -64,6 +65,36 @@ namespace Game.Tests
                 Assert.Equal("team/battlemodeselect", rig.Server.Calls[2].Path);
                 Assert.Equal(eBattleKind.NormalBattle, SingletonMonoBehaviour<PlayerManager>.Instance.preBattleModeSelectInfoData.BattleKind);
                 Assert.Equal(eScreenId.BattleModeSelectMenu, SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_GROUPING_BACKMENU", false));
+                Assert.Empty(rig.PathErrors());
+            }
+        }
+    
+        // A finished battle whose result the player declines to view: the result is fetched
+        // (team/getResult), the player's data and gold follow it, and the startup popups go on.
+        [Fact]
+        public void DecliningThePendingResultFetchesItAndUpdatesThePlayer()
+        {
+            using (var rig = new MenuRig(call => {
+                switch (call.Path)
+                {
+                    case "user/login": return LoginReply((int)eTutorialState.TutorialEnd);
+                    case "mypage/info": return D("newInfoFlag", 0, "presentCount", 0, "battleKind", (int)eBattleKind.NormalBattle, "rentalUnitReturnFeasibleFlag", 0, "battleResultFlag", TorokkoConst.API_RESPONSE_FLAG_TRUE_VALUE);
+                    case "team/getResult": return D("mapId", 1203, "userData", D("userId", 77, "level", 6), "paidKeen", 10, "freeKeen", 5, "userUnitList", new List<object>(), "userItemList", new List<object>());
+                }
+                return null;
+            }))
+            {
+                rig.Login();
+                rig.LoadScene<MainScene>("m_ScreenUserRegistPrefabList", Prefab());
+                Assert.True(rig.RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(AlertDialog)).Length > 0), "no result question");
+                Assert.Equal(eBattleKind.NormalBattle, PlayerManager.BattleKind);
+
+                MenuRig.Press(AlertDialog.eButton.Negative);
+                var me = SingletonMonoBehaviour<PlayerManager>.Instance.myData;
+                Assert.True(rig.RunUntil(() => me.level == 6), "result not applied");
+                Assert.Equal("77", rig.Server.Calls.Find(c => c.Path == "team/getResult").Params["userId"].ToString());
+                Assert.Equal(eBattleKind.NoneBattle, PlayerManager.BattleKind);
+                Assert.Equal(15, me.gold);
                 Assert.Empty(rig.PathErrors());
             }
         }
