@@ -55,5 +55,46 @@ namespace Game.Tests
                 Assert.Empty(rig.PathErrors());
             }
         }
+    
+        // The grouping screen of the Quest scene polls its team (team/info, the first poll marked) and
+        // leaving sends team/leave for the player alone, then goes back to the screen it came from.
+        // Its Start stops at the chat (InitChat reads MenuManager's chat menu, a prefab no file holds),
+        // so the team's map and members are not laid out (the parse's later steps raise an error alert
+        // that pauses polling); the first poll, its parse and the leave are.
+        [Fact]
+        public void GroupingPollsTheTeamAndLeavingGoesBack()
+        {
+            using (var rig = new MenuRig(call => {
+                switch (call.Path)
+                {
+                    case "user/login": return LoginReply((int)eTutorialState.TutorialEnd);
+                    case "team/info": return D("teamData", D("teamId", 500, "mapId", 1203, "leaderUserId", 77, "status", 0, "memberCount", 1, "memberList", new List<object>()));
+                }
+                return D();
+            }))
+            {
+                rig.Login();
+                var grouping = MenuRig.Build<GroupingMenu>(eScreenId.GroupingMenu, "m_RootLeaderButtons", "m_RootMemberButton", "m_BackButtonObject", "m_BtnBackText",
+                    "m_PrefabSpaceLRObject", "m_RootMemberList", "m_PrefabSpaceObject", "m_PrefabTeamMemberListItem", "m_AbleCallRescueButton", "m_CallRescueButtonMask", "m_ObjFairyLanthanum", "m_ObjGpBounus",
+                    "m_CallRescueButtonRoot", "m_DisableCallRescueButton", "m_OtherTeamInfoObj", "m_OtherTeamInfoRootObj");
+                MenuRig.Wire(MenuRig.Get(grouping, "m_PrefabTeamMemberListItem"), "m_RootUnit");
+                SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("KEY_GROUPING_BACKMENU", eScreenId.MainMenu);
+                rig.LoadScene<QuestScene>("menuPrefabList", null, grouping);
+
+                GroupingMenu menu = null;
+                Assert.True(rig.RunUntil(() => (menu = SceneControlManager.AsCurrentMenuType<GroupingMenu>()) != null && MenuRig.Get(menu, "mGroupingData") != null, 200), "no team polled");
+                Assert.Equal("1", rig.Server.Calls.Find(c => c.Path == "team/info").Params["firstFlag"].ToString());
+                var team = (BaseGroupingData)MenuRig.Get(menu, "mGroupingData");
+                Assert.Equal(500UL, team.TeamId);
+                Assert.Equal(1203u, team.MapId);
+                Assert.Equal(77UL, team.LeaderUserId);
+
+                menu.OnPersonalLeave();
+                Assert.True(rig.RunUntil(() => rig.Server.Calls.Exists(c => c.Path == "team/leave")), "no leave");
+                Assert.Equal(((int)NetworkAPI_TeamLeave.eLeaveCd.Personal).ToString(), rig.Server.Calls.Find(c => c.Path == "team/leave").Params["leaveCd"].ToString());
+                Assert.True(rig.RunUntil(() => (int)MenuRig.Get(SingletonMonoBehaviour<SceneControlManager>.Instance, "mTransitionScreenId") == (int)eScreenId.MainMenu), "not back");
+                Assert.Empty(rig.PathErrors().FindAll(l => l.Contains("TeamLeave") || l.Contains("BaseTeamInfo")));
+            }
+        }
     }
 }
