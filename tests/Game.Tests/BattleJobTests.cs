@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using ASClientOperations.Lobby;
+using ASClientOperations.Room.Event;
+using ExitGames.Client.Photon;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The battle scene's part around BattleManager: the game server (LocalGameServer), the lobby (4530) and
+    /// room (4510) ports on 127.0.0.1, and the room server's answers and event-20 entries, fed to the peer as
+    /// the Photon client would hand them on. BattleManager is left disabled and its Update is run by the test
+    /// from the state its Start leaves (Start itself needs the menus' scene content).
+    /// </summary>
+    sealed class BattleScene : IDisposable
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        public readonly BattleManager Manager;
+        public readonly LocalGameServer Server;
+        readonly TcpListener m_Lobby = new TcpListener(IPAddress.Loopback, 4530), m_Room = new TcpListener(IPAddress.Loopback, 4510);
+        readonly string m_Dir = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
+
+        public BattleScene(int roomType)
+        {
+            Directory.CreateDirectory(m_Dir);
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", m_Dir);
+            Environment.SetEnvironmentVariable("TRIDENT_SECURE_GAME_SERVER_URL", "https://127.0.0.1");
+            m_Lobby.Start();
+            m_Room.Start();
+            Server = new LocalGameServer(call => call.Path == "team/battleInfo"
+                ? new Dictionary<string, object> { { "roomId", 0 }, { "roomServerId", 0 }, { "roomType", roomType } } : null);
+            FrameDriver.PaceRealTime = false;
+            FrameDriver.Start();
+            var scene = new GameObject("Scene");
+            scene.AddComponent<LineConnectManager>();
+            scene.AddComponent<PlayerManager>();
+            var log = new GameObject("DebugLogView");
+            log.SetActive(false);
+            var logView = log.AddComponent<DebugLogView>();
+            Set(logView, "m_ListView", new GameObject("List").AddComponent<ListView>());
+            Set(logView, "m_Content", new GameObject("Content"));
+            log.SetActive(true);
+
+            Manager = new GameObject("BattleManager").AddComponent<BattleManager>();
+            Manager.enabled = false;
+            // what Start leaves: the battle data handed over by the lobby screen, the peer's listener, the pause level
+            Set(Manager, "m_BattleData", new BattleData().SetTeamId(1).SetUserId(10).SetBattleKind(eBattleKind.NormalBattle));
+            Manager.peer.SetListener(Manager);
+            SetEnum(Manager, "m_PauseLevel", "Game");
+            SetEnum(Manager, "mState", "InitComplete");
+        }
+
+        public static void Set(object o, string name, object value) { o.GetType().GetField(name, Any).SetValue(o, value); }
+        public static object Get(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
+        public void SetEnum(object o, string name, string value)
+        {
+            var f = o.GetType().GetField(name, Any);
+            f.SetValue(o, Enum.Parse(f.FieldType, value));
+        }
+
+        public string State { get { return Get(Manager, "mState").ToString(); } }
+        public IGameCtrl Ctrl { get { return (IGameCtrl)Get(Manager, "mGameCtrl"); } }
+
+        /// <summary>One frame: the engine's (the web request's coroutine), then BattleManager's Update.</summary>
+        public void Frame()
+        {
+            FrameDriver.Step();
+            typeof(BattleManager).GetMethod("Update", Any).Invoke(Manager, null);
+        }
+
+        public void Until(string state, int max = 400)
+        {
+            for (int i = 0; i < max && State != state; i++) { Frame(); Thread.Sleep(5); }
+            Assert.Equal(state, State);
+        }
+
+        /// <summary>The lobby's or room's answer to the operation the peer sent last under this code.</summary>
+        public void Answer(byte code, byte[] data = null)
+        {
+            var response = new OperationResponse { OperationCode = code };
+            if (data != null) response.Parameters[(byte)ParameterCode.Data] = data;
+            Manager.peer.OnOperationResponse(response);
+        }
+
+        /// <summary>Event 20 as the room server sends it: entries [short eEventType][uint updateCnt][payload] keyed 0..n-1.</summary>
+        public void Event(params byte[][] entries)
+        {
+            var e = new EventData { Code = 20 };
+            for (int i = 0; i < entries.Length; i++) e.Parameters[(byte)i] = entries[i];
+            Manager.peer.OnEvent(e);
+        }
+
+        public static byte[] Entry(EventCode code, uint updateCnt, byte[] payload)
+        {
+            return BitConverter.GetBytes((short)code).Concat(BitConverter.GetBytes(updateCnt)).Concat(payload).ToArray();
+        }
+
+        /// <summary>Up to the room joined and prepared: the client then asks for the quest data.</summary>
+        public void Join()
+        {
+            Until("LobbyConnectWait");
+            Until("RoomIpWait");
+            Answer(1, new OperationResponseRoomServer { roomServerIPAddress = "127.0.0.1" }.Serialize());
+            Until("RoomJoinWait");
+            Answer(1);
+            Until("RoomPrepareWait");
+            Event(Entry(EventCode.GAME_SYNC, 0, new byte[] { (byte)ASClientOperations.Room.eTorokkoType.PREPARATION_COMPLETE }));
+            Until("QuestInfoWait");
+        }
+
+        public void Dispose()
+        {
+            Manager.peer.Disconnect();
+            Server.Dispose();
+            m_Lobby.Stop();
+            m_Room.Stop();
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
+            Environment.SetEnvironmentVariable("TRIDENT_SECURE_GAME_SERVER_URL", null);
+            FrameDriver.Reset();
+            try { Directory.Delete(m_Dir, true); } catch (IOException) { }
+        }
+    }
+
+    public class BattleJobTests
+    {
+        readonly ITestOutputHelper m_Out;
+        public BattleJobTests(ITestOutputHelper output) { m_Out = output; }
+
+        // Job 8: TeamBattleInfo gives the room; CreateGameCtrl picks the controller by its type; the lobby gives
+        // the room server, the room is joined, and once the room server reports it prepared the client asks for the quest.
+        [Theory]
+        [InlineData(11, typeof(NormalBattleGameCtrl))]
+        [InlineData(40, typeof(ThreeBattleGameCtrl))]
+        [InlineData(50, typeof(TournamentBattleGameCtrl))]
+        [InlineData(99, typeof(TutorialBattleGameCtrl))]
+        public void BattleJoinsTheRoomOfItsTeamBattleInfo(int roomType, Type ctrl)
+        {
+            using (var scene = new BattleScene(roomType))
+            {
+                scene.Until("LobbyConnectWait");
+                var call = Assert.Single(scene.Server.Calls);
+                Assert.Equal("team/battleInfo", call.Path);
+                Assert.IsType(ctrl, scene.Ctrl);
+                Assert.Equal((eBattleRoomType)roomType, scene.Manager.RoomType);
+                Assert.Equal(roomType == 99, scene.Manager.isTutorial);
+                scene.Join();
+                m_Out.WriteLine("{0}: {1}, {2}", roomType, scene.Ctrl.GetType().Name, scene.State);
+            }
+        }
+    }
+}
