@@ -40,6 +40,11 @@ namespace Game.Tests
                 ? new Dictionary<string, object> { { "roomId", 0 }, { "roomServerId", 0 }, { "roomType", roomType } } : null);
             FrameDriver.PaceRealTime = false;
             FrameDriver.Start();
+            // the texts the download step leaves (read through the game's own decrypting reader)
+            Directory.CreateDirectory(Path.Combine(m_Dir, "Text"));
+            string texts = Path.Combine(m_Dir, "Text", "test.txt");
+            FileManager.Write(texts, w => w.Write("PhotonError_" + (int)ErrorCode.RoomNotFound + "=room not found\n"));
+            TextGetter.Initialize(texts, null);
             var scene = new GameObject("Scene");
             scene.AddComponent<LineConnectManager>();
             scene.AddComponent<PlayerManager>();
@@ -154,6 +159,53 @@ namespace Game.Tests
                 Assert.Equal(roomType == 99, scene.Manager.isTutorial);
                 scene.Join();
                 m_Out.WriteLine("{0}: {1}, {2}", roomType, scene.Ctrl.GetType().Name, scene.State);
+            }
+        }
+
+        // The room server ends the game or reports an error while the client waits for its room: the client goes back to the start.
+        [Theory]
+        [InlineData(EventCode.END_GAME)]
+        [InlineData(EventCode.ERROR)]
+        public void RoomServersEndOrErrorSendsTheClientBackToTheStart(EventCode code)
+        {
+            using (var scene = new BattleScene(11))
+            {
+                scene.Until("LobbyConnectWait");
+                scene.Until("RoomIpWait");
+                scene.Answer(1, new OperationResponseRoomServer { roomServerIPAddress = "127.0.0.1" }.Serialize());
+                scene.Until("RoomJoinWait");
+                scene.Answer(1);
+                scene.Until("RoomPrepareWait");
+                byte[] payload = code == EventCode.ERROR ? new EventError { errorCode = ErrorCode.RoomNotFound }.Serialize() : new byte[0];
+                scene.Event(BattleScene.Entry(code, 0, payload));
+                if (code == EventCode.END_GAME)
+                {
+                    Assert.False(scene.Manager.peer.isConnected);
+                    scene.Frame();
+                }
+                Assert.Equal("InitAll", scene.State);
+            }
+        }
+
+        // During play the peer reads each entry's update count from its header; the controller's queue hands the
+        // frames on smallest first, each once. Before the full sync, game messages are not queued.
+        [Fact]
+        public void GameMessagesQueueByTheirUpdateCount()
+        {
+            using (var scene = new BattleScene(11))
+            {
+                scene.Until("LobbyConnectWait");
+                byte[] result = new EventCommandResult().Serialize();
+                scene.Event(BattleScene.Entry(EventCode.COMMAND_RESULT, 7, result));
+                Assert.Equal(0, scene.Ctrl.PreSetMessageCount);
+
+                scene.SetEnum(scene.Manager, "mState", "Quest");
+                scene.Event(BattleScene.Entry(EventCode.COMMAND_RESULT, 7, result), BattleScene.Entry(EventCode.COMMAND_RESULT, 5, result),
+                    BattleScene.Entry(EventCode.EFFECT, 7, result));
+                Assert.Equal(2, scene.Ctrl.PreSetMessageCount);
+                Assert.Equal(5u, scene.Ctrl.GetRemoveUpdateCntTotal());
+                Assert.Equal(7u, scene.Ctrl.GetRemoveUpdateCntTotal());
+                Assert.Equal(0, scene.Ctrl.PreSetMessageCount);
             }
         }
     }
