@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using ASClientOperations.Lobby;
 using ASClientOperations.Room.Event;
 using ExitGames.Client.Photon;
@@ -38,12 +37,26 @@ namespace Game.Tests
             m_Room.Start();
             Server = new LocalGameServer(call => call.Path == "team/battleInfo"
                 ? new Dictionary<string, object> { { "roomId", 0 }, { "roomServerId", 0 }, { "roomType", roomType } } : null);
-            FrameDriver.PaceRealTime = false;
+            Common(m_Dir);
+
+            Manager = new GameObject("BattleManager").AddComponent<BattleManager>();
+            Manager.enabled = false;
+            // what Start leaves: the battle data handed over by the lobby screen, the peer's listener, the pause level
+            Set(Manager, "m_BattleData", new BattleData().SetTeamId(1).SetUserId(10).SetBattleKind(eBattleKind.NormalBattle));
+            Manager.peer.SetListener(Manager);
+            SetEnum(Manager, "m_PauseLevel", "Game");
+            SetEnum(Manager, "mState", "InitComplete");
+        }
+
+        /// <summary>What the first scene and the download step leave: the kept managers, the log view, the texts.</summary>
+        public static void Common(string dir)
+        {
             FrameDriver.Start();
             // the texts the download step leaves (read through the game's own decrypting reader)
-            Directory.CreateDirectory(Path.Combine(m_Dir, "Text"));
-            string texts = Path.Combine(m_Dir, "Text", "test.txt");
-            FileManager.Write(texts, w => w.Write("PhotonError_" + (int)ErrorCode.RoomNotFound + "=room not found\n"));
+            Directory.CreateDirectory(Path.Combine(dir, "Text"));
+            string texts = Path.Combine(dir, "Text", "test.txt");
+            FileManager.Write(texts, w => w.Write("PhotonError_" + (int)ErrorCode.RoomNotFound + "=room not found\n"
+                + "Battle_Replay_VersionOldError=old replay\nBattle_Replay_ParseError=broken replay\n"));
             TextGetter.Initialize(texts, null);
             var scene = new GameObject("Scene");
             scene.AddComponent<LineConnectManager>();
@@ -54,14 +67,6 @@ namespace Game.Tests
             Set(logView, "m_ListView", new GameObject("List").AddComponent<ListView>());
             Set(logView, "m_Content", new GameObject("Content"));
             log.SetActive(true);
-
-            Manager = new GameObject("BattleManager").AddComponent<BattleManager>();
-            Manager.enabled = false;
-            // what Start leaves: the battle data handed over by the lobby screen, the peer's listener, the pause level
-            Set(Manager, "m_BattleData", new BattleData().SetTeamId(1).SetUserId(10).SetBattleKind(eBattleKind.NormalBattle));
-            Manager.peer.SetListener(Manager);
-            SetEnum(Manager, "m_PauseLevel", "Game");
-            SetEnum(Manager, "mState", "InitComplete");
         }
 
         public static void Set(object o, string name, object value) { o.GetType().GetField(name, Any).SetValue(o, value); }
@@ -82,9 +87,9 @@ namespace Game.Tests
             typeof(BattleManager).GetMethod("Update", Any).Invoke(Manager, null);
         }
 
-        public void Until(string state, int max = 400)
+        public void Until(string state, int max = 300)
         {
-            for (int i = 0; i < max && State != state; i++) { Frame(); Thread.Sleep(5); }
+            for (int i = 0; i < max && State != state; i++) Frame();
             Assert.Equal(state, State);
         }
 
@@ -158,6 +163,10 @@ namespace Game.Tests
                 Assert.Equal((eBattleRoomType)roomType, scene.Manager.RoomType);
                 Assert.Equal(roomType == 99, scene.Manager.isTutorial);
                 scene.Join();
+                // the course the quest data names, placed by the download step through the game's own encrypting writer
+                string course = BattleRig.Course();
+                FileManager.WriteEx(Path.Combine(Util.GetDownloadDataPath(), "master/dungeon/dungeon_1000001_1.txt"), w => w.Write(course), null, null, false, false, true);
+                Assert.Equal(course, scene.Manager.CallbackSetQuestData(BattleRig.Kind, BattleRig.Terrain));
                 m_Out.WriteLine("{0}: {1}, {2}", roomType, scene.Ctrl.GetType().Name, scene.State);
             }
         }

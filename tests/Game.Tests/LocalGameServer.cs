@@ -26,6 +26,8 @@ namespace Game.Tests
         public readonly List<Call> Calls = new List<Call>();
         public int Code;                                  // the reply's code (0 = success)
         public int Maintenance;
+        public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>(); // served as they are, by path ("/replay/1.rep")
+        public string Url { get; private set; }
 
         public LocalGameServer(Func<Call, object> answer)
         {
@@ -36,7 +38,8 @@ namespace Game.Tests
             probe.Stop();
             m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             m_Listener.Start();
-            Environment.SetEnvironmentVariable("TRIDENT_GAME_SERVER_URL", "http://127.0.0.1:" + port);
+            Url = "http://127.0.0.1:" + port;
+            Environment.SetEnvironmentVariable("TRIDENT_GAME_SERVER_URL", Url);
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
@@ -46,6 +49,15 @@ namespace Game.Tests
             {
                 HttpListenerContext ctx;
                 try { ctx = m_Listener.GetContext(); } catch (Exception) { return; }
+                byte[] file;
+                lock (Files) Files.TryGetValue(ctx.Request.Url.AbsolutePath, out file);
+                if (file != null)
+                {
+                    ctx.Response.ContentLength64 = file.Length;
+                    ctx.Response.OutputStream.Write(file, 0, file.Length);
+                    ctx.Response.Close();
+                    continue;
+                }
                 var call = new Call { Path = ctx.Request.Url.AbsolutePath.Replace("/torokko/", ""), Params = new Dictionary<string, object>(), Headers = new Dictionary<string, string>() };
                 foreach (string key in ctx.Request.Headers.AllKeys) call.Headers[key] = ctx.Request.Headers[key];
                 string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
