@@ -20,7 +20,7 @@ namespace Game.Tests
     /// the Photon client would hand them on. BattleManager is left disabled and its Update is run by the test
     /// from the state its Start leaves (Start itself needs the menus' scene content).
     /// </summary>
-    sealed class BattleScene : IDisposable
+    sealed class BattleRoomRig : IDisposable
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
         public readonly BattleManager Manager;
@@ -28,7 +28,7 @@ namespace Game.Tests
         readonly TcpListener m_Lobby = new TcpListener(IPAddress.Loopback, 4530), m_Room = new TcpListener(IPAddress.Loopback, 4510);
         readonly string m_Dir = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
 
-        public BattleScene(int roomType)
+        public BattleRoomRig(int roomType)
         {
             Directory.CreateDirectory(m_Dir);
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", m_Dir);
@@ -154,7 +154,7 @@ namespace Game.Tests
         [InlineData(99, typeof(TutorialBattleGameCtrl))]
         public void BattleJoinsTheRoomOfItsTeamBattleInfo(int roomType, Type ctrl)
         {
-            using (var scene = new BattleScene(roomType))
+            using (var scene = new BattleRoomRig(roomType))
             {
                 scene.Until("LobbyConnectWait");
                 var call = Assert.Single(scene.Server.Calls);
@@ -177,7 +177,7 @@ namespace Game.Tests
         [InlineData(EventCode.ERROR)]
         public void RoomServersEndOrErrorSendsTheClientBackToTheStart(EventCode code)
         {
-            using (var scene = new BattleScene(11))
+            using (var scene = new BattleRoomRig(11))
             {
                 scene.Until("LobbyConnectWait");
                 scene.Until("RoomIpWait");
@@ -186,7 +186,7 @@ namespace Game.Tests
                 scene.Answer(1);
                 scene.Until("RoomPrepareWait");
                 byte[] payload = code == EventCode.ERROR ? new EventError { errorCode = ErrorCode.RoomNotFound }.Serialize() : new byte[0];
-                scene.Event(BattleScene.Entry(code, 0, payload));
+                scene.Event(BattleRoomRig.Entry(code, 0, payload));
                 if (code == EventCode.END_GAME)
                 {
                     Assert.False(scene.Manager.peer.isConnected);
@@ -201,16 +201,16 @@ namespace Game.Tests
         [Fact]
         public void GameMessagesQueueByTheirUpdateCount()
         {
-            using (var scene = new BattleScene(11))
+            using (var scene = new BattleRoomRig(11))
             {
                 scene.Until("LobbyConnectWait");
                 byte[] result = new EventCommandResult().Serialize();
-                scene.Event(BattleScene.Entry(EventCode.COMMAND_RESULT, 7, result));
+                scene.Event(BattleRoomRig.Entry(EventCode.COMMAND_RESULT, 7, result));
                 Assert.Equal(0, scene.Ctrl.PreSetMessageCount);
 
                 scene.SetEnum(scene.Manager, "mState", "Quest");
-                scene.Event(BattleScene.Entry(EventCode.COMMAND_RESULT, 7, result), BattleScene.Entry(EventCode.COMMAND_RESULT, 5, result),
-                    BattleScene.Entry(EventCode.EFFECT, 7, result));
+                scene.Event(BattleRoomRig.Entry(EventCode.COMMAND_RESULT, 7, result), BattleRoomRig.Entry(EventCode.COMMAND_RESULT, 5, result),
+                    BattleRoomRig.Entry(EventCode.EFFECT, 7, result));
                 Assert.Equal(2, scene.Ctrl.PreSetMessageCount);
                 Assert.Equal(5u, scene.Ctrl.GetRemoveUpdateCntTotal());
                 Assert.Equal(7u, scene.Ctrl.GetRemoveUpdateCntTotal());

@@ -34,8 +34,8 @@ namespace Game.Tests
             rec.Init();
             rec.Set();
             start = rec.mStartUpdateCountTotal = s.UpdateCountTotal;
-            rec.AddEventAndSerialize(new ReplayData { updateCount = start, sendType = SendType.MY_USER, teamId = MyTeam, userId = MyUser, opCode = EventOperationCode.EVENT, eventCode = EventCode.GET_QUEST_DATA, data = BattleScene.Entry(EventCode.GET_QUEST_DATA, start, quest) });
-            rec.AddEventSyncAllAndSerialize(new ReplayData { updateCount = start, sendType = SendType.MY_USER, teamId = MyTeam, userId = MyUser, opCode = EventOperationCode.EVENT, eventCode = EventCode.GAME_SYNC_ALL, data = BattleScene.Entry(EventCode.GAME_SYNC_ALL, start, BattleRig.SyncAll(s)) });
+            rec.AddEventAndSerialize(new ReplayData { updateCount = start, sendType = SendType.MY_USER, teamId = MyTeam, userId = MyUser, opCode = EventOperationCode.EVENT, eventCode = EventCode.GET_QUEST_DATA, data = BattleRoomRig.Entry(EventCode.GET_QUEST_DATA, start, quest) });
+            rec.AddEventSyncAllAndSerialize(new ReplayData { updateCount = start, sendType = SendType.MY_USER, teamId = MyTeam, userId = MyUser, opCode = EventOperationCode.EVENT, eventCode = EventCode.GAME_SYNC_ALL, data = BattleRoomRig.Entry(EventCode.GAME_SYNC_ALL, start, BattleRig.SyncAll(s)) });
             s.SetMessage(BattleRig.UseCommand(100002, 1, MyTeam));
             for (int sent = 0; s.UpdateCountTotal < start + 300; )
             {
@@ -70,7 +70,7 @@ namespace Game.Tests
             server.Files["/replay/" + PathConst.GetReplayFormat(77)] = recorded;
             try
             {
-                BattleScene.Common(dir);
+                BattleRoomRig.Common(dir);
                 FrameDriver.Step(); // the popup is on screen: a frame has run
                 var owner = new GameObject("BattleLogShowPopup").AddComponent<BattleLogShowPopup>();
                 byte[] got = null;
@@ -123,7 +123,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
             try
             {
-                BattleScene.Common(dir);
+                BattleRoomRig.Common(dir);
                 uint start;
                 List<int> hp;
                 byte[] recorded = Record(out start, out hp);
