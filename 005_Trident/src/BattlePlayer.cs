@@ -264,7 +264,7 @@ public class BattlePlayer : BattleObject
 
     protected override void OnAwake()
     {
-        const int ACTION_MAX = (int)eAction.Max;
+        const int ACTION_MAX = (int)eAction.DarknessCell + 1; // the skill actions listed after Max are named too
         for (int i = 0; i < ACTION_MAX; i++)
         {
             mActionNameDict.Add(i, ((eAction)i).ToString());

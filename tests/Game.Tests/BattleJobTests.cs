@@ -217,5 +217,24 @@ namespace Game.Tests
                 Assert.Equal(0, scene.Ctrl.PreSetMessageCount);
             }
         }
+
+        // A skill's action named after Max in BattlePlayer.eAction (here the heal skill's) plays the animation
+        // the player's animation data gives under that name, as the actions before Max do.
+        [Fact]
+        public void SkillActionNamedAfterMaxPlaysItsAnimation()
+        {
+            try
+            {
+                var player = new GameObject("BattlePlayer").AddComponent<BattlePlayer>();
+                BattleRoomRig.Set(player, "mAnimJsonData", JsonUtility.FromJson<AnimationJsonData>(
+                    "{\"actionList\":[{\"name\":\"HealSkil\",\"clipList\":[{\"name\":\"heal\",\"wrapMode\":\"Once\"}]}],\"animationList\":[{\"name\":\"heal\",\"speedRate\":1}]}"));
+                var model = new GameObject("Model").AddComponent<Animation>();
+                BattleRoomRig.Set(model, "m_Clips", new[] { new AnimationClip { name = "heal" } }); // the model's clips, as its prefab holds them
+                BattleRoomRig.Set(player, "mAnimationController", new AnimationController(model, null));
+                player.PlayPlayerAnimation((int)BattlePlayer.eAction.HealSkil);
+                Assert.Equal("heal", ((AnimationController)BattleRoomRig.Get(player, "mAnimationController")).NowPlayingData.Anim);
+            }
+            finally { FrameDriver.Reset(); }
+        }
     }
 }
