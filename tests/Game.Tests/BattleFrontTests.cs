@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 11: battle front hub, campaign, promotion exam.
+    public class BattleFrontTests
+    {
+        static BattleFrontTopMenu MakeTop()
+        {
+            var top = FrontRig.Build<BattleFrontTopMenu>("BattleFrontTopMenu");
+            top.screenState = eScreenId.BattleFrontTopMenu;
+            var titles = new List<GameObject>();
+            for (int i = 0; i < 5; i++) titles.Add(new GameObject("Title" + i));
+            FrontRig.Set(top, "m_TitleRootList", titles);
+            var subs = new BaseBattleFrontSubMenu[7];
+            var types = new[] { typeof(BattleFrontOperatorMenu), typeof(PromotionExamMenu), typeof(BattleCampaignMenu), typeof(FreeBattleRoomTopMenu), typeof(FreeBattleCreateRoomMenu), typeof(FreeBattleJoinRoomMenu) };
+            for (int i = 0; i < 6; i++)
+            {
+                var go = new GameObject(types[i].Name);
+                go.transform.SetParent(top.transform, false);
+                subs[i] = (BaseBattleFrontSubMenu)FrontRig.Build(go, types[i]);
+            }
+            FrontRig.Set(top, "m_BattleFrontMenuList", subs);
+            return top;
+        }
+
+        static Dictionary<string, object> Talk(string text) =>
+            new Dictionary<string, object> { { "battleKind", 0 }, { "talkList", new List<object> { new Dictionary<string, object> { { "message", text } } } } };
+
+        // From the main menu (which hands over the front info it fetched) to the campaign and back:
+        // each sub menu asks the server for its own data, the hub refetches the front info.
+        [Fact]
+        public void Hub_opens_campaign_and_back_refetches_front_info()
+        {
+            try
+            {
+                FrontRig.Start(c => c.Path == "battlefront/info" ? Talk("again")
+                    : c.Path == "battlecampaign/info" ? new Dictionary<string, object> { { "battleCampaignData", new Dictionary<string, object> {
+                        { "name", "Spring" }, { "startTime", "2000/01/01 00:00:00" }, { "endTime", "2000/01/02 00:00:00" } } } }
+                    : null);
+                var first = JsonUtility.FromJson<BattleFrontInfoData>(MiniJSON.Json.Serialize(Talk("welcome")));
+                first.OnAfterDeserialize();
+                SingletonMonoBehaviour<PlayerManager>.Instance.SetPreBattleFrontInfoData(first);
+                SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_MAINMENU_TO_BATTLEFRONT, first);
+                var top = MakeTop();
+                top.gameObject.SetActive(true);
+                FrameDriver.Step(2);
+                Assert.Equal(new[] { "welcome" }, top.TalkList);
+
+                var subs = (BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList");
+                ((BattleFrontOperatorMenu)subs[0]).OnClickBattleCampaign();
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Get(subs[2], "m_InfoData") != null));
+                var info = (BattleCampaignResultData)FrontRig.Get(subs[2], "m_InfoData");
+                Assert.Equal("Spring", info.BattleCampaignData.Name);
+                Assert.Equal(new System.DateTime(2000, 1, 2), info.BattleCampaignData.EndTime);
+
+                top.OnClickBack();
+                Assert.True(FrontRig.WaitFor(() => top.TalkList.Contains("again")));
+                Assert.Equal(new[] { "again" }, top.TalkList);
+                Assert.Equal("again", SingletonMonoBehaviour<PlayerManager>.Instance.preBattleFrontInfoData.TalkList[0].Message);
+                foreach (var call in FrontRig.Calls) Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
+                Assert.Equal(new[] { "battlecampaign/info", "battlefront/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
+            }
+            finally { FrameDriver.Reset(); }
+        }
+    }
+}

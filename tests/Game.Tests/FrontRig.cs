@@ -1,0 +1,151 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game.Tests
+{
+    // Scene set-up for the battle front, free battle and mode select tests: the managers the first
+    // scene would hold, the game server on 127.0.0.1, and menus given bare serialized objects as
+    // an unconfigured prefab would.
+    static class FrontRig
+    {
+        static LocalGameServer s_Server;
+        static string s_Url;
+        public static Func<LocalGameServer.Call, object> Answer = c => null;
+
+        // One server for all these tests: the calls keep their URL in static fields once built.
+        public static LocalGameServer Server
+        {
+            get
+            {
+                if (s_Server == null)
+                {
+                    s_Server = new LocalGameServer(c => Answer(c));
+                    s_Url = Environment.GetEnvironmentVariable("TRIDENT_GAME_SERVER_URL");
+                }
+                return s_Server;
+            }
+        }
+
+        public static void Start(Func<LocalGameServer.Call, object> answer)
+        {
+            Answer = answer;
+            lock (Server.Calls) Server.Calls.Clear();
+            Server.Code = 0;
+            Environment.SetEnvironmentVariable("TRIDENT_GAME_SERVER_URL", s_Url);
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "front-tests"));
+            FrameDriver.Reset();
+            FrameDriver.Start();
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "front-tests");
+            System.IO.Directory.CreateDirectory(dir);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "lang.txt"), "Popup_Yes=Yes\n");
+            TextGetter.Initialize(System.IO.Path.Combine(dir, "lang.txt"), null);
+            var sys = new GameObject("System");
+            sys.AddComponent<SceneControlManager>();
+            var pm = sys.AddComponent<PlayerManager>();
+            pm.SwitchSaveData();
+            pm.SetApiToken("token");
+            pm.SetMyData(42UL);
+            MakeMenuManager();
+            sys.AddComponent<LineConnectManager>().Initialize();
+            FrameDriver.RunUntil(() => !string.IsNullOrEmpty(LineConnectManager.GameServerUrl()), 300);
+        }
+
+        static void MakeMenuManager()
+        {
+            foreach (var name in new[] { "TapGuard", "FadeView", "Tips" })
+            {
+                var type = name == "Tips" ? typeof(TipsPopup) : Type.GetType(name + ", Trident");
+                Resources.Provide("Common/Popup/" + name, Build(new GameObject(name), type));
+            }
+            var go = new GameObject("MenuManager");
+            go.SetActive(false);
+            var mm = go.AddComponent<MenuManager>();
+            var roots = new List<Transform>();
+            for (int i = 0; i < 4; i++) roots.Add(new GameObject("Root" + i).AddComponent<RectTransform>());
+            Set(mm, "m_RootList", roots);
+            Set(mm, "m_RootGraphicRaycasterList", roots.ConvertAll(r => r.gameObject.AddComponent<GraphicRaycaster>()).ToArray());
+            Fill(mm);
+            go.SetActive(true);
+        }
+
+        // Adds a component of the type to the object and gives its unset serialized engine fields bare objects.
+        public static Component Build(GameObject go, Type type)
+        {
+            bool active = go.activeSelf;
+            go.SetActive(false);
+            var c = go.AddComponent(type);
+            Fill(c);
+            go.SetActive(active);
+            return c;
+        }
+
+        public static T Build<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            var c = go.AddComponent<T>();
+            Fill(c);
+            return c;
+        }
+
+        public static void Fill(Component c)
+        {
+            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(c) != null || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                    var ft = f.FieldType;
+                    if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));
+                    else if (typeof(Component).IsAssignableFrom(ft) && ft.Namespace != null && ft.Namespace.StartsWith("UnityEngine") && !ft.IsAbstract)
+                        f.SetValue(c, Child(c, f.Name).AddComponent(ft));
+                }
+        }
+
+        static GameObject Child(Component c, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(c.transform, false);
+            return go;
+        }
+
+        public static void Set(object o, string field, object value)
+        {
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(o, value); return; }
+            }
+            throw new MissingFieldException(o.GetType().Name, field);
+        }
+
+        public static object Get(object o, string field)
+        {
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) return f.GetValue(o);
+            }
+            throw new MissingFieldException(o.GetType().Name, field);
+        }
+
+        public static object Call(object o, string method, params object[] args)
+        {
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == method && m.GetParameters().Length == args.Length)
+                        try { return m.Invoke(o, args); } catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            throw new MissingMethodException(o.GetType().Name, method);
+        }
+
+        public static List<LocalGameServer.Call> Calls
+        {
+            get { lock (Server.Calls) return new List<LocalGameServer.Call>(Server.Calls); }
+        }
+
+        public static bool WaitFor(Func<bool> done) => FrameDriver.RunUntil(done, 300);
+    }
+}
