@@ -7,7 +7,7 @@ namespace Game.Tests
     // Job 11: battle front hub, campaign, promotion exam.
     public class BattleFrontTests
     {
-        static BattleFrontTopMenu MakeTop()
+        internal static BattleFrontTopMenu MakeTop()
         {
             var top = FrontRig.Build<BattleFrontTopMenu>("BattleFrontTopMenu");
             top.screenState = eScreenId.BattleFrontTopMenu;

@@ -61,6 +61,7 @@ namespace Game.Tests
                 var type = name == "Tips" ? typeof(TipsPopup) : Type.GetType(name + ", Trident");
                 Resources.Provide("Common/Popup/" + name, Build(new GameObject(name), type));
             }
+            Resources.Provide("Common/Popup/Popup", Build(new GameObject("Popup"), typeof(Popup)));
             var go = new GameObject("MenuManager");
             go.SetActive(false);
             var mm = go.AddComponent<MenuManager>();
@@ -81,6 +82,12 @@ namespace Game.Tests
             Fill(c);
             go.SetActive(active);
             return c;
+        }
+
+        // A popup view's prefab under the path MenuManager loads it from.
+        public static void ProvideView<T>() where T : BasePopupView
+        {
+            Resources.Provide("Common/Popup/View/" + typeof(T).Name, Build(new GameObject(typeof(T).Name), typeof(T)));
         }
 
         public static T Build<T>(string name) where T : Component
