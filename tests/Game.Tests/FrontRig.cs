@@ -45,6 +45,7 @@ namespace Game.Tests
             TextGetter.Initialize(System.IO.Path.Combine(dir, "lang.txt"), null);
             var sys = new GameObject("System");
             sys.AddComponent<SceneControlManager>();
+            sys.AddComponent<TutorialController>();
             var pm = sys.AddComponent<PlayerManager>();
             pm.SwitchSaveData();
             pm.SetApiToken("token");

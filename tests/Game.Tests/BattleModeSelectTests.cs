@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 13: mode select, arena/tournament, dungeon battle.
+    public class BattleModeSelectTests
+    {
+        static Dictionary<string, object> Arena(int point) => new Dictionary<string, object> {
+            { "nowPoint", point }, { "nowStamina", 2 }, { "maxStamina", 3 }, { "ranking", 5 }, { "maxRanking", 100 },
+            { "classupData", new Dictionary<string, object> { { "classupName", "Silver" } } } };
+
+        // Mode select opens with no handed-over data: it fetches team/battlemodeselect and keeps
+        // the reply for the next visit; the arena screen fetches battlearena/info.
+        [Fact]
+        public void Mode_select_and_arena_fetch_their_info()
+        {
+            try
+            {
+                FrontRig.Start(c => c.Path == "team/battlemodeselect"
+                    ? new Dictionary<string, object> { { "weeklyCampaignId", 3 }, { "userBattleArenaData", Arena(1200) } }
+                    : c.Path == "battlearena/info" ? new Dictionary<string, object> { { "userBattleArenaData", Arena(1300) } }
+                    : null);
+                var menu = FrontRig.Build<BattleModeSelectMenu>("BattleModeSelectMenu");
+                menu.screenState = eScreenId.BattleModeSelectMenu;
+                menu.gameObject.SetActive(true);
+                var pm = SingletonMonoBehaviour<PlayerManager>.Instance;
+                Assert.True(FrontRig.WaitFor(() => pm.preBattleModeSelectInfoData != null));
+                Assert.Equal(3, pm.preBattleModeSelectInfoData.WeeklyCampaignId);
+                Assert.Equal(1200, pm.preBattleModeSelectInfoData.UserBattleArenaData.NowPoint);
+                Assert.Equal("Silver", pm.preBattleModeSelectInfoData.UserBattleArenaData.ClassupData.ClassupName);
+
+                var arena = FrontRig.Build<BattleArenaMenu>("BattleArenaMenu");
+                arena.screenState = eScreenId.BattleArenaMenu;
+                arena.gameObject.SetActive(true);
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Get(arena, "m_data") != null));
+                var data = (BattleArenaInfoData)FrontRig.Get(arena, "m_data");
+                Assert.Equal(1300, data.UserBattleArenaData.NowPoint);
+                Assert.Equal(2u, data.UserBattleArenaData.NowStamina);
+                Assert.Equal(new[] { "team/battlemodeselect", "battlearena/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
+                foreach (var call in FrontRig.Calls) Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
+            }
+            finally { FrameDriver.Reset(); }
+        }
+    }
+}
