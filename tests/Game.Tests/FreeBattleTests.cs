@@ -39,5 +39,28 @@ namespace Game.Tests
             }
             finally { FrameDriver.Reset(); }
         }
+
+        // The free battle lobby polls freeBattle/teamInfo, the first poll flagged, and reads the
+        // other teams of the room from the reply.
+        [Fact]
+        public void Grouping_polls_team_info_and_reads_other_teams()
+        {
+            try
+            {
+                FrontRig.Start(c => c.Path == "freeBattle/teamInfo"
+                    ? new Dictionary<string, object> { { "otherTeamList", new List<object> { new Dictionary<string, object> { { "teamId", 9 }, { "status", 1 }, { "memberList", new List<object>() } } } },
+                        { "teamData", new Dictionary<string, object> { { "teamId", 8 } } } }
+                    : null);
+                var menu = FrontRig.Build<FreeBattleGroupingMenu>("FreeBattleGroupingMenu");
+                menu.screenState = eScreenId.FreeBattleGroupingMenu;
+                FrontRig.Set(menu, "mGroupingMenuObject", menu.gameObject);
+                menu.gameObject.SetActive(true);
+                Assert.True(FrontRig.WaitFor(() => ((System.Collections.ICollection)FrontRig.Get(menu, "m_OtherTeamList")).Count > 0));
+                var call = FrontRig.Calls.Find(c => c.Path == "freeBattle/teamInfo");
+                Assert.Equal(1L, System.Convert.ToInt64(call.Params["firstFlag"]));
+                Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
+            }
+            finally { FrameDriver.Reset(); }
+        }
     }
 }

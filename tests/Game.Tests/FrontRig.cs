@@ -51,6 +51,7 @@ namespace Game.Tests
             pm.SetApiToken("token");
             pm.SetMyData(42UL);
             MakeMenuManager();
+            Set(SingletonMonoBehaviour<SceneControlManager>.Instance, "mCurrentScene", Build<BattleFrontScene>("Scene"));
             sys.AddComponent<LineConnectManager>().Initialize();
             FrameDriver.RunUntil(() => !string.IsNullOrEmpty(LineConnectManager.GameServerUrl()), 300);
         }
