@@ -65,5 +65,32 @@ namespace Game.Tests
             }
             finally { FrameDriver.Reset(); }
         }
+
+        // A failed front info fetch on the way back opens the error alert; closing it returns to
+        // the sub menu that was open before (the campaign), as it was, without fetching again.
+        [Fact]
+        public void Failed_front_info_returns_to_the_previous_sub_menu()
+        {
+            try
+            {
+                FrontRig.Start(c => c.Path == "battlecampaign/info" ? new Dictionary<string, object> { { "battleCampaignData", new Dictionary<string, object> { { "name", "Spring" } } } } : null);
+                SingletonMonoBehaviour<PlayerManager>.Instance.SetPreBattleFrontInfoData(JsonUtility.FromJson<BattleFrontInfoData>("{}"));
+                SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.BattleCampaign));
+                var top = MakeTop();
+                top.gameObject.SetActive(true);
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Count == 1));
+                FrameDriver.Step(10);
+
+                FrontRig.Server.Code = 1;
+                top.OnClickBack();
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Count == 2 && Object.FindObjectOfType(typeof(AlertDialog)) != null));
+                FrontRig.Server.Code = 0;
+                Assert.True(FrontRig.PressAlert());
+                Assert.Equal(eBattleFrontMenu.Operator, FrontRig.Get(top, "m_eMenuType"));
+                Assert.True(FrontRig.WaitFor(() => eBattleFrontMenu.BattleCampaign.Equals(FrontRig.Get(top, "m_eMenuType"))));
+                Assert.Equal(new[] { "battlecampaign/info", "battlefront/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
+            }
+            finally { FrameDriver.Reset(); }
+        }
     }
 }

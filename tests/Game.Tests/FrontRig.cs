@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -63,6 +64,7 @@ namespace Game.Tests
                 var type = name == "Tips" ? typeof(TipsPopup) : Type.GetType(name + ", Trident");
                 Resources.Provide("Common/Popup/" + name, Build(new GameObject(name), type));
             }
+            ProvideAlert();
             Resources.Provide("Common/Popup/Popup", Build(new GameObject("Popup"), typeof(Popup)));
             var go = new GameObject("MenuManager");
             go.SetActive(false);
@@ -84,6 +86,36 @@ namespace Game.Tests
             Fill(c);
             go.SetActive(active);
             return c;
+        }
+
+        // The alert prefab: three buttons (negative, neutral, positive) with their labels, a tap guard image.
+        static void ProvideAlert()
+        {
+            var go = new GameObject("AlertDialog");
+            go.SetActive(false);
+            go.AddComponent<RectTransform>();
+            var alert = go.AddComponent<AlertDialog>();
+            Fill(alert);
+            var buttons = new Button[3];
+            for (int i = 0; i < 3; i++)
+            {
+                buttons[i] = new GameObject("Button" + i).AddComponent<Button>();
+                buttons[i].transform.SetParent(go.transform, false);
+                new GameObject("Text").AddComponent<Text>().transform.SetParent(buttons[i].transform, false);
+            }
+            Set(alert, "m_Buttons", buttons);
+            ((GameObject)Get(alert, "tapGuard")).AddComponent<Image>();
+            Resources.Provide("Common/Popup/AlertDialog", alert);
+            go.SetActive(true);
+        }
+
+        // Taps the positive button of the open alert; false when none is open.
+        public static bool PressAlert()
+        {
+            var alert = (AlertDialog)Object.FindObjectOfType(typeof(AlertDialog));
+            if (alert == null) return false;
+            alert.GetButtonObject(AlertDialog.eButton.Positive).GetComponent<Button>().onClick.Invoke();
+            return true;
         }
 
         // A popup view's prefab under the path MenuManager loads it from.
