@@ -19,7 +19,7 @@ namespace Game.Tests
             try
             {
                 FrontRig.Start(c => c.Path == "team/battlemodeselect"
-                    ? new Dictionary<string, object> { { "weeklyCampaignId", 3 }, { "userBattleArenaData", Arena(1200) } }
+                    ? new Dictionary<string, object> { { "weeklyCampaignId", 3 }, { "userBattleArenaData", Arena(1200) }, { "unlockBattleModeList", new List<object> { 1, 3, 3 } } }
                     : c.Path == "battlearena/info" ? new Dictionary<string, object> { { "userBattleArenaData", Arena(1300) } }
                     : null);
                 var menu = FrontRig.Build<BattleModeSelectMenu>("BattleModeSelectMenu");
@@ -30,6 +30,9 @@ namespace Game.Tests
                 Assert.Equal(3, pm.preBattleModeSelectInfoData.WeeklyCampaignId);
                 Assert.Equal(1200, pm.preBattleModeSelectInfoData.UserBattleArenaData.NowPoint);
                 Assert.Equal("Silver", pm.preBattleModeSelectInfoData.UserBattleArenaData.ClassupData.ClassupName);
+                // battle mode indexes 1 and 3 unlock the arena and the guild contest kinds, once each
+                Assert.Equal(new uint[] { 1000001, 1000003 }, System.Linq.Enumerable.Select(pm.GetUnlockDungeonList(), u => u.dungeonKind));
+                Assert.True((bool)FrontRig.Get(menu, "m_IsUnlockDungeon"));
 
                 var arena = FrontRig.Build<BattleArenaMenu>("BattleArenaMenu");
                 arena.screenState = eScreenId.BattleArenaMenu;
@@ -40,6 +43,25 @@ namespace Game.Tests
                 Assert.Equal(2u, data.UserBattleArenaData.NowStamina);
                 Assert.Equal(new[] { "team/battlemodeselect", "battlearena/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
                 foreach (var call in FrontRig.Calls) Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
+            }
+            finally { FrameDriver.Reset(); }
+        }
+
+        // With no mode select data to show, closing the error alert goes back to the main menu.
+        [Fact]
+        public void Mode_select_fetch_error_goes_back_to_main_menu()
+        {
+            try
+            {
+                FrontRig.Start(c => null);
+                FrontRig.Server.Code = 1;
+                var menu = FrontRig.Build<BattleModeSelectMenu>("BattleModeSelectMenu");
+                menu.screenState = eScreenId.BattleModeSelectMenu;
+                menu.gameObject.SetActive(true);
+                Assert.True(FrontRig.WaitFor(() => Object.FindObjectOfType(typeof(AlertDialog)) != null));
+                Assert.Null(SingletonMonoBehaviour<PlayerManager>.Instance.preBattleModeSelectInfoData);
+                Assert.True(FrontRig.PressAlert());
+                Assert.Equal(1, SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_PRE_MAINMENU", false));
             }
             finally { FrameDriver.Reset(); }
         }

@@ -62,5 +62,26 @@ namespace Game.Tests
             }
             finally { FrameDriver.Reset(); }
         }
+
+        // A room number that is not a whole number is refused with an alert; nothing is sent.
+        [Fact]
+        public void Join_room_refuses_a_number_it_cannot_read()
+        {
+            try
+            {
+                FrontRig.Start(c => null);
+                var top = BattleFrontTests.MakeTop();
+                SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleJoinRoom));
+                top.gameObject.SetActive(true);
+                FrameDriver.Step(2);
+                var join = (FreeBattleJoinRoomMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[5];
+                join.OnInputChangeRoomNoValue("-12");
+                join.OnClickJoinRoom();
+                FrameDriver.Step(30);
+                Assert.NotNull(Object.FindObjectOfType(typeof(AlertDialog)));
+                Assert.Empty(FrontRig.Calls);
+            }
+            finally { FrameDriver.Reset(); }
+        }
     }
 }

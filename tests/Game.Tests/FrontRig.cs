@@ -52,6 +52,9 @@ namespace Game.Tests
             pm.SetApiToken("token");
             pm.SetMyData(42UL);
             MakeMenuManager();
+            var log = Build<DebugLogView>("DebugLogView");
+            Set(log, "m_ListView", Build(new GameObject("ListView"), typeof(ListView)));
+            log.gameObject.SetActive(true);
             Set(SingletonMonoBehaviour<SceneControlManager>.Instance, "mCurrentScene", Build<BattleFrontScene>("Scene"));
             sys.AddComponent<LineConnectManager>().Initialize();
             FrameDriver.RunUntil(() => !string.IsNullOrEmpty(LineConnectManager.GameServerUrl()), 300);
