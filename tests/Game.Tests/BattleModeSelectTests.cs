@@ -12,15 +12,16 @@ namespace Game.Tests
             { "classupData", new Dictionary<string, object> { { "classupName", "Silver" } } } };
 
         // Mode select opens with no handed-over data: it fetches team/battlemodeselect and keeps
-        // the reply for the next visit; the arena screen fetches battlearena/info.
+        // the reply for the next visit; the arena and dungeon battle screens fetch their own info.
         [Fact]
-        public void Mode_select_and_arena_fetch_their_info()
+        public void Mode_select_arena_and_dungeon_battle_fetch_their_info()
         {
             try
             {
                 FrontRig.Start(c => c.Path == "team/battlemodeselect"
                     ? new Dictionary<string, object> { { "weeklyCampaignId", 3 }, { "userBattleArenaData", Arena(1200) }, { "unlockBattleModeList", new List<object> { 1, 3, 3 } } }
                     : c.Path == "battlearena/info" ? new Dictionary<string, object> { { "userBattleArenaData", Arena(1300) } }
+                    : c.Path == "team/normalDungeonInfo" ? new Dictionary<string, object> { { "normalDungeonData", new Dictionary<string, object> { { "dungeonKind", 1000004 }, { "mapName", "Cave" }, { "mapIdSolo", 11 } } } }
                     : null);
                 var menu = FrontRig.Build<BattleModeSelectMenu>("BattleModeSelectMenu");
                 menu.screenState = eScreenId.BattleModeSelectMenu;
@@ -41,7 +42,15 @@ namespace Game.Tests
                 var data = (BattleArenaInfoData)FrontRig.Get(arena, "m_data");
                 Assert.Equal(1300, data.UserBattleArenaData.NowPoint);
                 Assert.Equal(2u, data.UserBattleArenaData.NowStamina);
-                Assert.Equal(new[] { "team/battlemodeselect", "battlearena/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
+
+                var dungeon = FrontRig.Build<DungeonBattleMenu>("DungeonBattleMenu");
+                dungeon.screenState = eScreenId.DungeonBattleMenu;
+                dungeon.gameObject.SetActive(true);
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Get(dungeon, "m_data") != null));
+                var normal = ((BattleModeSelectNormalDungeonInfo)FrontRig.Get(dungeon, "m_data")).NormalDungeonData;
+                Assert.Equal("Cave", normal.MapName);
+                Assert.Equal(11u, normal.MapIdSolo);
+                Assert.Equal(new[] { "team/battlemodeselect", "battlearena/info", "team/normalDungeonInfo" }, FrontRig.Calls.ConvertAll(c => c.Path));
                 foreach (var call in FrontRig.Calls) Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
             }
             finally { FrameDriver.Reset(); }

@@ -80,7 +80,8 @@ namespace Game.Tests
             go.SetActive(true);
         }
 
-        // Adds a component of the type to the object and gives its unset serialized engine fields bare objects.
+        // Adds a component of the type to the object and gives its unset serialized engine fields bare
+        // objects (lists and arrays empty, as the engine never leaves them null).
         public static Component Build(GameObject go, Type type)
         {
             bool active = go.activeSelf;
@@ -144,6 +145,8 @@ namespace Game.Tests
                     if (f.GetValue(c) != null || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                     var ft = f.FieldType;
                     if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));
+                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
                     else if (typeof(Component).IsAssignableFrom(ft) && ft.Namespace != null && ft.Namespace.StartsWith("UnityEngine") && !ft.IsAbstract)
                         f.SetValue(c, Child(c, f.Name).AddComponent(ft));
                 }
