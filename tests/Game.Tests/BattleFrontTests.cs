@@ -92,5 +92,34 @@ namespace Game.Tests
             }
             finally { FrameDriver.Reset(); }
         }
+
+        // The operator's promotion exam button: the exam menu asks promotionexam/detail for the
+        // courses open now and keeps them.
+        [Fact]
+        public void Promotion_exam_fetches_its_courses()
+        {
+            try
+            {
+                FrontRig.Start(c => c.Path == "promotionexam/detail"
+                    ? new Dictionary<string, object> {
+                        { "friendOfferList", new List<object> { new Dictionary<string, object> { { "mapId", 301 }, { "memberKind", 2 } } } },
+                        { "guerrillaMapList", new List<object> { new Dictionary<string, object> { { "mapId", 301 }, { "endTime", "2000/01/02 00:00:00" } } } } }
+                    : null);
+                SingletonMonoBehaviour<PlayerManager>.Instance.SetPreBattleFrontInfoData(JsonUtility.FromJson<BattleFrontInfoData>("{}"));
+                var top = MakeTop();
+                var exam = (PromotionExamMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[1];
+                FrontRig.Set(exam, "m_imgDungeonIcon", FrontRig.Build(new GameObject("Icon"), typeof(UnityUI.AlphaSplitImage)));
+                FrontRig.Set(exam, "m_EnemyListItemPrefab", FrontRig.Build(new GameObject("Enemy"), typeof(EnemyListItem)));
+                FrontRig.Set(exam, "m_DetailList", FrontRig.Build(new GameObject("List"), typeof(PromotionExamDetailList)));
+                top.gameObject.SetActive(true);
+                FrameDriver.Step(2);
+                ((BattleFrontOperatorMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[0]).OnClickPromotionExam();
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Get(exam, "m_GuerrillaMapList") != null));
+                var maps = (List<BaseMapData>)FrontRig.Get(exam, "m_GuerrillaMapList");
+                Assert.Equal(301u, Assert.Single(maps).mapId);
+                Assert.Equal(42L, System.Convert.ToInt64(FrontRig.Calls.Find(c => c.Path == "promotionexam/detail").Params["userId"]));
+            }
+            finally { FrameDriver.Reset(); }
+        }
     }
 }
