@@ -83,5 +83,51 @@ namespace Game.Tests
             }
             finally { FrameDriver.Reset(); }
         }
+
+        static Dictionary<string, object> Map(int mapId, int mapKind, int difficulty, int battleKind) => new Dictionary<string, object> {
+            { "mapId", mapId }, { "sortNo", 0 }, { "dungeonId", 1 }, { "difficulty", difficulty }, { "dungeonKind", 5 }, { "battleKind", battleKind },
+            { "mapKind", mapKind }, { "unlockTrophyCount", 0 }, { "mapName", "Forest " + mapId }, { "startDate", "2000/01/01" }, { "endDate", "2100/01/01" },
+            { "weekKinds", "0,1,2,3,4,5,6" }, { "startTime", "00:00:00" }, { "endTime", "23:59:59" }, { "roomType", 0 }, { "multiFlag", 1 }, { "limitedKindCsv", "" } };
+
+        // Creating a room for a dungeon and a mode asks to confirm, then sends the free battle map
+        // of that dungeon, mode and the fixed difficulty with the highest id.
+        [Fact]
+        public void Create_room_sends_the_highest_matching_free_battle_map()
+        {
+            try
+            {
+                FrontRig.Start(c => c.Path == "freebattle/createRoom" ? new Dictionary<string, object> { { "roomNo", 777 }, { "mapId", c.Params["mapId"] } } : null);
+                MasterDungeonSymbol.Release();
+                MasterDungeonSymbol.CreateFromJson(MiniJSON.Json.Serialize(new List<object> { new Dictionary<string, object> {
+                    { "dungeonKind", 5 }, { "unlockTrophyCount", 0 }, { "name", "Forest" }, { "startDate", "2000/01/01" }, { "endDate", "2100/01/01" } } }));
+                // the limited battle list the game downloads with its text data (none limited here)
+                Util.CreateDownloadDataDirectory("Text/freebattle");
+                FileManager.Write(Util.MakeDownloadDataPath("limited_mode.json", "Text/freebattle"), w => w.Write("{\"limitedModeList\":[]}"));
+                MasterMap.Release();
+                MasterMap.CreateFromJson(MiniJSON.Json.Serialize(new List<object> {
+                    Map(301, 11, 4, 30), Map(305, 11, 4, 30), Map(303, 11, 4, 30), Map(309, 2, 4, 30), Map(310, 11, 3, 30), Map(311, 11, 4, 10) }));
+                FrontRig.ProvideView<FreeBattleRoomPopup>();
+                var top = BattleFrontTests.MakeTop();
+                var create = (FreeBattleCreateRoomMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[4];
+                foreach (var name in new[] { "m_SelectDungeonArrow", "m_SelectBattleArrow", "m_SelectLimitedBattleArrow", "m_DungeonIcon", "m_DungeonSymbol" })
+                    FrontRig.Set(create, name, FrontRig.Build(new GameObject(name), typeof(UnityUI.AlphaSplitImage)));
+                foreach (var name in new[] { "m_SelectDungeonDropDown", "m_SelectBattleModeDropDown", "m_SelectLimitedBattleKindDropDown" })
+                    ((UnityEngine.UI.Dropdown)FrontRig.Get(create, name)).captionText = new GameObject("Caption").AddComponent<UnityEngine.UI.Text>();
+                SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleTop));
+                top.gameObject.SetActive(true);
+                FrameDriver.Step(2);
+                ((FreeBattleRoomTopMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[3]).OnClickCreateRoom();
+                FrameDriver.Step(10);
+                create.OnValueChangedDungeonKind(0);
+                create.OnValueChangedBattleModeKind(1);
+                create.OnClickCreateRoom();
+                Assert.Single(Object.FindObjectsOfType(typeof(AlertDialog)));
+                Assert.True(FrontRig.PressAlert());
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Count == 1));
+                Assert.Equal(305L, System.Convert.ToInt64(FrontRig.Calls[0].Params["mapId"]));
+                Assert.True(FrontRig.WaitFor(() => Object.FindObjectOfType(typeof(FreeBattleRoomPopup)) != null));
+            }
+            finally { MasterDungeonSymbol.Release(); MasterMap.Release(); FrameDriver.Reset(); }
+        }
     }
 }
