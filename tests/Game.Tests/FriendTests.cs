@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 17: friends. FriendListView opened as MainMenu opens it, FriendListSearchMenu's FriendUserSearch,
+    // UserDetailView; the friend/* and user/getUserInfo calls against LocalGameServer.
+    [Collection("frames")]
+    public class FriendTests
+    {
+        static Dictionary<string, object> Friend(string id, string name)
+        {
+            return new Dictionary<string, object> { { "id", "1" }, { "userId", SocialRig.MyUserId.ToString() }, { "friendUserId", id }, { "friendName", name }, { "status", 20 }, { "level", 7 } };
+        }
+
+        // The friend list popup as the prefab would hold it: five tab menus, the title, count and badge objects.
+        static FriendListView FriendListPrefab()
+        {
+            var view = SocialRig.Inactive<FriendListView>("FriendListView");
+            Transform t = view.transform;
+            int n = (int)FriendListView.eFriendListViewMenu.Num;
+            var menus = new FriendListBaseMenu[n];
+            var active = new GameObject[n];
+            var inactive = new Animator[n];
+            var roots = new RectTransform[n];
+            Type[] menuTypes = { typeof(FriendListMenu), typeof(FriendListWaitApprovalMenu), typeof(FriendListRequestMenu), typeof(FriendListLineMenu), typeof(FriendListSearchMenu) };
+            for (int i = 0; i < n; i++)
+            {
+                var go = new GameObject(menuTypes[i].Name, typeof(RectTransform));
+                go.transform.SetParent(t, false);
+                go.SetActive(false);
+                menus[i] = (FriendListBaseMenu)go.AddComponent(menuTypes[i]);
+                active[i] = SocialRig.Child<RectTransform>(t).gameObject;
+                inactive[i] = SocialRig.Child<Animator>(t);
+                roots[i] = SocialRig.Child<RectTransform>(t);
+            }
+            var line = (FriendListLineMenu)menus[(int)FriendListView.eFriendListViewMenu.FriendListLineMenu];
+            SocialRig.Set(line, "m_LoadingObject", SocialRig.Child<RectTransform>(line.transform).gameObject);
+            SocialRig.Set(line, "m_ScrollRect", SocialRig.Child<ScrollRect>(line.transform));
+            SocialRig.Set(line, "m_ScrollBar", SocialRig.Child<Scrollbar>(line.transform));
+            SocialRig.Set(view, "m_PrefabFrendListMenuList", menus);
+            SocialRig.Set(view, "m_ObjActiveTab", active);
+            SocialRig.Set(view, "m_ObjNoneActiveTab", inactive);
+            SocialRig.Set(view, "m_ObjNoneActiveAnimationRoot", roots);
+            foreach (string f in new[] { "m_CountTextObj", "m_LoadingObject", "m_BodyBGObj1", "m_BodyBGObj2", "m_InvitationBtn", "m_FriendBadge", "m_HeaderAnimator", "m_FooterAnimator" })
+                SocialRig.Set(view, f, SocialRig.Child<RectTransform>(t).gameObject);
+            foreach (string f in new[] { "m_CountStrText", "m_CountNumText", "m_TitleText", "m_SubTitleText" })
+                SocialRig.Set(view, f, SocialRig.Child<Text>(t));
+            SocialRig.Set(view, "m_TitleIconImageLeft", SocialRig.Child<Image>(t));
+            SocialRig.Set(view, "m_TitleIconImageRight", SocialRig.Child<Image>(t));
+            SocialRig.Set(view, "m_LineRoot", SocialRig.Child<HorizontalLayoutGroup>(t).gameObject);
+            return view;
+        }
+
+        [Fact]
+        public void FriendListOpensOnTheLineTabWithTheServersLists()
+        {
+            using (var rig = new SocialRig(c => new Dictionary<string, object> {
+                { "friendList", new List<object> { Friend("200", "A"), Friend("201", "B") } },
+                { "lineFriendList", new List<object> { Friend("300", "L") } } }))
+            {
+                Resources.Provide("Common/Popup/View/FriendListView", FriendListPrefab());
+                bool? badge = null;
+                FriendListView view = MenuManager.OpenPopup<FriendListView>(v => v.Initialize(FriendListView.eFriendListViewMenu.FriendListMenu, true, b => badge = b), Vector3.zero, 0.85f, MenuManager.eAnimType.FadeOnly);
+
+                Assert.True(rig.RunUntilCalls(1, () => !((GameObject)SocialRig.Get(view, "m_LoadingObject")).activeSelf));
+                FrameDriver.Step(30);
+                Assert.Equal("friend/friendList", rig.Calls[0].Path);
+                Assert.Equal(SocialRig.MyUserId.ToString(), rig.Calls[0].Params["userId"].ToString());
+                var line = (FriendListLineMenu)((FriendListBaseMenu[])SocialRig.Get(view, "m_PrefabFrendListMenuList"))[3];
+                Assert.True(line.gameObject.activeSelf);
+                Assert.False(line.IsClose);
+                Assert.Equal("1", ((Text)SocialRig.Get(view, "m_CountNumText")).text);
+                Assert.Equal("LINE", ((Text)SocialRig.Get(view, "m_CountStrText")).text);
+                Assert.Equal(2, ((List<FriendListData>)SocialRig.Get(view, "m_FriendList")).Count);
+                Assert.Equal(200UL, ((List<FriendListData>)SocialRig.Get(view, "m_FriendList"))[0].FriendUserId);
+            }
+        }
+    }
+}
