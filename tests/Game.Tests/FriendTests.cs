@@ -79,5 +79,82 @@ namespace Game.Tests
                 Assert.Equal(200UL, ((List<FriendListData>)SocialRig.Get(view, "m_FriendList"))[0].FriendUserId);
             }
         }
+
+        // A found player id gives the user's id; his full data comes from the second call and goes to the
+        // search menu's callback.
+        [Fact]
+        public void SearchFindsTheUserThenReadsHisInfo()
+        {
+            using (var rig = new SocialRig(c => c.Path == "friend/search"
+                ? new Dictionary<string, object> { { "userId", "2000001" }, { "name", "Bob" } }
+                : new Dictionary<string, object> { { "userId", "2000001" }, { "name", "Bob" }, { "level", 12 }, { "guildName", "G" }, { "friendStatus", 11 } }))
+            {
+                var search = new GameObject("FriendUserSearch").AddComponent<FriendUserSearch>();
+                UserInfoData found = null;
+                search.SetSearchCallback(d => found = d);
+                search.Init("4711");
+
+                Assert.True(rig.RunUntilCalls(2, () => found != null));
+                Assert.Equal("friend/search", rig.Calls[0].Path);
+                Assert.Equal("4711", rig.Calls[0].Params["playerId"].ToString());
+                Assert.Equal("user/getUserInfo", rig.Calls[1].Path);
+                Assert.Equal("2000001", rig.Calls[1].Params["friendUserId"].ToString());
+                Assert.Equal(2000001UL, found.UserId);
+                Assert.Equal("Bob", found.Name);
+                Assert.Equal(12U, found.Level);
+                Assert.True(found.IsFriendApprovalPending());
+                Assert.Equal(0, SocialRig.Alerts().Count);
+            }
+        }
+
+        // Input that is no player id sends nothing and shows an alert; a search the server refuses shows its
+        // message and asks for no user info.
+        [Fact]
+        public void SearchRefusesBadInputAndStopsOnAServerError()
+        {
+            using (var rig = new SocialRig(c => new Dictionary<string, object> { { "popupData", new Dictionary<string, object> { { "message", "no such player" } } } }))
+            {
+                var search = new GameObject("FriendUserSearch").AddComponent<FriendUserSearch>();
+                UserInfoData found = null;
+                search.SetSearchCallback(d => found = d);
+                search.Init("12a");
+                FrameDriver.Step(5);
+                Assert.Empty(rig.Calls);
+                Assert.Single(SocialRig.Alerts());
+                SocialRig.Alerts()[0].Dismiss();
+
+                rig.Server.Code = 1;
+                search.Init("99");
+                Assert.True(rig.RunUntilCalls(1, () => SocialRig.Alerts().Exists(a => a.m_MessageTxt.text == "no such player")));
+                FrameDriver.Step(10);
+                Assert.Single(rig.Calls);
+                Assert.Null(found);
+            }
+        }
+
+        // UserDetailView asks for the user's info; when the server refuses, its message is shown and closing
+        // the alert closes the view, whose close callback the caller reads.
+        [Fact]
+        public void UserDetailClosesAfterAFailedInfoCall()
+        {
+            using (var rig = new SocialRig(c => new Dictionary<string, object> { { "popupData", new Dictionary<string, object> { { "message", "gone" } } } }))
+            {
+                rig.Server.Code = 3;
+                var prefab = SocialRig.Inactive<UserDetailView>("UserDetailView");
+                Resources.Provide("Common/Popup/View/UserDetailView", prefab);
+                object closed = null;
+                UserDetailView view = MenuManager.OpenPopup<UserDetailView>(v => v.Initialize(2000001, false, UserDetailView.eUserDetailType.Information, o => closed = o));
+
+                Assert.True(rig.RunUntilCalls(1, () => SocialRig.Alerts().Count > 0));
+                Assert.Equal("user/getUserInfo", rig.Calls[0].Path);
+                Assert.Equal("2000001", rig.Calls[0].Params["friendUserId"].ToString());
+                AlertDialog alert = SocialRig.Alerts()[0];
+                Assert.Equal("gone", alert.m_MessageTxt.text);
+                ((Button[])SocialRig.Get(alert, "m_Buttons"))[(int)AlertDialog.eButton.Positive].onClick.Invoke();
+                FrameDriver.Step(30);
+                Assert.Same(view, closed);
+                Assert.False(view.IsFriendAction());
+            }
+        }
     }
 }

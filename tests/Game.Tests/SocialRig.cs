@@ -42,6 +42,18 @@ namespace Game.Tests
             Set(tips, "rootTips", Child<RectTransform>(tips.transform));
             Resources.Provide("Common/Popup/Tips", tips);
             Resources.Provide("Common/Popup/FadeView", Inactive<FadeView>("FadeView"));
+            var alert = Inactive<AlertDialog>("AlertDialog");
+            alert.m_MessageTxt = Child<Text>(alert.transform);
+            alert.m_ScrollRect = Child<ScrollRect>(alert.transform);
+            alert.m_LayoutElement = Child<LayoutElement>(alert.transform);
+            var buttons = new Button[3];
+            for (int i = 0; i < 3; i++) { buttons[i] = Child<Button>(alert.transform); Child<Text>(buttons[i].transform); }
+            Set(alert, "m_Buttons", buttons);
+            Set(alert, "tapGuard", Child<Image>(alert.transform).gameObject);
+            Set(alert, "m_TitleTxt", Child<Text>(alert.transform));
+            Set(alert, "m_Dialog", Child<RectTransform>(alert.transform));
+            Resources.Provide("Common/Popup/AlertDialog", alert);
+            alert.gameObject.SetActive(true);
             Menu = Inactive<MenuManager>("MenuManager");
             var roots = new Transform[4];
             var raycasters = new GraphicRaycaster[4];
@@ -78,6 +90,12 @@ namespace Game.Tests
         public bool RunUntilCalls(int n, Func<bool> done = null, int maxFrames = 300)
         {
             return FrameDriver.RunUntil(() => Calls.Count >= n && (done == null || done()), maxFrames);
+        }
+
+        // The alerts open now.
+        public static List<AlertDialog> Alerts()
+        {
+            return new List<AlertDialog>((AlertDialog[])Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(AlertDialog)), o => (AlertDialog)o));
         }
 
         public void Dispose()
