@@ -67,6 +67,15 @@ public class ChatMenu : BaseChatMenu
 		initialized = true;
 	}
 
+	/// <summary>
+	/// 表示中の群の追加待ちはChatDataListに入った. 最新のIDを次の取得の起点にして、追加待ちを空にする(空になるとChatViewが描き直す)
+	/// </summary>
+	protected override void ShowMessagesInReserve()
+	{
+		LastChatId = ChatDataList[ChatDataList.Count - 1].ChatId;
+		ReservedAddNowChatDataList.Clear();
+	}
+
 	public void SetAcriveAnimationRoot(bool isActive)
 	{
 		m_AnimationRoot.SetActive(isActive);

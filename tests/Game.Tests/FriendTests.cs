@@ -103,7 +103,7 @@ namespace Game.Tests
                 Assert.Equal("Bob", found.Name);
                 Assert.Equal(12U, found.Level);
                 Assert.True(found.IsFriendApprovalPending());
-                Assert.Equal(0, SocialRig.Alerts().Count);
+                Assert.Empty(SocialRig.Alerts());
             }
         }
 

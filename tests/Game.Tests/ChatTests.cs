@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 19: chat. The chat menu MenuManager makes from its prefab: chat/groupList, then chat/list polled
+    // every 2 s from the last chat id it holds, chat/send for a reserved message.
+    [Collection("frames")]
+    public class ChatTests
+    {
+        internal static Dictionary<string, object> Message(ulong group, uint id, string text)
+        {
+            return new Dictionary<string, object> { { "chatGroupId", group }, { "userId", 2000001 }, { "name", "Bob" }, { "kind", 1 }, { "message", text }, { "chatId", id }, { "registDate", "2026/12/14 03:00:00" } };
+        }
+
+        internal static Dictionary<string, object> Groups(params object[] groups)
+        {
+            return new Dictionary<string, object> { { "chatGroupList", new List<object>(groups) } };
+        }
+
+        internal static Dictionary<string, object> Group(ulong id, int kind, string name)
+        {
+            return new Dictionary<string, object> { { "chatGroupId", id }, { "kind", kind }, { "name", name }, { "memberCount", 3 } };
+        }
+
+        // The chat menu's prefab: canvas group, the two backgrounds, the open button and the input.
+        internal static ChatMenu ChatMenuPrefab()
+        {
+            var chat = SocialRig.Inactive<ChatMenu>("ChatMenu");
+            chat.gameObject.AddComponent<CanvasGroup>();
+            SocialRig.Set(chat, "m_AnimationRoot", SocialRig.Child<RectTransform>(chat.transform).gameObject);
+            SocialRig.Set(chat, "m_BgList", new[] { SocialRig.Child<RectTransform>(chat.transform).gameObject, SocialRig.Child<RectTransform>(chat.transform).gameObject });
+            SocialRig.Set(chat, "m_OpenButton", SocialRig.Child<Button>(chat.transform));
+            SocialRig.Set(chat, "m_InputField", SocialRig.Child<InputField>(chat.transform));
+            SocialRig.Set(chat, "m_InputDisabler", SocialRig.Child<Image>(chat.transform));
+            return chat;
+        }
+
+        [Fact]
+        public void ChatMenuReadsTheGroupsPollsTheFirstAndSends()
+        {
+            using (var rig = new SocialRig(c =>
+            {
+                switch (c.Path)
+                {
+                    case "chat/groupList": return Groups(Group(0, 0, "All"), Group(55, 1, "Guild"));
+                    case "chat/list":
+                        return c.Params["lastChatId"].ToString() == "0"
+                            ? new Dictionary<string, object> { { "chatList", new List<object> { Message(0, 7, "hi"), Message(0, 5, "first") } } }
+                            : new Dictionary<string, object> { { "chatList", new List<object> { Message(0, 9, "hello") } } };
+                    default: return null;
+                }
+            }))
+            {
+                SocialRig.Set(rig.Menu, "m_PrefabChatMenu", ChatMenuPrefab());
+                rig.Menu.OpenChatMenu(true, 4000);
+                ChatMenu chat = rig.Menu.GetChatMenu();
+
+                Assert.True(rig.RunUntilCalls(2, () => chat.ChatDataList.Count == 2));
+                Assert.True(chat.initialized);
+                Assert.Equal("chat/groupList", rig.Calls[0].Path);
+                Assert.Equal("chat/list", rig.Calls[1].Path);
+                Assert.Equal("0", rig.Calls[1].Params["chatGroupId"].ToString());
+                Assert.Equal(new ulong[] { 5, 7 }, chat.ChatDataList.ConvertAll(d => d.ChatId).ToArray());
+                Assert.True(chat.IsChatKind(55, BaseChatMenu.eChatKind.Guild));
+                Assert.False(chat.IsChatKind(0, BaseChatMenu.eChatKind.Guild));
+
+                NetworkAPI_Base sent = null;
+                chat.ReserveSendingMessage("hello", true, api => sent = api);
+                Assert.True(rig.RunUntilCalls(4, () => chat.ChatDataList.Count == 3));
+                Assert.NotNull(sent);
+                LocalGameServer.Call send = rig.Calls[2];
+                Assert.Equal("chat/send", send.Path);
+                Assert.Equal("hello", send.Params["message"]);
+                Assert.Equal("1", send.Params["msgKind"].ToString());
+                Assert.Equal("chat/list", rig.Calls[3].Path);
+                Assert.Equal("7", rig.Calls[3].Params["lastChatId"].ToString());
+                Assert.Equal("hello", chat.ChatDataList[2].Message);
+
+                // polling goes on every 2 s of game time
+                float start = Time.time;
+                Assert.True(rig.RunUntilCalls(5, null, 150));
+                Assert.Equal("chat/list", rig.Calls[4].Path);
+                Assert.InRange(Time.time - start, 1.5f, 2.5f);
+            }
+        }
+    }
+}
