@@ -764,6 +764,29 @@ public class BaseChatMenu : MonoBehaviour
     #endregion
 
     #region Keyboard
+    /// <summary>
+    /// チャットを開く. ChatViewにこのメニューのチャット群とその操作を渡し、開いているViewを覚える
+    /// </summary>
+    public void OpenChatView()
+    {
+        ChatView view = null;
+        view = MenuManager.OpenPopup<ChatView>((v) => v.Initialize(CurrentChatId, m_ChatIdDataDict, SortChatIdList, CurrentChatId, IsAbleToConnect,
+            AddChatIdDataKeyList, RemoveChatIdDataKeyList,
+            () => m_ChatIdDataDict.Values.Any(d => d.Id != CurrentChatId && d.IsNewChat), IsReservedAddChatData, SwitchKind, Clear,
+            (id, name) => m_ChatIdDataDict[id].ChatGroupNameChange(name), ReserveSendingMessage,
+            SendStamp, (isConnect) => IsAbleToConnect = isConnect, SetParam, OnChangeChatView, ReestGroupChatData),
+            Vector3.zero, 0.85f, MenuManager.eAnimType.FadeOnly, (d) => { if (m_ChatView == view) m_ChatView = null; });
+        m_ChatView = view;
+    }
+
+    //チャットのViewが入れ替わった時
+    private void OnChangeChatView(BasePopupView _prev, BasePopupView _next)
+    {
+        if (_next is ChatView) m_ChatView = (ChatView)_next;
+        if (_next is ChatGroupListView) m_ChatGroupView = (ChatGroupListView)_next;
+        if (_next is ChatMemberView) m_ChatMemberView = (ChatMemberView)_next;
+    }
+
     public void DissmissPopup()
     {
         if (m_ChatView != null)

@@ -87,5 +87,95 @@ namespace Game.Tests
                 Assert.InRange(Time.time - start, 1.5f, 2.5f);
             }
         }
+
+        static ChatView ChatViewPrefab()
+        {
+            var view = SocialRig.Inactive<ChatView>("ChatView");
+            Transform t = view.transform;
+            SocialRig.Set(view, "m_objNativeKeyboardBtn", SocialRig.Child<RectTransform>(t).gameObject);
+            SocialRig.Set(view, "m_Title", SocialRig.Child<Text>(t));
+            SocialRig.Set(view, "m_ChatGroupImg", SocialRig.Child<Image>(t));
+            SocialRig.Set(view, "m_NewChatImg", SocialRig.Child<Image>(t));
+            SocialRig.Set(view, "m_ScrollRect", SocialRig.Child<ScrollRect>(t));
+            SocialRig.Set(view, "m_Component", SocialRig.Child<ChatComponent>(t));
+            SocialRig.Set(view, "m_InputField", SocialRig.Child<InputField>(t));
+            SocialRig.Set(view, "m_InputDisabler", SocialRig.Child<Image>(t));
+            return view;
+        }
+
+        static ChatMenu OpenChatMenu(SocialRig rig)
+        {
+            SocialRig.Set(rig.Menu, "m_PrefabChatMenu", ChatMenuPrefab());
+            rig.Menu.OpenChatMenu(true, 4000);
+            ChatMenu chat = rig.Menu.GetChatMenu();
+            Assert.True(rig.RunUntilCalls(2, () => chat.IsAbleToConnect));
+            return chat;
+        }
+
+        // The chat view opened from the chat menu shows the menu's current group, marks another group's
+        // unread chat, and sends through the menu's chat/send; the menu knows the open view until it closes.
+        [Fact]
+        public void ChatViewWorksOnTheMenusGroups()
+        {
+            using (var rig = new SocialRig(c => c.Path == "chat/groupList"
+                ? Groups(Group(0, 0, "All"), new Dictionary<string, object>(Group(55, 1, "Guild")) { { "isBatch", 1 } })
+                : null))
+            {
+                ChatMenu chat = OpenChatMenu(rig);
+                Resources.Provide("Common/Popup/View/ChatView", ChatViewPrefab());
+                chat.OpenChatView();
+                FrameDriver.Step(2);
+                ChatView view = (ChatView)UnityEngine.Object.FindObjectOfType(typeof(ChatView));
+                Assert.Equal("All", ((Text)SocialRig.Get(view, "m_Title")).text);
+                Assert.True(((Image)SocialRig.Get(view, "m_NewChatImg")).gameObject.activeSelf);
+                Assert.False(chat.IsChatViewInitCreateList);
+
+                var input = (InputField)SocialRig.Get(view, "m_InputField");
+                input.text = "yo";
+                int before = rig.Calls.Count;
+                view.OnClickSendMessage();
+                Assert.True(rig.RunUntilCalls(before + 1, () => input.text == ""));
+                LocalGameServer.Call send = rig.Calls.Find(c => c.Path == "chat/send");
+                Assert.Equal("yo", send.Params["message"]);
+                Assert.Equal("0", send.Params["chatGroupId"].ToString());
+                Assert.False(((Image)SocialRig.Get(view, "m_InputDisabler")).gameObject.activeSelf);
+
+                view.Dismiss();
+                FrameDriver.Step(30);
+                Assert.True(chat.IsChatViewInitCreateList);
+            }
+        }
+
+        // A refused send shows the server's message, gives the input back and frees the slot for the next
+        // message; a message too long or blank is never sent.
+        [Fact]
+        public void SendRefusedOrInvalidLeavesTheMenuReady()
+        {
+            using (var rig = new SocialRig(c => c.Path == "chat/groupList" ? Groups(Group(0, 0, "All"))
+                : c.Path == "chat/send" ? new Dictionary<string, object> { { "popupData", new Dictionary<string, object> { { "message", "muted" } } } } : null))
+            {
+                ChatMenu chat = OpenChatMenu(rig);
+                int failed = 0;
+                chat.ReserveSendingMessage(" ", true, null, api => failed++);
+                chat.ReserveSendingMessage(new string('a', 129), true, null, api => failed++);
+                Assert.Equal(1, failed);
+                Assert.Single(SocialRig.Alerts());
+                SocialRig.Alerts()[0].Dismiss();
+                FrameDriver.Step(10);
+                Assert.Equal(2, failed);
+
+                rig.Server.Code = 5;
+                chat.ReserveSendingMessage("hey", true, null, api => failed++);
+                Assert.True(rig.RunUntilCalls(1, () => failed == 3));
+                Assert.Contains(SocialRig.Alerts(), a => a.m_MessageTxt.text == "muted");
+                Assert.Single(rig.Calls.FindAll(c => c.Path == "chat/send"));
+
+                rig.Server.Code = 0;
+                bool sent = false;
+                chat.ReserveSendingMessage("again", true, api => sent = true);
+                Assert.True(rig.RunUntilCalls(1, () => sent));
+                Assert.Equal("again", rig.Calls.FindLast(c => c.Path == "chat/send").Params["message"]);
+            }
+        }
     }
 }
