@@ -41,7 +41,9 @@ namespace Game.Tests
             var tips = Inactive<TipsPopup>("Tips");
             Set(tips, "rootTips", Child<RectTransform>(tips.transform));
             Resources.Provide("Common/Popup/Tips", tips);
-            Resources.Provide("Common/Popup/FadeView", Inactive<FadeView>("FadeView"));
+            var fade = Inactive<FadeView>("FadeView");
+            Set(fade, "background", Child<Image>(fade.transform));
+            Resources.Provide("Common/Popup/FadeView", fade);
             var alert = Inactive<AlertDialog>("AlertDialog");
             alert.m_MessageTxt = Child<Text>(alert.transform);
             alert.m_ScrollRect = Child<ScrollRect>(alert.transform);
