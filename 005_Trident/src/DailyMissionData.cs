@@ -140,12 +140,12 @@ public class DailyMissionData : BaseAPIDeserializeData
 		if(!this.ReceiveFlag && this.ClearFlag )
 		{
 			// アーカイブ＆未受領
-			m_State = eDailyMissionState.Received;
+			m_State = eDailyMissionState.Archived;
 		}
 		else if (this.ReceiveFlag && this.ClearFlag )
 		{
 			// アーカイブ＆受領済
-			m_State = eDailyMissionState.Archived;
+			m_State = eDailyMissionState.Received;
 		}
 		else
 		{

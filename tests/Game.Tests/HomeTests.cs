@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Xunit.Abstractions;
+using static Game.Tests.HomeScene;
+
+namespace Game.Tests
+{
+    // Jobs 20-22: presents, login bonus, daily missions, news; profile, rare treasure, settings; web view and
+    // maintenance. Each runs from its view on the main scene's objects (HomeScene) against LocalGameServer.
+    [Collection("frames")]
+    public class HomeTests
+    {
+        readonly ITestOutputHelper m_Out;
+        public HomeTests(ITestOutputHelper output) { m_Out = output; }
+
+        static Dictionary<string, object> D(params object[] kv)
+        {
+            var d = new Dictionary<string, object>();
+            for (int i = 0; i < kv.Length; i += 2) d[(string)kv[i]] = kv[i + 1];
+            return d;
+        }
+
+        LocalGameServer Serve(Func<LocalGameServer.Call, object> answer)
+        {
+            return new LocalGameServer(call => { m_Out.WriteLine("CALL " + call.Path + " " + MiniJSON.Json.Serialize(call.Params)); return answer(call); });
+        }
+
+        static bool Answered(LocalGameServer server, int calls)
+        {
+            return FrameDriver.RunUntil(() => { lock (server.Calls) return server.Calls.Count >= calls && Server.requestNum == 0; }, 30 * 10);
+        }
+
+        static void Call(object target, string method, params object[] args)
+        {
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        // Job 20: the present box as PagingPresentComponent opens it (page 0 of the gifts not received),
+        // then a claim of one gift that returned a unit.
+        [Fact]
+        public void PresentBox()
+        {
+            using (var server = Serve(call => call.Path == "present/list"
+                ? D("count", 23, "presentList", new List<object>())
+                : D("presentCount", 22, "rewardList", new List<object>(), "getList", new List<object> { D("unitId", 11) }, "userData", D("userId", 7, "userName", "P"))))
+            {
+                string dir = Build(7);
+                try
+                {
+                    PresentListComponent list = Inactive<PresentListComponent>("PresentList");
+                    Fields(list, "m_NotreceivedText", "m_NotreceivedCountText", "m_Indicator", "m_LeftPageText", "m_RightPageText",
+                        "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ReceiveAllButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
+                    ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
+                    Set(view, "m_PrefabListItem", Child<RectTransform>(list.transform));
+                    Set(list, "m_ListView", view);
+                    list.gameObject.SetActive(true);
+                    int pages = -1;
+                    List<GetUnitData> got = null;
+                    list.Initialize(() => { }, p => { }, p => pages = p, (u, done) => got = u, null);
+                    list.UpdatePresentList(0);
+                    Assert.True(Answered(server, 1));
+                    Assert.Equal("present/list", server.Calls[0].Path);
+                    Assert.Equal("0", server.Calls[0].Params["page"].ToString());
+                    Assert.Equal("0", server.Calls[0].Params["receiveFlag"].ToString());
+                    Assert.Equal(3, pages);
+                    Assert.Equal("1", ((Text)Get(list, "m_LeftPageText")).text);
+                    Assert.Equal("3", ((Text)Get(list, "m_RightPageText")).text);
+                    Assert.True(((GameObject)Get(list, "m_RightButton")).activeSelf);
+                    Assert.Equal(23, PlayerManager.Instance.PresentCount);
+                    var gift = new PresentData(D("id", 5, "rewardKind", 3, "rewardId", 1, "rewardCount", 2, "message", "gift", "sendDate", "2026/12/01 10:00:00", "limitDate", "2027/01/01 00:00:00"), DateTime.Now);
+                    Call(list, "PostPresentReceive", gift);
+                    Assert.True(Answered(server, 2));
+                    Assert.Equal("present/receive", server.Calls[1].Path);
+                    Assert.Equal("5", server.Calls[1].Params["ids"].ToString());
+                    Assert.Equal(11ul, Assert.Single(got).unitId);
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Job 20: the login bonus popup claims today's bonus; the player's present count and the caller's
+        // present badge follow the reply.
+        [Fact]
+        public void LoginBonus()
+        {
+            using (var server = Serve(call => D("loginCount", 2, "presentCount", 4, "receiveFlag", 1, "loginBonusList", new List<object>(), "userItemList", new List<object>())))
+            {
+                string dir = Build(7);
+                try
+                {
+                    LoginBonusView view = Inactive<LoginBonusView>("LoginBonusView");
+                    Set(view, "m_LoginBonusItems", new LoginBonusGridItem[0]);
+                    view.gameObject.SetActive(true);
+                    bool got = false, badge = false;
+                    view.Init(3, () => got = true, () => badge = true);
+                    Assert.True(Answered(server, 1));
+                    Assert.Equal("3", server.Calls[0].Params["loginBonusId"].ToString());
+                    Assert.True(got && badge);
+                    Assert.Equal(4, PlayerManager.Instance.PresentCount);
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Job 20: the daily mission popup; a cleared mission not yet received lights its tab's badge.
+        [Fact]
+        public void DailyMissions()
+        {
+            var mission = D("id", 1, "rewardId", 1, "rewardKind", 3, "rewardImg", "", "rewardCount", 1, "missionName", "win", "count", 1, "countMax", 1, "endDate", "0", "clearFlag", true, "receiveFlag", false);
+            using (var server = Serve(call => D("loginMissionData", D("missionInfoList", new List<object>()), "battleMissionData", D("missionInfoList", new List<object> { mission }),
+                "guildMissionData", D("missionInfoList", new List<object>()), "hunterMissionData", D("missionInfoList", new List<object>()))))
+            {
+                string dir = Build(7);
+                try
+                {
+                    var effect = Inactive<UnitLevelupEffectComponent>("EffectUnitGet");
+                    Resources.Provide("ClientEffect/EffectUnitGet", effect.gameObject);
+                    DailyMissionView view = Inactive<DailyMissionView>("DailyMissionView");
+                    Fields(view, "m_LoadingObject", "m_RootPowerUp");
+                    var parts = new DailyMissionComponent[4];
+                    foreach (string name in new[] { "m_ActiveTabArray", "m_ActiveTabNoticeBadgeArray", "m_NonActiveTabArray", "m_NonActiveTabNoticeBadgeArray" })
+                    {
+                        var objs = new GameObject[4];
+                        for (int i = 0; i < 4; i++) objs[i] = Child<RectTransform>(view.transform).gameObject;
+                        Set(view, name, objs);
+                    }
+                    for (int i = 0; i < 4; i++) { parts[i] = Child<DailyMissionComponent>(view.transform); Fields(parts[i], "m_LoadingObject"); }
+                    Set(view, "m_ComponentArray", parts);
+                    view.gameObject.SetActive(true);
+                    view.Initialize(k => { }, null);
+                    Assert.True(Answered(server, 1));
+                    var badges = (GameObject[])Get(view, "m_NonActiveTabNoticeBadgeArray");
+                    Assert.False(badges[0].activeSelf);
+                    Assert.True(badges[1].activeSelf);
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Jobs 20 and 22: the news list, then a notice's detail: the maintenance check, then the web view
+        // opened on the notice's address with the game's encrypted ?p=.
+        [Fact]
+        public void NewsToWebView()
+        {
+            using (var server = Serve(call => call.Path == "board/info"
+                ? D("maxPage", 2, "url", "http://127.0.0.1/info/detail", "infoList", new List<object> { D("infoId", 9, "kind", 2, "title", "T", "startTime", "2026/12/01 10:00:00") })
+                : D()))
+            {
+                string dir = Build(7);
+                try
+                {
+                    InformationListComponent list = Inactive<InformationListComponent>("InformationList");
+                    Fields(list, "m_Indicator", "m_LeftPageText", "m_RightPageText", "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
+                    ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
+                    InformationListItem row = Inactive<InformationListItem>("InformationListItem");
+                    Fields(row, "m_InfoTitle", "m_InfoSubTitle", "m_DateValue", "m_DetailButtonText", "m_NormalBG", "m_InportantBG");
+                    Set(view, "m_PrefabListItem", (RectTransform)row.transform);
+                    Set(list, "m_ListView", view);
+                    list.gameObject.SetActive(true);
+                    int maxPage = -1;
+                    list.Initialize(p => maxPage = p, b => { });
+                    list.UpdateInfoList(0);
+                    Assert.True(Answered(server, 1));
+                    FrameDriver.Step(10);
+                    Assert.Equal(2, maxPage);
+                    InformationListItem shown = null;
+                    foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(InformationListItem))) shown = (InformationListItem)o;
+                    Assert.Equal("T", ((Text)Get(shown, "m_InfoTitle")).text);
+                    Assert.True(((GameObject)Get(shown, "m_InportantBG")).activeSelf);
+                    WebViewPopup web = View<WebViewPopup>("m_ViewArea", "m_EnableBackButton", "m_DisableBackButton", "m_EnableForwardButton", "m_DisableForwardButton");
+                    Set(web, "m_Webview", Child<WebView>(web.transform));
+                    shown.OnClickButton();
+                    Assert.True(Answered(server, 2));
+                    FrameDriver.Step(30);
+                    Assert.Equal("user/checkMaintenance", server.Calls[1].Path);
+                    string url = WebMediator.Url;
+                    m_Out.WriteLine("url " + url);
+                    Assert.StartsWith("http://127.0.0.1/info/detail?p=", url);
+                    var p = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Communication.Cryptography.Aes.Decrypt(url.Substring(url.IndexOf("?p=") + 3), TorokkoConst.AesPassword));
+                    Assert.Equal("7", p["userId"].ToString());
+                    Assert.Equal("9", p["infoId"].ToString());
+                    Assert.Equal("tok", p["t"].ToString());
+                }
+                finally { Clear(dir); }
+            }
+        }
+    
+        // Job 21: a new name typed on the profile screen is screened, confirmed in the alert, sent, and kept
+        // with the server's time (which starts the next 30-day wait); the player id is copied to the clipboard.
+        [Fact]
+        public void ProfileNameAndCopy()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7);
+                try
+                {
+                    ProfileMenuView view = Inactive<ProfileMenuView>("ProfileMenuView");
+                    Fields(view, "m_PlayerId");
+                    view.gameObject.SetActive(true);
+                    Set(view, "m_MyUserData", PlayerManager.Instance.myData);
+                    Set(view, "m_OldUserName", "Old");
+                    Call(view, "UserNameNativeKeyboardCallback", new InputManager.KeyBoardCallbackInfo { state = InputManager.KeyBoardCallbackInfo.eState.CloseOK, text = "New Name" });
+                    Assert.True(Answered(server, 1));
+                    FrameDriver.Step(2);
+                    Assert.Equal("user/checkNgWord", server.Calls[0].Path);
+                    Assert.Equal("NewName", server.Calls[0].Params["word"]);
+                    Press(Alerts()[Alerts().Count - 1], AlertDialog.eButton.Positive);
+                    // The reply's handler stops at the user info panel (a prefab part) after the name is kept.
+                    Assert.True(FrameDriver.RunUntil(() => PlayerManager.Instance.myData.userName == "NewName", 30 * 10));
+                    Assert.Equal("user/changeName", server.Calls[1].Path);
+                    Assert.Equal("NewName", server.Calls[1].Params["name"]);
+                    Assert.Equal(NetworkAPI.GetServerTime(), PlayerManager.Instance.myData.changeNameTime);
+                    ((Text)Get(view, "m_PlayerId")).text = "123456";
+                    view.OnClickCopyButton();
+                    Assert.Equal("123456", UniClipboard.GetText());
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Job 21: the rare treasure goes to the chosen friend after the player confirms.
+        [Fact]
+        public void RareTreasure()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7, "FairyLanthanum_SelectUser_Send_Success=sent to {0}");
+                try
+                {
+                    FairyLanthanumView view = Inactive<FairyLanthanumView>("FairyLanthanumView");
+                    view.gameObject.SetActive(true);
+                    var friend = new FairyLanthanumUserData(D("userId", 42, "name", "Ann", "level", 3, "iconId", 1, "isSend", 0, "kind", 1, "badgeClass", 0, "badgeRanking", 0, "memberKind", 0));
+                    Set(view, "m_FriendUserList", new List<FairyLanthanumUserData> { friend });
+                    Set(view, "m_GuildUserList", new List<FairyLanthanumUserData>());
+                    Set(view, "m_LineFriendUserList", new List<FairyLanthanumUserData>());
+                    Set(view, "m_SelectUserId", 42ul);
+                    view.OnClickOk();
+                    FrameDriver.Step(2);
+                    Press(Alerts()[Alerts().Count - 1], AlertDialog.eButton.Positive);
+                    Assert.True(Answered(server, 1));
+                    FrameDriver.Step(2);
+                    Assert.Equal("raretreasure/regist", server.Calls[0].Path);
+                    Assert.Equal("42", server.Calls[0].Params["sendUserId"].ToString());
+                    Assert.Equal("sent to Ann", Alerts()[Alerts().Count - 1].m_MessageTxt.text);
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Job 21: settings: push turned off on the server, then kept in the saved settings that the next start loads.
+        [Fact]
+        public void SettingsSavedAndLoaded()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7);
+                try
+                {
+                    ConfigView view = Inactive<ConfigView>("ConfigView");
+                    var names = new List<string>();
+                    foreach (FieldInfo f in typeof(ConfigView).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (f.IsDefined(typeof(SerializeField), false)) names.Add(f.Name);
+                    Fields(view, names.ToArray());
+                    view.gameObject.SetActive(true);
+                    view.OnPreShow();
+                    view.OnClickPushOFFButton();
+                    Assert.True(Answered(server, 1));
+                    view.OnClickChatBalloonAllOffButton();
+                    Assert.Equal("user/changePushFlag", server.Calls[0].Path);
+                    Assert.Equal("0", server.Calls[0].Params["pushFlag"].ToString());
+                    var loaded = new UserConfigData(null);
+                    Assert.False(loaded.GetLocalPushValidity());
+                    Assert.False(loaded.GetChatBalloonAllValidity());
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Job 22: a web call answered "in maintenance" away from the title opens the maintenance alert, whose
+        // dismissal sends the player back to the title.
+        [Fact]
+        public void MaintenanceAnswer()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7, "Popup_SystemMaintenance=in maintenance");
+                try
+                {
+                    server.Maintenance = 1;
+                    bool called = false;
+                    new NetworkAPI_RareTreasureRegist().Run(new FairyLanthanumUserData(D("userId", 1)), a => called = true, a => called = true);
+                    Assert.True(Answered(server, 1));
+                    FrameDriver.Step(2);
+                    Assert.False(called);
+                    Assert.Equal("in maintenance", Assert.Single(Alerts()).m_MessageTxt.text);
+                }
+                finally { Clear(dir); }
+            }
+        }
+    }
+}
