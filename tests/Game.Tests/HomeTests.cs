@@ -184,6 +184,16 @@ namespace Game.Tests
                     Assert.Equal("7", p["userId"].ToString());
                     Assert.Equal("9", p["infoId"].ToString());
                     Assert.Equal("tok", p["t"].ToString());
+                    // The page talks back through the web view's messages: a key to keep, a page to go to, close.
+                    WebMediator.QueueMessage("/SetAuthKey?authKey=k%2B1");
+                    FrameDriver.Step(2);
+                    Assert.Equal("k+1", PlayerManager.AuthKey);
+                    WebMediator.QueueMessage("/LoadScene?url=WebView://127.0.0.1/next");
+                    FrameDriver.Step(2);
+                    Assert.Equal("http://127.0.0.1/next", WebMediator.Url);
+                    WebMediator.QueueMessage("/Close");
+                    FrameDriver.Step(2);
+                    Assert.False(WebMediator.IsVisible());
                 }
                 finally { Clear(dir); }
             }
@@ -223,13 +233,43 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: the rare treasure goes to the chosen friend after the player confirms.
+        // Job 21: the name rules before any request: a second change within 30 days is refused, a name that only
+        // differs by spaces is no change, and one over 8 letters is refused.
+        [Fact]
+        public void ProfileNameRules()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7, "Name_Change_Popup_NotChnage_Message=wait {0}\nProfile_Over_Character_Count=too long");
+                try
+                {
+                    ProfileMenuView view = Inactive<ProfileMenuView>("ProfileMenuView");
+                    view.gameObject.SetActive(true);
+                    Set(view, "m_MyUserData", PlayerManager.Instance.myData);
+                    Set(view, "m_OldUserName", "Old");
+                    NetworkAPI.SetServerTime(DateTime.Now);
+                    PlayerManager.Instance.SetNameChangeTime(DateTime.Now.AddDays(-29));
+                    view.OnClickUserNameNativeKeyboard();
+                    Assert.StartsWith("wait ", Assert.Single(Alerts()).m_MessageTxt.text);
+                    Assert.False(InputManager.Instance.isOpenKeyboard);
+                    Call(view, "UserNameNativeKeyboardCallback", new InputManager.KeyBoardCallbackInfo { state = InputManager.KeyBoardCallbackInfo.eState.CloseOK, text = "O l d" });
+                    Call(view, "UserNameNativeKeyboardCallback", new InputManager.KeyBoardCallbackInfo { state = InputManager.KeyBoardCallbackInfo.eState.CloseOK, text = "NineChars" });
+                    Assert.Equal("too long", Alerts()[Alerts().Count - 1].m_MessageTxt.text);
+                    FrameDriver.Step(5);
+                    Assert.Empty(server.Calls);
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Job 21: the rare treasure goes to the chosen friend after the player confirms; with nobody chosen
+        // nothing is sent.
         [Fact]
         public void RareTreasure()
         {
             using (var server = Serve(call => D()))
             {
-                string dir = Build(7, "FairyLanthanum_SelectUser_Send_Success=sent to {0}");
+                string dir = Build(7, "FairyLanthanum_SelectUser_Send_Success=sent to {0}\nFairyLanthanum_SelectUser_None=choose");
                 try
                 {
                     FairyLanthanumView view = Inactive<FairyLanthanumView>("FairyLanthanumView");
@@ -238,6 +278,8 @@ namespace Game.Tests
                     Set(view, "m_FriendUserList", new List<FairyLanthanumUserData> { friend });
                     Set(view, "m_GuildUserList", new List<FairyLanthanumUserData>());
                     Set(view, "m_LineFriendUserList", new List<FairyLanthanumUserData>());
+                    view.OnClickOk();
+                    Assert.Equal("choose", Assert.Single(Alerts()).m_MessageTxt.text);
                     Set(view, "m_SelectUserId", 42ul);
                     view.OnClickOk();
                     FrameDriver.Step(2);
@@ -300,6 +342,87 @@ namespace Game.Tests
                     Assert.Equal("in maintenance", Assert.Single(Alerts()).m_MessageTxt.text);
                 }
                 finally { Clear(dir); }
+            }
+        }
+    
+        // Job 20: a gift that expired before its claim (code 343): after the error alert the reply's count is
+        // applied, an emptied last page steps back one, and that page is fetched again.
+        [Fact]
+        public void PresentExpiredClaimStepsBackAPage()
+        {
+            LocalGameServer server = null;
+            server = Serve(call =>
+            {
+                server.Code = call.Path == "present/receive" ? 343 : 0;
+                return call.Path == "present/list" ? D("count", 21, "presentList", new List<object>()) : D("presentCount", 20);
+            });
+            using (server)
+            {
+                string dir = Build(7);
+                try
+                {
+                    PresentListComponent list = Inactive<PresentListComponent>("PresentList");
+                    Fields(list, "m_NotreceivedText", "m_NotreceivedCountText", "m_Indicator", "m_LeftPageText", "m_RightPageText",
+                        "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ReceiveAllButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
+                    ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
+                    Set(view, "m_PrefabListItem", Child<RectTransform>(list.transform));
+                    Set(list, "m_ListView", view);
+                    list.gameObject.SetActive(true);
+                    int opened = -1;
+                    list.Initialize(() => { }, p => opened = p, p => { }, (u, done) => done(), null);
+                    list.UpdatePresentList(2);
+                    Assert.True(Answered(server, 1));
+                    Call(list, "PostPresentReceive", new PresentData(D("id", 5, "rewardKind", 3, "rewardId", 1, "rewardCount", 2, "message", "gift", "sendDate", "2026/12/01 10:00:00", "limitDate", "2027/01/01 00:00:00"), DateTime.Now));
+                    Assert.True(Answered(server, 2));
+                    FrameDriver.Step(2);
+                    Press(Alerts()[Alerts().Count - 1], AlertDialog.eButton.Positive);
+                    Assert.True(Answered(server, 3));
+                    Assert.Equal(1, opened);
+                    Assert.Equal("present/list", server.Calls[2].Path);
+                    Assert.Equal("1", server.Calls[2].Params["page"].ToString());
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Job 22: at the title, a reply "in maintenance" opens the maintenance web view on the address it
+        // carries; "update" asks again and, still in maintenance, reloads the page.
+        [Fact]
+        public void MaintenanceAtTitle()
+        {
+            using (var server = Serve(call => D("url", "http://127.0.0.1/maint?lang=ja#now")))
+            {
+                string dir = Build(7);
+                try
+                {
+                    typeof(SceneControlManager).GetField("s_CurrentScreenState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, eScreenId.TitleMenu);
+                    MaintenancePopup popup = View<MaintenancePopup>("m_ViewArea", "m_EnableBackButton", "m_DisableBackButton", "m_EnableForwardButton", "m_DisableForwardButton");
+                    Set(popup, "m_Webview", Child<WebView>(popup.transform));
+                    server.Maintenance = 1;
+                    new NetworkAPI_UserCheckMaintenance().Run(a => { }, a => { });
+                    Assert.True(Answered(server, 1));
+                    FrameDriver.Step(30);
+                    string url = WebMediator.Url;
+                    m_Out.WriteLine("url " + url);
+                    Assert.True(MenuManager.Instance.IsMaintenanceDialogOpen);
+                    Assert.StartsWith("http://127.0.0.1/maint?p=", url);
+                    Assert.EndsWith("#now", url);
+                    var p = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Communication.Cryptography.Aes.Decrypt(url.Substring(url.IndexOf("?p=") + 3, url.Length - url.IndexOf("?p=") - 7), TorokkoConst.AesPassword));
+                    Assert.Equal("ja", p["lang"]);
+                    MaintenancePopup shown = null;
+                    foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(MaintenancePopup))) if (((Component)o).transform.parent != null) shown = (MaintenancePopup)o;
+                    shown.OnClickUpdate();
+                    Assert.False(WebMediator.IsVisible());
+                    Assert.True(Answered(server, 2));
+                    Assert.Equal("user/checkMaintenance", server.Calls[1].Path);
+                    Assert.True(WebMediator.IsVisible());
+                    Assert.True(MenuManager.Instance.IsMaintenanceDialogOpen);
+                }
+                finally
+                {
+                    typeof(SceneControlManager).GetField("s_CurrentScreenState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, eScreenId.None);
+                    Clear(dir);
+                }
             }
         }
     }
