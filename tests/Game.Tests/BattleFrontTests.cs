@@ -63,7 +63,7 @@ namespace Game.Tests
                 foreach (var call in FrontRig.Calls) Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
                 Assert.Equal(new[] { "battlecampaign/info", "battlefront/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
 
         // A failed front info fetch on the way back opens the error alert; closing it returns to
@@ -90,7 +90,7 @@ namespace Game.Tests
                 Assert.True(FrontRig.WaitFor(() => eBattleFrontMenu.BattleCampaign.Equals(FrontRig.Get(top, "m_eMenuType"))));
                 Assert.Equal(new[] { "battlecampaign/info", "battlefront/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
 
         // The operator's promotion exam button: the exam menu asks promotionexam/detail for the
@@ -119,7 +119,7 @@ namespace Game.Tests
                 Assert.Equal(301u, Assert.Single(maps).mapId);
                 Assert.Equal(42L, System.Convert.ToInt64(FrontRig.Calls.Find(c => c.Path == "promotionexam/detail").Params["userId"]));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
     }
 }

@@ -193,6 +193,15 @@ namespace Game.Tests
             get { lock (Server.Calls) return new List<LocalGameServer.Call>(Server.Calls); }
         }
 
+        // Ends a test: the engine's objects go, and so do the web request queues a callback that threw
+        // left behind (a coroutine that throws never reaches its Dequeue), so no later test counts them.
+        public static void Finish()
+        {
+            FrameDriver.Reset();
+            ((List<Server>)typeof(Server).GetField("sServerList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            typeof(Server).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
         public static bool WaitFor(Func<bool> done) => FrameDriver.RunUntil(done, 300);
     }
 }
