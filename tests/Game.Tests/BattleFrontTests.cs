@@ -7,6 +7,9 @@ namespace Game.Tests
     // Job 11: battle front hub, campaign, promotion exam.
     public class BattleFrontTests
     {
+        // The hub as its prefab holds it: five title roots and the sub menus in eBattleFrontMenu order,
+        // inactive until the test starts it. The guild competition entry stays empty (job 18; its
+        // menu instantiates prefab content that is not here).
         internal static BattleFrontTopMenu MakeTop()
         {
             var top = FrontRig.Build<BattleFrontTopMenu>("BattleFrontTopMenu");
