@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.MenuRig;
+
+namespace Game.Tests
+{
+    // Job 16: the unit detail's power-up and deck change, and what they leave in the player's stores.
+    public class UnitTests
+    {
+        static Dictionary<string, object> Unit(int userUnitId, int unitId, int level) =>
+            D("userUnitId", userUnitId, "unitId", unitId, "level", level, "maxLevel", 10, "count", 1, "rentalFlag", 0, "haveAvatarNoCsv", "0");
+
+        // the player as the login reply leaves him: units 11..14 with 11, 12 in deck 5 (slots 0, 1), 320 gold
+        static void Player()
+        {
+            MasterUnit.Release();
+            MasterUnit.CreateFromJson(MiniJSON.Json.Serialize(new List<object> { D("unitId", 7, "name", "Seven", "maxHp", 100), D("unitId", 8, "name", "Eight") }));
+            PlayerManager.Instance.SetMyData(D("userData", D("userDeckId", 5, "userVehicleId", 9),
+                "userUnitList", new List<object> { Unit(11, 7, 3), Unit(12, 8, 1), Unit(13, 8, 2), Unit(14, 7, 1) },
+                "userDeckList", new List<object> { D("userDeckId", 5, "no", 1, "userUnitId1", 11, "userUnitId2", 12, "userUnitId3", 0, "userUnitId4", 0) },
+                "userItemList", new List<object> { D("id", 1, "itemId", 102, "count", 300), D("id", 2, "itemId", 100, "count", 20) }));
+        }
+
+        [Fact]
+        public void Power_up_raises_the_unit_one_level_and_charges_the_gold()
+        {
+            var server = Boot(c => c.Path == "unit/levelUp" ? D("userUnitData", Unit(11, 7, 4), "keenData", D("paidKeen", 250, "freeKeen", 5)) : null);
+            try
+            {
+                Player();
+                UserUnitData unit = PlayerManager.Instance.userUnitList[11];
+                (int, int) effect = (0, 0);
+                bool done = false;
+                UnitDetailPowerUp panel = Make<UnitDetailPowerUp>();
+                panel.Initialize(unit, () => done = true, null, (before, after) => effect = (before, after));
+                panel.OnClickPowerUp();
+                Wait(server, 1, () => done);
+                Assert.Equal(("11", "4"), ((string)server.Calls[0].Params["userUnitId"], (string)server.Calls[0].Params["nextLevel"]));
+                Assert.Equal((3, 4), effect);
+                Assert.Same(unit, PlayerManager.Instance.userUnitList[11]);
+                Assert.Equal(4, unit.level);
+                Assert.Equal(255, PlayerManager.Instance.myData.gold);
+            }
+            finally { server.Dispose(); FrameDriver.Reset(); }
+        }
+
+        [Fact]
+        public void Power_up_the_server_refuses_leaves_the_unit_and_the_button_usable()
+        {
+            LocalGameServer server = null;
+            server = Boot(c => { server.Code = 10; return D("popupData", D("message", "not enough gold")); });
+            try
+            {
+                Player();
+                UserUnitData unit = PlayerManager.Instance.userUnitList[11];
+                UnitDetailPowerUp panel = Make<UnitDetailPowerUp>();
+                panel.Initialize(unit, null, null, null);
+                panel.OnClickPowerUp();
+                Button button = (Button)typeof(UnitDetailPowerUp).GetField("m_PowerUpButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+                Assert.False(button.interactable);
+                Wait(server, 1, () => button.interactable);
+                Assert.True(button.interactable);
+                Assert.Equal(3, unit.level);
+                Assert.Equal(1, PressOk());
+            }
+            finally { server.Dispose(); FrameDriver.Reset(); }
+        }
+
+        [Fact]
+        public void Deck_change_puts_the_unit_in_the_chosen_slot_once_the_server_accepts()
+        {
+            var server = Boot(c => null);
+            try
+            {
+                Make<SceneControlManager>();
+                Player();
+                UnitDetailHome home = Make<UnitDetailHome>();
+                home.Initialize(PlayerManager.Instance.userUnitList[13], UnitDetailHome.eHomeType.Edit, null, null, null, null);
+                SceneControlManager.Instance.SetTransferData("DECK_IN_NO", 1);
+                home.OnClickDeckChange();
+                UserDeckData deck = PlayerManager.Instance.userDeckList[5];
+                Assert.Equal(12ul, deck.userUnitIdList[1]);   // nothing changes before the answer
+                Wait(server, 1, () => deck.userUnitIdList[1] == 13);
+                Assert.Equal("user/deck", server.Calls[0].Path);
+                Assert.Equal(("1", "11,13,0,0"), ((string)server.Calls[0].Params["no"], (string)server.Calls[0].Params["userUnitIds"]));
+                Assert.Equal(new ulong[] { 11, 13, 0, 0 }, deck.userUnitIdList.ToArray());
+                Assert.False(PlayerManager.Instance.userUnitList[12].isDeckIn);
+                Assert.True(PlayerManager.Instance.userUnitList[13].isDeckIn);
+                Assert.Null(SceneControlManager.Instance.GetTransferData("DECK_IN_NO"));
+            }
+            finally { server.Dispose(); FrameDriver.Reset(); }
+        }
+    }
+}
