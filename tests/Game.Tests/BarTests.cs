@@ -29,13 +29,13 @@ namespace Game.Tests
         public void Rental_list_opens_with_the_lineup_change_time_and_the_players_gold()
         {
             var server = Boot(c => c.Path == "bar/rentalList"
-                ? D("rentalUnitList", new List<object> { D("unitId", 7, "haveAvatarNoCsv", "0") }, "changeTime", "2026/12/15 10:00:00") : null);
+                ? D("rentalUnitList", new List<object>(), "changeTime", "2026/12/15 10:00:00") : null);
             try
             {
                 Masters();
                 PlayerManager.Instance.UpdateUserItemList(Items);
                 int ownerShown = 0;
-                RentalListView view = Make<RentalListView>();
+                RentalListView view = Make<RentalListView>(v => Set(v, "m_ListParts", ListPart<RentalListComponent>()));
                 view.Initialize("", "", "", () => ownerShown++);
                 view.OnPreShow();
                 view.OnPostShow();

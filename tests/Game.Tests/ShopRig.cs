@@ -44,27 +44,43 @@ namespace Game.Tests
         }
 
         // A component as a loaded scene gives it: serialized fields set before Awake.
-        public static T Make<T>() where T : Component
+        public static T Make<T>(Action<T> before = null) where T : Component
         {
             var go = new GameObject(typeof(T).Name);
             go.AddComponent<RectTransform>();
             go.SetActive(false);
             T c = (T)Fill(go.AddComponent<T>());
+            before?.Invoke(c);
             go.SetActive(true);
             return c;
         }
 
+        // A list part of a menu: its ListView inside a scroll view, the rest bare.
+        public static T ListPart<T>() where T : BaseListComponent => Make<T>(c =>
+        {
+            var list = new GameObject("List", typeof(RectTransform));
+            list.transform.SetParent(new GameObject("Scroll", typeof(RectTransform), typeof(ScrollRect)).transform, false);
+            list.SetActive(false);
+            ListView view = (ListView)Fill(list.AddComponent<ListView>());
+            list.SetActive(true);
+            typeof(BaseListComponent).GetField("m_ListView", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, view);
+        });
+
+        public static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+
         // Engine-typed fields (GameObject, Text, Image, Button, Transform, ... and lists of them) get bare objects.
         static Component Fill(Component c)
         {
-            for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
-                    if (f.GetValue(c) != null && !(f.GetValue(c) is IList l && l.Count == 0)) continue;
-                    Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+                    if (f.GetValue(c) != null && !(f.GetValue(c) is IList held && held.Count == 0)) continue;
+                    bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+                    Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : list ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
                     if (e != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(e) && e.Assembly == typeof(GameObject).Assembly)) continue;
                     if (f.FieldType.IsArray) { Array a = Array.CreateInstance(e, 4); for (int i = 0; i < 4; i++) a.SetValue(Bare(e, c), i); f.SetValue(c, a); }
-                    else if (f.FieldType.IsGenericType) { var list = (IList)Activator.CreateInstance(f.FieldType); for (int i = 0; i < 4; i++) list.Add(Bare(e, c)); f.SetValue(c, list); }
+                    else if (list) { var l = (IList)Activator.CreateInstance(f.FieldType); for (int i = 0; i < 4; i++) l.Add(Bare(e, c)); f.SetValue(c, l); }
                     else f.SetValue(c, Bare(e, c));
                 }
             return c;

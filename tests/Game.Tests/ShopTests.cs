@@ -16,7 +16,8 @@ namespace Game.Tests
         {
             switch (c.Path)
             {
-                case "shop/rubyList": case "shop/list": return D("productList", new List<object> { D("torokkoProductId", 5, "productId", "ruby.300", "cpId", "cp.300", "paidKeen", 300, "freeKeen", 20, "money", 480, "img", "ruby_1") });
+                case "shop/rubyList": return D("productList", new List<object>());
+                case "shop/list": return D("productList", new List<object> { D("torokkoProductId", 5, "productId", "ruby.300", "cpId", "cp.300", "paidKeen", 300, "freeKeen", 20, "money", 480, "img", "ruby_1") });
                 case "purchase/check": return D("shopOrderId", "ORD77");
                 case "purchase/result": return D("userItemList", Items, "productData", D("paidKeen", 300, "freeKeen", 20, "money", 480));
             }
@@ -32,7 +33,7 @@ namespace Game.Tests
             try
             {
                 int rubyShown = 0;
-                ShopRubyMenu menu = Make<ShopRubyMenu>();
+                ShopRubyMenu menu = Make<ShopRubyMenu>(m => Set(m, "m_ShopListParts", ListPart<ShopListComponent>()));
                 menu.Initialize(new ShopRubyMenu.InitData(() => rubyShown++));
                 Assert.True(TapGuardOpen());
                 Wait(server, 1, () => !TapGuardOpen());
@@ -65,7 +66,7 @@ namespace Game.Tests
             {
                 BillingService.SetPurchaseResultForTest(true);
                 int rubyShown = 0;
-                ShopRubyMenu menu = Make<ShopRubyMenu>();
+                ShopRubyMenu menu = Make<ShopRubyMenu>(m => Set(m, "m_ShopListParts", ListPart<ShopListComponent>()));
                 menu.Initialize(new ShopRubyMenu.InitData(() => rubyShown++));
                 Assert.True(TapGuardOpen());
                 Wait(server, 1, () => !TapGuardOpen());
