@@ -77,5 +77,63 @@ namespace Game.Tests
                 Assert.True(((GameObject)SocialRig.Get(menu, "m_ObjRequestBadge")).activeSelf);
             }
         }
+
+        static Dictionary<string, object> Stamp(int grid, bool lucky)
+        {
+            return new Dictionary<string, object> { { "userId", 2000000 + grid }, { "gridNo", grid }, { "luckyFlag", lucky ? 1 : 0 }, { "displayStatus", 2 }, { "name", "M" + grid }, { "iconId", 1 } };
+        }
+
+        // The bingo card with its 25 cells, 12 line marks, icon prefab and the three effects it loads.
+        static GuildBingo BingoOnScreen()
+        {
+            var bingo = SocialRig.Inactive<GuildBingo>("GuildBingo");
+            var cells = new List<GameObject>();
+            var temp = new List<GameObject>();
+            var lines = new List<GameObject>();
+            for (int i = 0; i < 25; i++) { cells.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject); temp.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject); }
+            for (int i = 0; i < 12; i++) lines.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject);
+            SocialRig.Set(bingo, "m_IconRootList", cells);
+            SocialRig.Set(bingo, "m_TempIconRootList", temp);
+            SocialRig.Set(bingo, "m_BingoLineRootList", lines);
+            SocialRig.Set(bingo, "m_BingoIconPrefab", SocialRig.Fill(SocialRig.Inactive<BingoIcon>("BingoIcon")));
+            SocialRig.Fill(bingo);
+            foreach (GameObject root in new[] { bingo.gameObject, ((BingoIcon)SocialRig.Get(bingo, "m_BingoIconPrefab")).gameObject })
+                foreach (BlinkGraphic blink in root.GetComponentsInChildren<BlinkGraphic>(true)) blink.gameObject.AddComponent<Image>();
+            var stamp = SocialRig.Inactive<AnimatorCallbackReceiver>("stamp");
+            stamp.gameObject.AddComponent<Animator>();
+            Resources.Provide("Effects/SingleEffects/uef_Bingo_stamp/Prefab/uef_Bingo_stamp", stamp.gameObject);
+            Resources.Provide("Effects/SingleEffects/uef_Bingo_bingo/Prefab/uef_Bingo_bingo", SocialRig.Fill(SocialRig.Inactive<GuildBingoEffectComponent>("bingo")).gameObject);
+            foreach (string effect in new[] { "uef_Bingo_reach", "uef_Bingo_LuckyChance", "uef_Bingo_arrow" })
+                Resources.Provide("Effects/SingleEffects/" + effect + "/Prefab/" + effect, SocialRig.Inactive<AnimatorCallbackReceiver>(effect).gameObject);
+            return bingo;
+        }
+
+        // guildbingo/info's stamps fill the card: the confirmed stamps and the free cell in the bingo bits, every
+        // stamped member in the member bits, the lucky count and the prices the score is reckoned with. (The
+        // card's drawing stops at the first member icon, which wants the user icon atlas from the asset bundles.)
+        [Fact]
+        public void GuildBingoReadsTheCardFromTheServersStamps()
+        {
+            var pending = Stamp(0, false);
+            pending["displayStatus"] = 1;
+            using (var rig = new SocialRig(c => new Dictionary<string, object> {
+                { "guildBingoList", new List<object> { Stamp(10, true), Stamp(11, false), Stamp(13, false), Stamp(14, false), pending } },
+                { "priceData", new Dictionary<string, object> { { "lighting", 10 }, { "bingo", 30 }, { "lucky", 15 } } } }))
+            {
+                GuildBingo bingo = BingoOnScreen();
+                bingo.gameObject.SetActive(true);
+                bool? cancelable = null;
+                bingo.Initialize(false, () => { }, b => cancelable = b);
+
+                Assert.True(rig.RunUntilCalls(1, () => (int)SocialRig.Get(bingo, "m_LightPrice") == 10));
+                Assert.Equal("guildbingo/info", rig.Calls[0].Path);
+                Assert.False(cancelable);
+                Assert.Equal((1u << 10) | (1u << 11) | (1u << 12) | (1u << 13) | (1u << 14), (uint)SocialRig.Get(bingo, "m_BingoBit"));
+                Assert.Equal((1u << 0) | (1u << 10) | (1u << 11) | (1u << 12) | (1u << 13) | (1u << 14), (uint)SocialRig.Get(bingo, "m_UserExistBit"));
+                Assert.Equal(1, (int)SocialRig.Get(bingo, "m_LuckyCount"));
+                Assert.Equal(30, (int)SocialRig.Get(bingo, "m_BingoPrice"));
+                Assert.Equal(15, (int)SocialRig.Get(bingo, "m_LuckyBonusPrice"));
+            }
+        }
     }
 }

@@ -122,6 +122,27 @@ namespace Game.Tests
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
+        // Gives each empty serialized field of a prefab-made component a bare child object of the field's type
+        // (and so on below it, depth levels deep), as a prefab's filled references would be.
+        public static T Fill<T>(T c, int depth = 2) where T : Component
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || (f.GetValue(c) as UnityEngine.Object) != null) continue;
+                    if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child<RectTransform>(c.transform).gameObject);
+                    else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                    {
+                        var go = new GameObject(f.Name, typeof(RectTransform));
+                        go.transform.SetParent(c.transform, false);
+                        Component child = go.GetComponent(f.FieldType) ?? go.AddComponent(f.FieldType);
+                        f.SetValue(c, child);
+                        if (depth > 1) Fill(child, depth - 1);
+                    }
+                }
+            return c;
+        }
+
         public static void Set(object target, string field, object value)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
