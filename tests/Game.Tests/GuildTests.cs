@@ -135,5 +135,41 @@ namespace Game.Tests
                 Assert.Equal(15, (int)SocialRig.Get(bingo, "m_LuckyBonusPrice"));
             }
         }
+
+        static Dictionary<string, object> Competition(DateTime start, DateTime end)
+        {
+            return new Dictionary<string, object> { { "competitionData", new Dictionary<string, object> {
+                { "guildCompetitionId", 4 }, { "name", "Cup" }, { "mapId", 1 }, { "startTime", start.ToString("yyyy/MM/dd HH:mm:ss") }, { "endTime", end.ToString("yyyy/MM/dd HH:mm:ss") } } } };
+        }
+
+        // guildCompetition/info decides the first page: while the competition runs (by the server's time) the
+        // guild's own page, else the info page.
+        [Fact]
+        public void GuildCompetitionOpensOnTheRunningOrTheInfoPage()
+        {
+            DateTime now = DateTime.Now;
+            var replies = new Queue<object>(new[] { Competition(now.AddHours(-1), now.AddHours(1)), Competition(now.AddDays(1), now.AddDays(2)) });
+            using (var rig = new SocialRig(c => replies.Dequeue()))
+            {
+                foreach (var expected in new[] { GuildCompetitionTopMenu.eMenuType.MyInfo, GuildCompetitionTopMenu.eMenuType.Info })
+                {
+                    var top = SocialRig.Inactive<GuildCompetitionTopMenu>("GuildCompetitionTopMenu");
+                    Type[] pages = { typeof(GuildCompetitionInfoMenu), typeof(GuildCompetitionMyInfoMenu), typeof(GuildCompetitionRankingMenu), typeof(GuildCompetitionMemberMenu), typeof(GuildCompetitionPreResultMenu) };
+                    SocialRig.Set(top, "m_GuildWarAgainstMenuPrefabs", Array.ConvertAll(pages, p => (BaseBattleFrontSubMenu)SocialRig.Fill((Component)SocialRig.Inactive<RectTransform>(p.Name).gameObject.AddComponent(p))));
+                    SocialRig.Fill(top);
+                    top.gameObject.SetActive(true);    // Awake builds the pages and hides the menu
+                    top.gameObject.SetActive(true);    // the battle front hub shows it as it opens it
+                    var navi = SocialRig.Fill(SocialRig.Inactive<BattleFrontTopMenu>("BattleFrontTopMenu"), 1);
+                    int before = rig.Calls.Count;
+                    top.Initialize(navi, new GuildCompetitionTopMenu.CharaSelectTransition(() => { }));
+
+                    Assert.True(rig.RunUntilCalls(before + 1, () => !((GameObject)SocialRig.Get(top, "m_objIndicator")).activeSelf));
+                    FrameDriver.Step(2);
+                    Assert.Equal("guildCompetition/info", rig.Calls[before].Path);
+                    Assert.Equal(expected, (GuildCompetitionTopMenu.eMenuType)SocialRig.Get(top, "m_eMenuType"));
+                    Assert.Equal(eBattleFrontMenu.GuildCompetition, (eBattleFrontMenu)SocialRig.Get(navi, "m_OldMenuType"));
+                }
+            }
+        }
     }
 }

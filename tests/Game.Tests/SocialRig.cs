@@ -130,17 +130,25 @@ namespace Game.Tests
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
                     if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || (f.GetValue(c) as UnityEngine.Object) != null) continue;
-                    if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child<RectTransform>(c.transform).gameObject);
-                    else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                    if (f.FieldType.IsArray && f.GetValue(c) is Array array)
                     {
-                        var go = new GameObject(f.Name, typeof(RectTransform));
-                        go.transform.SetParent(c.transform, false);
-                        Component child = go.GetComponent(f.FieldType) ?? go.AddComponent(f.FieldType);
-                        f.SetValue(c, child);
-                        if (depth > 1) Fill(child, depth - 1);
+                        for (int i = 0; i < array.Length; i++)
+                            if (array.GetValue(i) == null) array.SetValue(Made(c, f.FieldType.GetElementType(), f.Name + i, depth), i);
                     }
+                    else if (!f.FieldType.IsArray) f.SetValue(c, Made(c, f.FieldType, f.Name, depth) ?? f.GetValue(c));
                 }
             return c;
+        }
+
+        static object Made(Component parent, Type type, string name, int depth)
+        {
+            if (type == typeof(GameObject)) return Child<RectTransform>(parent.transform).gameObject;
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            Component child = go.GetComponent(type) ?? go.AddComponent(type);
+            if (depth > 1) Fill(child, depth - 1);
+            return child;
         }
 
         public static void Set(object target, string field, object value)
