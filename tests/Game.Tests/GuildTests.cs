@@ -77,5 +77,99 @@ namespace Game.Tests
                 Assert.True(((GameObject)SocialRig.Get(menu, "m_ObjRequestBadge")).activeSelf);
             }
         }
+
+        static Dictionary<string, object> Stamp(int grid, bool lucky)
+        {
+            return new Dictionary<string, object> { { "userId", 2000000 + grid }, { "gridNo", grid }, { "luckyFlag", lucky ? 1 : 0 }, { "displayStatus", 2 }, { "name", "M" + grid }, { "iconId", 1 } };
+        }
+
+        // The bingo card with its 25 cells, 12 line marks, icon prefab and the three effects it loads.
+        static GuildBingo BingoOnScreen()
+        {
+            var bingo = SocialRig.Inactive<GuildBingo>("GuildBingo");
+            var cells = new List<GameObject>();
+            var temp = new List<GameObject>();
+            var lines = new List<GameObject>();
+            for (int i = 0; i < 25; i++) { cells.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject); temp.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject); }
+            for (int i = 0; i < 12; i++) lines.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject);
+            SocialRig.Set(bingo, "m_IconRootList", cells);
+            SocialRig.Set(bingo, "m_TempIconRootList", temp);
+            SocialRig.Set(bingo, "m_BingoLineRootList", lines);
+            SocialRig.Set(bingo, "m_BingoIconPrefab", SocialRig.Fill(SocialRig.Inactive<BingoIcon>("BingoIcon")));
+            SocialRig.Fill(bingo);
+            foreach (GameObject root in new[] { bingo.gameObject, ((BingoIcon)SocialRig.Get(bingo, "m_BingoIconPrefab")).gameObject })
+                foreach (BlinkGraphic blink in root.GetComponentsInChildren<BlinkGraphic>(true)) blink.gameObject.AddComponent<Image>();
+            var stamp = SocialRig.Inactive<AnimatorCallbackReceiver>("stamp");
+            stamp.gameObject.AddComponent<Animator>();
+            Resources.Provide("Effects/SingleEffects/uef_Bingo_stamp/Prefab/uef_Bingo_stamp", stamp.gameObject);
+            Resources.Provide("Effects/SingleEffects/uef_Bingo_bingo/Prefab/uef_Bingo_bingo", SocialRig.Fill(SocialRig.Inactive<GuildBingoEffectComponent>("bingo")).gameObject);
+            foreach (string effect in new[] { "uef_Bingo_reach", "uef_Bingo_LuckyChance", "uef_Bingo_arrow" })
+                Resources.Provide("Effects/SingleEffects/" + effect + "/Prefab/" + effect, SocialRig.Inactive<AnimatorCallbackReceiver>(effect).gameObject);
+            return bingo;
+        }
+
+        // guildbingo/info's stamps fill the card: the confirmed stamps and the free cell in the bingo bits, every
+        // stamped member in the member bits, the lucky count and the prices the score is reckoned with. (The
+        // card's drawing stops at the first member icon, which wants the user icon atlas from the asset bundles.)
+        [Fact]
+        public void GuildBingoReadsTheCardFromTheServersStamps()
+        {
+            var pending = Stamp(0, false);
+            pending["displayStatus"] = 1;
+            using (var rig = new SocialRig(c => new Dictionary<string, object> {
+                { "guildBingoList", new List<object> { Stamp(10, true), Stamp(11, false), Stamp(13, false), Stamp(14, false), pending } },
+                { "priceData", new Dictionary<string, object> { { "lighting", 10 }, { "bingo", 30 }, { "lucky", 15 } } } }))
+            {
+                GuildBingo bingo = BingoOnScreen();
+                bingo.gameObject.SetActive(true);
+                bool? cancelable = null;
+                bingo.Initialize(false, () => { }, b => cancelable = b);
+
+                Assert.True(rig.RunUntilCalls(1, () => (int)SocialRig.Get(bingo, "m_LightPrice") == 10));
+                Assert.Equal("guildbingo/info", rig.Calls[0].Path);
+                Assert.False(cancelable);
+                Assert.Equal((1u << 10) | (1u << 11) | (1u << 12) | (1u << 13) | (1u << 14), (uint)SocialRig.Get(bingo, "m_BingoBit"));
+                Assert.Equal((1u << 0) | (1u << 10) | (1u << 11) | (1u << 12) | (1u << 13) | (1u << 14), (uint)SocialRig.Get(bingo, "m_UserExistBit"));
+                Assert.Equal(1, (int)SocialRig.Get(bingo, "m_LuckyCount"));
+                Assert.Equal(30, (int)SocialRig.Get(bingo, "m_BingoPrice"));
+                Assert.Equal(15, (int)SocialRig.Get(bingo, "m_LuckyBonusPrice"));
+            }
+        }
+
+        static Dictionary<string, object> Competition(DateTime start, DateTime end)
+        {
+            return new Dictionary<string, object> { { "competitionData", new Dictionary<string, object> {
+                { "guildCompetitionId", 4 }, { "name", "Cup" }, { "mapId", 1 }, { "startTime", start.ToString("yyyy/MM/dd HH:mm:ss") }, { "endTime", end.ToString("yyyy/MM/dd HH:mm:ss") } } } };
+        }
+
+        // guildCompetition/info decides the first page: while the competition runs (by the server's time) the
+        // guild's own page, else the info page.
+        [Fact]
+        public void GuildCompetitionOpensOnTheRunningOrTheInfoPage()
+        {
+            DateTime now = DateTime.Now;
+            var replies = new Queue<object>(new[] { Competition(now.AddHours(-1), now.AddHours(1)), Competition(now.AddDays(1), now.AddDays(2)) });
+            using (var rig = new SocialRig(c => replies.Dequeue()))
+            {
+                foreach (var expected in new[] { GuildCompetitionTopMenu.eMenuType.MyInfo, GuildCompetitionTopMenu.eMenuType.Info })
+                {
+                    var top = SocialRig.Inactive<GuildCompetitionTopMenu>("GuildCompetitionTopMenu");
+                    Type[] pages = { typeof(GuildCompetitionInfoMenu), typeof(GuildCompetitionMyInfoMenu), typeof(GuildCompetitionRankingMenu), typeof(GuildCompetitionMemberMenu), typeof(GuildCompetitionPreResultMenu) };
+                    SocialRig.Set(top, "m_GuildWarAgainstMenuPrefabs", Array.ConvertAll(pages, p => (BaseBattleFrontSubMenu)SocialRig.Fill((Component)SocialRig.Inactive<RectTransform>(p.Name).gameObject.AddComponent(p))));
+                    SocialRig.Fill(top);
+                    top.gameObject.SetActive(true);    // Awake builds the pages and hides the menu
+                    top.gameObject.SetActive(true);    // the battle front hub shows it as it opens it
+                    var navi = SocialRig.Fill(SocialRig.Inactive<BattleFrontTopMenu>("BattleFrontTopMenu"), 1);
+                    int before = rig.Calls.Count;
+                    top.Initialize(navi, new GuildCompetitionTopMenu.CharaSelectTransition(() => { }));
+
+                    Assert.True(rig.RunUntilCalls(before + 1, () => !((GameObject)SocialRig.Get(top, "m_objIndicator")).activeSelf));
+                    FrameDriver.Step(2);
+                    Assert.Equal("guildCompetition/info", rig.Calls[before].Path);
+                    Assert.Equal(expected, (GuildCompetitionTopMenu.eMenuType)SocialRig.Get(top, "m_eMenuType"));
+                    Assert.Equal(eBattleFrontMenu.GuildCompetition, (eBattleFrontMenu)SocialRig.Get(navi, "m_OldMenuType"));
+                }
+            }
+        }
     }
 }

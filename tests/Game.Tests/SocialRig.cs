@@ -122,6 +122,35 @@ namespace Game.Tests
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
+        // Gives each empty serialized field of a prefab-made component a bare child object of the field's type
+        // (and so on below it, depth levels deep), as a prefab's filled references would be.
+        public static T Fill<T>(T c, int depth = 2) where T : Component
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || (f.GetValue(c) as UnityEngine.Object) != null) continue;
+                    if (f.FieldType.IsArray && f.GetValue(c) is Array array)
+                    {
+                        for (int i = 0; i < array.Length; i++)
+                            if (array.GetValue(i) == null) array.SetValue(Made(c, f.FieldType.GetElementType(), f.Name + i, depth), i);
+                    }
+                    else if (!f.FieldType.IsArray) f.SetValue(c, Made(c, f.FieldType, f.Name, depth) ?? f.GetValue(c));
+                }
+            return c;
+        }
+
+        static object Made(Component parent, Type type, string name, int depth)
+        {
+            if (type == typeof(GameObject)) return Child<RectTransform>(parent.transform).gameObject;
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            Component child = go.GetComponent(type) ?? go.AddComponent(type);
+            if (depth > 1) Fill(child, depth - 1);
+            return child;
+        }
+
         public static void Set(object target, string field, object value)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
