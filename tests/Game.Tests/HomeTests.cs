@@ -294,7 +294,8 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: settings: push turned off on the server, then kept in the saved settings that the next start loads.
+        // Job 21: settings: push turned off on the server, chat balloons off and the music volume (its plus button
+        // locked at the top), all kept in the saved settings that the next start loads.
         [Fact]
         public void SettingsSavedAndLoaded()
         {
@@ -308,16 +309,25 @@ namespace Game.Tests
                     foreach (FieldInfo f in typeof(ConfigView).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (f.IsDefined(typeof(SerializeField), false)) names.Add(f.Name);
                     Fields(view, names.ToArray());
+                    ((Slider)Get(view, "m_BGMSlider")).maxValue = 10;
                     view.gameObject.SetActive(true);
                     view.OnPreShow();
                     view.OnClickPushOFFButton();
                     Assert.True(Answered(server, 1));
                     view.OnClickChatBalloonAllOffButton();
+                    Slider bgm = (Slider)Get(view, "m_BGMSlider");
+                    bgm.value = 10;
+                    view.MasterBGMVolumeAdjustment();
+                    Assert.False(((Button)Get(view, "m_BGMPlusButton")).interactable);
+                    bgm.value = 3;
+                    view.MasterBGMVolumeAdjustment();
+                    Assert.True(((Button)Get(view, "m_BGMPlusButton")).interactable);
                     Assert.Equal("user/changePushFlag", server.Calls[0].Path);
                     Assert.Equal("0", server.Calls[0].Params["pushFlag"].ToString());
                     var loaded = new UserConfigData(null);
                     Assert.False(loaded.GetLocalPushValidity());
                     Assert.False(loaded.GetChatBalloonAllValidity());
+                    Assert.Equal(0.3f, loaded.GetMasterVolumeBGM(), 3);
                 }
                 finally { Clear(dir); }
             }
