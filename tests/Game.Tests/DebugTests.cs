@@ -71,7 +71,13 @@ namespace Game.Tests
             Set(menu, "m_ScreenMask", Child<Image>(roots[1]));
             menu.gameObject.SetActive(true);
             Set(PlayerManager.Instance, "mMyData", new MyUserData(MyUserId));
-            Assert.True(FrameDriver.RunUntil(() => LineConnectManager.GameServerUrl() != null, 300));
+            // The texts, as the title has loaded them.
+            Directory.CreateDirectory(m_Dir);
+            string text = Path.Combine(m_Dir, "text.txt");
+            FileManager.Write(text, w => w.Write((object)"Popup_Head_Error=Error\n"));
+            bool textDone = false;
+            TextGetter.Initialize(text, ok => textDone = true);
+            Assert.True(FrameDriver.RunUntil(() => textDone && LineConnectManager.GameServerUrl() != null, 300));
         }
 
         public void Dispose()
@@ -215,6 +221,21 @@ namespace Game.Tests
             LocalGameServer.Call call = Calls().Find(c => c.Path == "dummy/cureItem");
             Assert.Equal("202", call.Params["itemId"].ToString());
             Assert.Equal("5", call.Params["count"].ToString());
+        }
+
+        [Fact]
+        public void ARefusedCommandShowsTheServersMessageAndLeavesTheGameAsItWas()
+        {
+            m_Server.Code = 10;
+            m_Answer = c => new Dictionary<string, object> { { "popupData", new Dictionary<string, object> { { "message", "not on this server" }, { "leftBtnName", "OK" } } } };
+            DebugPopup popup = OpenDebugPopup();
+            ((Dropdown)Get(popup, "m_DifficultyDropdown")).value = 3;
+            AlertDialog alert = AlertAfter(popup.OnClickChangeDifficulty);
+            Assert.Equal("not on this server", alert.m_MessageTxt.text);
+            Assert.Equal("4", Calls()[0].Params["difficulty"].ToString());
+            Assert.NotEqual(4u, PlayerManager.Instance.myData.difficulty);
+            foreach (BaseSystemView view in ((Dictionary<int, BaseSystemView>)Get(MenuManager.Instance, "mSystemViewDict")).Values)
+                Assert.False(view is TapGuard && view.isOpen);
         }
 
         [Fact]
