@@ -74,10 +74,19 @@ namespace Game.Tests
             FrameDriver.Step(30);
             Assert.Equal(0.5f, bgm.GetVolume(), 3);                                 // the saved BGM volume of a new user
 
-            // ConfigView's BGM slider at 8.
-            SoundManager.MasterVolumeBGM = 0.8f;
-            PlayerManager.Instance.SetMasterVolumeBGM(0.8f);
+            // The settings screen's BGM slider moved to 8 (its slider and buttons, as the prefab holds them).
+            var configObject = new GameObject("ConfigView");
+            configObject.SetActive(false);
+            ConfigView config = configObject.AddComponent<ConfigView>();
+            var slider = new GameObject("BGMSlider").AddComponent<Slider>();
+            slider.maxValue = 10;
+            slider.value = 8;
+            typeof(ConfigView).GetField("m_BGMSlider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(config, slider);
+            foreach (string button in new[] { "m_BGMPlusButton", "m_BGMMinusButton" })
+                typeof(ConfigView).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(config, new GameObject(button).AddComponent<Button>());
+            config.MasterBGMVolumeAdjustment();
             Assert.Equal(0.8f, bgm.GetVolume(), 3);
+            Assert.Equal(0.8f, PlayerManager.Instance.GetMasterVolumeBGM(), 3);
 
             uint se = TorokkoSound.PlaySubmitSe();
             FrameDriver.Step();
@@ -91,7 +100,13 @@ namespace Game.Tests
             FrameDriver.Step(30);
             Assert.True(bgm == null);
             Assert.Null(SoundManager.GetBGM("bgmMain"));
-            Assert.Equal(0.8f, SoundManager.GetBGM("bgmPub").GetVolume(), 3);
+            MusicPlayer pub = SoundManager.GetBGM("bgmPub");
+            Assert.Equal(0.8f, pub.GetVolume(), 3);
+
+            SoundManager.StopBGM(false);                                             // as the maintenance popup stops it
+            FrameDriver.Step();
+            Assert.True(pub == null);
+            Assert.Null(SoundManager.GetBGM("bgmPub"));
         }
 
         [Fact]
