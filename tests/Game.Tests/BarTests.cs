@@ -46,7 +46,7 @@ namespace Game.Tests
                 Assert.Equal(2, ownerShown);
                 Assert.Equal(TorokkoUtil.GetSpaceFormatGold(270), ((Text)typeof(RentalListView).GetField("m_PlayerGoldText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view)).text);
             }
-            finally { server.Dispose(); FrameDriver.Reset(); }
+            finally { server.Dispose(); MenuRig.Reset(); }
         }
 
         [Fact]
@@ -69,7 +69,7 @@ namespace Game.Tests
                 Assert.Equal(270, PlayerManager.Instance.myData.gold);
                 Assert.Equal(4, Assert.Single(PlayerManager.Instance.userItemList.Values).count);
             }
-            finally { server.Dispose(); FrameDriver.Reset(); }
+            finally { server.Dispose(); MenuRig.Reset(); }
         }
 
         [Fact]
@@ -88,7 +88,7 @@ namespace Game.Tests
                 Assert.True(PlayerManager.Instance.userUnitList.ContainsKey(10));
                 Assert.Equal(270, PlayerManager.Instance.myData.gold);
             }
-            finally { server.Dispose(); FrameDriver.Reset(); }
+            finally { server.Dispose(); MenuRig.Reset(); }
         }
     }
 }

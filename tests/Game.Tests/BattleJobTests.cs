@@ -135,7 +135,7 @@ namespace Game.Tests
             m_Room.Stop();
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
             Environment.SetEnvironmentVariable("TRIDENT_SECURE_GAME_SERVER_URL", null);
-            FrameDriver.Reset();
+            MenuRig.Reset();
             try { Directory.Delete(m_Dir, true); } catch (IOException) { }
         }
     }
@@ -234,7 +234,7 @@ namespace Game.Tests
                 player.PlayPlayerAnimation((int)BattlePlayer.eAction.HealSkil);
                 Assert.Equal("heal", ((AnimationController)BattleRoomRig.Get(player, "mAnimationController")).NowPlayingData.Anim);
             }
-            finally { FrameDriver.Reset(); }
+            finally { MenuRig.Reset(); }
         }
     }
 }

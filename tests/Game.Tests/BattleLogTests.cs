@@ -109,7 +109,7 @@ namespace Game.Tests
             {
                 server.Dispose();
                 Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
-                FrameDriver.Reset();
+                MenuRig.Reset();
             }
         }
 
@@ -138,7 +138,7 @@ namespace Game.Tests
             finally
             {
                 Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
-                FrameDriver.Reset();
+                MenuRig.Reset();
             }
         }
     }

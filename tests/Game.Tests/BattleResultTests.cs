@@ -106,7 +106,7 @@ namespace Game.Tests
                 finally
                 {
                     Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
-                    FrameDriver.Reset();
+                    MenuRig.Reset();
                 }
             }
         }

@@ -83,7 +83,7 @@ namespace Game.Tests
         public void Dispose()
         {
             m_Server.Dispose();
-            FrameDriver.Reset();
+            MenuRig.Reset();
             foreach (string f in Folders) Environment.SetEnvironmentVariable(f, null);
             if (Directory.Exists(m_Dir)) Directory.Delete(m_Dir, true);
         }

@@ -13,33 +13,16 @@ namespace Game.Tests
     // an unconfigured prefab would.
     static class FrontRig
     {
-        static LocalGameServer s_Server;
-        static string s_Url;
+        public static LocalGameServer Server { get; private set; }
         public static Func<LocalGameServer.Call, object> Answer = c => null;
-
-        // One server for all these tests: the calls keep their URL in static fields once built.
-        public static LocalGameServer Server
-        {
-            get
-            {
-                if (s_Server == null)
-                {
-                    s_Server = new LocalGameServer(c => Answer(c));
-                    s_Url = Environment.GetEnvironmentVariable("TRIDENT_GAME_SERVER_URL");
-                }
-                return s_Server;
-            }
-        }
 
         public static void Start(Func<LocalGameServer.Call, object> answer)
         {
             Answer = answer;
-            lock (Server.Calls) Server.Calls.Clear();
-            Server.Code = 0;
-            Environment.SetEnvironmentVariable("TRIDENT_GAME_SERVER_URL", s_Url);
+            Server = new LocalGameServer(c => Answer(c));
             string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "front-tests");
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
-            FrameDriver.Reset();
+            MenuRig.Reset();
             FrameDriver.Start();
             System.IO.Directory.CreateDirectory(dir);
             System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "lang.txt"), "Popup_Yes=Yes\n");
@@ -184,13 +167,11 @@ namespace Game.Tests
             get { lock (Server.Calls) return new List<LocalGameServer.Call>(Server.Calls); }
         }
 
-        // Ends a test: the engine's objects go, and so do the web request queues a callback that threw
-        // left behind (a coroutine that throws never reaches its Dequeue), so no later test counts them.
+        // Ends a test: the engine's objects and the web request queues go, the server closes.
         public static void Finish()
         {
-            FrameDriver.Reset();
-            ((List<Server>)typeof(Server).GetField("sServerList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-            typeof(Server).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            MenuRig.Reset();
+            Server.Dispose();
         }
 
         public static bool WaitFor(Func<bool> done) => FrameDriver.RunUntil(done, 300);

@@ -18,7 +18,7 @@ namespace Game.Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), "home-" + Guid.NewGuid().ToString("N"));
             foreach (string s in Folders) Environment.SetEnvironmentVariable(s, Path.Combine(dir, s));
-            ClearQueue();
+            MenuRig.Reset();
             FrameDriver.Start();
             SystemView<TapGuard>("TapGuard", "m_MaskImage", "m_ClickMessage");
             SystemView<FadeView>("FadeView", "background", "m_ObjLoadingAnim");
@@ -94,18 +94,9 @@ namespace Game.Tests
 
         public static void Clear(string dir)
         {
-            FrameDriver.Reset();
-            ClearQueue();
+            MenuRig.Reset();
             foreach (string s in Folders) Environment.SetEnvironmentVariable(s, null);
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
-        }
-
-        // The engine's reset leaves the web queue's statics: a reply whose callback stopped on a missing prefab
-        // part (here or in another test) would stay queued into the next test.
-        static void ClearQueue()
-        {
-            typeof(Server).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            ((List<Server>)typeof(Server).GetField("sServerList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         }
 
         public static T Inactive<T>(string name) where T : Component

@@ -21,7 +21,6 @@ namespace Game.Tests
             public Dictionary<string, string> Headers;
         }
 
-        readonly HttpListener m_Listener = new HttpListener();
         readonly Func<Call, object> m_Answer;
         public readonly List<Call> Calls = new List<Call>();
         public int Code;                                  // the reply's code (0 = success)
@@ -29,65 +28,88 @@ namespace Game.Tests
         public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>(); // served as they are, by path ("/replay/1.rep")
         public string Url { get; private set; }
 
+        // One listener at one address for the whole run, as the game has one server: the client keeps that address
+        // where it first reads it (the SDK's URL, the NetworkAPI classes' static URLs). The newest instance answers;
+        // a request coming when none is open (one left over from a finished test) is refused and not recorded.
+        static readonly object s_Lock = new object();
+        static HttpListener s_Listener;
+        static string s_Url;
+        static LocalGameServer s_Current;
+
         public LocalGameServer(Func<Call, object> answer)
         {
             m_Answer = answer;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            m_Listener.Start();
-            Url = "http://127.0.0.1:" + port;
+            lock (s_Lock)
+            {
+                if (s_Listener == null)
+                {
+                    var probe = new TcpListener(IPAddress.Loopback, 0);
+                    probe.Start();
+                    int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                    probe.Stop();
+                    s_Listener = new HttpListener();
+                    s_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                    s_Listener.Start();
+                    s_Url = "http://127.0.0.1:" + port;
+                    new Thread(Serve) { IsBackground = true }.Start();
+                }
+                s_Current = this;
+            }
+            Url = s_Url;
             Environment.SetEnvironmentVariable("TRIDENT_GAME_SERVER_URL", Url);
-            new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        void Serve()
+        static void Serve()
         {
-            while (m_Listener.IsListening)
+            while (true)
             {
-                HttpListenerContext ctx;
-                try { ctx = m_Listener.GetContext(); } catch (Exception) { return; }
-                byte[] file;
-                lock (Files) Files.TryGetValue(ctx.Request.Url.AbsolutePath, out file);
-                if (file != null)
-                {
-                    ctx.Response.ContentLength64 = file.Length;
-                    ctx.Response.OutputStream.Write(file, 0, file.Length);
-                    ctx.Response.Close();
-                    continue;
-                }
-                var call = new Call { Path = ctx.Request.Url.AbsolutePath.Replace("/torokko/", ""), Params = new Dictionary<string, object>(), Headers = new Dictionary<string, string>() };
-                foreach (string key in ctx.Request.Headers.AllKeys) call.Headers[key] = ctx.Request.Headers[key];
-                string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                foreach (string pair in body.Split('&'))
-                {
-                    if (!pair.StartsWith("p=")) continue;
-                    string json = Aes.Decrypt(WebUtility.UrlDecode(pair.Substring(2)), TorokkoConst.AesPassword);
-                    call.Params = (Dictionary<string, object>)MiniJSON.Json.Deserialize(json);
-                }
-                object result;
-                lock (Calls) Calls.Add(call);
-                try { result = m_Answer(call); } catch (Exception e) { result = null; Console.WriteLine(e); }
-                var reply = new Dictionary<string, object> {
-                    { "code", Code }, { "maintenance", Maintenance },
-                    { "serverTime", DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") }, { "result", result ?? new Dictionary<string, object>() } };
-                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(Aes.Encrypt(MiniJSON.Json.Serialize(reply), TorokkoConst.AesPassword));
+                HttpListenerContext ctx = s_Listener.GetContext();
+                LocalGameServer current;
+                lock (s_Lock) current = s_Current;
                 try
                 {
-                    ctx.Response.ContentLength64 = bytes.Length;
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
+                    if (current == null) { ctx.Response.StatusCode = 503; ctx.Response.Close(); }
+                    else current.Answer(ctx);
                 }
-                catch (Exception) { return; }    // closed by Dispose while answering
+                catch (Exception) { }    // the client gave up on the exchange
             }
+        }
+
+        void Answer(HttpListenerContext ctx)
+        {
+            byte[] file;
+            lock (Files) Files.TryGetValue(ctx.Request.Url.AbsolutePath, out file);
+            if (file != null)
+            {
+                ctx.Response.ContentLength64 = file.Length;
+                ctx.Response.OutputStream.Write(file, 0, file.Length);
+                ctx.Response.Close();
+                return;
+            }
+            var call = new Call { Path = ctx.Request.Url.AbsolutePath.Replace("/torokko/", ""), Params = new Dictionary<string, object>(), Headers = new Dictionary<string, string>() };
+            foreach (string key in ctx.Request.Headers.AllKeys) call.Headers[key] = ctx.Request.Headers[key];
+            string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+            foreach (string pair in body.Split('&'))
+            {
+                if (!pair.StartsWith("p=")) continue;
+                string json = Aes.Decrypt(WebUtility.UrlDecode(pair.Substring(2)), TorokkoConst.AesPassword);
+                call.Params = (Dictionary<string, object>)MiniJSON.Json.Deserialize(json);
+            }
+            object result;
+            lock (Calls) Calls.Add(call);
+            try { result = m_Answer(call); } catch (Exception e) { result = null; Console.WriteLine(e); }
+            var reply = new Dictionary<string, object> {
+                { "code", Code }, { "maintenance", Maintenance },
+                { "serverTime", DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") }, { "result", result ?? new Dictionary<string, object>() } };
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(Aes.Encrypt(MiniJSON.Json.Serialize(reply), TorokkoConst.AesPassword));
+            ctx.Response.ContentLength64 = bytes.Length;
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
         }
 
         public void Dispose()
         {
-            Environment.SetEnvironmentVariable("TRIDENT_GAME_SERVER_URL", null);
-            m_Listener.Close();
+            lock (s_Lock) if (s_Current == this) s_Current = null;
         }
     }
 }

@@ -48,9 +48,7 @@ namespace Game.Tests
             {
                 SceneManager.sceneLoaded -= LoadScene;
                 SceneManager.sceneLoaded -= recorder;
-                FrameDriver.Reset();
-                // a request whose callback threw leaves its queue behind: the next test starts without it
-                ((System.Collections.IList)typeof(Server).GetField("sServerList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                MenuRig.Reset();
                 foreach (string s in Folders) Environment.SetEnvironmentVariable(s, null);
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }

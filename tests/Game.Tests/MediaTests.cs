@@ -29,7 +29,7 @@ namespace Game.Tests
         {
             SoundManager.UninstallMusic();
             SoundManager.UninstallBattleMusic();
-            FrameDriver.Reset();
+            MenuRig.Reset();
             FrameDriver.PaceRealTime = true;
             foreach (string f in Folders) Environment.SetEnvironmentVariable(f, null);
             if (Directory.Exists(m_Dir)) Directory.Delete(m_Dir, true);

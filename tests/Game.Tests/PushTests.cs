@@ -32,7 +32,7 @@ namespace Game.Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            FrameDriver.Reset();
+            MenuRig.Reset();
             FrameDriver.PaceRealTime = true;
             foreach (string f in Folders) Environment.SetEnvironmentVariable(f, null);
             if (Directory.Exists(m_Dir)) Directory.Delete(m_Dir, true);

@@ -55,7 +55,7 @@ namespace Game.Tests
                 Assert.Equal(0, rubyShown);
                 Assert.DoesNotContain("purchase/result", Paths(server.Calls));
             }
-            finally { server.Dispose(); FrameDriver.Reset(); }
+            finally { server.Dispose(); MenuRig.Reset(); }
         }
 
         [Fact]
@@ -82,7 +82,7 @@ namespace Game.Tests
                 Assert.Equal(1, rubyShown);
                 Assert.Equal("shop/rubyList", calls[3].Path);
             }
-            finally { BillingService.SetPurchaseResultForTest(false); server.Dispose(); FrameDriver.Reset(); }
+            finally { BillingService.SetPurchaseResultForTest(false); server.Dispose(); MenuRig.Reset(); }
         }
 
         [Fact]
@@ -108,7 +108,7 @@ namespace Game.Tests
                 }
                 finally { PurchaseManager.eventPurchaseEnd -= onEnd; }
             }
-            finally { BillingService.SetPurchaseResultForTest(false); server.Dispose(); FrameDriver.Reset(); }
+            finally { BillingService.SetPurchaseResultForTest(false); server.Dispose(); MenuRig.Reset(); }
         }
 
         [Fact]
@@ -133,7 +133,7 @@ namespace Game.Tests
                 Assert.Equal("ORD77", calls[2].Params["shopOrderId"]);
                 Assert.Equal(320, PlayerManager.Instance.myData.gold);
             }
-            finally { BillingService.SetPurchaseResultForTest(false); server.Dispose(); FrameDriver.Reset(); }
+            finally { BillingService.SetPurchaseResultForTest(false); server.Dispose(); MenuRig.Reset(); }
         }
 
         [Fact]
@@ -150,7 +150,7 @@ namespace Game.Tests
                 ShopData p = Assert.Single(api.m_ShopList);
                 Assert.Equal((5u, "ruby.300", "cp.300", 300, 20, 480, "ruby_1"), (p.torokkoProductId, p.productId, p.cpId, p.paidKeen, p.freeKeen, p.money, p.imageName));
             }
-            finally { server.Dispose(); FrameDriver.Reset(); }
+            finally { server.Dispose(); MenuRig.Reset(); }
         }
     }
 }

@@ -7,25 +7,18 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    // The scene the friend, guild and chat jobs run in, as after login: TorokkoManager's managers (the SDK
-    // stand-in pointed at one LocalGameServer for all of these tests, as the NetworkAPI classes keep their URL
-    // from first use), MenuManager with its four roots and the popup prefab, a text file, the logged-in user.
+    // The scene the friend, guild and chat jobs run in, as after login: TorokkoManager's managers, MenuManager
+    // with its four roots and the popup prefab, a text file, the logged-in user.
     public sealed class SocialRig : IDisposable
     {
         public const ulong MyUserId = 100000123;
-        static LocalGameServer s_Server;
-        static string s_Url;
-        public static Func<LocalGameServer.Call, object> Answer;
+        readonly LocalGameServer m_Server;
         readonly string m_Dir = Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid().ToString("N"));
         public readonly MenuManager Menu;
 
         public SocialRig(Func<LocalGameServer.Call, object> answer)
         {
-            if (s_Server == null) { s_Server = new LocalGameServer(c => Answer(c)); s_Url = Environment.GetEnvironmentVariable("TRIDENT_GAME_SERVER_URL"); }
-            Environment.SetEnvironmentVariable("TRIDENT_GAME_SERVER_URL", s_Url);
-            Answer = answer;
-            s_Server.Code = 0;
-            lock (s_Server.Calls) s_Server.Calls.Clear();
+            m_Server = new LocalGameServer(answer);
             foreach (string s in new[] { "GAME_PERSISTENT_DATA_PATH", "GAME_STREAMING_ASSETS_PATH", "GAME_TEMPORARY_CACHE_PATH", "GAME_RESOURCES_PATH" })
                 Environment.SetEnvironmentVariable(s, Path.Combine(m_Dir, s));
             new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
@@ -81,11 +74,11 @@ namespace Game.Tests
                 throw new TimeoutException("the SDK stand-in gave no server URL");
         }
 
-        public LocalGameServer Server => s_Server;
+        public LocalGameServer Server => m_Server;
 
         public List<LocalGameServer.Call> Calls
         {
-            get { lock (s_Server.Calls) return new List<LocalGameServer.Call>(s_Server.Calls); }
+            get { lock (m_Server.Calls) return new List<LocalGameServer.Call>(m_Server.Calls); }
         }
 
         // Steps frames until the server has had n calls and the client has had time to read the last reply.
@@ -102,7 +95,8 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            FrameDriver.Reset();
+            MenuRig.Reset();
+            m_Server.Dispose();
             foreach (string s in new[] { "GAME_PERSISTENT_DATA_PATH", "GAME_STREAMING_ASSETS_PATH", "GAME_TEMPORARY_CACHE_PATH", "GAME_RESOURCES_PATH" })
                 Environment.SetEnvironmentVariable(s, null);
             if (Directory.Exists(m_Dir)) Directory.Delete(m_Dir, true);

@@ -34,7 +34,7 @@ namespace Game.Tests
             }
             finally
             {
-                FrameDriver.Reset();
+                MenuRig.Reset();
                 foreach (string f in Folders) Environment.SetEnvironmentVariable(f, null);
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }

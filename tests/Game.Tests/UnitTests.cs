@@ -44,7 +44,7 @@ namespace Game.Tests
                 Assert.Equal(4, unit.level);
                 Assert.Equal(255, PlayerManager.Instance.myData.gold);
             }
-            finally { server.Dispose(); FrameDriver.Reset(); }
+            finally { server.Dispose(); MenuRig.Reset(); }
         }
 
         [Fact]
@@ -66,7 +66,7 @@ namespace Game.Tests
                 Assert.Equal(3, unit.level);
                 Assert.Equal(1, PressOk());
             }
-            finally { server.Dispose(); FrameDriver.Reset(); }
+            finally { server.Dispose(); MenuRig.Reset(); }
         }
 
         [Fact]
@@ -91,7 +91,7 @@ namespace Game.Tests
                 Assert.True(PlayerManager.Instance.userUnitList[13].isDeckIn);
                 Assert.Null(SceneControlManager.Instance.GetTransferData("DECK_IN_NO"));
             }
-            finally { server.Dispose(); FrameDriver.Reset(); }
+            finally { server.Dispose(); MenuRig.Reset(); }
         }
     }
 }

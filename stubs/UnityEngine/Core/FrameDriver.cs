@@ -12,6 +12,7 @@ namespace UnityEngine
         static readonly List<(Object obj, float at)> s_Destroy = new List<(Object, float)>();
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         static bool s_Started;
+        static List<MethodInfo> s_Before, s_After;
         static double s_NextFrameAt;
 
         // While set (the default), Step waits so that frames follow the wall clock at Application.targetFrameRate;
@@ -23,11 +24,19 @@ namespace UnityEngine
         internal static double RealSeconds => s_Clock.Elapsed.TotalSeconds;
 
         // Runs the [RuntimeInitializeOnLoadMethod] methods of every loaded script assembly (one that references
-        // UnityEngine; the others, a test host's among them, are not looked into), BeforeSceneLoad first, once.
+        // UnityEngine; the others, a test host's among them, are not looked into), BeforeSceneLoad first, once
+        // per start of the player (again after Reset, as on entering play mode again); the first Step starts it.
         public static void Start()
         {
             if (s_Started) return;
             s_Started = true;
+            if (s_Before == null) Find();
+            foreach (var m in s_Before) Run(m);
+            foreach (var m in s_After) Run(m);
+        }
+
+        static void Find()
+        {
             var before = new List<MethodInfo>();
             var after = new List<MethodInfo>();
             foreach (var asm in LoadedWithReferences())
@@ -44,8 +53,8 @@ namespace UnityEngine
                         (a.loadType == RuntimeInitializeLoadType.BeforeSceneLoad ? before : after).Add(m);
                     }
             }
-            foreach (var m in before) Run(m);
-            foreach (var m in after) Run(m);
+            s_Before = before;
+            s_After = after;
         }
 
         // The loaded assemblies and, as the engine loads every script assembly at start, those they reference.
@@ -72,6 +81,7 @@ namespace UnityEngine
         // Steps one frame: Start, Update, Invoke, coroutines, LateUpdate, destroys, end-of-frame coroutines.
         public static void Step()
         {
+            Start();
             float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
             if (PaceRealTime)
             {
@@ -120,8 +130,9 @@ namespace UnityEngine
             while (!QuitRequested && Time.time < end) Step();
         }
 
-        // Destroys every GameObject (kept ones too) and drops pending destroys, invokes, scene loads and input:
-        // the state of a player just started. Time goes on.
+        // Destroys every GameObject (kept ones too) and drops pending destroys, invokes, scene loads, web transfers
+        // and input, puts back the frame rate and time scale: the state of a player just started, whose
+        // [RuntimeInitializeOnLoadMethod] methods run again at the next Start. Time goes on.
         public static void Reset()
         {
             foreach (var go in GameObject.s_All.ToArray())
@@ -133,7 +144,11 @@ namespace UnityEngine
             Input.SetTouches();
             Input.SetAcceleration();
             Input.EndFrame();
+            Networking.HttpTransfer.AbortAll();
+            Application.targetFrameRate = -1;
+            Time.timeScale = 1f;
             QuitRequested = false;
+            s_Started = false;
         }
 
         // Tells every behaviour that the application was paused or resumed (OnApplicationPause, OnApplicationFocus).

@@ -11,6 +11,7 @@ namespace UnityEngine.Networking
 {
     internal sealed class HttpTransfer
     {
+        static readonly HashSet<HttpTransfer> s_Live = new HashSet<HttpTransfer>();
         static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true, MaxAutomaticRedirections = 32 }) { Timeout = Timeout.InfiniteTimeSpan };
 
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
@@ -31,10 +32,19 @@ namespace UnityEngine.Networking
         public void Start(string method, string url, byte[] body, string contentType, Dictionary<string, string> headers, int timeoutSeconds)
         {
             if (timeoutSeconds > 0) m_Cancel.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
+            lock (s_Live) s_Live.Add(this);
             Task.Run(() => Run(method, url, body, contentType, headers));
         }
 
         public void Abort() { m_Aborted = true; try { m_Cancel.Cancel(); } catch (ObjectDisposedException) { } }
+
+        // Every transfer still running (the frame driver's Reset).
+        internal static void AbortAll()
+        {
+            HttpTransfer[] live;
+            lock (s_Live) { live = new HttpTransfer[s_Live.Count]; s_Live.CopyTo(live); }
+            foreach (var t in live) t.Abort();
+        }
 
         async Task Run(string method, string url, byte[] body, string contentType, Dictionary<string, string> headers)
         {
@@ -92,6 +102,7 @@ namespace UnityEngine.Networking
             }
             finally
             {
+                lock (s_Live) s_Live.Remove(this);
                 onData?.Invoke();
                 m_Done = true;
                 onDone?.Invoke();
