@@ -35,6 +35,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("TRIDENT_SECURE_GAME_SERVER_URL", "https://127.0.0.1");
             m_Lobby.Start();
             m_Room.Start();
+            FrameDriver.PaceOnlyWhileTransferring = false;   // the Photon peer's connection is awaited in real time too
             Server = new LocalGameServer(call => call.Path == "team/battleInfo"
                 ? new Dictionary<string, object> { { "roomId", 0 }, { "roomServerId", 0 }, { "roomType", roomType } } : null);
             Common(m_Dir);
@@ -136,6 +137,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
             Environment.SetEnvironmentVariable("TRIDENT_SECURE_GAME_SERVER_URL", null);
             MenuRig.Reset();
+            FrameDriver.PaceOnlyWhileTransferring = true;
             try { Directory.Delete(m_Dir, true); } catch (IOException) { }
         }
     }

@@ -19,6 +19,10 @@ namespace UnityEngine
         // cleared, frames run back to back (game time then runs ahead of the wall clock).
         public static bool PaceRealTime { get; set; } = true;
 
+        // Set with PaceRealTime, only frames run while a web transfer is under way follow the wall clock; the
+        // others run back to back, as nothing off the frame thread is awaited then (a test run's fast-forward).
+        public static bool PaceOnlyWhileTransferring { get; set; }
+
         public static bool QuitRequested { get; internal set; }
 
         internal static double RealSeconds => s_Clock.Elapsed.TotalSeconds;
@@ -83,7 +87,7 @@ namespace UnityEngine
         {
             Start();
             float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
-            if (PaceRealTime)
+            if (PaceRealTime && (!PaceOnlyWhileTransferring || Networking.HttpTransfer.Running))
             {
                 double now = RealSeconds;
                 if (s_NextFrameAt > now) Thread.Sleep(TimeSpan.FromSeconds(s_NextFrameAt - now));

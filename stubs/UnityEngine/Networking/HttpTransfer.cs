@@ -38,6 +38,8 @@ namespace UnityEngine.Networking
 
         public void Abort() { m_Aborted = true; try { m_Cancel.Cancel(); } catch (ObjectDisposedException) { } }
 
+        internal static bool Running { get { lock (s_Live) return s_Live.Count > 0; } }
+
         // Every transfer still running (the frame driver's Reset).
         internal static void AbortAll()
         {
