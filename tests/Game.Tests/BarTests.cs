@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static Game.Tests.ShopRig;
+using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
