@@ -20,12 +20,14 @@ namespace UnityEngine
         public static bool PaceRealTime { get; set; } = true;
 
         // Set with PaceRealTime, only frames run while a web transfer is under way follow the wall clock; the
-        // others run back to back, as nothing off the frame thread is awaited then (a test run's fast-forward).
+        // others run back to back, as nothing off the frame thread is awaited then (a test run's fast-forward),
+        // and the real time the game reads (Time.realtimeSinceStartup) moves on by the wait they skipped.
         public static bool PaceOnlyWhileTransferring { get; set; }
+        static double s_Skipped;
 
         public static bool QuitRequested { get; internal set; }
 
-        internal static double RealSeconds => s_Clock.Elapsed.TotalSeconds;
+        internal static double RealSeconds => s_Clock.Elapsed.TotalSeconds + s_Skipped;
 
         // Runs the [RuntimeInitializeOnLoadMethod] methods of every loaded script assembly (one that references
         // UnityEngine; the others, a test host's among them, are not looked into), BeforeSceneLoad first, once
@@ -87,10 +89,14 @@ namespace UnityEngine
         {
             Start();
             float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
-            if (PaceRealTime && (!PaceOnlyWhileTransferring || Networking.HttpTransfer.Running))
+            if (PaceRealTime)
             {
                 double now = RealSeconds;
-                if (s_NextFrameAt > now) Thread.Sleep(TimeSpan.FromSeconds(s_NextFrameAt - now));
+                if (s_NextFrameAt > now)
+                {
+                    if (!PaceOnlyWhileTransferring || Networking.HttpTransfer.Running) Thread.Sleep(TimeSpan.FromSeconds(s_NextFrameAt - now));
+                    else s_Skipped += s_NextFrameAt - now;
+                }
                 s_NextFrameAt = Math.Max(s_NextFrameAt, now) + dt;
             }
             Time.Advance(dt);
