@@ -16,7 +16,7 @@ namespace Game.Tests
             top.screenState = eScreenId.BattleFrontTopMenu;
             var titles = new List<GameObject>();
             for (int i = 0; i < 5; i++) titles.Add(new GameObject("Title" + i));
-            FrontRig.Set(top, "m_TitleRootList", titles);
+            MenuRig.Set(top, "m_TitleRootList", titles);
             var subs = new BaseBattleFrontSubMenu[7];
             var types = new[] { typeof(BattleFrontOperatorMenu), typeof(PromotionExamMenu), typeof(BattleCampaignMenu), typeof(FreeBattleRoomTopMenu), typeof(FreeBattleCreateRoomMenu), typeof(FreeBattleJoinRoomMenu) };
             for (int i = 0; i < 6; i++)
@@ -25,7 +25,7 @@ namespace Game.Tests
                 go.transform.SetParent(top.transform, false);
                 subs[i] = (BaseBattleFrontSubMenu)FrontRig.Build(go, types[i]);
             }
-            FrontRig.Set(top, "m_BattleFrontMenuList", subs);
+            MenuRig.Set(top, "m_BattleFrontMenuList", subs);
             return top;
         }
 
@@ -52,10 +52,10 @@ namespace Game.Tests
                 FrameDriver.Step(2);
                 Assert.Equal(new[] { "welcome" }, top.TalkList);
 
-                var subs = (BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList");
+                var subs = (BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList");
                 ((BattleFrontOperatorMenu)subs[0]).OnClickBattleCampaign();
-                Assert.True(FrontRig.WaitFor(() => FrontRig.Get(subs[2], "m_InfoData") != null));
-                var info = (BattleCampaignResultData)FrontRig.Get(subs[2], "m_InfoData");
+                Assert.True(FrontRig.WaitFor(() => MenuRig.Get(subs[2], "m_InfoData") != null));
+                var info = (BattleCampaignResultData)MenuRig.Get(subs[2], "m_InfoData");
                 Assert.Equal("Spring", info.BattleCampaignData.Name);
                 Assert.Equal(new System.DateTime(2000, 1, 2), info.BattleCampaignData.EndTime);
 
@@ -89,8 +89,8 @@ namespace Game.Tests
                 Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Count == 2 && Object.FindObjectOfType(typeof(AlertDialog)) != null));
                 FrontRig.Server.Code = 0;
                 Assert.True(FrontRig.PressAlert());
-                Assert.Equal(eBattleFrontMenu.Operator, FrontRig.Get(top, "m_eMenuType"));
-                Assert.True(FrontRig.WaitFor(() => eBattleFrontMenu.BattleCampaign.Equals(FrontRig.Get(top, "m_eMenuType"))));
+                Assert.Equal(eBattleFrontMenu.Operator, MenuRig.Get(top, "m_eMenuType"));
+                Assert.True(FrontRig.WaitFor(() => eBattleFrontMenu.BattleCampaign.Equals(MenuRig.Get(top, "m_eMenuType"))));
                 Assert.Equal(new[] { "battlecampaign/info", "battlefront/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
             }
             finally { FrontRig.Finish(); }
@@ -110,15 +110,15 @@ namespace Game.Tests
                     : null);
                 SingletonMonoBehaviour<PlayerManager>.Instance.SetPreBattleFrontInfoData(JsonUtility.FromJson<BattleFrontInfoData>("{}"));
                 var top = MakeTop();
-                var exam = (PromotionExamMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[1];
-                FrontRig.Set(exam, "m_imgDungeonIcon", FrontRig.Build(new GameObject("Icon"), typeof(UnityUI.AlphaSplitImage)));
-                FrontRig.Set(exam, "m_EnemyListItemPrefab", FrontRig.Build(new GameObject("Enemy"), typeof(EnemyListItem)));
-                FrontRig.Set(exam, "m_DetailList", FrontRig.Build(new GameObject("List"), typeof(PromotionExamDetailList)));
+                var exam = (PromotionExamMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[1];
+                MenuRig.Set(exam, "m_imgDungeonIcon", FrontRig.Build(new GameObject("Icon"), typeof(UnityUI.AlphaSplitImage)));
+                MenuRig.Set(exam, "m_EnemyListItemPrefab", FrontRig.Build(new GameObject("Enemy"), typeof(EnemyListItem)));
+                MenuRig.Set(exam, "m_DetailList", FrontRig.Build(new GameObject("List"), typeof(PromotionExamDetailList)));
                 top.gameObject.SetActive(true);
                 FrameDriver.Step(2);
-                ((BattleFrontOperatorMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[0]).OnClickPromotionExam();
-                Assert.True(FrontRig.WaitFor(() => FrontRig.Get(exam, "m_GuerrillaMapList") != null));
-                var maps = (List<BaseMapData>)FrontRig.Get(exam, "m_GuerrillaMapList");
+                ((BattleFrontOperatorMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[0]).OnClickPromotionExam();
+                Assert.True(FrontRig.WaitFor(() => MenuRig.Get(exam, "m_GuerrillaMapList") != null));
+                var maps = (List<BaseMapData>)MenuRig.Get(exam, "m_GuerrillaMapList");
                 Assert.Equal(301u, Assert.Single(maps).mapId);
                 Assert.Equal(42L, System.Convert.ToInt64(FrontRig.Calls.Find(c => c.Path == "promotionexam/detail").Params["userId"]));
             }

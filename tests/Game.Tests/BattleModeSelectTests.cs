@@ -33,21 +33,21 @@ namespace Game.Tests
                 Assert.Equal("Silver", pm.preBattleModeSelectInfoData.UserBattleArenaData.ClassupData.ClassupName);
                 // battle mode indexes 1 and 3 unlock the arena and the guild contest kinds, once each
                 Assert.Equal(new uint[] { 1000001, 1000003 }, System.Linq.Enumerable.Select(pm.GetUnlockDungeonList(), u => u.dungeonKind));
-                Assert.True((bool)FrontRig.Get(menu, "m_IsUnlockDungeon"));
+                Assert.True((bool)MenuRig.Get(menu, "m_IsUnlockDungeon"));
 
                 var arena = FrontRig.Build<BattleArenaMenu>("BattleArenaMenu");
                 arena.screenState = eScreenId.BattleArenaMenu;
                 arena.gameObject.SetActive(true);
-                Assert.True(FrontRig.WaitFor(() => FrontRig.Get(arena, "m_data") != null));
-                var data = (BattleArenaInfoData)FrontRig.Get(arena, "m_data");
+                Assert.True(FrontRig.WaitFor(() => MenuRig.Get(arena, "m_data") != null));
+                var data = (BattleArenaInfoData)MenuRig.Get(arena, "m_data");
                 Assert.Equal(1300, data.UserBattleArenaData.NowPoint);
                 Assert.Equal(2u, data.UserBattleArenaData.NowStamina);
 
                 var dungeon = FrontRig.Build<DungeonBattleMenu>("DungeonBattleMenu");
                 dungeon.screenState = eScreenId.DungeonBattleMenu;
                 dungeon.gameObject.SetActive(true);
-                Assert.True(FrontRig.WaitFor(() => FrontRig.Get(dungeon, "m_data") != null));
-                var normal = ((BattleModeSelectNormalDungeonInfo)FrontRig.Get(dungeon, "m_data")).NormalDungeonData;
+                Assert.True(FrontRig.WaitFor(() => MenuRig.Get(dungeon, "m_data") != null));
+                var normal = ((BattleModeSelectNormalDungeonInfo)MenuRig.Get(dungeon, "m_data")).NormalDungeonData;
                 Assert.Equal("Cave", normal.MapName);
                 Assert.Equal(11u, normal.MapIdSolo);
                 Assert.Equal(new[] { "team/battlemodeselect", "battlearena/info", "team/normalDungeonInfo" }, FrontRig.Calls.ConvertAll(c => c.Path));

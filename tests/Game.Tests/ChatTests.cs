@@ -29,13 +29,13 @@ namespace Game.Tests
         // The chat menu's prefab: canvas group, the two backgrounds, the open button and the input.
         internal static ChatMenu ChatMenuPrefab()
         {
-            var chat = SocialRig.Inactive<ChatMenu>("ChatMenu");
+            var chat = MenuRig.Inactive<ChatMenu>("ChatMenu");
             chat.gameObject.AddComponent<CanvasGroup>();
-            SocialRig.Set(chat, "m_AnimationRoot", SocialRig.Child<RectTransform>(chat.transform).gameObject);
-            SocialRig.Set(chat, "m_BgList", new[] { SocialRig.Child<RectTransform>(chat.transform).gameObject, SocialRig.Child<RectTransform>(chat.transform).gameObject });
-            SocialRig.Set(chat, "m_OpenButton", SocialRig.Child<Button>(chat.transform));
-            SocialRig.Set(chat, "m_InputField", SocialRig.Child<InputField>(chat.transform));
-            SocialRig.Set(chat, "m_InputDisabler", SocialRig.Child<Image>(chat.transform));
+            MenuRig.Set(chat, "m_AnimationRoot", MenuRig.Child<RectTransform>(chat.transform).gameObject);
+            MenuRig.Set(chat, "m_BgList", new[] { MenuRig.Child<RectTransform>(chat.transform).gameObject, MenuRig.Child<RectTransform>(chat.transform).gameObject });
+            MenuRig.Set(chat, "m_OpenButton", MenuRig.Child<Button>(chat.transform));
+            MenuRig.Set(chat, "m_InputField", MenuRig.Child<InputField>(chat.transform));
+            MenuRig.Set(chat, "m_InputDisabler", MenuRig.Child<Image>(chat.transform));
             return chat;
         }
 
@@ -55,7 +55,7 @@ namespace Game.Tests
                 }
             }))
             {
-                SocialRig.Set(rig.Menu, "m_PrefabChatMenu", ChatMenuPrefab());
+                MenuRig.Set(rig.Menu, "m_PrefabChatMenu", ChatMenuPrefab());
                 rig.Menu.OpenChatMenu(true, 4000);
                 ChatMenu chat = rig.Menu.GetChatMenu();
 
@@ -90,22 +90,22 @@ namespace Game.Tests
 
         static ChatView ChatViewPrefab()
         {
-            var view = SocialRig.Inactive<ChatView>("ChatView");
+            var view = MenuRig.Inactive<ChatView>("ChatView");
             Transform t = view.transform;
-            SocialRig.Set(view, "m_objNativeKeyboardBtn", SocialRig.Child<RectTransform>(t).gameObject);
-            SocialRig.Set(view, "m_Title", SocialRig.Child<Text>(t));
-            SocialRig.Set(view, "m_ChatGroupImg", SocialRig.Child<Image>(t));
-            SocialRig.Set(view, "m_NewChatImg", SocialRig.Child<Image>(t));
-            SocialRig.Set(view, "m_ScrollRect", SocialRig.Child<ScrollRect>(t));
-            SocialRig.Set(view, "m_Component", SocialRig.Child<ChatComponent>(t));
-            SocialRig.Set(view, "m_InputField", SocialRig.Child<InputField>(t));
-            SocialRig.Set(view, "m_InputDisabler", SocialRig.Child<Image>(t));
+            MenuRig.Set(view, "m_objNativeKeyboardBtn", MenuRig.Child<RectTransform>(t).gameObject);
+            MenuRig.Set(view, "m_Title", MenuRig.Child<Text>(t));
+            MenuRig.Set(view, "m_ChatGroupImg", MenuRig.Child<Image>(t));
+            MenuRig.Set(view, "m_NewChatImg", MenuRig.Child<Image>(t));
+            MenuRig.Set(view, "m_ScrollRect", MenuRig.Child<ScrollRect>(t));
+            MenuRig.Set(view, "m_Component", MenuRig.Child<ChatComponent>(t));
+            MenuRig.Set(view, "m_InputField", MenuRig.Child<InputField>(t));
+            MenuRig.Set(view, "m_InputDisabler", MenuRig.Child<Image>(t));
             return view;
         }
 
         static ChatMenu OpenChatMenu(SocialRig rig)
         {
-            SocialRig.Set(rig.Menu, "m_PrefabChatMenu", ChatMenuPrefab());
+            MenuRig.Set(rig.Menu, "m_PrefabChatMenu", ChatMenuPrefab());
             rig.Menu.OpenChatMenu(true, 4000);
             ChatMenu chat = rig.Menu.GetChatMenu();
             Assert.True(rig.RunUntilCalls(2, () => chat.IsAbleToConnect));
@@ -126,11 +126,11 @@ namespace Game.Tests
                 chat.OpenChatView();
                 FrameDriver.Step(2);
                 ChatView view = (ChatView)UnityEngine.Object.FindObjectOfType(typeof(ChatView));
-                Assert.Equal("All", ((Text)SocialRig.Get(view, "m_Title")).text);
-                Assert.True(((Image)SocialRig.Get(view, "m_NewChatImg")).gameObject.activeSelf);
+                Assert.Equal("All", ((Text)MenuRig.Get(view, "m_Title")).text);
+                Assert.True(((Image)MenuRig.Get(view, "m_NewChatImg")).gameObject.activeSelf);
                 Assert.False(chat.IsChatViewInitCreateList);
 
-                var input = (InputField)SocialRig.Get(view, "m_InputField");
+                var input = (InputField)MenuRig.Get(view, "m_InputField");
                 input.text = "yo";
                 int before = rig.Calls.Count;
                 view.OnClickSendMessage();
@@ -138,7 +138,7 @@ namespace Game.Tests
                 LocalGameServer.Call send = rig.Calls.Find(c => c.Path == "chat/send");
                 Assert.Equal("yo", send.Params["message"]);
                 Assert.Equal("0", send.Params["chatGroupId"].ToString());
-                Assert.False(((Image)SocialRig.Get(view, "m_InputDisabler")).gameObject.activeSelf);
+                Assert.False(((Image)MenuRig.Get(view, "m_InputDisabler")).gameObject.activeSelf);
 
                 view.Dismiss();
                 FrameDriver.Step(30);

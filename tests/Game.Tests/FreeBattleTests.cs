@@ -22,15 +22,15 @@ namespace Game.Tests
                 SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleTop));
                 top.gameObject.SetActive(true);
                 FrameDriver.Step(2);
-                var subs = (BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList");
+                var subs = (BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList");
                 ((FreeBattleRoomTopMenu)subs[3]).OnClickJoinRoom();
                 FrameDriver.Step(10);
                 var join = (FreeBattleJoinRoomMenu)subs[5];
                 join.OnInputChangeRoomNoValue("12345");
                 join.OnClickJoinRoom();
                 FreeBattleRoomPopup popup = null;
-                Assert.True(FrontRig.WaitFor(() => (popup = (FreeBattleRoomPopup)Object.FindObjectOfType(typeof(FreeBattleRoomPopup))) != null && FrontRig.Get(popup, "m_RoomInfo") != null));
-                var room = (FreeBattleRoomData)FrontRig.Get(popup, "m_RoomInfo");
+                Assert.True(FrontRig.WaitFor(() => (popup = (FreeBattleRoomPopup)Object.FindObjectOfType(typeof(FreeBattleRoomPopup))) != null && MenuRig.Get(popup, "m_RoomInfo") != null));
+                var room = (FreeBattleRoomData)MenuRig.Get(popup, "m_RoomInfo");
                 Assert.Equal(12345u, room.RoomNo);
                 Assert.Equal(7u, room.MapId);
                 var call = FrontRig.Calls.Find(c => c.Path == "freebattle/entryRoom");
@@ -53,9 +53,9 @@ namespace Game.Tests
                     : null);
                 var menu = FrontRig.Build<FreeBattleGroupingMenu>("FreeBattleGroupingMenu");
                 menu.screenState = eScreenId.FreeBattleGroupingMenu;
-                FrontRig.Set(menu, "mGroupingMenuObject", menu.gameObject);
+                MenuRig.Set(menu, "mGroupingMenuObject", menu.gameObject);
                 menu.gameObject.SetActive(true);
-                Assert.True(FrontRig.WaitFor(() => ((System.Collections.ICollection)FrontRig.Get(menu, "m_OtherTeamList")).Count > 0));
+                Assert.True(FrontRig.WaitFor(() => ((System.Collections.ICollection)MenuRig.Get(menu, "m_OtherTeamList")).Count > 0));
                 var call = FrontRig.Calls.Find(c => c.Path == "freeBattle/teamInfo");
                 Assert.Equal(1L, System.Convert.ToInt64(call.Params["firstFlag"]));
                 Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
@@ -74,7 +74,7 @@ namespace Game.Tests
                 SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleJoinRoom));
                 top.gameObject.SetActive(true);
                 FrameDriver.Step(2);
-                var join = (FreeBattleJoinRoomMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[5];
+                var join = (FreeBattleJoinRoomMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[5];
                 join.OnInputChangeRoomNoValue("-12");
                 join.OnClickJoinRoom();
                 FrameDriver.Step(30);
@@ -108,15 +108,15 @@ namespace Game.Tests
                     Map(301, 11, 4, 30), Map(305, 11, 4, 30), Map(303, 11, 4, 30), Map(309, 2, 4, 30), Map(310, 11, 3, 30), Map(311, 11, 4, 10) }));
                 FrontRig.ProvideView<FreeBattleRoomPopup>();
                 var top = BattleFrontTests.MakeTop();
-                var create = (FreeBattleCreateRoomMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[4];
+                var create = (FreeBattleCreateRoomMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[4];
                 foreach (var name in new[] { "m_SelectDungeonArrow", "m_SelectBattleArrow", "m_SelectLimitedBattleArrow", "m_DungeonIcon", "m_DungeonSymbol" })
-                    FrontRig.Set(create, name, FrontRig.Build(new GameObject(name), typeof(UnityUI.AlphaSplitImage)));
+                    MenuRig.Set(create, name, FrontRig.Build(new GameObject(name), typeof(UnityUI.AlphaSplitImage)));
                 foreach (var name in new[] { "m_SelectDungeonDropDown", "m_SelectBattleModeDropDown", "m_SelectLimitedBattleKindDropDown" })
-                    ((UnityEngine.UI.Dropdown)FrontRig.Get(create, name)).captionText = new GameObject("Caption").AddComponent<UnityEngine.UI.Text>();
+                    ((UnityEngine.UI.Dropdown)MenuRig.Get(create, name)).captionText = new GameObject("Caption").AddComponent<UnityEngine.UI.Text>();
                 SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleTop));
                 top.gameObject.SetActive(true);
                 FrameDriver.Step(2);
-                ((FreeBattleRoomTopMenu)((BaseBattleFrontSubMenu[])FrontRig.Get(top, "m_BattleFrontMenuList"))[3]).OnClickCreateRoom();
+                ((FreeBattleRoomTopMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[3]).OnClickCreateRoom();
                 FrameDriver.Step(10);
                 create.OnValueChangedDungeonKind(0);
                 create.OnValueChangedBattleModeKind(1);

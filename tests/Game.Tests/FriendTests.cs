@@ -19,7 +19,7 @@ namespace Game.Tests
         // The friend list popup as the prefab would hold it: five tab menus, the title, count and badge objects.
         static FriendListView FriendListPrefab()
         {
-            var view = SocialRig.Inactive<FriendListView>("FriendListView");
+            var view = MenuRig.Inactive<FriendListView>("FriendListView");
             Transform t = view.transform;
             int n = (int)FriendListView.eFriendListViewMenu.Num;
             var menus = new FriendListBaseMenu[n];
@@ -33,25 +33,25 @@ namespace Game.Tests
                 go.transform.SetParent(t, false);
                 go.SetActive(false);
                 menus[i] = (FriendListBaseMenu)go.AddComponent(menuTypes[i]);
-                active[i] = SocialRig.Child<RectTransform>(t).gameObject;
-                inactive[i] = SocialRig.Child<Animator>(t);
-                roots[i] = SocialRig.Child<RectTransform>(t);
+                active[i] = MenuRig.Child<RectTransform>(t).gameObject;
+                inactive[i] = MenuRig.Child<Animator>(t);
+                roots[i] = MenuRig.Child<RectTransform>(t);
             }
             var line = (FriendListLineMenu)menus[(int)FriendListView.eFriendListViewMenu.FriendListLineMenu];
-            SocialRig.Set(line, "m_LoadingObject", SocialRig.Child<RectTransform>(line.transform).gameObject);
-            SocialRig.Set(line, "m_ScrollRect", SocialRig.Child<ScrollRect>(line.transform));
-            SocialRig.Set(line, "m_ScrollBar", SocialRig.Child<Scrollbar>(line.transform));
-            SocialRig.Set(view, "m_PrefabFrendListMenuList", menus);
-            SocialRig.Set(view, "m_ObjActiveTab", active);
-            SocialRig.Set(view, "m_ObjNoneActiveTab", inactive);
-            SocialRig.Set(view, "m_ObjNoneActiveAnimationRoot", roots);
+            MenuRig.Set(line, "m_LoadingObject", MenuRig.Child<RectTransform>(line.transform).gameObject);
+            MenuRig.Set(line, "m_ScrollRect", MenuRig.Child<ScrollRect>(line.transform));
+            MenuRig.Set(line, "m_ScrollBar", MenuRig.Child<Scrollbar>(line.transform));
+            MenuRig.Set(view, "m_PrefabFrendListMenuList", menus);
+            MenuRig.Set(view, "m_ObjActiveTab", active);
+            MenuRig.Set(view, "m_ObjNoneActiveTab", inactive);
+            MenuRig.Set(view, "m_ObjNoneActiveAnimationRoot", roots);
             foreach (string f in new[] { "m_CountTextObj", "m_LoadingObject", "m_BodyBGObj1", "m_BodyBGObj2", "m_InvitationBtn", "m_FriendBadge", "m_HeaderAnimator", "m_FooterAnimator" })
-                SocialRig.Set(view, f, SocialRig.Child<RectTransform>(t).gameObject);
+                MenuRig.Set(view, f, MenuRig.Child<RectTransform>(t).gameObject);
             foreach (string f in new[] { "m_CountStrText", "m_CountNumText", "m_TitleText", "m_SubTitleText" })
-                SocialRig.Set(view, f, SocialRig.Child<Text>(t));
-            SocialRig.Set(view, "m_TitleIconImageLeft", SocialRig.Child<Image>(t));
-            SocialRig.Set(view, "m_TitleIconImageRight", SocialRig.Child<Image>(t));
-            SocialRig.Set(view, "m_LineRoot", SocialRig.Child<HorizontalLayoutGroup>(t).gameObject);
+                MenuRig.Set(view, f, MenuRig.Child<Text>(t));
+            MenuRig.Set(view, "m_TitleIconImageLeft", MenuRig.Child<Image>(t));
+            MenuRig.Set(view, "m_TitleIconImageRight", MenuRig.Child<Image>(t));
+            MenuRig.Set(view, "m_LineRoot", MenuRig.Child<HorizontalLayoutGroup>(t).gameObject);
             return view;
         }
 
@@ -66,17 +66,17 @@ namespace Game.Tests
                 bool? badge = null;
                 FriendListView view = MenuManager.OpenPopup<FriendListView>(v => v.Initialize(FriendListView.eFriendListViewMenu.FriendListMenu, true, b => badge = b), Vector3.zero, 0.85f, MenuManager.eAnimType.FadeOnly);
 
-                Assert.True(rig.RunUntilCalls(1, () => !((GameObject)SocialRig.Get(view, "m_LoadingObject")).activeSelf));
+                Assert.True(rig.RunUntilCalls(1, () => !((GameObject)MenuRig.Get(view, "m_LoadingObject")).activeSelf));
                 FrameDriver.Step(30);
                 Assert.Equal("friend/friendList", rig.Calls[0].Path);
                 Assert.Equal(SocialRig.MyUserId.ToString(), rig.Calls[0].Params["userId"].ToString());
-                var line = (FriendListLineMenu)((FriendListBaseMenu[])SocialRig.Get(view, "m_PrefabFrendListMenuList"))[3];
+                var line = (FriendListLineMenu)((FriendListBaseMenu[])MenuRig.Get(view, "m_PrefabFrendListMenuList"))[3];
                 Assert.True(line.gameObject.activeSelf);
                 Assert.False(line.IsClose);
-                Assert.Equal("1", ((Text)SocialRig.Get(view, "m_CountNumText")).text);
-                Assert.Equal("LINE", ((Text)SocialRig.Get(view, "m_CountStrText")).text);
-                Assert.Equal(2, ((List<FriendListData>)SocialRig.Get(view, "m_FriendList")).Count);
-                Assert.Equal(200UL, ((List<FriendListData>)SocialRig.Get(view, "m_FriendList"))[0].FriendUserId);
+                Assert.Equal("1", ((Text)MenuRig.Get(view, "m_CountNumText")).text);
+                Assert.Equal("LINE", ((Text)MenuRig.Get(view, "m_CountStrText")).text);
+                Assert.Equal(2, ((List<FriendListData>)MenuRig.Get(view, "m_FriendList")).Count);
+                Assert.Equal(200UL, ((List<FriendListData>)MenuRig.Get(view, "m_FriendList"))[0].FriendUserId);
             }
         }
 
@@ -140,7 +140,7 @@ namespace Game.Tests
             using (var rig = new SocialRig(c => new Dictionary<string, object> { { "popupData", new Dictionary<string, object> { { "message", "gone" } } } }))
             {
                 rig.Server.Code = 3;
-                var prefab = SocialRig.Inactive<UserDetailView>("UserDetailView");
+                var prefab = MenuRig.Inactive<UserDetailView>("UserDetailView");
                 Resources.Provide("Common/Popup/View/UserDetailView", prefab);
                 object closed = null;
                 UserDetailView view = MenuManager.OpenPopup<UserDetailView>(v => v.Initialize(2000001, false, UserDetailView.eUserDetailType.Information, o => closed = o));
@@ -150,7 +150,7 @@ namespace Game.Tests
                 Assert.Equal("2000001", rig.Calls[0].Params["friendUserId"].ToString());
                 AlertDialog alert = SocialRig.Alerts()[0];
                 Assert.Equal("gone", alert.m_MessageTxt.text);
-                ((Button[])SocialRig.Get(alert, "m_Buttons"))[(int)AlertDialog.eButton.Positive].onClick.Invoke();
+                ((Button[])MenuRig.Get(alert, "m_Buttons"))[(int)AlertDialog.eButton.Positive].onClick.Invoke();
                 FrameDriver.Step(30);
                 Assert.Same(view, closed);
                 Assert.False(view.IsFriendAction());

@@ -9,8 +9,8 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     // Scene set-up for the battle front, free battle and mode select tests: the managers the first
-    // scene would hold, the game server on 127.0.0.1, and menus given bare serialized objects as
-    // an unconfigured prefab would.
+    // scene would hold (MenuRig's MenuManager, system views and log view), the game server on 127.0.0.1,
+    // and menus given bare serialized objects as an unconfigured prefab would.
     static class FrontRig
     {
         public static LocalGameServer Server { get; private set; }
@@ -34,33 +34,12 @@ namespace Game.Tests
             pm.SwitchSaveData();
             pm.SetApiToken("token");
             pm.SetMyData(42UL);
-            MakeMenuManager();
-            var log = Build<DebugLogView>("DebugLogView");
-            Set(log, "m_ListView", Build(new GameObject("ListView"), typeof(ListView)));
-            log.gameObject.SetActive(true);
-            Set(SingletonMonoBehaviour<SceneControlManager>.Instance, "mCurrentScene", Build<BattleFrontScene>("Scene"));
+            MenuRig.SystemViews();
+            MenuRig.Menu();
+            MenuRig.LogView();
+            MenuRig.Set(SingletonMonoBehaviour<SceneControlManager>.Instance, "mCurrentScene", Build<BattleFrontScene>("Scene"));
             sys.AddComponent<LineConnectManager>().Initialize();
             FrameDriver.RunUntil(() => !string.IsNullOrEmpty(LineConnectManager.GameServerUrl()), 300);
-        }
-
-        static void MakeMenuManager()
-        {
-            foreach (var name in new[] { "TapGuard", "FadeView", "Tips" })
-            {
-                var type = name == "Tips" ? typeof(TipsPopup) : Type.GetType(name + ", Trident");
-                Resources.Provide("Common/Popup/" + name, Build(new GameObject(name), type));
-            }
-            ProvideAlert();
-            Resources.Provide("Common/Popup/Popup", Build(new GameObject("Popup"), typeof(Popup)));
-            var go = new GameObject("MenuManager");
-            go.SetActive(false);
-            var mm = go.AddComponent<MenuManager>();
-            var roots = new List<Transform>();
-            for (int i = 0; i < 4; i++) roots.Add(new GameObject("Root" + i).AddComponent<RectTransform>());
-            Set(mm, "m_RootList", roots);
-            Set(mm, "m_RootGraphicRaycasterList", roots.ConvertAll(r => r.gameObject.AddComponent<GraphicRaycaster>()).ToArray());
-            Fill(mm);
-            go.SetActive(true);
         }
 
         // Adds a component of the type to the object and gives its unset serialized engine fields bare
@@ -73,27 +52,6 @@ namespace Game.Tests
             Fill(c);
             go.SetActive(active);
             return c;
-        }
-
-        // The alert prefab: three buttons (negative, neutral, positive) with their labels, a tap guard image.
-        static void ProvideAlert()
-        {
-            var go = new GameObject("AlertDialog");
-            go.SetActive(false);
-            go.AddComponent<RectTransform>();
-            var alert = go.AddComponent<AlertDialog>();
-            Fill(alert);
-            var buttons = new Button[3];
-            for (int i = 0; i < 3; i++)
-            {
-                buttons[i] = new GameObject("Button" + i).AddComponent<Button>();
-                buttons[i].transform.SetParent(go.transform, false);
-                new GameObject("Text").AddComponent<Text>().transform.SetParent(buttons[i].transform, false);
-            }
-            Set(alert, "m_Buttons", buttons);
-            ((GameObject)Get(alert, "tapGuard")).AddComponent<Image>();
-            Resources.Provide("Common/Popup/AlertDialog", alert);
-            go.SetActive(true);
         }
 
         // Taps the positive button of the open alert; false when none is open.
@@ -140,26 +98,6 @@ namespace Game.Tests
             var go = new GameObject(name);
             go.transform.SetParent(c.transform, false);
             return go;
-        }
-
-        public static void Set(object o, string field, object value)
-        {
-            for (var t = o.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(o, value); return; }
-            }
-            throw new MissingFieldException(o.GetType().Name, field);
-        }
-
-        public static object Get(object o, string field)
-        {
-            for (var t = o.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, field);
         }
 
         public static List<LocalGameServer.Call> Calls

@@ -25,26 +25,26 @@ namespace Game.Tests
 
         static GuildMenu GuildMenuOnScreen(out GuildChatMenu chat)
         {
-            var menu = SocialRig.Inactive<GuildMenu>("GuildMenu");
+            var menu = MenuRig.Inactive<GuildMenu>("GuildMenu");
             menu.screenState = eScreenId.GuildTopMenu;
             Transform t = menu.transform;
-            SocialRig.Set(menu, "m_TxtGuildName", SocialRig.Child<Text>(t));
-            SocialRig.Set(menu, "m_TxtGuildMemberCount", SocialRig.Child<Text>(t));
-            SocialRig.Set(menu, "m_TxtRequestBadge", SocialRig.Child<Text>(t));
-            SocialRig.Set(menu, "m_ObjRequestBadge", SocialRig.Child<RectTransform>(t).gameObject);
-            var icon = SocialRig.Child<IconComponent>(t);
-            SocialRig.Set(icon, "m_IconImage", SocialRig.Child<Image>(icon.transform));
-            SocialRig.Set(menu, "m_GuildIcon", icon);
-            SocialRig.Set(menu, "m_GuildRankIcon", SocialRig.Child<GuildRankIconComponent>(t));
-            var members = SocialRig.Child<GuildChatMemberListComponent>(t);
-            var list = SocialRig.Child<ListView>(SocialRig.Child<ScrollRect>(members.transform).transform);
-            SocialRig.Set(list, "m_PrefabListItem", SocialRig.Inactive<GuildMemberListItem>("GuildMemberListItem").GetComponent<RectTransform>());
-            SocialRig.Set(members, "m_ListView", list);
-            SocialRig.Set(menu, "m_GuildChatMemberListComp", members);
-            chat = SocialRig.Child<GuildChatMenu>(t);
-            SocialRig.Set(chat, "m_InputField", SocialRig.Child<InputField>(chat.transform));
-            SocialRig.Set(chat, "m_InputDisabler", SocialRig.Child<Image>(chat.transform));
-            SocialRig.Set(menu, "m_GuildChatMenu", chat);
+            MenuRig.Set(menu, "m_TxtGuildName", MenuRig.Child<Text>(t));
+            MenuRig.Set(menu, "m_TxtGuildMemberCount", MenuRig.Child<Text>(t));
+            MenuRig.Set(menu, "m_TxtRequestBadge", MenuRig.Child<Text>(t));
+            MenuRig.Set(menu, "m_ObjRequestBadge", MenuRig.Child<RectTransform>(t).gameObject);
+            var icon = MenuRig.Child<IconComponent>(t);
+            MenuRig.Set(icon, "m_IconImage", MenuRig.Child<Image>(icon.transform));
+            MenuRig.Set(menu, "m_GuildIcon", icon);
+            MenuRig.Set(menu, "m_GuildRankIcon", MenuRig.Child<GuildRankIconComponent>(t));
+            var members = MenuRig.Child<GuildChatMemberListComponent>(t);
+            var list = MenuRig.Child<ListView>(MenuRig.Child<ScrollRect>(members.transform).transform);
+            MenuRig.Set(list, "m_PrefabListItem", MenuRig.Inactive<GuildMemberListItem>("GuildMemberListItem").GetComponent<RectTransform>());
+            MenuRig.Set(members, "m_ListView", list);
+            MenuRig.Set(menu, "m_GuildChatMemberListComp", members);
+            chat = MenuRig.Child<GuildChatMenu>(t);
+            MenuRig.Set(chat, "m_InputField", MenuRig.Child<InputField>(chat.transform));
+            MenuRig.Set(chat, "m_InputDisabler", MenuRig.Child<Image>(chat.transform));
+            MenuRig.Set(menu, "m_GuildChatMenu", chat);
             return menu;
         }
 
@@ -67,14 +67,14 @@ namespace Game.Tests
                 GuildMenu menu = GuildMenuOnScreen(out GuildChatMenu chat);
                 menu.gameObject.SetActive(true);
 
-                Assert.True(rig.RunUntilCalls(1, () => ((Text)SocialRig.Get(menu, "m_TxtGuildName")).text == "Rails"));
+                Assert.True(rig.RunUntilCalls(1, () => ((Text)MenuRig.Get(menu, "m_TxtGuildName")).text == "Rails"));
                 Assert.Equal("guild/info", rig.Calls[0].Path);
                 Assert.True(rig.RunUntilCalls(3, () => rig.Calls.Exists(c => c.Path == "guild/loginMemberList") && chat.ChatDataList.Count == 1));
                 Assert.Equal(55UL, chat.CurrentChatGroupId);
                 Assert.Equal("gm", chat.ChatDataList[0].Message);
                 Assert.Equal("77", rig.Calls.Find(c => c.Path == "guild/loginMemberList").Params["guildId"].ToString());
-                Assert.Equal("2", ((Text)SocialRig.Get(menu, "m_TxtRequestBadge")).text);
-                Assert.True(((GameObject)SocialRig.Get(menu, "m_ObjRequestBadge")).activeSelf);
+                Assert.Equal("2", ((Text)MenuRig.Get(menu, "m_TxtRequestBadge")).text);
+                Assert.True(((GameObject)MenuRig.Get(menu, "m_ObjRequestBadge")).activeSelf);
             }
         }
 
@@ -86,25 +86,25 @@ namespace Game.Tests
         // The bingo card with its 25 cells, 12 line marks, icon prefab and the three effects it loads.
         static GuildBingo BingoOnScreen()
         {
-            var bingo = SocialRig.Inactive<GuildBingo>("GuildBingo");
+            var bingo = MenuRig.Inactive<GuildBingo>("GuildBingo");
             var cells = new List<GameObject>();
             var temp = new List<GameObject>();
             var lines = new List<GameObject>();
-            for (int i = 0; i < 25; i++) { cells.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject); temp.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject); }
-            for (int i = 0; i < 12; i++) lines.Add(SocialRig.Child<RectTransform>(bingo.transform).gameObject);
-            SocialRig.Set(bingo, "m_IconRootList", cells);
-            SocialRig.Set(bingo, "m_TempIconRootList", temp);
-            SocialRig.Set(bingo, "m_BingoLineRootList", lines);
-            SocialRig.Set(bingo, "m_BingoIconPrefab", SocialRig.Fill(SocialRig.Inactive<BingoIcon>("BingoIcon")));
+            for (int i = 0; i < 25; i++) { cells.Add(MenuRig.Child<RectTransform>(bingo.transform).gameObject); temp.Add(MenuRig.Child<RectTransform>(bingo.transform).gameObject); }
+            for (int i = 0; i < 12; i++) lines.Add(MenuRig.Child<RectTransform>(bingo.transform).gameObject);
+            MenuRig.Set(bingo, "m_IconRootList", cells);
+            MenuRig.Set(bingo, "m_TempIconRootList", temp);
+            MenuRig.Set(bingo, "m_BingoLineRootList", lines);
+            MenuRig.Set(bingo, "m_BingoIconPrefab", SocialRig.Fill(MenuRig.Inactive<BingoIcon>("BingoIcon")));
             SocialRig.Fill(bingo);
-            foreach (GameObject root in new[] { bingo.gameObject, ((BingoIcon)SocialRig.Get(bingo, "m_BingoIconPrefab")).gameObject })
+            foreach (GameObject root in new[] { bingo.gameObject, ((BingoIcon)MenuRig.Get(bingo, "m_BingoIconPrefab")).gameObject })
                 foreach (BlinkGraphic blink in root.GetComponentsInChildren<BlinkGraphic>(true)) blink.gameObject.AddComponent<Image>();
-            var stamp = SocialRig.Inactive<AnimatorCallbackReceiver>("stamp");
+            var stamp = MenuRig.Inactive<AnimatorCallbackReceiver>("stamp");
             stamp.gameObject.AddComponent<Animator>();
             Resources.Provide("Effects/SingleEffects/uef_Bingo_stamp/Prefab/uef_Bingo_stamp", stamp.gameObject);
-            Resources.Provide("Effects/SingleEffects/uef_Bingo_bingo/Prefab/uef_Bingo_bingo", SocialRig.Fill(SocialRig.Inactive<GuildBingoEffectComponent>("bingo")).gameObject);
+            Resources.Provide("Effects/SingleEffects/uef_Bingo_bingo/Prefab/uef_Bingo_bingo", SocialRig.Fill(MenuRig.Inactive<GuildBingoEffectComponent>("bingo")).gameObject);
             foreach (string effect in new[] { "uef_Bingo_reach", "uef_Bingo_LuckyChance", "uef_Bingo_arrow" })
-                Resources.Provide("Effects/SingleEffects/" + effect + "/Prefab/" + effect, SocialRig.Inactive<AnimatorCallbackReceiver>(effect).gameObject);
+                Resources.Provide("Effects/SingleEffects/" + effect + "/Prefab/" + effect, MenuRig.Inactive<AnimatorCallbackReceiver>(effect).gameObject);
             return bingo;
         }
 
@@ -125,14 +125,14 @@ namespace Game.Tests
                 bool? cancelable = null;
                 bingo.Initialize(false, () => { }, b => cancelable = b);
 
-                Assert.True(rig.RunUntilCalls(1, () => (int)SocialRig.Get(bingo, "m_LightPrice") == 10));
+                Assert.True(rig.RunUntilCalls(1, () => (int)MenuRig.Get(bingo, "m_LightPrice") == 10));
                 Assert.Equal("guildbingo/info", rig.Calls[0].Path);
                 Assert.False(cancelable);
-                Assert.Equal((1u << 10) | (1u << 11) | (1u << 12) | (1u << 13) | (1u << 14), (uint)SocialRig.Get(bingo, "m_BingoBit"));
-                Assert.Equal((1u << 0) | (1u << 10) | (1u << 11) | (1u << 12) | (1u << 13) | (1u << 14), (uint)SocialRig.Get(bingo, "m_UserExistBit"));
-                Assert.Equal(1, (int)SocialRig.Get(bingo, "m_LuckyCount"));
-                Assert.Equal(30, (int)SocialRig.Get(bingo, "m_BingoPrice"));
-                Assert.Equal(15, (int)SocialRig.Get(bingo, "m_LuckyBonusPrice"));
+                Assert.Equal((1u << 10) | (1u << 11) | (1u << 12) | (1u << 13) | (1u << 14), (uint)MenuRig.Get(bingo, "m_BingoBit"));
+                Assert.Equal((1u << 0) | (1u << 10) | (1u << 11) | (1u << 12) | (1u << 13) | (1u << 14), (uint)MenuRig.Get(bingo, "m_UserExistBit"));
+                Assert.Equal(1, (int)MenuRig.Get(bingo, "m_LuckyCount"));
+                Assert.Equal(30, (int)MenuRig.Get(bingo, "m_BingoPrice"));
+                Assert.Equal(15, (int)MenuRig.Get(bingo, "m_LuckyBonusPrice"));
             }
         }
 
@@ -153,21 +153,21 @@ namespace Game.Tests
             {
                 foreach (var expected in new[] { GuildCompetitionTopMenu.eMenuType.MyInfo, GuildCompetitionTopMenu.eMenuType.Info })
                 {
-                    var top = SocialRig.Inactive<GuildCompetitionTopMenu>("GuildCompetitionTopMenu");
+                    var top = MenuRig.Inactive<GuildCompetitionTopMenu>("GuildCompetitionTopMenu");
                     Type[] pages = { typeof(GuildCompetitionInfoMenu), typeof(GuildCompetitionMyInfoMenu), typeof(GuildCompetitionRankingMenu), typeof(GuildCompetitionMemberMenu), typeof(GuildCompetitionPreResultMenu) };
-                    SocialRig.Set(top, "m_GuildWarAgainstMenuPrefabs", Array.ConvertAll(pages, p => (BaseBattleFrontSubMenu)SocialRig.Fill((Component)SocialRig.Inactive<RectTransform>(p.Name).gameObject.AddComponent(p))));
+                    MenuRig.Set(top, "m_GuildWarAgainstMenuPrefabs", Array.ConvertAll(pages, p => (BaseBattleFrontSubMenu)SocialRig.Fill((Component)MenuRig.Inactive<RectTransform>(p.Name).gameObject.AddComponent(p))));
                     SocialRig.Fill(top);
                     top.gameObject.SetActive(true);    // Awake builds the pages and hides the menu
                     top.gameObject.SetActive(true);    // the battle front hub shows it as it opens it
-                    var navi = SocialRig.Fill(SocialRig.Inactive<BattleFrontTopMenu>("BattleFrontTopMenu"), 1);
+                    var navi = SocialRig.Fill(MenuRig.Inactive<BattleFrontTopMenu>("BattleFrontTopMenu"), 1);
                     int before = rig.Calls.Count;
                     top.Initialize(navi, new GuildCompetitionTopMenu.CharaSelectTransition(() => { }));
 
-                    Assert.True(rig.RunUntilCalls(before + 1, () => !((GameObject)SocialRig.Get(top, "m_objIndicator")).activeSelf));
+                    Assert.True(rig.RunUntilCalls(before + 1, () => !((GameObject)MenuRig.Get(top, "m_objIndicator")).activeSelf));
                     FrameDriver.Step(2);
                     Assert.Equal("guildCompetition/info", rig.Calls[before].Path);
-                    Assert.Equal(expected, (GuildCompetitionTopMenu.eMenuType)SocialRig.Get(top, "m_eMenuType"));
-                    Assert.Equal(eBattleFrontMenu.GuildCompetition, (eBattleFrontMenu)SocialRig.Get(navi, "m_OldMenuType"));
+                    Assert.Equal(expected, (GuildCompetitionTopMenu.eMenuType)MenuRig.Get(top, "m_eMenuType"));
+                    Assert.Equal(eBattleFrontMenu.GuildCompetition, (eBattleFrontMenu)MenuRig.Get(navi, "m_OldMenuType"));
                 }
             }
         }

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
 using static Game.Tests.HomeScene;
+using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
@@ -52,7 +53,7 @@ namespace Game.Tests
                 try
                 {
                     PresentListComponent list = Inactive<PresentListComponent>("PresentList");
-                    Fields(list, "m_NotreceivedText", "m_NotreceivedCountText", "m_Indicator", "m_LeftPageText", "m_RightPageText",
+                    Wire(list, "m_NotreceivedText", "m_NotreceivedCountText", "m_Indicator", "m_LeftPageText", "m_RightPageText",
                         "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ReceiveAllButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
                     ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
                     Set(view, "m_PrefabListItem", Child<RectTransform>(list.transform));
@@ -120,7 +121,7 @@ namespace Game.Tests
                     var effect = Inactive<UnitLevelupEffectComponent>("EffectUnitGet");
                     Resources.Provide("ClientEffect/EffectUnitGet", effect.gameObject);
                     DailyMissionView view = Inactive<DailyMissionView>("DailyMissionView");
-                    Fields(view, "m_LoadingObject", "m_RootPowerUp");
+                    Wire(view, "m_LoadingObject", "m_RootPowerUp");
                     var parts = new DailyMissionComponent[4];
                     foreach (string name in new[] { "m_ActiveTabArray", "m_ActiveTabNoticeBadgeArray", "m_NonActiveTabArray", "m_NonActiveTabNoticeBadgeArray" })
                     {
@@ -128,7 +129,7 @@ namespace Game.Tests
                         for (int i = 0; i < 4; i++) objs[i] = Child<RectTransform>(view.transform).gameObject;
                         Set(view, name, objs);
                     }
-                    for (int i = 0; i < 4; i++) { parts[i] = Child<DailyMissionComponent>(view.transform); Fields(parts[i], "m_LoadingObject"); }
+                    for (int i = 0; i < 4; i++) { parts[i] = Child<DailyMissionComponent>(view.transform); Wire(parts[i], "m_LoadingObject"); }
                     Set(view, "m_ComponentArray", parts);
                     view.gameObject.SetActive(true);
                     view.Initialize(k => { }, null);
@@ -154,10 +155,10 @@ namespace Game.Tests
                 try
                 {
                     InformationListComponent list = Inactive<InformationListComponent>("InformationList");
-                    Fields(list, "m_Indicator", "m_LeftPageText", "m_RightPageText", "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
+                    Wire(list, "m_Indicator", "m_LeftPageText", "m_RightPageText", "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
                     ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
                     InformationListItem row = Inactive<InformationListItem>("InformationListItem");
-                    Fields(row, "m_InfoTitle", "m_InfoSubTitle", "m_DateValue", "m_DetailButtonText", "m_NormalBG", "m_InportantBG");
+                    Wire(row, "m_InfoTitle", "m_InfoSubTitle", "m_DateValue", "m_DetailButtonText", "m_NormalBG", "m_InportantBG");
                     Set(view, "m_PrefabListItem", (RectTransform)row.transform);
                     Set(list, "m_ListView", view);
                     list.gameObject.SetActive(true);
@@ -210,7 +211,7 @@ namespace Game.Tests
                 try
                 {
                     ProfileMenuView view = Inactive<ProfileMenuView>("ProfileMenuView");
-                    Fields(view, "m_PlayerId");
+                    Wire(view, "m_PlayerId");
                     view.gameObject.SetActive(true);
                     Set(view, "m_MyUserData", PlayerManager.Instance.myData);
                     Set(view, "m_OldUserName", "Old");
@@ -308,7 +309,7 @@ namespace Game.Tests
                     var names = new List<string>();
                     foreach (FieldInfo f in typeof(ConfigView).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (f.IsDefined(typeof(SerializeField), false)) names.Add(f.Name);
-                    Fields(view, names.ToArray());
+                    Wire(view, names.ToArray());
                     ((Slider)Get(view, "m_BGMSlider")).maxValue = 10;
                     view.gameObject.SetActive(true);
                     view.OnPreShow();
@@ -372,7 +373,7 @@ namespace Game.Tests
                 try
                 {
                     PresentListComponent list = Inactive<PresentListComponent>("PresentList");
-                    Fields(list, "m_NotreceivedText", "m_NotreceivedCountText", "m_Indicator", "m_LeftPageText", "m_RightPageText",
+                    Wire(list, "m_NotreceivedText", "m_NotreceivedCountText", "m_Indicator", "m_LeftPageText", "m_RightPageText",
                         "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ReceiveAllButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
                     ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
                     Set(view, "m_PrefabListItem", Child<RectTransform>(list.transform));

@@ -7,8 +7,8 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    // The scene the friend, guild and chat jobs run in, as after login: TorokkoManager's managers, MenuManager
-    // with its four roots and the popup prefab, a text file, the logged-in user.
+    // The scene the friend, guild and chat jobs run in, as after login: TorokkoManager's managers, MenuRig's
+    // MenuManager and system views, a text file, the logged-in user.
     public sealed class SocialRig : IDisposable
     {
         public const ulong MyUserId = 100000123;
@@ -23,53 +23,15 @@ namespace Game.Tests
                 Environment.SetEnvironmentVariable(s, Path.Combine(m_Dir, s));
             new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
 
-            var popup = Inactive<Popup>("Popup");
-            Set(popup, "tapGuard", Child<Image>(popup.transform).gameObject);
-            Resources.Provide("Common/Popup/Popup", popup);
-            popup.gameObject.SetActive(true);
-            var tapGuard = Inactive<TapGuard>("TapGuard");
-            Set(tapGuard, "m_MaskImage", Child<Image>(tapGuard.transform));
-            Set(tapGuard, "m_ClickMessage", Child<RectTransform>(tapGuard.transform).gameObject);
-            Resources.Provide("Common/Popup/TapGuard", tapGuard);
-            var tips = Inactive<TipsPopup>("Tips");
-            Set(tips, "rootTips", Child<RectTransform>(tips.transform));
-            Resources.Provide("Common/Popup/Tips", tips);
-            var fade = Inactive<FadeView>("FadeView");
-            Set(fade, "background", Child<Image>(fade.transform));
-            Resources.Provide("Common/Popup/FadeView", fade);
-            var alert = Inactive<AlertDialog>("AlertDialog");
-            alert.m_MessageTxt = Child<Text>(alert.transform);
-            alert.m_ScrollRect = Child<ScrollRect>(alert.transform);
-            alert.m_LayoutElement = Child<LayoutElement>(alert.transform);
-            var buttons = new Button[3];
-            for (int i = 0; i < 3; i++) { buttons[i] = Child<Button>(alert.transform); Child<Text>(buttons[i].transform); }
-            Set(alert, "m_Buttons", buttons);
-            Set(alert, "tapGuard", Child<Image>(alert.transform).gameObject);
-            Set(alert, "m_TitleTxt", Child<Text>(alert.transform));
-            Set(alert, "m_Dialog", Child<RectTransform>(alert.transform));
-            Resources.Provide("Common/Popup/AlertDialog", alert);
-            alert.gameObject.SetActive(true);
-            Menu = Inactive<MenuManager>("MenuManager");
-            var roots = new Transform[4];
-            var raycasters = new GraphicRaycaster[4];
-            for (int i = 0; i < 4; i++)
-            {
-                raycasters[i] = new GameObject("Root" + i, typeof(RectTransform)).AddComponent<GraphicRaycaster>();
-                roots[i] = raycasters[i].transform;
-            }
-            Set(Menu, "m_RootList", new List<Transform>(roots));
-            Set(Menu, "m_RootGraphicRaycasterList", raycasters);
-            Set(Menu, "m_Background", Child<Image>(roots[0]));
-            Set(Menu, "m_ScreenRaycaster", Child<GraphicRaycaster>(roots[1]));
-            Set(Menu, "m_ScreenMask", Child<Image>(roots[1]));
-            Menu.gameObject.SetActive(true);
+            MenuRig.SystemViews();
+            Menu = MenuRig.Menu();
 
             Directory.CreateDirectory(m_Dir);
             string text = Path.Combine(m_Dir, "text.txt");
             FileManager.Write(text, w => w.Write((object)"Friend_Count_Format={0}/{1}\nFriend_Count_Line=LINE\nFriend_Tab_Friend=Friends\n"));
             bool textDone = false;
             TextGetter.Initialize(text, ok => textDone = true);
-            Set(PlayerManager.Instance, "mMyData", new MyUserData(MyUserId));
+            MenuRig.Set(PlayerManager.Instance, "mMyData", new MyUserData(MyUserId));
             if (!FrameDriver.RunUntil(() => textDone && LineConnectManager.GameServerUrl() != null, 300))
                 throw new TimeoutException("the SDK stand-in gave no server URL");
         }
@@ -102,20 +64,6 @@ namespace Game.Tests
             if (Directory.Exists(m_Dir)) Directory.Delete(m_Dir, true);
         }
 
-        public static T Inactive<T>(string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        public static T Child<T>(Transform parent) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
         // Gives each empty serialized field of a prefab-made component a bare child object of the field's type
         // (and so on below it, depth levels deep), as a prefab's filled references would be.
         public static T Fill<T>(T c, int depth = 2) where T : Component
@@ -136,33 +84,13 @@ namespace Game.Tests
 
         static object Made(Component parent, Type type, string name, int depth)
         {
-            if (type == typeof(GameObject)) return Child<RectTransform>(parent.transform).gameObject;
+            if (type == typeof(GameObject)) return MenuRig.Child<RectTransform>(parent.transform).gameObject;
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent.transform, false);
             Component child = go.GetComponent(type) ?? go.AddComponent(type);
             if (depth > 1) Fill(child, depth - 1);
             return child;
-        }
-
-        public static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
-        public static object Get(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) return f.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }
