@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
@@ -30,46 +31,10 @@ namespace Game.Tests
             new GameObject("EventSystem").AddComponent<EventSystem>();
             EventSystem.current = (EventSystem)UnityEngine.Object.FindObjectOfType(typeof(EventSystem));
 
-            var popup = Inactive<Popup>("Popup");
-            Set(popup, "tapGuard", Child<Image>(popup.transform).gameObject);
-            Resources.Provide("Common/Popup/Popup", popup);
-            popup.gameObject.SetActive(true);
-            var tapGuard = Inactive<TapGuard>("TapGuard");
-            Set(tapGuard, "m_MaskImage", Child<Image>(tapGuard.transform));
-            Set(tapGuard, "m_ClickMessage", Child<RectTransform>(tapGuard.transform).gameObject);
-            Resources.Provide("Common/Popup/TapGuard", tapGuard);
-            var tips = Inactive<TipsPopup>("Tips");
-            Set(tips, "rootTips", Child<RectTransform>(tips.transform));
-            Resources.Provide("Common/Popup/Tips", tips);
-            Resources.Provide("Common/Popup/FadeView", Inactive<FadeView>("FadeView"));
-            var alert = Inactive<AlertDialog>("AlertDialog");
-            alert.m_MessageTxt = Child<Text>(alert.transform);
-            alert.m_ScrollRect = Child<ScrollRect>(alert.transform);
-            alert.m_LayoutElement = Child<LayoutElement>(alert.transform);
-            var buttons = new Button[3];
-            for (int i = 0; i < 3; i++) { buttons[i] = Child<Button>(alert.transform); Child<Text>(buttons[i].transform); }
-            Set(alert, "m_Buttons", buttons);
-            Set(alert, "tapGuard", Child<Image>(alert.transform).gameObject);
-            Set(alert, "m_TitleTxt", Child<Text>(alert.transform));
-            Set(alert, "m_Dialog", Child<RectTransform>(alert.transform));
-            Resources.Provide("Common/Popup/AlertDialog", alert);
-            alert.gameObject.SetActive(true);
+            MenuRig.SystemViews();
             Resources.Provide("Common/Popup/View/DebugPopup", DebugPopupPrefab());
 
-            MenuManager menu = Inactive<MenuManager>("MenuManager");
-            var roots = new Transform[4];
-            var raycasters = new GraphicRaycaster[4];
-            for (int i = 0; i < 4; i++)
-            {
-                raycasters[i] = new GameObject("Root" + i, typeof(RectTransform)).AddComponent<GraphicRaycaster>();
-                roots[i] = raycasters[i].transform;
-            }
-            Set(menu, "m_RootList", new List<Transform>(roots));
-            Set(menu, "m_RootGraphicRaycasterList", raycasters);
-            Set(menu, "m_Background", Child<Image>(roots[0]));
-            Set(menu, "m_ScreenRaycaster", Child<GraphicRaycaster>(roots[1]));
-            Set(menu, "m_ScreenMask", Child<Image>(roots[1]));
-            menu.gameObject.SetActive(true);
+            MenuRig.Menu();
             Set(PlayerManager.Instance, "mMyData", new MyUserData(MyUserId));
             // The texts, as the title has loaded them.
             Directory.CreateDirectory(m_Dir);
@@ -256,33 +221,5 @@ namespace Game.Tests
             Assert.Equal("日本語", language.text);
             Assert.Equal("jp", PlayerManager.languageCode);
         }
-
-        static T Inactive<T>(string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        static T Child<T>(Transform parent) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        static FieldInfo FieldOf(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) return f;
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
-        static void Set(object target, string field, object value) { FieldOf(target, field).SetValue(target, value); }
-
-        static object Get(object target, string field) { return FieldOf(target, field).GetValue(target); }
     }
 }

@@ -156,12 +156,12 @@ namespace Game.Tests
         // The Download scene: DownloadScene with the DownloadMenu screen and the bare children its fields name.
         internal static void LoadDownloadScene()
         {
-            DownloadMenu menu = LoginTests.Inactive<DownloadMenu>("DownloadMenu");
+            DownloadMenu menu = MenuRig.Inactive<DownloadMenu>("DownloadMenu");
             menu.screenState = eScreenId.DownloadMenu;
             foreach (FieldInfo f in typeof(DownloadMenu).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (f.GetCustomAttribute<SerializeField>() == null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(menu, LoginTests.Child<RectTransform>(menu.transform).gameObject);
+                if (f.FieldType == typeof(GameObject)) f.SetValue(menu, MenuRig.Child<RectTransform>(menu.transform).gameObject);
                 else if (typeof(Component).IsAssignableFrom(f.FieldType))
                 {
                     var go = new GameObject(f.Name, typeof(RectTransform));

@@ -32,10 +32,7 @@ namespace Game.Tests
             try
             {
                 FrameDriver.Start();
-                SystemView<TapGuard>("TapGuard", "m_MaskImage", "m_ClickMessage");
-                SystemView<FadeView>("FadeView", "background", "m_ObjLoadingAnim");
-                SystemView<TipsPopup>("Tips", "rootTips");
-                AlertPrefab();
+                MenuRig.SystemViews();
                 SceneManager.sceneLoaded += LoadScene;
                 SceneManager.sceneLoaded += recorder;
                 SceneManager.LoadScene("Title");
@@ -139,8 +136,8 @@ namespace Game.Tests
                 var go = new GameObject("UserRegistMenu");
                 go.SetActive(false);
                 UserRegistMenu regist = go.AddComponent<UserRegistMenu>();
-                Set(regist, "input", new GameObject("Input").AddComponent<InputField>());
-                Set(regist, "m_objNativeKeyboardBtn", new GameObject("Keyboard"));
+                MenuRig.Set(regist, "input", new GameObject("Input").AddComponent<InputField>());
+                MenuRig.Set(regist, "m_objNativeKeyboardBtn", new GameObject("Keyboard"));
                 go.SetActive(true);
                 regist.OnInputChangeUserName("Rider");
                 regist.OnClickRegist();
@@ -237,94 +234,25 @@ namespace Game.Tests
         static T Get<T>(object target, string field) =>
             (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
-        // The scenes' objects as each scene would hold them: MenuManager with its root canvases, DebugLogView and
+        // The scenes' objects as each scene would hold them: MenuRig's MenuManager, DebugLogView and
         // TutorialController in every scene;
         // in the title scene also the managers and TitleMenu's panels, texts and gauge that the login path reads.
         static void LoadScene(Scene scene, LoadSceneMode mode)
         {
             if (scene.name == "Title") new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
-            MenuManager menu = Inactive<MenuManager>("MenuManager");
-            var roots = new Transform[4];
-            var raycasters = new GraphicRaycaster[4];
-            for (int i = 0; i < 4; i++)
-            {
-                raycasters[i] = new GameObject("Root" + i, typeof(RectTransform)).AddComponent<GraphicRaycaster>();
-                roots[i] = raycasters[i].transform;
-            }
-            Set(menu, "m_RootList", new List<Transform>(roots));
-            Set(menu, "m_RootGraphicRaycasterList", raycasters);
-            Set(menu, "m_Background", Child<Image>(roots[0]));
-            Set(menu, "m_ScreenRaycaster", raycasters[3]);
-            Set(menu, "m_ScreenMask", Child<Image>(roots[3]));
-            Set(menu, "m_Mask", Child<RectTransform>(roots[0]).gameObject);
-            menu.gameObject.SetActive(true);
+            MenuRig.Menu();
             new GameObject("DebugLogView").AddComponent<DebugLogView>();
             new GameObject("TutorialController").AddComponent<TutorialController>();
             if (scene.name == "Download") DownloadTests.LoadDownloadScene();
             if (scene.name != "Title") return;
-            TitleMenu title = Inactive<TitleMenu>("TitleMenu");
+            TitleMenu title = MenuRig.Inactive<TitleMenu>("TitleMenu");
             title.screenState = eScreenId.TitleMenu;
             foreach (string name in new[] { "m_TitleParent", "m_LineLogoParent", "m_LogoParent", "m_GameStartRoot", "m_Mask", "m_GaugeRoot", "m_LineLoginParent", "m_GameLoginParent" })
-                Set(title, name, Child<RectTransform>(title.transform).gameObject);
-            Set(title, "m_GaugeForegroundImg", Child<Image>(title.transform));
+                MenuRig.Set(title, name, MenuRig.Child<RectTransform>(title.transform).gameObject);
+            MenuRig.Set(title, "m_GaugeForegroundImg", MenuRig.Child<Image>(title.transform));
             foreach (string name in new[] { "m_StepInfoTxt", "m_AppInfoTxt", "m_GameStartTxt" })
-                Set(title, name, Child<Text>(title.transform));
+                MenuRig.Set(title, name, MenuRig.Child<Text>(title.transform));
             new GameObject("TitleScene").AddComponent<TitleScene>().m_ScreenTitlePrefabList.Add(title);
-        }
-
-        // A system view prefab under Common/Popup/ with the children its fields name.
-        static void SystemView<T>(string name, params string[] fields) where T : Component
-        {
-            T view = Inactive<T>(name);
-            foreach (string field in fields)
-            {
-                Type type = typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).FieldType;
-                Component child = type == typeof(Image) ? (Component)Child<Image>(view.transform) : Child<RectTransform>(view.transform);
-                Set(view, field, type == typeof(GameObject) ? (object)child.gameObject : type == typeof(Transform) ? child.transform : child);
-            }
-            Resources.Provide("Common/Popup/" + name, view.gameObject);
-            view.gameObject.SetActive(true);
-        }
-
-        // The alert prefab: title and message texts, scroll area, dialog body, three buttons with their labels, tap guard.
-        static void AlertPrefab()
-        {
-            AlertDialog alert = Inactive<AlertDialog>("AlertDialog");
-            Set(alert, "m_TitleTxt", Child<Text>(alert.transform));
-            Set(alert, "m_Dialog", Child<RectTransform>(alert.transform));
-            alert.m_MessageTxt = Child<Text>(alert.transform);
-            alert.m_ScrollRect = Child<ScrollRect>(alert.transform);
-            alert.m_LayoutElement = Child<LayoutElement>(alert.transform);
-            var buttons = new Button[3];
-            for (int i = 0; i < 3; i++) { buttons[i] = Child<Button>(alert.transform); Child<Text>(buttons[i].transform); }
-            Set(alert, "m_Buttons", buttons);
-            Set(alert, "tapGuard", Child<Image>(alert.transform).gameObject);
-            Resources.Provide("Common/Popup/AlertDialog", alert.gameObject);
-            alert.gameObject.SetActive(true);
-        }
-
-        internal static T Inactive<T>(string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(false);
-            return go.AddComponent<T>();
-        }
-
-        internal static T Child<T>(Transform parent) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        internal static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

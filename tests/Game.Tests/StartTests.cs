@@ -48,52 +48,17 @@ namespace Game.Tests
         {
             SceneManager.sceneLoaded -= LoadFirstScene;
             new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
-            MenuManager menu = Inactive<MenuManager>("MenuManager");
-            var roots = new Transform[4];
-            var raycasters = new GraphicRaycaster[4];
-            for (int i = 0; i < 4; i++)
-            {
-                raycasters[i] = new GameObject("Root" + i, typeof(RectTransform)).AddComponent<GraphicRaycaster>();
-                roots[i] = raycasters[i].transform;
-            }
-            Set(menu, "m_RootList", new System.Collections.Generic.List<Transform>(roots));
-            Set(menu, "m_RootGraphicRaycasterList", raycasters);
-            Set(menu, "m_Background", Child<Image>(roots[0]));
-            menu.gameObject.SetActive(true);
+            MenuRig.Menu();
             new GameObject("DebugLogView").AddComponent<DebugLogView>();
             new GameObject("TutorialController").AddComponent<TutorialController>();
-            TitleMenu titleMenu = Inactive<TitleMenu>("TitleMenu");
+            TitleMenu titleMenu = MenuRig.Inactive<TitleMenu>("TitleMenu");
             titleMenu.screenState = eScreenId.TitleMenu;
             foreach (string name in new[] { "m_GameStartRoot", "m_Mask", "m_GaugeRoot", "m_LineLoginParent", "m_GameLoginParent" })
-                Set(titleMenu, name, Child<RectTransform>(titleMenu.transform).gameObject);
-            Set(titleMenu, "m_GaugeForegroundImg", Child<Image>(titleMenu.transform));
-            Set(titleMenu, "m_StepInfoTxt", Child<Text>(titleMenu.transform));
+                MenuRig.Set(titleMenu, name, MenuRig.Child<RectTransform>(titleMenu.transform).gameObject);
+            MenuRig.Set(titleMenu, "m_GaugeForegroundImg", MenuRig.Child<Image>(titleMenu.transform));
+            MenuRig.Set(titleMenu, "m_StepInfoTxt", MenuRig.Child<Text>(titleMenu.transform));
             TitleScene titleScene = new GameObject("TitleScene").AddComponent<TitleScene>();
             titleScene.m_ScreenTitlePrefabList.Add(titleMenu);
-        }
-
-        static T Inactive<T>(string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(false);
-            return go.AddComponent<T>();
-        }
-
-        static T Child<T>(Transform parent) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }
