@@ -14,6 +14,11 @@ public class FriendListMenu : FriendListBaseMenu {
 	[SerializeField] private Scrollbar m_ScrollBar;
 
 	/// <summary>
+	/// Text key shown when the list is empty.
+	/// </summary>
+	protected virtual string NontextKey { get { return "Friend_List_Nontext"; } }
+
+	/// <summary>
 	/// Passed in through Initialize as a boxed object.
 	/// </summary>
 	public struct InitData {
@@ -98,7 +103,7 @@ public class FriendListMenu : FriendListBaseMenu {
 
 		this.m_ScrollRect.enabled		   = true;
 
-		this.m_FriendListParts.Initialize( this.m_List , TextGetter.Get("Friend_List_Nontext") , this.TapItemCallback , null );
+		this.m_FriendListParts.Initialize( this.m_List , TextGetter.Get( this.NontextKey ) , this.TapItemCallback , null );
 		this.m_IsfirstFlag = false;
 		this.m_LoadingObject.SetActive( this.m_IsfirstFlag );
 	}
