@@ -98,5 +98,44 @@ namespace Game.Tests
                 Assert.Empty(rig.PathErrors());
             }
         }
+    
+        // The battle front button: locked during the tutorial (a tap only toggles the hint, nothing is
+        // sent); after it, battlefront/info is fetched and a free player goes to the battle front top
+        // with the fetched info.
+        [Fact]
+        public void BattleFrontAsksTheServerOnlyAfterTheTutorial()
+        {
+            using (var rig = new MenuRig(call => {
+                switch (call.Path)
+                {
+                    case "user/login": return LoginReply((int)eTutorialState.TutorialEnd);
+                    case "mypage/info": return D("newInfoFlag", 0, "presentCount", 0, "battleKind", 0, "rentalUnitReturnFeasibleFlag", 0);
+                    case "battlefront/info": return D("battleKind", (int)eBattleKind.NoneBattle, "battleCampaignResultFlag", 1);
+                }
+                return null;
+            }))
+            {
+                rig.Login();
+                rig.LoadScene<MainScene>("m_ScreenUserRegistPrefabList", Prefab());
+                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<PlayerManager>.Instance.PreMainMenuApiResult != null), "no mypage reply");
+                var menu = SceneControlManager.AsCurrentMenuType<MainMenu>();
+                var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
+
+                MenuRig.Wire(menu, "m_BattleFrontUnlockText", "m_BattleFrontLockIcon");
+                SingletonMonoBehaviour<PlayerManager>.Instance.myData.UpdateTutorial(eTutorialState.Gacha4End);
+                menu.OnClickBattleFront();
+                rig.RunUntil(() => false, 10);
+                Assert.DoesNotContain(rig.Server.Calls, c => c.Path == "battlefront/info");
+
+                SingletonMonoBehaviour<PlayerManager>.Instance.myData.UpdateTutorial(eTutorialState.TutorialEnd);
+                menu.OnClickBattleFront();
+                Assert.True(rig.RunUntil(() => scenes.GetTransferData(KeyConst.KEY_FROM_MAINMENU_TO_BATTLEFRONT, false) != null), "no battle front transfer");
+                var info = (BattleFrontInfoData)scenes.GetTransferData(KeyConst.KEY_FROM_MAINMENU_TO_BATTLEFRONT, false);
+                Assert.Equal(eBattleKind.NoneBattle, info.BattleKind);
+                Assert.Same(info, SingletonMonoBehaviour<PlayerManager>.Instance.preBattleFrontInfoData);
+                Assert.True(rig.RunUntil(() => (int)MenuRig.Get(scenes, "mTransitionScreenId") == (int)eScreenId.BattleFrontTopMenu), "not to the battle front top");
+                Assert.Empty(rig.PathErrors());
+            }
+        }
     }
 }
