@@ -43,6 +43,26 @@ namespace Game.Tests
             }
         }
 
+        // The random team button: team/autoMatching for the map (the typed reply), then grouping.
+        [Fact]
+        public void RandomTeamEntryMatchesOnTheMapAndGoesToGrouping()
+        {
+            using (var rig = new MenuRig(Answer))
+            {
+                rig.Login();
+                rig.LoadScene<MainScene>("m_ScreenUserRegistPrefabList", Prefab());
+                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<PlayerManager>.Instance.PreMainMenuApiResult != null), "no mypage reply");
+                var menu = MenuRig.Build<DungeonListMenu>(eScreenId.DungeonListMenu);
+
+                MenuRig.Call(menu, "OnEntryRandomTeam", new UserMapData(D("mapId", 1204)), (Action)null);
+                var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
+                Assert.True(rig.RunUntil(() => scenes.GetTransferData("DUNGEON_INFO_POP", false) != null), "no grouping transfer");
+                Assert.Equal("1204", rig.Server.Calls.Find(c => c.Path == "team/autoMatching").Params["mapId"].ToString());
+                Assert.Equal(5001, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
+                Assert.Empty(rig.PathErrors());
+            }
+        }
+
         // A team already made for the player (code 400 on team/create) is confirmed and then opened.
         [Fact]
         public void AnExistingTeamStillLeadsToGrouping()
