@@ -103,7 +103,7 @@ namespace Game.Tests
                 }
                 m_Out.WriteLine("{0} bytes from {1}; hp live {2}, replay {3}", got.Length, start, string.Join(",", hp), string.Join(",", c.TeamCtrlArray.Select(t => t.CurrentHP)));
                 Assert.Equal(hp, c.TeamCtrlArray.Select(t => t.CurrentHP).ToList());
-                Assert.NotEqual(hp[0], 1000 + 500);
+                Assert.NotEqual(1000 + 500, hp[0]); // the recorded attack hit
             }
             finally
             {
