@@ -53,9 +53,13 @@ namespace Game.Tests
                 lock (Files) Files.TryGetValue(ctx.Request.Url.AbsolutePath, out file);
                 if (file != null)
                 {
-                    ctx.Response.ContentLength64 = file.Length;
-                    ctx.Response.OutputStream.Write(file, 0, file.Length);
-                    ctx.Response.Close();
+                    try
+                    {
+                        ctx.Response.ContentLength64 = file.Length;
+                        ctx.Response.OutputStream.Write(file, 0, file.Length);
+                        ctx.Response.Close();
+                    }
+                    catch (Exception) { return; }    // closed by Dispose while answering
                     continue;
                 }
                 var call = new Call { Path = ctx.Request.Url.AbsolutePath.Replace("/torokko/", ""), Params = new Dictionary<string, object>(), Headers = new Dictionary<string, string>() };
