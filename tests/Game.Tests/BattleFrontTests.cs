@@ -7,6 +7,9 @@ namespace Game.Tests
     // Job 11: battle front hub, campaign, promotion exam.
     public class BattleFrontTests
     {
+        // The hub as its prefab holds it: five title roots and the sub menus in eBattleFrontMenu order,
+        // inactive until the test starts it. The guild competition entry stays empty (job 18; its
+        // menu instantiates prefab content that is not here).
         internal static BattleFrontTopMenu MakeTop()
         {
             var top = FrontRig.Build<BattleFrontTopMenu>("BattleFrontTopMenu");
@@ -63,7 +66,7 @@ namespace Game.Tests
                 foreach (var call in FrontRig.Calls) Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
                 Assert.Equal(new[] { "battlecampaign/info", "battlefront/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
 
         // A failed front info fetch on the way back opens the error alert; closing it returns to
@@ -90,7 +93,7 @@ namespace Game.Tests
                 Assert.True(FrontRig.WaitFor(() => eBattleFrontMenu.BattleCampaign.Equals(FrontRig.Get(top, "m_eMenuType"))));
                 Assert.Equal(new[] { "battlecampaign/info", "battlefront/info" }, FrontRig.Calls.ConvertAll(c => c.Path));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
 
         // The operator's promotion exam button: the exam menu asks promotionexam/detail for the
@@ -119,7 +122,7 @@ namespace Game.Tests
                 Assert.Equal(301u, Assert.Single(maps).mapId);
                 Assert.Equal(42L, System.Convert.ToInt64(FrontRig.Calls.Find(c => c.Path == "promotionexam/detail").Params["userId"]));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Game.Tests
                 Assert.Equal(new[] { "team/battlemodeselect", "battlearena/info", "team/normalDungeonInfo" }, FrontRig.Calls.ConvertAll(c => c.Path));
                 foreach (var call in FrontRig.Calls) Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
 
         // With no mode select data to show, closing the error alert goes back to the main menu.
@@ -72,7 +72,7 @@ namespace Game.Tests
                 Assert.True(FrontRig.PressAlert());
                 Assert.Equal(1, SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_PRE_MAINMENU", false));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
     }
 }

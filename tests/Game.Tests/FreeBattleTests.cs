@@ -37,7 +37,7 @@ namespace Game.Tests
                 Assert.Equal(12345L, System.Convert.ToInt64(call.Params["roomNo"]));
                 Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
 
         // The free battle lobby polls freeBattle/teamInfo, the first poll flagged, and reads the
@@ -60,7 +60,7 @@ namespace Game.Tests
                 Assert.Equal(1L, System.Convert.ToInt64(call.Params["firstFlag"]));
                 Assert.Equal(42L, System.Convert.ToInt64(call.Params["userId"]));
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
 
         // A room number that is not a whole number is refused with an alert; nothing is sent.
@@ -81,7 +81,7 @@ namespace Game.Tests
                 Assert.NotNull(Object.FindObjectOfType(typeof(AlertDialog)));
                 Assert.Empty(FrontRig.Calls);
             }
-            finally { FrameDriver.Reset(); }
+            finally { FrontRig.Finish(); }
         }
 
         static Dictionary<string, object> Map(int mapId, int mapKind, int difficulty, int battleKind) => new Dictionary<string, object> {
@@ -127,7 +127,7 @@ namespace Game.Tests
                 Assert.Equal(305L, System.Convert.ToInt64(FrontRig.Calls[0].Params["mapId"]));
                 Assert.True(FrontRig.WaitFor(() => Object.FindObjectOfType(typeof(FreeBattleRoomPopup)) != null));
             }
-            finally { MasterDungeonSymbol.Release(); MasterMap.Release(); FrameDriver.Reset(); }
+            finally { MasterDungeonSymbol.Release(); MasterMap.Release(); FrontRig.Finish(); }
         }
     }
 }

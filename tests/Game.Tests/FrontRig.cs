@@ -37,10 +37,10 @@ namespace Game.Tests
             lock (Server.Calls) Server.Calls.Clear();
             Server.Code = 0;
             Environment.SetEnvironmentVariable("TRIDENT_GAME_SERVER_URL", s_Url);
-            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "front-tests"));
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "front-tests");
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dir);
             FrameDriver.Reset();
             FrameDriver.Start();
-            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "front-tests");
             System.IO.Directory.CreateDirectory(dir);
             System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "lang.txt"), "Popup_Yes=Yes\n");
             TextGetter.Initialize(System.IO.Path.Combine(dir, "lang.txt"), null);
@@ -137,7 +137,7 @@ namespace Game.Tests
             return c;
         }
 
-        public static void Fill(Component c)
+        static void Fill(Component c)
         {
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -179,18 +179,18 @@ namespace Game.Tests
             throw new MissingFieldException(o.GetType().Name, field);
         }
 
-        public static object Call(object o, string method, params object[] args)
-        {
-            for (var t = o.GetType(); t != null; t = t.BaseType)
-                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == method && m.GetParameters().Length == args.Length)
-                        try { return m.Invoke(o, args); } catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-            throw new MissingMethodException(o.GetType().Name, method);
-        }
-
         public static List<LocalGameServer.Call> Calls
         {
             get { lock (Server.Calls) return new List<LocalGameServer.Call>(Server.Calls); }
+        }
+
+        // Ends a test: the engine's objects go, and so do the web request queues a callback that threw
+        // left behind (a coroutine that throws never reaches its Dequeue), so no later test counts them.
+        public static void Finish()
+        {
+            FrameDriver.Reset();
+            ((List<Server>)typeof(Server).GetField("sServerList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            typeof(Server).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
 
         public static bool WaitFor(Func<bool> done) => FrameDriver.RunUntil(done, 300);
