@@ -8,6 +8,7 @@ using static Game.Tests.ShopRig;
 namespace Game.Tests
 {
     // Job 14: the bar's gacha, rental list and scout, and what they leave in the player's stores.
+    [Collection("frames")]
     public class BarTests
     {
         static List<object> Units(params (int userUnitId, int unitId, int count, int rental)[] units)

@@ -8,6 +8,7 @@ using static Game.Tests.ShopRig;
 namespace Game.Tests
 {
     // Job 15: the ruby shop and its purchases through PurchaseManager and the SDK's billing, and the gold shop list.
+    [Collection("frames")]
     public class ShopTests
     {
         static readonly List<object> Items = new List<object> { D("id", 1, "itemId", 102, "count", 300), D("id", 2, "itemId", 100, "count", 20) };

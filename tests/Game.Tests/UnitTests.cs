@@ -8,6 +8,7 @@ using static Game.Tests.ShopRig;
 namespace Game.Tests
 {
     // Job 16: the unit detail's power-up and deck change, and what they leave in the player's stores.
+    [Collection("frames")]
     public class UnitTests
     {
         static Dictionary<string, object> Unit(int userUnitId, int unitId, int level) =>
