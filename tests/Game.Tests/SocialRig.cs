@@ -28,6 +28,7 @@ namespace Game.Tests
             lock (s_Server.Calls) s_Server.Calls.Clear();
             foreach (string s in new[] { "GAME_PERSISTENT_DATA_PATH", "GAME_STREAMING_ASSETS_PATH", "GAME_TEMPORARY_CACHE_PATH", "GAME_RESOURCES_PATH" })
                 Environment.SetEnvironmentVariable(s, Path.Combine(m_Dir, s));
+            DropDeadServers();
             new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
 
             var popup = Inactive<Popup>("Popup");
@@ -100,9 +101,18 @@ namespace Game.Tests
             return new List<AlertDialog>((AlertDialog[])Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(AlertDialog)), o => (AlertDialog)o));
         }
 
+        // A request server that a reset destroyed mid-request (the engine keeps them on load, so only a reset
+        // does) would stay in Server's list and count as pending for ever.
+        static void DropDeadServers()
+        {
+            var servers = (System.Collections.IList)typeof(Server).GetField("sServerList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            for (int i = servers.Count - 1; i >= 0; i--) if ((Server)servers[i] == null) servers.RemoveAt(i);
+        }
+
         public void Dispose()
         {
             FrameDriver.Reset();
+            DropDeadServers();
             foreach (string s in new[] { "GAME_PERSISTENT_DATA_PATH", "GAME_STREAMING_ASSETS_PATH", "GAME_TEMPORARY_CACHE_PATH", "GAME_RESOURCES_PATH" })
                 Environment.SetEnvironmentVariable(s, null);
             if (Directory.Exists(m_Dir)) Directory.Delete(m_Dir, true);
