@@ -37,6 +37,8 @@ namespace Game.Tests
                 inactive[i] = SocialRig.Child<Animator>(t);
                 roots[i] = SocialRig.Child<RectTransform>(t);
             }
+            foreach (FriendListBaseMenu menu in menus)
+                if (menu is FriendListMenu) SocialRig.Set(menu, "m_LoadingObject", SocialRig.Child<RectTransform>(menu.transform).gameObject);
             var line = (FriendListLineMenu)menus[(int)FriendListView.eFriendListViewMenu.FriendListLineMenu];
             SocialRig.Set(line, "m_LoadingObject", SocialRig.Child<RectTransform>(line.transform).gameObject);
             SocialRig.Set(line, "m_ScrollRect", SocialRig.Child<ScrollRect>(line.transform));
@@ -154,6 +156,43 @@ namespace Game.Tests
                 FrameDriver.Step(30);
                 Assert.Same(view, closed);
                 Assert.False(view.IsFriendAction());
+            }
+        }
+
+        // The friend tab shows the friend count against the limit and clears the friend badge once: a refused
+        // clear leaves the badge and is tried again on the next visit, a done one is not sent again.
+        [Fact]
+        public void FriendTabCountsAndClearsTheBadgeOnce()
+        {
+            using (var rig = new SocialRig(c => c.Path == "friend/friendList"
+                ? new Dictionary<string, object> { { "friendList", new List<object> { Friend("200", "A"), Friend("201", "B") } } }
+                : null))
+            {
+                Resources.Provide("Common/Popup/View/FriendListView", FriendListPrefab());
+                var badges = new List<bool>();
+                FriendListView view = MenuManager.OpenPopup<FriendListView>(v => v.Initialize(FriendListView.eFriendListViewMenu.FriendListMenu, true, badges.Add), Vector3.zero, 0.85f, MenuManager.eAnimType.FadeOnly);
+                Assert.True(rig.RunUntilCalls(1, () => !((GameObject)SocialRig.Get(view, "m_LoadingObject")).activeSelf));
+                var badge = (GameObject)SocialRig.Get(view, "m_FriendBadge");
+                Assert.True(badge.activeSelf);
+
+                rig.Server.Code = 9;
+                view.OnClickFriendTab();
+                Assert.Equal("2/100", ((Text)SocialRig.Get(view, "m_CountNumText")).text);
+                Assert.Equal("Friends", ((Text)SocialRig.Get(view, "m_CountStrText")).text);
+                Assert.True(rig.RunUntilCalls(2, () => !((GameObject)SocialRig.Get(view, "m_LoadingObject")).activeSelf));
+                Assert.Equal("friend/removeBadge", rig.Calls[1].Path);
+                Assert.True(badge.activeSelf);
+                Assert.Empty(badges);
+
+                rig.Server.Code = 0;
+                view.OnClickLineFriendTab();
+                view.OnClickFriendTab();
+                Assert.True(rig.RunUntilCalls(3, () => !badge.activeSelf));
+                Assert.Equal(new[] { false }, badges);
+                view.OnClickLineFriendTab();
+                view.OnClickFriendTab();
+                FrameDriver.Step(10);
+                Assert.Equal(3, rig.Calls.Count);
             }
         }
     }
