@@ -78,6 +78,33 @@ namespace Game.Tests
             }
         }
 
+        // A member no longer in the guild gets 346 from the online-member poll: the server's message is shown
+        // and the polling stops.
+        [Fact]
+        public void GuildMenuStopsPollingWhenThePlayerIsOutOfTheGuild()
+        {
+            using (var rig = new SocialRig(c =>
+            {
+                SocialRig.SharedServer.Code = c.Path == "guild/loginMemberList" ? 346 : 0;
+                switch (c.Path)
+                {
+                    case "guild/info": return GuildInfo();
+                    case "chat/groupList": return ChatTests.Groups(ChatTests.Group(0, 0, "All"), ChatTests.Group(55, 1, "Rails"));
+                    case "guild/loginMemberList": return new Dictionary<string, object> { { "popupData", new Dictionary<string, object> { { "message", "you left" } } } };
+                    default: return null;
+                }
+            }))
+            {
+                new GameObject("TutorialController").AddComponent<TutorialController>();
+                GuildMenu menu = GuildMenuOnScreen(out GuildChatMenu chat);
+                menu.gameObject.SetActive(true);
+
+                Assert.True(rig.RunUntilCalls(2, () => SocialRig.Alerts().Exists(a => a.m_MessageTxt.text == "you left")));
+                Assert.False((bool)SocialRig.Get(menu, "IsAbleToConnect"));
+                Assert.Single(rig.Calls.FindAll(c => c.Path == "guild/loginMemberList"));
+            }
+        }
+
         static Dictionary<string, object> Stamp(int grid, bool lucky)
         {
             return new Dictionary<string, object> { { "userId", 2000000 + grid }, { "gridNo", grid }, { "luckyFlag", lucky ? 1 : 0 }, { "displayStatus", 2 }, { "name", "M" + grid }, { "iconId", 1 } };

@@ -83,6 +83,7 @@ namespace Game.Tests
         }
 
         public LocalGameServer Server => s_Server;
+        public static LocalGameServer SharedServer => s_Server;
 
         public List<LocalGameServer.Call> Calls
         {
