@@ -18,7 +18,7 @@ namespace Game.Tests
 
         public SocialRig(Func<LocalGameServer.Call, object> answer)
         {
-            m_Server = new LocalGameServer(answer);
+            m_Server = CurrentServer = new LocalGameServer(answer);
             foreach (string s in new[] { "GAME_PERSISTENT_DATA_PATH", "GAME_STREAMING_ASSETS_PATH", "GAME_TEMPORARY_CACHE_PATH", "GAME_RESOURCES_PATH" })
                 Environment.SetEnvironmentVariable(s, Path.Combine(m_Dir, s));
             new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
@@ -37,6 +37,8 @@ namespace Game.Tests
         }
 
         public LocalGameServer Server => m_Server;
+        // The newest rig's server, for an answer function that runs before its rig is assigned.
+        public static LocalGameServer CurrentServer { get; private set; }
 
         public List<LocalGameServer.Call> Calls
         {
