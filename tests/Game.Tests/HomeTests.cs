@@ -200,7 +200,8 @@ namespace Game.Tests
         }
     
         // Job 21: a new name typed on the profile screen is screened, confirmed in the alert, sent, and kept
-        // with the server's time (which starts the next 30-day wait); the player id is copied to the clipboard.
+        // with the server's time (which starts the next 30-day wait); a new icon is equipped; the player id is
+        // copied to the clipboard.
         [Fact]
         public void ProfileNameAndCopy()
         {
@@ -225,6 +226,18 @@ namespace Game.Tests
                     Assert.Equal("user/changeName", server.Calls[1].Path);
                     Assert.Equal("NewName", server.Calls[1].Params["name"]);
                     Assert.Equal(NetworkAPI.GetServerTime(), PlayerManager.Instance.myData.changeNameTime);
+                    // The icon: the change popup opens on the equipped icon; a new one chosen (the icon list itself is
+                    // prefab content) is sent and equipped.
+                    View<UserIconChangeView>("m_ScrollRect");
+                    view.OnClickUserIconChangeButton();
+                    FrameDriver.Step(2);
+                    UserIconChangeView icons = null;
+                    foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UserIconChangeView))) if (((Component)o).transform.parent != null) icons = (UserIconChangeView)o;
+                    Set(icons, "m_SelectIconData", 5u);
+                    icons.OnClickOkButton();
+                    Assert.True(FrameDriver.RunUntil(() => PlayerManager.Instance.myData.iconId == 5, 30 * 10));
+                    Assert.Equal("user/changeIcon", server.Calls[2].Path);
+                    Assert.Equal("5", server.Calls[2].Params["iconId"].ToString());
                     ((Text)Get(view, "m_PlayerId")).text = "123456";
                     view.OnClickCopyButton();
                     Assert.Equal("123456", UniClipboard.GetText());
