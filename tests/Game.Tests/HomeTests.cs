@@ -199,6 +199,36 @@ namespace Game.Tests
             }
         }
     
+        // Job 20: a news page the server refuses: its message in an alert, the list stays hidden behind the indicator.
+        [Fact]
+        public void NewsRefused()
+        {
+            LocalGameServer server = null;
+            server = Serve(call => { server.Code = 1; return D("popupData", D("message", "no news today", "leftBtnName", "OK")); });
+            using (server)
+            {
+                string dir = Build(7);
+                try
+                {
+                    InformationListComponent list = Inactive<InformationListComponent>("InformationList");
+                    Fields(list, "m_Indicator", "m_LeftPageText", "m_RightPageText", "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
+                    ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
+                    Set(view, "m_PrefabListItem", Child<RectTransform>(list.transform));
+                    Set(list, "m_ListView", view);
+                    list.gameObject.SetActive(true);
+                    int maxPage = -1;
+                    list.Initialize(p => maxPage = p, b => { });
+                    list.UpdateInfoList(0);
+                    Assert.True(Answered(server, 1));
+                    Assert.Equal("no news today", Assert.Single(Alerts()).m_MessageTxt.text);
+                    Assert.Equal(-1, maxPage);
+                    Assert.False(((GameObject)Get(list, "m_ListObject")).activeSelf);
+                    Assert.True(((GameObject)Get(list, "m_Indicator")).activeSelf);
+                }
+                finally { Clear(dir); }
+            }
+        }
+
         // Job 21: a new name typed on the profile screen is screened, confirmed in the alert, sent, and kept
         // with the server's time (which starts the next 30-day wait); a new icon is equipped; the player id is
         // copied to the clipboard.
