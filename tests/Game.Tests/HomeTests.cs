@@ -200,8 +200,39 @@ namespace Game.Tests
             }
         }
     
+        // Job 20: a news page the server refuses: its message in an alert, the list stays hidden behind the indicator.
+        [Fact]
+        public void NewsRefused()
+        {
+            LocalGameServer server = null;
+            server = Serve(call => { server.Code = 1; return D("popupData", D("message", "no news today", "leftBtnName", "OK")); });
+            using (server)
+            {
+                string dir = Build(7);
+                try
+                {
+                    InformationListComponent list = Inactive<InformationListComponent>("InformationList");
+                    Fields(list, "m_Indicator", "m_LeftPageText", "m_RightPageText", "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
+                    ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
+                    Set(view, "m_PrefabListItem", Child<RectTransform>(list.transform));
+                    Set(list, "m_ListView", view);
+                    list.gameObject.SetActive(true);
+                    int maxPage = -1;
+                    list.Initialize(p => maxPage = p, b => { });
+                    list.UpdateInfoList(0);
+                    Assert.True(Answered(server, 1));
+                    Assert.Equal("no news today", Assert.Single(Alerts()).m_MessageTxt.text);
+                    Assert.Equal(-1, maxPage);
+                    Assert.False(((GameObject)Get(list, "m_ListObject")).activeSelf);
+                    Assert.True(((GameObject)Get(list, "m_Indicator")).activeSelf);
+                }
+                finally { Clear(dir); }
+            }
+        }
+
         // Job 21: a new name typed on the profile screen is screened, confirmed in the alert, sent, and kept
-        // with the server's time (which starts the next 30-day wait); the player id is copied to the clipboard.
+        // with the server's time (which starts the next 30-day wait); a new icon is equipped; the player id is
+        // copied to the clipboard.
         [Fact]
         public void ProfileNameAndCopy()
         {
@@ -226,6 +257,18 @@ namespace Game.Tests
                     Assert.Equal("user/changeName", server.Calls[1].Path);
                     Assert.Equal("NewName", server.Calls[1].Params["name"]);
                     Assert.Equal(NetworkAPI.GetServerTime(), PlayerManager.Instance.myData.changeNameTime);
+                    // The icon: the change popup opens on the equipped icon; a new one chosen (the icon list itself is
+                    // prefab content) is sent and equipped.
+                    View<UserIconChangeView>("m_ScrollRect");
+                    view.OnClickUserIconChangeButton();
+                    FrameDriver.Step(2);
+                    UserIconChangeView icons = null;
+                    foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(UserIconChangeView))) if (((Component)o).transform.parent != null) icons = (UserIconChangeView)o;
+                    Set(icons, "m_SelectIconData", 5u);
+                    icons.OnClickOkButton();
+                    Assert.True(FrameDriver.RunUntil(() => PlayerManager.Instance.myData.iconId == 5, 30 * 10));
+                    Assert.Equal("user/changeIcon", server.Calls[2].Path);
+                    Assert.Equal("5", server.Calls[2].Params["iconId"].ToString());
                     ((Text)Get(view, "m_PlayerId")).text = "123456";
                     view.OnClickCopyButton();
                     Assert.Equal("123456", UniClipboard.GetText());
