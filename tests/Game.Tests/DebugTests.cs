@@ -84,6 +84,7 @@ namespace Game.Tests
         {
             m_Server.Dispose();
             FrameDriver.Reset();
+            EventSystem.current = null;
             foreach (string f in Folders) Environment.SetEnvironmentVariable(f, null);
             if (Directory.Exists(m_Dir)) Directory.Delete(m_Dir, true);
         }
