@@ -49,6 +49,7 @@ namespace Game.Tests
         {
             m_Server.Dispose();
             MenuRig.Reset();
+            EventSystem.current = null;
             foreach (string f in Folders) Environment.SetEnvironmentVariable(f, null);
             if (Directory.Exists(m_Dir)) Directory.Delete(m_Dir, true);
         }
