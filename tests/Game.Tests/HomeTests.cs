@@ -212,7 +212,7 @@ namespace Game.Tests
                 try
                 {
                     InformationListComponent list = Inactive<InformationListComponent>("InformationList");
-                    Fields(list, "m_Indicator", "m_LeftPageText", "m_RightPageText", "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
+                    Wire(list, "m_Indicator", "m_LeftPageText", "m_RightPageText", "m_PageNumberRoot", "m_LeftButton", "m_RightButton", "m_ListObject", "m_NoneObject", "m_ListNoneText");
                     ListView view = Child<ListView>(Child<ScrollRect>(list.transform).transform);
                     Set(view, "m_PrefabListItem", Child<RectTransform>(list.transform));
                     Set(list, "m_ListView", view);
