@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -107,8 +106,7 @@ namespace Game.Tests
                 finally
                 {
                     // The result view's content is not built here: its Initialize throws inside the request's coroutine,
-                    // which then never takes its Server off the list that Server.requestNum counts for later screens.
-                    ((System.Collections.IList)typeof(Server).GetField("sServerList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+                    // which then never takes its Server off the list that Server.requestNum counts (MenuRig.Reset clears it).
                     Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
                     MenuRig.Reset();
                 }
