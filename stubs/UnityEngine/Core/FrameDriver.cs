@@ -140,8 +140,8 @@ namespace UnityEngine
             while (!QuitRequested && Time.time < end) Step();
         }
 
-        // Destroys every GameObject (kept ones too) and drops pending destroys, invokes, scene loads, web transfers
-        // and input, puts back the frame rate and time scale: the state of a player just started, whose
+        // Destroys every GameObject (kept ones too) and drops pending destroys, invokes, scene loads, web transfers,
+        // the objects the host provided as resources and input, puts back the frame rate and time scale: the state of a player just started, whose
         // [RuntimeInitializeOnLoadMethod] methods run again at the next Start. Time goes on.
         public static void Reset()
         {
@@ -155,6 +155,7 @@ namespace UnityEngine
             Input.SetAcceleration();
             Input.EndFrame();
             Networking.HttpTransfer.AbortAll();
+            Resources.ClearProvided();
             Application.targetFrameRate = -1;
             Time.timeScale = 1f;
             QuitRequested = false;

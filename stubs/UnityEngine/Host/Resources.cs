@@ -29,6 +29,8 @@ namespace UnityEngine
             s_Provided[Key(path)] = asset;
         }
 
+        internal static void ClearProvided() => s_Provided.Clear();
+
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
