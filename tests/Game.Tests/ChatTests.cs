@@ -159,15 +159,15 @@ namespace Game.Tests
                 chat.ReserveSendingMessage(" ", true, null, api => failed++);
                 chat.ReserveSendingMessage(new string('a', 129), true, null, api => failed++);
                 Assert.Equal(1, failed);
-                Assert.Single(SocialRig.Alerts());
-                SocialRig.Alerts()[0].Dismiss();
+                Assert.Single(MenuRig.Alerts());
+                MenuRig.Alerts()[0].Dismiss();
                 FrameDriver.Step(10);
                 Assert.Equal(2, failed);
 
                 rig.Server.Code = 5;
                 chat.ReserveSendingMessage("hey", true, null, api => failed++);
                 Assert.True(rig.RunUntilCalls(1, () => failed == 3));
-                Assert.Contains(SocialRig.Alerts(), a => a.m_MessageTxt.text == "muted");
+                Assert.Contains(MenuRig.Alerts(), a => a.m_MessageTxt.text == "muted");
                 Assert.Single(rig.Calls.FindAll(c => c.Path == "chat/send"));
 
                 rig.Server.Code = 0;

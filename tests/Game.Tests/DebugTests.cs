@@ -84,14 +84,6 @@ namespace Game.Tests
             lock (m_Server.Calls) return new List<LocalGameServer.Call>(m_Server.Calls);
         }
 
-        static List<AlertDialog> Alerts()
-        {
-            var list = new List<AlertDialog>();
-            foreach (AlertDialog a in UnityEngine.Object.FindObjectsOfType(typeof(AlertDialog)))
-                if (a.gameObject.activeInHierarchy) list.Add(a);
-            return list;
-        }
-
         // Does what the tester does, then steps frames until an alert opens (at most 300 frames); gives it.
         static AlertDialog AlertAfter(Action act)
         {
@@ -105,7 +97,7 @@ namespace Game.Tests
 
         static void Press(AlertDialog alert, AlertDialog.eButton button)
         {
-            ((Button[])Get(alert, "m_Buttons"))[(int)button].onClick.Invoke();
+            MenuRig.Press(alert, button);
             FrameDriver.Step(10);
         }
 

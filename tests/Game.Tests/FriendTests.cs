@@ -105,7 +105,7 @@ namespace Game.Tests
                 Assert.Equal("Bob", found.Name);
                 Assert.Equal(12U, found.Level);
                 Assert.True(found.IsFriendApprovalPending());
-                Assert.Empty(SocialRig.Alerts());
+                Assert.Empty(MenuRig.Alerts());
             }
         }
 
@@ -122,12 +122,12 @@ namespace Game.Tests
                 search.Init("12a");
                 FrameDriver.Step(5);
                 Assert.Empty(rig.Calls);
-                Assert.Single(SocialRig.Alerts());
-                SocialRig.Alerts()[0].Dismiss();
+                Assert.Single(MenuRig.Alerts());
+                MenuRig.Alerts()[0].Dismiss();
 
                 rig.Server.Code = 1;
                 search.Init("99");
-                Assert.True(rig.RunUntilCalls(1, () => SocialRig.Alerts().Exists(a => a.m_MessageTxt.text == "no such player")));
+                Assert.True(rig.RunUntilCalls(1, () => MenuRig.Alerts().Exists(a => a.m_MessageTxt.text == "no such player")));
                 FrameDriver.Step(10);
                 Assert.Single(rig.Calls);
                 Assert.Null(found);
@@ -147,10 +147,10 @@ namespace Game.Tests
                 object closed = null;
                 UserDetailView view = MenuManager.OpenPopup<UserDetailView>(v => v.Initialize(2000001, false, UserDetailView.eUserDetailType.Information, o => closed = o));
 
-                Assert.True(rig.RunUntilCalls(1, () => SocialRig.Alerts().Count > 0));
+                Assert.True(rig.RunUntilCalls(1, () => MenuRig.Alerts().Count > 0));
                 Assert.Equal("user/getUserInfo", rig.Calls[0].Path);
                 Assert.Equal("2000001", rig.Calls[0].Params["friendUserId"].ToString());
-                AlertDialog alert = SocialRig.Alerts()[0];
+                AlertDialog alert = MenuRig.Alerts()[0];
                 Assert.Equal("gone", alert.m_MessageTxt.text);
                 ((Button[])MenuRig.Get(alert, "m_Buttons"))[(int)AlertDialog.eButton.Positive].onClick.Invoke();
                 FrameDriver.Step(30);

@@ -99,7 +99,7 @@ namespace Game.Tests
                 GuildMenu menu = GuildMenuOnScreen(out GuildChatMenu chat);
                 menu.gameObject.SetActive(true);
 
-                Assert.True(rig.RunUntilCalls(2, () => SocialRig.Alerts().Exists(a => a.m_MessageTxt.text == "you left")));
+                Assert.True(rig.RunUntilCalls(2, () => MenuRig.Alerts().Exists(a => a.m_MessageTxt.text == "you left")));
                 Assert.False((bool)MenuRig.Get(menu, "IsAbleToConnect"));
                 Assert.Single(rig.Calls.FindAll(c => c.Path == "guild/loginMemberList"));
             }

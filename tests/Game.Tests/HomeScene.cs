@@ -40,19 +40,6 @@ namespace Game.Tests
             return view;
         }
 
-        // The alerts on screen, newest last; Press clicks one of an alert's buttons as a tap would.
-        public static List<AlertDialog> Alerts()
-        {
-            var list = new List<AlertDialog>();
-            foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(AlertDialog))) if (((AlertDialog)o).transform.parent != null) list.Add((AlertDialog)o);
-            return list;
-        }
-
-        public static void Press(AlertDialog alert, AlertDialog.eButton which)
-        {
-            alert.GetButtonObject(which).GetComponent<Button>().onClick.Invoke();
-        }
-
         public static void Clear(string dir)
         {
             MenuRig.Reset();

@@ -51,12 +51,6 @@ namespace Game.Tests
             return FrameDriver.RunUntil(() => Calls.Count >= n && (done == null || done()), maxFrames);
         }
 
-        // The alerts open now.
-        public static List<AlertDialog> Alerts()
-        {
-            return new List<AlertDialog>((AlertDialog[])Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(AlertDialog)), o => (AlertDialog)o));
-        }
-
         public void Dispose()
         {
             MenuRig.Reset();
