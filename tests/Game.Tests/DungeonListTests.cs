@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.MainMenuTests;
+using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {

@@ -18,13 +18,6 @@ namespace Game.Tests
         readonly ITestOutputHelper m_Out;
         public HomeTests(ITestOutputHelper output) { m_Out = output; }
 
-        static Dictionary<string, object> D(params object[] kv)
-        {
-            var d = new Dictionary<string, object>();
-            for (int i = 0; i < kv.Length; i += 2) d[(string)kv[i]] = kv[i + 1];
-            return d;
-        }
-
         LocalGameServer Serve(Func<LocalGameServer.Call, object> answer)
         {
             return new LocalGameServer(call => { m_Out.WriteLine("CALL " + call.Path + " " + MiniJSON.Json.Serialize(call.Params)); return answer(call); });

@@ -3,19 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
     // Job 4: the main menu (MainMenu) as the Main scene shows it after login.
     public class MainMenuTests
     {
-        internal static Dictionary<string, object> D(params object[] kv)
-        {
-            var d = new Dictionary<string, object>();
-            for (int i = 0; i < kv.Length; i += 2) d[(string)kv[i]] = kv[i + 1];
-            return d;
-        }
-
         internal static object LoginReply(int tutorialState) => D(
             "userData", D("userId", 77, "name", "tester", "tutorialState", tutorialState, "level", 5),
             "userUnitList", new List<object>(), "userItemList", new List<object>(), "releaseSetList", new List<object>());

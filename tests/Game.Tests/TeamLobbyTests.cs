@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.MainMenuTests;
+using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
