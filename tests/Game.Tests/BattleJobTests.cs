@@ -68,6 +68,7 @@ namespace Game.Tests
             Set(logView, "m_ListView", new GameObject("List").AddComponent<ListView>());
             Set(logView, "m_Content", new GameObject("Content"));
             log.SetActive(true);
+            MenuRig.SdkStarted();
         }
 
         public static void Set(object o, string name, object value) { o.GetType().GetField(name, Any).SetValue(o, value); }

@@ -27,6 +27,7 @@ namespace Game.Tests
             new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
             MenuRig.Menu();
             FrameDriver.Step(2);
+            MenuRig.SdkStarted();
             PlayerManager.Instance.SetMyData(userId);
             PlayerManager.Instance.SetApiToken("tok");
             return dir;
