@@ -39,7 +39,7 @@ namespace Game.Tests
             MenuRig.LogView();
             MenuRig.Set(SingletonMonoBehaviour<SceneControlManager>.Instance, "mCurrentScene", Build<BattleFrontScene>("Scene"));
             sys.AddComponent<LineConnectManager>().Initialize();
-            FrameDriver.RunUntil(() => !string.IsNullOrEmpty(LineConnectManager.GameServerUrl()), 300);
+            MenuRig.SdkStarted();
         }
 
         // Adds a component of the type to the object and gives its unset serialized engine fields bare
