@@ -89,7 +89,10 @@ namespace Game.Tests
                     // the stand-in refuses); the download is started as the download alert starts it again.
                     var menu = (DownloadMenu)UnityEngine.Object.FindObjectOfType(typeof(DownloadMenu));
                     menu.StartDownload();
-                    Assert.True(FrameDriver.RunUntil(() => LoginTests.Paths(server).Contains("download/setUserMasterVersion"), 30 * 10), "the download never finished");
+                    // frames follow the wall clock here: the file is fetched and saved between the web calls
+                    FrameDriver.PaceOnlyWhileTransferring = false;
+                    try { Assert.True(FrameDriver.RunUntil(() => LoginTests.Paths(server).Contains("download/setUserMasterVersion"), 30 * 10), "the download never finished"); }
+                    finally { FrameDriver.PaceOnlyWhileTransferring = true; }
 
                     Assert.Equal(new[] { CourseFile }, files.Asked);
                     Assert.True(new FileInfo(Util.MakeDownloadDataPath(CourseFile)).Length > 0, "the course file was not saved");
