@@ -1,14 +1,11 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
-    // The start as Player runs it: the first scene's objects through the frame driver, the game server a
+    // The start as Player runs it (Player's own first scene) through the frame driver, the game server a
     // listener on this machine (the SDK stand-in's TRIDENT_GAME_SERVER_URL points there).
     public class StartTests
     {
@@ -24,8 +21,7 @@ namespace Game.Tests
                 using (var server = new LocalGameServer(call => null))
                 {
                     FrameDriver.Start();
-                    SceneManager.sceneLoaded += LoadFirstScene;
-                    SceneManager.LoadScene(SceneControlManager.eSceneId.Title.ToString());
+                    Program.LoadFirstScene();
 
                     // Until the first call has been answered and the client's request queue is empty again.
                     Assert.True(FrameDriver.RunUntil(() => { lock (server.Calls) return server.Calls.Count > 0 && Server.requestNum == 0; }, 30 * 10), "no request was answered");
@@ -38,27 +34,6 @@ namespace Game.Tests
                 foreach (string f in Folders) Environment.SetEnvironmentVariable(f, null);
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
-        }
-
-        // Player's objects, plus the scene's own references that the start path reads before its first call and
-        // that Player leaves out (no scene is written): MenuManager's four root canvases (background, UI, popup,
-        // system) with their raycasters and the background image, TitleMenu's gauge, its text and its panels.
-        // Each is a bare object, set before Awake as a loaded scene would have it.
-        static void LoadFirstScene(Scene scene, LoadSceneMode mode)
-        {
-            SceneManager.sceneLoaded -= LoadFirstScene;
-            new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
-            MenuRig.Menu();
-            new GameObject("DebugLogView").AddComponent<DebugLogView>();
-            new GameObject("TutorialController").AddComponent<TutorialController>();
-            TitleMenu titleMenu = MenuRig.Inactive<TitleMenu>("TitleMenu");
-            titleMenu.screenState = eScreenId.TitleMenu;
-            foreach (string name in new[] { "m_GameStartRoot", "m_Mask", "m_GaugeRoot", "m_LineLoginParent", "m_GameLoginParent" })
-                MenuRig.Set(titleMenu, name, MenuRig.Child<RectTransform>(titleMenu.transform).gameObject);
-            MenuRig.Set(titleMenu, "m_GaugeForegroundImg", MenuRig.Child<Image>(titleMenu.transform));
-            MenuRig.Set(titleMenu, "m_StepInfoTxt", MenuRig.Child<Text>(titleMenu.transform));
-            TitleScene titleScene = new GameObject("TitleScene").AddComponent<TitleScene>();
-            titleScene.m_ScreenTitlePrefabList.Add(titleMenu);
         }
     }
 }
