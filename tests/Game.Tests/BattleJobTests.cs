@@ -62,12 +62,7 @@ namespace Game.Tests
             var scene = new GameObject("Scene");
             scene.AddComponent<LineConnectManager>();
             scene.AddComponent<PlayerManager>();
-            var log = new GameObject("DebugLogView");
-            log.SetActive(false);
-            var logView = log.AddComponent<DebugLogView>();
-            Set(logView, "m_ListView", new GameObject("List").AddComponent<ListView>());
-            Set(logView, "m_Content", new GameObject("Content"));
-            log.SetActive(true);
+            Program.LogView();
             MenuRig.SdkStarted();
         }
 

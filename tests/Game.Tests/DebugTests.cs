@@ -31,7 +31,7 @@ namespace Game.Tests
             new GameObject("EventSystem").AddComponent<EventSystem>();
             EventSystem.current = (EventSystem)UnityEngine.Object.FindObjectOfType(typeof(EventSystem));
 
-            MenuRig.SystemViews();
+            Program.SystemViews();
             Resources.Provide("Common/Popup/View/DebugPopup", DebugPopupPrefab());
 
             MenuRig.Menu();

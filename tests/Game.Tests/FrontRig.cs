@@ -34,9 +34,9 @@ namespace Game.Tests
             pm.SwitchSaveData();
             pm.SetApiToken("token");
             pm.SetMyData(42UL);
-            MenuRig.SystemViews();
+            Program.SystemViews();
             MenuRig.Menu();
-            MenuRig.LogView();
+            Program.LogView();
             MenuRig.Set(SingletonMonoBehaviour<SceneControlManager>.Instance, "mCurrentScene", Build<BattleFrontScene>("Scene"));
             sys.AddComponent<LineConnectManager>().Initialize();
             MenuRig.SdkStarted();

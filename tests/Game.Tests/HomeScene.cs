@@ -20,7 +20,7 @@ namespace Game.Tests
             foreach (string s in Folders) Environment.SetEnvironmentVariable(s, Path.Combine(dir, s));
             MenuRig.Reset();
             FrameDriver.Start();
-            MenuRig.SystemViews();
+            Program.SystemViews();
             string lang = Path.Combine(dir, "lang.txt");
             FileManager.Write(lang, w => w.Write(texts));
             TextGetter.Initialize(lang, null);
@@ -36,7 +36,7 @@ namespace Game.Tests
         // A popup view prefab under Common/Popup/View/, with the named fields as bare children.
         public static T View<T>(params string[] fields) where T : Component
         {
-            T view = MenuRig.Prefab<T>(typeof(T).Name, fields);
+            T view = Program.Prefab<T>(typeof(T).Name, fields);
             Resources.Provide("Common/Popup/View/" + typeof(T).Name, view.gameObject);
             return view;
         }

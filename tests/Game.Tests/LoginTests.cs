@@ -32,7 +32,7 @@ namespace Game.Tests
             try
             {
                 FrameDriver.Start();
-                MenuRig.SystemViews();
+                Program.SystemViews();
                 SceneManager.sceneLoaded += LoadScene;
                 SceneManager.sceneLoaded += recorder;
                 SceneManager.LoadScene("Title");
@@ -241,7 +241,7 @@ namespace Game.Tests
         {
             if (scene.name == "Title") new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
             MenuRig.Menu();
-            new GameObject("DebugLogView").AddComponent<DebugLogView>();
+            Program.LogView();
             new GameObject("TutorialController").AddComponent<TutorialController>();
             if (scene.name == "Download") DownloadTests.LoadDownloadScene();
             if (scene.name != "Title") return;

@@ -37,10 +37,7 @@ namespace Game.Tests
 
         static void StartManagers()
         {
-            var prefab = new GameObject("MusicPlayer");
-            prefab.AddComponent<CriAtomSource>();
-            prefab.AddComponent<MusicPlayer>();
-            Resources.Provide("CRI/Music/MusicPlayer", prefab);
+            Program.MusicPlayerPrefab();
             new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
             FrameDriver.Step();
         }

@@ -23,7 +23,7 @@ namespace Game.Tests
                 Environment.SetEnvironmentVariable(s, Path.Combine(m_Dir, s));
             new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
 
-            MenuRig.SystemViews();
+            Program.SystemViews();
             Menu = MenuRig.Menu();
 
             Directory.CreateDirectory(m_Dir);
