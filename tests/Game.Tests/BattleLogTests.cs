@@ -110,6 +110,7 @@ namespace Game.Tests
                 server.Dispose();
                 Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
                 MenuRig.Reset();
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }
 
@@ -139,6 +140,7 @@ namespace Game.Tests
             {
                 Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
                 MenuRig.Reset();
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }
     }

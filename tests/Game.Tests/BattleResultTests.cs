@@ -109,6 +109,7 @@ namespace Game.Tests
                     // which then never takes its Server off the list that Server.requestNum counts (MenuRig.Reset clears it).
                     Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
                     MenuRig.Reset();
+                    if (Directory.Exists(dir)) Directory.Delete(dir, true);
                 }
             }
         }

@@ -105,11 +105,12 @@ namespace Game.Tests
             get { lock (Server.Calls) return new List<LocalGameServer.Call>(Server.Calls); }
         }
 
-        // Ends a test: the engine's objects and the web request queues go, the server closes.
+        // Ends a test: the engine's objects, the web request queues and the folder go, the server closes.
         public static void Finish()
         {
             MenuRig.Reset();
             Server.Dispose();
+            System.IO.Directory.Delete(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "front-tests"), true);
         }
 
         public static bool WaitFor(Func<bool> done) => FrameDriver.RunUntil(done, 300);
