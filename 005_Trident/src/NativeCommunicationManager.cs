@@ -54,6 +54,12 @@ public class NativeCommunicationManager : SingletonMonoBehaviour<NativeCommunica
 
 	private string m_AndroidId;
 
+	/// <summary>
+	/// Googlesignin用: 結果を返すコールバックとActivityのリクエストコード.
+	/// </summary>
+	private Action<int, string> m_OnGoogleSignIn;
+	private const int GOOGLE_SIGN_IN_REQUEST_CODE = 9001;
+
 	#region 初期化.
 	// ===========================================================
 	protected override void OnAwake()
@@ -64,6 +70,8 @@ public class NativeCommunicationManager : SingletonMonoBehaviour<NativeCommunica
 		m_AndroidId = GoogleUtil.GetAndroidId();
 
 		ActivityHelper.Prepare( this );
+		GoogleSignInHelper.Prepare( this );
+		SetActivityResult( GOOGLE_SIGN_IN_REQUEST_CODE, GoogleSignInHelper.OnActivityResult );
 
         OnInitResumedCount();
 
@@ -312,10 +320,16 @@ public class NativeCommunicationManager : SingletonMonoBehaviour<NativeCommunica
 	#region Google SignIn用
 	public void SignInGoogle( Action<int, string> onGoogleSignInListener )
 	{
+		m_OnGoogleSignIn = onGoogleSignInListener;
+		GoogleSignInHelper.SignIn( GOOGLE_SIGN_IN_REQUEST_CODE );
 	}
 
 	public void OnSignIn( string id )
 	{
+		if ( m_OnGoogleSignIn != null )
+		{
+			m_OnGoogleSignIn( 0, id );
+		}
 	}
 
 	public void OnSignOut()
@@ -324,6 +338,10 @@ public class NativeCommunicationManager : SingletonMonoBehaviour<NativeCommunica
 
 	public void OnResponse( int code )
 	{
+		if ( m_OnGoogleSignIn != null )
+		{
+			m_OnGoogleSignIn( code, null );
+		}
 	}
 	#endregion
 

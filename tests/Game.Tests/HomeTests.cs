@@ -193,6 +193,33 @@ namespace Game.Tests
             }
         }
     
+        // Job 22: a page asks to move the data through Google: the sign-in goes through 004's helper; the
+        // device has no Google account, so the web view goes on to the transfer error page, served here.
+        [Fact]
+        public void GoogleTransferWithoutAccountShowsTheTransferErrorPage()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7);
+                try
+                {
+                    server.Files["/torokko/transfer/index"] = System.Text.Encoding.UTF8.GetBytes("<html>transfer</html>");
+                    server.Files["/torokko/transfer/error"] = System.Text.Encoding.UTF8.GetBytes("<html>error</html>");
+                    WebViewPopup web = View<WebViewPopup>("m_ViewArea", "m_EnableBackButton", "m_DisableBackButton", "m_EnableForwardButton", "m_DisableForwardButton");
+                    Set(web, "m_Webview", Child<WebView>(web.transform));
+                    var builder = new WebViewPopup.Builder().SetUrl(SystemManager.WebPageURL + "transfer/index");
+                    MenuManager.OpenPopup<WebViewPopup>(v => v.Init(builder));
+                    FrameDriver.Step(30);
+                    WebMediator.QueueMessage("/SetGooglePlusMigrateData?url=" + Uri.EscapeDataString(SystemManager.WebPageURL + "transfer/exec?a=1"));
+                    string error = SystemManager.WebPageURL + "transfer/error?errorCode=231";
+                    Assert.True(FrameDriver.RunUntil(() => WebMediator.Url == error && WebMediator.GetPageLoaded(), 30 * 10));
+                    m_Out.WriteLine("url " + WebMediator.Url);
+                    Assert.True(WebMediator.IsVisible());
+                }
+                finally { Clear(dir); }
+            }
+        }
+
         // Job 20: a news page the server refuses: its message in an alert, the list stays hidden behind the indicator.
         [Fact]
         public void NewsRefused()
