@@ -115,6 +115,12 @@ public class DebugLogView : SingletonMonoBehaviour<DebugLogView>, ListView.IList
 
     public void AddLog(string text, Color color)
     {
+        mLogList.Add(new LogInfo(text, ++mAddCount, System.DateTime.Now.ToString("HH:mm:ss"), color));
+        if (mLogList.Count > sMaxCount)
+        {
+            mLogList.RemoveAt(0);
+        }
+        m_ListView.Refresh(mLogList.Count);
     }
 
     public void OnAnimationStart(ListView.IListItem item, bool enable, bool isRefresh)

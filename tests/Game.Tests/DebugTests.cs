@@ -214,5 +214,22 @@ namespace Game.Tests
             Assert.Equal("日本語", language.text);
             Assert.Equal("jp", PlayerManager.languageCode);
         }
+
+        // The log view keeps the lines logged as BattleManager logs its states: the newest 100, the first
+        // row showing the oldest kept as "[number time] text" in its colour.
+        [Fact]
+        public void TheLogViewKeepsTheNewestHundredLines()
+        {
+            DebugLogView log = LogView();
+            object list = Get(log, "m_ListView");
+            var prefab = (RectTransform)Get(list, "m_PrefabListItem");
+            Set(prefab.gameObject.AddComponent<LogListItem>(), "m_Text", Child<Text>(prefab));
+            FrameDriver.Step(45);
+            for (int i = 1; i <= 101; i++) DebugLogView.Instance.AddLog("状態 " + i + " に遷移.", Color.yellow);
+            Assert.Equal(100, (int)Get(list, "mListItemCount"));
+            var first = (Text)Get(((List<RectTransform>)Get(list, "mListItemList"))[0].GetComponent<LogListItem>(), "m_Text");
+            Assert.Matches(@"^\[2 \d\d:\d\d:\d\d\] 状態 2 に遷移\.$", first.text);
+            Assert.Equal(Color.yellow, first.color);
+        }
     }
 }

@@ -241,7 +241,7 @@ namespace Game.Tests
         {
             if (scene.name == "Title") new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
             MenuRig.Menu();
-            new GameObject("DebugLogView").AddComponent<DebugLogView>();
+            MenuRig.LogView();
             new GameObject("TutorialController").AddComponent<TutorialController>();
             if (scene.name == "Download") DownloadTests.LoadDownloadScene();
             if (scene.name != "Title") return;

@@ -107,7 +107,7 @@ namespace Game.Tests
             using (var server = new LocalGameServer(c => new Dictionary<string, object> { { "invite10Flag", invite10 } }))
             {
                 new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
-                new GameObject("DebugLogView").AddComponent<DebugLogView>();
+                MenuRig.LogView();
                 FrameDriver.Step();
                 Assert.Equal(new[] { "Tune.Init advertiserId=YOUR_TUNE_ADVERTISER_ID", "Tune.MeasureSession" }, TuneLog());
 
