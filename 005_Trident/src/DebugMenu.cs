@@ -32,6 +32,9 @@ public class DebugMenu : TorokkoBaseMenu
 
     private void SetEnvironmentBtn(Configuration.eSystemMode mode)
     {
+        mMode = mode;
+        m_EnvironmentButtonText.text = mode.ToString();
+        m_EnvironmentInfoText.text = Configuration.GetConfigFileName(mode);
     }
 
     public void OnClickSwitchLanguage()

@@ -203,6 +203,7 @@ namespace Game.Tests
             menu.screenState = eScreenId.DebugMenu;
             Text language = Child<Text>(menu.transform);
             Set(menu, "m_LanguageText", language);
+            Wire(menu, "m_EnvironmentButtonText", "m_EnvironmentInfoText");
             menu.gameObject.SetActive(true);
             Assert.Equal("日本語", language.text);
             menu.OnClickSwitchLanguage();
