@@ -1217,6 +1217,7 @@ public class DebugPopup : BasePopupView
     /// </summary>
     public void OnClickCrash()
     {
+        StartCoroutine(Crasher());
     }
 
     private IEnumerator Crasher()
