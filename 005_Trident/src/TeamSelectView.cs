@@ -78,7 +78,7 @@ public class TeamSelectView : BasePopupView
         this.ExecEventDelay(() =>
         {
             tutorialController.ShowBalloon(eTutorialMenuStep.TeamSelect, eTutorialBalloonPosition.Top, 0.5f, m_RootRandomTeamButton, TUTORIAL_BALLOON_OFFSET);
-            tutorialController.ShowArrow(eTutorialMenuStep.FreePlay_1_5, m_RootRandomTeamButton, TUTORIAL_ARROW_OFFSET, worldPosition: true);
+            tutorialController.ShowArrow(eTutorialMenuStep.FreePlay_1_5, m_RootRandomTeamButton, TUTORIAL_ARROW_OFFSET, isRollArrow: true);
             tutorialController.ShowMask(MenuManager.RootPopup, 0f, null, m_RootRandomTeamButton);
         }, 0.2f);
     }

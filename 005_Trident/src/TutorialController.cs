@@ -121,14 +121,10 @@ public class TutorialController : SingletonMonoBehaviour<TutorialController>
 	}
 
 	/// <summary>
-	/// 次のステップへ. pushなら表示中のものを片付ける
+	/// 次のステップへ. 表示中のものは呼び出し側が片付ける
 	/// </summary>
 	public void StepNext(bool push = true)
 	{
-		if (push)
-		{
-			ClearAllShowingObject();
-		}
 		if (m_CurrentStep < eTutorialMenuStep.Finished)
 		{
 			m_CurrentStep++;
@@ -239,9 +235,9 @@ public class TutorialController : SingletonMonoBehaviour<TutorialController>
 	// 矢印 ////////////////////////////////////////
 
 	/// <summary>
-	/// targetに矢印を付ける. worldPositionならpositionはtargetからのワールド座標のずれ
+	/// targetに矢印を付ける. worldPositionならpositionはtargetからのワールド座標のずれ. isRollArrowなら矢印をZ軸で半回転させる
 	/// </summary>
-	public TutorialArrow ShowArrow(eTutorialMenuStep step, Transform target, Vector3 position, bool worldPosition = false, Vector3 rotation = default(Vector3))
+	public TutorialArrow ShowArrow(eTutorialMenuStep step, Transform target, Vector3 position, bool worldPosition = false, Vector3 rotation = default(Vector3), bool isRollArrow = false)
 	{
 		DestroyArrow(step);
 		TutorialArrow arrow = TutorialArrow.Create(target, worldPosition ? Vector3.zero : position);
@@ -250,6 +246,10 @@ public class TutorialController : SingletonMonoBehaviour<TutorialController>
 			arrow.CachedTransform.position = target.position + position;
 		}
 		arrow.CachedTransform.localEulerAngles = rotation;
+		if (isRollArrow)
+		{
+			arrow.CachedTransform.Rotate(0f, 0f, 180f);
+		}
 		m_ArrowDict[step] = arrow;
 		return arrow;
 	}

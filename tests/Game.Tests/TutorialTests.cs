@@ -51,6 +51,42 @@ namespace Game.Tests
             }
         }
 
+        // The town's step to the bar: after the guide's two balloons the arrow and the mask on the bar button
+        // are shown and the tutorial steps on to the first gacha step, the guidance still on screen.
+        [Fact]
+        public void TheBarStepKeepsItsArrowAndMaskShown()
+        {
+            using (var rig = new MenuRig(call => {
+                switch (call.Path)
+                {
+                    case "user/login": return LoginReply((int)eTutorialState.Tutorial5);
+                    case "mypage/info": return D("newInfoFlag", 0, "presentCount", 0, "battleKind", 0, "rentalUnitReturnFeasibleFlag", 0);
+                }
+                return null;
+            }))
+            {
+                MenuRig.TutorialPrefabs();
+                rig.Login();
+                TutorialController tutorial = TutorialController.Instance;
+                rig.LoadScene<MainScene>("m_ScreenUserRegistPrefabList", Prefab());
+                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<PlayerManager>.Instance.PreMainMenuApiResult != null), "no mypage reply");
+                var menu = SceneControlManager.AsCurrentMenuType<MainMenu>();
+                Assert.Equal(eTutorialMenuStep.Town_6_1, tutorial.GetCurrentStep());
+
+                TapMask();
+                MenuRig.BalloonsClosed();
+                TapMask();
+                MenuRig.BalloonsClosed();
+                rig.RunUntil(() => false, 5);
+                Assert.Equal(eTutorialMenuStep.Gacha_1_1, tutorial.GetCurrentStep());
+                var arrow = (TutorialArrow)UnityEngine.Object.FindObjectOfType(typeof(TutorialArrow));
+                Assert.NotNull(arrow);
+                Assert.Same(MenuRig.Get(menu, "m_BtnBarTransform"), arrow.transform.parent);
+                Assert.NotNull(GameObject.Find("TutorialMask"));
+                Assert.Empty(rig.PathErrors());
+            }
+        }
+
         static void TapMask()
         {
             var mask = GameObject.Find("TutorialMask");
