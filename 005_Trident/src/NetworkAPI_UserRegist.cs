@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Registers a new player under the given name, with the fields UserRegistMenu.GetInfo lists.
@@ -25,5 +26,8 @@ public class NetworkAPI_UserRegist : NetworkAPI_Base
 
 	protected override void OnSuccess(ResponseData resData)
 	{
+		Dictionary<string, object> result = resData.GetResult();
+		PlayerManager.Instance.SetApiToken(DataGetter.GetDictData<string>(result, "token"));
+		PlayerManager.Instance.SetMyData(DataGetter.GetDictData<ulong>(result, "userId"));
 	}
 }

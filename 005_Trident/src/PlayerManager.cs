@@ -898,9 +898,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
     public void AddUserMapList(Dictionary<string, object> dict)
     {
         UserMapData userMapData = new UserMapData(dict);
-        // Every map is stored under key 0. A second Add with the same key throws, so
-        // UpdateUserMapList works only for lists of at most one map.
-        this.mUserMapList.Add(0UL, userMapData);
+        this.mUserMapList.Add(userMapData.mapId, userMapData);
     }
 
     public void AddUserUnit(Dictionary<string, object> data) {
@@ -2154,6 +2152,11 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
     }
 
     public int GetAvatarNo(uint unitId) {
+        foreach (KeyValuePair<ulong, UserUnitData> pair in userUnitList) {
+            if (unitId == pair.Value.unitId && pair.Value.rentalFlag == 0) {
+                return pair.Value.avatarNo;
+            }
+        }
         return 0;
     }
 

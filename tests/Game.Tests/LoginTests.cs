@@ -127,11 +127,11 @@ namespace Game.Tests
         }
 
         // Registration (job 2): a user without an account (user 0, as the title leaves it) registers the name
-        // entered in the registration menu, and the download scene follows.
+        // entered in the registration menu; the new user's id and token are kept and the download scene follows.
         [Fact]
         public void NewUserRegistersTheNameEntered()
         {
-            RunTitle(call => null, (server, loaded) =>
+            RunTitle(call => call.Path == "user/regist" ? new Dictionary<string, object> { { "userId", 43 }, { "token", "tok43" } } : null, (server, loaded) =>
             {
                 var go = new GameObject("UserRegistMenu");
                 go.SetActive(false);
@@ -143,10 +143,29 @@ namespace Game.Tests
                 regist.OnClickRegist();
                 Assert.True(FrameDriver.RunUntil(() => loaded.Count > 1, 30 * 5), "no scene followed the registration");
 
-                Assert.Equal("Rider", server.Calls.Last().Params["name"]);
-                Assert.Equal("user/regist", server.Calls.Last().Path);
+                LocalGameServer.Call sent = server.Calls.Single(c => c.Path == "user/regist");
+                Assert.Equal("Rider", sent.Params["name"]);
+                Assert.Equal(43ul, PlayerManager.UserId);
+                Assert.Equal("tok43", PlayerManager.Instance.GetApiToken());
                 Assert.Equal("Download", loaded[1]);
             });
+        }
+
+        // The player's data from a login reply with several maps: each map is kept under its map id.
+        [Fact]
+        public void LoginKeepsEachMapOfTheReply()
+        {
+            var reply = (Dictionary<string, object>)MainMenuTests.LoginReply((int)eTutorialState.TutorialEnd);
+            reply["userMapList"] = new List<object> { MenuRig.D("mapId", 1001, "useFlag", 1), MenuRig.D("mapId", 1002, "useFlag", 0) };
+            using (var rig = new MenuRig(call => call.Path == "user/login" ? reply : null))
+            {
+                rig.Login();
+                var maps = PlayerManager.Instance.userMapList;
+                Assert.Equal(new ulong[] { 1001, 1002 }, maps.Keys.OrderBy(k => k));
+                Assert.True(maps[1001].useFlag);
+                Assert.False(maps[1002].useFlag);
+                Assert.Empty(rig.PathErrors());
+            }
         }
 
         // Codes the web API path handles itself: token expired or account reset (54/57), app update (90/91), fatal
