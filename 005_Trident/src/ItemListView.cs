@@ -389,7 +389,7 @@ public class ItemListView : BasePopupView
 		if (SingletonMonoBehaviour<PlayerManager>.Instance.EquipVehicle(vehicleData.vehicleId))
 		{
 			// Relies on the default vehicle being in userVehicleList. If it is not, defaultVehicle
-			// stays null inside the success callback.
+			// stays null and the request below throws.
 			UserVehicleData defaultVehicle = null;
 			foreach (UserVehicleData value in SingletonMonoBehaviour<PlayerManager>.Instance.userVehicleList.Values)
 			{
@@ -399,7 +399,7 @@ public class ItemListView : BasePopupView
 				}
 			}
 			MenuManager.OpenTapGuard(0f);
-			m_ChangeVehicleAPI.Run(vehicleData.userVehicleId, delegate
+			m_ChangeVehicleAPI.Run(defaultVehicle.userVehicleId, delegate
 			{
 				SingletonMonoBehaviour<PlayerManager>.Instance.myData.SetUserVehicleId(defaultVehicle.userVehicleId);
 				ChangeVehicleEquip();

@@ -125,10 +125,17 @@ public class UnitDetailMenu : TorokkoBaseMenu
 	}
 
 	/// <summary>
-	/// Left empty, so power-up plays no effect and FinishPowerUpEffect is never passed to anything.
+	/// The effect counts the unit's level from _bLv up to _aLv and calls FinishPowerUpEffect when it
+	/// ends.
 	/// </summary>
 	public void CallbackUnitPowerUpEffect(int _bLv, int _aLv)
 	{
+		m_EffectPowerUp.Startup(
+			m_UserUnitData.unitId,
+			_bLv,
+			_aLv,
+			FinishPowerUpEffect
+		);
 	}
 
 	public void CallbackUnitPowerUpSuccess()

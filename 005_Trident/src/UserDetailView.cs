@@ -86,15 +86,15 @@ public class UserDetailView : BasePopupView
                 //自分
                 m_eType = eUserDetailType.MyUserData;
             }
-            else if (m_UserInfoData.IsFriend())
-            {
-                //フレンド
-                m_eType = eUserDetailType.FriendDelete;
-            }
             else if (m_UserInfoData.IsFriendApprovalPending())
             {
                 //申請未承認
                 m_eType = eUserDetailType.FriendApproval;
+            }
+            else if (m_UserInfoData.IsFriend())
+            {
+                //フレンド
+                m_eType = eUserDetailType.FriendDelete;
             }
             else
             {
