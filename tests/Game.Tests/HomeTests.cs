@@ -299,8 +299,8 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: the rare treasure goes to the chosen friend after the player confirms; with nobody chosen
-        // nothing is sent.
+        // Job 21: the rare treasure popup opens as a battle result opens it (on the line friends' tab) and
+        // goes to the chosen friend after the player confirms; with nobody chosen nothing is sent.
         [Fact]
         public void RareTreasure()
         {
@@ -309,12 +309,19 @@ namespace Game.Tests
                 string dir = Build(7, "FairyLanthanum_SelectUser_Send_Success=sent to {0}\nFairyLanthanum_SelectUser_None=choose");
                 try
                 {
-                    FairyLanthanumView view = Inactive<FairyLanthanumView>("FairyLanthanumView");
-                    view.gameObject.SetActive(true);
+                    FairyLanthanumView prefab = View<FairyLanthanumView>("m_ScrollRect", "m_Title", "m_Tab", "m_TabFrames", "m_TabBgs", "m_TabBtns", "m_BtnNoSendText", "m_BtnOkText");
+                    var atlas = new UnityUI.AlphaSplitAtlas();
+                    foreach (string f in new[] { "m_TabFrames", "m_TabBgs" }) foreach (UnityUI.AlphaSplitImage image in (UnityUI.AlphaSplitImage[])Get(prefab, f)) Set(image, "m_Atlas", atlas);
+                    var tabs = new FairyLanthanumView.ColorChangeObjectList[3];
+                    for (int i = 0; i < 3; i++) tabs[i] = new FairyLanthanumView.ColorChangeObjectList(new List<Image> { Child<Image>(prefab.transform) });
+                    Set(prefab, "m_TabColorChangeObjects", tabs);
+                    Set(prefab, "m_ListParts", ListPart<FairyLanthanumListComponent>());
                     var friend = new FairyLanthanumUserData(D("userId", 42, "name", "Ann", "level", 3, "iconId", 1, "isSend", 0, "kind", 1, "badgeClass", 0, "badgeRanking", 0, "memberKind", 0));
-                    Set(view, "m_FriendUserList", new List<FairyLanthanumUserData> { friend });
-                    Set(view, "m_GuildUserList", new List<FairyLanthanumUserData>());
-                    Set(view, "m_LineFriendUserList", new List<FairyLanthanumUserData>());
+                    FairyLanthanumView view = MenuManager.OpenPopup<FairyLanthanumView>(v => v.Initialize(new List<FairyLanthanumUserData> { friend }, new List<FairyLanthanumUserData>(), new List<FairyLanthanumUserData>(), "treasure"), 0f);
+                    FrameDriver.Step(30);
+                    Assert.Equal("treasure", ((Text)Get(view, "m_Title")).text);
+                    Assert.False(((TorokkoButton[])Get(view, "m_TabBtns"))[2].interactable);
+                    Assert.Equal((Color)UtilColor.White, ((FairyLanthanumView.ColorChangeObjectList[])Get(view, "m_TabColorChangeObjects"))[2].m_ColorObjectList[0].color);
                     view.OnClickOk();
                     Assert.Equal("choose", Assert.Single(Alerts()).m_MessageTxt.text);
                     Set(view, "m_SelectUserId", 42ul);

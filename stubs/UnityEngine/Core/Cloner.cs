@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -113,8 +114,10 @@ namespace UnityEngine
             }
             bool serializable = (t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"))) || t.Assembly == s_Engine;
             if (!serializable) return engine ? v : Skip;
-            if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return engine ? v : Skip;
-            var n = Activator.CreateInstance(t, true);
+            bool noCtor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null;
+            if (t.IsAbstract || (noCtor && t.Assembly == s_Engine)) return engine ? v : Skip;
+            // As the engine does, a script's class with no parameterless constructor is made without running one.
+            var n = noCtor ? RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
             map[v] = n;
             CopyFields(v, n, map);
             return n;

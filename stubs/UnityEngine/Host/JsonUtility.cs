@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json;
 
@@ -19,7 +20,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return null;
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            var obj = Activator.CreateInstance(type, true);
+            var obj = New(type);
             return Fill(Parse(json), obj);
         }
 
@@ -81,6 +82,10 @@ namespace UnityEngine
                    && (t.Namespace == null || !t.Namespace.StartsWith("System")));
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
+        // As the engine does, a class with no parameterless constructor is made without running one.
+        static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+            ? RuntimeHelpers.GetUninitializedObject(t) : Activator.CreateInstance(t, true);
+
         // ---- reading ----
         static object Fill(JsonElement e, object target)
         {
@@ -107,8 +112,7 @@ namespace UnityEngine
                 var t = f.FieldType;
                 if (f.GetValue(o) != null || t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) continue;
                 if (t.IsArray) { f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0)); continue; }
-                if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
-                var v = Activator.CreateInstance(t, true);
+                var v = New(t);
                 if (!IsList(t)) FillNulls(v, depth + 1);
                 f.SetValue(o, v);
             }
@@ -172,7 +176,7 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(t)) return false;
             if (e.ValueKind != JsonValueKind.Object) return false;
-            value = Fill(e, current ?? Activator.CreateInstance(t, true));
+            value = Fill(e, current ?? New(t));
             return true;
         }
 
@@ -214,8 +218,8 @@ namespace UnityEngine
                 w.WriteEndObject();
             }
             else if (v != null) WriteObject(w, v, depth);
-            else if (t.IsAbstract || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) { w.WriteStartObject(); w.WriteEndObject(); }
-            else WriteObject(w, Activator.CreateInstance(t, true), depth);
+            else if (t.IsAbstract) { w.WriteStartObject(); w.WriteEndObject(); }
+            else WriteObject(w, New(t), depth);
         }
     }
 
