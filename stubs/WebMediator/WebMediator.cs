@@ -1,8 +1,9 @@
 // Stand-in for the WebMediator plugin (the device's web view, shown over the game). The web view is a
 // host that isn't rebuilt: this keeps the URL, history, visibility and margins it is given, the loading
-// flags the game sets, and hands back the messages the host queues for it (QueueMessage). With no host
-// to fetch it, a page counts as loaded as soon as its URL is given.
+// flags the game sets, and hands back the messages the host queues for it (QueueMessage). The page shown
+// is fetched (GET): it is loading until the answer comes, and a load error when none comes.
 using System.Collections.Generic;
+using UnityEngine.Networking;
 
 public static class WebMediator
 {
@@ -11,6 +12,8 @@ public static class WebMediator
     private static readonly Queue<string> messages = new Queue<string>();
     private static bool installed, visible, transparent, nowLoading, loadEnd, loadError;
     private static int marginLeft, marginTop, marginRight, marginBottom;
+    private static UnityWebRequest page;
+    private static bool loaded;
 
     public static void Install()
     {
@@ -21,12 +24,33 @@ public static class WebMediator
 
     public static void LoadUrl(string url)
     {
+        // The page already shown is fetched again, with no new history entry.
+        if (url == Url) { Fetch(); return; }
         if (current + 1 < history.Count)
         {
             history.RemoveRange(current + 1, history.Count - current - 1);
         }
         history.Add(url);
         current = history.Count - 1;
+        Fetch();
+    }
+
+    private static void Fetch()
+    {
+        if (page != null) page.Dispose();
+        loaded = false;
+        page = UnityWebRequest.Get(Url);
+        page.SendWebRequest();
+    }
+
+    // On the frame thread: the fetch's end, once. An answer (an HTTP error page too) shows; no answer is a load error.
+    private static void Poll()
+    {
+        if (page == null || !page.isDone) return;
+        if (page.error != null && page.responseCode == 0) loadError = true;
+        else loaded = true;
+        page.Dispose();
+        page = null;
     }
 
     public static void SetMargin(int left, int top, int right, int bottom)
@@ -76,7 +100,8 @@ public static class WebMediator
 
     public static bool GetPageLoaded()
     {
-        return current >= 0;
+        Poll();
+        return loaded;
     }
 
     public static float GetProgress()
@@ -96,12 +121,12 @@ public static class WebMediator
 
     public static void GoBack()
     {
-        if (CanGoBack()) current--;
+        if (CanGoBack()) { current--; Fetch(); }
     }
 
     public static void GoFoward()
     {
-        if (CanGoForward()) current++;
+        if (CanGoForward()) { current++; Fetch(); }
     }
 
     public static void SetTrueNowLoading() { nowLoading = true; }
@@ -112,5 +137,5 @@ public static class WebMediator
     public static bool IsLoadEnd() { return loadEnd; }
     public static void SetTrueLoadError() { loadError = true; }
     public static void SetFalseLoadError() { loadError = false; }
-    public static bool IsLoadError() { return loadError; }
+    public static bool IsLoadError() { Poll(); return loadError; }
 }

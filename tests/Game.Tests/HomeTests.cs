@@ -140,9 +140,12 @@ namespace Game.Tests
         [Fact]
         public void NewsToWebView()
         {
-            using (var server = Serve(call => call.Path == "board/info"
-                ? D("maxPage", 2, "url", "http://127.0.0.1/info/detail", "infoList", new List<object> { D("infoId", 9, "kind", 2, "title", "T", "startTime", "2026/12/01 10:00:00") })
-                : D()))
+            LocalGameServer server = null;
+            server = Serve(call => call.Path == "board/info"
+                ? D("maxPage", 2, "url", server.Url + "/info/detail", "infoList", new List<object> { D("infoId", 9, "kind", 2, "title", "T", "startTime", "2026/12/01 10:00:00") })
+                : D());
+            server.Files["/info/detail"] = server.Files["/next"] = new byte[] { 0x20 };
+            using (server)
             {
                 string dir = Build(7);
                 try
@@ -173,7 +176,7 @@ namespace Game.Tests
                     Assert.Equal("user/checkMaintenance", server.Calls[1].Path);
                     string url = WebMediator.Url;
                     m_Out.WriteLine("url " + url);
-                    Assert.StartsWith("http://127.0.0.1/info/detail?p=", url);
+                    Assert.StartsWith(server.Url + "/info/detail?p=", url);
                     var p = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Communication.Cryptography.Aes.Decrypt(url.Substring(url.IndexOf("?p=") + 3), TorokkoConst.AesPassword));
                     Assert.Equal("7", p["userId"].ToString());
                     Assert.Equal("9", p["infoId"].ToString());
@@ -182,9 +185,9 @@ namespace Game.Tests
                     WebMediator.QueueMessage("/SetAuthKey?authKey=k%2B1");
                     FrameDriver.Step(2);
                     Assert.Equal("k+1", PlayerManager.AuthKey);
-                    WebMediator.QueueMessage("/LoadScene?url=WebView://127.0.0.1/next");
+                    WebMediator.QueueMessage("/LoadScene?url=" + server.Url.Replace("http", "WebView") + "/next");
                     FrameDriver.Step(2);
-                    Assert.Equal("http://127.0.0.1/next", WebMediator.Url);
+                    Assert.Equal(server.Url + "/next", WebMediator.Url);
                     WebMediator.QueueMessage("/Close");
                     FrameDriver.Step(2);
                     Assert.False(WebMediator.IsVisible());
@@ -193,6 +196,39 @@ namespace Game.Tests
             }
         }
     
+        // Job 22: a campaign banner's page on an address where nothing listens: the web view reports the load
+        // error, and the popup closes and tells of the connection error.
+        [Fact]
+        public void WebPageUnreachable()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7, "Popup_SystemConnectionError=no connection");
+                try
+                {
+                    var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                    probe.Start();
+                    var campaign = new CampaignData(D("linkUrl", "/campaign/1"));
+                    campaign.SetBaseUrl("http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port);
+                    probe.Stop();
+                    WebViewPopup web = View<WebViewPopup>("m_ViewArea", "m_EnableBackButton", "m_DisableBackButton", "m_EnableForwardButton", "m_DisableForwardButton");
+                    Set(web, "m_Webview", Child<WebView>(web.transform));
+                    BannerListItem banner = Inactive<BannerListItem>("Banner");
+                    banner.gameObject.SetActive(true);
+                    Set(banner, "m_CampaignData", campaign);
+                    banner.OnClickItem();
+                    Assert.True(Answered(server, 1));
+                    Assert.True(FrameDriver.RunUntil(() => Alerts().Count > 0, 30 * 10));
+                    m_Out.WriteLine("url " + WebMediator.Url);
+                    Assert.StartsWith(campaign.baseUrl + "/campaign/1?p=", WebMediator.Url);
+                    Assert.Equal("no connection", Assert.Single(Alerts()).m_MessageTxt.text);
+                    Assert.False(WebMediator.IsVisible());
+                    Assert.False(WebMediator.IsLoadError());
+                }
+                finally { Clear(dir); }
+            }
+        }
+
         // Job 20: a news page the server refuses: its message in an alert, the list stays hidden behind the indicator.
         [Fact]
         public void NewsRefused()
@@ -444,7 +480,10 @@ namespace Game.Tests
         [Fact]
         public void MaintenanceAtTitle()
         {
-            using (var server = Serve(call => D("url", "http://127.0.0.1/maint?lang=ja#now")))
+            LocalGameServer server = null;
+            server = Serve(call => D("url", server.Url + "/maint?lang=ja#now"));
+            server.Files["/maint"] = new byte[] { 0x20 };
+            using (server)
             {
                 string dir = Build(7);
                 try
@@ -459,7 +498,7 @@ namespace Game.Tests
                     string url = WebMediator.Url;
                     m_Out.WriteLine("url " + url);
                     Assert.True(MenuManager.Instance.IsMaintenanceDialogOpen);
-                    Assert.StartsWith("http://127.0.0.1/maint?p=", url);
+                    Assert.StartsWith(server.Url + "/maint?p=", url);
                     Assert.EndsWith("#now", url);
                     var p = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Communication.Cryptography.Aes.Decrypt(url.Substring(url.IndexOf("?p=") + 3, url.Length - url.IndexOf("?p=") - 7), TorokkoConst.AesPassword));
                     Assert.Equal("ja", p["lang"]);
