@@ -100,6 +100,26 @@ namespace Game.Tests
             Assert.Equal(string.Empty, push.DeviceToken);
         }
 
+        // The app's pause and resume reach NativeCommunicationManager's activity listener through the device's
+        // activity: the running-task count it keeps in the app's preferences goes 1 (the start), 0, 1.
+        [Fact]
+        public void PauseAndResumeReachTheActivityListener()
+        {
+            new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
+            FrameDriver.Step();
+            Assert.Equal(1, TaskRunning());
+            FrameDriver.Pause(true);
+            Assert.Equal(0, TaskRunning());
+            FrameDriver.Pause(false);
+            Assert.Equal(1, TaskRunning());
+        }
+
+        static int TaskRunning()
+        {
+            var context = AndroidActivity.current.Call<AndroidJavaObject>("getApplicationContext");
+            return new AndroidJavaClass("jp.beldarel.lib.util.PreferenceUtil").CallStatic<AndroidJavaObject>("getInstance", context).Call<int>("getValue", "taskRunning", 0);
+        }
+
         [Fact]
         public void AnalyticsCountSessionsOnStartAndResumeAndTheEventsTheServerAndShopReport()
         {

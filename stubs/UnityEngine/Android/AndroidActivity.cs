@@ -1,6 +1,7 @@
 // Stands in for the Unity player's Android activity (UnityPlayer.currentActivity) on a device with no Java VM.
 // setListener keeps the proxy; the host or a test moves the activity through its lifecycle, and each step
-// calls the kept proxy by its Java method name. Any other method: does nothing and returns the default.
+// calls the kept proxy by its Java method name. getApplicationContext gives the application; any other method
+// does nothing and returns the default.
 namespace UnityEngine
 {
     public class AndroidActivity : AndroidJavaObject
@@ -15,6 +16,8 @@ namespace UnityEngine
         {
             if (methodName == "setListener")
                 m_Listener = (AndroidJavaProxy)args[0];
+            if (methodName == "getApplicationContext")
+                return new AndroidJavaObject("android.app.Application");
             return null;
         }
 

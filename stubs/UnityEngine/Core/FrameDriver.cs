@@ -162,9 +162,12 @@ namespace UnityEngine
             s_Started = false;
         }
 
-        // Tells every behaviour that the application was paused or resumed (OnApplicationPause, OnApplicationFocus).
+        // Takes the device's current activity through its pause or resume steps, then tells every behaviour that
+        // the application was paused or resumed (OnApplicationPause, OnApplicationFocus).
         public static void Pause(bool paused)
         {
+            if (paused) AndroidActivity.current.Pause();
+            else { AndroidActivity.current.Resume(); AndroidActivity.current.PostResume(); }
             Lifecycle.BroadcastArg("OnApplicationPause", paused);
             Lifecycle.BroadcastArg("OnApplicationFocus", !paused);
         }
