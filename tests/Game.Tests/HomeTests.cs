@@ -140,9 +140,12 @@ namespace Game.Tests
         [Fact]
         public void NewsToWebView()
         {
-            using (var server = Serve(call => call.Path == "board/info"
-                ? D("maxPage", 2, "url", "http://127.0.0.1/info/detail", "infoList", new List<object> { D("infoId", 9, "kind", 2, "title", "T", "startTime", "2026/12/01 10:00:00") })
-                : D()))
+            LocalGameServer server = null;
+            server = Serve(call => call.Path == "board/info"
+                ? D("maxPage", 2, "url", server.Url + "/info/detail", "infoList", new List<object> { D("infoId", 9, "kind", 2, "title", "T", "startTime", "2026/12/01 10:00:00") })
+                : D());
+            server.Files["/info/detail"] = server.Files["/next"] = new byte[] { 0x20 };
+            using (server)
             {
                 string dir = Build(7);
                 try
@@ -173,7 +176,7 @@ namespace Game.Tests
                     Assert.Equal("user/checkMaintenance", server.Calls[1].Path);
                     string url = WebMediator.Url;
                     m_Out.WriteLine("url " + url);
-                    Assert.StartsWith("http://127.0.0.1/info/detail?p=", url);
+                    Assert.StartsWith(server.Url + "/info/detail?p=", url);
                     var p = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Communication.Cryptography.Aes.Decrypt(url.Substring(url.IndexOf("?p=") + 3), TorokkoConst.AesPassword));
                     Assert.Equal("7", p["userId"].ToString());
                     Assert.Equal("9", p["infoId"].ToString());
@@ -182,9 +185,9 @@ namespace Game.Tests
                     WebMediator.QueueMessage("/SetAuthKey?authKey=k%2B1");
                     FrameDriver.Step(2);
                     Assert.Equal("k+1", PlayerManager.AuthKey);
-                    WebMediator.QueueMessage("/LoadScene?url=WebView://127.0.0.1/next");
+                    WebMediator.QueueMessage("/LoadScene?url=" + server.Url.Replace("http", "WebView") + "/next");
                     FrameDriver.Step(2);
-                    Assert.Equal("http://127.0.0.1/next", WebMediator.Url);
+                    Assert.Equal(server.Url + "/next", WebMediator.Url);
                     WebMediator.QueueMessage("/Close");
                     FrameDriver.Step(2);
                     Assert.False(WebMediator.IsVisible());
@@ -215,6 +218,39 @@ namespace Game.Tests
                     Assert.True(FrameDriver.RunUntil(() => WebMediator.Url == error && WebMediator.GetPageLoaded(), 30 * 10));
                     m_Out.WriteLine("url " + WebMediator.Url);
                     Assert.True(WebMediator.IsVisible());
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // Job 22: a campaign banner's page on an address where nothing listens: the web view reports the load
+        // error, and the popup closes and tells of the connection error.
+        [Fact]
+        public void WebPageUnreachable()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7, "Popup_SystemConnectionError=no connection");
+                try
+                {
+                    var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                    probe.Start();
+                    var campaign = new CampaignData(D("linkUrl", "/campaign/1"));
+                    campaign.SetBaseUrl("http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port);
+                    probe.Stop();
+                    WebViewPopup web = View<WebViewPopup>("m_ViewArea", "m_EnableBackButton", "m_DisableBackButton", "m_EnableForwardButton", "m_DisableForwardButton");
+                    Set(web, "m_Webview", Child<WebView>(web.transform));
+                    BannerListItem banner = Inactive<BannerListItem>("Banner");
+                    banner.gameObject.SetActive(true);
+                    Set(banner, "m_CampaignData", campaign);
+                    banner.OnClickItem();
+                    Assert.True(Answered(server, 1));
+                    Assert.True(FrameDriver.RunUntil(() => Alerts().Count > 0, 30 * 10));
+                    m_Out.WriteLine("url " + WebMediator.Url);
+                    Assert.StartsWith(campaign.baseUrl + "/campaign/1?p=", WebMediator.Url);
+                    Assert.Equal("no connection", Assert.Single(Alerts()).m_MessageTxt.text);
+                    Assert.False(WebMediator.IsVisible());
+                    Assert.False(WebMediator.IsLoadError());
                 }
                 finally { Clear(dir); }
             }
@@ -326,8 +362,8 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: the rare treasure goes to the chosen friend after the player confirms; with nobody chosen
-        // nothing is sent.
+        // Job 21: the rare treasure popup opens as a battle result opens it (on the line friends' tab) and
+        // goes to the chosen friend after the player confirms; with nobody chosen nothing is sent.
         [Fact]
         public void RareTreasure()
         {
@@ -336,12 +372,19 @@ namespace Game.Tests
                 string dir = Build(7, "FairyLanthanum_SelectUser_Send_Success=sent to {0}\nFairyLanthanum_SelectUser_None=choose");
                 try
                 {
-                    FairyLanthanumView view = Inactive<FairyLanthanumView>("FairyLanthanumView");
-                    view.gameObject.SetActive(true);
+                    FairyLanthanumView prefab = View<FairyLanthanumView>("m_ScrollRect", "m_Title", "m_Tab", "m_TabFrames", "m_TabBgs", "m_TabBtns", "m_BtnNoSendText", "m_BtnOkText");
+                    var atlas = new UnityUI.AlphaSplitAtlas();
+                    foreach (string f in new[] { "m_TabFrames", "m_TabBgs" }) foreach (UnityUI.AlphaSplitImage image in (UnityUI.AlphaSplitImage[])Get(prefab, f)) Set(image, "m_Atlas", atlas);
+                    var tabs = new FairyLanthanumView.ColorChangeObjectList[3];
+                    for (int i = 0; i < 3; i++) tabs[i] = new FairyLanthanumView.ColorChangeObjectList(new List<Image> { Child<Image>(prefab.transform) });
+                    Set(prefab, "m_TabColorChangeObjects", tabs);
+                    Set(prefab, "m_ListParts", ListPart<FairyLanthanumListComponent>());
                     var friend = new FairyLanthanumUserData(D("userId", 42, "name", "Ann", "level", 3, "iconId", 1, "isSend", 0, "kind", 1, "badgeClass", 0, "badgeRanking", 0, "memberKind", 0));
-                    Set(view, "m_FriendUserList", new List<FairyLanthanumUserData> { friend });
-                    Set(view, "m_GuildUserList", new List<FairyLanthanumUserData>());
-                    Set(view, "m_LineFriendUserList", new List<FairyLanthanumUserData>());
+                    FairyLanthanumView view = MenuManager.OpenPopup<FairyLanthanumView>(v => v.Initialize(new List<FairyLanthanumUserData> { friend }, new List<FairyLanthanumUserData>(), new List<FairyLanthanumUserData>(), "treasure"), 0f);
+                    FrameDriver.Step(30);
+                    Assert.Equal("treasure", ((Text)Get(view, "m_Title")).text);
+                    Assert.False(((TorokkoButton[])Get(view, "m_TabBtns"))[2].interactable);
+                    Assert.Equal((Color)UtilColor.White, ((FairyLanthanumView.ColorChangeObjectList[])Get(view, "m_TabColorChangeObjects"))[2].m_ColorObjectList[0].color);
                     view.OnClickOk();
                     Assert.Equal("choose", Assert.Single(Alerts()).m_MessageTxt.text);
                     Set(view, "m_SelectUserId", 42ul);
@@ -464,7 +507,10 @@ namespace Game.Tests
         [Fact]
         public void MaintenanceAtTitle()
         {
-            using (var server = Serve(call => D("url", "http://127.0.0.1/maint?lang=ja#now")))
+            LocalGameServer server = null;
+            server = Serve(call => D("url", server.Url + "/maint?lang=ja#now"));
+            server.Files["/maint"] = new byte[] { 0x20 };
+            using (server)
             {
                 string dir = Build(7);
                 try
@@ -479,7 +525,7 @@ namespace Game.Tests
                     string url = WebMediator.Url;
                     m_Out.WriteLine("url " + url);
                     Assert.True(MenuManager.Instance.IsMaintenanceDialogOpen);
-                    Assert.StartsWith("http://127.0.0.1/maint?p=", url);
+                    Assert.StartsWith(server.Url + "/maint?p=", url);
                     Assert.EndsWith("#now", url);
                     var p = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Communication.Cryptography.Aes.Decrypt(url.Substring(url.IndexOf("?p=") + 3, url.Length - url.IndexOf("?p=") - 7), TorokkoConst.AesPassword));
                     Assert.Equal("ja", p["lang"]);
