@@ -6,9 +6,9 @@ namespace ASBattleMasterData {
 		COMMON = 0,
 		MOVE = 1,
 		/// <summary>
-		/// Further members the battle code uses; no master row or cast gives their numbers, so
-		/// they follow the existing ones.
+		/// The kind the resist rows (PARALYSIS/ICECRACK/POISON_RESIST_PASSIVE,
+		/// RESIST_STATUS_AILMENT) carry.
 		/// </summary>
-		RESIST = 2,
+		RESIST = COMMON,
 	}
 }

@@ -24,27 +24,35 @@ namespace ASBattleMasterData {
 		BACK_MOVE = 1002,
 		SYSTEM_FRONT_MOVE = 1003,
 		/// <summary>
+		/// Names the battle code uses for the types above, each taking the type its code means:
+		/// the ailments (the cure, dispel and "all allies ailing" checks, the ailment copy that
+		/// switches on PARALYSIS/POISON/ICE_CRACK) are STATUS_AILMENT; the attack/heal "DOWN"
+		/// removals, the debuff cure, DEF_DOWN and a level down are DEBUFF; the erase card and a
+		/// level up are BUFF; a shield break hits teams holding a SHIELD; melt (effect 100012,
+		/// whose row has type NONE) is FIKADAN.
+		/// </summary>
+		ACTION = STATUS_AILMENT,
+		ATK_STATUS = DEBUFF,
+		CHANGE_STATUS_AILMENT_ENEMY_TEAM_ALL = STATUS_AILMENT,
+		CONDITION = STATUS_AILMENT,
+		FIKADAN = NONE,
+		HEAL_STATUS = DEBUFF,
+		INJECTION = STATUS_AILMENT,
+		LV_DOWN = DEBUFF,
+		LV_UP = BUFF,
+		POISON = STATUS_AILMENT,
+		RANGE_UP = BUFF,
+		RECEIVE_DAMAGE = DEBUFF,
+		SHEILD_BREAK = SHIELD,
+		SPEED = DEBUFF,
+		/// <summary>
 		/// Further members the battle code uses; no master row or cast gives their numbers, so
 		/// they follow the existing ones.
 		/// </summary>
-		ACTION = 16,
-		ATK_STATUS = 17,
 		BACKGROUND = 18,
-		CHANGE_STATUS_AILMENT_ENEMY_TEAM_ALL = 19,
-		CONDITION = 20,
-		FIKADAN = 21,
-		HEAL_STATUS = 22,
-		INJECTION = 23,
-		LV_DOWN = 24,
-		LV_UP = 25,
 		MAP_EFFECT = 26,
 		NATURAL = 27,
-		POISON = 28,
-		RANGE_UP = 29,
-		RECEIVE_DAMAGE = 30,
 		REVERSE_ATTACK_INVALID = 31,
-		SHEILD_BREAK = 32,
-		SPEED = 33,
 		TRANSFORMATION = 34,
 	}
 }

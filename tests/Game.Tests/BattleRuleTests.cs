@@ -82,6 +82,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShieldBreakLiftsTheShieldItHits()
+        {
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.SHIELD), BattleRig.Team(2, 100002, CommandID.SHIELD_BREAK)));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            BattleRig.Frames(s, 200); // the joining team lands
+            s.SetMessage(BattleRig.UseCommand(100001, 1, 100001));
+            BattleRig.Until(s, () => s.IsEffectGroup(s.GetTeam(100001), EffectGroupID.SHIELD), 100);
+            var shield = s.GetTeam(100001).mCommonEffectList.Single(e => e.mEffectGroupId == EffectGroupID.SHIELD);
+            BattleRig.SideBySide(s, 100002, 100001);
+            s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
+            int left = 0; // the shield's time left on the last frame it stood
+            BattleRig.Until(s, () =>
+            {
+                if (s.IsEffectGroup(s.GetTeam(100001), EffectGroupID.SHIELD)) left = shield.CountdownMs;
+                return s.Out.Any(e => e.Code == EventCode.COMMAND_RESULT && BitConverter.ToUInt32(e.Data, 4) == (uint)CommandID.SHIELD_BREAK);
+            }, 100);
+            output.WriteLine("shield had {0} ms left when broken; shield up after: {1}", left, s.IsEffectGroup(s.GetTeam(100001), EffectGroupID.SHIELD));
+            Assert.InRange(left, 200, int.MaxValue);
+            Assert.False(s.IsEffectGroup(s.GetTeam(100001), EffectGroupID.SHIELD));
+        }
+
+        [Fact]
         public void NormalAttackReachesANeighbourButNotATeamSixAway()
         {
             var near = Hit(gap: 2);
