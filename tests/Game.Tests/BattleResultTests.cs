@@ -66,6 +66,31 @@ namespace Game.Tests
             root.SetActive(true);
         }
 
+        // Job 9: the battle's result panel (BattleMenu.ShowResult) and the rematch check list the players
+        // BattleTeam.GetUserPlayer gives: each user's own rider, the MAIN that 002 reads from the quest data.
+        [Fact]
+        public void ResultPanelListsEachUsersMainRider()
+        {
+            try
+            {
+                var team = MenuRig.Inactive<BattleTeam>("Team");
+                var riders = (List<BattlePlayer>)MenuRig.Get(team, "m_PlayerList");
+                var types = new[] { ASClientOperations.Room.Game.Base.PlayerType.MAIN, ASClientOperations.Room.Game.Base.PlayerType.SUB };
+                for (byte no = 1; no <= 4; no++)
+                {
+                    var data = new ASClientOperations.Room.Game.Base.Player();
+                    Assert.True(data.Set(new ASClientOperations.Room.Event.EventPlayerBase { no = no, userId = 100u + no, uniqueUserId = 100u + (no + 1u) / 2, playerType = types[(no - 1) % 2] }));
+                    var rider = MenuRig.Inactive<BattlePlayer>("Rider" + no);
+                    rider.SetInitData(data, team);
+                    riders.Add(rider);
+                }
+                var listed = team.GetUserPlayer();
+                m_Out.WriteLine("listed: {0}", string.Join(", ", listed.Select(p => p.UserId + " " + p.PlayerType)));
+                Assert.Equal(new ulong[] { 101, 103 }, listed.Select(p => p.UserId));
+            }
+            finally { MenuRig.Reset(); }
+        }
+
         // Job 9: the result menu asks TeamGetResult for the last battle, keeps the guild bingo figures and puts up
         // the result view of the battle's kind (its content is the prefab's; it is not built here).
         [Theory]

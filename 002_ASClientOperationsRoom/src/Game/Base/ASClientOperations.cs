@@ -516,10 +516,14 @@ namespace ASClientOperations.Room.Game.Base
         WARN = 3,    //System.out.println()
         ERROR = 4,    // System.err.println()
         FATAL = 5,    //System.err.println() & 強制終了
-        INFOMATION = 6,
-        TRACE = 7,
-        NORMAL = 8,
-        ALL = 9,
+        /// <summary>
+        /// TRACE and ALL take the free VERBOSE slot below DEBUG (ALL lets everything through),
+        /// INFOMATION and NORMAL are INFO.
+        /// </summary>
+        TRACE = 0,
+        ALL = 0,
+        INFOMATION = INFO,
+        NORMAL = INFO,
     }
 
     /// <summary>
@@ -777,7 +781,8 @@ namespace ASClientOperations.Room.Game.Base
         MAIN = 1,
         SUB = 2,
         NPC = 3,
-        Player = 4, User = 5, WatchGame = 6, player = 7
+        // 005 reads a user's own player (result list, rematch, name) as Player/User: the MAIN.
+        Player = MAIN, User = MAIN, WatchGame = 6, player = 7
     }
 
     public enum Playmode
@@ -921,7 +926,13 @@ namespace ASClientOperations.Room.Game.Base
         JOIN_WAIT = 180,
 
         END = 200,
-        NONE = 201, Invalid = 202, Finish = 203, CountdownAndJoin = 204, Death = 205, EscapeSuccess = 206, EscapeGameOver = 207, SELECTED = 208, MAX_WIN = 209, GAME_WIN = 210, WaitOtherPlayerJoin = 211, Finishing = 212
+        // Names 005 reads for the states above: the join after the countdown, a tournament win
+        // from standby, the restart, goal and retire that stop the commands, the tournament's
+        // winner waiting while a joining team counts down, its teams waiting for a partner, and
+        // the goal from which markers hide.
+        CountdownAndJoin = WAIT_JOIN_QUEST, Finish = BATTLE_WIN, Death = RESTARTING, EscapeSuccess = GOAL, EscapeGameOver = RETIRE,
+        MAX_WIN = JOIN_WAIT, GAME_WIN = COUNTDOWN, WaitOtherPlayerJoin = STANDBY, Finishing = GOAL,
+        NONE = 201, Invalid = 202, SELECTED = 208
     }
 
     /// <summary>
@@ -934,7 +945,10 @@ namespace ASClientOperations.Room.Game.Base
 		MOB = 2,
 		BOSS = 3,
 		NPC = 4,
-		Enemy = 5, Human = 6, INITIAL_BENEFITS = 7, RIGHT = 8, Reference = 9, START_P1 = 10, START_P2 = 11, Snipe = 12, TEAM_1 = 13, TEAM_2 = 14, USER_TEAM = 15, Virtual = 16
+		// Names 005 reads for the types above (TeamCtrl.Set assigns only these): a user's team,
+		// the AI teams that 002 treats like players, and the mobs with enemy icons.
+		USER_TEAM = PLAYER, Human = PLAYER, TEAM_1 = PLAYER, START_P1 = PLAYER, START_P2 = NPC, Reference = NPC, Virtual = NPC, Enemy = MOB, TEAM_2 = MOB,
+		INITIAL_BENEFITS = 7, RIGHT = 8, Snipe = 12
 	}
 
     /// <summary>
