@@ -375,6 +375,16 @@ namespace ASBattleMasterData {
 		WEIGHT = VIKING_IRON_BODY,
 		_000075 = BERSERKER_CALL_BEAR,
 		/// <summary>
+		/// The tutorial's buttons as BattleMenu names them, paired with the commands 002's
+		/// tutorial waits for at the same steps (attack, shield, the SUB's break, STEP_6_15's
+		/// CID_ATK_00L and STEP_6_17's CID_SP_PLAYER1_2).
+		/// </summary>
+		HealTeamAdd1 = CID_ATK_01S,
+		DownAdd1 = CID_ATK_02S,
+		AtkTeamAdd1 = CID_ATK_03S,
+		SkillTeamLifeDrain = CID_ATK_00L,
+		LastStand = CID_SP_PLAYER1_2,
+		/// <summary>
 		/// Further members the battle code uses; no master row or cast gives their numbers, so
 		/// they follow the existing ones.
 		/// </summary>
@@ -397,7 +407,6 @@ namespace ASBattleMasterData {
 		ATM_X1_B2_15_CURTAIN = 900023,
 		ATM_X1_C1_8_ICEBRAKE_SLEEP_R = 900024,
 		ATM_X2_26_ENERGYBOMB_MAX_R = 900025,
-		AtkTeamAdd1 = 900026,
 		BEE_SUZUMEBACHI_BMID_BOUNCE = 900027,
 		BEE_SUZUMEBACHI_BMID_BOUND = 900028,
 		BERRYCOREN_ASSAULT = 900029,
@@ -584,7 +593,6 @@ namespace ASBattleMasterData {
 		DAIZAN_YUMMY_SKILL_ROTATE_PUSHPULL = 900213,
 		DARK_STRIKE = 900214,
 		DEATH_BOMB = 900215,
-		DownAdd1 = 900216,
 		ENB_X1_C2_19_MEKURADAMA_R = 900217,
 		ENCOURAGE = 900218,
 		E_ID_C_ICE = 900219,
@@ -643,7 +651,6 @@ namespace ASBattleMasterData {
 		HYR_A1_4_BREATH_R = 900272,
 		HYR_C2_27_POISON = 900273,
 		HYR_C2_36_POISON_R = 900274,
-		HealTeamAdd1 = 900275,
 		IVSA_A1_22_TOMODORI_R = 900276,
 		IVSA_A2_24_VAZITIKKU_R = 900277,
 		IVSA_A2_9_ABATERU_R = 900278,
@@ -672,7 +679,6 @@ namespace ASBattleMasterData {
 		LASTING_COMMAND_EVADE = 900301,
 		LASTING_COMMAND_INVISIBLE = 900302,
 		LASTING_COMMAND_SHIELD = 900303,
-		LastStand = 900304,
 		MIYUKI_MIUCHI_BMID_BIG_BANG_FINAL = 900305,
 		MIYUKI_MIUCHI_BMID_BIG_BANG_SLASH = 900306,
 		MIYUKI_MIUCHI_BMID_SPIRIT_CURSUOSLY = 900307,
@@ -705,7 +711,6 @@ namespace ASBattleMasterData {
 		STANDBY_OPERATION = 900334,
 		SUPER_BLOW_AWAY = 900335,
 		SUPER_FINISH_BLOW = 900336,
-		SkillTeamLifeDrain = 900337,
 		SmallMonster_2_casset = 900338,
 		T_ID_A_BERSERK = 900339,
 		T_ID_A_DOLL = 900340,

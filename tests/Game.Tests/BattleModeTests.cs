@@ -130,6 +130,33 @@ namespace Game.Tests
             Assert.DoesNotContain(s.Lines, l => l.StartsWith("FATAL"));
         }
 
+        [Fact]
+        public void TutorialRoomsStepReachesItsBattleMenuStep()
+        {
+            try
+            {
+                var s = new TutorialServer();
+                BattleRig.Start(s, true);
+                s.mTutorialState = eTutorialState.STEP_1_1_0;
+                s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.CID_ATK_01S), BattleRig.Team(2, 10001, CommandID.CID_ATK_02S)));
+                s.ChangeState(GameCtrlState.IDLE);
+                BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+                s.GetTeam(10001).mVehicle.mPosition.X = s.GetTeam(100001).mVehicle.mPosition.X; // side by side: the lesson's attack step
+                BattleRig.Frames(s, 1, false);
+                Assert.Equal(eTutorialState.STEP_1_2_0, s.TutorialState);
+
+                // BattleManager.CtrlCallbackTutorialStateChanged hands the step on to the battle menu as 005's eTutorialState
+                var button = MenuRig.Inactive<BattleCommandButton>("Attack");
+                var menu = MenuRig.Inactive<BattleMenu>("BattleMenu");
+                MenuRig.Set(menu, "m_TutorialUseButtonList", new List<BattleCommandButton> { button });
+                menu.SetTutorialStep((global::eTutorialState)s.TutorialState, (global::eTutorialState)eTutorialState.STEP_1_1_0);
+                output.WriteLine("server step {0} -> menu step {1}; button forbidden {2}", s.TutorialState, (global::eTutorialState)s.TutorialState, MenuRig.Get(button, "m_Forbidden"));
+                Assert.Equal(global::eTutorialState.FREEPLAY_ATTACK_MyTeamAttack_PlayCommand1, (global::eTutorialState)s.TutorialState);
+                Assert.True((bool)MenuRig.Get(button, "m_Forbidden")); // the step's buttons wait for the prompt
+            }
+            finally { MenuRig.Reset(); }
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
