@@ -81,12 +81,12 @@ namespace ASClientOperations.Room.Event
 			List<Byte> byteList = new List<Byte>();
 			byteList.AddRange( BitConverter.GetBytes( commandObjectReservationIndex ) );
 			byteList.AddRange( BitConverter.GetBytes( commandObjectIndex ) );
-			byteList.AddRange( BitConverter.GetBytes( position.X ) );
-			byteList.AddRange( BitConverter.GetBytes( position.Y ) );
-			byteList.AddRange( BitConverter.GetBytes( position.Z ) );
-			byteList.AddRange( BitConverter.GetBytes( rotate.X ) );
-			byteList.AddRange( BitConverter.GetBytes( rotate.Y ) );
-			byteList.AddRange( BitConverter.GetBytes( rotate.Z ) );
+			byteList.AddRange( BitConverter.GetBytes( (float)position.X ) );
+			byteList.AddRange( BitConverter.GetBytes( (float)position.Y ) );
+			byteList.AddRange( BitConverter.GetBytes( (float)position.Z ) );
+			byteList.AddRange( BitConverter.GetBytes( (float)rotate.X ) );
+			byteList.AddRange( BitConverter.GetBytes( (float)rotate.Y ) );
+			byteList.AddRange( BitConverter.GetBytes( (float)rotate.Z ) );
 			// A null result writes nothing, which the reader treats as absent.
 			if ( commandObjectResultData != null )
 			{
