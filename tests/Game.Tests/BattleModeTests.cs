@@ -157,6 +157,19 @@ namespace Game.Tests
             finally { MenuRig.Reset(); }
         }
 
+        [Fact]
+        public void EveryStarterOfAFullRoomPlaysOnTheCourse()
+        {
+            // a room places up to four teams, each starter 17.6 behind the one before it
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001), BattleRig.Team(2, 100002), BattleRig.Team(3, 100003), BattleRig.Team(4, 100004)));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Frames(s, 1200);
+            output.WriteLine("{0}; start {1}", States(s), s.Dungeon.StartPosition);
+            Assert.All(s.TeamCtrlArray, t => Assert.Equal(TeamState.PLAY_QUEST, t.MyState));
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
