@@ -1,7 +1,8 @@
 // Stand-in for the Photon client library (ExitGames.Client.Photon): a peer that opens a TCP connection
 // to the address given and reports connect, disconnect and failure to its listener through StatusCode.
-// Callbacks are queued by the connection threads and delivered on the caller's thread by Service(), as
-// the game's BattleManager expects. What crosses the connection (operations, events) is not spoken here.
+// Operations go out and responses and events come in as the stand-in's own Frame (Frame.cs). Callbacks are
+// queued by the connection threads and delivered in order on the caller's thread by Service(), as the
+// game's BattleManager expects.
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
@@ -19,7 +20,7 @@ namespace ExitGames.Client.Photon
         public PeerStateValue PeerState { get { return state; } }
 
         private volatile PeerStateValue state = PeerStateValue.Disconnected;
-        private readonly Queue<StatusCode> pending = new Queue<StatusCode>();
+        private readonly Queue<object> pending = new Queue<object>();   // StatusCode, OperationResponse, EventData
         private TcpClient client;
 
         /// <summary>Every protocol is spoken over TCP here.</summary>
@@ -79,12 +80,21 @@ namespace ExitGames.Client.Photon
                 state = PeerStateValue.Connected;
                 pending.Enqueue(StatusCode.Connect);
             }
-            byte[] buffer = new byte[4096];
             try
             {
                 NetworkStream stream = tcp.GetStream();
-                while (stream.Read(buffer, 0, buffer.Length) > 0)
+                for (Frame frame; (frame = Frame.Read(stream)) != null; )
                 {
+                    object received = null;
+                    if (frame.Kind == Frame.Response)
+                        received = new OperationResponse { OperationCode = frame.Code, ReturnCode = frame.ReturnCode, Parameters = frame.Parameters };
+                    else if (frame.Kind == Frame.Event)
+                        received = new EventData { Code = frame.Code, Parameters = frame.Parameters };
+                    lock (pending)
+                    {
+                        if (client != tcp) return;
+                        if (received != null) pending.Enqueue(received);
+                    }
                 }
                 Fail(tcp, StatusCode.DisconnectByServerLogic);
             }
@@ -107,21 +117,21 @@ namespace ExitGames.Client.Photon
             tcp.Close();
         }
 
-        /// <summary>Delivers the status changes queued since the last call, on the calling thread.</summary>
+        /// <summary>Delivers the status changes, responses and events queued since the last call, on the calling thread.</summary>
         public void Service()
         {
             while (true)
             {
-                StatusCode code;
+                object next;
                 lock (pending)
                 {
                     if (pending.Count == 0) return;
-                    code = pending.Dequeue();
+                    next = pending.Dequeue();
                 }
-                if (Listener != null)
-                {
-                    Listener.OnStatusChanged(code);
-                }
+                if (Listener == null) continue;
+                if (next is StatusCode) Listener.OnStatusChanged((StatusCode)next);
+                else if (next is OperationResponse) Listener.OnOperationResponse((OperationResponse)next);
+                else Listener.OnEvent((EventData)next);
             }
         }
 
@@ -140,12 +150,26 @@ namespace ExitGames.Client.Photon
         }
 
         /// <summary>
-        /// Accepts an operation for sending while connected. The operation's wire format is not spoken
-        /// by this stand-in, so nothing is written and no response follows.
+        /// Sends an operation while connected (TCP: every operation is reliable). False when not connected or
+        /// the write fails; a lost connection is reported by the receiving side through Service().
         /// </summary>
         public bool OpCustom(byte customOpCode, Dictionary<byte, object> customOpParameters, bool sendReliable)
         {
-            return state == PeerStateValue.Connected;
+            TcpClient tcp;
+            lock (pending)
+            {
+                tcp = client;
+                if (state != PeerStateValue.Connected) return false;
+            }
+            try
+            {
+                lock (tcp) new Frame { Kind = Frame.Operation, Code = customOpCode, Parameters = customOpParameters }.Write(tcp.GetStream());
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            return true;
         }
     }
 }

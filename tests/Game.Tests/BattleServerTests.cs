@@ -9,23 +9,6 @@ using Xunit.Abstractions;
 
 namespace Game.Tests
 {
-    /// <summary>Normal mode on the room server: what it sends out is recorded as the room server would send it.</summary>
-    public class NormalServer : NormalBattleGameCtrlServerBase
-    {
-        public readonly List<Sent> Out = new List<Sent>();
-        public readonly List<string> Lines = new List<string>();
-        public int AllGoal;
-
-        void Send(EventCode code, byte[] data, ulong teamId = 0) { Out.Add(new Sent { Frame = UpdateCountTotal, Code = code, Data = data, TeamId = teamId }); }
-        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
-        protected override void CallbackSetCreateDungeon(Dungeon dungeon, string f, string b, string bg) { LoadingDungeonData(); }
-        protected override void CallbackActivateCommand(CommandReservation cmdRes, bool useCommandId = false) { Send(EventCode.ACTIVATED_COMMAND, BattleRig.Activated(cmdRes, useCommandId), cmdRes.TeamId); }
-        protected override void CallbackSendCommandResult(CommandID commandId, uint index, CommandResultBaseData data) { Send(EventCode.COMMAND_RESULT, BattleRig.Result(commandId, index, data)); }
-        protected override void CallbackGoalTeam(TeamCtrl team, int rank) { Send(EventCode.GOAL, new EventGoal { teamId = team.TeamId, rank = rank }.Serialize(), team.TeamId); }
-        protected override void CallbackAllTeamGoalComplete() { AllGoal++; }
-        public override void CallbackLog(LogLevel level, string message) { Lines.Add(level + " " + message); }
-    }
-
     [Collection("battle")]
     public class BattleServerTests
     {
