@@ -42,8 +42,9 @@ namespace ASBattleMasterData {
 		WINDSTORM_VORTEX = WINDSTORM,
 		_000020 = TOMAHAWK,
 		/// <summary>
-		/// Further members the battle code uses; no master row or cast gives their numbers, so
-		/// they follow the existing ones.
+		/// Further members the battle code uses; one its code pairs with a member above takes it
+		/// (the pairing is on its line); the rest, which no master row or cast numbers, follow the
+		/// existing ones.
 		/// </summary>
 		ASSASSINATION_KNIFE = 25,
 		BALLOON_APPEAR = 26,
@@ -53,17 +54,17 @@ namespace ASBattleMasterData {
 		COLUMBUS_EGG = 30,
 		DARK_CROW = 31,
 		DARK_STRIKE_UFO = 32,
-		DRACONEW_ROAR_ACTION = 33,
+		DRACONEW_ROAR_ACTION = DRAGON_SHOUT, // runs DragonShoutExecution (GameCtrlBase.5.cs)
 		DUMMY_BOMB = 34,
 		EXPLOSION_BOMB = 35,
-		FLW_BURN = 36,
+		FLW_BURN = BURNING_WAVE, // FlamewitchBurningExecution places it; CommandObject000021 names FLAMEWITCH_BURNING
 		FOURTNIGHT_BOMB = 37,
 		FUSUIN_HIKOU = 38,
-		IMINIDO_SCAREDSHOW_ACTION = 39,
+		IMINIDO_SCAREDSHOW_ACTION = SONG_ARIA, // runs SongAreaExecution (GameCtrlBase.5.cs)
 		LAND_TYPE_MINE_APPEAR = 40,
-		LAVA_FIELD_FIRE_WAVE_ACTION_AREA = 41,
-		MAGICAL_STONE_HEDGE_ICE_FIELD_ACTION_AREA = 42,
-		NAVIGATOR = 43,
+		LAVA_FIELD_FIRE_WAVE_ACTION_AREA = BURNING_WAVE, // runs BurningWaveExecution (GameCtrlBase.5.cs)
+		MAGICAL_STONE_HEDGE_ICE_FIELD_ACTION_AREA = SHIELD_FREEZING_ZONE, // runs ShieldFreezingZoneExecution (GameCtrlBase.5.cs)
+		NAVIGATOR = SONG_ARIA, // ShamanSongExecution places it; CommandObject000016 names SHAMAN_SONG
 		OBJ_EXPLODE_ARROW_BLAST = 44,
 		OBJ_EXPLODE_ARROW_FIERCE = 45,
 		OBJ_EXPLODE_ARROW_FLAME = 46,

@@ -106,6 +106,41 @@ namespace Game.Tests
             Assert.False(s.IsEffectGroup(s.GetTeam(100001), EffectGroupID.SHIELD));
         }
 
+        /// <summary>Team 100001 uses its command on team 100002 (armed with a normal attack) from just behind it.</summary>
+        static NormalServer Use(CommandID command)
+        {
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001, command), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK)));
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            BattleRig.Frames(s, 200);
+            BattleRig.SideBySide(s, 100001, 100002);
+            s.SetMessage(BattleRig.UseCommand(100001, 1, 100002));
+            return s;
+        }
+
+        [Fact]
+        public void ASwordBreakerLeavesTheTeamItHitsANormalAttackOfOne()
+        {
+            var s = Use(CommandID.MINOTAUR_SWORD_BREAKER);
+            BattleRig.Until(s, () => s.IsEffectGroup(s.GetTeam(100002), EffectGroupID.SWORD_BREAKER), 100);
+            BattleRig.SideBySide(s, 100002, 100001);
+            s.SetMessage(BattleRig.UseCommand(100002, 1, 100001));
+            BattleRig.Until(s, () => Damage(s) != null, 100);
+            output.WriteLine("broken sword hits for {0}", Damage(s).damage);
+            Assert.Equal(1, Damage(s).damage);
+        }
+
+        [Fact]
+        public void ADragonShoutAreaBlowsTheTeamInIt()
+        {
+            var s = Use(CommandID.DRAGOON_DRAGON_SHOUT);
+            BattleRig.Until(s, () => s.GetTeam(100002).mMoveEffectList.Any(e => e.mEffectGroupId == EffectGroupID.DRAGON_SHOUT), 100);
+            output.WriteLine(string.Join("\n", s.Lines.Where(l => l.StartsWith("FATAL")).Distinct()));
+            Assert.DoesNotContain(s.Lines, l => l.StartsWith("FATAL"));
+        }
+
         [Fact]
         public void NormalAttackReachesANeighbourButNotATeamSixAway()
         {
