@@ -385,8 +385,9 @@ namespace ASBattleMasterData {
 		SkillTeamLifeDrain = CID_ATK_00L,
 		LastStand = CID_SP_PLAYER1_2,
 		/// <summary>
-		/// Further members the battle code uses; no master row or cast gives their numbers, so
-		/// they follow the existing ones.
+		/// Further members the battle code uses; one its code pairs with a member above takes it
+		/// (the pairing is on its line); the rest, which no master row or cast numbers, follow the
+		/// existing ones.
 		/// </summary>
 		AD_BANANA = 900007,
 		AIDA_MIKUNIYA_BMID_YUKE_ASSAULT = 900008,
@@ -605,7 +606,7 @@ namespace ASBattleMasterData {
 		FREEZING_PULL = 900226,
 		FREEZING_SLIDE = 900227,
 		FREEZING_SMASH = 900228,
-		FREYA_STEALTH_COMMAND = 900229,
+		FREYA_STEALTH_COMMAND = NORMAL_ATTACK, // EffectGroup201027 seals it: SWORD_BREAKER, whose row is INVALID_ATTACK, which 002 applies to ATTACK only
 		FROSTIES_JACK_SKILL_EXPLOSION_MAX = 900230,
 		FROSTIES_JACK_SKILL_HYPER_EXPLOSION = 900231,
 		FROSTIES_JACK_SKILL_SHOT = 900232,
@@ -735,7 +736,7 @@ namespace ASBattleMasterData {
 		WHIPPING_ROCK_FATTING = 900359,
 		WHIPPING_ROCK_THROW = 900360,
 		WHIPPING_SWING = 900361,
-		WHITE_BARRIER = 900362,
+		WHITE_BARRIER = SHIELD, // BattleCommandInfo.SetHowToUse: the shield text, between NORMAL_ATTACK and SHIELD_BREAK
 		WRATH_DARK_CROW = 900363,
 		YDM_A1_27_FIREBOMB_MAX_R = 900364,
 		YDM_A1_8_LAVA_R = 900365,
