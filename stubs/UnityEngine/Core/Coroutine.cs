@@ -23,13 +23,14 @@ namespace UnityEngine
 
         Coroutine() { }
 
+        // Runs the routine to its first wait; one that ran to its end there gives null, as in the engine.
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             var c = new Coroutine { m_Owner = owner, m_Routine = routine };
             c.m_Stack.Push(routine);
             s_Running.Add(c);
             c.Step();
-            return c;
+            return c.m_Done ? null : c;
         }
 
         internal void Stop()
