@@ -141,7 +141,7 @@ namespace UnityEngine
         }
 
         // Destroys every GameObject (kept ones too) and drops pending destroys, invokes, scene loads, web transfers,
-        // the objects the host provided as resources and input, puts back the frame rate and time scale: the state of a player just started, whose
+        // the objects the host provided as resources or in bundles and input, puts back the frame rate and time scale: the state of a player just started, whose
         // [RuntimeInitializeOnLoadMethod] methods run again at the next Start. Time goes on.
         public static void Reset()
         {
@@ -156,6 +156,7 @@ namespace UnityEngine
             Input.EndFrame();
             Networking.HttpTransfer.AbortAll();
             Resources.ClearProvided();
+            AssetBundle.ClearProvided();
             Application.targetFrameRate = -1;
             Time.timeScale = 1f;
             QuitRequested = false;

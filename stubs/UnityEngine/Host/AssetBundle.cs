@@ -1,19 +1,34 @@
 // Stands in for the Unity engine: UnityEngine.AssetBundle over files on this machine. A bundle file is a
 // zip archive (or a folder) whose entries are the assets; a file of any other form loads as an empty bundle.
 // An entry "AssetBundleManifest" lists bundle names, one a line, and loads as an AssetBundleManifest.
+// Objects the host builds in code (prefabs) can be placed in a bundle under an asset name with Provide.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 
 namespace UnityEngine
 {
     public class AssetBundle : Object
     {
         static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+        static readonly Dictionary<string, Object> s_Provided = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, (string ext, byte[] data)> m_Entries = new Dictionary<string, (string, byte[])>(StringComparer.OrdinalIgnoreCase);
 
         AssetBundle() { }
+
+        // Puts an object the host made into the bundle file at path under an asset name, as if the bundle held it
+        // there; the object leaves the scene as Resources.Provide's do.
+        public static void Provide(string path, string assetName, Object asset)
+        {
+            (asset as GameObject ?? (asset as Component)?.gameObject)?.MakeAsset();
+            s_Provided[Key(path, assetName)] = asset;
+        }
+
+        internal static void ClearProvided() => s_Provided.Clear();
+
+        static string Key(string path, string assetName) => Path.GetFullPath(path) + "|" + AssetFiles.Strip(Path.GetFileName(assetName));
 
         public static AssetBundle LoadFromFile(string path)
         {
@@ -37,7 +52,7 @@ namespace UnityEngine
                 }
                 catch (InvalidDataException) { }
             }
-            else return null;
+            else if (!s_Provided.Keys.Any(k => k.StartsWith(Path.GetFullPath(path) + "|"))) return null;
             s_Loaded.Add(ab);
             return ab;
         }
@@ -48,6 +63,7 @@ namespace UnityEngine
 
         public Object LoadAsset(string name, Type type)
         {
+            if (s_Provided.TryGetValue(Key(this.name, name), out var o) && type.IsInstanceOfType(o)) return o;
             if (!m_Entries.TryGetValue(AssetFiles.Strip(Path.GetFileName(name)), out var e)) return null;
             if (type == typeof(AssetBundleManifest))
                 return new AssetBundleManifest(new TextAsset("", e.data).text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
