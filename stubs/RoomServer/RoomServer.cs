@@ -3,11 +3,13 @@
 // 127.0.0.1). The room (port 4510) takes TorokkoPhotonPeer's operations in the Photon stand-in's Frame: 1
 // create-join (a Normal room still waiting for a team, else a new one), 2 join (by room id), 3 leave (also when
 // the connection ends), 100 command, 101 quest data, 102 sync-all, 103 phrase, 104 rematch. A room holds two
-// teams; when the second joins, it builds the quest (each team one player with a normal attack, BattleRoom.Team),
-// starts 002's server GameCtrl of its kind (Normal, room type 11: NormalServer; other kinds are refused) and tells
-// every peer the room is prepared. Step() takes the operations received since the last call and runs one frame
-// of each battle, sending what its GameCtrl gives out as event 20 to every peer in the room; Main steps every
-// 11 ms, a test steps it itself. Each operation taken is printed.
+// teams; when the second joins, it builds the quest (each team's user rides as main and sub: unit 1001, a normal
+// attack, the phrases the client's menu lists, vehicle avatar 1; BattleRoom.Team), starts 002's server GameCtrl of
+// its kind (Normal, room type 11: NormalServer; other kinds are refused) with the treasure on the team in front
+// (the first to join) and tells every peer the room is prepared. Step() takes the operations received since the
+// last call and runs one frame of each battle, sending what its GameCtrl gives out as event 20 to every peer in
+// the room (a rematch state to its own team's peers; once every team is at the goal, each user's THINKING, which
+// takes the client to its result); Main steps every 11 ms, a test steps it itself. Each operation taken is printed.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -201,11 +203,23 @@ public sealed class RoomServer : IDisposable
         {
             var team = BattleRoom.Team((byte)(i + 1), p.TeamId, CommandID.NORMAL_ATTACK);
             team.leaderUserId = team.playerInfoArray[0].userId = team.playerInfoArray[0].uniqueUserId = p.UserId;
+            // the user rides as main and sub (the client's battle menu has both), on the first vehicle avatar
+            var sub = BattleRoom.Team(0, p.TeamId, CommandID.NORMAL_ATTACK).playerInfoArray[0];
+            sub.no = 2; sub.playerType = PlayerType.SUB; sub.userId = p.UserId + 1; sub.uniqueUserId = p.UserId;
+            team.playerInfoArray.Add(sub);
+            team.vehicleInfo.avatarNo = 1;
+            foreach (var rider in team.playerInfoArray)    // unit 1001, with the 19 phrases the client's phrase menu lists (ten texts, nine stamps)
+            {
+                rider.unitId = 1001;
+                rider.phraseArray.AddRange(rider.phraseInstanceArray.Take(19));
+                for (int n = 0; n < 19; n++) { rider.phraseArray[n].phraseNumber = (byte)(n + 1); rider.phraseArray[n].phraseString = ""; }
+            }
             return team;
         }).ToArray());
         room.Ctrl = new NormalServer();
         BattleRoom.Start(room.Ctrl, true);
         int result = room.Ctrl.SetQuestData(room.Quest);
+        room.Ctrl.Treasure.ChangeOwner(room.Peers[0].TeamId);   // the treasure starts with the team in front (the first to join)
         room.Ctrl.ChangeState(GameCtrlState.IDLE);
         Broadcast(room, new Sent { Code = EventCode.GAME_SYNC, Frame = room.Ctrl.UpdateCountTotal, Data = new byte[] { 1 } }); // the client's eTorokkoType.PREPARATION_COMPLETE
         return "; quest " + (SetError)result + ", battle started, prepared";
@@ -244,9 +258,11 @@ public sealed class RoomServer : IDisposable
         return frame;
     }
 
+    /// <summary>To every peer in the room; a rematch state to the peers of its own team.</summary>
     void Broadcast(Room room, Sent e)
     {
-        foreach (Peer p in room.Peers) Send(p, Event(e));
+        foreach (Peer p in room.Peers)
+            if (e.Code != EventCode.RECEIVE_REMATCH_STATE || p.TeamId == e.TeamId) Send(p, Event(e));
     }
 
     static void Send(Peer peer, Frame frame)
