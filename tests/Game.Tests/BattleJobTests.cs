@@ -22,7 +22,7 @@ namespace Game.Tests
     /// its own room server or none, listeners on the lobby (4530) and room (4510) ports of 127.0.0.1 that take the
     /// connection and answer nothing: the test feeds the room server's answers and event-20 entries to the peer as
     /// the Photon client would hand them on. BattleManager is left disabled and its Update is run by the test
-    /// from the state its Start leaves (Start itself needs the menus' scene content).
+    /// from the state its Start leaves; Scene() builds the rest of the battle scene and lets it start and run.
     /// </summary>
     sealed class BattleRoomRig : IDisposable
     {
@@ -73,6 +73,151 @@ namespace Game.Tests
             MenuRig.SdkStarted();
         }
 
+        /// <summary>
+        /// The battle scene's objects on BattleManager's path, bare (no art): the system views and MenuManager, the
+        /// battle camera, effect manager and menu, BattleManager's prefabs (kept under an inactive holder, so only
+        /// their copies wake), pools and treasure shuffle, and the prefabs the view loads from Resources.
+        /// </summary>
+        public void Scene()
+        {
+            Program.SystemViews();
+            Program.MusicPlayerPrefab();
+            MenuRig.Menu();
+            MenuManager.SystemCanvasCanvasScaler.GetComponent<Canvas>().worldCamera = new GameObject("UICamera").AddComponent<Camera>();
+            new GameObject("TorokkoManager").AddComponent<TorokkoManager>();
+            new GameObject("TutorialController").AddComponent<TutorialController>();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            foreach (string name in new[] { "m_PrefabBattleMap", "m_PrefabTreasure", "m_PrefabTeam", "m_PrefabHitArea" })
+                Set(Manager, name, Bare(Manager.GetType().GetField(name, Any).FieldType, prefabs.transform, 3));
+            Set(Manager, "poolPoisonDamage", new GameObject("PoisonDamagePool"));
+            Set(Manager, "poolUseCommand", new GameObject("UseCommandPool"));
+            Set(Manager, "m_BattleTreasureShuffle", Bare<BattleTreasureShuffle>());
+            Bare<BattleCamera>();
+            Bare<BattleEffectManager>();
+            var scene = new GameObject("BattleScene").AddComponent<BattleScene>();
+            var menu = (BattleMenu)Bare(typeof(BattleMenu), prefabs.transform, 6, m => ((BattleMenu)m).screenState = eScreenId.BattleMenu);
+            scene.menuPrefabList.Add(menu);
+            // the art the code names, each a blank sprite: the position balloon's team backgrounds (one shown from the start)
+            var background = (UnityUI.AlphaSplitImage)MenuRig.Get(MenuRig.Get(menu, "m_PrefabPositionBalloon"), "m_Forground");
+            background.ShowingImage.sprite = Art(background.Atlas, "BCDE".Select(c => "TorokkoIcon_BG_" + c).Append("TorokkoIcon_BG_Mob").ToArray())[0];
+            foreach (var (path, type) in new[] { ("Battle/CommandBalloon", typeof(CommandBalloon)), ("Battle/PoisonDamage", typeof(PoisonDamage)),
+                ("Battle/Team/BattlePlayer", typeof(BattlePlayer)), ("Battle/Team/BattleVehicle", typeof(BattleVehicle)),
+                ("Debug/CommandButton/CommandNormalAtlas", typeof(UnityUIAtlas)),
+                ("Battle/UIComponent/BattleCountDown", typeof(BattleCountdownStart)), ("Battle/UIComponent/BattleGameResult2", typeof(BattleGameResult2)),
+                ("Battle/BattleMapChip", typeof(BattleMapChip)), ("Battle/BattleMapObject", typeof(BattleMapObject)) })
+                Resources.Provide(path, ((Component)Bare(type, prefabs.transform, 3)).gameObject);
+            // the effects the battle's effect manager and commands load, each animated: the damage numbers and the rest
+            foreach (var (path, type) in new[] { ("Battle/DamageCount/DamageCountAttack", typeof(DamageCount)), ("Battle/DamageCount/DamageCountShield", typeof(DamageCount)),
+                ("Battle/DamageCount/DamageCountHeal", typeof(DamageCount)), ("Battle/DamageCount/DamageCountHealS", typeof(HealRegeneCount)),
+                ("Battle/RobberedCommandBalloon", typeof(Animator)), ("Battle/Ability/AbilityCritical", typeof(Animator)),
+                ("Debug/Model/Weapon/wp_0600/Prefab/wp_0600", typeof(Animator)), ("Effects/CommonEffects/ef_stateUpEXT/Prefab/ef_stateUpEXT", typeof(Animator)) })
+            {
+                var effect = ((Component)Bare(type, prefabs.transform, 3)).gameObject;
+                (effect.GetComponent<Animator>() ?? effect.AddComponent<Animator>()).runtimeAnimatorController = new RuntimeAnimatorController();
+                Resources.Provide(path, effect);
+            }
+            // and the command balloon's attack, on either side
+            var balloon = Resources.Load<CommandBalloon>("Battle/CommandBalloon");
+            Art(((UnityUI.AlphaSplitAtlas[])MenuRig.Get(balloon, "m_MyAtlasArray"))[0], "attack1");
+            Art(((UnityUI.AlphaSplitAtlas[])MenuRig.Get(balloon, "m_EnemyAtlasArray"))[0], "attack2");
+            // the models in the download's bundles: the course's map chip, background, objects and goal, the treasure, the vehicles
+            foreach (var (bundle, asset) in new[] { ("dungeon/dg_0100", "cs_0101"), ("dungeon/dg_0100", "bg_0100"), ("dungeon/dg_0100", "oj_0001"),
+                ("dungeon/dg_0100", "gl_0100"), ("item/it_0800", "it_0800"), ("vehicle/tr_0001", "tr_0001"), ("vehicle/tr_0002", "tr_0002"),
+                ("chara/battle/ch_01001_0", "ch_01001_0_1"), ("chara/battle/ch_01001_0", "ch_01001_0_2") })
+            {
+                var model = new GameObject(asset);
+                if (bundle.StartsWith("chara")) model.AddComponent<Animation>();    // a rider's clips (none here)
+                if (bundle.StartsWith("vehicle"))   // a vehicle's wheel and its body's seats for two riders
+                {
+                    new GameObject("wheel").transform.SetParent(model.transform, false);
+                    var body = new GameObject("body").transform;
+                    body.SetParent(model.transform, false);
+                    new GameObject("p21").transform.SetParent(body, false);
+                    new GameObject("p22").transform.SetParent(body, false);
+                }
+                AssetBundle.Provide(Path.Combine(Util.GetDownloadDataPath() + AssetBundles.Utility.GetPlatformPath(), bundle), asset, model);
+            }
+            // the download's masters: the riders' unit, the course's symbol, a loading tip
+            MenuRig.Masters();
+            MasterDungeonSymbol.CreateFromJson("[{\"dungeonKind\":" + BattleRig.Kind + ",\"unlockTrophyCount\":0,\"name\":\"\",\"startDate\":\"2000/01/01\",\"endDate\":\"2100/01/01\"}]");
+            MasterTips.CreateFromJson("[{\"id\":1,\"tipsKind\":1,\"text\":\"\"}]");
+            // what the download step leaves, written by the game's own encrypting writer: the course the quest names and
+            // the riders' animation table (every action, no clips; the rest pose "set")
+            string data = Util.GetDownloadDataPath();
+            FileManager.WriteEx(Path.Combine(data, "master/dungeon/dungeon_" + BattleRig.Kind + "_" + BattleRig.Terrain + ".txt"), w => w.Write(BattleRig.Course()), null, null, false, false, true);
+            FileManager.Write(Path.Combine(data, "Text/battle/player.json"), w => w.Write("{\"actionList\":[" + string.Join(",",
+                Enum.GetNames(typeof(BattlePlayer.eAction)).Select(n => "{\"name\":\"" + n + "\",\"clipList\":[]}")) + "],\"animationList\":[{\"name\":\"set\",\"speedRate\":1}]}"));
+            // the lobby screen hands the battle data over; BattleManager starts with the scene
+            SceneControlManager.Instance.SetTransferData("KEY_BATTLE_DATA", Get(Manager, "m_BattleData"));
+            Manager.enabled = true;
+            FrameDriver.PaceOnlyWhileTransferring = true;
+        }
+
+        /// <summary>An atlas's art as the code names it: a blank sprite under each name.</summary>
+        static Sprite[] Art(UnityUI.AlphaSplitAtlas atlas, params string[] names)
+        {
+            var sprites = names.Select(n => new Sprite { name = n }).ToArray();
+            MenuRig.Set(atlas, "m_Sprites", sprites);
+            return sprites;
+        }
+
+        /// <summary>
+        /// A scene object or prefab as the scene holds it, woken once filled: the component on an object of its own, its
+        /// serialized fields that are empty given bare objects of their types (engine and game components, GameObjects,
+        /// atlases, materials, [Serializable] classes; arrays and lists of eight), so many levels down; no art.
+        /// </summary>
+        static T Bare<T>() where T : Component { return (T)Bare(typeof(T), null, 4); }
+
+        static object Bare(Type t, Transform parent, int depth, Action<Component> before = null)
+        {
+            if (t.IsAbstract && t.IsAssignableFrom(typeof(UnityEngine.UI.Image))) t = typeof(UnityEngine.UI.Image);   // a graphic: an image
+            if (t.IsAbstract || depth < 0) return null;
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                var go = new GameObject(t.Name, typeof(RectTransform));
+                go.transform.SetParent(parent, false);
+                if (t == typeof(GameObject)) return go;
+                go.SetActive(false);
+                Component c = typeof(Transform).IsAssignableFrom(t) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
+                Fill(c, go.transform, depth);
+                if (c is Animator animator) animator.runtimeAnimatorController = new RuntimeAnimatorController();   // the art they hold, blank
+                if (c is Projector projector) projector.material = new Material(new Shader());
+                before?.Invoke(c);
+                go.SetActive(true);
+                return c;
+            }
+            if (t == typeof(Material)) return new Material(new Shader());
+            bool asset = typeof(ScriptableObject).IsAssignableFrom(t);
+            if (!asset && (typeof(UnityEngine.Object).IsAssignableFrom(t) || !t.IsClass || !t.IsSerializable || depth < 1) || t.GetConstructor(Any, null, Type.EmptyTypes, null) == null) return null;
+            object o = Activator.CreateInstance(t, true);
+            Fill(o, parent, depth);
+            return o;
+        }
+
+        static void Fill(object o, Transform at, int depth)
+        {
+            for (Type b = o.GetType(); b != null && b.Assembly != typeof(GameObject).Assembly; b = b.BaseType)
+                foreach (FieldInfo f in b.GetFields(Any | BindingFlags.DeclaredOnly))
+                {
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsNotSerialized) continue;
+                    object v = f.GetValue(o);
+                    if (v != null && !(v is System.Collections.IList held && held.Count == 0)) continue;
+                    bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+                    Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : list ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+                    if (!f.FieldType.IsArray && !list) { if ((v = Bare(e, at, depth - 1)) != null) f.SetValue(o, v); continue; }
+                    var items = Enumerable.Range(0, 8).Select(i => Bare(e, at, depth - 1)).ToArray();
+                    if (items[0] == null)
+                    {
+                        if (v == null) f.SetValue(o, list ? Activator.CreateInstance(f.FieldType) : Array.CreateInstance(e, 0));
+                        continue;
+                    }
+                    var a = Array.CreateInstance(e, 8);
+                    Array.Copy(items, a, 8);
+                    f.SetValue(o, list ? Activator.CreateInstance(f.FieldType, a) : a);
+                }
+        }
+
         public static void Set(object o, string name, object value) { o.GetType().GetField(name, Any).SetValue(o, value); }
         public static object Get(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
         public void SetEnum(object o, string name, string value)
@@ -88,7 +233,7 @@ namespace Game.Tests
         public void Frame()
         {
             FrameDriver.Step();
-            typeof(BattleManager).GetMethod("Update", Any).Invoke(Manager, null);
+            if (!Manager.enabled) typeof(BattleManager).GetMethod("Update", Any).Invoke(Manager, null);
         }
 
         public void Until(string state, int max = 300)
@@ -126,6 +271,9 @@ namespace Game.Tests
             m_Room?.Stop();
             Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", null);
             Environment.SetEnvironmentVariable("TRIDENT_SECURE_GAME_SERVER_URL", null);
+            MasterUnit.Release();
+            MasterDungeonSymbol.Release();
+            MasterTips.Release();
             MenuRig.Reset();
             FrameDriver.PaceOnlyWhileTransferring = true;
             try { Directory.Delete(m_Dir, true); } catch (IOException) { }
@@ -137,20 +285,17 @@ namespace Game.Tests
         readonly ITestOutputHelper m_Out;
         public BattleJobTests(ITestOutputHelper output) { m_Out = output; }
 
-        /// <summary>A second team's client on the room port: its status, answers and event-20 entries in order.</summary>
+        /// <summary>A second team's client on the room port: its status and answer.</summary>
         sealed class SecondPeer : IPhotonPeerListener
         {
             public readonly PhotonPeer Peer;
-            public readonly List<byte[]> Entries = new List<byte[]>();
             public StatusCode Status = StatusCode.Disconnect;
             public short Joined = -1;
             public SecondPeer() { Peer = new PhotonPeer(ConnectionProtocol.Tcp) { Listener = this }; }
             public void DebugReturn(DebugLevel level, string message) { }
             public void OnOperationResponse(OperationResponse response) { Joined = response.ReturnCode; }
             public void OnStatusChanged(StatusCode statusCode) { Status = statusCode; }
-            public void OnEvent(EventData e) { for (byte i = 0; i < e.Parameters.Count; i++) Entries.Add((byte[])e.Parameters[i]); }
-            public void Op(byte code, byte[] data = null) { Assert.True(Peer.OpCustom(code, new Dictionary<byte, object> { { 0, data } }, true)); }
-            public byte[] Entry(EventCode code) { return Entries.LastOrDefault(e => BitConverter.ToUInt16(e, 0) == (ushort)code); }
+            public void OnEvent(EventData e) { }
         }
 
         /// <summary>Until done, each step given time for the sockets (pause 2 ms) or none (pause 0, the room alone).</summary>
@@ -160,68 +305,60 @@ namespace Game.Tests
             Assert.True(done());
         }
 
-        // Job 8 over TCP: TeamBattleInfo gives the room type, the lobby the room server; the room takes the client's
-        // team and a second peer's, and once full it is prepared and the client asks for its quest and can read the
-        // course it names. The client's
-        // command (its peer's OpSendCommand, as the command button sends it) is taken by the room's GameCtrl; the
-        // damage shows alike on the server and in the second team's client GameCtrl, which follows the room's events
-        // to both teams' goal. The room server prints each operation it takes.
+        // Job 8 over TCP: BattleManager starts with the battle scene (its menu, map, treasure, teams and balloons bare);
+        // TeamBattleInfo gives the room type, the lobby the room server; the room takes the client's team and a second
+        // peer's, and the client loads its quest while the room plays on to the start. A tap on the client's attack
+        // button is taken by the room's GameCtrl; the damage shows alike on the server and in BattleManager's own
+        // GameCtrl; the room plays to both teams' goal, BattleManager follows its events there and puts up its result.
+        // No exception is raised on the way; the room server prints each operation it takes.
         [Fact]
         public void BattlePlaysOverTcpThroughTheRoomServer()
         {
             var lines = new List<string>();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) lock (errors) errors.Add(text + stack); };
             var other = new SecondPeer();
             using (var room = new RoomServer(line => { lock (lines) lines.Add(line); }))
             using (var scene = new BattleRoomRig(11, listen: false))
             {
+                Application.logMessageReceived += log;
                 PlayerManager.Instance.SetMyData(1000010);   // the user of the battle data's team
+                scene.Scene();
                 Assert.True(other.Peer.Connect("127.0.0.1:" + RoomServer.RoomPort, "ASClient"));
                 Pump(() => other.Status == StatusCode.Connect, () => other.Peer.Service());
-                other.Op(1, new OperationRequestCreateRoom { userId = 1000020, teamId = 100002, roomType = 11 }.Serialize());
-                Pump(() => scene.State == "QuestInfoWait", () => { scene.Frame(); room.Step(); other.Peer.Service(); });
+                Assert.True(other.Peer.OpCustom(1, new Dictionary<byte, object> { { 0, new OperationRequestCreateRoom { userId = 1000020, teamId = 100002, roomType = 11 }.Serialize() } }, true));
+                // a frame of the client, then the room's (GameParameters' side is one per process: the client's again after)
+                Action<int> play = steps => { scene.Frame(); for (int i = 0; i < steps; i++) room.Step(); BattleRig.Side(false); other.Peer.Service(); };
+                Pump(() => scene.State == "QuestCreate", () => play(1));
                 Assert.Equal("team/battleInfo", Assert.Single(scene.Server.Calls).Path);
                 Assert.IsType<NormalBattleGameCtrl>(scene.Ctrl);
                 Assert.Equal(0, other.Joined);
-                // the course the quest names, placed by the download step through the game's own encrypting writer
-                string course = BattleRig.Course();
-                FileManager.WriteEx(Path.Combine(Util.GetDownloadDataPath(), "master/dungeon/dungeon_1000001_1.txt"), w => w.Write(course), null, null, false, false, true);
-                Assert.Equal(course, scene.Manager.CallbackSetQuestData(BattleRig.Kind, BattleRig.Terrain));
-                // the client's scene would now load its models (none ship): the room plays on, the test stepping it
                 NormalServer s = room.Rooms.Single().Ctrl;
                 Pump(() => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST), room.Step, 0);
-                BattleRig.SideBySide(s, 100001, 100002);
-                other.Op(101);
-                other.Op(102);
-                Pump(() => other.Entry(EventCode.GAME_SYNC_ALL) != null, () => { room.Step(); other.Peer.Service(); });
-                var mirror = new NormalClient();
-                BattleRig.Start(mirror, false);
-                Assert.Equal((int)SetError.SETQUEST_SUCCESS, mirror.SetQuestData(other.Entry(EventCode.GET_QUEST_DATA), 6));
-                mirror.ChangeState(GameCtrlState.IDLE);
-                Assert.True(mirror.SyncAll(other.Entry(EventCode.GAME_SYNC_ALL), 6));
-                int synced = other.Entries.Count, before = mirror.GetTeam(100002).CurrentHP;
-
-                scene.Manager.peer.OpSendCommand(1000010, 1);
-                Pump(() => s.Out.Any(e => e.Code == EventCode.COMMAND_RESULT), room.Step);
-                int hp = s.GetTeam(100002).CurrentHP;
-                Func<EventCode, int> count = code => other.Entries.Count(e => BitConverter.ToUInt16(e, 0) == (ushort)code);
-                Pump(() => count(EventCode.COMMAND_RESULT) == 1, () => other.Peer.Service());
                 BattleRig.Side(false);
-                foreach (var e in other.Entries.Skip(synced)) BattleRig.Deliver(mirror, e);
-                BattleRig.Until(mirror, () => mirror.GetTeam(100002).CurrentHP != before, 500);
+                Pump(() => scene.State == "Quest" && scene.Manager.myTeam.TeamState == TeamState.PLAY_QUEST, () => play(1));
+
+                BattleRig.SideBySide(s, 100001, 100002);
+                int before = s.GetTeam(100002).CurrentHP;
+                var attack = ((BattleCommandButton[])MenuRig.Get(scene.Manager.menu.MainView, "m_MainBattleCommandBtns"))[0];
+                Pump(() => lines.Any(l => l.Contains("ROOM_COMMAND")), () => { attack.OnClickCommand(); play(1); });
+                Pump(() => s.Out.Any(e => e.Code == EventCode.COMMAND_RESULT), () => play(1));
+                int hp = s.GetTeam(100002).CurrentHP;
+                Pump(() => scene.Ctrl.GetTeamData(100002).CurrentHP != before, () => play(1));
                 Assert.Contains(s.Out, e => e.Code == EventCode.ACTIVATED_COMMAND && e.TeamId == 100001);
                 Assert.InRange(hp, 1, before - 1);
-                Assert.Equal(hp, mirror.GetTeam(100002).CurrentHP);
+                Assert.Equal(hp, scene.Ctrl.GetTeamData(100002).CurrentHP);
 
-                // to the result: both teams reach the goal on the server, and in the mirror by the room's events
-                synced = other.Entries.Count;
-                Pump(() => s.AllGoal > 0, room.Step, 0, 40000);
-                Pump(() => count(EventCode.GOAL) == 2, () => other.Peer.Service());
-                BattleRig.Side(false);
-                foreach (var e in other.Entries.Skip(synced)) BattleRig.Deliver(mirror, e);
+                // to the result: the room plays to both teams' goal (fast), BattleManager follows at the wall clock's pace
+                Pump(() => s.AllGoal > 0, () => play(30));
+                Pump(() => MenuRig.Get(scene.Manager.menu, "m_GameResult") != null, () => play(1), 1, 30000);
+                Application.logMessageReceived -= log;
                 lock (lines) foreach (string line in lines) m_Out.WriteLine(line);
-                m_Out.WriteLine("team 100002 hp {0} -> {1} on the server, {2} in the mirror; the mirror's teams: {3}", before, hp, mirror.GetTeam(100002).CurrentHP,
-                    string.Join(", ", mirror.TeamCtrlArray.Select(t => t.TeamId + " " + t.MyState + " rank " + t.mActionCountArray[(int)ActionId.GOAL_RANKING])));
-                Assert.All(mirror.TeamCtrlArray, t => Assert.Equal(TeamState.GOAL, t.MyState));
+                m_Out.WriteLine("team 100002 hp {0} -> {1} on the server, {2} in BattleManager's; its teams: {3}; result {4}", before, hp, scene.Ctrl.GetTeamData(100002).CurrentHP,
+                    string.Join(", ", scene.Ctrl.GetBase().TeamCtrlArray.Select(t => t.TeamId + " " + t.MyState + " rank " + t.mActionCountArray[(int)ActionId.GOAL_RANKING])), scene.Manager.ResultScreenState);
+                Assert.All(scene.Ctrl.GetBase().TeamCtrlArray, t => Assert.Equal(TeamState.GOAL, t.MyState));
+                Assert.Equal(BattleManager.eResultScreenState.SCREEN_SET, scene.Manager.ResultScreenState);
+                Assert.Empty(errors);
                 Assert.Contains(lines, l => l.StartsWith("lobby 1 GET_CREATE_ROOMSERVER_IP"));
                 Assert.Contains(lines, l => l.StartsWith("room 100 ROOM_COMMAND team 100001: USE_COMMAND"));
                 other.Peer.Disconnect();
