@@ -1,12 +1,14 @@
 // Stands in for the battle room server (which can't be had here): its part around 002's server GameCtrl, the
-// quest data, the side, time and what goes out on the wire. RoomServer runs rooms with it; the tests' BattleRig
-// builds on it.
+// quest data, the side, time and what goes out on the wire (Outbox, where each kind's server hands its callbacks).
+// RoomServer runs rooms with it; the tests' BattleRig builds on it.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ASBattleMasterData;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.Game.Base;
+using ASClientOperations.Room.Game.TutorialBattle;
 using ASClientOperations.Room.RequestEvent;
 
 /// <summary>One event as the room server sends it (event code, frame, payload).</summary>
@@ -16,6 +18,39 @@ public class Sent
     public EventCode Code;
     public ulong TeamId, UserId;
     public byte[] Data;
+}
+
+/// <summary>
+/// What a server GameCtrl sends, in order, as the room server sends it; its log (Lines) and how often every team was at
+/// the goal (AllGoal). Each kind's server (Servers.cs) hands its callbacks here, one line each: C# takes one base class,
+/// and the kinds' 002 bases differ (Tutorial's is not Normal's).
+/// </summary>
+public class Outbox : List<Sent>
+{
+    public readonly GameCtrlBase Ctrl;
+    public readonly List<string> Lines = new List<string>();
+    public int AllGoal;
+    public Outbox(GameCtrlBase ctrl) { Ctrl = ctrl; }
+
+    public void Send(EventCode code, byte[] data, ulong teamId = 0, ulong userId = 0) { Add(new Sent { Frame = Ctrl.UpdateCountTotal, Code = code, Data = data, TeamId = teamId, UserId = userId }); }
+    public void Activated(CommandReservation cmdRes, bool useCommandId) { Send(EventCode.ACTIVATED_COMMAND, BattleRoom.Activated(cmdRes, useCommandId), cmdRes.TeamId, cmdRes.UserId); }
+    public void Result(CommandID commandId, uint index, CommandResultBaseData data) { Send(EventCode.COMMAND_RESULT, BattleRoom.Result(commandId, index, data)); }
+    public void Goal(TeamCtrl team, int rank) { Send(EventCode.GOAL, new EventGoal { teamId = team.TeamId, rank = rank }.Serialize(), team.TeamId); }
+    public void Phrase(SendPhrase phraseData, ulong userId, ulong teamId) { Send(EventCode.RECEIVE_PHRASE, phraseData.Serialize(), teamId, userId); }
+    public void Win(ulong teamId, byte winCount, bool isGoal, int goalReadIndex, float goalPosX)
+    {
+        Send(EventCode.BATTLE_WIN, new EventBattleWin { teamId = teamId, winCount = winCount, isGoal = isGoal, goalReadIndex = goalReadIndex, goalPosX = goalPosX }.Serialize(), teamId);
+    }
+    public void Log(LogLevel level, string message) { Lines.Add(level + " " + message); }
+
+    /// <summary>Every team at the goal: each user's rematch choice starts as THINKING, which sends the client to its result screen.</summary>
+    public void AllTeamGoal()
+    {
+        AllGoal++;
+        foreach (var team in Ctrl.TeamCtrlArray)
+            foreach (var user in team.PlayerArray.Where(p => p.PlayerType == PlayerType.MAIN))
+                Send(EventCode.RECEIVE_REMATCH_STATE, new SendRematchState { state = RematchState.THINKING }.Serialize(), team.TeamId, user.UserId);
+    }
 }
 
 public class BattleRoom
@@ -118,7 +153,7 @@ public class BattleRoom
             dungeonPartsFrontNumber = s.Dungeon.DungeonSetFrontNumber, dungeonPartsRearNumber = s.Dungeon.DungeonSetRearNumber,
             dungeonGoalPartsReadIndex = s.Dungeon.mGoalPartsReadIndex, dungeonGoalPosX = s.Dungeon.GoalPosition,
             dungeonLastParts = s.Dungeon.DungeonPartsArray[0].GetEventDungeonPartsSync(), // the rear part: SyncAll reads the rest after it
-            treasure = s.Treasure.GetEventTreasureSync()
+            treasure = s.Treasure.GetEventTreasureSync(), tutorialState = (ushort)((s as TutorialBattleGameCtrlServerBase)?.TutorialState ?? 0)
         };
         foreach (var t in s.TeamCtrlArray) sync.teamArray.Add(t.GetEventTeamSync(true));
         return sync.Serialize();

@@ -1,15 +1,16 @@
 // Stands in for the battle room server (which can't be had here), on 127.0.0.1. The lobby (port 4530) answers a
 // client's request for a room server (1 create, 2 join) with the address in ROOM_SERVER_ADDRESS (default
 // 127.0.0.1). The room (port 4510) takes TorokkoPhotonPeer's operations in the Photon stand-in's Frame: 1
-// create-join (a Normal room still waiting for a team, else a new one), 2 join (by room id), 3 leave (also when
-// the connection ends), 100 command, 101 quest data, 102 sync-all, 103 phrase, 104 rematch. A room holds two
-// teams; when the second joins, it builds the quest (each team's user rides as main and sub: unit 1001, a normal
-// attack, the phrases the client's menu lists, vehicle avatar 1; BattleRoom.Team), starts 002's server GameCtrl of
-// its kind (Normal, room type 11: NormalServer; other kinds are refused) with the treasure on the team in front
-// (the first to join) and tells every peer the room is prepared. Step() takes the operations received since the
-// last call and runs one frame of each battle, sending what its GameCtrl gives out as event 20 to every peer in
-// the room (a rematch state to its own team's peers; once every team is at the goal, each user's THINKING, which
-// takes the client to its result); Main steps every 11 ms, a test steps it itself. Each operation taken is printed.
+// create-join (a room of the asked kind still waiting for a team, else a new one), 2 join (by room id), 3 leave
+// (also when the connection ends), 100 command, 101 quest data, 102 sync-all, 103 phrase, 104 rematch. A room hosts
+// 002's server GameCtrl of its kind (Kinds, by the client's room type; others are refused) and fills at the kind's
+// teams; then it builds the quest (each team's user rides as main and sub: unit 1001, a normal attack, the phrases
+// the client's menu lists, vehicle avatar 1; BattleRoom.Team; the tutorial adds 002's scripted enemy, team 10001),
+// starts the GameCtrl with the treasure on the team in front (the first to join) and tells every peer the room is
+// prepared. Step() takes the operations received since the last call and runs one frame of each battle, sending
+// what its GameCtrl gives out as event 20 to every peer in the room (a rematch state to its own team's peers; once
+// every team is at the goal, each user's THINKING, which takes the client to its result; a tournament's win, a
+// tutorial's steps); Main steps every 11 ms, a test steps it itself. Each operation taken is printed.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -27,9 +28,18 @@ using JoinRoom = ASClientOperations.Room.Request.OperationRequestJoinRoom;
 
 public sealed class RoomServer : IDisposable
 {
-    public const int LobbyPort = 4530, RoomPort = 4510, TeamsPerRoom = 2;
+    public const int LobbyPort = 4530, RoomPort = 4510;
     const byte Data = 0;            // the client's ParameterCode.Data
-    const short NormalRoom = 11;    // the client's eBattleRoomType.Normal
+    const short TournamentRoom = 50, TutorialRoom = 99;
+
+    /// <summary>The kinds a room hosts, by the client's eBattleRoomType: the teams it fills at, 002's server GameCtrl.</summary>
+    static readonly Dictionary<short, (int Teams, Func<Outbox> Start)> Kinds = new Dictionary<short, (int, Func<Outbox>)>
+    {
+        { 11, (2, () => new NormalServer().Out) },                  // Normal
+        { 40, (3, () => new ThreeServer().Out) },                   // Three: three lanes
+        { TournamentRoom, (2, () => new TournamentServer().Out) },  // Tournament: 002 counts down when two teams stand by
+        { TutorialRoom, (1, () => new TutorialServer().Out) },      // Tutorial: the user against 002's scripted enemy
+    };
 
     public sealed class Peer
     {
@@ -40,11 +50,12 @@ public sealed class RoomServer : IDisposable
 
     public sealed class Room
     {
-        public short Id;
+        public short Id, Type;      // Type: the client's eBattleRoomType
         public readonly List<Peer> Peers = new List<Peer>();
-        public NormalServer Ctrl;   // set once the room is full
+        public GameCtrlBase Ctrl;   // set once the room is full
+        public Outbox Out;          // what Ctrl sends
         public byte[] Quest;
-        public int Sent;            // Ctrl.Out entries sent so far
+        public int Sent;            // Out entries sent so far
     }
 
     public readonly List<Room> Rooms = new List<Room>();
@@ -135,7 +146,7 @@ public sealed class RoomServer : IDisposable
         {
             if (room.Ctrl == null) continue;
             BattleRoom.Frames(room.Ctrl, 1);
-            for (; room.Sent < room.Ctrl.Out.Count; room.Sent++) Broadcast(room, room.Ctrl.Out[room.Sent]);
+            for (; room.Sent < room.Out.Count; room.Sent++) Broadcast(room, room.Out[room.Sent]);
         }
     }
 
@@ -150,10 +161,10 @@ public sealed class RoomServer : IDisposable
             case OperationCodeClientRoom.CREATE_JOIN_ROOM:
                 var create = new OperationRequestCreateRoom();
                 create.TryDeserialize(data);
-                if (create.roomType == NormalRoom)
+                if (Kinds.ContainsKey(create.roomType))
                 {
-                    room = Rooms.FirstOrDefault(r => r.Ctrl == null);
-                    if (room == null) Rooms.Add(room = new Room { Id = ++m_LastRoomId });
+                    room = Rooms.FirstOrDefault(r => r.Ctrl == null && r.Type == create.roomType);
+                    if (room == null) Rooms.Add(room = new Room { Id = ++m_LastRoomId, Type = create.roomType });
                 }
                 taken = Join(peer, op, room, create.teamId, create.userId) + " (type " + create.roomType + ")";
                 break;
@@ -191,17 +202,20 @@ public sealed class RoomServer : IDisposable
         }
         Send(peer, answer);
         if (answer.ReturnCode != 0) return ": refused, " + (ErrorCode)answer.ReturnCode;
-        string taken = ": room " + room.Id + ", " + room.Peers.Count + " of " + TeamsPerRoom + " teams";
-        if (room.Peers.Count == TeamsPerRoom) taken += Begin(room);
+        string taken = ": room " + room.Id + ", " + room.Peers.Count + " of " + Kinds[room.Type].Teams + " teams";
+        if (room.Peers.Count == Kinds[room.Type].Teams) taken += Begin(room);
         return taken;
     }
 
     /// <summary>The full room's quest and battle; every peer is told the room is prepared.</summary>
     string Begin(Room room)
     {
-        room.Quest = BattleRoom.Quest(room.Peers.Select((p, i) =>
+        var teams = room.Peers.Select(p => (p.TeamId, p.UserId)).ToList();
+        if (room.Type == TutorialRoom) teams.Add((NpcTeamCtrl.ENEMY_TEAM_ID_BASE + 1, (NpcTeamCtrl.ENEMY_TEAM_ID_BASE + 1) * 10)); // a MOB by its id
+        room.Quest = BattleRoom.Quest(teams.Select((p, i) =>
         {
-            var team = BattleRoom.Team((byte)(i + 1), p.TeamId, CommandID.NORMAL_ATTACK);
+            // a tournament's two play from the same moment: 002 times each countdown from team number 2, the first to play alone wins
+            var team = BattleRoom.Team(room.Type == TournamentRoom ? (byte)2 : (byte)(i + 1), p.TeamId, CommandID.NORMAL_ATTACK);
             team.leaderUserId = team.playerInfoArray[0].userId = team.playerInfoArray[0].uniqueUserId = p.UserId;
             // the user rides as main and sub (the client's battle menu has both), on the first vehicle avatar
             var sub = BattleRoom.Team(0, p.TeamId, CommandID.NORMAL_ATTACK).playerInfoArray[0];
@@ -216,7 +230,7 @@ public sealed class RoomServer : IDisposable
             }
             return team;
         }).ToArray());
-        room.Ctrl = new NormalServer();
+        room.Ctrl = (room.Out = Kinds[room.Type].Start()).Ctrl;
         BattleRoom.Start(room.Ctrl, true);
         int result = room.Ctrl.SetQuestData(room.Quest);
         room.Ctrl.Treasure.ChangeOwner(room.Peers[0].TeamId);   // the treasure starts with the team in front (the first to join)

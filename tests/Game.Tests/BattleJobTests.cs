@@ -333,7 +333,7 @@ namespace Game.Tests
                 Assert.Equal("team/battleInfo", Assert.Single(scene.Server.Calls).Path);
                 Assert.IsType<NormalBattleGameCtrl>(scene.Ctrl);
                 Assert.Equal(0, other.Joined);
-                NormalServer s = room.Rooms.Single().Ctrl;
+                var s = (NormalServer)room.Rooms.Single().Ctrl;
                 Pump(() => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST), room.Step, 0);
                 BattleRig.Side(false);
                 Pump(() => scene.State == "Quest" && scene.Manager.myTeam.TeamState == TeamState.PLAY_QUEST, () => play(1));
@@ -350,7 +350,7 @@ namespace Game.Tests
                 Assert.Equal(hp, scene.Ctrl.GetTeamData(100002).CurrentHP);
 
                 // to the result: the room plays to both teams' goal (fast), BattleManager follows at the wall clock's pace
-                Pump(() => s.AllGoal > 0, () => play(30));
+                Pump(() => s.Out.AllGoal > 0, () => play(30));
                 Pump(() => MenuRig.Get(scene.Manager.menu, "m_GameResult") != null, () => play(1), 1, 30000);
                 Application.logMessageReceived -= log;
                 lock (lines) foreach (string line in lines) m_Out.WriteLine(line);

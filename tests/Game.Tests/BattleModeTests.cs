@@ -5,8 +5,6 @@ using ASClientOperations.Room.Event;
 using ASClientOperations.Room.Game.Base;
 using ASClientOperations.Room.Game.BossBattle;
 using ASClientOperations.Room.Game.GuildBossBattle;
-using ASClientOperations.Room.Game.TournamentBattle;
-using ASClientOperations.Room.Game.TutorialBattle;
 using ASClientOperations.Room.RequestEvent;
 using Xunit;
 using Xunit.Abstractions;
@@ -14,30 +12,6 @@ using Xunit.Abstractions;
 namespace Game.Tests
 {
     using eTutorialState = ASClientOperations.Room.Game.TutorialBattle.eTutorialState;
-    public class TournamentServer : TournamentBattleGameCtrlServerBase
-    {
-        public readonly List<string> Out = new List<string>();
-        public TournamentServer()
-        {
-            delegateBattleStartNortify = () => Out.Add("start");
-            delegateBattleEndNotify = (isGoal, team) => { Out.Add("end " + team.TeamId + " goal=" + isGoal); return true; };
-            delegateRemoveTeamCtrlNortify = teamId => Out.Add("remove " + teamId);
-        }
-        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
-        protected override void CallbackSetCreateDungeon(Dungeon dungeon, string f, string b, string bg) { LoadingDungeonData(); }
-        protected override void CallbackSendBattleWin(ulong teamId, byte winCount, bool isGoal, int goalReadIndex, float goalPosX) { Out.Add("win " + teamId + " count=" + winCount + " goal=" + isGoal); }
-    }
-
-    public class TutorialServer : TutorialBattleGameCtrlServerBase
-    {
-        public readonly List<Sent> Out = new List<Sent>();
-        protected override string CallbackSetQuestData(uint dungeonKind, uint terrainId) { return BattleRig.Course(); }
-        protected override void CallbackSetCreateDungeon(Dungeon dungeon, string f, string b, string bg) { LoadingDungeonData(); }
-        public readonly List<string> Lines = new List<string>();
-        public override void CallbackLog(LogLevel level, string message) { Lines.Add(level + " " + message); }
-        protected override void CallbackActivateCommand(CommandReservation cmdRes, bool useCommandId = false) { Out.Add(new Sent { Frame = UpdateCountTotal, Code = EventCode.ACTIVATED_COMMAND, TeamId = cmdRes.TeamId, Data = BattleRig.Activated(cmdRes, useCommandId) }); }
-    }
-
     public class BossServer : BossBattleGameCtrlServerBase
     {
         public readonly List<string> Out = new List<string>();
@@ -68,6 +42,9 @@ namespace Game.Tests
         public void TournamentStartsFromStandbyAndTheLastPlayerStandingWins()
         {
             var s = new TournamentServer();
+            var told = new List<string>();  // what 002 tells the room
+            s.delegateBattleStartNortify = () => told.Add("start");
+            s.delegateBattleEndNotify = (isGoal, team) => { told.Add("end " + team.TeamId + " goal=" + isGoal); return true; };
             BattleRig.Start(s, true);
             var a = BattleRig.Team(2, 100001, CommandID.NORMAL_ATTACK); a.maxWinCount = 1;
             var b = BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK); b.maxWinCount = 1;
@@ -76,15 +53,18 @@ namespace Game.Tests
             BattleRig.Frames(s, 1, false);
             Assert.All(s.TeamCtrlArray, t => Assert.Equal(TeamState.STANDBY, t.MyState));
             BattleRig.Frames(s, 1200, false);
-            output.WriteLine("playing: {0} | {1}", States(s), string.Join(",", s.Out));
+            output.WriteLine("playing: {0} | {1}", States(s), string.Join(",", told));
             Assert.All(s.TeamCtrlArray, t => Assert.Equal(TeamState.PLAY_QUEST, t.MyState));
-            Assert.DoesNotContain(s.Out, o => o.StartsWith("win"));
+            Assert.DoesNotContain(s.Out, e => e.Code == EventCode.BATTLE_WIN);
 
             s.RetireTeam(new EventRetire { teamId = 100002 }, false);
             BattleRig.Frames(s, 2, false);
-            output.WriteLine("after retire: {0} | {1}", States(s), string.Join(",", s.Out));
+            var win = new EventBattleWin();
+            Assert.True(win.TryDeserialize(s.Out.Single(e => e.Code == EventCode.BATTLE_WIN).Data));
+            output.WriteLine("after retire: {0} | {1}; win {2} count={3} goal={4}", States(s), string.Join(",", told), win.teamId, win.winCount, win.isGoal);
             Assert.Equal(TeamState.BATTLE_WIN, s.GetTeam(100001).MyState);
-            Assert.Equal(new[] { "start", "end 100001 goal=True", "win 100001 count=1 goal=True" }, s.Out);
+            Assert.Equal(new[] { "start", "end 100001 goal=True" }, told);
+            Assert.Equal((100001UL, (byte)1, true), (win.teamId, win.winCount, win.isGoal));
         }
 
         [Fact]
@@ -124,10 +104,10 @@ namespace Game.Tests
             BattleRig.Frames(s, 300, false);
             int[] mine = s.GetTeam(100001).ActionCountArray, enemys = s.GetTeam(10001).ActionCountArray;
             output.WriteLine("step {0}; player attacks {1}, shield breaks {2}; enemy shields {3}; {4}", s.TutorialState, mine[(int)ActionId.ATTACK_COUNT],
-                mine[(int)ActionId.SHIELD_BREAK_COUNT], enemys[(int)ActionId.SHIELD_COUNT], string.Join(" | ", s.Lines));
+                mine[(int)ActionId.SHIELD_BREAK_COUNT], enemys[(int)ActionId.SHIELD_COUNT], string.Join(" | ", s.Out.Lines));
             Assert.Equal(eTutorialState.STEP_4_6_0, s.TutorialState);
             Assert.Equal(new[] { 1, 1, 1 }, new[] { mine[(int)ActionId.ATTACK_COUNT], mine[(int)ActionId.SHIELD_BREAK_COUNT], enemys[(int)ActionId.SHIELD_COUNT] });
-            Assert.DoesNotContain(s.Lines, l => l.StartsWith("FATAL"));
+            Assert.DoesNotContain(s.Out.Lines, l => l.StartsWith("FATAL"));
         }
 
         [Fact]

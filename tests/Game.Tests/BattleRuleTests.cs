@@ -137,8 +137,8 @@ namespace Game.Tests
         {
             var s = Use(CommandID.DRAGOON_DRAGON_SHOUT);
             BattleRig.Until(s, () => s.GetTeam(100002).mMoveEffectList.Any(e => e.mEffectGroupId == EffectGroupID.DRAGON_SHOUT), 100);
-            output.WriteLine(string.Join("\n", s.Lines.Where(l => l.StartsWith("FATAL")).Distinct()));
-            Assert.DoesNotContain(s.Lines, l => l.StartsWith("FATAL"));
+            output.WriteLine(string.Join("\n", s.Out.Lines.Where(l => l.StartsWith("FATAL")).Distinct()));
+            Assert.DoesNotContain(s.Out.Lines, l => l.StartsWith("FATAL"));
         }
 
         [Fact]

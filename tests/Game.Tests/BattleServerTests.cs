@@ -51,12 +51,12 @@ namespace Game.Tests
             foreach (var ti in shield.commandResultData.receiveTeamInfoList) output.WriteLine("shield {0} -> team {1} effects [{2}]", shield.commandId, ti.teamId, string.Join(",", ti.addEffectList.Select(x => x.effectId + "/" + x.effectGroupId)));
             Assert.Contains(shield.commandResultData.receiveTeamInfoList, ti => ti.teamId == 100001 && ti.addEffectList.Any(x => x.effectGroupId == EffectGroupID.SHIELD));
 
-            BattleRig.Until(s, () => s.AllGoal > 0, 40000);
+            BattleRig.Until(s, () => s.Out.AllGoal > 0, 40000);
             var goals = s.Out.Where(e => e.Code == EventCode.GOAL).Select(e => { var g = new EventGoal(); g.TryDeserialize(e.Data); return g; }).ToList();
             foreach (var g in goals) output.WriteLine("goal team {0} rank {1}", g.teamId, g.rank);
             Assert.Equal(new[] { 1, 2 }, goals.Select(g => g.rank));
             Assert.All(s.TeamCtrlArray, t => Assert.Equal(TeamState.GOAL, t.MyState));
-            Assert.DoesNotContain(s.Lines, l => l.StartsWith("FATAL") || l.StartsWith("ERROR"));
+            Assert.DoesNotContain(s.Out.Lines, l => l.StartsWith("FATAL") || l.StartsWith("ERROR"));
         }
     }
 }
