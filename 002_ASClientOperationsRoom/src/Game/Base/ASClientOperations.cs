@@ -946,8 +946,9 @@ namespace ASClientOperations.Room.Game.Base
 		BOSS = 3,
 		NPC = 4,
 		// Names 005 reads for the types above (TeamCtrl.Set assigns only these): a user's team,
-		// the AI teams that 002 treats like players, and the mobs with enemy icons.
-		USER_TEAM = PLAYER, Human = PLAYER, TEAM_1 = PLAYER, START_P1 = PLAYER, START_P2 = NPC, Reference = NPC, Virtual = NPC, Enemy = MOB, TEAM_2 = MOB,
+		// the AI teams that 002 treats like players, and the mobs with enemy icons (START_P2 among
+		// them: BattlePlayer loads their riders' models as a user's, as the tutorial's enemy needs).
+		USER_TEAM = PLAYER, Human = PLAYER, TEAM_1 = PLAYER, START_P1 = PLAYER, START_P2 = MOB, Reference = NPC, Virtual = NPC, Enemy = MOB, TEAM_2 = MOB,
 		INITIAL_BENEFITS = 7, RIGHT = 8, Snipe = 12
 	}
 
