@@ -9,6 +9,7 @@ using System.Threading;
 using ASClientOperations.Lobby;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.Game.Base;
+using ASClientOperations.Room.Game.TutorialBattle;
 using ASClientOperations.Room.Request;
 using ExitGames.Client.Photon;
 using UnityEngine;
@@ -17,6 +18,7 @@ using Xunit.Abstractions;
 
 namespace Game.Tests
 {
+    using eTutorialState = ASClientOperations.Room.Game.TutorialBattle.eTutorialState;
     /// <summary>
     /// The battle scene's part around BattleManager: the game server (LocalGameServer) and, unless the test brings
     /// its own room server or none, listeners on the lobby (4530) and room (4510) ports of 127.0.0.1 that take the
@@ -274,6 +276,7 @@ namespace Game.Tests
             MasterUnit.Release();
             MasterDungeonSymbol.Release();
             MasterTips.Release();
+            AssetBundles.AssetBundleManager.EndRelease();   // the bundles Scene() provided, loaded: the next scene provides its own
             MenuRig.Reset();
             FrameDriver.PaceOnlyWhileTransferring = true;
             try { Directory.Delete(m_Dir, true); } catch (IOException) { }
@@ -362,6 +365,47 @@ namespace Game.Tests
                 Assert.Contains(lines, l => l.StartsWith("lobby 1 GET_CREATE_ROOMSERVER_IP"));
                 Assert.Contains(lines, l => l.StartsWith("room 100 ROOM_COMMAND team 100001: USE_COMMAND"));
                 other.Peer.Disconnect();
+            }
+        }
+
+        // The tutorial over TCP: the room takes the user's team alone and adds 002's scripted enemy (team 10001, a mob);
+        // as the two come together the room's tutorial moves to its attack step, which BattleManager's own GameCtrl
+        // follows; the user's attack is taken there, and its damage and the next step show on the client too.
+        [Fact]
+        public void TutorialPlaysOverTcpAgainstTheScriptedEnemy()
+        {
+            var lines = new List<string>();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) lock (errors) errors.Add(text + stack); };
+            using (var room = new RoomServer(line => { lock (lines) lines.Add(line); }))
+            using (var scene = new BattleRoomRig(99, listen: false))
+            {
+                Application.logMessageReceived += log;
+                PlayerManager.Instance.SetMyData(1000010);
+                scene.Scene();
+                Action play = () => { scene.Frame(); room.Step(); BattleRig.Side(false); };
+                Pump(() => scene.State == "QuestCreate", play);
+                var s = (TutorialServer)room.Rooms.Single().Ctrl;
+                Pump(() => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST), room.Step, 0);
+                BattleRig.Side(false);
+                Pump(() => scene.State == "Quest" && scene.Manager.myTeam.TeamState == TeamState.PLAY_QUEST, play);
+                var mine = (TutorialBattleGameCtrlBase)scene.Ctrl.GetBase();
+                Assert.True(TutorialBattleGameCtrlBase.CheckTutorialState(mine.TutorialState, eTutorialState.STEP_1_1_0));  // the lesson's first step, from the room's snapshot
+                Assert.Equal(TeamType.MOB, s.GetTeam(10001).TeamType);
+                Pump(() => TutorialBattleGameCtrlBase.CheckTutorialState(mine.TutorialState, eTutorialState.STEP_1_2_0), play);
+                Assert.Equal(eTutorialState.STEP_1_2_0, s.TutorialState);
+
+                int before = s.GetTeam(10001).CurrentHP;
+                var attack = ((BattleCommandButton[])MenuRig.Get(scene.Manager.menu.MainView, "m_MainBattleCommandBtns"))[0];
+                Pump(() => s.TutorialState != eTutorialState.STEP_1_2_0, () => { attack.OnClickCommand(); play(); });
+                Assert.Equal(eTutorialState.STEP_1_3_0, s.TutorialState);
+                Pump(() => s.GetTeam(10001).CurrentHP < before && mine.GetTeam(10001).CurrentHP == s.GetTeam(10001).CurrentHP
+                    && TutorialBattleGameCtrlBase.CheckTutorialState(mine.TutorialState, eTutorialState.STEP_1_3_0), play);
+                Application.logMessageReceived -= log;
+                lock (lines) foreach (string line in lines) m_Out.WriteLine(line);
+                m_Out.WriteLine("enemy hp {0} -> {1}; steps: room {2}, BattleManager's {3}", before, mine.GetTeam(10001).CurrentHP, s.TutorialState, mine.TutorialState);
+                Assert.Empty(errors);
+                Assert.Contains(lines, l => l.StartsWith("room 1 CREATE_JOIN_ROOM team 100001: room 1, 1 of 1 teams; quest SETQUEST_SUCCESS"));
             }
         }
 
