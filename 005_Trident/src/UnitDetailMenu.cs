@@ -130,6 +130,7 @@ public class UnitDetailMenu : TorokkoBaseMenu
 	/// </summary>
 	public void CallbackUnitPowerUpEffect(int _bLv, int _aLv)
 	{
+		m_EffectPowerUp.gameObject.SetActive(true);
 		m_EffectPowerUp.Startup(
 			m_UserUnitData.unitId,
 			_bLv,

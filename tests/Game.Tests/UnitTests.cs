@@ -33,14 +33,27 @@ namespace Game.Tests
             {
                 Player();
                 UserUnitData unit = PlayerManager.Instance.userUnitList[11];
-                (int, int) effect = (0, 0);
                 bool done = false;
                 UnitDetailPowerUp panel = Make<UnitDetailPowerUp>();
-                panel.Initialize(unit, () => done = true, null, (before, after) => effect = (before, after));
+                // UnitDetailMenu's effect (switched off by its Start), with a bare model of unit 7 in its bundle and the two effects it spawns
+                new GameObject("TorokkoManager").AddComponent<TorokkoManager>().GetComponent<SceneControlManager>().enabled = false;   // no scene to control
+                var model = new GameObject("ch_00007_0");
+                model.AddComponent<Animation>();
+                AssetBundle.Provide(System.IO.Path.Combine(Util.GetDownloadDataPath() + AssetBundles.Utility.GetPlatformPath(), "chara/ch_00007_0"), "ch_00007_0", model);
+                foreach (string e in new[] { "uef_joinLvupText/Prefab/uef_levelupText", "uef_charaBright/Prefab/uef_charaBright" }) Resources.Provide("Effects/CommonEffects/" + e, new GameObject(e));
+                UnitEffectPowerUp effect = Make<UnitEffectPowerUp>();
+                UnitDetailMenu menu = Inactive<UnitDetailMenu>("UnitDetailMenu");
+                Set(menu, "m_EffectPowerUp", effect);
+                Set(menu, "m_UnitPowerUp", panel);
+                Set(menu, "m_UserUnitData", unit);
+                panel.Initialize(unit, () => done = true, null, menu.CallbackUnitPowerUpEffect);
                 panel.OnClickPowerUp();
                 Wait(server, 1, () => done);
                 Assert.Equal(("11", "4"), ((string)server.Calls[0].Params["userUnitId"], (string)server.Calls[0].Params["nextLevel"]));
-                Assert.Equal((3, 4), effect);
+                // the effect counts up to 4 and ends in the menu's FinishPowerUpEffect, whose refresh shows the panel's level 4
+                Text level = (Text)Get(panel, "m_LevelText");
+                Assert.True(FrameDriver.RunUntil(() => level.text == "4", 300));
+                Assert.Equal("4", ((Text)Get(effect, "m_LevelValue")).text);
                 Assert.Same(unit, PlayerManager.Instance.userUnitList[11]);
                 Assert.Equal(4, unit.level);
                 Assert.Equal(255, PlayerManager.Instance.myData.gold);
