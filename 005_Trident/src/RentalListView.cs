@@ -327,7 +327,7 @@ public class RentalListView : BaseUnitListView
     private void OnClickDetailRental(ulong _selectUnitId) {
 
         // レンタルに申請済のユニットを押したら情報取れるようにポップアップ開くよ
-        if (m_ActiveUnitData != null && m_ActiveUnitData.unitId == _selectUnitId &&
+        if (m_ActiveUnitData != null && m_ActiveUnitData.unitId == m_ActiveUnitData.unitId &&
             !m_ActiveUnitData.isUserRental) {
             // ユニットをレンタルするかポップアップ
             MenuManager.OpenPopup<RentalPopup>(

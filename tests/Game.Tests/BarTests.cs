@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -30,13 +31,41 @@ namespace Game.Tests
         public void Rental_list_opens_with_the_lineup_change_time_and_the_players_gold()
         {
             var server = Boot(c => c.Path == "bar/rentalList"
-                ? D("rentalUnitList", new List<object>(), "changeTime", "2026/12/15 10:00:00") : null);
+                ? D("rentalUnitList", new List<object> { D("unitId", 7, "price", 90, "level", 1) }, "changeTime", "2026/12/15 10:00:00") : null);
             try
             {
                 Masters();
                 PlayerManager.Instance.UpdateUserItemList(Items);
                 int ownerShown = 0;
-                RentalListView view = Make<RentalListView>(v => Set(v, "m_ListParts", ListPart<RentalListComponent>()));
+                // the prefabs' parts the list, its entry's detail and the rental popup read (icons, images with an atlas, bars)
+                Func<IconComponent> icon = () => Make<IconComponent>(i => Set(i, "m_BgImage", null));
+                Func<UnityUI.AlphaSplitImage> img = () => Make<UnityUI.AlphaSplitImage>(i => Set(i, "m_Atlas", new UnityUI.AlphaSplitAtlas()));
+                var mini = Make<UnitDetailProfileMini>(m =>
+                {
+                    Wire(m, "m_SelectNumImage");
+                    Set(m, "m_AppealUnit", Make<AppealUnit>());
+                    Set(m, "m_SourceAtlas", Make<UnityUIAtlas>(a => a.SetSprites(new Sprite[0])));
+                    Set(m, "m_NameAnimator", null); Set(m, "m_StatusAnimator", null);
+                    Set(m, "m_CommandButtonMiniList", Enumerable.Range(0, 4).Select(_ => Child<UnitCommandButtonMini>(m.transform)).ToList());
+                });
+                // the list's row: one cell (its level as text); a scroll area one cell wide
+                var cell = Make<RentalListItem>(c => { Set(c, "m_UnitIcon", icon()); foreach (string f in new[] { "m_LevelRoot", "m_UnitType", "m_Element" }) Set(c, f, null); });
+                var parts = ListPart<RentalListComponent>();
+                var rows = (List<RectTransform>)Get(Get(parts, "m_ListView"), "mListItemList");
+                rows.Clear();   // Fill's bare rows: the list has built none
+                Set(Get(parts, "m_ListView"), "m_PrefabListItem", Make<RentalListBaseItem>(r => Set(r, "m_CellList", new List<RentalListItem> { cell })).GetComponent<RectTransform>());
+                ((RectTransform)Get(parts, "m_ScrollRect")).sizeDelta = new Vector2(156, 400);
+                var profile = Make<UnitDetailProfileWithGrouping>(p =>
+                {
+                    Set(p, "m_UnitIcon", icon());
+                    foreach (string f in new[] { "m_Element", "m_TypeIcon" }) Set(p, f, img());
+                    foreach (var (f, t) in new[] { ("m_HPBar", StatusBar.eStatusBarType.HP), ("m_AttackBar", StatusBar.eStatusBarType.Attack), ("m_DefenceBar", StatusBar.eStatusBarType.Defence) }) Set(p, f, Make<StatusBar>(b => b.SetStatusBarType(t)));
+                    Set(p, "m_AbilityItem", Make<UnitAbilityItem>(a => Set(a, "m_AbilityIcon", img())));
+                    Set(p, "m_CommandItemPrefab", Make<UnitCommandItem>(c => Set(c, "m_IconBg", img())));
+                });
+                Resources.Provide("Common/Popup/View/UnitDetailView", Make<UnitDetailView>(v => { Wire(v, "m_ChangeSelectUnitButton", "m_RentalButton"); Set(v, "m_UnitDetail", profile); Set(v, "m_RentalOuterImage", img()); Set(v, "m_RentalInnerImage", img()); }).gameObject);
+                Resources.Provide("Common/Popup/View/RentalPopup", Make<RentalPopup>(v => Set(v, "m_UnitIcon", icon())).gameObject);
+                RentalListView view = Make<RentalListView>(v => { Set(v, "m_ListParts", parts); Set(v, "m_UnitDetail", mini); });
                 view.Initialize("", "", "", () => ownerShown++);
                 view.OnPreShow();
                 view.OnPostShow();
@@ -46,6 +75,17 @@ namespace Game.Tests
                 Assert.Equal(new DateTime(2026, 12, 15, 10, 0, 0), view.m_RentalChangeTime);
                 Assert.Equal(2, ownerShown);
                 Assert.Equal(TorokkoUtil.GetSpaceFormatGold(270), ((Text)typeof(RentalListView).GetField("m_PlayerGoldText", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view)).text);
+
+                // the entry's cell tapped, its detail opened (the info button), and the detail's rental button
+                ((IconComponent)Get(((List<RentalListItem>)Get(rows[0].GetComponent<RentalListBaseItem>(), "m_CellList"))[0], "m_UnitIcon")).OnClickIcon();
+                view.OnClickInfo();
+                FrameDriver.Step(30);
+                var detail = (UnitDetailView)Get(view, "m_UnitDetailPopup");
+                var rental = (TorokkoButton)Get(detail, "m_RentalButton");
+                Assert.True(rental.gameObject.activeSelf && rental.interactable);
+                detail.OnClickSelectUnit();
+                FrameDriver.Step(30);
+                Assert.True(MenuManager.Instance.IsOpenPopup<RentalPopup>());
             }
             finally { server.Dispose(); MenuRig.Reset(); }
         }
