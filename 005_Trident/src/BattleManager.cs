@@ -1615,7 +1615,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
 
     public bool SendRematchState(RequestEvent.RematchState state)
     {
-        if (MyMainPlayer.RematchState == RequestEvent.RematchState.NONE)
+        if (MyMainPlayer.RematchState == RequestEvent.RematchState.NONE || MyMainPlayer.RematchState == RequestEvent.RematchState.THINKING)
         {
             m_Peer.OpSendRematchState(state, MyMainPlayer.UserId);
         }

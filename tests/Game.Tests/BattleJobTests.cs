@@ -313,6 +313,7 @@ namespace Game.Tests
         // peer's, and the client loads its quest while the room plays on to the start. A tap on the client's attack
         // button is taken by the room's GameCtrl; the damage shows alike on the server and in BattleManager's own
         // GameCtrl; the room plays to both teams' goal, BattleManager follows its events there and puts up its result.
+        // "Play again" tapped there reaches the room once (OK, relayed back to the team); a second tap sends nothing more.
         // No exception is raised on the way; the room server prints each operation it takes.
         [Fact]
         public void BattlePlaysOverTcpThroughTheRoomServer()
@@ -355,6 +356,15 @@ namespace Game.Tests
                 // to the result: the room plays to both teams' goal (fast), BattleManager follows at the wall clock's pace
                 Pump(() => s.Out.AllGoal > 0, () => play(30));
                 Pump(() => MenuRig.Get(scene.Manager.menu, "m_GameResult") != null, () => play(1), 1, 30000);
+                // "play again" once its button can be tapped: the room takes the choice and relays it (OK) to the team; a second tap sends nothing
+                var result = (BattleGameResult2)MenuRig.Get(scene.Manager.menu, "m_GameResult");
+                Func<int> sent = () => { lock (lines) return lines.Count(l => l.StartsWith("room 104 SEND_REMATCH_STATE team 100001")); };
+                Pump(() => ((TorokkoButton)MenuRig.Get(result, "m_ButtonOk")).interactable, () => play(1), 1, 30000);
+                result.OnClickOk();
+                Pump(() => scene.Manager.MyMainPlayer.RematchState == ASClientOperations.Room.RequestEvent.RematchState.OK, () => play(1), 2, 300);
+                result.OnClickOk();
+                for (int i = 0; i < 100; i++) play(1);
+                Assert.Equal(1, sent());
                 Application.logMessageReceived -= log;
                 lock (lines) foreach (string line in lines) m_Out.WriteLine(line);
                 m_Out.WriteLine("team 100002 hp {0} -> {1} on the server, {2} in BattleManager's; its teams: {3}; result {4}", before, hp, scene.Ctrl.GetTeamData(100002).CurrentHP,
