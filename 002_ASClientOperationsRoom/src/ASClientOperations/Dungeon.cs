@@ -133,6 +133,8 @@ namespace ASClientOperations
 
                     mDungeonFileDirectory = string.Empty;
 
+                    mDungeonPartsIdArray = null;
+
                     mDungeonSetFrontNumber = 1;
                     mDungeonSetRearNumber = 1;
 
