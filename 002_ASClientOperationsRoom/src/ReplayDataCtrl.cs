@@ -158,6 +158,9 @@ namespace ASClientOperations.Room
 			catch( ArgumentException ) {
 				success = false;
 			}
+			catch( IndexOutOfRangeException ) {
+				success = false;
+			}
 			if (!success) {
 				return false;
 			}

@@ -67,6 +67,48 @@ namespace Game.Tests
             output.WriteLine("client effects: {0}", string.Join(" | ", c.Effects));
             Assert.Contains("100001 12 200002 FRONT_MOVE", c.Effects); // the dash group 005's EffectGroup200002 plays
         }
+
+        /// <summary>A message that ends before a one-byte field is refused by its reader on either side; the frame goes on.</summary>
+        [Fact]
+        public void AMessageCutShortIsRefusedAndTheFrameGoesOn()
+        {
+            var quest = BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK));
+            var c = new NormalClient();
+            BattleRig.Start(c, false);
+            Assert.Equal((int)SetError.SETQUEST_NOT_DESERIALIZE, c.SetQuestData(quest.Take(9).ToArray())); // ends before the team count
+            Assert.Equal((int)SetError.SETQUEST_SUCCESS, c.SetQuestData(quest));
+            c.ChangeState(GameCtrlState.IDLE);
+            byte[] team = System.BitConverter.GetBytes(100001UL), header = new byte[8];
+            var cut = new Dictionary<OperationGameCode, byte[]>
+            {
+                { OperationGameCode.BATTLE_WIN, team },                                     // before the win count
+                { OperationGameCode.JOIN_WAIT, team },                                      // before the state
+                { OperationGameCode.ACTIVATE_COMMAND_OBJECT, header },                      // before the activate type
+                { OperationGameCode.EFFECT, header.Concat(new byte[] { 1 }).Concat(team).ToArray() }, // a team before its effect count
+                { OperationGameCode.COMMAND_RESULT, new EventCommandResult { commandId = CommandID.COMMAND_ID_10, commandResultData = new CommandResultBaseData() }.Serialize() }, // a combo before its count
+                { OperationGameCode.SYNC, new EventGameSync().Serialize().SkipLast(1).ToArray() }, // before the team count
+            };
+            foreach (var m in cut)
+            {
+                c.SetMessage(new OperationGameMessage(m.Key, m.Value));
+                BattleRig.Frames(c, 1);
+            }
+            Assert.NotEqual(TeamState.END, c.GetTeam(100001).MyState);
+
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            s.SetQuestData(quest);
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            s.SetMessage(new OperationGameMessage(OperationGameCode.USE_COMMAND, new byte[] { 0 }, 1000010, 100001)); // before the command number
+            s.SetMessage(new OperationGameMessage(OperationGameCode.USE_PHRASE, new byte[] { 0 }, 1000010, 100001));  // before the phrase number
+            BattleRig.Frames(s, 1);
+            Assert.DoesNotContain(s.Out, e => e.Code == EventCode.ACTIVATED_COMMAND || e.Code == EventCode.RECEIVE_PHRASE);
+
+            var replay = new ReplayDataCtrl();
+            replay.Init();
+            Assert.False(replay.Deserialize(new byte[8])); // a replay file that ends before its room type
+        }
     
         [Fact]
         public void ReplayPlaysBackTheRecordedFrames()

@@ -50,6 +50,11 @@ namespace ASClientOperations.Room.RequestEvent
 				successFlg = false;
 				return i;
 			}
+			catch( IndexOutOfRangeException )
+			{
+				successFlg = false;
+				return i;
+			}
 			return i;
 		}
 		/// <summary>
