@@ -271,7 +271,7 @@ namespace ASClientOperations.Room.Event
                 readIndex++;
                 // A count above the preallocated capacity is rejected before any entry is read,
                 // because indexing past the instance array would throw an
-                // IndexOutOfRangeException, which none of the catch blocks handle.
+                // IndexOutOfRangeException.
                 if (abilityDataCount > abilityInstanceArray.Length)
                 {
                     successFlg = false;
@@ -367,6 +367,10 @@ namespace ASClientOperations.Room.Event
                 successFlg = false;
             }
             catch (ArgumentException)
+            {
+                successFlg = false;
+            }
+            catch (IndexOutOfRangeException)
             {
                 successFlg = false;
             }
@@ -992,6 +996,10 @@ namespace ASClientOperations.Room.Event
             {
                 successFlg = false;
             }
+            catch (IndexOutOfRangeException)
+            {
+                successFlg = false;
+            }
 
             return readIndex;
         }
@@ -1086,6 +1094,10 @@ namespace ASClientOperations.Room.Event
                 successFlg = false;
             }
             catch (ArgumentException)
+            {
+                successFlg = false;
+            }
+            catch (IndexOutOfRangeException)
             {
                 successFlg = false;
             }

@@ -58,6 +58,10 @@ namespace ASClientOperations.Room.Event
 			{
 				successFlg = false;
 			}
+			catch( IndexOutOfRangeException )
+			{
+				successFlg = false;
+			}
 			// Any read attempt, even a failed one, marks the message dirty so the next Clear
 			// actually resets it.
 			this.isClear = false;

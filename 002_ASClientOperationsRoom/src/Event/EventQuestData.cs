@@ -91,6 +91,10 @@ namespace ASClientOperations.Room.Event
 			{
 				successFlg = false;
 			}
+			catch( IndexOutOfRangeException )
+			{
+				successFlg = false;
+			}
 			// Marking dirty even after a failed read makes the next Clear reset the partial data.
 			this.isClear = false;
 			return i;
