@@ -129,13 +129,21 @@ namespace ASClientOperations.Room.Event
                     readIndex += 4;
 
                     // A fresh instance is made each full read; a partial read keeps whatever
-                    // instance was there, which Clear sets to null.
+                    // instance was there, which Clear replaces with an empty one.
                     dungeonLastParts = new EventDungeonPartsSync();
                     readIndex = dungeonLastParts.Deserialize( syncAllFlg, byteArray, readIndex, out successFlg );
+                    if( !successFlg )
+                    {
+                        return readIndex;
+                    }
                 }
 
                 // トレジャー
                 readIndex = treasure.Deserialize( syncAllFlg, byteArray, readIndex, out successFlg );
+                if( !successFlg )
+                {
+                    return readIndex;
+                }
 
                 // Counts are single bytes, so at most 255 entries can ever be sent for any list in
                 // this message.
@@ -225,6 +233,10 @@ namespace ASClientOperations.Room.Event
             {
                 successFlg = false;
             }
+            catch ( IndexOutOfRangeException )
+            {
+                successFlg = false;
+            }
 
             // Marked dirty even after a failed read, so the next Clear always resets the fields.
             isClear = false;
@@ -275,8 +287,8 @@ namespace ASClientOperations.Room.Event
                 byteList.AddRange( BitConverter.GetBytes( dungeonGoalPartsReadIndex ) );
                 byteList.AddRange( BitConverter.GetBytes( dungeonGoalPosX ) );
 
-                // dungeonLastParts is dereferenced unconditionally here, so a full Serialize after
-                // Clear needs it reassigned first.
+                // dungeonLastParts is dereferenced unconditionally here; Clear leaves an empty
+                // instance in place.
                 byteList.AddRange( dungeonLastParts.Serialize( syncAllFlg ) );
             }
 
@@ -365,9 +377,9 @@ namespace ASClientOperations.Room.Event
             dungeonPartsRearNumber = 0;
             dungeonGoalPartsReadIndex = 0;
             dungeonGoalPosX = 0.0f;
-            // Unlike teams and treasure, the last dungeon part is dropped rather than cleared, and
-            // is re-created on the next full read.
-            dungeonLastParts = null;
+            // Unlike teams and treasure, the last dungeon part is replaced with a new instance
+            // rather than cleared, and is re-created on the next full read.
+            dungeonLastParts = new EventDungeonPartsSync();
 
             treasure.Clear();
             // Every slot is cleared, not just the used ones, since teamArray may have referenced
