@@ -57,6 +57,11 @@ namespace ASClientOperations.Room.Event
 				successFlg = false;
 				return i;
 			}
+			catch( IndexOutOfRangeException )
+			{
+				successFlg = false;
+				return i;
+			}
 			catch( ArgumentException )
 			{
 				successFlg = false;
