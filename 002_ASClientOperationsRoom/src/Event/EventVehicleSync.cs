@@ -81,7 +81,7 @@ namespace ASClientOperations.Room.Event
                     successFlg = false;
                     return readIndex;
                 }
-                // Only IMPACT_MOVE has move data; other types leave moveData unchanged and read
+                // Only IMPACT_MOVE has move data; other types clear moveData and read
                 // nothing further here.
                 switch (moveType)
                 {
@@ -90,6 +90,9 @@ namespace ASClientOperations.Room.Event
                         // The move data's success is not checked before the full-sync vectors are
                         // read.
                         readIndex = moveData.DeserializeGameSync(byteArray, readIndex, out successFlg,syncAllFlg);
+                        break;
+                    default:
+                        moveData = null;
                         break;
                 }
                 // Full sync appends 49 bytes: five vector components and the fluctuation value as
