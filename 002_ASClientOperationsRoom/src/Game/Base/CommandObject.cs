@@ -252,9 +252,8 @@ namespace ASClientOperations.Room.Game.Base
         /// <returns>EventCommandObjectSync</returns>
         public EventCommandObjectSync GetEventCommandObjectSync()
         {
-            // This builds a fresh event on every call. Wait counter, move type, hide flag and hit
-            // team list are not carried, so a receiver rebuilds type and move type from master
-            // data.
+            // This builds a fresh event on every call. Move type, hide flag and hit team list are
+            // not carried, so a receiver rebuilds type and move type from master data.
             EventCommandObjectSync Data = new EventCommandObjectSync();
             Data.commandObjectIndex = this.mIndex;
             Data.commandObjectId = this.mId;
@@ -267,6 +266,7 @@ namespace ASClientOperations.Room.Game.Base
             Data.teamId = this.mSetTeamId;
             Data.userId = this.mSetUserId;
             Data.targetTeamId = this.mTargetTeamId;
+            Data.waitCount = this.mWaitCounter;
             Data.breakCount = this.mBreakCounter;
             Data.commandObjectData = this.mCommandObjectData;
             Data.moveData = this.mMoveData;
