@@ -109,6 +109,29 @@ namespace Game.Tests
             replay.Init();
             Assert.False(replay.Deserialize(new byte[8])); // a replay file that ends before its room type
         }
+
+        /// <summary>A reservation the server keeps hidden (its bar not shown) stays hidden on a client that joins by the full sync.</summary>
+        [Fact]
+        public void AHiddenReservationComesBackHiddenInTheFullSync()
+        {
+            var quest = BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK), BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK));
+            var s = new NormalServer();
+            BattleRig.Start(s, true);
+            s.SetQuestData(quest);
+            s.ChangeState(GameCtrlState.IDLE);
+            BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
+            var sync = new EventGameSync();
+            Assert.True(sync.TryDeserialize(BattleRig.SyncAll(s)));
+            sync.cmdResArray = new[] { new EventCommandReservationSync { commandReservationIndex = 1, commandId = CommandID.NORMAL_ATTACK, commandNumber = 1,
+                teamId = 100002, userId = 1000020, targetTeamId = 100001, activateCountdownMs = 5000, dispFlg = false } };
+
+            var c = new NormalClient();
+            BattleRig.Start(c, false);
+            Assert.Equal((int)SetError.SETQUEST_SUCCESS, c.SetQuestData(quest));
+            c.ChangeState(GameCtrlState.IDLE);
+            Assert.True(c.SyncAll(sync.Serialize()));
+            Assert.False(c.CommandReservationArray.Single().IsDisp);
+        }
     
         [Fact]
         public void ReplayPlaysBackTheRecordedFrames()

@@ -337,8 +337,8 @@ namespace ASClientOperations.Room.Game.Base
                 this.mUserId = data.userId;
                 this.mTeamId = data.teamId;
                 this.mTargetTeamId = data.targetTeamId;
-                // The display flag is not in this branch, so mDispFlg keeps its previous value,
-                // which is true after Init.
+                // The display flag is taken from the sync data.
+                this.mDispFlg = data.dispFlg;
                 this.mLookResultFlg = MstCommandData.Instance.GetData(this.mCommandId).IsLookResultFlg;
                 this.mParam1 = data.param1;
                 this.mParam2 = data.param2;
