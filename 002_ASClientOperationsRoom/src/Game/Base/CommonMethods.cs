@@ -231,13 +231,13 @@ namespace ASClientOperations.Room.Game.Base
                     switch (kind)
                     {
                         case ParamKind.HP:
-                            param = DEFENSE_TYPE_HP_PARAM_10LEVEL;
+                            param = BASIC_HP_PARAM_10LEVEL;
                             break;
                         case ParamKind.ATTACK:
-                            param = DEFENSE_TYPE_ATK_PARAM_10LEVEL;
+                            param = BASIC_ATK_PARAM_10LEVEL;
                             break;
                         case ParamKind.DEFENCE:
-                            param = DEFENSE_TYPE_DEF_PARAM_10LEVEL;
+                            param = BASIC_DEF_PARAM_10LEVEL;
                             break;
                     }
                     break;
