@@ -159,6 +159,8 @@ namespace ASClientOperations.Room.Game.Base
 						receiveTeamInfoList.Add(receiveTeamInfoInstanceArray[i]);
 					}
 				}
+			} catch (IndexOutOfRangeException) {
+				successFlg = false;
 			} catch (ArgumentOutOfRangeException) {
 				successFlg = false;
 			} catch (ArgumentNullException) {
@@ -327,6 +329,8 @@ namespace ASClientOperations.Room.Game.Base
 					}
 				}
 
+			} catch (IndexOutOfRangeException) {
+				successFlg = false;
 			} catch (ArgumentOutOfRangeException) {
 				successFlg = false;
 			} catch (ArgumentNullException) {
