@@ -444,7 +444,10 @@ namespace ASClientOperations.Room.Game.Base
                     if (commandData.targetTeamId != 0)
                     {
                         TeamCtrl targetTeam = GetTeam(commandData.targetTeamId);
-                        direction = ownTeam.mVehicle.mPosition.X < targetTeam.mVehicle.mPosition.X ? 1 : -1;
+                        if (targetTeam != null)
+                        {
+                            direction = ownTeam.mVehicle.mPosition.X < targetTeam.mVehicle.mPosition.X ? 1 : -1;
+                        }
                     }
                     commandData.param1 = direction;
                 }
