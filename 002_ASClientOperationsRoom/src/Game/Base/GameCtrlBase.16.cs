@@ -342,10 +342,9 @@ namespace ASClientOperations.Room.Game.Base
 		EffectMixReceive GetEffectMixReceive( TeamCtrl hitTeam, TeamCtrl giveTeam, CommandID commandId = (CommandID)0 )
 		{
 			// The returned object is the team's own mEffectReceiveData, cleared and refilled on
-			// every call, so a caller holding an earlier result sees it overwritten. This line
-			// dereferences hitTeam before the null check below, so that check never guards it.
-			hitTeam.mEffectReceiveData.Clear();
-			EffectMixReceive effectDataMixReceive = hitTeam.mEffectReceiveData;
+			// every call, so a caller holding an earlier result sees it overwritten. With no hit
+			// team, a fresh empty object is returned instead.
+			EffectMixReceive effectDataMixReceive = new EffectMixReceive();
 
 			mExclEffectList.Clear();
 
@@ -353,6 +352,8 @@ namespace ASClientOperations.Room.Game.Base
 			{
 				return effectDataMixReceive;
 			}
+			hitTeam.mEffectReceiveData.Clear();
+			effectDataMixReceive = hitTeam.mEffectReceiveData;
 
 			int listCnt = hitTeam.mCommonEffectList.Count;
 
