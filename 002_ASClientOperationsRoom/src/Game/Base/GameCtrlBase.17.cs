@@ -666,6 +666,11 @@ namespace ASClientOperations.Room.Game.Base
                 }
 
                 dungeonPartsRegistCount += op;
+                if (dungeonPartsRegistCount < 0 || dungeonPartsRegistCount >= mDungeon.mDungeonPartsList.Count)
+                {
+                    // 地形パーツ範囲外なら探査終了
+                    break;
+                }
                 DungeonParts dungeonParts = mDungeon.mDungeonPartsList[dungeonPartsRegistCount];
                 Vector2 minXVertex = new Vector2(dungeonParts.MinXVertex.X - mOffsetXTotal, dungeonParts.MinXVertex.Y);
                 Vector2 maxXVertex = new Vector2(dungeonParts.MaxXVertex.X - mOffsetXTotal, dungeonParts.MaxXVertex.Y);
