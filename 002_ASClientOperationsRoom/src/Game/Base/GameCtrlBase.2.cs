@@ -315,7 +315,7 @@ namespace ASClientOperations.Room.Game.Base
             SetAddEffectData(emd, TeamResultData);
 
             // 命令実行で必要な処理：CommandReflectで実行する
-            MyTeamOneDamageUpExecutionReflect(cmdRes, returnValues, myTeam, myPlayer, targetTeam);
+            MyOneDamageUpExecutionReflect(cmdRes, returnValues, myTeam, myPlayer, targetTeam);
 
             return returnValues;
         }
