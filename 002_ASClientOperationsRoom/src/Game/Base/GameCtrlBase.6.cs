@@ -281,7 +281,7 @@ namespace ASClientOperations.Room.Game.Base
 		#region 爆弾使用時
 
 		/// <summary>
-		/// Explodes a bomb object. The first non-owner team whose capsule lies within range is hit,
+		/// Explodes a bomb object. Every non-owner team whose capsule lies within range is hit,
 		/// or only targetTeam when one is given. Damage and the status effect for the arrow type
 		/// are then applied, and reflect handling follows.
 		/// </summary>
@@ -329,9 +329,11 @@ namespace ASClientOperations.Room.Game.Base
 						{
 							// 対象チームに追加.
 							mCmdExeHitTeamList.Add(pTeamCtrl);
-							// The break stops the scan after the first team found, so at most one
-							// team is hit per explosion.
-							break;
+							// With a single target team given, the scan stops once it is found.
+							if (targetTeam != null)
+							{
+								break;
+							}
 						}
 					}
 				}
