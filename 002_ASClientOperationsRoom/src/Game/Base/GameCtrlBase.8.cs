@@ -324,7 +324,7 @@ namespace ASClientOperations.Room.Game.Base
 
 				case CreateAreaType.CREATE_TYPE_MY_TEAM_INC_TARGET:
 					// createType is not forwarded, so UpdateMyTeamMiddleRange runs with its
-					// default. Its own-Z overrides are not applied from this method.
+					// default. Its own-Z overrides are not applied for this case.
 					UpdateMyTeamMiddleRange( myTeam, targetTeam, hitAreaList, areaList[ 0 ] );
 					break;
 
@@ -334,7 +334,7 @@ namespace ASClientOperations.Room.Game.Base
 
 				case CreateAreaType.CREATE_TYPE_MY_TEAM_INC_BACK_TARGET_LR:
 				case CreateAreaType.CREATE_TYPE_MY_TEAM_INC_TARGET_LR:
-					UpdateMyTeamMiddleRange( myTeam, targetTeam, hitAreaList, areaList[ 0 ] );
+					UpdateMyTeamMiddleRange( myTeam, targetTeam, hitAreaList, areaList[ 0 ], createType );
 					break;
 
 				case CreateAreaType.CREATE_TYPE_MY_TEAM_INC_EXACT_TARGET:
@@ -351,7 +351,7 @@ namespace ASClientOperations.Room.Game.Base
 
 				case CreateAreaType.CREATE_TYPE_MY_TEAM_NEAR_ATTACK:
 				case CreateAreaType.CREATE_TYPE_TARGET_INC_MY_Z:
-					UpdateMyTeamMiddleRange( myTeam, targetTeam, hitAreaList, areaList[ 0 ] );
+					UpdateMyTeamMiddleRange( myTeam, targetTeam, hitAreaList, areaList[ 0 ], createType );
 					break;
 
 				case CreateAreaType.CREATE_TYPE_TARGET_TEAM_FLOOR:
