@@ -16,14 +16,21 @@ namespace Game.Tests
         public BattleRuleTests(ITestOutputHelper output) { this.output = output; }
 
         /// <summary>Team 100001 (optionally shielded) is hit by team 100002's normal attack from the given distance.</summary>
-        static NormalServer Hit(byte level = 10, float atk = 100, bool shield = false, double gap = 2)
+        static NormalServer Hit(byte level = 10, float atk = 100, bool shield = false, double gap = 2, AbilityID ability = 0)
         {
             var s = new NormalServer();
             BattleRig.Start(s, true);
             var attacker = BattleRig.Team(2, 100002, CommandID.NORMAL_ATTACK);
             attacker.playerInstanceArray[0].level = level;
             attacker.playerInstanceArray[0].atk = atk;
-            s.SetQuestData(BattleRig.Quest(BattleRig.Team(1, 100001, CommandID.SHIELD), attacker));
+            var target = BattleRig.Team(1, 100001, CommandID.SHIELD);
+            if (ability != 0)
+            {
+                var a = target.playerInstanceArray[0].abilityInstanceArray[0];
+                a.abilityNumber = 1; a.abilityId = ability;
+                target.playerInstanceArray[0].abilityDataArray.Add(a);
+            }
+            s.SetQuestData(BattleRig.Quest(target, attacker));
             s.ChangeState(GameCtrlState.IDLE);
             BattleRig.Until(s, () => s.TeamCtrlArray.All(t => t.MyState == TeamState.PLAY_QUEST));
             BattleRig.Frames(s, 200);
@@ -66,6 +73,20 @@ namespace Game.Tests
             Assert.Equal(0, plain.GetTeam(100001).ActionCountArray[(int)ActionId.SUCCESS_SHIELD_COUNT]);
             Assert.Equal(shielded.GetTeam(100001), shielded.LargestShieldTeam);
             Assert.Null(plain.LargestShieldTeam);
+        }
+
+        [Fact]
+        public void ThornArmorHitsTheAttackerForATenthOfTheDamageDealt()
+        {
+            var s = Hit(ability: AbilityID.USE_ENEMY_ATTACK_DAMAGE_10RATE_REVERSE);
+            var r = new EventCommandResult();
+            Assert.True(r.TryDeserialize(s.Out.Last(e => e.Code == EventCode.COMMAND_RESULT).Data));
+            int dealt = r.commandResultData.receiveTeamInfoList.Single(t => t.teamId == 100001).GetDamageInfo(100002).damage;
+            int back = r.commandResultData.receiveTeamInfoList.Single(t => t.teamId == 100002).GetDamageInfo(100001).damage;
+            output.WriteLine("dealt {0}, thorns {1}; attacker hp {2}", dealt, back, s.GetTeam(100002).CurrentHP);
+            Assert.True(dealt >= 10);
+            Assert.Equal((int)(dealt * 0.1f), back);
+            Assert.Equal(1500 - back, s.GetTeam(100002).CurrentHP);
         }
 
         [Fact]

@@ -800,7 +800,7 @@ namespace ASClientOperations.Room.Game.Base
                     foreach (Player player in hitTeam.mPlayerList)
                     {
                         // Thorn armor: each player in the hit team who has ability 1000512
-                        // reflects 10% of the attacker's self-damage entry onto the hit team's
+                        // reflects 10% of the damage dealt to the hit team onto the attacker's
                         // entry. For example 250 gives 25, truncated. With several such players
                         // the value is overwritten each time, not added up.
                         if (player != null && player.IsAbility((ASBattleMasterData.AbilityID)1000512))
@@ -809,7 +809,7 @@ namespace ASClientOperations.Room.Game.Base
                             //相手をダメージを取得
                             ResultDamageInfo resDamageInfoTarget = resTeamInfoSelf.GetDamageInfo(hitTeam.TeamId, false);
                             //自分のダメージを取得
-                            ResultDamageInfo resDamageInfoSelf = resTeamInfoSelf.GetDamageInfo(myTeam.TeamId, false);
+                            ResultDamageInfo resDamageInfoSelf = resTeamInfo.GetDamageInfo(myTeam.TeamId, false);
                             //相手のダメージ参照して、ダメージを10％で決定
                             resDamageInfoTarget.damage = (int)(resDamageInfoSelf.damage * 0.1f);
                         }
