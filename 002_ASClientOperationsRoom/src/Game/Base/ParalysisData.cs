@@ -43,6 +43,14 @@ namespace ASClientOperations.Room.Game.Base
             {
                 successFlg = false;
             }
+            catch (System.IndexOutOfRangeException)
+            {
+                successFlg = false;
+            }
+            catch (System.NullReferenceException)
+            {
+                successFlg = false;
+            }
 
             return nowIndexNum;
         }
