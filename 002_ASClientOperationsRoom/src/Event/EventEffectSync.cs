@@ -78,6 +78,10 @@ namespace ASClientOperations.Room.Event
             {
                 successFlg = false;
             }
+            catch (IndexOutOfRangeException)
+            {
+                successFlg = false;
+            }
 
             this.isClear = false;
             return i;

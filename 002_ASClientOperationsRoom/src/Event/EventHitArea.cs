@@ -52,6 +52,11 @@ namespace ASClientOperations.Room.Event
 				successFlg = false;
 				return i;
 			}
+			catch( IndexOutOfRangeException )
+			{
+				successFlg = false;
+				return i;
+			}
 			return i;
 		}
 		/// <summary>

@@ -64,6 +64,10 @@ namespace ASClientOperations.Room.Event
             {
                 successFlg = false;
             }
+            catch (IndexOutOfRangeException)
+            {
+                successFlg = false;
+            }
             return i;
         }
 

@@ -120,6 +120,10 @@ namespace ASClientOperations.Room.Event
             {
                 successFlg = false;
             }
+            catch (IndexOutOfRangeException)
+            {
+                successFlg = false;
+            }
             isClear = false;
             return index;
         }

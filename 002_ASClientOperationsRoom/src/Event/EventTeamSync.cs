@@ -210,6 +210,10 @@ namespace ASClientOperations.Room.Event
             {
                 successFlg = false;
             }
+            catch ( IndexOutOfRangeException )
+            {
+                successFlg = false;
+            }
 
             isClear = false;
 

@@ -83,6 +83,10 @@ namespace ASClientOperations.Room.Game.Base
             {
                 successFlg = false;
             }
+            catch (System.IndexOutOfRangeException e)
+            {
+                successFlg = false;
+            }
 
             isClear = false;
 

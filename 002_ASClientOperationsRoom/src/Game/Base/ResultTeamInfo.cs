@@ -122,6 +122,10 @@ namespace ASClientOperations.Room.Game.Base
                     dataIndex += 4;
                 }
             }
+            catch (System.IndexOutOfRangeException e)
+            {
+                successFlg = false;
+            }
             catch (System.ArgumentOutOfRangeException e)
             {
                 successFlg = false;
