@@ -3,6 +3,7 @@ using System.Linq;
 using ASBattleMasterData;
 using ASClientOperations.Room.Event;
 using ASClientOperations.Room.Game.Base;
+using ASClientOperations.Room.RequestEvent;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -219,6 +220,22 @@ namespace Game.Tests
             Assert.Equal((int)SetError.SETQUEST_FAILED_DUNGEONSETUP, Try(noGoal, quest));
             Assert.Equal((int)SetError.SETQUEST_NOT_DESERIALIZE, Try(BattleRig.Course(), quest.Take(6).ToArray()));
             Assert.Equal((int)SetError.SETQUEST_FAILED_TEAMSETUP, Try(BattleRig.Course(), BattleRig.Quest(BattleRig.Team(1, 100001), BattleRig.Team(2, 100001))));
+        }
+
+        [Fact]
+        public void CutShortPartsReportFailureInsteadOfThrowing()
+        {
+            bool ok;
+            new ResultVectorData().Deserialize(new byte[12], 0, out ok); // position, no hit count
+            Assert.False(ok);
+            new ResultVectorData().Deserialize(new byte[4], 0, out ok);
+            Assert.False(ok);
+            new ResultHitData().Deserialize(new byte[0], 0, out ok);
+            Assert.False(ok);
+            new ResultTeamInfo().Deserialize(new byte[13], 0, out ok); // team, hp, no damage list, no effect count
+            Assert.False(ok);
+            Assert.False(new SendChangePlaymode().TryDeserialize(new byte[0]));
+            Assert.False(new ParalysisData().TryDeserialize(new byte[0]));
         }
 
         [Fact]

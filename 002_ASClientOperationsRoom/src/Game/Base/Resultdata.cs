@@ -15,15 +15,15 @@ namespace ASClientOperations.Room.Game.Base
 		{
 			successFlg = true;
 			int readIndex = readStartIndexNum;
-			// These three float reads are outside the try block, so a buffer that is too short
-			// throws to the caller instead of setting successFlg.
+			// These three float reads are inside the try block, so a buffer that is too short
+			// sets successFlg instead of throwing to the caller.
+			try {
 			hitPosition.X = BitConverter.ToSingle(byteArray, readIndex);
 			readIndex += sizeof(Single);
 			hitPosition.Y = BitConverter.ToSingle(byteArray, readIndex);
 			readIndex += sizeof(Single);
 			hitPosition.Z = BitConverter.ToSingle(byteArray, readIndex);
 			readIndex += sizeof(Single);
-			try {
 				// Layout: 12 bytes of hit position, a 1-byte count, then 20 bytes per hit (an
 				// 8-byte team id plus three 4-byte floats).
 				byte cnt = byteArray[readIndex];
@@ -48,6 +48,8 @@ namespace ASClientOperations.Room.Game.Base
 			} catch (ArgumentNullException) {
 				successFlg = false;
 			} catch (ArgumentException) {
+				successFlg = false;
+			} catch (IndexOutOfRangeException) {
 				successFlg = false;
 			}
 			// isClear is not changed here, unlike the command result classes.
@@ -116,6 +118,8 @@ namespace ASClientOperations.Room.Game.Base
 			} catch (ArgumentNullException) {
 				successFlg = false;
 			} catch (ArgumentException) {
+				successFlg = false;
+			} catch (IndexOutOfRangeException) {
 				successFlg = false;
 			}
 			return readIndex;
