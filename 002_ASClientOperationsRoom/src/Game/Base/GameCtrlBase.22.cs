@@ -261,10 +261,9 @@ namespace ASClientOperations.Room.Game.Base
                         string target = "{" + offset + "}";
                         try
                         {
-                            // A null argument throws from arg.ToString() with a
-                            // NullReferenceException, which is not caught here. Only argument
+                            // A null argument is replaced with an empty string. Only argument
                             // exceptions from Replace set the error flag.
-                            message = message.Replace(target, arg.ToString());
+                            message = message.Replace(target, arg != null ? arg.ToString() : string.Empty);
                         }
                         catch (ArgumentNullException)
                         {

@@ -239,14 +239,14 @@ namespace ASClientOperations.Room.Game.Base
             int num = 0;
             bool successFlg = true;
             // Each "{n}" is replaced as plain text, in order. Unlike string.Format, alignment or
-            // format specifiers such as "{0:X}" are not matched. A null item throws
-            // NullReferenceException from ToString, and neither catch handles that.
+            // format specifiers such as "{0:X}" are not matched. A null item is replaced with
+            // an empty string.
             foreach (var item in args)
             {
                 string replaceChar = "{" + num + "}";
                 try
                 {
-                    messageFormat = messageFormat.Replace(replaceChar, item.ToString());
+                    messageFormat = messageFormat.Replace(replaceChar, item != null ? item.ToString() : string.Empty);
                 }
                 catch (ArgumentNullException)
                 {
