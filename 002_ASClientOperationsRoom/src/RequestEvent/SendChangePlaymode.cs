@@ -50,6 +50,16 @@ namespace ASClientOperations.Room.RequestEvent
 				successFlg = false;
 				return i;
 			}
+			catch( IndexOutOfRangeException )
+			{
+				successFlg = false;
+				return i;
+			}
+			catch( NullReferenceException )
+			{
+				successFlg = false;
+				return i;
+			}
 			return i;
 		}
 		/// <summary>
