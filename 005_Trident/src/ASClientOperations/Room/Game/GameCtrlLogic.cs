@@ -88,6 +88,7 @@ namespace ASClientOperations.Room.Game {
             // is set up again.
             this.mMessageQueueDic.Clear();
             this.m_UpdateCntTotalList.Clear();
+            this.mIsAlreadyEnd = false;
 
             this.mGameCtrlBase.Init();
             GameCtrlSetData gameCtrlSetData = new GameCtrlSetData();
@@ -382,8 +383,8 @@ namespace ASClientOperations.Room.Game {
                 return;
             }
 
-            // The end trigger fires at most once per instance, even if the end event arrives
-            // again; Init does not reset this.
+            // The end trigger fires at most once per battle, even if the end event arrives
+            // again; Init resets this.
             if (this.mIsAlreadyEnd) {
                 return;
             }
