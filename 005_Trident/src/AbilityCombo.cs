@@ -51,12 +51,12 @@ public class AbilityCombo : MonoBehaviour
             // negative index.
             int number = int.Parse(comboNumbers[i].ToString());
             sprite.sprite = mNumSpriteDict[number];
+            sprite.gameObject.SetActive(true);
         }
 
         for (int i = 0; i < m_Sprites.Length - comboNumbers.Length; i++)
         {
-            // Leading slots are hidden but never reactivated here, so a later, longer number keeps
-            // those slots hidden.
+            // Leading slots are hidden; the digit loop above reactivates any slot it fills.
             m_Sprites[i].gameObject.SetActive(false);
         }
     }
