@@ -99,9 +99,20 @@ public class AnimationCallbackReceiver : MonoBehaviour
             return;
         }
 
-        // Adds an event each call, unlike the generic overload, which first checks for an
-        // identical event.
+        // Like the generic overload, an identical event already on the clip is not added again.
         m_ActionDictionary.Add(key, new CallbackData(callback));
+
+        for( int i = 0; i < clip.events.Length; ++i )
+        {
+            var clipEvent = clip.events[i];
+
+            if( clipEvent.functionName == CALLBACK_FUNC_NAME &&
+                Mathf.Approximately( clipEvent.time, time ) &&
+                clipEvent.stringParameter.Equals(key) )
+            {
+                return;
+            }
+        }
 
         // The event is added to the shared clip, so every Animation playing that clip sends it;
         // receivers without the key ignore it.
