@@ -567,6 +567,7 @@ public class AnimationController
         // 指定したアニメーションが存在しない場合は再生しない
         if (Exists(GetAnimationName(playAnim.Anim)) == false)
         {
+            mAnimationDataList.Remove(playAnim);
             return;
         }
 

@@ -506,5 +506,26 @@ namespace Game.Tests
             }
             finally { MenuRig.Reset(); }
         }
+
+        // A clip of the action that the model lacks is passed over: the action's next clip plays on the next update.
+        [Fact]
+        public void SkillActionPassesOverAClipTheModelLacks()
+        {
+            try
+            {
+                var player = new GameObject("BattlePlayer").AddComponent<BattlePlayer>();
+                BattleRoomRig.Set(player, "mAnimJsonData", JsonUtility.FromJson<AnimationJsonData>(
+                    "{\"actionList\":[{\"name\":\"HealSkil\",\"clipList\":[{\"name\":\"cast\",\"wrapMode\":\"Once\"},{\"name\":\"heal\",\"wrapMode\":\"Once\"}]}],"
+                    + "\"animationList\":[{\"name\":\"cast\",\"speedRate\":1},{\"name\":\"heal\",\"speedRate\":1}]}"));
+                var model = new GameObject("Model").AddComponent<Animation>();
+                BattleRoomRig.Set(model, "m_Clips", new[] { new AnimationClip { name = "heal" } }); // no "cast" clip
+                var controller = new AnimationController(model, null);
+                BattleRoomRig.Set(player, "mAnimationController", controller);
+                player.PlayPlayerAnimation((int)BattlePlayer.eAction.HealSkil);
+                controller.Update();
+                Assert.Equal("heal", controller.NowPlayingData?.Anim);
+            }
+            finally { MenuRig.Reset(); }
+        }
     }
 }
