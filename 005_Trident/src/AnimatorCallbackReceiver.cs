@@ -122,8 +122,17 @@ public class AnimatorCallbackReceiver : MonoBehaviour
 
         m_ActionDictionary.Add(key, new CallbackData(callback));
 
-        // Unlike the timed overload, this adds the end-of-clip event without checking for
-        // duplicates.
+        // Like the timed overload, an identical end-of-clip event is not added twice.
+        foreach( var clipEvent in clip.events )
+        {
+            if( clipEvent.functionName.Equals(CALLBACK_FUNC_NAME)
+                && Mathf.Approximately(clipEvent.time, clip.length)
+                && clipEvent.stringParameter.Equals(key) )
+            {
+                return;
+            }
+        }
+
         AnimationUtility.AddEvent(clip, CALLBACK_FUNC_NAME, clip.length, key);
     }
 
@@ -150,7 +159,8 @@ public class AnimatorCallbackReceiver : MonoBehaviour
 
             // 同じ登録がしてあったらaddEventしない( Keyは違うかもしれん
             if( clipEvent.functionName == CALLBACK_FUNC_NAME &&
-                clipEvent.time == time )
+                clipEvent.time == time &&
+                clipEvent.stringParameter == key )
             {
                 return;
             }
