@@ -96,7 +96,11 @@ public class AppealEffect : MonoBehaviour, ISerializationCallbackReceiver
 		m_AppealUnitEffectData = data;
 
 		// Reuses an existing receiver so callbacks are not split across two components.
-		m_CallbackReceiver = target.GetComponent<AnimationCallbackReceiver>() ?? target.gameObject.AddComponent<AnimationCallbackReceiver>();
+		m_CallbackReceiver = target.GetComponent<AnimationCallbackReceiver>();
+		if (m_CallbackReceiver == null)
+		{
+			m_CallbackReceiver = target.gameObject.AddComponent<AnimationCallbackReceiver>();
+		}
 
 		if (!gameObject.activeInHierarchy)
 		{
