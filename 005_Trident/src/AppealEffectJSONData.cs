@@ -31,8 +31,8 @@ public class AppealEffectJSONData : ISerializationCallbackReceiver
 	}
 	public static bool IsReadComplete()
 	{
-		// Throws if called before the instance is assigned.
-		return s_Instance.m_IsLoadComplete;
+		// Returns false until the instance is assigned.
+		return s_Instance != null && s_Instance.m_IsLoadComplete;
 	}
 	public static void Release()
 	{
