@@ -762,7 +762,7 @@ public class AppealTorokko : MonoBehaviour
 
 		// Effects from the previous action are destroyed before the new action's effects are
 		// started below.
-		for (int i = 0; i < this.mPlayingList.Count; ++i) 
+		for (int i = this.mPlayingList.Count - 1; i >= 0; --i) 
 		{
 			this.StopEffect( this.mPlayingList[i] ) ;
 		}
@@ -778,7 +778,7 @@ public class AppealTorokko : MonoBehaviour
 			{
 				for ( int unitNum = 0 ; unitNum < this.m_UnitModels.Length ; ++unitNum )
 				{
-					if ( this.m_UnitModels[unitNum] != null && this.m_UnitModels[unitNum].activeInHierarchy )
+					if ( this.UnitModels(unitNum) != null && this.UnitModels(unitNum).activeInHierarchy )
 					{
 						UnitPlayAnimation( unitNum, eUnitAnimation.None, _delay, null, 1.0f ) ;
 					}
@@ -796,7 +796,7 @@ public class AppealTorokko : MonoBehaviour
 			{
 				for ( int unitNum = 0 ; unitNum < this.m_UnitModels.Length ; ++unitNum )
 				{
-					if ( this.m_UnitModels[unitNum] != null && this.m_UnitModels[unitNum].activeInHierarchy )
+					if ( this.UnitModels(unitNum) != null && this.UnitModels(unitNum).activeInHierarchy )
 					{
 						UnitPlayAnimation( unitNum, eUnitAnimation.None, _delay, null, 1.0f ) ;
 					}
@@ -822,7 +822,7 @@ public class AppealTorokko : MonoBehaviour
 			{
 				for ( int unitNum = 0 ; unitNum < this.m_UnitModels.Length ; ++unitNum )
 				{
-					if ( this.m_UnitModels[unitNum] != null && this.m_UnitModels[unitNum].activeInHierarchy )
+					if ( this.UnitModels(unitNum) != null && this.UnitModels(unitNum).activeInHierarchy )
 					{
 						UnitPlayAnimation( unitNum, eUnitAnimation.Brake, _delay, null, 1 ) ;
 					}
@@ -851,7 +851,7 @@ public class AppealTorokko : MonoBehaviour
 			{
 				for ( int unitNum = 0 ; unitNum < this.m_UnitModels.Length ; ++unitNum )
 				{
-					if ( this.m_UnitModels[unitNum] != null && this.m_UnitModels[unitNum].activeInHierarchy )
+					if ( this.UnitModels(unitNum) != null && this.UnitModels(unitNum).activeInHierarchy )
 					{
 						UnitPlayAnimation( unitNum, eUnitAnimation.Dash, _delay, null, 1.0f ) ;
 					}
