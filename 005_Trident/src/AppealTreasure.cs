@@ -334,7 +334,7 @@ public class AppealTreasure : MonoBehaviour
                     }
             ));
         }
-        else if (null != m_TreasureEffect)
+        else
         {
             isLoaded[1] = true;
         }
@@ -344,23 +344,26 @@ public class AppealTreasure : MonoBehaviour
             yield return null;
         }
 
-        // Assumes the chest prefab has a child named "Lower" and that an effect object exists at
-        // this point.
-        var treasureLower = m_TreasureObject.transform.Find("Lower");
-        var effectTrans = m_TreasureEffect.transform;
-        effectTrans.AttachParent(treasureLower);
-
-        // The effect's forward z is flipped to match the sign of Lower's forward z. For example,
-        // if the effect z is 0.8 and Lower's z is negative, the new z becomes -0.8.
-        Vector3 effectForward = effectTrans.forward;
-        float zSign = effectForward.z;
+        // Assumes the chest prefab has a child named "Lower". The effect is attached only when an
+        // effect object exists at this point.
+        if (null != m_TreasureEffect)
         {
-            var forward = treasureLower.forward;
-            effectForward.z = zSign * Mathf.Sign(forward.z);
-        }
-        effectTrans.forward = effectForward;
+            var treasureLower = m_TreasureObject.transform.Find("Lower");
+            var effectTrans = m_TreasureEffect.transform;
+            effectTrans.AttachParent(treasureLower);
 
-        m_TreasureEffect.SetActive(true);
+            // The effect's forward z is flipped to match the sign of Lower's forward z. For example,
+            // if the effect z is 0.8 and Lower's z is negative, the new z becomes -0.8.
+            Vector3 effectForward = effectTrans.forward;
+            float zSign = Mathf.Abs(effectForward.z);
+            {
+                var forward = treasureLower.forward;
+                effectForward.z = zSign * Mathf.Sign(forward.z);
+            }
+            effectTrans.forward = effectForward;
+
+            m_TreasureEffect.SetActive(true);
+        }
 
         m_InitializeCoroutine = null;
         if (onInitialized != null)
