@@ -182,6 +182,10 @@ public class AppealUnit : MonoBehaviour
 		// StartCoroutine fails on an inactive object, so false tells the caller nothing will play.
 		if (this.gameObject.activeInHierarchy)
 		{
+			if (m_AnimCoroutine != null)
+			{
+				StopCoroutine(m_AnimCoroutine);
+			}
 			m_AnimCoroutine = StartCoroutine(PlayAnimationInternal(animList, delay));
 			return true;
 		}
