@@ -44,6 +44,7 @@ public class ArenaRankBadgeComponent : MonoBehaviour
     [SerializeField] private AlphaSplitImage m_ImgRankingStr;          // ランキングバッジランク文字
     [SerializeField] private AlphaSplitImage m_ImgRankingNum;          // ランキングバッジランクナンバー
     [SerializeField] private GraphicFontText m_txtSecondClass;          // ランキングバッジランクナンバー(2ndClass用)
+    private bool m_isSecondClassWidened = false;
 
     readonly string NAME_TRAINING_BG = "BAclass00_training_BG";
     readonly string NAME_TRAINING_FRONT = "BAclass00_training";
@@ -79,6 +80,11 @@ public class ArenaRankBadgeComponent : MonoBehaviour
     public void Initialize(eRank _rank)
     {
         gameObject.SetActive(true);
+        m_ImgRankingNum.gameObject.SetActive(true);
+        if (m_ImgRankingMiddle != null)
+        {
+            m_ImgRankingMiddle.gameObject.SetActive(false);
+        }
 
         // A rank outside the enum matches no case and leaves the previous sprites in place; only
         // the native sizes are reset.
@@ -294,9 +300,13 @@ public class ArenaRankBadgeComponent : MonoBehaviour
                     if (m_txtSecondClass != null)
                     {
                         m_txtSecondClass.gameObject.SetActive(true);
-                        // The scale is multiplied, not set, so each repeated call with the special
-                        // number widens the text by another 2.5x.
-                        m_txtSecondClass.gameObject.transform.SetScaleX(m_txtSecondClass.gameObject.transform.GetScaleX() * 2.5f);
+                        // The scale is widened by 2.5x only once, so repeated calls with the special
+                        // number keep the same width.
+                        if (!m_isSecondClassWidened)
+                        {
+                            m_txtSecondClass.gameObject.transform.SetScaleX(m_txtSecondClass.gameObject.transform.GetScaleX() * 2.5f);
+                            m_isSecondClassWidened = true;
+                        }
                         m_txtSecondClass.color = new Color32(255, 232, 199, 255);
                     }
 
