@@ -147,8 +147,8 @@ public class ArenaRankGaugeComponent : MonoBehaviour
         }
         else
         {
-            // With _no 1 or 2 this yields 0 or 1; _no 0 would wrap the uint to its maximum.
-            classNo = _no - 1;
+            // Any other rank is shown on the left badge as given.
+            classNo = _no;
         }
 
         if (_no == 1)
