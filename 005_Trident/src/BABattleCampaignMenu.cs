@@ -606,14 +606,14 @@ public class BABattleCampaignMenu : BaseBattleFrontSubMenu
 
     IEnumerator WaitOpenErrorAlert(System.Action _openAlert)
     {
-        // This waits one frame and then opens the alert once, but only if the navi menu is not
-        // moving when the coroutine starts. If it is moving, the alert never opens.
-        while (m_NaviMenu.IsMoveFlag == false)
+        // This waits until the navi menu stops moving, then waits one frame and opens the alert
+        // once.
+        while (m_NaviMenu.IsMoveFlag)
         {
             yield return null;
-            _openAlert();
-            break;
         }
+        yield return null;
+        _openAlert();
     }
 
     private void OnPointCureCallback(BattleCampaignCurePointResultData _cureApiResultData)
