@@ -26,8 +26,9 @@ public class BABattleCampaignMenuPopup : BasePopupView
 	/// </summary>
 	public void Init(Action _callback)
 	{
-		// The callback passed to Init is never stored; only the character transition callback
-		// reaches the submenu.
+		// The callback passed to Init is kept and run once the character transition's fade has
+		// opened; only the character transition callback reaches the submenu.
+		m_Callback = _callback;
 		BABattleCampaignMenu.CharaSelectTransition callback = new BABattleCampaignMenu.CharaSelectTransition(OnCharacterTransitionCallback);
 		m_BattleFrontMenuList.Initialize(new BattleFrontTopMenu(), callback);
 	}
@@ -40,6 +41,7 @@ public class BABattleCampaignMenuPopup : BasePopupView
 		{
 			// The tap guard is closed only once the fade view has opened.
 			MenuManager.CloseTapGuard();
+			if (m_Callback != null) m_Callback();
 		});
 	}
 
