@@ -168,8 +168,8 @@ public class BAFinalResultPopup : BasePopupView
         m_SClassObj.SetActive(true);
 
         // The "none" placeholder shows only when the ranking reward list is empty. A null list
-        // would throw here, even though SetRankingReward checks for null.
-        bool enableFlag = (0 < m_BCFinalResultData.rankingRewardList.Count);
+        // counts as empty, matching the null check in SetRankingReward.
+        bool enableFlag = (m_BCFinalResultData.rankingRewardList != null && 0 < m_BCFinalResultData.rankingRewardList.Count);
         m_RankingRewardNone.gameObject.SetActive(enableFlag == false);
 
         foreach (var rankingRewardItem in m_RankingRewardItem)
