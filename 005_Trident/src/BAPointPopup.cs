@@ -497,12 +497,12 @@ public class BAPointPopup : BasePopupView
         } while (1 <= numAns);
 		
         // Hides every digit object except the last, then shows as many as the decimal length of
-        // _point, counted from index 0.
+        // _point, counted back from the last index.
         for (int i = 0; i < m_NumberObjList.Count - 1; i++)
         {
             m_NumberObjList[i].SetActive(false);
         }
-        for (int i = 0; i < _point.ToString().Length; i++)
+        for (int i = m_NumberObjList.Count - _point.ToString().Length; i < m_NumberObjList.Count; i++)
         {
             m_NumberObjList[i].SetActive(true);
         }
