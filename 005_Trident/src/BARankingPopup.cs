@@ -133,12 +133,12 @@ public class BARankingPopup : BasePopupView
 	#region CallBack
 
 	/// <summary>
-	/// A response may arrive after the popup was hidden. Then it returns at once, and the tap guard
-	/// opened by the request is not closed here.
+	/// A response may arrive after the popup was hidden. Then it closes the tap guard opened by the
+	/// request and returns at once.
 	/// </summary>
 	private void OnCampaignRankingListSuccessCallback(NetworkAPI_BaseType<BattleArenaRankingDataArray> api)
 	{
-		if(!this.gameObject.activeInHierarchy) return;
+		if(!this.gameObject.activeInHierarchy) { MenuManager.CloseTapGuard(); return; }
 		// The tap guard closes one frame later, through the coroutine, so the list is built before
 		// input comes back.
 		StartCoroutine(WaitAnimation());
@@ -158,7 +158,7 @@ public class BARankingPopup : BasePopupView
 	}
 	private void OnCampaignRankingListErrorCallback(NetworkAPI_BaseType<BattleArenaRankingDataArray> api)
 	{
-		StartCoroutine(WaitAnimation());
+		if(!this.gameObject.activeInHierarchy) MenuManager.CloseTapGuard(); else StartCoroutine(WaitAnimation());
 		MenuManager.Instance.OpenAPIErrorAlert(
 			 api
 			, (AlertDialog alert, AlertDialog.eButton which) =>
