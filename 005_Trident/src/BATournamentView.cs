@@ -374,7 +374,7 @@ public class BATournamentView : BABaseBriefingView
 		}
 
 		//今持ってるデータの最初のデータ持ってくる
-		if (m_DisplayMapList.Count() > 0)
+		if (m_SelectMapData == null && m_DisplayMapList.Count() > 0)
 		{
 			SelectCourse(m_DisplayMapList[0]);
 		}
