@@ -214,8 +214,8 @@ public class BCPointResultPopup : BasePopupView
     }
 
     /// <summary>
-    /// A null argument is replaced with an empty data object, but BattleSetList[0] is still read
-    /// below.
+    /// A null argument is replaced with an empty data object. BattleSetList[0] is read below only
+    /// when the list has entries.
     /// </summary>
     public void Init(BattleCampaignPointData _data)
     {
@@ -242,10 +242,13 @@ public class BCPointResultPopup : BasePopupView
         this.m_imgResultIcon[0] = m_img1stResultIcon;
         this.m_imgResultIcon[1] = m_img2ndResultIcon;
         this.m_imgResultIcon[2] = m_img3rdResultIcon;
-        for (int i=0; i<3; i++)
+        if (_data.BattleSetList != null && _data.BattleSetList.Count > 0)
         {
-            // All three root icons use the icon type of the first match.
-            this.m_imgResultIconRoot[i].SetSprite(BattleCampaignChallengeHistoryListItem.GetResultIconName(_data.BattleSetList[0].IconType, 0, true));
+            for (int i=0; i<3; i++)
+            {
+                // All three root icons use the icon type of the first match.
+                this.m_imgResultIconRoot[i].SetSprite(BattleCampaignChallengeHistoryListItem.GetResultIconName(_data.BattleSetList[0].IconType, 0, true));
+            }
         }
 
         for (int i = 0; i < 3; i++)
@@ -339,6 +342,12 @@ public class BCPointResultPopup : BasePopupView
         float fDelayTime = 0.05f; // 演出少し速く.
 
         yield return new WaitForSeconds(1.0f);
+
+        if (m_data.BattleSetList == null || m_data.BattleSetList.Count == 0)
+        {
+            yield return StartCoroutine(PlayBPCountUp());
+            yield break;
+        }
 
         // 1回目から徐々にフェードイン
         {

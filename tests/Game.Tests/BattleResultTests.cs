@@ -91,6 +91,36 @@ namespace Game.Tests
             finally { MenuRig.Reset(); }
         }
 
+        // Job 9, the campaign's battle-set result (BattleCampaignResult opens it): a reply whose battleSetList is empty
+        // goes straight to the point count, and the popup then takes the tap that closes it.
+        [Fact]
+        public void CampaignPointPopupWithoutSetsCountsAndTakesTheTap()
+        {
+            try
+            {
+                FrameDriver.Start();
+                var popup = MenuRig.Make<BCPointResultPopup>(p =>
+                {
+                    MenuRig.Wire(p, "m_img1stResultIcon", "m_img2ndResultIcon", "m_img3rdResultIcon", "m_imgResultIconRoot", "m_imgKurukuruEffect",
+                        "m_txtBattlePoint", "m_imgBPIcon");
+                    Type digit = typeof(BCPointResultPopup).GetNestedType("NumberDegit", System.Reflection.BindingFlags.NonPublic);
+                    var digits = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(digit));   // the tens and ones columns
+                    for (int i = 0; i < 2; i++)
+                    {
+                        object d = Activator.CreateInstance(digit, true);
+                        MenuRig.Set(d, "m_BeforeText", Child(p.gameObject, "Before" + i).AddComponent<Text>());
+                        MenuRig.Set(d, "m_AfterText", Child(p.gameObject, "After" + i).AddComponent<Text>());
+                        digits.Add(d);
+                    }
+                    MenuRig.Set(p, "m_NumberList", digits);
+                });
+                popup.Init(new BattleCampaignPointData(new Dictionary<string, object> { { "beforePoint", 12 }, { "afterPoint", 13 }, { "battleSetList", new List<object>() } }));
+                Assert.True(FrameDriver.RunUntil(() => (bool)MenuRig.Get(popup, "m_IsTapEnable"), 300));
+                Assert.True(((GameObject)MenuRig.Get(popup, "m_TapScreen")).activeSelf);
+            }
+            finally { MenuRig.Reset(); }
+        }
+
         // Job 9: the result menu asks TeamGetResult for the last battle, keeps the guild bingo figures and puts up
         // the result view of the battle's kind (its content is the prefab's; it is not built here).
         [Theory]
