@@ -366,7 +366,10 @@ public abstract class BaseBattleMenu : TorokkoBaseMenu
     public void PlayGetTreasureEffect(ulong teamId)
     {
         var info = GetTeamUiInfo(teamId);
-        info.GetTreasure();
+        if (info != null)
+        {
+            info.GetTreasure();
+        }
     }
     public void PlayTeamReachGoalEffect(ulong teamId)
     {
