@@ -1127,7 +1127,10 @@ public class BaseChatMenu : MonoBehaviour
 
         // Setting CurrentChatId runs the setter, which records the previous group for fallback.
         CurrentChatId = _chatGroupId;
-        m_ChatIdDataDict[CurrentChatId].IsNewChat = false;
+        if( m_ChatIdDataDict.ContainsKey( CurrentChatId ) )
+        {
+            m_ChatIdDataDict[CurrentChatId].IsNewChat = false;
+        }
         SetParam();
         // Asks for a fetch straight away so a new view does not wait for the polling interval.
         RequestGetChat();
