@@ -147,8 +147,8 @@ public abstract class BaseCommandBalloon : MonoBehaviour
         }
 
         // A repeat Show with the same sprite is ignored and does not restart the animation;
-        // mSpriteName is never cleared on dismiss, so re-showing the same command after a dismiss
-        // also returns here.
+        // mSpriteName is cleared on dismiss, so re-showing the same command after a dismiss
+        // shows it again.
         if (mSpriteName == spriteName)
         {
             return;
@@ -239,6 +239,7 @@ public abstract class BaseCommandBalloon : MonoBehaviour
         // the next Show.
         m_AnimState = eAnimState.Hiding;
         m_Builder = null;
+        mSpriteName = null;
         m_IsBlind = false;
         if (m_Blind != null)
         {
@@ -324,7 +325,7 @@ public abstract class BaseCommandBalloon : MonoBehaviour
                     else
                     {
                         if (rootCommandIcon != null) rootCommandIcon.SetActive(false);
-                        if (m_Blind != null) m_Blind.SetActive(false);
+                        if (m_Blind != null) m_Blind.SetActive(true);
                     }
                 }
                 else
