@@ -172,11 +172,11 @@ public class BaseEffectGroupAction : BaseBattleEffect
 
             // Outside a refresh the effect always ends; in a refresh only the listed speed and
             // dash effects do.
-            if (this.m_CommandId != CommandID.REFRESH || data.EffectId == EffectID.INVALID_9_SLOW_1 ||
+            if (this.m_CommandId != CommandID.REFRESH || (data != null && (data.EffectId == EffectID.INVALID_9_SLOW_1 ||
                   data.EffectId == EffectID.SPECIAL_SPEED_UP ||
                   data.EffectId == EffectID.JUST_SPEED_UP ||
                   data.EffectId == EffectID.REVOLUTION_SPECIAL_SPEED_UP ||
-                  data.EffectGroupId == EffectGroupID.DASH_BOOST)
+                  data.EffectGroupId == EffectGroupID.DASH_BOOST)))
         {
 
             Remove(data, isForce);
