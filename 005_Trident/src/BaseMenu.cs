@@ -26,6 +26,7 @@ public abstract class BaseMenu : MonoBehaviour
     void Awake()
     {
         SetScreenNo(screenState);
+        m_DefaultPos = gameObject.transform.localPosition;
         m_PreLoadList.Add(m_ScreenNo);
         this.OnAwake();
     }
