@@ -291,15 +291,20 @@ public abstract class BasePush
             //指定時間を過ぎていれば追放
                 DateTime.Now > LocalPushDataList[index].fireDate )
             {
-                // An entry is dropped only if it is enabled and already past its fire time; all
-                // others are sent to the OS again with their stored delay.
+                // An entry is dropped only if it is enabled and already past its fire time; other
+                // enabled entries are sent to the OS again with their stored delay, and disabled
+                // ones are cancelled natively but kept.
                 DeleteLocalNotificationWithId( LocalPushDataList[index].notifyId );
                 LocalPushDataList.Remove( LocalPushDataList[index] );
             }
-            else
+            else if( CheckPushEnable(LocalPushDataList[index].notifyId) == true )
             {
                 int fireDelay = (int)LocalPushDataList[index].fireDate.Subtract( LocalPushDataList[index].sinceDate ).TotalSeconds;
                 SetNativeLocalNotification( LocalPushDataList[index].notifyId, LocalPushDataList[index].message, fireDelay );
+            }
+            else
+            {
+                DeleteLocalNotificationWithId( LocalPushDataList[index].notifyId );
             }
         }
     }
