@@ -323,10 +323,11 @@ public abstract class BaseScene : MonoBehaviour {
                 // The state is already None when the callback runs, so IsAnimating reports false
                 // inside it.
                 m_AnimState = eScreenAnimState.None;
-                if (mOnPageChanged != null) {
-                    mOnPageChanged();
-                }
+                System.Action onPageChanged = mOnPageChanged;
                 mOnPageChanged = null;
+                if (onPageChanged != null) {
+                    onPageChanged();
+                }
                 m_CurrentMenu.InitializeEnable();
                 ret = true;
                 break;
@@ -514,9 +515,9 @@ public abstract class BaseScene : MonoBehaviour {
 
     //フェードアウト終了時に走る処理
     private void MainBgFadeOutEnd() {
-        // Clearing the sprite means the check at the top of SetBackGround no longer matches any
-        // sprite from the list.
-        m_MainBg.sprite = null;
+        // The default sprite is set back so that later checks in SetBackGround treat the
+        // background as the default one.
+        m_MainBg.sprite = m_BgSpriteList[0];
     }
 
     private void MenuBgCrossFade(Sprite _sprite) {
