@@ -92,7 +92,10 @@ public class BaseUnitListItem : HeaderAddListRowItem
         if (m_LevelRoot != null)
         {
             m_LevelRoot.gameObject.SetActive(true);
-            m_Level.gameObject.SetActive(false);
+            if (m_Level != null)
+            {
+                m_Level.gameObject.SetActive(false);
+            }
 
             m_LevelValue.text = string.Format(TextGetter.Get("Common_Lv_Format4"), m_UserUnitData.level);
         }

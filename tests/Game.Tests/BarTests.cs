@@ -113,6 +113,28 @@ namespace Game.Tests
             finally { server.Dispose(); MenuRig.Reset(); }
         }
 
+        // A list cell whose prefab writes the level as text and has no level image: the rest of the
+        // cell (here the rental marks of a unit not on loan) is still filled.
+        [Fact]
+        public void Cell_with_its_level_as_text_only_is_filled()
+        {
+            var server = Boot(c => null);
+            try
+            {
+                Masters();
+                var cell = Make<RentalListItem>(c =>
+                {
+                    Set(c, "m_UnitIcon", Make<IconComponent>(i => Set(i, "m_BgImage", null)));
+                    Set(c, "m_LevelAlphaImage", Make<UnityUI.AlphaSplitImage>(i => Set(i, "m_Atlas", new UnityUI.AlphaSplitAtlas())));
+                    foreach (string f in new[] { "m_UnitType", "m_Element" }) Set(c, f, null);
+                });
+                ((UnitListItem)cell).Initialize(0, new UserUnitData(D("userUnitId", 10, "unitId", 7, "level", 3, "maxLevel", 10, "rentalFlag", 0, "haveAvatarNoCsv", "0")), name => new UnityUI.AlphaSplitAtlas());
+                Assert.True(((GameObject)Get(cell, "m_LevelRoot")).activeSelf);
+                Assert.False(((GameObject)Get(cell, "m_RentalIconObj")).activeSelf);
+            }
+            finally { server.Dispose(); MenuRig.Reset(); }
+        }
+
         [Fact]
         public void Scout_with_no_units_in_the_reply_keeps_the_players_units()
         {
