@@ -101,6 +101,7 @@ public class BattleCampaignChallengeHistoryListItem : MonoBehaviour,ListView.ILi
         for (int i=0;i<3;i++)
         {
             m_objBattleResultPt[i].SetActive(false);
+            m_BattleResultChallengeTxt[i].gameObject.SetActive(false);
             // BattleSetList must have at least three entries even when fewer battles were played.
             m_BattleResultGetRewardIcon[i].SetSprite(GetResultIconName(_data.BattleSetList[i].IconType, 0, true), false);
         }
@@ -126,6 +127,7 @@ public class BattleCampaignChallengeHistoryListItem : MonoBehaviour,ListView.ILi
             m_objBG.SetActive(true);
         }
 
+        m_objRankupObjRoot.SetActive(true);
         switch((eClassKind)_data.RankupFlag)
         {
             case eClassKind.S:
