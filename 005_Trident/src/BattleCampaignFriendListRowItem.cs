@@ -193,9 +193,9 @@ public class BattleCampaignFriendListRowItem : MonoBehaviour
         {
             m_UserIconResource = new IconResource(eAssetType.UserIcon, SingletonMonoBehaviour<TorokkoManager>.Instance, () =>
             {
-                // The data captured here is from the first binding, so this callback can show an
-                // earlier friend's icon after the row is rebound.
-                m_Icon.Initialize(MasterUserIcons.GetIconName(data.IconId), MasterUserIcons.GetAtlasName(), false, m_UserIconResource.LoadAtlas);
+                // The row's current data is read here, so the icon matches the friend bound when the
+                // atlas finishes loading.
+                m_Icon.Initialize(MasterUserIcons.GetIconName(m_FriendCampaignData.BattleCampaignFriendListData.IconId), MasterUserIcons.GetAtlasName(), false, m_UserIconResource.LoadAtlas);
             }, null, gameObject);
         }
 
