@@ -431,8 +431,8 @@ public class BattleCampaignFriendMenu : BaseBattleFrontSubMenu {
             return;
         }
 
-        // The tap guard opened here is closed only by WaitAnimation, which both the success and
-        // error callbacks start.
+        // The tap guard opened here is closed by WaitAnimation, which both the success and
+        // error callbacks start, or directly by them when the menu is inactive.
         MenuManager.OpenTapGuard();
 
         m_isConnect = true;
@@ -449,6 +449,7 @@ public class BattleCampaignFriendMenu : BaseBattleFrontSubMenu {
         // not reached, because a coroutine cannot be started on an inactive object.
         if (!this.gameObject.activeInHierarchy)
         {
+            MenuManager.CloseTapGuard();
             return;
         }
 
@@ -478,7 +479,14 @@ public class BattleCampaignFriendMenu : BaseBattleFrontSubMenu {
     // 挑戦可能者一覧取得通信失敗
     private void OnCampaignFriendInfoErrorCallback(NetworkAPI_BaseType<FriendBattleCampaignDataArray> api)
     {
-        StartCoroutine(WaitAnimation());
+        if (this.gameObject.activeInHierarchy)
+        {
+            StartCoroutine(WaitAnimation());
+        }
+        else
+        {
+            MenuManager.CloseTapGuard();
+        }
 
         m_isConnect = false;
 
@@ -506,10 +514,14 @@ public class BattleCampaignFriendMenu : BaseBattleFrontSubMenu {
                 if (unitData.IsFriendAction())
                 {
                     // When the user takes a friend action in the detail popup, the friend is
-                    // removed from the source list and the current rows are refreshed; m_List
-                    // itself is not rebuilt here.
+                    // removed from the source list and the rank buckets and rows are rebuilt.
                     m_friendBattleCampaignList.Remove(listData);
-                    m_ListComponent.Refresh(m_List);
+                    m_RankS.Clear();
+                    m_RankA.Clear();
+                    m_RankB.Clear();
+                    m_RankC.Clear();
+                    m_RankD.Clear();
+                    CreateFriendList();
                 }
             }, null);
         }, Vector3.zero, 0.85f, MenuManager.eAnimType.FadeOnly);
