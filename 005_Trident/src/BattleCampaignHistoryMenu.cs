@@ -160,7 +160,7 @@ public class BattleCampaignHistoryMenu : BaseBattleFrontSubMenu {
             return;
         }
 
-        // This guard is closed by WaitAnimation, which both callbacks start.
+        // This guard is closed by WaitAnimation, or directly when the reply arrives on an inactive menu.
         MenuManager.OpenTapGuard();
 
         m_isConnect = true;
@@ -180,6 +180,7 @@ public class BattleCampaignHistoryMenu : BaseBattleFrontSubMenu {
         // started on the inactive object.
         if (!this.gameObject.activeInHierarchy)
         {
+            MenuManager.CloseTapGuard();
             return;
         }
 
@@ -220,7 +221,14 @@ public class BattleCampaignHistoryMenu : BaseBattleFrontSubMenu {
         Debug.Log("OnCampaignHistoryInfoErrorCallback");
         m_isConnect = false;
 
-        StartCoroutine(WaitAnimation());
+        if (this.gameObject.activeInHierarchy)
+        {
+            StartCoroutine(WaitAnimation());
+        }
+        else
+        {
+            MenuManager.CloseTapGuard();
+        }
 
         MenuManager.Instance.OpenAPIErrorAlert(api, (AlertDialog alert, AlertDialog.eButton which) =>
         {

@@ -168,9 +168,9 @@ public class BattleCampaignRankingMenu : BaseBattleFrontSubMenu
 
     private void OnCampaignRankingListSuccessCallback( NetworkAPI_BaseType<BattleCampaignRankingDataArray> api )
     {
-        // If the menu was closed before the reply, the result is dropped and the tap guard is not
+        // If the menu was closed before the reply, the result is dropped and the tap guard is
         // closed here.
-        if( !gameObject.activeInHierarchy ) { return; }
+        if( !gameObject.activeInHierarchy ) { MenuManager.CloseTapGuard(); return; }
 
         StartCoroutine( WaitAnimation() );
         
@@ -192,7 +192,8 @@ public class BattleCampaignRankingMenu : BaseBattleFrontSubMenu
 
     private void OnCampaignRankingListErrorCallback( NetworkAPI_BaseType<BattleCampaignRankingDataArray> api )
     {
-        StartCoroutine( WaitAnimation() );
+        if( gameObject.activeInHierarchy ) { StartCoroutine( WaitAnimation() ); }
+        else { MenuManager.CloseTapGuard(); }
         SingletonMonoBehaviour<MenuManager>.Instance.OpenAPIErrorAlert( api, ( AlertDialog alert, AlertDialog.eButton which ) =>
         {
             alert.Dismiss();

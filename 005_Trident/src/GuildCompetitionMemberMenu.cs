@@ -140,10 +140,11 @@ public class GuildCompetitionMemberMenu : BaseBattleFrontSubMenu
 	{
 		m_isConnect = false;
 
-		// If the menu was hidden before the reply came, nothing is updated and the tap guard stays
-		// open, since WaitAnimation is not started.
+		// If the menu was hidden before the reply came, nothing is updated and the tap guard is
+		// closed here, since WaitAnimation cannot be started.
 		if (!this.gameObject.activeInHierarchy)
 		{
+			MenuManager.CloseTapGuard();
 			return;
 		}
 
@@ -170,7 +171,14 @@ public class GuildCompetitionMemberMenu : BaseBattleFrontSubMenu
 
 	private void OnCompetitionMemberInfoErrorCallback(NetworkAPI_BaseType<MemberGuildCompetitionDataArray> api)
 	{
-		StartCoroutine(WaitAnimation());
+		if (this.gameObject.activeInHierarchy)
+		{
+			StartCoroutine(WaitAnimation());
+		}
+		else
+		{
+			MenuManager.CloseTapGuard();
+		}
 		m_isConnect = false;
 		SingletonMonoBehaviour<MenuManager>.Instance.OpenAPIErrorAlert(
 			api,

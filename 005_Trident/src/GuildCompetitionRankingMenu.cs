@@ -194,8 +194,8 @@ public class GuildCompetitionRankingMenu : BaseBattleFrontSubMenu
     /// </summary>
     private void BattleCampaignRankingAPI()
     {
-        // The tap guard stays open until WaitAnimation closes it from either callback, so both
-        // callbacks must keep starting that coroutine.
+        // The tap guard stays open until WaitAnimation closes it from either callback, or either
+        // callback closes it directly when the menu is inactive.
         MenuManager.OpenTapGuard();
 
         NetworkAPI_GuildCompetitionRanking api = new NetworkAPI_GuildCompetitionRanking();
@@ -210,8 +210,8 @@ public class GuildCompetitionRankingMenu : BaseBattleFrontSubMenu
     private void OnCampaignRankingListSuccessCallback( NetworkAPI_BaseType<GuildCompetitionRankingDataArray> api )
     {
         // Returns before WaitAnimation starts, so a response arriving while the menu is inactive
-        // leaves the tap guard opened by the request.
-        if ( !this.gameObject.activeInHierarchy ) return;
+        // closes the tap guard opened by the request here.
+        if ( !this.gameObject.activeInHierarchy ) { MenuManager.CloseTapGuard(); return; }
 
         StartCoroutine( WaitAnimation() );
 
@@ -230,7 +230,8 @@ public class GuildCompetitionRankingMenu : BaseBattleFrontSubMenu
     private void OnCampaignRankingListErrorCallback( NetworkAPI_BaseType<GuildCompetitionRankingDataArray> api )
     {
         // Closes the tap guard once the slide animation ends, even when the request failed.
-        StartCoroutine( WaitAnimation() );
+        if ( this.gameObject.activeInHierarchy ) StartCoroutine( WaitAnimation() );
+        else MenuManager.CloseTapGuard();
 
         SingletonMonoBehaviour<MenuManager>.Instance.OpenAPIErrorAlert<GuildCompetitionRankingDataArray>( api,
         ( AlertDialog alert, AlertDialog.eButton which ) =>

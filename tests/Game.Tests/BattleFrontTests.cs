@@ -96,6 +96,30 @@ namespace Game.Tests
             finally { FrontRig.Finish(); }
         }
 
+        // The campaign's battle history left before its reply arrives: the reply, taken or refused,
+        // still releases the tap guard the request put up.
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        public void History_left_before_its_reply_releases_the_tap_guard(int code)
+        {
+            try
+            {
+                FrontRig.Start(c => null);
+                FrontRig.Server.Code = code;
+                var go = new GameObject("History", typeof(RectTransform));
+                var history = (BattleCampaignHistoryMenu)FrontRig.Build(go, typeof(BattleCampaignHistoryMenu));
+                foreach (string f in new[] { "m_objParent", "m_ItemBG" }) MenuRig.Set(history, f, new GameObject(f, typeof(RectTransform)));
+                MenuRig.Set(history, "m_ListComponent", FrontRig.Build(new GameObject("List"), typeof(BattleCampaignChallengeHistoryListComponent)));
+                history.Initialize(null, null);
+                Assert.True(MenuRig.TapGuardOpen());
+                go.SetActive(false);
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Count == 1 && !MenuRig.TapGuardOpen()));
+                Assert.Equal("battlecampaign/challengeHistory", FrontRig.Calls[0].Path);
+            }
+            finally { FrontRig.Finish(); }
+        }
+
         // The operator's promotion exam button: the exam menu asks promotionexam/detail for the
         // courses open now and keeps them.
         [Fact]
