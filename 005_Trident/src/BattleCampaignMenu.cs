@@ -592,17 +592,16 @@ public class BattleCampaignMenu : BaseBattleFrontSubMenu
     }
 
     /// <summary>
-    /// Opens the alert after one frame if navigation is not moving at the start; if it is moving,
-    /// the alert is never opened.
+    /// Waits until navigation is not moving, then opens the alert after one frame.
     /// </summary>
     private IEnumerator WaitOpenErrorAlert(Action _openAlert)
     {
-        while (m_NaviMenu.IsMoveFlag == false)
+        while (m_NaviMenu.IsMoveFlag == true)
         {
             yield return null;
-            _openAlert();
-            break;
         }
+        yield return null;
+        _openAlert();
     }
 
     #endregion
