@@ -86,6 +86,7 @@ public class BattleCampaignRankingListItem : MonoBehaviour, ListView.IListItem
 		// Cleared first because list rows are reused; SetFontSize turns it back on only for rows
 		// with rank 0 or with more than 5 digits.
 		m_NoRanking.SetActive( false );
+		m_Ranking.gameObject.SetActive( true );
 		SetParam(  _getAtlas );
 		// Must run before SetFontSize, which may hide m_Ranking, and both set values on the same
 		// text object.
