@@ -370,6 +370,9 @@ public class BattleCommandButton : MonoBehaviour
         else
         {
             m_LockImage.enabled = false;
+            m_CommandImage.gameObject.SetActive(true);
+            m_CoolGaugeImage.gameObject.SetActive(true);
+            m_AllCoolGaugeImage.gameObject.SetActive(true);
 
 
             // The tutorial arrow is created only once, in tutorial battles, and is reused on later
