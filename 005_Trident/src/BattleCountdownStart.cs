@@ -216,7 +216,8 @@ public class BattleCountdownStart : MonoBehaviour {
 				}
 
 				// Comparing whole seconds keeps one second's window from being handled on every
-				// frame. The stored second changes only when a window matches, so later frames in
+				// frame. The stored second changes only when a window other than the emblem fade
+				// matches, so later frames in
 				// the same second still re-check the windows.
 				if (this.mPrevCountDownTimerSecond != timerSecond) {
 					// Each step fires only when the timer is in the last 200 ms under a whole
@@ -262,7 +263,6 @@ public class BattleCountdownStart : MonoBehaviour {
 						this.mOnPreCountdown = null;
 					}
 					else if(m_CountdownTeam.CountDownTimer>4300 && m_CountdownTeam.CountDownTimer<4500) {
-						this.mPrevCountDownTimerSecond = timerSecond;
 						if(this.mOnFadeOutEmblem != null) {
 							this.mOnFadeOutEmblem();
 						}
@@ -637,9 +637,8 @@ public class BattleCountdownStart : MonoBehaviour {
 			this.m_MissionLayoutObject.SetActive(false);// 表示する必要なし.
 			return;
 		}
-		// The layout is hidden even when missions exist; only the instantiated items become
-		// visible.
-		this.m_MissionLayoutObject.SetActive(false);
+		// The layout is shown when missions exist, along with the instantiated items.
+		this.m_MissionLayoutObject.SetActive(true);
 
 		for (var i = 0; i < missions.Count; ++i)
 		{
