@@ -130,8 +130,8 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
     void SortEffects()
     {
         // Orders effects from greatest local z to smallest, so farther effects draw first; equal z
-        // falls back to SortLayerOrder, then Id, ascending. Anything not an EffectInvoker compares
-        // as -1 from both sides, so the order among those entries has no stable rule.
+        // falls back to SortLayerOrder, then Id, ascending. Anything not an EffectInvoker goes
+        // after the EffectInvokers, with no set order among those entries.
         mPlayingList.Sort((ie1, ie2) =>
         {
             EffectInvoker e1 = ie1 as EffectInvoker;
@@ -169,6 +169,10 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
                 }
             }
 
+            if (e1 == null || e2 == null)
+            {
+                return (e1 == null ? 1 : 0) - (e2 == null ? 1 : 0);
+            }
             return -1;
         });
     }
@@ -319,9 +323,13 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
     /// <returns>再生したエフェクトオブジェクト.</returns>
     public JointEffectInvoker PlayJointEffect(JointEffectInvoker.JointBuilder builder)
     {
-        // PlayAttach returns null for an unknown code, and that null is dereferenced on the next
-        // line, so the code must be loaded with LoadJointModel first.
+        // PlayAttach returns null for an unknown code or a template not yet loaded, and null is
+        // then returned, so the code must be loaded with LoadJointModel first.
         JointEffectInvoker eff = this.PlayAttach<JointEffectInvoker>(builder);
+        if (eff == null)
+        {
+            return null;
+        }
         // Clears the stop or repeat listener that PlayAttach set, so the animation ending does not
         // remove or restart the beam. Its lifetime is then left to the caller.
         eff.SetOnEndListener(null);
