@@ -155,12 +155,12 @@ public class BattleHitArea : BattleObject
 		m_UserId = userId;
 		// Pairs of directions share one texture set; each direction key is overwritten on every
 		// call, so a repeat call is harmless.
-		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.BackToFront] = m_SquareScaleAnimationTexture;
-		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.FrontToBack] = m_SquareScaleAnimationTexture;
-		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.LeftToRight] = m_SquareBackFrontAnimationTexture;
-		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.RightToLeft] = m_SquareBackFrontAnimationTexture;
-		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.CenterToCorner] = m_SquareLeftRightAnimationTexture;
-		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.Expand] = m_SquareLeftRightAnimationTexture;
+		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.BackToFront] = m_SquareBackFrontAnimationTexture;
+		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.FrontToBack] = m_SquareBackFrontAnimationTexture;
+		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.LeftToRight] = m_SquareLeftRightAnimationTexture;
+		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.RightToLeft] = m_SquareLeftRightAnimationTexture;
+		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.CenterToCorner] = m_SquareScaleAnimationTexture;
+		m_SquareHitAreaDict[(Int32)HitAreaAnimation.eDirection.Expand] = m_SquareScaleAnimationTexture;
 	}
 
 	/// <summary>
