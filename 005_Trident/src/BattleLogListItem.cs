@@ -679,7 +679,7 @@ public class BattleLogListItem
 	                if (this.m_EnemyIcons[(int)type].EnemyIconImg[i].gameObject.activeSelf == false)
 		                this.m_EnemyIcons[(int)type].EnemyIconImg[i].gameObject.SetActive(true);
 
-                    if (this.m_UnitIcons[(int)type].UnitIcon[i].gameObject.activeInHierarchy == true)
+                    if (this.m_UnitIcons[(int)type].UnitIcon[i].gameObject.activeSelf == true)
                         this.m_UnitIcons[(int)type].UnitIcon[i].gameObject.SetActive(false);
                 }
                 else
@@ -836,6 +836,9 @@ public class BattleLogListItem
 
 				if (this.FirstIcon.gameObject.activeSelf == false)
 					this.FirstIcon.gameObject.SetActive(true);
+
+				if (this.LSTIcon.gameObject.activeSelf == true)
+					this.LSTIcon.gameObject.SetActive(false);
 			}
 			else if (_isLSTFlag)
 			{
@@ -843,6 +846,9 @@ public class BattleLogListItem
 
 				if (this.LSTIcon.gameObject.activeSelf == false)
 					this.LSTIcon.gameObject.SetActive(true);
+
+				if (this.FirstIcon.gameObject.activeSelf == true)
+					this.FirstIcon.gameObject.SetActive(false);
 			}
 			else
 			{
@@ -852,6 +858,9 @@ public class BattleLogListItem
 				{
 					this.FirstIcon.gameObject.SetActive(false);
 				}
+
+				if (this.LSTIcon.gameObject.activeSelf == true)
+					this.LSTIcon.gameObject.SetActive(false);
 			}
 
             // MVP takes priority over the MDT flag for the left icon.
@@ -861,6 +870,9 @@ public class BattleLogListItem
 
                 if (this.MVPIcon.gameObject.activeSelf == false)
                     this.MVPIcon.gameObject.SetActive(true);
+
+                if (this.MDTIcon.gameObject.activeSelf == true)
+                    this.MDTIcon.gameObject.SetActive(false);
             }
 			else if (_isMDTFlag)
 			{
@@ -868,6 +880,9 @@ public class BattleLogListItem
 
 				if (this.MDTIcon.gameObject.activeSelf == false)
 					this.MDTIcon.gameObject.SetActive(true);
+
+				if (this.MVPIcon.gameObject.activeSelf == true)
+					this.MVPIcon.gameObject.SetActive(false);
 			}
 			else
 			{
@@ -875,6 +890,9 @@ public class BattleLogListItem
 
 				if (this.MVPIcon.gameObject.activeSelf == true)
                     this.MVPIcon.gameObject.SetActive(false);
+
+				if (this.MDTIcon.gameObject.activeSelf == true)
+					this.MDTIcon.gameObject.SetActive(false);
             }
         }
 	}
