@@ -851,6 +851,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
             { // メモリに残ってたチームデータが更新の結果消えていたらチームを破棄
                 m_TeamList.RemoveAt(i);
                 menu.RemoveTeam(team.TeamId);
+                menu.MainView.TeamSimplicityList.RemoveTeamData(team.TeamId);
                 team.DeleteObject();
                 if (team != null)
                 {
@@ -869,8 +870,8 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
     {
         effectGroupObserver.UpdateEffects();
 
-        // This is the same removal as in TeamUpdate, and here it also clears the simplified team
-        // list. Teams dropped between the two loops are caught by whichever runs first.
+        // This is the same removal as in TeamUpdate, simplified team list included. Teams dropped
+        // between the two loops are caught by whichever runs first.
         for (int i = m_TeamList.Count - 1; i >= 0; i--)
         {
             var team = m_TeamList[i];
