@@ -201,9 +201,9 @@ public class BattleMap : MonoBehaviour
             for (int index = 0; index < backgroundList2.Count; index++)
             {
                 Coroutine task;
-                // This call passes resource id 0 for every background id, so the number of
-                // requests follows the distinct ids while the id sent stays the same.
-                task = StartCoroutine(TorokkoResource.SetResourceRequestAndLoad(7, 0, SingletonMonoBehaviour<BattleManager>.Instance.dungeonData.modelId, string.Empty,
+                // This call passes each distinct background id as the resource id, one request
+                // per id.
+                task = StartCoroutine(TorokkoResource.SetResourceRequestAndLoad(7, (uint)backgroundList2[index], SingletonMonoBehaviour<BattleManager>.Instance.dungeonData.modelId, string.Empty,
                     (asset) =>
                     {
                         mResDict[(byte)eObjectType.Background].Add(asset);
@@ -510,6 +510,7 @@ public class BattleMap : MonoBehaviour
         if (mLoadCoroutine != null)
         {
             StopCoroutine(mLoadCoroutine);
+            mLoadCoroutine = null;
         }
 
         for (int index = 0; index < mAssetNameList.Count; index++)
