@@ -46,19 +46,20 @@ public class BattleMemberList : MonoBehaviour
     public void SetData(List<BattlePlayer> playerList)
     {
         int i = 0;
+        int count = 0;
         // プレイヤー達
         for (i = 0; i < playerList.Count; i++)
         {
             BattlePlayer memberData = playerList[i];
-            // The local player is skipped, but the loop index still advances, so panel slots
-            // follow indices in playerList rather than a packed count.
+            // The local player is skipped, and panel slots follow a packed count of the
+            // remaining players.
             if (memberData.UniqueUserId == BattleManager.Instance.UserId) continue;
 
             BattleMemberListItem memberListItem;
             // 既存のコンポーネントがあるなら取得
-            if (i < m_MemberList.Count)
+            if (count < m_MemberList.Count)
             {
-                memberListItem = m_MemberList[i];
+                memberListItem = m_MemberList[count];
             }
             // 指定されたインデックスにデータがない場合は新規生成
             else
@@ -72,10 +73,11 @@ public class BattleMemberList : MonoBehaviour
 
             memberListItem.gameObject.SetActive(true);
             memberListItem.SetData(memberData);
+            count++;
         }
 
         // 無い分は非表示化する
-        for (int j = i; j < m_MemberList.Count; j++)
+        for (int j = count; j < m_MemberList.Count; j++)
         {
             m_MemberList[j].gameObject.SetActive(false);
         }
