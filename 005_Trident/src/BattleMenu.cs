@@ -130,6 +130,9 @@ public class BattleMenu : BaseBattleMenu
         BattlePlayer myMainPlayer = BattleManager.Instance.MyMainPlayer;
         if (myMainPlayer == null)
         {
+            // Waits one frame so the handle assigned in Create exists before it is cleared.
+            yield return null;
+            mCreateCoroutine = null;
             yield break;
         }
 
@@ -218,7 +221,7 @@ public class BattleMenu : BaseBattleMenu
         if (joinUserList.Count > 0)
         {
             // The first user's team decides which animation plays for the whole list. Other team
-            // types play nothing.
+            // types play nothing and move on to the next queued list.
             switch (joinUserList[0].TeamType)
             {
                 case ASClientOperations.Room.Game.Base.TeamType.TEAM_2:
@@ -227,7 +230,14 @@ public class BattleMenu : BaseBattleMenu
                 case ASClientOperations.Room.Game.Base.TeamType.TEAM_1:
                     m_NewEntry.PlayEntryUser(joinUserList);
                     break;
+                default:
+                    PlayNextEntryAnimation();
+                    break;
             }
+        }
+        else
+        {
+            PlayNextEntryAnimation();
         }
     }
 

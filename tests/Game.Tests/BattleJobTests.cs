@@ -488,6 +488,23 @@ namespace Game.Tests
             }
         }
 
+        // Job 8: a team the room adds as an NPC (no entry banner of its own) does not hold back the banner of the
+        // user team that joins after it.
+        [Fact]
+        public void AnNpcTeamsEntryLetsTheNextTeamsBannerPlay()
+        {
+            using (var scene = new BattleRoomRig(11, listen: false))
+            {
+                scene.Scene();
+                FrameDriver.Step(2);
+                BattleMenu menu = scene.Manager.menu;
+                menu.PlayNewEntryAnimation(new List<BattleNewEntryPlayer.NewEntryUserData> { new BattleNewEntryPlayer.NewEntryUserData(TeamType.Virtual, new List<uint>(), "cpu") });
+                menu.PlayNewEntryAnimation(new List<BattleNewEntryPlayer.NewEntryUserData> { new BattleNewEntryPlayer.NewEntryUserData(TeamType.PLAYER, new List<uint>(), "Bob") });
+                var user = ((BattleNewEntryUser[])MenuRig.Get(MenuRig.Get(menu, "m_NewEntry"), "m_NewEntryUserList"))[0];
+                Assert.Equal("Bob", ((UnityEngine.UI.Text)MenuRig.Get(user, "m_UserNameText")).text);
+            }
+        }
+
         // A skill's action named after Max in BattlePlayer.eAction (here the heal skill's) plays the animation
         // the player's animation data gives under that name, as the actions before Max do.
         [Fact]
