@@ -77,7 +77,7 @@ public class BattleMessage : MonoBehaviour {
     /// </summary>
     public void RetireView() {
         m_RetireTextObject.SetActive( true );
-        m_WinningStreakAnimator.Play( "Retire" );
+        m_RetireAnimator.Play( "Retire" );
         ChangeState( eState.RETIRE );
     }
 
