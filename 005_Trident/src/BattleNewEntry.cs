@@ -103,6 +103,7 @@ public class BattleNewEntry : MonoBehaviour
             for (var j = 0; j < playerList.Count; j++)
             {
                 var playerData = this.m_EntryEnemyList[playerCount];
+                playerData.gameObject.SetActive(true);
                 playerData.Initialize(playerList[j], userData.TeamType);
                 playerCount++;
             }
