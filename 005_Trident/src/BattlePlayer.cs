@@ -965,7 +965,7 @@ public class BattlePlayer : BattleObject
             switch (commandId)
             {
                 case CommandID.COMMAND_Unique1:          // 奥義1
-                case CommandID.COMMAND_None_Unique2:     // 奥義2
+                case CommandID.COMMAND_Unique2:     // 奥義2
                     // 3 is eAction.Damage.
                     PlayPlayerAnimation(3);
                     break;
