@@ -1020,6 +1020,7 @@ public abstract class BattleResultBase : MonoBehaviour
             // 妖精ランプの場合
             if (m_ResultData.rareTreasureFlag)
             {
+                glitter = m_FairyLanthanumRewardGlitter;
                 // A rare treasure takes only the first reward flagged as rare, wherever it sits in
                 // the list.
                 int index = rewardItemList.FindIndex(r => r.Data.rareTreasureFlag == true);
@@ -1052,8 +1053,8 @@ public abstract class BattleResultBase : MonoBehaviour
                     m_TreasureExpReward = Instantiate(m_RewardListItemPrefab, m_RootTreasureReward);
                 }
                 m_TreasureExpReward.Initialize(RewardData.MakeExpData(m_ResultData.expData.haveTreasure));
-                // The exp item uses the same glitter kind as the treasure it belongs to; glitter
-                // is still null here if no rare item was found.
+                // The exp item uses the same glitter kind as the treasure it belongs to, even
+                // if no rare item was found.
                 m_TreasureExpReward.SetGlitter(Instantiate(glitter));
             }
             else if (m_TreasureExpReward != null)
