@@ -171,7 +171,7 @@ public class BattleResultMissionView : BasePopupView
             elapsedTime += TimeManager.deltaTime;
         }
 
-        if (!m_SkipAnimationFlag && onPlay != null)
+        if (!m_SkipAnimationFlag && m_AnimationStatus != eAnimationStatus.Finished && onPlay != null)
         {
             onPlay();
         }
