@@ -289,7 +289,7 @@ public class BattleResultTotalRewardView : BasePopupView {
         bool enableTechnicalReward = false;
         if (_resultData.actionRewardList != null && _resultData.actionRewardList.Count > 0) {
 			enableTechnicalReward = true;
-			for (int i = 0; i < m_TechnicalItemList.Count; i++) {
+			for (int i = 0; i < m_TechnicalItemList.Count && i < _resultData.actionRewardList.Count; i++) {
 				ActionRewardData reward = _resultData.actionRewardList [i];
 				m_TechnicalItemList [i].Initialize (reward);
 				m_TechnicalRewardGold += reward.keen;
