@@ -209,10 +209,9 @@ public class BattleTeamInfo : MonoBehaviour
 		{
 			m_PrevTeamState = m_Team.TeamState;
 			switch( m_PrevTeamState ) {
-			// Reaching GOAL turns the status overlay on again after SetGoalResult hid it; own
-			// teams still stay hidden.
+			// Reaching GOAL leaves the status overlay as it is, so it stays hidden once
+			// SetGoalResult has hidden it.
 			case TeamState.GOAL:
-					SetTeamStatusEnable( true );
 				break;
 			}
 		}
