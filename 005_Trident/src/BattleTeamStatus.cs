@@ -430,7 +430,9 @@ public class BattleTeamStatus : MonoBehaviour
 	public void RemoveAbility(EffectData effectData, MasterAbilityData mstData, bool isBadgeForce)
 	{
 		// 削除
-		AbilityEffect effect = this.FindAbilityByMasterData(mstData);
+		AbilityEffect effect = mstData.groupId > 0
+			? this.FindAbilityByMasterData(mstData)
+			: m_AbilityList.Find(a => a.Ability.abilityId == mstData.abilityId && a.ContainsUser(effectData.SetUserId));
 		if (effect == null)
 		{
 			return;
@@ -533,6 +535,8 @@ public class BattleTeamStatus : MonoBehaviour
 		}
 		else
 		{
+			m_HpGageSettings.isAnimation = false;
+			m_HpMaskGageSettings.isAnimation = false;
 			SetHpGage(m_HpGage, this.mHp);
 			SetHpGage(m_HpMask, this.mHp);
 			SetHpGageColor();
