@@ -508,7 +508,10 @@ public class BingoIcon : MonoBehaviour
         {
             // The callback runs before the gate is reopened. A new callback-bearing request made
             // from inside it is refused.
-            m_ReachFlashCallback();
+            if (m_ReachFlashCallback != null)
+            {
+                m_ReachFlashCallback();
+            }
             m_IsAlreadyReachFlash = false;
         }
         else
