@@ -370,7 +370,7 @@ public class ChatComponent : SortListComponent, MultiSizeListView.IMultiSizeList
 		int result = 0;
 
 		// Sorts in ascending ChatId order, oldest first.
-		result = (int)a.ChatId - (int)b.ChatId;
+		result = a.ChatId.CompareTo(b.ChatId);
 		
 		return result;
 	}
