@@ -177,7 +177,7 @@ public class BattleLogShareListComponent : SortListComponent, IListController
         {
             // Within a kind, the most recent lastChatTime comes first; the difference is truncated
             // to whole seconds, so chats less than a second apart compare as equal here.
-            ret = (int)(b.lastChatTime - a.lastChatTime).TotalSeconds;
+            ret = Math.Sign(Math.Truncate((b.lastChatTime - a.lastChatTime).TotalSeconds));
             if (ret == 0)
             {
                 // Final tie-break by ascending chatGroupId; the ulong ids are cast to int before

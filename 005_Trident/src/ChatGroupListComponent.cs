@@ -192,7 +192,7 @@ public class ChatGroupListComponent : SortListComponent, IListController
         if (ret == 0)
         {
             // Within a kind, newest chat first; the time difference is truncated to whole seconds.
-            ret = (int)(b.lastChatTime - a.lastChatTime).TotalSeconds;
+            ret = Math.Sign(Math.Truncate((b.lastChatTime - a.lastChatTime).TotalSeconds));
             if (ret == 0)
             {
                 // Last tie-break by chatGroupId after casting the ulong ids to int.
