@@ -174,15 +174,15 @@ public class ChatIconListItem : ChatListItem
             SetIcon(_chatData, _getUserIconAtlas);
         }
 
-        // Messages with a nonzero ChatGroupId hide the settings buttons; nothing here turns them
-        // back on, so a reused item stays hidden after a group message.
-        if (_chatData.ChatGroupId != 0u && m_ObjChatSetting != null)
+        // Messages with a nonzero ChatGroupId hide the settings buttons; other messages show
+        // them again, so a reused item does not keep them hidden.
+        if (m_ObjChatSetting != null)
         {
-            m_ObjChatSetting.SetActive(false);
+            m_ObjChatSetting.SetActive(_chatData.ChatGroupId == 0u);
         }
-        if (_chatData.ChatGroupId != 0u && m_ObjChatSetting_Stamp != null)
+        if (m_ObjChatSetting_Stamp != null)
         {
-            m_ObjChatSetting_Stamp.SetActive(false);
+            m_ObjChatSetting_Stamp.SetActive(_chatData.ChatGroupId == 0u);
         }
         SetWaitForRebuild();
     }
