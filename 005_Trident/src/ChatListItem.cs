@@ -164,6 +164,10 @@ public class ChatListItem : MonoBehaviour, ListView.IListItem
         SetShowState(IsStamp, isIcon);
         if (IsStamp)
         {
+            if (m_StampImage != null)
+            {
+                m_StampImage.gameObject.SetActive(true);
+            }
             SetStamp();
         }
         else if (IsMiniIcon && _isSimpleChat)
@@ -182,6 +186,7 @@ public class ChatListItem : MonoBehaviour, ListView.IListItem
                 message = TorokkoUtil.GetRequestCooperationString(m_ChatData);
             }
 
+            m_MessageText.gameObject.SetActive(true);
             m_MessageText.text = message;
             // Sizes the text to its unwrapped preferred size; the icon item reads this width to
             // decide on wrapping.
