@@ -134,7 +134,9 @@ public class ClassBadgeComponent : MonoBehaviour {
 			// ベース画像の外枠
 			m_OutlineType = outlineType;
 			// ランキング枠の画像
-			m_StrSetRankBgImageName = m_ImgRankingBg.ShowingImage.sprite.name;
+			if( !m_ImgRankingBg.ShowingImage.sprite.name.Equals( RANK_BG_MONO_IMAGE_NAME ) ) {
+				m_StrSetRankBgImageName = m_ImgRankingBg.ShowingImage.sprite.name;
+			}
 
 			// 外枠のアウトラインをつける
 			switch ( m_OutlineType ) {
