@@ -110,8 +110,8 @@ static public class ClassExtension
 	static public void SetRot( this Transform t , float deg_x , float deg_y , float deg_z ){ t.localRotation = Quaternion.Euler( deg_x , deg_y , deg_z ) ; }
 	static public void SetRot( this Transform t , Vector3 deg ){ t.localRotation = Quaternion.Euler( deg ) ; }
 	static public void SetRotX( this Transform t , float deg ){ t.localRotation = Quaternion.Euler( deg , t.localRotation.y , t.localRotation.z ) ; }
-	static public void SetRotY( this Transform t , float deg ){ t.localRotation = Quaternion.Euler( t.localRotation.x , deg , t.localRotation.z ) ; }
-	static public void SetRotZ( this Transform t , float deg ){ t.localRotation = Quaternion.Euler( t.localRotation.x , t.localRotation.y , deg ) ; }
+	static public void SetRotY( this Transform t , float deg ){ t.localRotation = Quaternion.Euler( t.localEulerAngles.x , deg , t.localEulerAngles.z ) ; }
+	static public void SetRotZ( this Transform t , float deg ){ t.localRotation = Quaternion.Euler( t.localEulerAngles.x , t.localEulerAngles.y , deg ) ; }
 	/// <summary>
 	/// The current angles come from eulerAngles, which Unity reports in 0 to 360, and the deltas
 	/// are added before rebuilding the rotation.
@@ -124,9 +124,9 @@ static public class ClassExtension
 		deg_z += quat.eulerAngles.z ;
 		t.localRotation = Quaternion.Euler( deg_x , deg_y , deg_z ) ;
 	}
-	static public void AddRotX( this Transform t , float deg ){ var quat  = t.localRotation ; deg += quat.eulerAngles.x ; t.localRotation = Quaternion.Euler( deg , t.localRotation.y , t.localRotation.z ) ; }
-	static public void AddRotY( this Transform t , float deg ){ var quat  = t.localRotation ; deg += quat.eulerAngles.y ; t.localRotation = Quaternion.Euler( t.localRotation.x , deg , t.localRotation.z ) ; }
-	static public void AddRotZ( this Transform t , float deg ){ var quat  = t.localRotation ; deg += quat.eulerAngles.z ; t.localRotation = Quaternion.Euler( t.localRotation.x , t.localRotation.y , deg ) ; }
+	static public void AddRotX( this Transform t , float deg ){ var quat  = t.localRotation ; deg += quat.eulerAngles.x ; t.localRotation = Quaternion.Euler( deg , quat.eulerAngles.y , quat.eulerAngles.z ) ; }
+	static public void AddRotY( this Transform t , float deg ){ var quat  = t.localRotation ; deg += quat.eulerAngles.y ; t.localRotation = Quaternion.Euler( quat.eulerAngles.x , deg , quat.eulerAngles.z ) ; }
+	static public void AddRotZ( this Transform t , float deg ){ var quat  = t.localRotation ; deg += quat.eulerAngles.z ; t.localRotation = Quaternion.Euler( quat.eulerAngles.x , quat.eulerAngles.y , deg ) ; }
 	static public Vector3 GetRotDegree( this Transform t ){ return t.localRotation.eulerAngles ; }
 	#endregion
 
@@ -139,7 +139,7 @@ static public class ClassExtension
 
 		System.Type type = f.FieldType ;
 
-		if( type == typeof( string ) || type == typeof( string[] ) || type == typeof( int[] ) )
+		if( type == typeof( string ) || type == typeof( string[] ) || type == typeof( int[] ) || ( type.IsArray && ( type.GetElementType().IsPrimitive || type == typeof( decimal[] ) ) ) )
 		{
 			return false ;
 		}
@@ -185,10 +185,22 @@ static public class ClassExtension
 	/// written after them as nested blocks one tab deeper. Null class fields print inline as
 	/// "null".
 	/// </summary>
+	static private List<object> toStringFieldsPath = new List<object>() ;
+
 	static public string ToStringFields<T>( this T obj , string space , string objName ) where T : class
 	{
 		StringBuilder str = new StringBuilder() ;
 		str.Append( space + "[" + objName + "]" + System.Environment.NewLine ) ;
+
+		// An object that is already being written further up is not expanded again.
+		if( toStringFieldsPath.Exists( o => object.ReferenceEquals( o , obj ) ) )
+		{
+			str.Append( space + "\t[...]" + System.Environment.NewLine ) ;
+			return str.ToString() ;
+		}
+		toStringFieldsPath.Add( obj ) ;
+		try
+		{
 
 		space += "\t" ;
 		List<FieldInfo> classFieldList = new List<FieldInfo>() ;
@@ -325,6 +337,11 @@ static public class ClassExtension
 		}
 
 		return str.ToString() ;
+		}
+		finally
+		{
+			toStringFieldsPath.RemoveAt( toStringFieldsPath.Count - 1 ) ;
+		}
 	}
 
 	/// <summary>
