@@ -101,8 +101,8 @@ public class Command000095 : BaseCommandAction
         // プレイヤーアニメを発動させる
         m_Player.PlayPlayerAnimation(21, false);
 
-        // Remove unsubscribes this handler. Activate and the resync coroutine each add it again,
-        // so a second subscription is possible.
+        // Remove unsubscribes this handler. Activate and the resync coroutine each add it again;
+        // the coroutine removes any earlier subscription first.
         m_Player.Team.OnChangedVisibleStatus += OnChangeTeamVisibleStatus;
 
         // 剣の飛ばすエフェクトを生成する
@@ -165,6 +165,7 @@ public class Command000095 : BaseCommandAction
         // プレイヤーアニメを発動させる
         m_Player.PlayPlayerAnimation(21, false);
 
+        m_Player.Team.OnChangedVisibleStatus -= OnChangeTeamVisibleStatus;
         m_Player.Team.OnChangedVisibleStatus += OnChangeTeamVisibleStatus;
 
         // 剣の飛ばすエフェクトを生成する
