@@ -308,8 +308,8 @@ public class Command000099 : BaseCommandAction {
                 // The transform is stored in a local so the destroy callback can still place the
                 // vanish effect after the invoker field is cleared.
                 var cachedTargetTransform = this.kJointInvoker.TargetTeam.CachedTransform;
-                // This replaces any earlier handle without stopping it, so an effect still running
-                // under the old handle is no longer stopped by ReleaseJointHoldTargetTeamEffect.
+                // Any earlier handle is stopped first, so only one loop effect stays on the target.
+                this.ReleaseJointHoldTargetTeamEffect();
                 this.kTargetTeamJointHoldInvoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
                     SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
                         .SetRelativePosition(cachedTargetTransform, TorokkoConst.FRONT_2D_POSITION_OFFSET)
