@@ -196,7 +196,7 @@ public class DailyMissionView : BasePopupView
 
 		// A claimable mission outranks the new flag, since its check runs second and overwrites
 		// the result.
-		if (m_MissionDataListArray[_viewIndex].Any((e) => e.State == DailyMissionData.eDailyMissionState.Archived))
+		if (m_MissionDataListArray[_viewIndex] != null && m_MissionDataListArray[_viewIndex].Any((e) => e.State == DailyMissionData.eDailyMissionState.Archived))
 		{
 			ret = eDailyMissionNoticeKind.GetMission;
 		}

@@ -135,6 +135,33 @@ namespace Game.Tests
             }
         }
 
+        // Job 20: the daily mission list refused, opened as MainMenu opens it: the server's message; its OK closes
+        // the popup, whose close still reports the badge (none: no list came) to the main menu.
+        [Fact]
+        public void DailyMissionsRefused()
+        {
+            LocalGameServer server = null;
+            server = Serve(call => { server.Code = 1; return D("popupData", D("message", "no missions now", "leftBtnName", "OK")); });
+            using (server)
+            {
+                string dir = Build(7);
+                try
+                {
+                    Resources.Provide("ClientEffect/EffectUnitGet", Inactive<UnitLevelupEffectComponent>("EffectUnitGet").gameObject);
+                    View<DailyMissionView>("m_LoadingObject", "m_RootPowerUp");
+                    var badge = (DailyMissionView.eDailyMissionNoticeKind)(-1);
+                    MenuManager.OpenPopup<DailyMissionView>(v => v.Initialize(k => badge = k, null), Vector3.zero, 0.85f, MenuManager.eAnimType.FadeOnly);
+                    Assert.True(Answered(server, 1));
+                    AlertDialog alert = Assert.Single(Alerts());
+                    Assert.Equal("no missions now", alert.m_MessageTxt.text);
+                    Press(alert, AlertDialog.eButton.Positive);
+                    FrameDriver.Step(30);
+                    Assert.Equal(DailyMissionView.eDailyMissionNoticeKind.None, badge);
+                }
+                finally { Clear(dir); }
+            }
+        }
+
         // Jobs 20 and 22: the news list, then a notice's detail: the maintenance check, then the web view
         // opened on the notice's address with the game's encrypted ?p=.
         [Fact]
