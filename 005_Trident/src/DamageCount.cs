@@ -91,10 +91,10 @@ public class DamageCount : MonoBehaviour, IBattleDamage {
 			}
 		}
 
-		// Hides the leading slots the number does not use; used slots are not re-activated here.
-		for (int i = 0; i < m_Sprites.Length - text.Length; i++)
+		// Hides the leading slots the number does not use and activates the used slots.
+		for (int i = 0; i < m_Sprites.Length; i++)
 		{
-			m_Sprites[i].gameObject.SetActive(false);
+			m_Sprites[i].gameObject.SetActive(i >= m_Sprites.Length - text.Length);
 		}
 	}
 
