@@ -129,6 +129,9 @@ public class DebugManager : SingletonMonoBehaviour<DebugManager>
     [Conditional(CONDITIONAL_CL_DEBUG)]
     private void Start()
     {
+#pragma warning disable 0618
+        m_DebugPrimitiveMaterial = createDebugPrimitiveMaterial(Color.white);
+#pragma warning restore 0618
     }
 
 
