@@ -85,8 +85,8 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 
 		/// <summary>
 		/// Shows this model and starts on the first motion named exactly "idle" or containing
-		/// "set"; if none matches, motion 0 is used. Expects Load to have finished, since unit must
-		/// be set.
+		/// "set"; if none matches, motion 0 is used. If Load has not finished yet, the path is
+		/// shown as the name.
 		/// </summary>
 		public void Select(Action<string, string> onSelect)
 		{
@@ -101,7 +101,7 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 				}
 			}
 			// Instantiate appends "(Clone)" to the name, so it is stripped before display.
-			string uname = unit.name.Replace("(Clone)", string.Empty);
+			string uname = (unit != null) ? unit.name.Replace("(Clone)", string.Empty) : path;
 			string mname = SetMotion();
 			if (onSelect != null)
 			{
