@@ -300,6 +300,7 @@ public class DebugPopup : BasePopupView
 
         // Options are built in list order, which is what lets the index-based handlers map each
         // option back to its entry.
+        m_ItemDropdown.ClearOptions();
         m_ItemDropdown.AddOptions(options);
 
         // 値に変更があった場合のイベントを登録
@@ -329,6 +330,7 @@ public class DebugPopup : BasePopupView
             options.Add(new Dropdown.OptionData(string.Format("{0}", mDifficultyList[i].DifficultyName)));
         }
 
+        m_DifficultyDropdown.ClearOptions();
         m_DifficultyDropdown.AddOptions(options);
 
         // 値に変更があった場合のイベントを登録
@@ -365,6 +367,7 @@ public class DebugPopup : BasePopupView
             options.Add(new Dropdown.OptionData(string.Format("{0}", mTutorialStateList[i].StateName)));
         }
 
+        m_TutorialStateDropdown.ClearOptions();
         m_TutorialStateDropdown.AddOptions(options);
 
         // 値に変更があった場合のイベントを登録
