@@ -43,7 +43,7 @@ public class DownloadManager : SingletonMonoBehaviour<DownloadManager>
     {
         m_FileCheckFinishCallback = _finish;
         m_FileCheckProgressCallback = _progress;
-        DownloadListApiPost();
+        LoadLocalList(DownloadListApiPost);
     }
 
     // リストとローカルに保存されているデータを比較する。使用するファイルを更新対象リストに登録
@@ -65,7 +65,7 @@ public class DownloadManager : SingletonMonoBehaviour<DownloadManager>
         NetworkAPI_DownloadDownloadList resApi = (NetworkAPI_DownloadDownloadList)api;
         ulong dlFileSize = 0;
         // CheckDownloadList casts m_LocalDownloadList directly, so LoadLocalList must have set it
-        // first; LocalFileCheck posts without loading it.
+        // first; LocalFileCheck loads it before posting.
         List<object> dlList = CheckDownloadList(m_LocalDownloadList, resApi.GetDownloadDatas(), out dlFileSize);
         // The storage check runs before the empty-list branch, so even a run with nothing to
         // download can stop on the low-space alert.
@@ -151,10 +151,12 @@ public class DownloadManager : SingletonMonoBehaviour<DownloadManager>
                 // ダウンロードリストにないので比較の必要なし。
                 ret.Add(dlData);
             }
-            // The size sums every listed entry, changed or not, so the free-space check below asks
-            // for room for the whole server list rather than only for the files that will be
-            // fetched.
-            _size += DataGetter.GetDictData<ulong>(dlData, "size", false);
+            // The size sums only the entries added to the update list, so the free-space check
+            // below asks for room for the files that will be fetched.
+            if (ret.Count > 0 && object.ReferenceEquals(ret[ret.Count - 1], dlData))
+            {
+                _size += DataGetter.GetDictData<ulong>(dlData, "size", false);
+            }
         }
         return ret;
     }
@@ -171,6 +173,11 @@ public class DownloadManager : SingletonMonoBehaviour<DownloadManager>
     }
     private void DownloadOperatorFinish(bool isSuccess, int dlVer)
     {
+        if (!isSuccess)
+        {
+            m_DownloadFinishCallback(false);
+            return;
+        }
         PostSetUserMasterVersion(dlVer);
     }
 
@@ -293,8 +300,8 @@ public class DownloadManager : SingletonMonoBehaviour<DownloadManager>
 
 
     /// <summary>
-    /// A missing, empty or unreadable file yields an empty dictionary, but text that is not a JSON
-    /// object yields null.
+    /// A missing, empty or unreadable file, or text that is not a JSON object, yields an empty
+    /// dictionary.
     /// </summary>
     static public Dictionary<string, object> LoadLocalList()
     {
@@ -313,7 +320,7 @@ public class DownloadManager : SingletonMonoBehaviour<DownloadManager>
                 }
                 else
                 {
-                    ret_dic = CLMiniJSON.Json.Deserialize(val) as Dictionary<string, object>;
+                    ret_dic = CLMiniJSON.Json.Deserialize(val) as Dictionary<string, object> ?? new Dictionary<string, object>();
                 }
             }, (error) =>
             {
@@ -346,9 +353,9 @@ public class DownloadManager : SingletonMonoBehaviour<DownloadManager>
                 }
                 else
                 {
-                    // Text that is not a JSON object leaves the record null, and the later
-                    // comparison then fails on it.
-                    m_LocalDownloadList = CLMiniJSON.Json.Deserialize(val) as Dictionary<string, object>;
+                    // Text that is not a JSON object leaves the record empty, so every file is
+                    // downloaded again.
+                    m_LocalDownloadList = CLMiniJSON.Json.Deserialize(val) as Dictionary<string, object> ?? new Dictionary<string, object>();
                     LocalLoadFinish();
                 }
             }, (error) =>

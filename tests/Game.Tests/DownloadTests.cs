@@ -112,8 +112,8 @@ namespace Game.Tests
         }
 
         // Starts the download on the Download screen with the server listing the course file at the given
-        // version and size; the local list (if given) is what an earlier download saved.
-        static void RunDownload(Dictionary<string, object> local, ulong size, Action<LocalGameServer, FileServer> test)
+        // version and size; the local list (if given) is what an earlier download saved, or the record's raw text.
+        static void RunDownload(Dictionary<string, object> local, ulong size, Action<LocalGameServer, FileServer> test, string record = null)
         {
             using (var files = new FileServer(DownloadTree()))
             {
@@ -122,6 +122,7 @@ namespace Game.Tests
                     ? new Dictionary<string, object> { { "url", files.Url }, { "downloadVersion", 7 }, { "downloadList", list } } : null, (server, loaded) =>
                 {
                     if (local != null) DownloadManager.SaveLocalList(local);
+                    if (record != null) FileManager.WriteEx(Path.Combine(PathConst.LOCAL_DLVER_PATH, "dllist.txt"), w => w.Write(record), null, null, false, false, true);
                     SceneControlManager.Instance.ScreenTransitionFoward(3000, true);
                     Assert.True(FrameDriver.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(DownloadMenu)) != null, 30 * 5), "no download menu");
                     FrameDriver.Step(2);
@@ -141,6 +142,32 @@ namespace Game.Tests
                 Assert.True(FrameDriver.RunUntil(() => LoginTests.Paths(server).Contains("download/setUserMasterVersion"), 30 * 5), "the version was not reported");
                 Assert.Empty(files.Asked);
             });
+        }
+
+        // The free space asked for is that of the files to fetch: an unchanged file listed larger than the free
+        // space raises no alert and the version is reported.
+        [Fact]
+        public void UnchangedFileNeedsNoFreeSpace()
+        {
+            var local = new Dictionary<string, object> { { CourseFile, new Dictionary<string, object> { { "path", CourseFile }, { "fileVersion", 2 } } } };
+            RunDownload(local, ulong.MaxValue / 2, (server, files) =>
+            {
+                Assert.True(FrameDriver.RunUntil(() => LoginTests.Paths(server).Contains("download/setUserMasterVersion"), 30 * 5), "the version was not reported");
+                Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(AlertDialog)));
+            });
+        }
+
+        // A saved record that is not a JSON object counts as empty: every listed file is fetched again.
+        [Fact]
+        public void UnreadableRecordFetchesTheFilesAgain()
+        {
+            RunDownload(null, 100, (server, files) =>
+            {
+                FrameDriver.PaceOnlyWhileTransferring = false;
+                try { Assert.True(FrameDriver.RunUntil(() => LoginTests.Paths(server).Contains("download/setUserMasterVersion"), 30 * 10), "the download never finished"); }
+                finally { FrameDriver.PaceOnlyWhileTransferring = true; }
+                Assert.Equal(new[] { CourseFile }, files.Asked);
+            }, "[]");
         }
 
         // Too little free space for the listed files: the low-space alert, nothing fetched, no version reported.
