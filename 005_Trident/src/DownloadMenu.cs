@@ -191,6 +191,8 @@ public class DownloadMenu : TorokkoBaseMenu
 
     private void DownloadFinish(bool isSuccess)
     {
+        if (!isSuccess) { return; }
+
         SingletonMonoBehaviour<LineConnectManager>.Instance.ResetMasterVersion = false;
 		AssetBundles.AssetBundleManager.EndRelease();//全てのアセットバンドルを最初に解放する(読めなかったアセットバンドルを解放する)
 
