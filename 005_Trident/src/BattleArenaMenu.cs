@@ -250,10 +250,13 @@ public class BattleArenaMenu : TorokkoBaseMenu
                 // The load runs as a coroutine on TorokkoManager, so it can finish after this menu
                 // is destroyed. Unity's overloaded null check on `this` catches that case, and the
                 // texture is released here because nothing else will hold it.
-                if (this == null && res != null)
+                if (this == null || res == null)
                 {
                     // Objectが削除済みならTextureは参照されてないのでここで解放する
-                    res.Release();
+                    if (res != null)
+                    {
+                        res.Release();
+                    }
                     return;
                 }
 

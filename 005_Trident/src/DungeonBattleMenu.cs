@@ -229,9 +229,12 @@ public class DungeonBattleMenu : TorokkoBaseMenu
             TorokkoManager.Instance.StartCoroutine(TorokkoResource.LoadDungeonBackground(m_SymbolData.dungeonKind, (res) =>
             {
                 //loadビューから直接シーンを切り替えたときにここの関数が実行される。reterunをしないとUnityが落ちる
-                if (this == null && res != null)
+                if (this == null || res == null)
                 {
-                    res.Release();
+                    if (res != null)
+                    {
+                        res.Release();
+                    }
                     return;
                 }
 
