@@ -93,6 +93,10 @@ public class DungeonDetailInfo : UnityEngine.MonoBehaviour {
         // The icon index is 0 for a single-player Solo or Normal map, 1 for a Solo or Normal map
         // with multiFlag set, and 2 for any other room type. m_RoomTypeIcon must hold at least 3
         // entries.
+        foreach (var roomTypeIcon in this.m_RoomTypeIcon) {
+            roomTypeIcon.gameObject.SetActive(value: false);
+        }
+
         switch (this.m_MapMd.roomType) {
             case eBattleRoomType.Solo:
             case eBattleRoomType.Normal:
@@ -206,6 +210,10 @@ public class DungeonDetailInfo : UnityEngine.MonoBehaviour {
 
                 resultRewardItem.gameObject.SetActive(value: true);
                 resultRewardItem.Initialize(rewardData, null, true);
+            }
+
+            for (var i = list.Count; i < this.m_RewardItemList.Count; i++) {
+                this.m_RewardItemList[i].gameObject.SetActive(value: false);
             }
         }
     }
