@@ -14,7 +14,7 @@ public class DungeonListMenu : TorokkoBaseMenu
 		Friend		= 0x02,
 		Guild		= 0x04,
 		NewIcon		= 0x08,
-		LineFriend	= 0x16,
+		LineFriend	= 0x10,
 		New			= NewIcon,
 	}
 
@@ -283,7 +283,10 @@ public class DungeonListMenu : TorokkoBaseMenu
 		m_TestChatObj[1].gameObject.transform.localPosition = new Vector3(-84.0f, 20.0f, 0.0f);
 
 		m_TestObjRoot.SetActive( true );
-		m_TestObjRoot.transform.SetParent( m_ItemList[0].GetDungeonGameObject().transform, false ); // 初期化時にダンジョン初期化生成に削除が掛かり、チャットルートオブジェクトが削除されてしまう為、親設定に回避処理を入れる.
+		if ( m_ItemList.Count > 0 )
+		{
+			m_TestObjRoot.transform.SetParent( m_ItemList[0].GetDungeonGameObject().transform, false ); // 初期化時にダンジョン初期化生成に削除が掛かり、チャットルートオブジェクトが削除されてしまう為、親設定に回避処理を入れる.
+		}
 		//------------------------------------
 
 		m_IsOnStartChatBalloon = true;
@@ -379,7 +382,7 @@ public class DungeonListMenu : TorokkoBaseMenu
 
 	void LateUpdate()
 	{
-		if ( !m_IsOnStartChatBalloon )
+		if ( !m_IsOnStartChatBalloon || m_ItemList.Count == 0 )
 		{
 			return;
 		}
