@@ -253,9 +253,9 @@ public class DungeonSymbolListItem : MonoBehaviour, ListView.IListItem {
 			m_imgDungeonSymbol.SetSprite(m_Data.IconImageName);
 		}
 
-		// Here the text is opened when IsUnlockTextFind is false, the opposite of
-		// SetParam_BattleArena, which opens it when the flag is true.
-		if (!m_Data.IsUnlockTextFind) {
+		// Here the text is opened when IsUnlockTextFind is true, the same as
+		// SetParam_BattleArena.
+		if (m_Data.IsUnlockTextFind) {
 			SetOpenState();
 		} else {
 			SetCloseState();
