@@ -49,13 +49,16 @@ public class EffectGroup201002 : BaseEffectGroupAction
     protected override void EffectTeam (BattleTeam team, EffectData data, bool isSync)
     {
         // ループエフェクト再生
-        m_Invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
-            SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-            .SetCode(KEY_EFFECT_ID)
-            .SetRelativePosition(m_EffectTeam.CachedTransform, new Vector3(0.0f, 2.5f, -1.6f))
-            .SetLoop(true)
-        );
-        AddEffectInvoker(m_Invoker);
+        if (m_Invoker == null)
+        {
+            m_Invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
+                SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
+                .SetCode(KEY_EFFECT_ID)
+                .SetRelativePosition(m_EffectTeam.CachedTransform, new Vector3(0.0f, 2.5f, -1.6f))
+                .SetLoop(true)
+            );
+            AddEffectInvoker(m_Invoker);
+        }
 
         // Balloons are blinded only when the first hide effect starts; later overlapping ones only
         // add to the set.
@@ -114,19 +117,20 @@ public class EffectGroup201002 : BaseEffectGroupAction
      */
     protected override void Remove (EffectData data, bool isForce)
     {
+        // Removing an index that is not in the set is a no-op, so the count below still decides
+        // whether to unblind.
+        m_StealthCommandEffectIds.Remove(data.EffectIndex);
+
         // ループエフェクトを終了
-        if ( m_Invoker != null )
+        if ( m_Invoker != null && m_StealthCommandEffectIds.Count <= 0 )
         {
             SingletonMonoBehaviour<BattleEffectManager>.Instance.ReserveLoopFinish(m_Invoker, 
                 (AbEffectInvoker invoker) =>
             {
                 RemoveEffectInvoker(invoker);
             });
+            m_Invoker = null;
         }
-
-        // Removing an index that is not in the set is a no-op, so the count below still decides
-        // whether to unblind.
-        m_StealthCommandEffectIds.Remove(data.EffectIndex);
 
         // 一つもかくれるエフェクトが残っていなかったら解除
         if (m_StealthCommandEffectIds.Count <= 0)
