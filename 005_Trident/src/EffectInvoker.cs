@@ -35,6 +35,8 @@ public class EffectInvoker : AbEffectInvoker
     private bool m_IsVisible = true;
     /// <summary>指定した秒数後に実行するリスナー</summary>
     private List<DelayListener> m_OnDelayListenerList = new List<DelayListener>();
+    /// <summary>Init で生成したマテリアルのインスタンス</summary>
+    private List<Material> mMaterialInstances = new List<Material>();
 
     public Vector3 Position
     {
@@ -54,6 +56,14 @@ public class EffectInvoker : AbEffectInvoker
     private void OnDestroy()
     {
         OnDestroyEffect();
+        for (int i = 0; i < mMaterialInstances.Count; i++)
+        {
+            if (mMaterialInstances[i] != null)
+            {
+                Destroy(mMaterialInstances[i]);
+            }
+        }
+        mMaterialInstances.Clear();
     }
 
     /// <summary>
@@ -77,6 +87,7 @@ public class EffectInvoker : AbEffectInvoker
                 // Reassigning the shader by name replaces it with the one ShaderConst returns;
                 // reading .materials creates per-renderer material instances.
                 material.shader = ShaderConst.GetShader(material.shader.name);
+                mMaterialInstances.Add(material);
             }
         }
     }
