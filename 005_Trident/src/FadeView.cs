@@ -110,19 +110,20 @@ public class FadeView : BaseSystemView
 
 				break;
 			// The state drops back to Init, so the callback runs once, and it is cleared
-			// afterwards so a later fade cannot call it again.
+			// before it runs so a later fade cannot call it again.
 			case eState.Active:
 				background.color = new Color(0f, 0f, 0f, mAlpha);
 
 				mState = eState.Init;
 				// The loading animation is shown only once the screen is fully covered.
 				SetLoadingAnimEnable();
-				if (mOnEndFade != null)
+				Action activeEndFade = mOnEndFade;
+				mOnEndFade = null;
+				if (activeEndFade != null)
 				{
-					mOnEndFade();
+					activeEndFade();
 				}
 
-				mOnEndFade = null;
 				break;
 
 			case eState.StartInactivate:
@@ -166,12 +167,13 @@ public class FadeView : BaseSystemView
 				background.color = new Color(0f, 0f, 0f, 0f);
 				background.gameObject.SetActive(false);
 				mState = eState.Init;
-				if (mOnEndFade != null)
+				Action inactiveEndFade = mOnEndFade;
+				mOnEndFade = null;
+				if (inactiveEndFade != null)
 				{
-					mOnEndFade();
+					inactiveEndFade();
 				}
 
-				mOnEndFade = null;
 				break;
 		}
 	}
