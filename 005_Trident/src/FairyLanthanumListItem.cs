@@ -120,8 +120,7 @@ public class FairyLanthanumListItem : MonoBehaviour, ListView.IListItem
                 m_GetAtlas,
                 OnItemTapCallback);
 
-            // The badge is optional for Initialize, but both branches below call it unguarded, so
-            // a row without a badge throws there.
+            // The badge is optional; every call on it below checks that it is assigned.
             if (m_ClassBadge != null)
             {
                 m_ClassBadge.Initialize(m_FLUserData.badgeClass, m_FLUserData.badgeRanking, false, ClassBadgeComponent.eOutlineType.None, false);
@@ -151,7 +150,7 @@ public class FairyLanthanumListItem : MonoBehaviour, ListView.IListItem
                 strokeOutlineColor = UtilColor.FontTextColor;
                 notSelectedColor = UtilColor.FontOutLine;
 
-                m_ClassBadge.SetIconDefaultColor();
+                if (m_ClassBadge != null) m_ClassBadge.SetIconDefaultColor();
             }
             else
             {
@@ -161,7 +160,7 @@ public class FairyLanthanumListItem : MonoBehaviour, ListView.IListItem
                 strokeOutlineColor = UtilColor.FontGrayTextColor;
                 notSelectedColor = UtilColor.FontDisableOutLine;
 
-                m_ClassBadge.SetIconNoneSelectColor();
+                if (m_ClassBadge != null) m_ClassBadge.SetIconNoneSelectColor();
             }
 
             m_UserName.color = strokeOutlineColor;
@@ -227,7 +226,7 @@ public class FairyLanthanumListItem : MonoBehaviour, ListView.IListItem
                 m_ColorNoneSelectObjects[i].color = UtilColor.White;
             }
 
-            m_ClassBadge.SetIconDisableColor();
+            if (m_ClassBadge != null) m_ClassBadge.SetIconDisableColor();
 
             m_BackgroundArray[0].SetSprite(TorokkoUtil.GetUserTopColorImage((eMemberKind)m_FLUserData.memberKind, false));
             m_BackgroundArray[1].SetSprite(TorokkoUtil.GetUserBottomColorImage((eMemberKind)m_FLUserData.memberKind, false));
