@@ -95,8 +95,8 @@ public class FairyLanthanumView : BasePopupView
 		SetParam( _title );
 
 		// Starts on the LineFriend tab and list; the eTabType argument is only mapped to a member
-		// kind in CreateList, so passing Friend here gives the LineFriend data the Friend kind.
-		TorokkoManager.Instance.StartCoroutine( CreateList( m_LineFriendUserList, eTabType.Friend, TextGetter.Get( "Chat_Group_MemberList_LineFriend_None" ) ) );
+		// kind in CreateList, so it must match the list passed here.
+		TorokkoManager.Instance.StartCoroutine( CreateList( m_LineFriendUserList, eTabType.LineFriend, TextGetter.Get( "Chat_Group_MemberList_LineFriend_None" ) ) );
 
 		// テキストを入れる
 		m_BtnOkText.text = TextGetter.Get("Common_Submit");
