@@ -10,7 +10,16 @@ public class FileBinaryReader : FileIO.IFileReader
 
     public FileBinaryReader(Stream stream)
     {
-        // The reader takes over the stream; Close on this object also closes it.
+        // The reader takes over the stream; a stream that cannot seek is read into memory and closed here,
+        // otherwise Close on this object closes it.
+        if( stream != null && !stream.CanSeek )
+        {
+            MemoryStream memory = new MemoryStream();
+            stream.CopyTo(memory);
+            stream.Close();
+            memory.Position = 0;
+            stream = memory;
+        }
         this.reader = new BinaryReader(stream);
     }
 
