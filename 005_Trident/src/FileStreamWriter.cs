@@ -26,7 +26,10 @@ public class FileStreamWriter : FileIO.IFileWriter
 
     public void Write(byte[] buffer)
     {
-        write.Write((object)buffer);
+        if (buffer == null)
+            return;
+        write.Flush();
+        write.BaseStream.Write(buffer, 0, buffer.Length);
     }
 
     public void Write(decimal value)
