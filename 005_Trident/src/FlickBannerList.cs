@@ -104,6 +104,11 @@ public class FlickBannerList : BaseFlickBannerList
 			m_NoneText.gameObject.SetActive(true);
 			m_Root.SetActive(false);
 		}
+		else
+		{
+			m_NoneText.gameObject.SetActive(false);
+			m_Root.SetActive(true);
+		}
 
 		// Zero entries also land here, so an empty list becomes Fix with flick off and no banner
 		// items initialized.
@@ -132,8 +137,9 @@ public class FlickBannerList : BaseFlickBannerList
 
 			//flickさせる(左右ボタン含む)
 			m_EnableFlick = true;
-			// AddListener is not paired with a removal, so each Initialize call with two or more
-			// entries adds another OnFlick handler.
+			// Any earlier OnFlick handler is removed first, so repeated Initialize calls keep a
+			// single OnFlick handler.
+			m_Flick.OnFlick.RemoveListener(OnFlick);
 			m_Flick.OnFlick.AddListener(OnFlick);
 		}
 
