@@ -83,6 +83,11 @@ public class FlickMiniBannerList : BaseFlickBannerList
 			ResourceManager.Instance.GenerateWebUrlId(url);
 		}
 
+		if (m_CenterIndex >= m_url.Count)
+		{
+			m_CenterIndex = 0;
+		}
+
 		SetBanner();
 	}
 
@@ -130,8 +135,9 @@ public class FlickMiniBannerList : BaseFlickBannerList
 
 				//flickさせる(左右ボタン含む)
 				m_EnableFlick = true;
-				// This runs on every update with two or more URLs, so listeners build up in the
-				// same way as in FlickBannerList.
+				// This runs on every update with two or more URLs, so any earlier registration
+				// is removed before adding.
+				m_Flick.OnFlick.RemoveListener(OnFlick);
 				m_Flick.OnFlick.AddListener(OnFlick);
 			}
 		}
