@@ -104,8 +104,8 @@ public class FreeBattleCreateRoomMenu : BaseBattleFrontSubMenu
 		// The difficulty is fixed here and not exposed in the UI. Because it is never 0, the
 		// difficulty check in OnClickCreateRoom does not trigger.
 		m_SelectDifficultyIndex = 4; //難しい決め打ち
-		// Dropdown indexes are used directly as indexes into this array, so the dungeon dropdown
-		// must list entries in the same order.
+		// Dropdown rows are mapped back to this array by name in OnValueChangedDungeonKind, since
+		// identical names share one row.
 		m_DungeonDataList = MasterDungeonSymbol.ToArray();
 
 		// The mode and limited dropdowns are filled before the mode-dependent displays are
@@ -224,6 +224,7 @@ public class FreeBattleCreateRoomMenu : BaseBattleFrontSubMenu
 
 			if (mLimitedModeJsonData == null)
 			{
+				m_LimitedBattleList = new List<int[]>();
 				return;
 			}
 		}
@@ -510,7 +511,7 @@ public class FreeBattleCreateRoomMenu : BaseBattleFrontSubMenu
 	/// <param name="_index">Index.</param>
 	public void OnValueChangedDungeonKind(int _index)
 	{
-		m_SelectDungeonIndex = _index;
+		m_SelectDungeonIndex = System.Array.FindIndex(m_DungeonDataList, d => d.name == m_SelectDungeonDropDown.options[_index].text);
 		ChangeDispDungeon();
 	}
 

@@ -89,6 +89,24 @@ namespace Game.Tests
             { "mapKind", mapKind }, { "unlockTrophyCount", 0 }, { "mapName", "Forest " + mapId }, { "startDate", "2000/01/01" }, { "endDate", "2100/01/01" },
             { "weekKinds", "0,1,2,3,4,5,6" }, { "startTime", "00:00:00" }, { "endTime", "23:59:59" }, { "roomType", 0 }, { "multiFlag", 1 }, { "limitedKindCsv", "" } };
 
+        // The battle front opened on the free battle top, whose create button opens the room creation menu.
+        static FreeBattleCreateRoomMenu OpenCreateRoom()
+        {
+            FrontRig.ProvideView<FreeBattleRoomPopup>();
+            var top = BattleFrontTests.MakeTop();
+            var create = (FreeBattleCreateRoomMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[4];
+            foreach (var name in new[] { "m_SelectDungeonArrow", "m_SelectBattleArrow", "m_SelectLimitedBattleArrow", "m_DungeonIcon", "m_DungeonSymbol" })
+                MenuRig.Set(create, name, FrontRig.Build(new GameObject(name), typeof(UnityUI.AlphaSplitImage)));
+            foreach (var name in new[] { "m_SelectDungeonDropDown", "m_SelectBattleModeDropDown", "m_SelectLimitedBattleKindDropDown" })
+                ((UnityEngine.UI.Dropdown)MenuRig.Get(create, name)).captionText = new GameObject("Caption").AddComponent<UnityEngine.UI.Text>();
+            SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleTop));
+            top.gameObject.SetActive(true);
+            FrameDriver.Step(2);
+            ((FreeBattleRoomTopMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[3]).OnClickCreateRoom();
+            FrameDriver.Step(10);
+            return create;
+        }
+
         // Creating a room for a dungeon and a mode asks to confirm, then sends the free battle map
         // of that dungeon, mode and the fixed difficulty with the highest id.
         [Fact]
@@ -106,18 +124,7 @@ namespace Game.Tests
                 MasterMap.Release();
                 MasterMap.CreateFromJson(MiniJSON.Json.Serialize(new List<object> {
                     Map(301, 11, 4, 30), Map(305, 11, 4, 30), Map(303, 11, 4, 30), Map(309, 2, 4, 30), Map(310, 11, 3, 30), Map(311, 11, 4, 10) }));
-                FrontRig.ProvideView<FreeBattleRoomPopup>();
-                var top = BattleFrontTests.MakeTop();
-                var create = (FreeBattleCreateRoomMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[4];
-                foreach (var name in new[] { "m_SelectDungeonArrow", "m_SelectBattleArrow", "m_SelectLimitedBattleArrow", "m_DungeonIcon", "m_DungeonSymbol" })
-                    MenuRig.Set(create, name, FrontRig.Build(new GameObject(name), typeof(UnityUI.AlphaSplitImage)));
-                foreach (var name in new[] { "m_SelectDungeonDropDown", "m_SelectBattleModeDropDown", "m_SelectLimitedBattleKindDropDown" })
-                    ((UnityEngine.UI.Dropdown)MenuRig.Get(create, name)).captionText = new GameObject("Caption").AddComponent<UnityEngine.UI.Text>();
-                SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleTop));
-                top.gameObject.SetActive(true);
-                FrameDriver.Step(2);
-                ((FreeBattleRoomTopMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[3]).OnClickCreateRoom();
-                FrameDriver.Step(10);
+                var create = OpenCreateRoom();
                 create.OnValueChangedDungeonKind(0);
                 create.OnValueChangedBattleModeKind(1);
                 create.OnClickCreateRoom();
@@ -126,6 +133,34 @@ namespace Game.Tests
                 Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Count == 1));
                 Assert.Equal(305L, System.Convert.ToInt64(FrontRig.Calls[0].Params["mapId"]));
                 Assert.True(FrontRig.WaitFor(() => Object.FindObjectOfType(typeof(FreeBattleRoomPopup)) != null));
+            }
+            finally { MasterDungeonSymbol.Release(); MasterMap.Release(); FrontRig.Finish(); }
+        }
+
+        // The dungeon dropdown lists each name once: the row picked is the dungeon of that name, whatever
+        // duplicates stand before it in the master.
+        [Fact]
+        public void Create_room_sends_the_map_of_the_dungeon_named_in_the_picked_row()
+        {
+            try
+            {
+                FrontRig.Start(c => c.Path == "freebattle/createRoom" ? new Dictionary<string, object> { { "roomNo", 777 }, { "mapId", c.Params["mapId"] } } : null);
+                MasterDungeonSymbol.Release();
+                var symbols = new List<object>();
+                foreach (var (kind, name) in new[] { (3, "Cave"), (4, "Cave"), (5, "Forest") })
+                    symbols.Add(new Dictionary<string, object> { { "dungeonKind", kind }, { "unlockTrophyCount", 0 }, { "name", name }, { "startDate", "2000/01/01" }, { "endDate", "2100/01/01" } });
+                MasterDungeonSymbol.CreateFromJson(MiniJSON.Json.Serialize(symbols));
+                Util.CreateDownloadDataDirectory("Text/freebattle");
+                FileManager.Write(Util.MakeDownloadDataPath("limited_mode.json", "Text/freebattle"), w => w.Write("{\"limitedModeList\":[]}"));
+                MasterMap.Release();
+                MasterMap.CreateFromJson(MiniJSON.Json.Serialize(new List<object> { Map(305, 11, 4, 30) }));
+                var create = OpenCreateRoom();
+                create.OnValueChangedDungeonKind(1); // rows: Cave, Forest
+                create.OnValueChangedBattleModeKind(1);
+                create.OnClickCreateRoom();
+                Assert.True(FrontRig.PressAlert());
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Exists(c => c.Path == "freebattle/createRoom")));
+                Assert.Equal(305L, System.Convert.ToInt64(FrontRig.Calls.Find(c => c.Path == "freebattle/createRoom").Params["mapId"]));
             }
             finally { MasterDungeonSymbol.Release(); MasterMap.Release(); FrontRig.Finish(); }
         }
