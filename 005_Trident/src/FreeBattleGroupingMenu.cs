@@ -230,7 +230,7 @@ public class FreeBattleGroupingMenu : BaseGroupingMenu
 
         for (int indexTeam = 0; indexTeam < m_OtherTeamList.Count; ++indexTeam)
         {
-            if (m_ObjOtherTeamInfo.Length < indexTeam)
+            if (m_ObjOtherTeamInfo.Length <= indexTeam)
             {
                 break;
             }
