@@ -530,9 +530,12 @@ public class FreeBattleRoomPopup : BasePopupView
                 m_IsMyEntry = true;
 
                 // フリールーム遷移管理
-                m_IsGoGrouping = true;
+                if (!m_IsGoGrouping)
+                {
+                    m_IsGoGrouping = true;
 
-                this.GoGrouping();
+                    this.GoGrouping();
+                }
                 break;
             }
         }
