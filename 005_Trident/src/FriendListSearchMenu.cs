@@ -148,8 +148,8 @@ public class FriendListSearchMenu : FriendListBaseMenu
     /// <param name="_userInfoData"></param>
     private void GetUserInfoDataCallback(UserInfoData _userInfoData)
     {
-        // A null result is still stored, which leaves the previous view and buttons visible while
-        // later requests would use a null user.
+        // A null result is still stored, and the view and buttons are then hidden so no later
+        // request can use a null user.
         m_CurrentUserInfoData = _userInfoData;
 
         if(m_CurrentUserInfoData != null)
@@ -158,6 +158,12 @@ public class FriendListSearchMenu : FriendListBaseMenu
             m_UserInfoView.Init(m_CurrentUserInfoData);
 
             SetFriendRequestBtn(m_CurrentUserInfoData.FriendStatus);
+        }
+        else
+        {
+            m_UserInfoView.gameObject.SetActive(false);
+            m_BtnFriendRequest.SetActive(false);
+            m_BtnFriendRequestNow.SetActive(false);
         }
     }
 
