@@ -348,6 +348,7 @@ public class FriendListWaitApprovalMenu : FriendListBaseMenu {
 		base.ChangeCloseTab();
 		if( this.m_Coroutine != null ) {
 			StopCoroutine( this.m_Coroutine );
+			this.m_Coroutine = null;
 		}
 	}
 }
