@@ -98,9 +98,9 @@ public class GachaUnitSelectEffect : MonoBehaviour
 		  	IconPosUpdate();
 		  	break;
 
-		  // No handler is called in this state, so the icons stay in it until another state is
-		  // set.
+		  // The five icons fade out in this state, then return to Idle.
 		  case eGachaIconStatus.FifthThinkFadeOut:	  
+		  	FifthThinkFadeOut ();
 		  	break;
 
 		  case eGachaIconStatus.ThreeThinkFadeIn:
