@@ -277,8 +277,8 @@ public class GuildBingo : MonoBehaviour
 				// The text is rebuilt only when the shown hours or minutes go down, which limits
 				// formatting to about once a minute; Start seeds both with int.MaxValue so the
 				// first pass always writes.
-				if( timeSpan.Hours < m_TempHours || ( timeSpan.Hours == m_TempHours && timeSpan.Minutes < m_TempMinutes ) ) {
-					m_TempHours = timeSpan.Hours;
+				if( (int)timeSpan.TotalHours < m_TempHours || ( (int)timeSpan.TotalHours == m_TempHours && timeSpan.Minutes < m_TempMinutes ) ) {
+					m_TempHours = (int)timeSpan.TotalHours;
 					m_TempMinutes = timeSpan.Minutes;
 					m_BingoEndTimeText.text = string.Format( displayEndFormat,
 						UtilTime.MakeRemainingTimeString( displayEndTime, UtilTime.eLocale.Japanese, UtilTime.eFormat.Remaining ) );
@@ -1054,7 +1054,18 @@ public class GuildBingo : MonoBehaviour
 		// s).
 		if( m_EnableSkip )
 		{
-			StartCoroutine( EffectCheck() );
+			if( m_ReachEffect.gameObject.activeSelf )
+			{
+				OnFinishedReachAnimation();
+			}
+			else if( m_BingoEffect.gameObject.activeSelf )
+			{
+				OnClickTapScreen();
+			}
+			else
+			{
+				StartCoroutine( EffectCheck() );
+			}
 		}
 	}
 }

@@ -163,6 +163,35 @@ namespace Game.Tests
             }
         }
 
+        // More than a day left on the bingo: the remaining time follows the clock past the day's turn (24 h 29 min
+        // left, an hour later 23 h 29 min).
+        [Fact]
+        public void GuildBingoRemainingTimeFollowsTheClockPastADay()
+        {
+            using (var rig = new SocialRig(c => new Dictionary<string, object> {
+                { "guildBingoList", new List<object>() },
+                { "priceData", new Dictionary<string, object> { { "lighting", 10 }, { "bingo", 30 }, { "lucky", 15 } } },
+                { "guildBingoEndTime", DateTime.Now.AddHours(24).AddMinutes(30).ToString("yyyy/MM/dd HH:mm:ss") } }))
+            {
+                string text = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bingo-" + Guid.NewGuid().ToString("N") + ".txt");
+                FileManager.Write(text, w => w.Write((object)("GuildBingo_EndLimitFormat={0}\nCommon_Format_TwoDigit_ZeroFilled=00\n" +
+                    "Common_RemainingTime_DaysAndHours_Japanese={0}d{1}h\nCommon_RemainingTime_HoursAndMinuts_Japanese={0}h{1}m\n")));
+                bool textDone = false;
+                TextGetter.Initialize(text, ok => textDone = true);
+                Assert.True(FrameDriver.RunUntil(() => textDone, 300));
+                System.IO.File.Delete(text);
+                GuildBingo bingo = BingoOnScreen();
+                bingo.gameObject.SetActive(true);
+                bingo.Initialize(false, () => { }, b => { });
+                Text left = (Text)MenuRig.Get(bingo, "m_BingoEndTimeText");
+
+                Assert.True(rig.RunUntilCalls(1, () => left.text == "01d00h"));
+                MenuRig.Set(bingo, "m_BingoEndTime", DateTime.Now.AddHours(23).AddMinutes(30).AddSeconds(30));
+                FrameDriver.Step(1);
+                Assert.Equal("23h30m", left.text);
+            }
+        }
+
         static Dictionary<string, object> Competition(DateTime start, DateTime end)
         {
             return new Dictionary<string, object> { { "competitionData", new Dictionary<string, object> {
