@@ -152,6 +152,10 @@ public class GuildCompetitionFinalResultData : BaseResponseData
 		this.levelData = new NewResponceLevelData();
 		this.userData = new GuildCompetitionUserData();
 		this.userItemList = new List<UserItemJsonData>();
+		this.getAvatarList = new List<AvatarId>();
+		this.getVehicleList = new List<VehicleId>();
+		this.userUnitList = new List<object>();
+		this.userVehicleList = new List<object>();
 	}
 
 	/// <summary>
