@@ -121,6 +121,9 @@ public class BattleArenaMenu : TorokkoBaseMenu
     private uint m_SeasonInfoType = 0;
 
     private IconResource m_DungeonResource;
+    private string m_DungeonIconName;
+    private string m_DungeonSymbolName;
+    private string m_DungeonAtlasName;
 
     protected ResourceTextures m_BgRes;
     private MasterDungeonSymbol.MasterDungeonSymbolData m_SymbolData;
@@ -444,14 +447,17 @@ public class BattleArenaMenu : TorokkoBaseMenu
 
     private void SetDungeonIcon(string dungeonIconName, string dungeonSymbolName, string dungeonAtlasName)
     {
+        m_DungeonIconName = dungeonIconName;
+        m_DungeonSymbolName = dungeonSymbolName;
+        m_DungeonAtlasName = dungeonAtlasName;
         if (m_DungeonResource == null)
         {
             // IconResource calls back when the atlas finishes loading, and the callback re-runs
-            // this method with the same names. The resource is created only once, so later calls
+            // this method with the latest names. The resource is created only once, so later calls
             // reuse it.
             m_DungeonResource = new IconResource(eAssetType.DungeonAtlas, SingletonMonoBehaviour<TorokkoManager>.Instance, () =>
             {
-                SetDungeonIcon(dungeonIconName, dungeonSymbolName, dungeonAtlasName);
+                SetDungeonIcon(m_DungeonIconName, m_DungeonSymbolName, m_DungeonAtlasName);
             }, null, gameObject);
         }
 

@@ -58,6 +58,9 @@ public class BattleCampaignInfoMenu : BaseBattleFrontSubMenu
     private List<InfoRewardGroup>  m_ClassRewardList = new List<InfoRewardGroup>();
     private List<InfoRewardGroup>  m_RankingRewardList = new List<InfoRewardGroup>();
     protected IconResource  m_DungeonIconResource;
+    private string m_DungeonIconName;
+    private string m_DungeonSymbolName;
+    private string m_DungeonAtlasName;
     private float m_BaseWidth;
     private float m_BaseHeight;
 
@@ -237,12 +240,15 @@ public class BattleCampaignInfoMenu : BaseBattleFrontSubMenu
     //------------------------------------------------------------------
     private void SetDungeonIcon( string dungeonIconName, string dungeonSymbolName,string dungeonAtlasName)
     {
-        // The resource is created once and its callback calls this method again with the same
+        // The resource is created once and its callback calls this method again with the latest
         // names, which retries after the atlas has loaded.
+        m_DungeonIconName = dungeonIconName;
+        m_DungeonSymbolName = dungeonSymbolName;
+        m_DungeonAtlasName = dungeonAtlasName;
         if( m_DungeonIconResource == null)
         {
             m_DungeonIconResource = new IconResource( eAssetType.DungeonAtlas, SingletonMonoBehaviour<TorokkoManager>.Instance, () => {
-                SetDungeonIcon( dungeonIconName, dungeonSymbolName,dungeonAtlasName);
+                SetDungeonIcon( m_DungeonIconName, m_DungeonSymbolName, m_DungeonAtlasName);
             },null, gameObject );
         }
         UnityUI.AlphaSplitAtlas atlas = m_DungeonIconResource.LoadAtlas( dungeonAtlasName);

@@ -160,6 +160,9 @@ public class BattleCampaignMyInfoMenu : BaseBattleFrontSubMenu
     private TeamSelectView m_TeamSelectView = null;    //!<チーム選択
     protected IconResource m_DungeonIconResource = null;           //!<ダンジョンアイコンの画像
 
+    private string m_DungeonIconName;
+    private string m_DungeonSymbolName;
+    private string m_DungeonAtlasName;
     private uint m_DungeonKind;
     private uint m_battleWinBit;
     private uint m_iconType;
@@ -528,12 +531,15 @@ public class BattleCampaignMyInfoMenu : BaseBattleFrontSubMenu
     private void SetDungeonIcon(string dungeonIconName, string dungeonSymbolName, string dungeonAtlasName)
     {
         // The resource is created once and reused. Its load callback re-enters this method with
-        // the same names, so a second attempt can set the icon after the atlas arrives.
+        // the latest names, so a second attempt can set the icon after the atlas arrives.
+        this.m_DungeonIconName = dungeonIconName;
+        this.m_DungeonSymbolName = dungeonSymbolName;
+        this.m_DungeonAtlasName = dungeonAtlasName;
         if (this.m_DungeonIconResource == null)
         {
             m_DungeonIconResource = new IconResource(eAssetType.DungeonAtlas, SingletonMonoBehaviour<TorokkoManager>.Instance, () =>
             {
-                this.SetDungeonIcon(dungeonIconName, dungeonSymbolName, dungeonAtlasName);
+                this.SetDungeonIcon(this.m_DungeonIconName, this.m_DungeonSymbolName, this.m_DungeonAtlasName);
             }, null, this.gameObject);
         }
 

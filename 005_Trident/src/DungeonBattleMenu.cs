@@ -129,6 +129,12 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 
     private IconResource m_DungeonResource;
     private IconResource m_EmblemResource;
+    private string m_DungeonIconName;
+    private string m_DungeonSymbolName;
+    private string m_DungeonAtlasName;
+    private string m_EmblemIconName;
+    private string m_EmblemSymbolName;
+    private string m_EmblemAtlasName;
     protected ResourceTextures m_BgRes;
 
 
@@ -459,7 +465,10 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 	private void SetEmblemIcon(string dungeonIconName, string dungeonSymbolName, string dungeonAtlasName)
 	{
 		// The resource is created once and reused. Its callback calls this method again with the
-		// same names, so a second pass can show the icon once the atlas becomes available.
+		// latest names, so a second pass can show the icon once the atlas becomes available.
+		m_EmblemIconName = dungeonIconName;
+		m_EmblemSymbolName = dungeonSymbolName;
+		m_EmblemAtlasName = dungeonAtlasName;
 		if (m_EmblemResource == null)
 		{
 
@@ -468,7 +477,7 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 				SingletonMonoBehaviour<TorokkoManager>.Instance,
 				() =>
 				{
-					SetEmblemIcon(dungeonIconName, dungeonSymbolName, dungeonAtlasName);
+					SetEmblemIcon(m_EmblemIconName, m_EmblemSymbolName, m_EmblemAtlasName);
 				}, null, this.gameObject
 			);
 		}
@@ -493,6 +502,9 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 	private void SetDungeonIcon(string dungeonIconName, string dungeonSymbolName, string dungeonAtlasName)
 	{
 		// This is the same create-once and retry-on-load pattern used for the emblem icon.
+		m_DungeonIconName = dungeonIconName;
+		m_DungeonSymbolName = dungeonSymbolName;
+		m_DungeonAtlasName = dungeonAtlasName;
 		if (m_DungeonResource == null)
 		{
 
@@ -501,7 +513,7 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 				SingletonMonoBehaviour<TorokkoManager>.Instance,
 				() =>
 				{
-					SetDungeonIcon(dungeonIconName, dungeonSymbolName, dungeonAtlasName);
+					SetDungeonIcon(m_DungeonIconName, m_DungeonSymbolName, m_DungeonAtlasName);
 				}, null, this.gameObject
 			);
 		}

@@ -398,11 +398,14 @@ public class FreeBattleRoomPopup : BasePopupView
 
     private void SetDungeonIcon( string dungeonIconName, string dungeonSymbolName, string dungeonAtlasName )
     {
+        m_DungeonIconName = dungeonIconName;
+        m_DungeonSymbolName = dungeonSymbolName;
+        m_DungeonAtlasName = dungeonAtlasName;
         if (m_DungeonIconRes == null)
         {
-            // Created only once. Its callback calls this method again with the same names, so the
+            // Created only once. Its callback calls this method again with the latest names, so the
             // icon is applied once the atlas finishes loading.
-            m_DungeonIconRes = new IconResource(eAssetType.DungeonAtlas, TorokkoManager.Instance, () => { SetDungeonIcon(dungeonIconName, dungeonSymbolName, dungeonAtlasName); }, null, this.gameObject);
+            m_DungeonIconRes = new IconResource(eAssetType.DungeonAtlas, TorokkoManager.Instance, () => { SetDungeonIcon(m_DungeonIconName, m_DungeonSymbolName, m_DungeonAtlasName); }, null, this.gameObject);
         }
 
         AlphaSplitAtlas dungeonIconAtlas = GetDungeonIconAtlas(dungeonAtlasName);
@@ -1029,6 +1032,9 @@ public class FreeBattleRoomPopup : BasePopupView
     
     private IconResource m_UserIconRes;
     private IconResource m_DungeonIconRes;
+    private string m_DungeonIconName;
+    private string m_DungeonSymbolName;
+    private string m_DungeonAtlasName;
 
     private NetworkAPI_FreeBattleRoomInfo m_RoomInfoApi = new NetworkAPI_FreeBattleRoomInfo();                                     //ルーム情報
     protected Queue<Action>             m_QuAPICallbacks = new Queue<Action>();                                                     // API通信コールバック用キュー

@@ -64,6 +64,9 @@ public class GuildCompetitionInfoMenu : BaseBattleFrontSubMenu
 	List<InfoRewardGroup> m_RankingRewardList = new List<InfoRewardGroup>();
 
 	protected IconResource m_DungeonIconResource;
+	private string m_DungeonIconName;
+	private string m_DungeonSymbolName;
+	private string m_DungeonAtlasName;
 
 	private float m_BaseWidth;
 	private float m_BaseHeight;
@@ -241,13 +244,16 @@ public class GuildCompetitionInfoMenu : BaseBattleFrontSubMenu
 
 	private void SetDungeonIcon(string dungeonIconName, string dungeonSymbolName, string dungeonAtlasName)
 	{
-		// The resource is created once; its callback calls this method again with the same names
+		// The resource is created once; its callback calls this method again with the latest names
 		// so the icon is set after the atlas finishes loading.
+		m_DungeonIconName = dungeonIconName;
+		m_DungeonSymbolName = dungeonSymbolName;
+		m_DungeonAtlasName = dungeonAtlasName;
 		if (m_DungeonIconResource == null)
 		{
 			m_DungeonIconResource = new IconResource(eAssetType.DungeonAtlas, SingletonMonoBehaviour<TorokkoManager>.Instance, () =>
 			{
-				SetDungeonIcon(dungeonIconName, dungeonSymbolName, dungeonAtlasName);
+				SetDungeonIcon(m_DungeonIconName, m_DungeonSymbolName, m_DungeonAtlasName);
 			}, null, this.gameObject);
 		}
 

@@ -64,6 +64,8 @@ public class GuildCompetitionMyInfoMenu : BaseBattleFrontSubMenu
 
     private GuildCompetitionMapData m_MapData;                          // 自分のマップ情報
     protected IconResource m_DungeonIconResource;
+    private string m_DungeonIconName;
+    private string m_DungeonAtlasName;
     private uint m_DungeonKind;                                         // ダンジョンの種類
 
     private TeamSelectView m_TeamSelectView;
@@ -249,15 +251,17 @@ public class GuildCompetitionMyInfoMenu : BaseBattleFrontSubMenu
     //
     private void SetDungeonIcon(string dungeonIconName, string dungeonAtlasName)
     {
+        m_DungeonIconName = dungeonIconName;
+        m_DungeonAtlasName = dungeonAtlasName;
         // アトラス読み込み
         if (m_DungeonIconResource == null)
         {
             // Created once and reused. When the atlas finishes loading, the callback calls this
-            // method again with the same names, so the second pass finds the atlas and sets the
+            // method again with the latest names, so the second pass finds the atlas and sets the
             // sprite.
             m_DungeonIconResource = new IconResource(eAssetType.DungeonAtlas, SingletonMonoBehaviour<TorokkoManager>.Instance, () =>
             {
-                this.SetDungeonIcon(dungeonIconName, dungeonAtlasName);
+                this.SetDungeonIcon(m_DungeonIconName, m_DungeonAtlasName);
             }, null, this.gameObject);
         }
         AlphaSplitAtlas atlas = m_DungeonIconResource.LoadAtlas(dungeonAtlasName);

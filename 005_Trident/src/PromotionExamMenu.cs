@@ -32,6 +32,9 @@ public class PromotionExamMenu : BaseBattleFrontSubMenu
 	static readonly int MAX_COUNT_ENEMY_DISPLAY = 3;
 
     protected IconResource m_DungeonIconResource;
+    private string m_DungeonIconName;
+    private string m_DungeonSymbolName;
+    private string m_DungeonAtlasName;
 
 
     private CharaSelectTransition m_OnCharaSelectTransitionCallback;
@@ -128,11 +131,14 @@ public class PromotionExamMenu : BaseBattleFrontSubMenu
 	/// <param name="dungeonAtlasName"></param>
 	private void SetDungeonIcon(string dungeonIconName, string dungeonSymbolName, string dungeonAtlasName)
 	{
+		m_DungeonIconName = dungeonIconName;
+		m_DungeonSymbolName = dungeonSymbolName;
+		m_DungeonAtlasName = dungeonAtlasName;
 		if(m_DungeonIconResource == null)
 		{
-			// The load callback calls this method again with the same names, so the icon is set
+			// The load callback calls this method again with the latest names, so the icon is set
 			// once the atlas finishes loading.
-			m_DungeonIconResource = new IconResource(eAssetType.DungeonAtlas, SingletonMonoBehaviour<TorokkoManager>.Instance, () => SetDungeonIcon(dungeonIconName, dungeonSymbolName, dungeonAtlasName), null, gameObject);
+			m_DungeonIconResource = new IconResource(eAssetType.DungeonAtlas, SingletonMonoBehaviour<TorokkoManager>.Instance, () => SetDungeonIcon(m_DungeonIconName, m_DungeonSymbolName, m_DungeonAtlasName), null, gameObject);
 		}
 
 		// 新規アトラスの場合はキャッシュに読み込ませて、即Getする
