@@ -143,10 +143,9 @@ public class GuildCompetitionMemberListRowItem : MonoBehaviour, ListView.IListIt
         {
             m_UserIconResource = new IconResource(eAssetType.UserIcon, SingletonMonoBehaviour<TorokkoManager>.Instance, () =>
             {
-                // This callback captures the data of the member the resource was first created
-                // for, so later reuse of the row still redraws that first member's icon when it
-                // runs.
-                m_Icon.Initialize( MasterUserIcons.GetIconName(memberGuildCompetitionData.IconId), MasterUserIcons.GetAtlasName(), false, m_UserIconResource.LoadAtlas );
+                // This callback reads the row's current member data, so later reuse of the row
+                // redraws the current member's icon when it runs.
+                m_Icon.Initialize( MasterUserIcons.GetIconName(m_GuildCompetitionData.IconId), MasterUserIcons.GetAtlasName(), false, m_UserIconResource.LoadAtlas );
             },null,gameObject);
         }
         // Always initialize the icon here as well, so a reused row shows the current member's icon

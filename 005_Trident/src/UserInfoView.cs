@@ -49,6 +49,7 @@ public class UserInfoView : MonoBehaviour
 	private GameObject m_ExpRoot;
 
 	private IconResource m_UserIconResource;
+	private uint m_IconId;
 	private Vector2 m_ClassBadgeInitPos = Vector2.zero;
 
 	[SerializeField]
@@ -109,12 +110,13 @@ public class UserInfoView : MonoBehaviour
 		}
 		m_ClassBadge.Initialize(_data.BadgeClass, _data.BadgeRanking, false, ClassBadgeComponent.eOutlineType.Normal);
 
-		// The icon resource is made once per view; its callback sets the icon again after the
-		// atlas loads.
+		// The icon resource is made once per view; its callback sets the current user's icon again
+		// after the atlas loads.
+		m_IconId = _data.IconId;
 		if(m_UserIconResource == null) {
 			m_UserIconResource = new IconResource(eAssetType.UserIcon, TorokkoManager.Instance, delegate() {
 				m_UserIcon.Initialize(
-					MasterUserIcons.GetIconName(_data.IconId),
+					MasterUserIcons.GetIconName(m_IconId),
 					MasterUserIcons.GetAtlasName(),
 					true,
 					m_UserIconResource.LoadAtlas
@@ -177,10 +179,11 @@ public class UserInfoView : MonoBehaviour
 		}
 		m_ClassBadge.Initialize(_data.badgeClass, _data.badgeRanking, false, ClassBadgeComponent.eOutlineType.Normal);
 
+		m_IconId = _data.iconId;
 		if(m_UserIconResource == null) {
 			m_UserIconResource = new IconResource(eAssetType.UserIcon, TorokkoManager.Instance, delegate() {
 				m_UserIcon.Initialize(
-					MasterUserIcons.GetIconName(_data.iconId),
+					MasterUserIcons.GetIconName(m_IconId),
 					MasterUserIcons.GetAtlasName(),
 					true,
 					m_UserIconResource.LoadAtlas
