@@ -80,6 +80,7 @@ public class GuildCompetitionRankingListItem : MonoBehaviour, ListView.IListItem
         // Reset because rows are reused; SetFontSize turns the text back on for rank 0 or for
         // ranks longer than five digits.
         m_NoRankingText.gameObject.SetActive(false);
+        m_RankingValue.gameObject.SetActive(true);
         SetParam(_getAtlas);
         SetRankingIcon();
         SetFontSize();
@@ -172,8 +173,7 @@ public class GuildCompetitionRankingListItem : MonoBehaviour, ListView.IListItem
             // is not set in this branch.
             default:
                 m_NoRankingText.gameObject.SetActive(true);
-                // The number is hidden here and is not turned back on elsewhere, so a reused row
-                // that later gets a short rank still keeps it hidden.
+                // The number is hidden here; Initialize turns it back on when the row is reused.
                 m_RankingValue.gameObject.SetActive(false);
                 m_RankingValue.fontSize = CONST_TEXT_SIZE_NO_RANKING;
                 break;

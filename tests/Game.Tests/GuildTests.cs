@@ -192,6 +192,30 @@ namespace Game.Tests
             }
         }
 
+        // A ranking row the list reuses: a guild out of the ranking hides the rank number, the next guild's rank
+        // shows it again.
+        [Fact]
+        public void GuildCompetitionRankingRowShowsTheRankAgainWhenReused()
+        {
+            using (var rig = new SocialRig(c => null))
+            {
+                var row = SocialRig.Fill(MenuRig.Inactive<GuildCompetitionRankingListItem>("GuildCompetitionRankingListItem"));
+                MenuRig.Set(MenuRig.Get(row, "m_Icon"), "m_CommonAtlas", new UnityUI.AlphaSplitAtlas());
+                foreach (string image in new[] { "m_BG", "m_BorderTop", "m_BorderUnder", "m_RankingIcon" })
+                    MenuRig.Set(MenuRig.Get(row, image), "m_Atlas", new UnityUI.AlphaSplitAtlas());
+                row.gameObject.SetActive(true);
+                Text rank = (Text)MenuRig.Get(row, "m_RankingValue");
+                foreach (var (ranking, shown) in new[] { (0u, false), (5u, true) })
+                {
+                    var data = new GuildCompetitionRankingData();
+                    MenuRig.Set(data, "ranking", ranking);
+                    row.Initialize(0, data, o => { }, atlas => null);
+                    Assert.Equal(shown, rank.gameObject.activeSelf);
+                }
+                Assert.Equal("5", rank.text);
+            }
+        }
+
         static Dictionary<string, object> Competition(DateTime start, DateTime end)
         {
             return new Dictionary<string, object> { { "competitionData", new Dictionary<string, object> {
