@@ -526,13 +526,13 @@ public class GuildCompetitionTopMenu : BaseBattleFrontSubMenu
 
 	private IEnumerator WaitOpenErrorAlert( System.Action _openAlert )
 	{
-		// Waits one frame and then opens the alert only while the navigator's IsMoveFlag is false;
-		// the loop runs at most once, and if the flag is already set the alert never opens.
-		while ( !m_NaviMenu.IsMoveFlag )
+		// Waits one frame, then keeps waiting while the navigator's IsMoveFlag is set, and then
+		// opens the alert.
+		yield return null;
+		while ( m_NaviMenu.IsMoveFlag )
 		{
 			yield return null;
-			_openAlert();
-			break;
 		}
+		_openAlert();
 	}
 }
