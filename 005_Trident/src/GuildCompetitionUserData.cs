@@ -46,7 +46,7 @@ public class GuildCompetitionUserData : BattleCampaignUserData
 	/// <summary>
 	/// バトル勝者ビット.
 	/// </summary>
-	public uint BattleWinBit { get; private set; }
+	public uint BattleWinBit { get { return this.battleWinBit; } private set { this.battleWinBit = value; } }
 
 	// チケットキュア文字列.
 	public string TicketCureTime
