@@ -415,7 +415,7 @@ public class GuildInfoDetailMenu : MonoBehaviour
     /// <param name="state">ギルド加入状態</param>
     private void SetGuildJoinBtn(eGuildJoinState state)
     {
-        // REQUEST_KIND_INVISIBLE leaves the button exactly as it was; it does not hide it.
+        // REQUEST_KIND_INVISIBLE hides the button.
         switch (state)
         {
             case eGuildJoinState.REQUEST_KIND_VISIBLE:
@@ -440,6 +440,7 @@ public class GuildInfoDetailMenu : MonoBehaviour
                 
                 break;
             case eGuildJoinState.REQUEST_KIND_INVISIBLE:
+                m_GuildJoinBtn.gameObject.SetActive(false);
                 break;
         }
     }
