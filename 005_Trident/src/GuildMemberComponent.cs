@@ -110,6 +110,14 @@ public class GuildMemberComponent : SortListComponent , MultiSizeListView.IMulti
     /// </summary>
     protected override void OnIconLoaded()
     {
+        if (m_SizeListView != null)
+        {
+            m_SizeListView.ProcessItem((ListView.IListItem item) => {
+                GuildMemberDetailListItem its = item as GuildMemberDetailListItem;
+                its.UpdateDisplay();
+            });
+            return;
+        }
         m_ListView.ProcessItem((ListView.IListItem item) => {
 
             // This cast assumes every row is a GuildMemberDetailListItem; any other type gives
