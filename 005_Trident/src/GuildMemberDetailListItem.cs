@@ -69,11 +69,11 @@ public class GuildMemberDetailListItem : MonoBehaviour, ListView.IListItem {
 
         // A member entry fills m_GuildMemberData; anything else is treated as a join request.
         m_GuildMemberData = _userData as GuildMemberData;
+        m_IsGuildMemberItem = m_GuildMemberData != null;
 
         if (m_GuildMemberData == null)
         {
-            // Nothing sets this back to true, so a reused item that once held a request keeps
-            // taking the request branch.
+            // A request entry takes the request branch.
             m_IsGuildMemberItem = false;
             m_GuildRequestUserData = _userData as GuildRequestUserListData;
         }
