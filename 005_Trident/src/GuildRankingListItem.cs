@@ -120,10 +120,11 @@ public class GuildRankingListItem : MonoBehaviour, ListView.IListItem
 	private void SetRankingIcon()
 	{
 		// 1位から３位を表示し、それ以外は順位とフレームを表示.
+		m_GuildRanking.text = string.Empty;
 		switch (m_Index)
 		{
-			// Ranks 1 to 3 use a dedicated icon at its native size, and the rank text is not
-			// written for them.
+			// Ranks 1 to 3 use a dedicated icon at its native size, and the rank text is left
+			// empty for them.
 			case 1:
 				m_RankingIcon.SetSprite(CONST_RANKING_ICON_FIRST);
 
