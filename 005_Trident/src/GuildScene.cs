@@ -26,8 +26,8 @@ public class GuildScene : BaseScene
     }
 
     /// <summary>
-    /// Only the last two digits choose the prefab: 2305 gives offset 305 and menuNo 5. Load each
-    /// screenNo only once, because Dictionary.Add throws on a duplicate key.
+    /// Only the last two digits choose the prefab: 2305 gives offset 305 and menuNo 5. A screenNo
+    /// already loaded returns its screen, because Dictionary.Add throws on a duplicate key.
     /// </summary>
     protected override BaseMenu SetScreen( int screenNo )
     {
@@ -35,6 +35,7 @@ public class GuildScene : BaseScene
         int fraction = offset / 100;
         int menuNo = offset % 100;
 
+        if ( m_LoadedMenuDict.ContainsKey( screenNo ) ) return m_LoadedMenuDict[ screenNo ];
             var obj = CreateScreen( menuPrefabList[ menuNo ] );
             m_LoadedMenuDict.Add( screenNo, obj );
         return obj;
