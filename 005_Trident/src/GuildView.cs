@@ -161,14 +161,15 @@ public class GuildView : BasePopupView
 			m_nIndex = index;
 			m_TabBtn[m_nIndex].interactable = false;
 			m_GuildViewMenuList[m_nIndex].ChangeOpenTab();
-			// If the new tab reports an error, the button states are swapped back while m_nIndex
-			// keeps the new index and both menus stay in their current active state.
+			// If the new tab reports an error, the button states and m_nIndex are swapped back
+			// and both menus stay in their current active state.
 			while (!m_GuildViewMenuList[m_nIndex].IsTabChange)
 			{
 				if (m_GuildViewMenuList[m_nIndex].IsTabChangeError)
 				{
 					m_TabBtn[old_index].interactable = false;
 					m_TabBtn[m_nIndex].interactable = true;
+					m_nIndex = old_index;
 					yield break;
 				}
 				yield return 0;
