@@ -108,8 +108,8 @@ public class GuildViewRanking : BasePopupView
         m_GuildName.text = m_GuildData.GuildName;
         m_GuildMasterName.text = m_GuildData.MasterUserName;
         m_TodayRanking.text = m_GuildData.Ranking.ToString();
-        // Shows Ranking, not ClassKind, in the class field, so both fields carry the same value.
-        m_TodayClassKind.text = m_GuildData.Ranking.ToString();
+        // Shows ClassKind in the class field.
+        m_TodayClassKind.text = m_GuildData.ClassKind.ToString();
         m_TodayPoint.text = m_GuildData.Point.ToString();
         // Called here as well as from the resource's load callback, so the icon shows whether or
         // not the atlas is already loaded.

@@ -105,6 +105,22 @@ namespace Game.Tests
             }
         }
 
+        // The guild ranking popup heads with the player's guild: its rank, and its class in the class field.
+        [Fact]
+        public void GuildRankingShowsTheGuildsRankAndClass()
+        {
+            using (var rig = new SocialRig(c => new Dictionary<string, object> { { "guildList", new List<object>() } }))
+            {
+                var view = SocialRig.Fill(MenuRig.Inactive<GuildViewRanking>("GuildViewRanking"));
+                MenuRig.Set(MenuRig.Get(view, "m_GuildIcon"), "m_CommonAtlas", new UnityUI.AlphaSplitAtlas());
+                view.gameObject.SetActive(true);
+                view.Ininitialize(new GuildData((Dictionary<string, object>)GuildInfo()["guildData"]));
+
+                Assert.Equal("5", ((Text)MenuRig.Get(view, "m_TodayRanking")).text);
+                Assert.Equal("A", ((Text)MenuRig.Get(view, "m_TodayClassKind")).text);
+            }
+        }
+
         static Dictionary<string, object> Stamp(int grid, bool lucky)
         {
             return new Dictionary<string, object> { { "userId", 2000000 + grid }, { "gridNo", grid }, { "luckyFlag", lucky ? 1 : 0 }, { "displayStatus", 2 }, { "name", "M" + grid }, { "iconId", 1 } };
