@@ -78,7 +78,7 @@ public class IPadRectTransformChanger : MonoBehaviour
 			{
 				newSize.y = m_ChangedSize.y;
 			}
-			rect.sizeDelta = m_ChangedSize;
+			rect.sizeDelta = newSize;
 		}
 
 		// オフセットの書き換え
