@@ -53,8 +53,8 @@ public class IconResource
 	}
 
 	/// <summary>
-	/// Frees every cached resource and asset bundle; a coroutine still running will write into the
-	/// emptied dictionaries afterwards.
+	/// Frees every cached resource and asset bundle; an atlas still loading is unloaded when it
+	/// arrives, while an icon still loading is written into the emptied dictionary afterwards.
 	/// </summary>
 	public void Release()
 	{
@@ -188,10 +188,16 @@ public class IconResource
 		yield return this.m_CoroutineCareer.StartCoroutine( TorokkoResource.LoadAssets<UnityUI.AlphaSplitAtlas>(
 			( string assetName, UnityUI.AlphaSplitAtlas data ) => 
 			{
+				// Released while loading: the bundle is unloaded at once and no callback runs.
+				AtlasBundle _asset;
+				if( !this.m_LoadAlphaSplitDict.TryGetValue( _atlasName, out _asset ) )
+				{
+					TorokkoResource.Release( assetName );
+					return;
+				}
 				// The bundle name is recorded so Release can unload it, and each loaded bundle is
 				// released once.
 				this.m_LoadAlphaSplitBundleNames.Add( assetName );
-				AtlasBundle _asset = this.m_LoadAlphaSplitDict[ _atlasName ];
 				_asset.Atlas = data;
 				_asset.IsLoading = false;
 				data.MarkAssetBundle();
