@@ -243,10 +243,10 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
 		case eScreenPivot.BottomLeft	: drawPos = Vector2.zero;							break;
 		case eScreenPivot.Bottom		: drawPos = new Vector2( -Screen.width/2, 0 );		break;
 		case eScreenPivot.BottomRight	: drawPos = new Vector2( -Screen.width, 0 );		break;
-		case eScreenPivot.CenterLeft	: drawPos = Vector2.zero;							break;
+		case eScreenPivot.CenterLeft	: drawPos = new Vector2( 0, -Screen.height/2 );		break;
 		case eScreenPivot.Center		: drawPos = new Vector2( -Screen.width/2, -Screen.height/2 );		break;
 		case eScreenPivot.CenterRight	: drawPos = new Vector2( -Screen.width, -Screen.height/2 );		break;
-		case eScreenPivot.TopLeft		: drawPos = Vector2.zero;							break;
+		case eScreenPivot.TopLeft		: drawPos = new Vector2( 0, -Screen.height );			break;
 		case eScreenPivot.Top			: drawPos = new Vector2( -Screen.width/2, -Screen.height);			break;
 		case eScreenPivot.TopRight		: drawPos = new Vector2( -Screen.width, -Screen.height);			break;
 		}
@@ -587,6 +587,7 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
 		{
 			m_KeyboardMoveTimeCurrent = 0;
 			m_KeyboardMoveTimeTarget = 0;
+			m_IsKeyboardAnimation = false;
 			m_KeyboardMovePosStart = pos;
 			m_KeyboardMovePosCurrent = pos;
 			m_KeyboardMovePosTarget = pos;
