@@ -38,9 +38,8 @@ public class ChatStampListComponent : SortListComponent, ListView.IListControlle
 		m_layoutItemGrid.GetRectTransform().SetWidth(_width);
 
 		// Whole cells of 252 that fit, times two: width 1100 gives 4*2 = 8 per list line, so one
-		// line looks like two grid rows. Width under 252 gives 0, and the line count then divides
-		// by zero.
-		m_CellCount				= ((int)(_width / ONE_CELL_WIDTH)) * 2;
+		// line looks like two grid rows. Width under 252 still gives one cell, 1*2.
+		m_CellCount				= Mathf.Max(1, (int)(_width / ONE_CELL_WIDTH)) * 2;
 		//余りを間隔を足して上下の隙間調整関数を調整
 		m_layoutItemGrid.spacing	= new Vector2((int)( (_width % ONE_CELL_WIDTH) / (m_CellCount / 2) ), 0);
 		//スペース分を足してやるためにパディングを追加

@@ -256,9 +256,8 @@ public class ItemExchangeAvatarView : BasePopupView{
 		float currentWidth = m_ItemListComponent.GetCurrentDisplayRect().width;
 
 		// Column count is the visible list width divided by the per-item width, truncated. For
-		// example, 700 / 140 gives 5 columns. A width narrower than one item gives 0 columns,
-		// which the row builder below then divides by.
-		m_ColumnCount = (int)(currentWidth / m_RowItemWidth);
+		// example, 700 / 140 gives 5 columns. A width narrower than one item still gives 1.
+		m_ColumnCount = Mathf.Max(1, (int)(currentWidth / m_RowItemWidth));
 
 		m_ItemListRowDataList.Clear();
 

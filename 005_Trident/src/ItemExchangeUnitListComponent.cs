@@ -58,14 +58,14 @@ public class ItemExchangeUnitListComponent : SortListComponent, ListView.IListCo
 		// リストのCell数を設定.
 		m_ScrollWitdh = m_ScrollRect.rect.width;
 		// Cells per row come from the scroll width; 500 / 156 truncates to 3, and
-		// ListItemCellCount caps it at 8. A width under 156 gives 0 cells.
+		// ListItemCellCount keeps it between 1 and 8.
 		m_CellCount = (int)(m_ScrollWitdh / ONE_CELL_WIDTH);
 
 		// ソート.
 		Sort(m_SortCategory1, m_SortOrder1);
 
 		// 最初のユニットをセットする.
-		if(_init != null) { _init((ulong)m_List[0].unitId); }
+		if(_init != null && m_List.Count > 0) { _init((ulong)m_List[0].unitId); }
 
 		// リストの初期化.
 		m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()));
@@ -200,7 +200,7 @@ public class ItemExchangeUnitListComponent : SortListComponent, ListView.IListCo
 	/// 1行あたりのメインコンテンツ数を返す.
 	/// </summary>
 	protected override int ListItemCellCount() {
-		return m_CellCount < MAX_CELL_COUNT ? m_CellCount : MAX_CELL_COUNT;
+		return Mathf.Clamp(m_CellCount, 1, MAX_CELL_COUNT);
 	}
 
 	/// <summary>

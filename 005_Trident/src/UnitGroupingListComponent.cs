@@ -65,7 +65,7 @@ public class UnitGroupingListComponent : SortListComponent, IListController
 
         m_ScrollWitdh = m_ScrollRect.rect.width;
         // Example: a width of 500 gives 3 columns (500 / 156 = 3.2, truncated); ListItemCellCount
-        // caps this at 8.
+        // keeps this between 1 and 8.
         m_CellCount = (int)(m_ScrollWitdh / ONE_CELL_WIDTH);
 
         m_List = _list;
@@ -82,9 +82,9 @@ public class UnitGroupingListComponent : SortListComponent, IListController
 
         Sort(m_SortCategory1, m_SortOrder1, m_SortCategory2, m_SortOrder2);
 
-        if (_init != null)
+        if (_init != null && m_List.Count > 0)
         {
-            // Reads the first item after sorting, so with _init set an empty list throws here.
+            // Reads the first item after sorting; an empty list selects nothing.
             _init.Invoke(m_List[0].UserUnitId);
         }
         
@@ -197,7 +197,7 @@ public class UnitGroupingListComponent : SortListComponent, IListController
 
     protected override int ListItemCellCount()
     {
-        return m_CellCount < MAX_CELL_COUNT ? m_CellCount : MAX_CELL_COUNT;
+        return Mathf.Clamp(m_CellCount, 1, MAX_CELL_COUNT);
     }
     #endregion
 
