@@ -236,10 +236,9 @@ public class ItemExchangeAvatarView : BasePopupView{
 			}
 		}
 
-		// The held count is read back from the player's items after every rebuild. This expects
-		// the player to hold an entry for the exchange item, since haveItem is used without a null
-		// check.
-		UserItemData haveItem = SingletonMonoBehaviour<PlayerManager>.Instance.userItemList.Values.FirstOrDefault(v => v.itemId == m_DisplayExchangeItem.rewardId);
+		// The held count is read back from the player's items after every rebuild. If the player
+		// holds none of the exchange item, the count is shown as zero.
+		UserItemData haveItem = SingletonMonoBehaviour<PlayerManager>.Instance.userItemList.Values.FirstOrDefault(v => v.itemId == m_DisplayExchangeItem.rewardId) ?? new UserItemData(0, m_DisplayExchangeItem.rewardId, 0);
 
 		// The displayed reward is rebuilt as an ITEM with the current held count, and the count
 		// text below shows that value.

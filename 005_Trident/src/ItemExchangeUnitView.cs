@@ -89,11 +89,18 @@ public class ItemExchangeUnitView : BaseUnitListView
 	{
 		// The owned stack for the shown item is re-read from the player's item list so the count
 		// reflects the latest server state after a trade; FirstOrDefault yields null if the player
-		// holds none of that item, and the next line would then fail.
+		// holds none of that item, and the count is then shown as zero.
 		var find = SingletonMonoBehaviour<PlayerManager>.Instance.userItemList.Values.FirstOrDefault(v => v.itemId == m_DisplayChangeItem.rewardId);
 		// Rebuilt as a fresh item reward carrying only id and count, so rewardImg becomes empty
 		// here.
-		m_DisplayChangeItem = new RewardData((byte)MenuRewardData.eType.item, find.itemId, find.count, string.Empty);
+		if (find != null)
+		{
+			m_DisplayChangeItem = new RewardData((byte)MenuRewardData.eType.item, find.itemId, find.count, string.Empty);
+		}
+		else
+		{
+			m_DisplayChangeItem = new RewardData((byte)MenuRewardData.eType.item, m_DisplayChangeItem.rewardId, 0, string.Empty);
+		}
 
 		Dictionary<uint, UserUnitData> haveUnitData = new Dictionary<uint, UserUnitData>();
 		foreach (UserUnitData userUnitData in SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values)
