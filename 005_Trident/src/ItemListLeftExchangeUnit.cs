@@ -49,7 +49,7 @@ public class ItemListLeftExchangeUnit : BaseItemListLeftContent<UserUnitData>
 
         // Exchange is allowed only below max level and with at least the cost owned. Owning 3
         // against a cost of 5 disables the button.
-        SetButtonInteractable( !Data.isLevelMax && !(userItemData.count < changeItemData.count ) );
+        SetButtonInteractable( !Data.isLevelMax && !((userItemData != null ? userItemData.count : 0) < changeItemData.count ) );
     }
 
     public override void Show( UserUnitData data )

@@ -20,7 +20,7 @@ public class ItemListLeftExchangeUnitAvatar : BaseItemListLeftContent<ChangeItem
         UserItemData userItemData =
             (from v in PlayerManager.Instance.userItemList.Values
                 where v.itemId == data.itemId
-                select v).FirstOrDefault();
+                select v).FirstOrDefault() ?? new UserItemData(0, data.itemId, 0);
 
         // アイコン設定
         m_Icon.Initialize( userItemData.CastRewardData(), null, false, null);
