@@ -42,9 +42,11 @@ public class ItemListLeftItemContent : BaseItemListLeftContent<RewardData> {
 
         // Turning the object off and on restarts the Animator from its default state, so the icon
         // animation replays on every Show.
-        m_IconAnimator.enabled = true;
-        m_IconAnimator.gameObject.SetActive( false );
-        m_IconAnimator.gameObject.SetActive( true );
+        if ( m_IconAnimator != null ) {
+            m_IconAnimator.enabled = true;
+            m_IconAnimator.gameObject.SetActive( false );
+            m_IconAnimator.gameObject.SetActive( true );
+        }
 
         // This panel never shows the exchange button.
         m_Button.gameObject.SetActive( false );
