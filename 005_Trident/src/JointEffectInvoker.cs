@@ -99,6 +99,7 @@ public class JointEffectInvoker : AbEffectInvoker {
 			this.StartExpandingTime = 0f;
 			this.TargetOffset = Vector3.zero;
 			this.IsTiling = false;
+			this.HitArea = null;
 		}
 	}
 
@@ -407,7 +408,7 @@ public class JointEffectInvoker : AbEffectInvoker {
 
 		myTrans.forward = To.normalized;
 
-		SetLength( distance );
+		SetLength( distance / normalScale );
 	}
 
 	/// <summary>
