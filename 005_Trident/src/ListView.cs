@@ -390,6 +390,7 @@ public class ListView : MonoBehaviour
 
 				break;
 			case eDirection.Horizontal:
+				mViewSize = mScroll.GetRectTransform().rect.width;
 				m_MustIncrementTopDataIndexFunc = () =>
 				{
 					// Horizontal recycling waits until two full rows plus the offset have scrolled
