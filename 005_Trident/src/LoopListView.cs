@@ -52,10 +52,16 @@ public class LoopListView : ListView
 				var nextDataIndex = mCurrentTopDataIndex + mPrefabItemCount;
 
 				m_SetListItemPosition(cachedTopItem, nextDataIndex);
+				if (mListItemCount <= 0)
+				{
+					cachedTopItem.gameObject.SetActive(false);
+					++mCurrentTopDataIndex;
+					continue;
+				}
 				// Wraps any integer into 0 to count-1. Example: count 5, index -1 gives 4 and
-				// index -6 gives 4. Division by zero if the list is empty.
+				// index -6 gives 4. An empty list never gets here.
 				nextDataIndex = nextDataIndex >= 0 ? nextDataIndex % mListItemCount : mListItemCount - 1 + (nextDataIndex + 1) % mListItemCount;
-				// Every looping row is always shown, because every position maps to some entry.
+				// Every looping row of a non-empty list is shown, because every position maps to some entry.
 				cachedTopItem.gameObject.SetActive(true);
 				IListItem item = cachedTopItem.GetComponent<IListItem>();
 				mListController.OnInitItem(item);
@@ -73,6 +79,11 @@ public class LoopListView : ListView
 				--mCurrentTopDataIndex;
 
 				m_SetListItemPosition(cachedBottomItem, mCurrentTopDataIndex);
+				if (mListItemCount <= 0)
+				{
+					cachedBottomItem.gameObject.SetActive(false);
+					continue;
+				}
 
 				int nextDataIndex = mCurrentTopDataIndex;
 
