@@ -1173,7 +1173,7 @@ public partial class MainMenu : TorokkoBaseMenu
 	IEnumerator CloseFadeWait()
 	{
 		// チャットが開いた直後だとまだuttonListがnullの為待つ
-		while( !SingletonMonoBehaviour<MenuManager>.Instance.GetChatMenu().IsChatViewInitCreateList )
+		while( SingletonMonoBehaviour<MenuManager>.Instance.GetChatMenu() == null || !SingletonMonoBehaviour<MenuManager>.Instance.GetChatMenu().IsChatViewInitCreateList )
 		{
 			yield return null;
 		}
@@ -2225,6 +2225,11 @@ public partial class MainMenu : TorokkoBaseMenu
 		{
 			// ダウンロード処理
 			SingletonMonoBehaviour<DownloadManager>.Instance.OtherDataDownloadStart( baseUrl ,downLoadInfoList, false, ( success, dlver ) => {
+				// ダウンロード失敗時は今回の画像をキャッシュ済みとして保存しない
+				if ( !success )
+				{
+					responseDatas.cacheImageList.Clear();
+				}
 				// キャッシュする最新情報を作成
 				if ( cacheImageData != null )
 				{
