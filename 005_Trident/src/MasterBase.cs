@@ -273,6 +273,11 @@ public abstract class MasterBase<T, U> where T : new()
 	/// </summary>
 	private static void onFaild(eError error)
 	{
+		if (s_Instance == null)
+		{
+			return;
+		}
+
 		switch (error)
 		{
 			case eError.FileNotFound:
