@@ -9,7 +9,7 @@ public class MasterVehicle : MasterBase<MasterVehicle, MasterVehicle.MasterVehic
     public class MasterVehicleData
     {
         /// <summary>
-        /// The id is zero-padded to three digits, e.g. vehicle 7 gives "vehicleavatar_007"; ids of
+        /// The avatar number is zero-padded to three digits, e.g. avatar 7 gives "vehicleavatar_007"; numbers of
         /// 1000 and above print in full.
         /// </summary>
         const string ICON_FORMAT = "vehicleavatar_{0:000}";
@@ -22,10 +22,10 @@ public class MasterVehicle : MasterBase<MasterVehicle, MasterVehicle.MasterVehic
             description = DataGetter.GetDictData<string>(dic, "description");
             avatarNo = DataGetter.GetDictData<uint>(dic, "avatarNo");
 
-            iconSpriteName = string.Format(ICON_FORMAT, vehicleId);
+            iconSpriteName = string.Format(ICON_FORMAT, avatarNo);
             iconAtlasName = MasterVehicleAvatarIcon.Get(iconSpriteName);
             // No atlas is looked up for the big icon here.
-            bigIconSpriteName = string.Format(BIG_ICON_FORMAT, vehicleId);
+            bigIconSpriteName = string.Format(BIG_ICON_FORMAT, avatarNo);
         }
         public uint vehicleId { get; private set; }               //号艇ID
         public string name { get; private set; }                  //号艇名
