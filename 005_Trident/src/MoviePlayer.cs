@@ -215,15 +215,16 @@ public class MoviePlayer : MonoBehaviour {
     }
 
 	/// <summary>
-	/// The callback is cleared after running, so a stop followed by OnDestroy does not call it
+	/// The callback is cleared before running, so a stop followed by OnDestroy does not call it
 	/// twice.
 	/// </summary>
 	void CallBack()
     {
-		if (m_Callback != null) { 
-			m_Callback (); 
-		}
+		System.Action callback = m_Callback;
 		m_Callback = null;
+		if (callback != null) { 
+			callback (); 
+		}
 	}
 
     /// <summary>

@@ -190,6 +190,21 @@ namespace Game.Tests
             Assert.Equal(1, ends);
         }
 
+        // An end callback that releases its own movie is called once.
+        [Fact]
+        public void MovieReleasedFromItsEndCallbackCallsBackOnce()
+        {
+            string usm = Path.Combine(Application.persistentDataPath, "Movie/intro.usm");
+            Directory.CreateDirectory(Path.GetDirectoryName(usm));
+            File.WriteAllText(usm, "usm");
+            int ends = 0;
+            var movie = new GameObject("Movie").AddComponent<MoviePlayer>();
+            movie.Initialize(usm, () => { if (++ends == 1) movie.MovieRelease(); }, 0.5f);
+            movie.MovieStart(false);
+            FrameDriver.Step(40);
+            Assert.Equal(1, ends);
+        }
+
         [Fact]
         public void MovieInAMissingPackageEndsAtOnceAndNoMovieIsMadeWithoutALicence()
         {
