@@ -21,6 +21,7 @@ public class MultipleLanguage : MonoBehaviour
 
 	Text mTxt;
 	bool m_IsUpdateRegist = false;
+	string mRegistKey;
 	bool mIsKeyChanged = true;
 
 
@@ -39,7 +40,7 @@ public class MultipleLanguage : MonoBehaviour
 	void OnDestroy(){
 		// 更新処理停止
 		if (m_IsUpdateRegist) {
-			TextGetter.RemoveTextUpdater( key , OnTextChanged );
+			TextGetter.RemoveTextUpdater( mRegistKey , OnTextChanged );
 			m_IsUpdateRegist = false;
 		}
 	}
@@ -59,11 +60,13 @@ public class MultipleLanguage : MonoBehaviour
 		
 		if (m_IsUpdateRegist) {
 			if(mIsKeyChanged ) {
-				TextGetter.RemoveTextUpdater (key, OnTextChanged);
+				TextGetter.RemoveTextUpdater (mRegistKey, OnTextChanged);
 				TextGetter.AddTextUpdater (key, OnTextChanged);
+				mRegistKey = key;
 			}
 		} else {
 			TextGetter.AddTextUpdater (key, OnTextChanged);
+			mRegistKey = key;
 			m_IsUpdateRegist = true;
 		}
 
