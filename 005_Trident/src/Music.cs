@@ -41,7 +41,7 @@ public class Music : MonoBehaviour
     private float mBgmTime;
     /// <summary>
     /// True means no crossfade is running; UpdateBGM returns immediately until PlayBGM with
-    /// isCrossFade clears it.
+    /// isCrossFade or StopBGM with isFade clears it.
     /// </summary>
     private bool mStopCrossFade = true;
     private BindState mBind;
@@ -68,8 +68,8 @@ public class Music : MonoBehaviour
 
     private void UpdateBGM()
     {
-        // StopBGM(true) sets FadeOut states but never clears this flag, so a faded stop only
-        // progresses if a crossfade is already running.
+        // StopBGM(true) moves every player to the sub list with FadeOut state and clears this
+        // flag, so the faded stop progresses here.
         if (mStopCrossFade)
         {
             return;
@@ -297,6 +297,9 @@ public class Music : MonoBehaviour
         else
         {
             mCpkPath = System.IO.Path.Combine(dataPath, cpk);
+            mAcfPath = acf ?? string.Empty;
+            mAcbPath = acb ?? string.Empty;
+            mAwbPath = awb ?? string.Empty;
             mBind = BindState.Set;
         }
         
@@ -610,6 +613,14 @@ public class Music : MonoBehaviour
             mBgmTime = 0f;
             mStopCrossFade = false;
         }
+        else
+        {
+            for (int i = 0; i < mMainBgmList.Count; i++)
+            {
+                DestroyPlayer(mMainBgmList[i]);
+            }
+            mMainBgmList.Clear();
+        }
 
         // リスト入れ替え
         var tList = mMainBgmList;
@@ -632,8 +643,11 @@ public class Music : MonoBehaviour
             {
                 mSubBgmList[i].state = MusicPlayer.eState.FadeOut;
             }
+            mSubBgmList.AddRange(mMainBgmList);
+            mMainBgmList.Clear();
             mDuration = 3;
             mBgmTime = 0;
+            mStopCrossFade = false;
         }
         else
         {
@@ -705,7 +719,7 @@ public class Music : MonoBehaviour
         }
 
         Action<float, float, List<MusicPlayer>, List<float>> setVolume = (rate, target, playerList, originVolumeList) => {
-            for (int i = 0; i < playerList.Count; i++)
+            for (int i = 0; i < playerList.Count && i < originVolumeList.Count; i++)
             {
                 // Linear blend from each player's starting volume to target, e.g. from 1.0 to 0.2
                 // at rate 0.25 gives 0.8.

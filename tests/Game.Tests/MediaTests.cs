@@ -162,6 +162,20 @@ namespace Game.Tests
             Assert.NotNull(SoundManager.GetBGM("bgmGrouping"));
         }
 
+        // A BGM played without a crossfade (as the web view's /PlayBGM does) replaces the playing one at once.
+        [Fact]
+        public void BgmPlayedWithoutCrossfadeStopsTheOldOne()
+        {
+            StartManagers();
+            SoundManager.InstallPreinstallMusic();
+            SoundManager.PlayBGM(new List<MusicData> { new MusicData("bgmMain", 1.0f) });
+            MusicPlayer town = SoundManager.GetBGM("bgmMain");
+            SoundManager.PlayBGM(new List<MusicData> { new MusicData("bgmPub", 1.0f) });
+            FrameDriver.Step();
+            Assert.True(town == null);
+            Assert.Equal(CriAtomSource.Status.Playing, SoundManager.GetBGM("bgmPub").status);
+        }
+
         [Fact]
         public void MovieShowsOnceItPlaysAndCallsBackOnceAtItsEnd()
         {
