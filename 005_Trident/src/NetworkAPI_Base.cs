@@ -90,10 +90,11 @@ public abstract class NetworkAPI_Base
             // A popup appears only when the caller gave no error callback; with a callback the
             // caller handles the error itself.
             MenuManager.CloseTapGuard();
-            SingletonMonoBehaviour<MenuManager>.Instance.OpenSystemAlert(TextGetter.Get("Popup_Head_Error"), this.m_baseResData.PopupData.message, this.m_baseResData.PopupData.leftBtnName, (AlertDialog ad, AlertDialog.eButton e) => ad.Dismiss(), (Dialog d) => {
-                if (!string.IsNullOrEmpty(this.m_baseResData.PopupData.leftBtnUrl))
+            PopupData popupData = this.GetPopupData();
+            SingletonMonoBehaviour<MenuManager>.Instance.OpenSystemAlert(TextGetter.Get("Popup_Head_Error"), popupData.message, popupData.leftBtnName, (AlertDialog ad, AlertDialog.eButton e) => ad.Dismiss(), (Dialog d) => {
+                if (!string.IsNullOrEmpty(popupData.leftBtnUrl))
                 {
-                    SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionAppLayer(this.m_baseResData.PopupData.leftBtnUrl);
+                    SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionAppLayer(popupData.leftBtnUrl);
                 }
             });
             return;

@@ -188,6 +188,22 @@ namespace Game.Tests
             });
         }
 
+        // An error reply without popup data to a call that gave no error callback opens the generic error alert.
+        [Fact]
+        public void ErrorWithoutPopupDataOpensTheGenericAlert()
+        {
+            RunTitle(call => null, (server, loaded) =>
+            {
+                Assert.True(FrameDriver.RunUntil(() => Title.TitleGameStartEnable(), 30 * 10), "the start button never showed");
+                server.Code = 1;
+                int callbacks = 0;
+                PlayerManager.Instance.UserLogin(api => callbacks++, null);
+                Assert.True(FrameDriver.RunUntil(() => AlertMessage() != null, 30 * 5), "no alert");
+                Assert.Equal(0, callbacks);
+                Assert.Equal(TextGetter.Get("Popup_ApiError"), AlertMessage());
+            });
+        }
+
         // A token is fetched again in the background from three minutes before it expires, once the title has
         // started the game with it.
         [Fact]
