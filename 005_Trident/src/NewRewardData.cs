@@ -149,8 +149,8 @@ public class NewRewardData : BaseAPIDeserializeData
             case (int)TorokkoConst.eRewardType.AVATAR:
                 MasterUnitAvatar.MasterUnitAvatarData avaterData = MasterUnitAvatar.Get(rewardId.ToString());
                 MasterUnit.MasterUnitData baseUnitData = MasterUnit.Get(avaterData.unitId.ToString());
-                // The avatar number is used here where GetRewardName uses the avatar name.
-                result = string.Format(TextGetter.Get("Common_Format_Avatar"), baseUnitData.name, avaterData.avatarNo);
+                // The avatar name is used here, as in GetRewardName.
+                result = string.Format(TextGetter.Get("Common_Format_Avatar"), baseUnitData.name, avaterData.name);
                 break;
             case (int)TorokkoConst.eRewardType.VEHICLE:
                 MasterVehicle.MasterVehicleData vehicleData = MasterVehicle.Get(rewardId.ToString());
