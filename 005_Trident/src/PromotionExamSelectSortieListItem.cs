@@ -179,10 +179,10 @@ public class PromotionExamSelectSortieListItem : SelectSortieListItem
         m_DungeonNameText.color = UtilColor.FontGray;
         string releaseCaseText = string.Empty;
         uint level = m_MapData.openLevel;
-        // The previous difficulty is the one to clear first. At 1 or below, only the level
-        // requirement is shown; difficulty 0 would wrap around as unsigned.
+        // The previous difficulty is the one to clear first. For a course at 1 or below, only the
+        // level requirement is shown; difficulty 0 would wrap around as unsigned.
         uint difficulty = m_MapData.mstMapData.difficulty - 1u;
-        if (difficulty > 1u)
+        if (m_MapData.mstMapData.difficulty > 1u)
         {
             string difficultyText = TextGetter.Get(string.Format("Common_Difficulty{0}", difficulty));
             releaseCaseText = string.Format(TextGetter.Get("BattleFront_Release_Case"), difficultyText, level);
