@@ -20,10 +20,10 @@ public class QuestScene : BaseScene
     // 戦闘シーンへの遷移を除き、明示的にフェードコントロールすることを優先する
     public override bool IsAutoFadeIn( int newSceneNo )
     {
-        // Only the move to battle scene 6 skips the automatic fade. Other targets fall back to the
-        // base behaviour.
+        // Only the move to battle scene 6 falls back to the base behaviour. Other targets skip the
+        // automatic fade.
         int battleSceneNo = 6;
-        if (newSceneNo == battleSceneNo)
+        if (newSceneNo != battleSceneNo)
         {
             return false;
         }
