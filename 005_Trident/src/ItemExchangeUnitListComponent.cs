@@ -268,7 +268,7 @@ public class ItemExchangeUnitListComponent : SortListComponent, ListView.IListCo
 		}
 
 		// indexが最小数に達したら最大値を取得,最小数以下ならIDから1引いた値を取得する.
-		int prevDataId = index - 1 == -1 ? m_List.Count - 1 : index - 1;
+		int prevDataId = index - 1 < 0 ? m_List.Count - 1 : index - 1;
 
 		// 前のデータを返す.
 		return m_List[prevDataId];

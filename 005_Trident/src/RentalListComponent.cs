@@ -150,7 +150,7 @@ public class RentalListComponent : HeaderAddListComponent, ListView.IListControl
 			Debug.LogError("想定外");
 		}
 		// Wraps to the last unit before the first.
-		int index = (num - 1 != -1) ? (num - 1) : (m_List.Count - 1);
+		int index = (num - 1 >= 0) ? (num - 1) : (m_List.Count - 1);
 		return m_List[index];
 	}
 }

@@ -232,7 +232,7 @@ public class ScoutListComponent : HeaderAddListComponent, MultiSizeListView.IMul
 		{
 			Debug.LogError("想定外");
 		}
-		int index = (num - 1 != -1) ? (num - 1) : (m_DetailDispList.Count - 1);
+		int index = (num - 1 >= 0) ? (num - 1) : (m_DetailDispList.Count - 1);
 		return m_DetailDispList[index];
 	}
 }

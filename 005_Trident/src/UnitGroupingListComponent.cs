@@ -439,7 +439,7 @@ public class UnitGroupingListComponent : SortListComponent, IListController
         }
 
         // Wraps around the other way: before the first item comes the last.
-        int _loadIndex = (_index - 1) == -1 ? (m_List.Count - 1) : (_index - 1);
+        int _loadIndex = (_index - 1) < 0 ? (m_List.Count - 1) : (_index - 1);
         return m_List[_loadIndex];
     }
 

@@ -330,8 +330,8 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 		{
 			Debug.LogError("想定外");
 		}
-		// If the id is not found, num is -1 and this yields index -2, outside the list.
-		int index = (num - 1 != -1) ? (num - 1) : (this.m_List.Count - 1);
+		// If the id is not found, num is -1 and this yields the last unit.
+		int index = (num - 1 >= 0) ? (num - 1) : (this.m_List.Count - 1);
 		return this.m_List[index];
 	}
 }
