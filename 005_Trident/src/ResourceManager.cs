@@ -195,6 +195,8 @@ public class ResourceObj
         switch ( GetResourceType() )
         {
             case (uint)eResType.AssetBundle:
+                AssetBundles.AssetBundleManager.UnloadAssetBundle( m_FilePath );
+                break;
             case (uint)eResType.AssetBundleTexture:
             case (uint)eResType.AssetBundleComposite:
                 {
@@ -647,9 +649,9 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
                             path = dirPath + path;//ex Txt/TxtTestName_1
                             //拡張子なしで取得、拡張子取れている事もある
                             TextAsset txtAsset = Resources.Load(path) as TextAsset;
-                            // A missing text asset throws here and leaves the reserved null entry
-                            // in place, so waiters on this key keep polling.
-                            res = new ResourceOne(uKey, fileName, txtAsset.text);
+                            // A missing text asset stores an entry with a null payload, like a
+                            // failed download.
+                            res = new ResourceOne(uKey, fileName, txtAsset != null ? txtAsset.text : null);
                         }
                         break;
                         default:
@@ -676,9 +678,10 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
                             var request = AssetBundles.AssetBundleManager.LoadAssetAsync(dirPath, fileName, typeof( GameObject ) );
                             if (request == null)
                             {
-                                // Leaving here keeps the null placeholder under this key, so no
-                                // callback runs and later requests for it wait.
-                                yield break;
+                                // An entry with a null payload is stored, so the callback runs
+                                // and later requests for this key do not wait.
+                                res = new ResourceOne( uKey, string.Empty, dirPath, null );
+                                break;
                             }
                             yield return ResourceManager.Instance.StartCoroutine(request);
                             GameObject prefab = request.GetAsset<GameObject>();
@@ -707,7 +710,8 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
                             var request = AssetBundles.AssetBundleManager.LoadAssetAsync( dirPath, fileName, typeof( Shader ) );
                             if(request == null)
                             {
-                                yield break;
+                                res = new ResourceTextures( uKey, fileName, dirPath, null, new UnityEngine.Object[0] );
+                                break;
                             }
                             yield return ResourceManager.Instance.StartCoroutine( request );
 
