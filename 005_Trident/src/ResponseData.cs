@@ -182,7 +182,8 @@ public class ResponseData
 		}
 
 		// 結果をパース
-		mResult = jsonObj["result"] as Dictionary<string, Object>;
+		object resultObj;
+		mResult = jsonObj.TryGetValue("result", out resultObj) ? resultObj as Dictionary<string, Object> : null;
 		if (mResult != null && mResult.ContainsKey("popupData"))
 		{
 			mPopupData = new PopupData(DataGetter.GetDictData<Dictionary<string, System.Object>>(mResult, "popupData", false));
