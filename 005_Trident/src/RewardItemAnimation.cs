@@ -91,7 +91,7 @@ public class RewardItemAnimation : MonoBehaviour
 
 		AnimationState anim = m_Animation[ANIMATION_NAME];
 		// At 1.1 the clip plays about 10% faster than authored.
-		anim.normalizedSpeed = 1.1f;
+		anim.speed = 1.1f;
 		AnimationClip clip = anim.clip;
 		if (Array.FindIndex(clip.events, e => e.functionName == "OnFinishedAnimation") < 0)
 		{
