@@ -111,6 +111,7 @@ public class ScoutListView : BaseUnitListView
             // Passes the stored scout result to the owner only after this view has closed, and
             // only if a scout produced one.
             m_PickupUpdateDisp(m_PickupData);
+            m_PickupData = null;
         }
     }
 
