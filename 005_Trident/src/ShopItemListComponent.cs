@@ -79,8 +79,8 @@ public class ShopItemListComponent : SortListComponent, ListView.IListController
         // Row count is the item count divided by 2 and rounded up. For example, 5 items make 3
         // rows.
         m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / ListItemCellCount()),8, offsetWidth);
-        // Widens the list after each initialize and refresh. Each call adds 110 to the current
-        // width, so the width grows on every repeated call.
+        // Widens the list after each initialize and refresh by 110 over the width the list view
+        // has just set for its rows.
         AddListSize();
     }
 
@@ -207,9 +207,9 @@ public class ShopItemListComponent : SortListComponent, ListView.IListController
     {
         int compare = 1;
 
-        // Sold-out items go after the others. Two unsold items compare by SortNo, and when both
-        // are sold out the result is 1 whichever comes first.
-        if (_a.SoldOut || _b.SoldOut) {
+        // Sold-out items go after the others. Two items with the same sold-out state compare
+        // by SortNo.
+        if (_a.SoldOut != _b.SoldOut) {
             if (_a.SoldOut) {
                 compare = 1;
             }

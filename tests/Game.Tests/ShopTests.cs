@@ -87,6 +87,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Exchange_list_puts_sold_out_items_last_each_part_by_sort_number()
+        {
+            try
+            {
+                // as the medal shop gives its rows: the sort number is the server's order, owned vehicles sold out
+                var rows = new List<ItemListItemData>();
+                foreach (var (sortNo, soldOut) in new[] { (3, true), (0, false), (2, true), (1, true) })
+                {
+                    var row = new ItemListItemData();
+                    row.SetData(new UserVehicleData((uint)(100 + sortNo)), sortNo);
+                    row.SetSoldOut(soldOut);
+                    rows.Add(row);
+                }
+                ListPart<ShopItemListComponent>().Initialize(rows, o => { });
+                Assert.Equal(new[] { 0, 1, 2, 3 }, rows.ConvertAll(r => r.SortNo));
+            }
+            finally { MenuRig.Reset(); }
+        }
+
+        [Fact]
         public void Purchase_the_server_refuses_to_check_never_reaches_the_store()
         {
             LocalGameServer server = null;
