@@ -39,7 +39,7 @@ public class ShopItemListBaseItem : MonoBehaviour, ListView.IListItem
                     m_CellList[i].m_IconRoot.SetActive(true);
                     // Gives each cell a global index: row index times cells per row plus column.
                     // For example, row 3, column 1 gives 7.
-                    m_CellList[i].Initialize(m_Index * m_CellList.Count + i, _list[i], _onBuyChangeCallback, _getAtlas);
+                    m_CellList[i].Initialize(m_Index * _max + i, _list[i], _onBuyChangeCallback, _getAtlas);
                 }
                 else
                 {

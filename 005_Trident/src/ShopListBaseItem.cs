@@ -39,7 +39,7 @@ public class ShopListBaseItem : MonoBehaviour, ListView.IListItem
 				{
 					m_CellList[idx].m_IconRoot.SetActive(true);
 					// Global item index: row 3 with 2 cells gives 6 and 7.
-					m_CellList[idx].Initialize(m_Index * m_CellList.Count + idx, _list[idx], _ageCheck, _ageSet);
+					m_CellList[idx].Initialize(m_Index * _max + idx, _list[idx], _ageCheck, _ageSet);
 				}
 				else
 				{
