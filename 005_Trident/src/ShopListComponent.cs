@@ -49,6 +49,7 @@ public class ShopListComponent : SortListComponent, ListView.IListController
 
 	public void ListRefresh(List<ShopData> _list)
 	{
+		m_List = _list;
 		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()));
 		AddListSize();
 	}
@@ -56,8 +57,8 @@ public class ShopListComponent : SortListComponent, ListView.IListController
 	// Cell(アイテムのプレハブ)幅足す
 	private void AddListSize()
 	{
-		// On devices with a safe area, the list widens by one 110-unit cell; it is called on every
-		// refresh, so each call adds another 110.
+		// On devices with a safe area, the list widens by one 110-unit cell over the width the list
+		// view has just set for its rows.
 		Rect area = SafeAreaPlugin.GetSafeArea();
 		if (area.y > 0)
 		{

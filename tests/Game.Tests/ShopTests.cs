@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Trident;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.MenuRig;
 
@@ -82,6 +83,42 @@ namespace Game.Tests
                 calls = Wait(server, 4);
                 Assert.Equal(1, rubyShown);
                 Assert.Equal("shop/rubyList", calls[3].Path);
+            }
+            finally { BillingService.SetPurchaseResultForTest(false); server.Dispose(); MenuRig.Reset(); }
+        }
+
+        [Fact]
+        public void Ruby_shop_refetched_after_a_purchase_shows_the_new_list()
+        {
+            int lists = 0;
+            var server = Boot(c => c.Path == "shop/rubyList"
+                ? D("productList", new List<object> { D("torokkoProductId", 5, "productId", "ruby.300", "cpId", "cp.300", "paidKeen", 300, "money", ++lists == 1 ? 480 : 960, "img", "ruby_1") })
+                : Shop(c));
+            try
+            {
+                BillingService.SetPurchaseResultForTest(true);
+                // the list's row: two cells, each showing its product's price
+                Func<ShopListItem> cell = () => Make<ShopListItem>(c => Set(c, "m_GoldImage", Make<UnityUI.AlphaSplitImage>(i => Set(i, "m_Atlas", new UnityUI.AlphaSplitAtlas()))));
+                var parts = ListPart<ShopListComponent>();
+                var rows = (List<RectTransform>)Get(Get(parts, "m_ListView"), "mListItemList");
+                rows.Clear();   // Fill's bare rows: the list has built none
+                Set(Get(parts, "m_ListView"), "m_PrefabListItem", Make<ShopListBaseItem>(r =>
+                {
+                    Set(r, "m_CellList", new List<ShopListItem> { cell(), cell() });
+                    ((Animator)Get(r, "m_Animator")).runtimeAnimatorController = new RuntimeAnimatorController();
+                }).GetComponent<RectTransform>());
+                ShopRubyMenu menu = Make<ShopRubyMenu>(m => Set(m, "m_ShopListParts", parts));
+                menu.Initialize(new ShopRubyMenu.InitData(() => { }));
+                Wait(server, 1, () => !TapGuardOpen());
+                FrameDriver.Step(10);
+                Func<string> price = () => ((Text)Get(((List<ShopListItem>)Get(rows[0].GetComponent<ShopListBaseItem>(), "m_CellList"))[0], "m_PriceValue")).text;
+                Assert.Equal("\\¥480", price());
+
+                PurchaseManager.Instance.StartPurchase("5", "ruby.300", "cp.300");
+                Wait(server, 3);
+                Assert.Equal(1, PressOk());
+                Wait(server, 4);
+                Assert.Equal("\\¥960", price());
             }
             finally { BillingService.SetPurchaseResultForTest(false); server.Dispose(); MenuRig.Reset(); }
         }
