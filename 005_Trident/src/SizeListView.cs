@@ -188,13 +188,15 @@ public class SizeListView : ListView
         // zero.
         m_RefreshFlag = true;
 
-        OnInitializedListDelegate del = (listView) =>
+        OnInitializedListDelegate del = null;
+        del = (listView) =>
         {
-            listView.Refresh(mListItemCount, isScrollReset);
+            listView.OnInitialized -= del;
+            listView.Refresh(listItemCount, isScrollReset);
         };
 
         // Before the list exists the refresh is queued on OnInitialized; the queued call passes
-        // mListItemCount, not listItemCount.
+        // the requested listItemCount.
         if (!mIsListCreated)
         {
             this.OnInitialized += del;
@@ -370,7 +372,7 @@ public class SizeListView : ListView
             case eDirection.Horizontal:
                 // The horizontal branch assigns no decrement check, so the base's version is used
                 // for that direction.
-                m_MustIncrementTopDataIndexFunc = () => { return mContent.anchoredPosition.x + mPrevPosition < mListItemList[0].sizeDelta.x * 2 + mOffset; };
+                m_MustIncrementTopDataIndexFunc = () => { return mContent.anchoredPosition.x + mPrevPosition < -mListItemList[0].sizeDelta.x * 2 - mOffset; };
                 m_GetScrollRectSize = () => mContent.rect.width + mOffset;
                 m_SetListItemPosition = (rectTrans, idx) =>
                 {
