@@ -102,8 +102,7 @@ public class TextAnimation : MonoBehaviour
         {
             this.AnimationStop();
         }
-
-        if (this.m_eState == eState.stop)
+        else if (this.m_eState == eState.stop)
         {
             this.AnimationStop();
 
@@ -158,7 +157,10 @@ public class TextAnimation : MonoBehaviour
         {
             // The next character's index is the number already shown, so the displayed text must
             // stay a prefix of m_strNowAnimation.
-            this.m_RetStr.Append(this.m_strNowAnimation[this.m_txtMessage.text.Length]);
+            if (this.m_txtMessage.text.Length < this.m_strNowAnimation.Length)
+            {
+                this.m_RetStr.Append(this.m_strNowAnimation[this.m_txtMessage.text.Length]);
+            }
             this.m_txtMessage.text = this.m_RetStr.ToString();
             // With m_fAnimationSec 0.2, a 10-character message takes about 1.8 seconds, as the
             // first character comes out at once.
@@ -232,8 +234,9 @@ public class TextAnimation : MonoBehaviour
     //-------------------------
     public void SetMessageFast(string message)
     {
-        // Does not touch the state or the queue; a running animation keeps appending from the new
-        // string's index.
+        // Does not touch the state or the queue; a running animation completes on its next frame
+        // with the new string.
+        this.m_RetStr = new StringBuilder(message);
         this.m_txtMessage.text = message;
         this.m_strNowAnimation = message;
     }

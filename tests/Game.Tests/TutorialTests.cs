@@ -87,6 +87,41 @@ namespace Game.Tests
             }
         }
 
+        // The guide's lines in the bar's tutorial steps (its operator's TextAnimation): a line the text table
+        // lacks ("") passes on to the next, a balloon hidden and shown mid-line shows that line whole and
+        // keeps it, and a line set at once mid-animation shows whole and ends the talk.
+        [Fact]
+        public void TheGuidesLinesPlayOnThroughAnEmptyLineAHiddenBalloonAndAFastLine()
+        {
+            FrameDriver.Start();
+            try
+            {
+                TextAnimation talk = Make<TextAnimation>();
+                Text text = (Text)Get(talk, "m_txtMessage");
+                int finished = 0, stopped = 0;
+                talk.SetFinishCallback(() => finished++);
+                talk.SetTalkStopCallback(() => stopped++);
+                talk.SetMessage("");
+                talk.SetMessage("Hello");
+                talk.SetMessage("Next");
+                Assert.True(FrameDriver.RunUntil(() => text.text == "He", 30 * 5));
+                Assert.Equal(1, finished);
+
+                talk.gameObject.SetActive(false);
+                talk.gameObject.SetActive(true);
+                Assert.Equal("Hello", text.text);
+                Assert.Equal(1, finished);
+
+                Assert.True(FrameDriver.RunUntil(() => text.text == "Ne", 30 * 5));
+                int talks = stopped;
+                talk.SetMessageFast("Bye!");
+                FrameDriver.Step(30);
+                Assert.Equal("Bye!", text.text);
+                Assert.Equal(talks + 1, stopped);
+            }
+            finally { MenuRig.Reset(); }
+        }
+
         static void TapMask()
         {
             var mask = GameObject.Find("TutorialMask");
