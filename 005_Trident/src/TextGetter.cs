@@ -80,10 +80,12 @@ public sealed class TextGetter
 
         FileManager.Read(path, reader =>
         {
+            bool success = false;
             try
             {
                 string content = reader.ReadToEnd();
                 GenerateText(content);
+                success = true;
                 return;
             }
             catch (Exception ex)
@@ -93,11 +95,11 @@ public sealed class TextGetter
             }
             finally
             {
-                // Done is set in finally, so the callback receives true even when parsing threw.
+                // Done is set in finally; the callback receives false when reading or parsing threw.
                 mDone = true;
                 if (onInitComplete != null)
                 {
-                    onInitComplete(mDone);
+                    onInitComplete(success);
                 }
             }
         });
