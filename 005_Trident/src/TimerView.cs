@@ -90,12 +90,12 @@ public class TimerView : MonoBehaviour {
 	// 小数点対応Version
 	private TimeSpan CreateTimeSpan(float sec) {
 
-		string orgString = sec.ToString ();
+		string orgString = sec.ToString ("0.###", System.Globalization.CultureInfo.InvariantCulture);
 		string[] divString = orgString.Split ('.');
 
 		int sec1 = int.Parse (divString[0]);
 		// Digits after the point become milliseconds, e.g. 2.125 gives 2 s 125 ms.
-		int msec = divString.Length == 2 ? int.Parse ( divString[1].Length <= 2 ? divString[1] : divString[1].Substring(0, 3) ) : 0;
+		int msec = divString.Length == 2 ? int.Parse ( divString[1].Length <= 2 ? divString[1].PadRight(3, '0') : divString[1].Substring(0, 3) ) : 0;
 
 		return new TimeSpan (0, 0, 0, sec1, msec);
 	}

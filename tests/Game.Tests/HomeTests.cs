@@ -428,6 +428,31 @@ namespace Game.Tests
             }
         }
 
+        // Job 21: the rare treasure's time left as the menus count it down (TimerView) on a device whose culture
+        // writes a decimal comma: 2.5 s left are told as 2.5 s, then the count goes on to zero and the end.
+        [Fact]
+        public void RareTreasureTimeLeftOnACommaCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            FrameDriver.Start();
+            try
+            {
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                TimerView timer = new GameObject("Timer").AddComponent<TimerView>();
+                var told = new List<TimeSpan>();
+                bool ended = false;
+                timer.StartTimer(2.5f, 1f, t => told.Add(t), () => ended = true);
+                Assert.True(FrameDriver.RunUntil(() => ended, 30 * 5));
+                Assert.Equal(TimeSpan.FromSeconds(2.5), told[0]);
+                Assert.Equal(TimeSpan.Zero, told[told.Count - 1]);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+                MenuRig.Reset();
+            }
+        }
+
         // Job 21: settings: push turned off on the server, chat balloons off and the music volume (its plus button
         // locked at the top), all kept in the saved settings that the next start loads.
         [Fact]
