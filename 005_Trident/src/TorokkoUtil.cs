@@ -1133,6 +1133,10 @@ public static class TorokkoUtil
         // Apply uploads the read pixels; without it the texture's GPU copy stays blank.
         screenshotTexture.Apply();
 
+        RenderTexture.active = null;
+        renderTexture.Release();
+        UnityEngine.Object.Destroy(renderTexture);
+
         return screenshotTexture;
     }
 

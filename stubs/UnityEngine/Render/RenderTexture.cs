@@ -10,5 +10,9 @@ namespace UnityEngine
         }
 
         public static RenderTexture active { get; set; }
+
+        public void Release()
+        {
+        }
     }
 }
