@@ -261,15 +261,24 @@ namespace Trident
         {
             Error error = (errorPtr != IntPtr.Zero) ? new Error(errorPtr, false) : null;
             int contextId = context.ToInt32();
-            if (_pendingCallbacks.ContainsKey(contextId))
+            Delegate pending;
+            IThreadDispatcher pendingDispatcher;
+            bool hasPending;
+            bool hasDispatcher;
+            lock (_callbacksLock)
+            {
+                hasPending = _pendingCallbacks.TryGetValue(contextId, out pending);
+                hasDispatcher = _dispatchers.TryGetValue(contextId, out pendingDispatcher);
+            }
+            if (hasPending)
             {
                 IThreadDispatcher dispatcher = null;
-                AuthManagerCallbackDelegate callback = _pendingCallbacks[contextId] as AuthManagerCallbackDelegate;
+                AuthManagerCallbackDelegate callback = pending as AuthManagerCallbackDelegate;
                 try
                 {
-                    if (_dispatchers.ContainsKey(contextId))
+                    if (hasDispatcher)
                     {
-                        dispatcher = _dispatchers[contextId];
+                        dispatcher = pendingDispatcher;
                         // The deferred lambda gets a copied Error. The non-owning wrapper from the
                         // native pointer is used only on the synchronous branch, while the native
                         // call is still on the stack.
@@ -290,10 +299,13 @@ namespace Trident
                 }
                 finally
                 {
-                    _pendingCallbacks.Remove(contextId);
-                    if (dispatcher != null)
+                    lock (_callbacksLock)
                     {
-                        _dispatchers.Remove(contextId);
+                        _pendingCallbacks.Remove(contextId);
+                        if (dispatcher != null)
+                        {
+                            _dispatchers.Remove(contextId);
+                        }
                     }
                 }
             }
@@ -332,15 +344,24 @@ namespace Trident
             string cookie = (cookieStringPtr != IntPtr.Zero) ? Marshal.PtrToStringAnsi(cookieStringPtr) : null;
             Error error = (errorPtr != IntPtr.Zero) ? new Error(errorPtr, false) : null;
             int contextId = context.ToInt32();
-            if (_pendingCallbacks.ContainsKey(contextId))
+            Delegate pending;
+            IThreadDispatcher pendingDispatcher;
+            bool hasPending;
+            bool hasDispatcher;
+            lock (_callbacksLock)
+            {
+                hasPending = _pendingCallbacks.TryGetValue(contextId, out pending);
+                hasDispatcher = _dispatchers.TryGetValue(contextId, out pendingDispatcher);
+            }
+            if (hasPending)
             {
                 IThreadDispatcher dispatcher = null;
-                GetCookieStringCallbackDelegate callback = _pendingCallbacks[contextId] as GetCookieStringCallbackDelegate;
+                GetCookieStringCallbackDelegate callback = pending as GetCookieStringCallbackDelegate;
                 try
                 {
-                    if (_dispatchers.ContainsKey(contextId))
+                    if (hasDispatcher)
                     {
-                        dispatcher = _dispatchers[contextId];
+                        dispatcher = pendingDispatcher;
                         // The Error is copied for the deferred callback, as in
                         // WrapperAuthManagerCallback. The cookie is already a managed string.
                         error = (error == null) ? null : new Error(error);
@@ -360,10 +381,13 @@ namespace Trident
                 }
                 finally
                 {
-                    _pendingCallbacks.Remove(contextId);
-                    if (dispatcher != null)
+                    lock (_callbacksLock)
                     {
-                        _dispatchers.Remove(contextId);
+                        _pendingCallbacks.Remove(contextId);
+                        if (dispatcher != null)
+                        {
+                            _dispatchers.Remove(contextId);
+                        }
                     }
                 }
             }
@@ -431,15 +455,24 @@ namespace Trident
         private static void WrapperAuthKoreanTermsCallback(IntPtr context)
         {
             int contextId = context.ToInt32();
-            if (_pendingCallbacks.ContainsKey(contextId))
+            Delegate pending;
+            IThreadDispatcher pendingDispatcher;
+            bool hasPending;
+            bool hasDispatcher;
+            lock (_callbacksLock)
+            {
+                hasPending = _pendingCallbacks.TryGetValue(contextId, out pending);
+                hasDispatcher = _dispatchers.TryGetValue(contextId, out pendingDispatcher);
+            }
+            if (hasPending)
             {
                 IThreadDispatcher dispatcher = null;
-                AuthKoreanTermsCallbackDelegate callback = _pendingCallbacks[contextId] as AuthKoreanTermsCallbackDelegate;
+                AuthKoreanTermsCallbackDelegate callback = pending as AuthKoreanTermsCallbackDelegate;
                 try
                 {
-                    if (_dispatchers.ContainsKey(contextId))
+                    if (hasDispatcher)
                     {
-                        dispatcher = _dispatchers[contextId];
+                        dispatcher = pendingDispatcher;
                         dispatcher.Dispatch(() =>
                         {
                             callback();
@@ -456,10 +489,13 @@ namespace Trident
                 }
                 finally
                 {
-                    _pendingCallbacks.Remove(contextId);
-                    if (dispatcher != null)
+                    lock (_callbacksLock)
                     {
-                        _dispatchers.Remove(contextId);
+                        _pendingCallbacks.Remove(contextId);
+                        if (dispatcher != null)
+                        {
+                            _dispatchers.Remove(contextId);
+                        }
                     }
                 }
             }
