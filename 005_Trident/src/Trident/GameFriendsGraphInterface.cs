@@ -141,17 +141,25 @@ public class GameFriendsGraphInterface : System.IDisposable {
     int contextId = context.ToInt32 ();
     // An unknown or already-completed id is ignored, so each registered callback fires at most
     // once.
-    if (_pendingCallbacks.ContainsKey(contextId))
+    Delegate pendingCallback;
+    IThreadDispatcher pendingDispatcher;
+    bool isPending;
+    lock (_callbacksLock)
+    {
+      isPending = _pendingCallbacks.TryGetValue(contextId, out pendingCallback);
+      _dispatchers.TryGetValue(contextId, out pendingDispatcher);
+    }
+    if (isPending)
     {
       IThreadDispatcher callbackThreadDispatcher = null;
       // If the stored delegate is of another type, `as` yields null, and the invocation below
       // throws a NullReferenceException that the catch logs.
-      GetUserProfilesCallbackDelegate callback = _pendingCallbacks[contextId] as GetUserProfilesCallbackDelegate;
+      GetUserProfilesCallbackDelegate callback = pendingCallback as GetUserProfilesCallbackDelegate;
       try
       {
-        if (_dispatchers.ContainsKey(contextId))
+        if (pendingDispatcher != null)
         {
-          callbackThreadDispatcher = _dispatchers[contextId];
+          callbackThreadDispatcher = pendingDispatcher;
           // For deferred delivery, owning copies are made so the later callback reads its own
           // objects rather than the borrowed native ones.
           userProfileList = userProfileList == null ? null : new UserProfileList(userProfileList);
@@ -175,11 +183,14 @@ public class GameFriendsGraphInterface : System.IDisposable {
       {
         // The entry is removed whether or not the callback threw, which frees the id and blocks
         // repeat delivery.
-        _pendingCallbacks.Remove (contextId);
-        // The dispatcher entry is removed only when one was found for this id.
-        if (callbackThreadDispatcher != null)
+        lock (_callbacksLock)
         {
-          _dispatchers.Remove(contextId);
+          _pendingCallbacks.Remove (contextId);
+          // The dispatcher entry is removed only when one was found for this id.
+          if (callbackThreadDispatcher != null)
+          {
+            _dispatchers.Remove(contextId);
+          }
         }
       }
     }
@@ -316,15 +327,23 @@ public class GameFriendsGraphInterface : System.IDisposable {
     Trident.GraphProfileResponse graphProfileResponse = graphProfileResponsePtr != IntPtr.Zero ? new Trident.GraphProfileResponse(graphProfileResponsePtr, false) : null;
     Trident.Error error = errorPtr != IntPtr.Zero ? new Trident.Error(errorPtr, false) : null;
     int contextId = context.ToInt32 ();
-    if (_pendingCallbacks.ContainsKey(contextId))
+    Delegate pendingCallback;
+    IThreadDispatcher pendingDispatcher;
+    bool isPending;
+    lock (_callbacksLock)
+    {
+      isPending = _pendingCallbacks.TryGetValue(contextId, out pendingCallback);
+      _dispatchers.TryGetValue(contextId, out pendingDispatcher);
+    }
+    if (isPending)
     {
       IThreadDispatcher callbackThreadDispatcher = null;
-      GetPagingUserProfilesCallbackDelegate callback = _pendingCallbacks[contextId] as GetPagingUserProfilesCallbackDelegate;
+      GetPagingUserProfilesCallbackDelegate callback = pendingCallback as GetPagingUserProfilesCallbackDelegate;
       try
       {
-        if (_dispatchers.ContainsKey(contextId))
+        if (pendingDispatcher != null)
         {
-          callbackThreadDispatcher = _dispatchers[contextId];
+          callbackThreadDispatcher = pendingDispatcher;
           // The GraphProfileResponse copy constructor creates an owning object, which its
           // finalizer frees if the callback never disposes it.
           graphProfileResponse = graphProfileResponse == null ? null : new GraphProfileResponse(graphProfileResponse);
@@ -344,10 +363,13 @@ public class GameFriendsGraphInterface : System.IDisposable {
       finally
       {
         // The entry is removed even when the callback throws, so the id is never delivered twice.
-        _pendingCallbacks.Remove (contextId);
-        if (callbackThreadDispatcher != null)
+        lock (_callbacksLock)
         {
-          _dispatchers.Remove(contextId);
+          _pendingCallbacks.Remove (contextId);
+          if (callbackThreadDispatcher != null)
+          {
+            _dispatchers.Remove(contextId);
+          }
         }
       }
     }
@@ -481,15 +503,23 @@ public class GameFriendsGraphInterface : System.IDisposable {
     Trident.GraphKeyResponse graphKeyResponse = graphKeyResponsePtr != IntPtr.Zero ? new Trident.GraphKeyResponse(graphKeyResponsePtr, false) : null;
     Trident.Error error = errorPtr != IntPtr.Zero ? new Trident.Error(errorPtr, false) : null;
     int contextId = context.ToInt32 ();
-    if (_pendingCallbacks.ContainsKey(contextId))
+    Delegate pendingCallback;
+    IThreadDispatcher pendingDispatcher;
+    bool isPending;
+    lock (_callbacksLock)
+    {
+      isPending = _pendingCallbacks.TryGetValue(contextId, out pendingCallback);
+      _dispatchers.TryGetValue(contextId, out pendingDispatcher);
+    }
+    if (isPending)
     {
       IThreadDispatcher callbackThreadDispatcher = null;
-      GetPagingUserKeysCallbackDelegate callback = _pendingCallbacks[contextId] as GetPagingUserKeysCallbackDelegate;
+      GetPagingUserKeysCallbackDelegate callback = pendingCallback as GetPagingUserKeysCallbackDelegate;
       try
       {
-        if (_dispatchers.ContainsKey(contextId))
+        if (pendingDispatcher != null)
         {
-          callbackThreadDispatcher = _dispatchers[contextId];
+          callbackThreadDispatcher = pendingDispatcher;
           // The owning copy outlives this callback and is freed by its own Dispose or finalizer.
           graphKeyResponse = graphKeyResponse == null ? null : new GraphKeyResponse(graphKeyResponse);
           error = error == null ? null : new Error(error);
@@ -507,10 +537,13 @@ public class GameFriendsGraphInterface : System.IDisposable {
       }
       finally
       {
-        _pendingCallbacks.Remove (contextId);
-        if (callbackThreadDispatcher != null)
+        lock (_callbacksLock)
         {
-          _dispatchers.Remove(contextId);
+          _pendingCallbacks.Remove (contextId);
+          if (callbackThreadDispatcher != null)
+          {
+            _dispatchers.Remove(contextId);
+          }
         }
       }
     }
