@@ -475,17 +475,24 @@ public class LineProviderGraphInterface : GraphProvider {
 // runs at once.
 Error error = ((errorPtr == System.IntPtr.Zero) ? null : new Error(errorPtr, false));
 		var callbackContextId = context.ToInt32();
+		bool isPending;
+		System.Delegate pendingCallback;
+		IThreadDispatcher pendingDispatcher;
+		lock (_callbacksLock) {
+			isPending = _pendingCallbacks.TryGetValue(callbackContextId, out pendingCallback);
+			_dispatchers.TryGetValue(callbackContextId, out pendingDispatcher);
+		}
 		// An id that is not present has already been delivered, or was never registered, so the
 		// result is ignored. This way each request reaches its delegate at most once.
-		if (_pendingCallbacks.ContainsKey(callbackContextId)) {
+		if (isPending) {
 			IThreadDispatcher dispatcher = null;
 			// The cast yields null if the stored delegate has another type. Calling it then
 			// throws, and that exception is caught and logged below.
-			var callback = _pendingCallbacks[callbackContextId] as SendMessageCallbackDelegate;
+			var callback = pendingCallback as SendMessageCallbackDelegate;
 	try {
 	        
-			if(_dispatchers.ContainsKey(callbackContextId)) {
-				dispatcher = _dispatchers[callbackContextId];
+			if(pendingDispatcher != null) {
+				dispatcher = pendingDispatcher;
 				// A copy is made before the callback is deferred, so the dispatched callback holds
 				// an error that does not depend on the native pointer still being valid later.
 				error = error == null ? null : new Error(error);
@@ -505,10 +512,12 @@ Error error = ((errorPtr == System.IntPtr.Zero) ? null : new Error(errorPtr, fal
         } finally {
 			// Removal happens in finally, so an entry is released even if the callback throws.
 			// This keeps the id from being delivered a second time.
+			lock (_callbacksLock) {
 			_pendingCallbacks.Remove(callbackContextId);
 			// A dispatcher entry exists only if one was given, so it is removed only in that case.
 			if (dispatcher != null) {
 				_dispatchers.Remove(callbackContextId);
+			}
 			}
 		}
 		}
