@@ -105,12 +105,19 @@ public class ProfileGraphInterface : IDisposable {
     Error error = (errorPtr == IntPtr.Zero) ? null : new Error(errorPtr, false);
     int token = context.ToInt32();
     // Unknown or already-handled tokens are ignored, so each request's callback runs at most once.
-    if (_pendingCallbacks.ContainsKey(token)) {
+    Delegate pending;
+    IThreadDispatcher found;
+    bool known;
+    lock (_callbacksLock) {
+      known = _pendingCallbacks.TryGetValue(token, out pending);
+      _dispatchers.TryGetValue(token, out found);
+    }
+    if (known) {
       IThreadDispatcher dispatcher = null;
-      GetUserProfileCallbackDelegate callback = _pendingCallbacks[token] as GetUserProfileCallbackDelegate;
+      GetUserProfileCallbackDelegate callback = pending as GetUserProfileCallbackDelegate;
       try {
-        if (_dispatchers.ContainsKey(token)) {
-          dispatcher = _dispatchers[token];
+        if (found != null) {
+          dispatcher = found;
           // The dispatched lambda runs after this method returns. It is given objects built with
           // the one-argument constructors rather than the pointer views above.
           userProfile = (userProfile == null) ? null : new UserProfile(userProfile);
@@ -129,9 +136,11 @@ public class ProfileGraphInterface : IDisposable {
       finally {
         // This runs whether the callback succeeds or throws, so the token is freed either way. A
         // dispatched request is freed once it is queued, not when the lambda runs.
-        _pendingCallbacks.Remove(token);
-        if (dispatcher != null) {
-          _dispatchers.Remove(token);
+        lock (_callbacksLock) {
+          _pendingCallbacks.Remove(token);
+          if (dispatcher != null) {
+            _dispatchers.Remove(token);
+          }
         }
       }
     }
