@@ -196,16 +196,23 @@ namespace Trident {
 		
 		// Contexts with no pending entry are ignored, so each request's callback fires at most
 		// once.
-		if (_pendingCallbacks.ContainsKey(callbackId)) {
+		System.Delegate pendingCallback;
+		bool isPending;
+		lock (_callbacksLock) {
+			isPending = _pendingCallbacks.TryGetValue(callbackId, out pendingCallback);
+		}
+		if (isPending) {
 			// On error here context will be removed from the Dictionary
 			// in order to not leak memory.
 			IThreadDispatcher dispatcher = null;
-			GetUserProfilesCallbackDelegate callback = _pendingCallbacks[callbackId] as GetUserProfilesCallbackDelegate;
+			GetUserProfilesCallbackDelegate callback = pendingCallback as GetUserProfilesCallbackDelegate;
 			try {
 
-				if (_dispatchers.ContainsKey(callbackId))
+				lock (_callbacksLock) {
+					_dispatchers.TryGetValue(callbackId, out dispatcher);
+				}
+				if (dispatcher != null)
                 {
-					dispatcher = _dispatchers[callbackId];
 					// New wrappers are built from the borrowed ones, because the dispatched call
 					// runs later than this native callback.
 					userProfileList = (userProfileList == null) ? null : new UserProfileList (userProfileList);
@@ -221,9 +228,11 @@ namespace Trident {
 			} finally {
 				// The entry is removed even after a failure. A dispatched lambda has already
 				// captured the callback and data.
-				_pendingCallbacks.Remove(callbackId);
-				if (dispatcher != null) {
-					_dispatchers.Remove(callbackId);
+				lock (_callbacksLock) {
+					_pendingCallbacks.Remove(callbackId);
+					if (dispatcher != null) {
+						_dispatchers.Remove(callbackId);
+					}
 				}
 			}
 		}
