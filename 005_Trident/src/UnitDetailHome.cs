@@ -132,9 +132,9 @@ public class UnitDetailHome : UnitDetailViewParts
 		this.m_UserUnitId = _unitData.UserUnitId;
 		this.GetModel(_unitData.unitId, _unitData.avatarNo, delegate(GameObject asset)
 		{
-			// Frees the previous model, its renderer materials and the loaded bundle name, so a
-			// second load never leaks the earlier instance. It also drops the animation controller
-			// until the new one is built.
+			// Frees the previous model and its renderer materials, so a second load never leaks
+			// the earlier instance (GetModel has already released the earlier bundle). It also
+			// drops the animation controller until the new one is built.
 			this.OnDestroy();
 			this.m_CharaObj = UnityEngine.Object.Instantiate<GameObject>(asset);
 			this.ApplyShader(this.m_CharaObj);
@@ -155,10 +155,10 @@ public class UnitDetailHome : UnitDetailViewParts
 			AppealEffectJSONData.UnitEffectData effectData = AppealEffectJSONData.GetEffectData(this.m_UserUnitData.unitId, this.m_UserUnitData.avatarNo);
 			if (effectData != null)
 			{
-				// AddComponent only runs when the model has no AppealEffect yet; m_AppealEffect is
-				// set only on that branch, so it keeps whatever value it had before when the
-				// prefab already carries one.
-				if (this.m_CharaObj.GetComponent<AppealEffect>() == null)
+				// AddComponent only runs when the model has no AppealEffect yet; otherwise the
+				// component the prefab already carries is used.
+				this.m_AppealEffect = this.m_CharaObj.GetComponent<AppealEffect>();
+				if (this.m_AppealEffect == null)
 				{
 					this.m_AppealEffect = this.m_CharaObj.AddComponent<AppealEffect>();
 				}
@@ -246,11 +246,11 @@ public class UnitDetailHome : UnitDetailViewParts
 				TorokkoResource.Release(this.m_LoadAssetBundleName);
 				this.m_LoadAssetBundleName = null;
 			}
-			this.m_LoadAssetBundleName = assetBundleName;
 			if (gotCallback != null)
 			{
 				gotCallback(asset);
 			}
+			this.m_LoadAssetBundleName = assetBundleName;
 		}, eAssetType.MenuCharaModel, base.gameObject, new object[]
 		{
 			modelId,

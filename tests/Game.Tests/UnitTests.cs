@@ -107,5 +107,31 @@ namespace Game.Tests
             }
             finally { server.Dispose(); MenuRig.Reset(); }
         }
+
+        [Fact]
+        public void Detail_model_whose_prefab_carries_its_appeal_effect_turns_on_drag()
+        {
+            var server = Boot(c => null);
+            try
+            {
+                new GameObject("TorokkoManager").AddComponent<TorokkoManager>().GetComponent<SceneControlManager>().enabled = false;
+                Player();
+                // appeal effect data for unit 7, whose model already carries an AppealEffect
+                string json = System.IO.Path.Combine(Environment.GetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH"), "appeal.json");
+                FileManager.Write(json, w => w.Write("{\"unitDatas\":[{\"unitId\":\"7\",\"avatarNo\":\"0\"}]}"));
+                AppealEffectJSONData.Create(json);
+                var model = new GameObject("ch_00007_0");
+                model.AddComponent<Animation>();
+                model.AddComponent<AppealEffect>();
+                AssetBundle.Provide(System.IO.Path.Combine(Util.GetDownloadDataPath() + AssetBundles.Utility.GetPlatformPath(), "chara/ch_00007_0"), "ch_00007_0", model);
+                UnitDetailHome home = Make<UnitDetailHome>(h => Set(h, "m_Drag", new GameObject("Drag").AddComponent<DragReceiver>()));
+                home.Initialize(PlayerManager.Instance.userUnitList[11], UnitDetailHome.eHomeType.Edit, null, null, null, null);
+                Assert.True(FrameDriver.RunUntil(() => home.GetCharaObject() != null, 300));
+                FrameDriver.Step(5);
+                ((DragReceiver)Get(home, "m_Drag")).OnCustomDrag.Invoke(100f);
+                Assert.Equal(40f, home.GetCharaObject().transform.localEulerAngles.y, 3);
+            }
+            finally { AppealEffectJSONData.Release(); server.Dispose(); MenuRig.Reset(); }
+        }
     }
 }
