@@ -324,8 +324,8 @@ public class UnitEffectBirth : UnitEffectProduct
 			{
 				Startup( obj, false, _finish );
 
-				// Start is only a placeholder; StartWait replaces it below unless a skip came in
-				// while the model was loading.
+				// Start is only a placeholder; StartWait replaces it below, or FinishBirth if a skip
+				// came in while the model was loading.
 				m_State = eState.Start;
 
 				m_OneCircleMaterial = 5;
@@ -349,6 +349,11 @@ public class UnitEffectBirth : UnitEffectProduct
 				if( m_SkipFlag == false )
 				{
 					m_State = eState.StartWait;
+				}
+				else
+				{
+					ModelSwitch();
+					m_State = eState.FinishBirth;
 				}
 
 				if( OnFinishGetModel != null )
