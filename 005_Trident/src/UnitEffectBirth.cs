@@ -69,6 +69,7 @@ public class UnitEffectBirth : UnitEffectProduct
 	AnimationController m_NewAnimController;
 
 	Color 				m_OrgColor;
+	Dictionary<Material, Color>	m_OrgColors = new Dictionary<Material, Color>();
 
 	List<Sprite>		m_UseMaterialList;
 	string				m_MaterialAtlasName;
@@ -576,11 +577,15 @@ public class UnitEffectBirth : UnitEffectProduct
 			foreach( var material in objRenderer.materials )
 			{
 				Color newColor = material.GetColor( "_OutlineColor" );
-				// Fade toward white by rate. Each channel divides by (1 - original), so an
-				// original channel value of 1 divides by zero.
-				newColor.r = m_OrgColor.r + rate / ( 1.0f - m_OrgColor.r );
-				newColor.g = m_OrgColor.g + rate / ( 1.0f - m_OrgColor.g );
-				newColor.b = m_OrgColor.b + rate / ( 1.0f - m_OrgColor.b );
+				Color orgColor;
+				if( !m_OrgColors.TryGetValue( material, out orgColor ) )
+				{
+					orgColor = m_OrgColor;
+				}
+				// Fade toward white by rate: the material's original color at 0, white at 1.
+				newColor.r = orgColor.r + rate * ( 1.0f - orgColor.r );
+				newColor.g = orgColor.g + rate * ( 1.0f - orgColor.g );
+				newColor.b = orgColor.b + rate * ( 1.0f - orgColor.b );
 				material.SetColor( "_OutlineColor", newColor );
 				material.SetFloat( "_ChangeRate", rate );
 			}
@@ -588,17 +593,18 @@ public class UnitEffectBirth : UnitEffectProduct
 	}
 
 	/// <summary>
-	/// Only the outline color of the last material visited is kept in m_OrgColor, and that single
-	/// value is used for every renderer in both fade methods.
+	/// Each material's original outline color is kept in m_OrgColors for both fade methods.
 	/// </summary>
 	void FadeInitialize()
 	{
 		Renderer[] objRenderers = m_CharaObj.GetComponentsInChildren<Renderer>( true );
+		m_OrgColors.Clear();
 		foreach( var objRenderer in objRenderers )
 		{
 			foreach( var material in objRenderer.materials )
 			{
 				m_OrgColor = material.GetColor( "_OutlineColor" );
+				m_OrgColors[ material ] = m_OrgColor;
 				material.SetColor( "_OutlineColor", new Color( 1.0f, 1.0f, 1.0f ) );
 				material.SetFloat( "_ChangeRate", 1.0f );
 				material.SetColor( "_ChangedColor", new Color( 1.0f, 1.0f, 1.0f ) );
@@ -613,11 +619,16 @@ public class UnitEffectBirth : UnitEffectProduct
 			foreach( var material in objRenderer.materials )
 			{
 				Color newColor = material.GetColor( "_OutlineColor" );
-				// Mirror of the old fade: at rate 0 the outline is fully offset, and at rate 1 it
+				Color orgColor;
+				if( !m_OrgColors.TryGetValue( material, out orgColor ) )
+				{
+					orgColor = m_OrgColor;
+				}
+				// Mirror of the old fade: at rate 0 the outline is white, and at rate 1 it
 				// returns to the original color.
-				newColor.r = m_OrgColor.r + ( 1.0f - rate ) / ( 1.0f - m_OrgColor.r );
-				newColor.g = m_OrgColor.g + ( 1.0f - rate ) / ( 1.0f - m_OrgColor.g );
-				newColor.b = m_OrgColor.b + ( 1.0f - rate ) / ( 1.0f - m_OrgColor.b );
+				newColor.r = orgColor.r + ( 1.0f - rate ) * ( 1.0f - orgColor.r );
+				newColor.g = orgColor.g + ( 1.0f - rate ) * ( 1.0f - orgColor.g );
+				newColor.b = orgColor.b + ( 1.0f - rate ) * ( 1.0f - orgColor.b );
 				material.SetColor( "_OutlineColor", newColor );
 				material.SetFloat( "_ChangeRate", 1.0f - rate );
 			}

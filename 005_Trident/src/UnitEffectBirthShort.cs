@@ -45,6 +45,7 @@ public class UnitEffectBirthShort : UnitEffectProduct
 	float 			m_FinishDuration;
 
 	Color 			m_OrgColor;
+	Dictionary<Material, Color>	m_OrgColors = new Dictionary<Material, Color>();
 
 	System.Action 	m_OnFinishWaitEnd;
 
@@ -295,11 +296,13 @@ public class UnitEffectBirthShort : UnitEffectProduct
 	void FadeInitialize()
 	{
 		Renderer[] objRenderers = m_CharaObj.GetComponentsInChildren<Renderer>( true );
+		m_OrgColors.Clear();
 		foreach( var objRenderer in objRenderers )
 		{
 			foreach( var material in objRenderer.materials )
 			{
 				m_OrgColor = material.GetColor( "_OutlineColor" );
+				m_OrgColors[ material ] = m_OrgColor;
 				material.SetColor( "_OutlineColor", new Color( 1.0f, 1.0f, 1.0f ) );
 				material.SetFloat( "_ChangeRate", 1.0f );
 				material.SetColor( "_ChangedColor", new Color( 1.0f, 1.0f, 1.0f ) );
@@ -307,8 +310,7 @@ public class UnitEffectBirthShort : UnitEffectProduct
 		}
 	}
 	/// <summary>
-	/// At rate 0 the outline is fully offset from the original, and at rate 1 it equals m_OrgColor.
-	/// An original channel value of 1 divides by zero.
+	/// At rate 0 the outline is white, and at rate 1 it equals the material's original color.
 	/// </summary>
 	void ModelShaderUpdate( GameObject _model, float rate )
 	{
@@ -318,9 +320,14 @@ public class UnitEffectBirthShort : UnitEffectProduct
 			foreach( var material in objRenderer.materials )
 			{
 				Color newColor = material.GetColor( "_OutlineColor" );
-				newColor.r = m_OrgColor.r + ( 1.0f - rate ) / ( 1.0f - m_OrgColor.r );
-				newColor.g = m_OrgColor.g + ( 1.0f - rate ) / ( 1.0f - m_OrgColor.g );
-				newColor.b = m_OrgColor.b + ( 1.0f - rate ) / ( 1.0f - m_OrgColor.b );
+				Color orgColor;
+				if( !m_OrgColors.TryGetValue( material, out orgColor ) )
+				{
+					orgColor = m_OrgColor;
+				}
+				newColor.r = orgColor.r + ( 1.0f - rate ) * ( 1.0f - orgColor.r );
+				newColor.g = orgColor.g + ( 1.0f - rate ) * ( 1.0f - orgColor.g );
+				newColor.b = orgColor.b + ( 1.0f - rate ) * ( 1.0f - orgColor.b );
 				material.SetColor( "_OutlineColor", newColor );
 				material.SetFloat( "_ChangeRate", 1.0f - rate );
 			}

@@ -68,6 +68,7 @@ public class UnitEffectLimitBreak : UnitEffectProduct
     private GameObject m_MatCharaObj;
     private AnimationController m_NewAnimController;
     private Color m_OrgColor;
+    private Dictionary<Material, Color> m_OrgColors = new Dictionary<Material, Color>();
 
     private Transform m_BaseCharaTrans;
     private Transform m_AddCharaTrans;
@@ -459,11 +460,15 @@ public class UnitEffectLimitBreak : UnitEffectProduct
             foreach (Material m in mesh.materials)
             {
                 Color c = m.GetColor("_OutlineColor");
-                // Uses one m_OrgColor for every material: the outline colour of whichever material
-                // FadeInitialize visited last. An original channel of 1 divides by zero.
-                c.r = m_OrgColor.r + rate / (1 - m_OrgColor.r);
-                c.g = m_OrgColor.g + rate / (1 - m_OrgColor.g);
-                c.b = m_OrgColor.b + rate / (1 - m_OrgColor.b);
+                Color org;
+                if (!m_OrgColors.TryGetValue(m, out org))
+                {
+                    org = m_OrgColor;
+                }
+                // Each material's own outline colour, saved by FadeInitialize, at rate 0; white at 1.
+                c.r = org.r + rate * (1 - org.r);
+                c.g = org.g + rate * (1 - org.g);
+                c.b = org.b + rate * (1 - org.b);
                 m.SetColor("_OutlineColor", c);
 
                 //体のみ
@@ -476,13 +481,14 @@ public class UnitEffectLimitBreak : UnitEffectProduct
     private void FadeInitialize()
     {
         Renderer[] meshs = m_CharaObj.GetComponentsInChildren<Renderer>(true);
+        m_OrgColors.Clear();
 
         foreach (Renderer mesh in meshs)
         {
             foreach (Material m in mesh.materials)
             {
-                // Overwritten per material, so only the last one read is kept.
                 m_OrgColor = m.GetColor("_OutlineColor");
+                m_OrgColors[m] = m_OrgColor;
                 m.SetColor("_ChangedColor", new Color(1, 1, 1));
             }
         }
@@ -494,6 +500,7 @@ public class UnitEffectLimitBreak : UnitEffectProduct
             foreach (Material m in mesh.materials)
             {
                 m_OrgColor = m.GetColor("_OutlineColor");
+                m_OrgColors[m] = m_OrgColor;
                 m.SetColor("_ChangedColor", new Color(1, 1, 1));
             }
         }

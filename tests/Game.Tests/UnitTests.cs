@@ -133,5 +133,38 @@ namespace Game.Tests
             }
             finally { AppealEffectJSONData.Release(); server.Dispose(); MenuRig.Reset(); }
         }
+
+        [Fact]
+        public void Join_effect_fades_each_outline_back_to_its_own_colour()
+        {
+            var server = Boot(c => null);
+            try
+            {
+                new GameObject("TorokkoManager").AddComponent<TorokkoManager>().GetComponent<SceneControlManager>().enabled = false;
+                Player();
+                // unit 7's model in two parts whose outlines differ, one of them with a full red channel
+                var model = new GameObject("ch_00007_0");
+                model.AddComponent<Animation>();
+                Color body = new Color(0.2f, 0.3f, 0.4f), hair = new Color(1f, 0.5f, 0f);
+                foreach (Color outline in new[] { body, hair })
+                {
+                    var part = new Material((Shader)null);
+                    part.SetColor("_OutlineColor", outline);
+                    var mesh = new GameObject("part");
+                    mesh.AddComponent<MeshRenderer>().materials = new[] { part };
+                    mesh.transform.SetParent(model.transform, false);
+                }
+                AssetBundle.Provide(System.IO.Path.Combine(Util.GetDownloadDataPath() + AssetBundles.Utility.GetPlatformPath(), "chara/ch_00007_0"), "ch_00007_0", model);
+                foreach (string e in new[] { "uef_flash/Prefab/uef_flash", "uef_joinLvupText/Prefab/uef_joinText", "uef_charaBright/Prefab/uef_charaBright" }) Resources.Provide("Effects/CommonEffects/" + e, new GameObject(e));
+                UnitEffectBirthShort effect = Make<UnitEffectBirthShort>();
+                Color[] shown = null;
+                effect.OnFinishWaitStart = () => shown = Array.ConvertAll(((GameObject)Get(effect, "m_CharaObj")).GetComponentsInChildren<Renderer>(true), r => r.materials[0].GetColor("_OutlineColor"));
+                effect.Startup(7, null);
+                // once the white fade-in has ended, each part shows its own outline again
+                Assert.True(FrameDriver.RunUntil(() => shown != null, 600));
+                Assert.Equal(new[] { body, hair }, shown);
+            }
+            finally { server.Dispose(); MenuRig.Reset(); }
+        }
     }
 }
