@@ -107,6 +107,7 @@ public class UnitEffectJoinLevelup : UnitEffectProduct
 	int m_AfterDispLv = 0;
 
 	Color m_OrgColor;
+	Dictionary<Material, Color> m_OrgColors = new Dictionary<Material, Color>();
 
 	private System.Action m_OnFinishWaitEnd;
 
@@ -549,14 +550,15 @@ public class UnitEffectJoinLevelup : UnitEffectProduct
 		// The original colour must be read here, before white is written, or the fade back would
 		// have only white to return to.
 		Renderer[] renderer = m_CharaObj.GetComponentsInChildren<Renderer>(true);
+		m_OrgColors.Clear();
 		// 分割モデルに対応
 		foreach (Renderer rend in renderer)
 		{
 			foreach (Material mat in rend.materials)
 			{
-				// Only one colour is kept, so after the loop it holds the outline colour of the
-				// last material, and every material fades back toward that one value.
+				// Each material keeps its own outline colour to fade back toward.
 				m_OrgColor = mat.GetColor("_OutlineColor");
+				m_OrgColors[mat] = m_OrgColor;
 
 				mat.SetColor( "_OutlineColor", new Color( 1.0f, 1.0f, 1.0f ) );
 				mat.SetFloat( "_ChangeRate", 1.0f );
@@ -579,13 +581,18 @@ public class UnitEffectJoinLevelup : UnitEffectProduct
 			foreach (Material mat in rend.materials)
 			{
 				Color color = mat.GetColor("_OutlineColor");
+				Color orgColor;
+				if (!m_OrgColors.TryGetValue(mat, out orgColor))
+				{
+					orgColor = m_OrgColor;
+				}
 				// With the rate going from 0 to 1, the added term shrinks to zero, so the outline
 				// returns to the colour saved in FadeInitialize. Example: if the original red is
-				// 0.5 and the rate is 0.5, the result is 0.5 + 0.5 / 0.5 = 1.5. A channel that was
-				// 1.0 makes the divisor zero.
-				color.r = m_OrgColor.r + (1.0f - rate) / (1.0f - m_OrgColor.r);
-				color.g = m_OrgColor.g + (1.0f - rate) / (1.0f - m_OrgColor.g);
-				color.b = m_OrgColor.b + (1.0f - rate) / (1.0f - m_OrgColor.b);
+				// 0.5 and the rate is 0.5, the result is 0.5 + 0.5 * 0.5 = 0.75. A channel that was
+				// 1.0 stays at 1.0.
+				color.r = orgColor.r + (1.0f - rate) * (1.0f - orgColor.r);
+				color.g = orgColor.g + (1.0f - rate) * (1.0f - orgColor.g);
+				color.b = orgColor.b + (1.0f - rate) * (1.0f - orgColor.b);
 
 
 				mat.SetColor("_OutlineColor", color );
