@@ -132,6 +132,7 @@ public class UnitGetEffect : MonoBehaviour
 			}
 			m_IconList.Clear();
 		}
+		m_IconRollings.Clear();
 		base.gameObject.SetActive(false);
 	}
 
