@@ -24,7 +24,7 @@ public class RentalListBaseItem : MonoBehaviour, ListView.IListItem
 				{
 					m_CellList[i].gameObject.SetActive(true);
 					// The cell index is global: row index times cells per row plus the column.
-					m_CellList[i].Initialize(m_Index * m_CellList.Count + i, _list[i], _getAtlas, _select, _activeCheck);
+					m_CellList[i].Initialize(m_Index * _max + i, _list[i], _getAtlas, _select, _activeCheck);
 				}
 				else
 				{

@@ -39,9 +39,9 @@ public class UnitGroupingListBaseItem : MonoBehaviour, ListView.IListItem
                 {
                     m_CellList[i].m_IconRoot.SetActive(true);
 
-                    // Global index is row times the prefab cell count, not times _max, so it
-                    // matches the data index only when both counts are equal.
-                    m_CellList[i].Initialize(m_Index * m_CellList.Count + i, _list[i], _select, _indexCheck, _activeCheck, _getAtlas, _isMaxSelected, _isLimitedSelect);
+                    // Global index is row times _max, the visible column count, so it
+                    // matches the data index.
+                    m_CellList[i].Initialize(m_Index * _max + i, _list[i], _select, _indexCheck, _activeCheck, _getAtlas, _isMaxSelected, _isLimitedSelect);
                 }
                 else
                 {

@@ -30,7 +30,7 @@ public class UnitMenuUnitListBaseItem : MonoBehaviour, ListView.IListItem
 				if (i < _list.Count)
 				{
 					this.m_CellList[i].m_IconRoot.SetActive(true);
-					this.m_CellList[i].Initialize(this.m_Index * this.m_CellList.Count + i, _list[i], _getAtlas, _onClick, _activeCheck);
+					this.m_CellList[i].Initialize(this.m_Index * _max + i, _list[i], _getAtlas, _onClick, _activeCheck);
 				}
 				else
 				{
