@@ -250,12 +250,10 @@ public class UnitListView : BaseUnitListView
 		m_IsTutorial = _isTutorial;
 		m_BtnOkText.text = TextGetter.Get("Common_Submit");
 
-		if (m_LimitedKinds != null && 0 < m_LimitedKinds.Length)
+		if (m_LimitedKinds != null && 0 < m_LimitedKinds.Length && IsLoadLimitedModeJson())
 		{
-			// If the JSON cannot be loaded, Init stops here. The slot ids are then never filled,
-			// which leaves m_SelectUnitIds empty.
-			if (!IsLoadLimitedModeJson())
-				return;
+			// If the JSON cannot be loaded, the restricted setup is skipped and the slot ids are
+			// still filled below.
 			
 			m_LimitedCount = new LimitedCount(m_LimitedKinds, mLimitedModeJsonData);
 
