@@ -65,7 +65,7 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 		// The list is sorted before _init reads element 0, so the callback receives the first unit
 		// in sorted order.
 		this.Sort(this.m_SortCategory1, this.m_SortOrder1, this.m_SortCategory2, this.m_SortOrder2);
-		if (_init != null)
+		if (_init != null && this.m_List.Count > 0)
 		{
 			_init(this.m_List[0].UserUnitId);
 		}
