@@ -40,13 +40,13 @@ public class UnitSelectListItem : BaseUnitListItem
         // The check returns an eIconStatus value as an int for this unit's id.
         int _status = _check(m_UserUnitData.UserUnitId);
 
-        // Active means chosen on this screen and shows the cursor. Selected means already used
+        // Selected means chosen on this screen and shows the cursor. Active means already used
         // elsewhere and shows the disable cover instead.
-        m_ClickCount = _status == (int)eIconStatus.Active ? 1 : 0;
+        m_ClickCount = _status == (int)eIconStatus.Selected ? 1 : 0;
 
         m_Cursor.SetActive(m_ClickCount > 0);
 
-        bool _disable = _status == (int)eIconStatus.Selected ? true : false;
+        bool _disable = _status == (int)eIconStatus.Active ? true : false;
         string _disable_text = TextGetter.Get("Quest_Unit_Select_Active");
 
         if (_disable)
@@ -75,9 +75,9 @@ public class UnitSelectListItem : BaseUnitListItem
     /// </summary>
     public virtual void CallbackClickIcon()
     {
-        // The count only goes up, so after any click the id is always passed. The parent decides
-        // what a repeated click means from the count.
-        m_ClickCount++;
+        // The count toggles between 0 and 1, so the id is passed only while selected. The parent
+        // decides what a click means from the count.
+        m_ClickCount = m_ClickCount > 0 ? 0 : 1;
 
         // 親コンポーネントへアイコンイベント発生の通知
         m_CallbackSelect(m_ClickCount, m_ClickCount > 0 ? m_UserUnitData.UserUnitId : 0);
