@@ -31,9 +31,10 @@ namespace UnityUI
 
         public override void OnPointerClick(PointerEventData eventData)
         {
-            // Uses the camera of the press, so a screen-space-overlay canvas with no camera gives
-            // no camera here.
-            Vector3 originalPoint = eventData.pressEventCamera.ScreenToWorldPoint(eventData.position);
+            // Uses the camera of the press; a screen-space-overlay canvas with no camera gives
+            // no camera here, and its world space matches screen space, so the screen point is used.
+            Camera pressCamera = eventData.pressEventCamera;
+            Vector3 originalPoint = pressCamera != null ? pressCamera.ScreenToWorldPoint(eventData.position) : (Vector3)eventData.position;
 
             m_ClickPoint = m_CachedTransform.InverseTransformPoint(originalPoint);
 
