@@ -200,6 +200,7 @@ public class UserUnitData : BaseData
         this.mUserUnitId = _copy.UserUnitId;
         this.unitId = _copy.unitId;
         this.level = _copy.level;
+        this.maxLevel = _copy.maxLevel;
         this.hp = _copy.hp;
         this.str = _copy.str;
         this.def = _copy.def;
@@ -210,10 +211,8 @@ public class UserUnitData : BaseData
         this.count = _copy.count;
         this.buyCount = _copy.buyCount;
 
-        // レベル分母のコピー
-        MasterUnit.MasterUnitData unitData = MasterUnit.Get(this.unitId.ToString());
-        // Uses the master maxLevel, which may differ from this.maxLevel kept from before the copy.
-        this.isLevelMax = (this.level == unitData.maxLevel) ? true : false;
+        // Compared against the copied server maxLevel, as in the server data constructor.
+        this.isLevelMax = (this.level == this.maxLevel) ? true : false;
 
         return true;
     }

@@ -11,8 +11,8 @@ namespace Game.Tests
     [Collection("frames")]
     public class UnitTests
     {
-        static Dictionary<string, object> Unit(int userUnitId, int unitId, int level) =>
-            D("userUnitId", userUnitId, "unitId", unitId, "level", level, "maxLevel", 10, "count", 1, "rentalFlag", 0, "haveAvatarNoCsv", "0");
+        static Dictionary<string, object> Unit(int userUnitId, int unitId, int level, int maxLevel = 10) =>
+            D("userUnitId", userUnitId, "unitId", unitId, "level", level, "maxLevel", maxLevel, "count", 1, "rentalFlag", 0, "haveAvatarNoCsv", "0");
 
         // the player as the login reply leaves him: units 11..14 with 11, 12 in deck 5 (slots 0, 1), 320 gold
         static void Player()
@@ -163,6 +163,32 @@ namespace Game.Tests
                 // once the white fade-in has ended, each part shows its own outline again
                 Assert.True(FrameDriver.RunUntil(() => shown != null, 600));
                 Assert.Equal(new[] { body, hair }, shown);
+            }
+            finally { server.Dispose(); MenuRig.Reset(); }
+        }
+
+        // A limit break raises the unit's max level: the panel shows the max level of the reply and
+        // the material unit is gone.
+        [Fact]
+        public void Limit_break_shows_the_max_level_of_the_reply()
+        {
+            var server = Boot(c => c.Path == "unit/limitBreak" ? D("userUnitData", Unit(11, 7, 3, 20)) : null);
+            try
+            {
+                Player();
+                UserUnitData unit = PlayerManager.Instance.userUnitList[11];
+                bool done = false;
+                UnitDetailLimitBreak panel = Make<UnitDetailLimitBreak>();
+                panel.Initialize(unit, () => done = true, null, null);
+                Text max = (Text)Get(panel, "m_MaxLevelText");
+                Assert.Equal("10", max.text);
+                panel.OnClickLimitBreak();
+                Wait(server, 1, () => done);
+                Assert.Equal(("11", "14"), ((string)server.Calls[0].Params["userUnitId"], (string)server.Calls[0].Params["materialUserUnitId"]));
+                panel.FinishEffect();
+                Assert.Equal("20", max.text);
+                Assert.Same(unit, PlayerManager.Instance.userUnitList[11]);
+                Assert.False(PlayerManager.Instance.userUnitList.ContainsKey(14));
             }
             finally { server.Dispose(); MenuRig.Reset(); }
         }
