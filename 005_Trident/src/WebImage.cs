@@ -46,6 +46,11 @@ public class WebImage : MonoBehaviour
     private uint m_ResId;
 
     /// <summary>
+    /// 最新のロード番号
+    /// </summary>
+    private int m_LoadCount;
+
+    /// <summary>
     /// 画像ロード時にNativeSizeに変換するか
     /// </summary>
     [SerializeField]
@@ -122,9 +127,15 @@ public class WebImage : MonoBehaviour
     private IEnumerator LoadImageInternal(string _path, uint _id, System.Action _loadCallback = null)
     {
         m_FilePath = _path;
+        int loadNo = ++m_LoadCount;
         // The load runs on the ResourceManager, and this coroutine waits for it to finish.
         yield return SingletonMonoBehaviour<ResourceManager>.Instance.StartCoroutine(TorokkoResource.LoadWebImage(m_FilePath, _id, res =>
         {
+            if (loadNo != m_LoadCount)
+            {
+                res.Release();
+                return;
+            }
             // The previous resource is released before it is replaced, so only one is held at a
             // time.
             if (m_Resource != null)
@@ -151,6 +162,7 @@ public class WebImage : MonoBehaviour
     /// </summary>
     public void DestroyImage()
     {
+        m_LoadCount++;
         if(m_LoadCoroutine != null)
         {
             StopCoroutine(m_LoadCoroutine);
@@ -165,6 +177,7 @@ public class WebImage : MonoBehaviour
         {
             //表示していたリソースがあれば解放
             m_Resource.Release();
+            m_Resource = null;
         }
     }
 
