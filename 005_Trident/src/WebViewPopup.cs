@@ -268,9 +268,8 @@ public class WebViewPopup : BasePopupView
 						}
 					}
 				}
-				// Whatever is left after removing the path and query is appended unchanged after
-				// the encrypted parameter.
-				m_Anchor = originalUrl.Replace(m_Url, string.Empty).Replace(_queryParam, string.Empty);
+				// The fragment is appended after the encrypted parameter.
+				m_Anchor = _uri.Fragment;
 			} catch  {
 				m_Url = originalUrl;
 			}

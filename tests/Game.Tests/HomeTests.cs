@@ -265,12 +265,7 @@ namespace Game.Tests
                     var campaign = new CampaignData(D("linkUrl", "/campaign/1"));
                     campaign.SetBaseUrl("http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port);
                     probe.Stop();
-                    WebViewPopup web = View<WebViewPopup>("m_ViewArea", "m_EnableBackButton", "m_DisableBackButton", "m_EnableForwardButton", "m_DisableForwardButton");
-                    Set(web, "m_Webview", Child<WebView>(web.transform));
-                    BannerListItem banner = Inactive<BannerListItem>("Banner");
-                    banner.gameObject.SetActive(true);
-                    Set(banner, "m_CampaignData", campaign);
-                    banner.OnClickItem();
+                    ClickBanner(campaign);
                     Assert.True(Answered(server, 1));
                     Assert.True(FrameDriver.RunUntil(() => Alerts().Count > 0, 30 * 10));
                     m_Out.WriteLine("url " + WebMediator.Url);
@@ -278,6 +273,41 @@ namespace Game.Tests
                     Assert.Equal("no connection", Assert.Single(Alerts()).m_MessageTxt.text);
                     Assert.False(WebMediator.IsVisible());
                     Assert.False(WebMediator.IsLoadError());
+                }
+                finally { Clear(dir); }
+            }
+        }
+
+        // a campaign banner tapped, with the web view popup it opens
+        static void ClickBanner(CampaignData campaign)
+        {
+            WebViewPopup web = View<WebViewPopup>("m_ViewArea", "m_EnableBackButton", "m_DisableBackButton", "m_EnableForwardButton", "m_DisableForwardButton");
+            Set(web, "m_Webview", Child<WebView>(web.transform));
+            BannerListItem banner = Inactive<BannerListItem>("Banner");
+            banner.gameObject.SetActive(true);
+            Set(banner, "m_CampaignData", campaign);
+            banner.OnClickItem();
+        }
+
+        // Job 22: a campaign banner whose link has a fragment but no query: the page opens with the game's
+        // encrypted ?p= before the fragment.
+        [Fact]
+        public void BannerLinkWithAFragmentOnly()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7);
+                try
+                {
+                    server.Files["/campaign/1"] = new byte[] { 0x20 };
+                    var campaign = new CampaignData(D("linkUrl", "/campaign/1#top"));
+                    campaign.SetBaseUrl(server.Url);
+                    ClickBanner(campaign);
+                    Assert.True(Answered(server, 1));
+                    FrameDriver.Step(30);
+                    m_Out.WriteLine("url " + WebMediator.Url);
+                    Assert.StartsWith(server.Url + "/campaign/1?p=", WebMediator.Url);
+                    Assert.EndsWith("#top", WebMediator.Url);
                 }
                 finally { Clear(dir); }
             }
