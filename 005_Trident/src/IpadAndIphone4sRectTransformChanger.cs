@@ -112,7 +112,7 @@ public class IpadAndIphone4sRectTransformChanger : MonoBehaviour
 				{
 					newSize.y = m_ChangedSizeIpad.y;
 				}
-				rect.sizeDelta = m_ChangedSizeIpad;
+				rect.sizeDelta = newSize;
 			}
 
 			// オフセットの書き換え
@@ -163,7 +163,7 @@ public class IpadAndIphone4sRectTransformChanger : MonoBehaviour
 				{
 					newSize.y = m_ChangedSizeIphone4s.y;
 				}
-				rect.sizeDelta = m_ChangedSizeIphone4s;
+				rect.sizeDelta = newSize;
 			}
 
 			// オフセットの書き換え

@@ -10,6 +10,10 @@ public class iPhoneXRectTransformChanger : MonoBehaviour
 	[SerializeField]
 	private float m_Scale = 1.0f;
 
+	// 元のスケール
+	private Vector3 m_BaseScale;
+	private bool m_HasBaseScale = false;
+
 	[Header("RectTransformの大きさの変更を行うか")]
 	[SerializeField]
 	private bool m_DoChangeSize = false;
@@ -55,8 +59,13 @@ public class iPhoneXRectTransformChanger : MonoBehaviour
 		// スケール
 		if (m_DoScale)
 		{
-			// Multiplies the current scale, so every run of Initialize compounds it.
-			rect.localScale *= m_Scale;
+			// Multiplies the original scale, so repeated runs of Initialize do not compound it.
+			if (!m_HasBaseScale)
+			{
+				m_BaseScale = rect.localScale;
+				m_HasBaseScale = true;
+			}
+			rect.localScale = m_BaseScale * m_Scale;
 		}
 
 		if (m_DoChangeSize)
@@ -70,7 +79,7 @@ public class iPhoneXRectTransformChanger : MonoBehaviour
 			{
 				newSize.y = m_ChangedSize.y;
 			}
-			rect.sizeDelta = m_ChangedSize;
+			rect.sizeDelta = newSize;
 		}
 
 		// オフセットの書き換え
