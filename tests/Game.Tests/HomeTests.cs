@@ -619,6 +619,8 @@ namespace Game.Tests
                     Assert.Equal("user/checkMaintenance", server.Calls[1].Path);
                     Assert.True(WebMediator.IsVisible());
                     Assert.True(MenuManager.Instance.IsMaintenanceDialogOpen);
+                    // the reloaded page is answered here, not by the next test's server
+                    Assert.True(FrameDriver.RunUntil(WebMediator.GetPageLoaded, 30 * 10));
                 }
                 finally
                 {
