@@ -25,6 +25,16 @@ namespace Game.Tests
                 "userItemList", new List<object> { D("id", 1, "itemId", 102, "count", 300), D("id", 2, "itemId", 100, "count", 20) }));
         }
 
+        // the menus' TorokkoManager (no scene to control) and a bare model of unit 7, dressed, in its bundle
+        static void Model(Action<GameObject> dress = null)
+        {
+            new GameObject("TorokkoManager").AddComponent<TorokkoManager>().GetComponent<SceneControlManager>().enabled = false;
+            var model = new GameObject("ch_00007_0");
+            model.AddComponent<Animation>();
+            dress?.Invoke(model);
+            AssetBundle.Provide(System.IO.Path.Combine(Util.GetDownloadDataPath() + AssetBundles.Utility.GetPlatformPath(), "chara/ch_00007_0"), "ch_00007_0", model);
+        }
+
         [Fact]
         public void Power_up_raises_the_unit_one_level_and_charges_the_gold()
         {
@@ -36,10 +46,7 @@ namespace Game.Tests
                 bool done = false;
                 UnitDetailPowerUp panel = Make<UnitDetailPowerUp>();
                 // UnitDetailMenu's effect (switched off by its Start), with a bare model of unit 7 in its bundle and the two effects it spawns
-                new GameObject("TorokkoManager").AddComponent<TorokkoManager>().GetComponent<SceneControlManager>().enabled = false;   // no scene to control
-                var model = new GameObject("ch_00007_0");
-                model.AddComponent<Animation>();
-                AssetBundle.Provide(System.IO.Path.Combine(Util.GetDownloadDataPath() + AssetBundles.Utility.GetPlatformPath(), "chara/ch_00007_0"), "ch_00007_0", model);
+                Model();
                 foreach (string e in new[] { "uef_joinLvupText/Prefab/uef_levelupText", "uef_charaBright/Prefab/uef_charaBright" }) Resources.Provide("Effects/CommonEffects/" + e, new GameObject(e));
                 UnitEffectPowerUp effect = Make<UnitEffectPowerUp>();
                 UnitDetailMenu menu = Inactive<UnitDetailMenu>("UnitDetailMenu");
@@ -114,16 +121,12 @@ namespace Game.Tests
             var server = Boot(c => null);
             try
             {
-                new GameObject("TorokkoManager").AddComponent<TorokkoManager>().GetComponent<SceneControlManager>().enabled = false;
                 Player();
                 // appeal effect data for unit 7, whose model already carries an AppealEffect
                 string json = System.IO.Path.Combine(Environment.GetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH"), "appeal.json");
                 FileManager.Write(json, w => w.Write("{\"unitDatas\":[{\"unitId\":\"7\",\"avatarNo\":\"0\"}]}"));
                 AppealEffectJSONData.Create(json);
-                var model = new GameObject("ch_00007_0");
-                model.AddComponent<Animation>();
-                model.AddComponent<AppealEffect>();
-                AssetBundle.Provide(System.IO.Path.Combine(Util.GetDownloadDataPath() + AssetBundles.Utility.GetPlatformPath(), "chara/ch_00007_0"), "ch_00007_0", model);
+                Model(model => model.AddComponent<AppealEffect>());
                 UnitDetailHome home = Make<UnitDetailHome>(h => Set(h, "m_Drag", new GameObject("Drag").AddComponent<DragReceiver>()));
                 home.Initialize(PlayerManager.Instance.userUnitList[11], UnitDetailHome.eHomeType.Edit, null, null, null, null);
                 Assert.True(FrameDriver.RunUntil(() => home.GetCharaObject() != null, 300));
@@ -140,21 +143,20 @@ namespace Game.Tests
             var server = Boot(c => null);
             try
             {
-                new GameObject("TorokkoManager").AddComponent<TorokkoManager>().GetComponent<SceneControlManager>().enabled = false;
                 Player();
                 // unit 7's model in two parts whose outlines differ, one of them with a full red channel
-                var model = new GameObject("ch_00007_0");
-                model.AddComponent<Animation>();
                 Color body = new Color(0.2f, 0.3f, 0.4f), hair = new Color(1f, 0.5f, 0f);
-                foreach (Color outline in new[] { body, hair })
+                Model(model =>
                 {
-                    var part = new Material((Shader)null);
-                    part.SetColor("_OutlineColor", outline);
-                    var mesh = new GameObject("part");
-                    mesh.AddComponent<MeshRenderer>().materials = new[] { part };
-                    mesh.transform.SetParent(model.transform, false);
-                }
-                AssetBundle.Provide(System.IO.Path.Combine(Util.GetDownloadDataPath() + AssetBundles.Utility.GetPlatformPath(), "chara/ch_00007_0"), "ch_00007_0", model);
+                    foreach (Color outline in new[] { body, hair })
+                    {
+                        var part = new Material((Shader)null);
+                        part.SetColor("_OutlineColor", outline);
+                        var mesh = new GameObject("part");
+                        mesh.AddComponent<MeshRenderer>().materials = new[] { part };
+                        mesh.transform.SetParent(model.transform, false);
+                    }
+                });
                 foreach (string e in new[] { "uef_flash/Prefab/uef_flash", "uef_joinLvupText/Prefab/uef_joinText", "uef_charaBright/Prefab/uef_charaBright" }) Resources.Provide("Effects/CommonEffects/" + e, new GameObject(e));
                 UnitEffectBirthShort effect = Make<UnitEffectBirthShort>();
                 Color[] shown = null;
