@@ -232,8 +232,8 @@ namespace ASBattleMasterData {
 		EFFECT_BADGE_BEAST = 500155,
 		EFFECT_GOAL_REACTION1 = 500156,
 		EFFECT_GOAL_REACTION2 = 500157,
-		EFFECT_INVISIBLE = INVISIBLE, // BattleTeam: the team the invisible command (GameCtrlBase.3.cs) hides
-		EFFECT_POISON_DAMAGE = POISON, // BattleTeam: the poison tick, the only damaging effect execution (GameCtrlBase.16.cs)
+		EFFECT_INVISIBLE = INVISIBLE, // BattleTeam: the team the invisible command (GameCtrlBase.CharacterCommandsByKind.cs) hides
+		EFFECT_POISON_DAMAGE = POISON, // BattleTeam: the poison tick, the only damaging effect execution (GameCtrlBase.EffectMixAndQueries.cs)
 		EFFECT_RUN = 500160,
 		FOR_REST = SCOOP_UP_FATE, // FortunetellerScoopUpFateExecution
 		GOL_MAGMA = MAGMA_COUNTER, // GolemMagmaCounterExecution
@@ -251,7 +251,7 @@ namespace ASBattleMasterData {
 		MIN_MARCH = TREASURE_MARCH, // MinstrelTreasureMarchExecution; Command000059 takes 201012
 		MOFUMOFU_STAND_UP_2 = MOFUMOFU_GUARD, // ShepherdMofumofuGuardExecution
 		MOLERIDER_RAGE_DIG_SKILL = 500178,
-		Member_TorokkoB_SP = FIREBOOST, // Command000103; 002 pairs group 201017 with command 103 (GameCtrlBase.14.cs)
+		Member_TorokkoB_SP = FIREBOOST, // Command000103; 002 pairs group 201017 with command 103 (GameCtrlBase.EffectCreationAndRemoval.cs)
 		ONMYOJI_RESTRAINT = 500180,
 		OWL_BREAK_GUARD_EFFECT_3 = BREAK_GUARD, // OwlBreakGuardExecution
 		PROTECTION = 500182,

@@ -138,14 +138,14 @@ namespace ASBattleMasterData {
 		ATM_X2_06_PASSIVE = 500111,
 		ATTACK_PARAM_DOWN_RATE2 = 500112,
 		ATTACK_PARAM_UP_RATE2 = 500113,
-		ATTENUATION_MOVE_VEHICLE = SUB_PACE, // its countdown end does what removing 100038 does (GameCtrlBase.14.cs)
+		ATTENUATION_MOVE_VEHICLE = SUB_PACE, // its countdown end does what removing 100038 does (GameCtrlBase.EffectCreationAndRemoval.cs)
 		AllPlayerHithpMaxGame = 500115,
 		BERSERK = 500116,
 		BM_EFF_HEAL = REGENE, // HEALING_FEATHER's row
 		BREAKTHROUGH = 500119,
 		BSM_EFF_DEFENCE = EXTEND_HITAREA_UNIQUE, // SUPER_ANNEAL's row
 		BUF_ATK = 500121,
-		CHAIN_EFFECT = CHAIN_HOLD, // its add and end rebuild the chain as removing 100050 does (GameCtrlBase.14.cs)
+		CHAIN_EFFECT = CHAIN_HOLD, // its add and end rebuild the chain as removing 100050 does (GameCtrlBase.EffectCreationAndRemoval.cs)
 		CHARM_DAMAGE_REDUCTION_WHEN_MY_HP_25_RATE_4P = 500123,
 		CHARM_DEFENSE_UP_WHEN_MY_HP_25_RATE_4P = 500124,
 		CHARM_DROP_ITEM_WHEN_REBORN_ASH_4P = 500125,
@@ -189,7 +189,7 @@ namespace ASBattleMasterData {
 		INCREASED_ITEM_DROP_RATE = 500163,
 		INCREASED_ITEM_RARITY = 500164,
 		INCREASED_MATERIAL = 500165,
-		INCREASE_MOVE_VEHICLE = ADD_PACE, // its countdown end does what removing 100037 does (GameCtrlBase.14.cs)
+		INCREASE_MOVE_VEHICLE = ADD_PACE, // its countdown end does what removing 100037 does (GameCtrlBase.EffectCreationAndRemoval.cs)
 		INVALID_9_SLOW_1 = 500167,
 		INVALID_DAMAGE_AND_HIT_BACK = 500168,
 		INVALID_DAMAGE_VEC_OTHER_TEAM = 500169,
@@ -200,7 +200,7 @@ namespace ASBattleMasterData {
 		JOKER_REVERSE_2 = REVERSE_DAMAGE_VEC_ONCE, // REVERSE_DAMAGE_VEC's row
 		JOKER_TRIUMPH_2 = REVOLUTION, // REVOLUTION's row
 		JUST_SPEED_UP = 500178,
-		KAKUSEI_NAKAMA_KAJURA = CHAIN_HOLD, // the chain links whose teams pass on a knock-back (GameCtrlBase.12.cs)
+		KAKUSEI_NAKAMA_KAJURA = CHAIN_HOLD, // the chain links whose teams pass on a knock-back (GameCtrlBase.DamageCalculationAndReflection.cs)
 		KUNGFUOLDMAN_TYPEOF_THROUGH_EFFECT_2 = THROUGH_ATTACK, // TYPE_OF_THROUGH's row
 		MAKINO_BLACK_SWEATER = ADD_PACE, // SHURA_FACE's row
 		MOFUMOFU_STAND_UP_2 = REINFORCE_SHIELD, // MOFUMOFU_GUARD's row
