@@ -12,6 +12,9 @@ namespace UnityUI
         /// Replaces the whole sprite set the atlas serves.
         /// </summary>
         void SetSprites(Sprite[] sprites);
+        /// <summary>
+        /// Lookup by sprite name; call Contains first if a missing name must be handled.
+        /// </summary>
         Sprite GetSprite(string spriteName);
         Sprite[] GetAll();
         bool Contains(string spriteName);
