@@ -28,9 +28,9 @@ namespace ASClientOperations.Room.Game.Base
             {
                 team.Init();
             }
-            foreach (NpcTeamCtrl team2 in this.mNpcTeamCtrlArray)
+            foreach (NpcTeamCtrl npcTeam in this.mNpcTeamCtrlArray)
             {
-                team2.Init();
+                npcTeam.Init();
             }
             this.mTeamCtrlList.Clear();
             foreach (CommandReservation reservation in this.mCommandReservationArray)
@@ -43,24 +43,24 @@ namespace ASClientOperations.Room.Game.Base
                 result.Init();
             }
             this.mCommandResultList.Clear();
-            foreach (EffectResult result2 in this.mEffectResultArray)
+            foreach (EffectResult effectResult in this.mEffectResultArray)
             {
-                result2.Init();
+                effectResult.Init();
             }
             this.mEffectResultList.Clear();
-            foreach (CommandObject obj2 in this.mCommandObjectArray)
+            foreach (CommandObject commandObject in this.mCommandObjectArray)
             {
-                obj2.Init();
+                commandObject.Init();
             }
             this.mCommandObjectList.Clear();
-            foreach (CommandObjectReservation reservation2 in this.mCommandObjectReservationArray)
+            foreach (CommandObjectReservation commandObjectReservation in this.mCommandObjectReservationArray)
             {
-                reservation2.Init();
+                commandObjectReservation.Init();
             }
             this.mCommandObjectReservationList.Clear();
-            foreach (CommandObjectResult result3 in this.mCommandObjectResultArray)
+            foreach (CommandObjectResult commandObjectResult in this.mCommandObjectResultArray)
             {
-                result3.Init();
+                commandObjectResult.Init();
             }
             this.mCommandObjectResultList.Clear();
             this.mOpGameMessageQueue.Clear();
@@ -111,24 +111,24 @@ namespace ASClientOperations.Room.Game.Base
             {
                 return false;
             }
-            GameCtrlSetData obj2 = (GameCtrlSetData)value;
-            this.mLogLevel = obj2.logLevel;
-            this.mIsReplay = obj2.isReplay;
+            GameCtrlSetData setData = (GameCtrlSetData)value;
+            this.mLogLevel = setData.logLevel;
+            this.mIsReplay = setData.isReplay;
             // A replay resumes its frame counter from the recorded start frame, while live play
             // starts from 0.
             if (this.mIsReplay)
             {
-                this.mUpdateCountTotal = obj2.startFrameMoveCountTotal;
+                this.mUpdateCountTotal = setData.startFrameMoveCountTotal;
             }
             else
             {
                 this.mUpdateCountTotal = 0;
             }
-            GameParametersSetData data2 = new GameParametersSetData {
-                debugFlg = obj2.debugFlg,
-                serverFlg = obj2.serverFlg
+            GameParametersSetData parametersSetData = new GameParametersSetData {
+                debugFlg = setData.debugFlg,
+                serverFlg = setData.serverFlg
             };
-            GameParameters.Instance.Set((object)data2);
+            GameParameters.Instance.Set((object)parametersSetData);
             this.mOpGameMessageQueue.Clear();
             // The clock baseline is reset here so the first GetIntervalMsCarry does not count the
             // time spent waiting before the match.
@@ -145,9 +145,9 @@ namespace ASClientOperations.Room.Game.Base
             {
                 team.Release();
             }
-            foreach (NpcTeamCtrl team2 in this.mNpcTeamCtrlArray)
+            foreach (NpcTeamCtrl npcTeam in this.mNpcTeamCtrlArray)
             {
-                team2.Release();
+                npcTeam.Release();
             }
             foreach (CommandReservation reservation in this.mCommandReservationArray)
             {
@@ -157,21 +157,21 @@ namespace ASClientOperations.Room.Game.Base
             {
                 result.Release();
             }
-            foreach (EffectResult result2 in this.mEffectResultArray)
+            foreach (EffectResult effectResult in this.mEffectResultArray)
             {
-                result2.Release();
+                effectResult.Release();
             }
-            foreach (CommandObject obj2 in this.mCommandObjectArray)
+            foreach (CommandObject commandObject in this.mCommandObjectArray)
             {
-                obj2.Release();
+                commandObject.Release();
             }
-            foreach (CommandObjectReservation reservation2 in this.mCommandObjectReservationArray)
+            foreach (CommandObjectReservation commandObjectReservation in this.mCommandObjectReservationArray)
             {
-                reservation2.Release();
+                commandObjectReservation.Release();
             }
-            foreach (CommandObjectResult result3 in this.mCommandObjectResultArray)
+            foreach (CommandObjectResult commandObjectResult in this.mCommandObjectResultArray)
             {
-                result3.Release();
+                commandObjectResult.Release();
             }
             base.Release();
         }
@@ -190,13 +190,13 @@ namespace ASClientOperations.Room.Game.Base
             // mMoveCount totals all passes in this call, including the extra pass added for drift
             // catch-up.
             this.mMoveCount = 0;
-            int num = 0;
+            int loopCount = 0;
             do
             {
-                num++;
+                loopCount++;
                 // A second pass happens only when catching up drift, and it is logged at FATAL
                 // level as a marker.
-                if (num >= 2)
+                if (loopCount >= 2)
                 {
                     this.Log(LogLevel.FATAL, "Update2loop", new object[0]);
                 }
@@ -281,13 +281,13 @@ namespace ASClientOperations.Room.Game.Base
                 }
                 this.mUpdateCountTotal++;
             }
-            while (num <= time.addLoopCnt);
+            while (loopCount <= time.addLoopCnt);
             if (time.returnIntervalMs > 0)
             {
                 // Each 11 ms of returned interval writes one ring entry; for example 33 ms writes
                 // three. A remainder under 11 ms writes nothing and is not carried over.
-                int num4 = time.returnIntervalMs / 11;
-                for (int j = 0; j < num4; j++)
+                int timeLogCount = time.returnIntervalMs / 11;
+                for (int j = 0; j < timeLogCount; j++)
                 {
                     this.mRealTimeCountTotal++;
                     this.mTimeLogRingArray[this.mTimeLogRingToken].realTimeCountTotal = this.mRealTimeCountTotal;
@@ -344,15 +344,15 @@ namespace ASClientOperations.Room.Game.Base
                     // The frame-skip wait shrinks as the drift grows. Normal play starts at 5 and
                     // slow play at 3, minus one per full 10 frames of drift, never below 2. For
                     // example, a drift of 25 gives 5 - 2 = 3.
-                    int num2 = this.IsSlowPlay ? 3 : 5;
-                    num2 -= (int)Math.Floor((double)(((double)this.mDiffMoveCountTotal) / 10.0));
-                    if (num2 < 2)
+                    int waitCountLimit = this.IsSlowPlay ? 3 : 5;
+                    waitCountLimit -= (int)Math.Floor((double)(((double)this.mDiffMoveCountTotal) / 10.0));
+                    if (waitCountLimit < 2)
                     {
-                        num2 = 2;
+                        waitCountLimit = 2;
                     }
                     // While the wait count is below the threshold, the frame still runs normally
                     // and is only flagged as adjusting.
-                    if (this.mDiffRealTimeWaitCount < num2)
+                    if (this.mDiffRealTimeWaitCount < waitCountLimit)
                     {
                         time.isAdjusting = true;
                         this.mDiffRealTimeWaitCount++;
@@ -399,70 +399,70 @@ namespace ASClientOperations.Room.Game.Base
 
         private GameCtrlTime GetUseIntervalMs(double canUseMs)
         {
-            GameCtrlTime time2;
-            time2 = new GameCtrlTime();
-            int num = this.GetMovePerSecounds();
+            GameCtrlTime time;
+            time = new GameCtrlTime();
+            int moveMs = this.GetMovePerSecounds();
             // intervalMs is the real time one frame needs, stretched by the play rate. For
             // example, a 60 ms step at a rate of 0.5 needs 120 ms of real time.
-            time2.intervalMs = (int)(((double)num) / ((double)this.mPlayRate));
-            if ((canUseMs - time2.intervalMs) < 0.0)
+            time.intervalMs = (int)(((double)moveMs) / ((double)this.mPlayRate));
+            if ((canUseMs - time.intervalMs) < 0.0)
             {
-                time2.intervalMs = -1;
-                time2.returnIntervalMs = -1;
-                return time2;
+                time.intervalMs = -1;
+                time.returnIntervalMs = -1;
+                return time;
             }
-            time2.moveCount = 1;
+            time.moveCount = 1;
             // countMs converts back to game time, so in slow play it stays near the normal step
             // length even though more real time is used.
-            time2.countMs = (int)(time2.intervalMs * this.mPlayRate);
-            time2.countMsSlow = time2.countMs;
-            time2.returnIntervalMs = time2.intervalMs;
-            time2.isAdjusting = false;
-            return time2;
+            time.countMs = (int)(time.intervalMs * this.mPlayRate);
+            time.countMsSlow = time.countMs;
+            time.returnIntervalMs = time.intervalMs;
+            time.isAdjusting = false;
+            return time;
         }
 
         private GameCtrlTime GetUseIntervalMsReplay(ushort useIntervalMs)
         {
-            GameCtrlTime time2;
-            time2 = new GameCtrlTime();
+            GameCtrlTime time;
+            time = new GameCtrlTime();
             // In replay the caller's ms is used as-is, truncated to ushort. A value of zero gives
             // a pass with no movement.
-            time2.returnIntervalMs = time2.intervalMs = (int)useIntervalMs;
-            if (time2.intervalMs <= 0)
+            time.returnIntervalMs = time.intervalMs = (int)useIntervalMs;
+            if (time.intervalMs <= 0)
             {
-                time2.moveCount = 0;
-                time2.countMs = 0;
+                time.moveCount = 0;
+                time.countMs = 0;
             }
             else
             {
-                time2.moveCount = 1;
-                time2.countMs = (int)(time2.intervalMs * this.mPlayRate);
+                time.moveCount = 1;
+                time.countMs = (int)(time.intervalMs * this.mPlayRate);
             }
-            time2.countMsSlow = time2.countMs;
-            return time2;
+            time.countMsSlow = time.countMs;
+            return time;
         }
 
         protected double GetIntervalMsCarry(float replayRate = 1f)
         {
-            double num = 0.0;
+            double intervalMs = 0.0;
             DateTime now = DateTime.Now;
             this.mRandTickCnt = Environment.TickCount;
             // DateTime ticks are 100 ns each, so dividing by 10000 gives elapsed milliseconds.
-            double num2 = (now.Ticks - this.mOldTime.Ticks) / 10000.0;
+            double elapsedMs = (now.Ticks - this.mOldTime.Ticks) / 10000.0;
             if (this.mIsReplay)
             {
                 // The replay rate scales only the newly elapsed time, not the carried-over part.
-                num = (num2 * replayRate) + this.mCarryOverMs;
+                intervalMs = (elapsedMs * replayRate) + this.mCarryOverMs;
             }
             else
             {
-                num = num2 + this.mCarryOverMs;
+                intervalMs = elapsedMs + this.mCarryOverMs;
             }
             // The carried-over ms is consumed once. Callers must set it again through
             // SetCarryOverMs for any leftover they want to keep.
             this.mCarryOverMs = 0.0;
             this.mOldTime = now;
-            return num;
+            return intervalMs;
         }
 
         public void SetCarryOverMs(double carryOverMs)
@@ -520,7 +520,7 @@ namespace ASClientOperations.Room.Game.Base
             {
                 while (this.mOpGameMessageQueue.Count > 0)
                 {
-                    bool flag = keepFlg;
+                    bool wasKept = keepFlg;
                     OperationGameMessage message = this.mOpGameMessageQueue.Dequeue();
                     ulong uniqueUserId = message.UserId;
                     ulong teamId = message.TeamId;
@@ -698,7 +698,7 @@ namespace ASClientOperations.Room.Game.Base
                             break;
                     }
                     // Clears the kept sync once a later message in the same batch resets keepFlg.
-                    if (flag && !keepFlg)
+                    if (wasKept && !keepFlg)
                     {
                         this.mEventGameSync.Clear();
                     }
@@ -721,7 +721,7 @@ namespace ASClientOperations.Room.Game.Base
         protected bool SetChangePlaymode(ulong teamId, ulong uniqueUserId, SendChangePlaymode data)
         {
             TeamCtrl team = this.GetTeam(teamId);
-            bool flag = false;
+            bool isChanged = false;
             if (team != null)
             {
                 for (int i = 0; i < team.mPlayerList.Count; i++)
@@ -730,7 +730,7 @@ namespace ASClientOperations.Room.Game.Base
                     {
                         if (team.mPlayerList[i].TryChangePlaymode((Playmode)data.playmode))
                         {
-                            flag = true;
+                            isChanged = true;
                         }
                         else
                         {
@@ -738,10 +738,10 @@ namespace ASClientOperations.Room.Game.Base
                         }
                     }
                 }
-                return flag;
+                return isChanged;
             }
             this.Log(LogLevel.WARN, "[SetChangePlaymode]Not Team.", new object[0]);
-            return flag;
+            return isChanged;
         }
 
         protected virtual void BattleWin(EventBattleWin eventBattleWin)
@@ -763,135 +763,135 @@ namespace ASClientOperations.Room.Game.Base
         protected void OffsetAndMapload()
         {
             // The smallest forward X step among active teams becomes the map shift. It starts at
-            // 1000 as a sentinel, and flag records that at least one active team was seen.
-            double num = 1000.0;
-            double num2 = 1000000.0;
-            double num3 = 0.0;
-            bool flag = false;
+            // 1000 as a sentinel, and hasActiveTeam records that at least one active team was seen.
+            double offsetX = 1000.0;
+            double minTeamPosX = 1000000.0;
+            double maxTeamPosX = 0.0;
+            bool hasActiveTeam = false;
             foreach (TeamCtrl ctrl in this.mTeamCtrlList)
             {
                 if (((((ctrl.MyState == TeamState.PLAY_QUEST) || (ctrl.MyState == TeamState.BATTLE_WIN)) || ((ctrl.MyState == TeamState.LEAVE) || (ctrl.MyState == TeamState.JOIN_WAIT))) || (ctrl.MyState == TeamState.GOAL)) || ((ctrl.MyState == TeamState.CLEAR) || (ctrl.MyState == TeamState.RESTARTING)))
                 {
-                    if (num > (ctrl.Vehicle.Position.X - ctrl.Vehicle.OldPosition.X))
+                    if (offsetX > (ctrl.Vehicle.Position.X - ctrl.Vehicle.OldPosition.X))
                     {
-                        num = ctrl.Vehicle.Position.X - ctrl.Vehicle.OldPosition.X;
-                        flag = true;
+                        offsetX = ctrl.Vehicle.Position.X - ctrl.Vehicle.OldPosition.X;
+                        hasActiveTeam = true;
                     }
                 }
                 if ((((ctrl.MyState != TeamState.PLAY_QUEST) && (ctrl.MyState != TeamState.BATTLE_WIN)) && ((ctrl.MyState != TeamState.LEAVE) && (ctrl.MyState != TeamState.JOIN_WAIT))) && (ctrl.MyState != TeamState.GOAL) && ((ctrl.MyState != TeamState.CLEAR) && (ctrl.MyState != TeamState.RESTARTING)))
                 {
                     continue;
                 }
-                if (ctrl.Vehicle.Position.X > num3)
+                if (ctrl.Vehicle.Position.X > maxTeamPosX)
                 {
-                    num3 = ctrl.Vehicle.Position.X;
+                    maxTeamPosX = ctrl.Vehicle.Position.X;
                 }
-                if (ctrl.Vehicle.Position.X < num2)
+                if (ctrl.Vehicle.Position.X < minTeamPosX)
                 {
-                    num2 = ctrl.Vehicle.Position.X;
+                    minTeamPosX = ctrl.Vehicle.Position.X;
                 }
             }
             // If no active team was found, or the step is negative, there is no shift this frame.
-            if (num >= 1000.0)
+            if (offsetX >= 1000.0)
             {
-                num = 0.0;
+                offsetX = 0.0;
             }
-            if (num < 0.0)
+            if (offsetX < 0.0)
             {
-                num = 0.0;
+                offsetX = 0.0;
             }
             int count = this.mDungeon.mDungeonPartsList.Count;
-            double x = 0.0;
-            double num7 = 0.0;
+            double dungeonMinX = 0.0;
+            double dungeonMaxX = 0.0;
             if (count > 0)
             {
-                x = this.mDungeon.mDungeonPartsList[0].MinXVertex.X;
-                num7 = this.mDungeon.mDungeonPartsList[count - 1].MaxXVertex.X;
+                dungeonMinX = this.mDungeon.mDungeonPartsList[0].MinXVertex.X;
+                dungeonMaxX = this.mDungeon.mDungeonPartsList[count - 1].MaxXVertex.X;
             }
             else
             {
                 this.Log(LogLevel.ERROR, "Error!! No DungeonParts Data.", new object[0]);
             }
-            double num8 = 0.0;
+            double leaveToRetirePosX = 0.0;
             // The last playing team in the X-sorted list is treated as the rear reference, and the
             // limit is set six cart widths behind it.
             if (this.mSortXPosTeamList.Where<TeamCtrl>(a => ((a.MyState == TeamState.PLAY_QUEST) || (a.MyState == TeamState.BATTLE_WIN)) || (a.MyState == TeamState.JOIN_WAIT)).Count<TeamCtrl>() > 0)
             {
-                TeamCtrl ctrl2 = this.mSortXPosTeamList.Where<TeamCtrl>(a => ((a.MyState == TeamState.PLAY_QUEST) || (a.MyState == TeamState.BATTLE_WIN)) || (a.MyState == TeamState.JOIN_WAIT)).Last<TeamCtrl>();
-                if (ctrl2 != null)
+                TeamCtrl rearTeam = this.mSortXPosTeamList.Where<TeamCtrl>(a => ((a.MyState == TeamState.PLAY_QUEST) || (a.MyState == TeamState.BATTLE_WIN)) || (a.MyState == TeamState.JOIN_WAIT)).Last<TeamCtrl>();
+                if (rearTeam != null)
                 {
-                    num8 = ctrl2.mVehicle.mPosition.X - (CommonMethods.TOROKKO_SIZE.X * 6.0);
+                    leaveToRetirePosX = rearTeam.mVehicle.mPosition.X - (CommonMethods.TOROKKO_SIZE.X * 6.0);
                 }
             }
-            foreach (TeamCtrl ctrl3 in this.mTeamCtrlList)
+            foreach (TeamCtrl team in this.mTeamCtrlList)
             {
                 // Teams receive the shift and the dungeon bounds in shifted coordinates, meaning
                 // the raw bounds minus the running total after this frame's shift.
-                ctrl3.Offset(num, x - (this.mOffsetXTotal + num), num7 - (this.mOffsetXTotal + num), num8);
+                team.Offset(offsetX, dungeonMinX - (this.mOffsetXTotal + offsetX), dungeonMaxX - (this.mOffsetXTotal + offsetX), leaveToRetirePosX);
             }
-            List<CommandObject> list = null;
-            foreach (CommandObject obj2 in this.mCommandObjectList)
+            List<CommandObject> removeObjectList = null;
+            foreach (CommandObject commandObject in this.mCommandObjectList)
             {
-                bool flag2 = false;
-                obj2.Offset(num, x - (this.mOffsetXTotal + num), num7 - (this.mOffsetXTotal + num), out flag2);
-                if (flag2)
+                bool removeFlg = false;
+                commandObject.Offset(offsetX, dungeonMinX - (this.mOffsetXTotal + offsetX), dungeonMaxX - (this.mOffsetXTotal + offsetX), out removeFlg);
+                if (removeFlg)
                 {
-                    if (list == null)
+                    if (removeObjectList == null)
                     {
-                        list = new List<CommandObject>();
+                        removeObjectList = new List<CommandObject>();
                     }
-                    list.Add(obj2);
+                    removeObjectList.Add(commandObject);
                 }
             }
             // For each object broken by the shift, its reservations are collected first and then
             // removed. The object is removed last, so the reservation list is never changed while
             // it is being scanned.
-            if (list != null)
+            if (removeObjectList != null)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < removeObjectList.Count; i++)
                 {
-                    List<CommandObjectReservation> list2 = null;
+                    List<CommandObjectReservation> removeReservationList = null;
                     for (int k = 0; k < this.mCommandObjectReservationList.Count; k++)
                     {
-                        if (this.mCommandObjectReservationList[k].CommandObjectIndex == list[i].mIndex)
+                        if (this.mCommandObjectReservationList[k].CommandObjectIndex == removeObjectList[i].mIndex)
                         {
-                            if (list2 == null)
+                            if (removeReservationList == null)
                             {
-                                list2 = new List<CommandObjectReservation>();
+                                removeReservationList = new List<CommandObjectReservation>();
                             }
-                            list2.Add(this.mCommandObjectReservationList[k]);
+                            removeReservationList.Add(this.mCommandObjectReservationList[k]);
                         }
                     }
-                    if (list2 != null)
+                    if (removeReservationList != null)
                     {
-                        for (int m = 0; m < list2.Count; m++)
+                        for (int m = 0; m < removeReservationList.Count; m++)
                         {
-                            this.RemoveCommandObjectReservation(list2[m]);
+                            this.RemoveCommandObjectReservation(removeReservationList[m]);
                         }
                     }
-                    list[i].mRemoveCon = RemoveCondition.BREAK;
-                    this.RemoveCommandObject(list[i]);
+                    removeObjectList[i].mRemoveCon = RemoveCondition.BREAK;
+                    this.RemoveCommandObject(removeObjectList[i]);
                 }
             }
             // Team extremes are moved into post-shift coordinates, and then the total is added
             // back so the dungeon and gimmick loading receive absolute X ranges.
-            num3 -= num;
-            num2 -= num;
+            maxTeamPosX -= offsetX;
+            minTeamPosX -= offsetX;
             // Loading happens only when an active team exists and loading is not stopped. The
             // offset total still grows either way.
-            if (!this.mStopLoadFlg && flag)
+            if (!this.mStopLoadFlg && hasActiveTeam)
             {
-                this.mDungeon.Offset(num2 + this.mOffsetXTotal + num, num3 + this.mOffsetXTotal + num);
-                this.LoadingDungeonGimmick(num2 + this.mOffsetXTotal + num, num3 + this.mOffsetXTotal + num);
+                this.mDungeon.Offset(minTeamPosX + this.mOffsetXTotal + offsetX, maxTeamPosX + this.mOffsetXTotal + offsetX);
+                this.LoadingDungeonGimmick(minTeamPosX + this.mOffsetXTotal + offsetX, maxTeamPosX + this.mOffsetXTotal + offsetX);
             }
             // The running total is updated last because the calls above rely on the value from
             // before this frame.
-            this.mOffsetXTotal += num;
+            this.mOffsetXTotal += offsetX;
         }
 
         protected virtual void TeamStateCtrl()
         {
-            List<TeamCtrl> list = null;
+            List<TeamCtrl> endedMobTeamList = null;
             foreach (TeamCtrl ctrl in this.mTeamCtrlList)
             {
                 switch (ctrl.MyState)
@@ -919,100 +919,100 @@ namespace ASClientOperations.Room.Game.Base
                         }
                         if (ctrl.TeamType == TeamType.MOB)
                         {
-                            if (list == null)
+                            if (endedMobTeamList == null)
                             {
-                                list = new List<TeamCtrl>();
+                                endedMobTeamList = new List<TeamCtrl>();
                             }
-                            list.Add(ctrl);
+                            endedMobTeamList.Add(ctrl);
                         }
                         break;
                 }
             }
             // Ended mob teams are reset and removed after the loop, because removing them during
             // the foreach would break the enumeration.
-            if (list != null)
+            if (endedMobTeamList != null)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < endedMobTeamList.Count; i++)
                 {
-                    list[i].Release();
-                    list[i].Init();
-                    this.mSortXPosTeamList.Remove(list[i]);
-                    this.mTeamCtrlList.Remove(list[i]);
+                    endedMobTeamList[i].Release();
+                    endedMobTeamList[i].Init();
+                    this.mSortXPosTeamList.Remove(endedMobTeamList[i]);
+                    this.mTeamCtrlList.Remove(endedMobTeamList[i]);
                 }
             }
         }
 
         protected virtual void SetCountdownTimer(TeamCtrl team)
         {
-            int num = GameParameters.Instance.TeamCountdownTimeMs;
+            int countdownTimeMs = GameParameters.Instance.TeamCountdownTimeMs;
             // The first enemy team gets a countdown of 1 ms instead of the configured time.
             if (team.TeamId == (NpcTeamCtrl.ENEMY_TEAM_ID_BASE + 1))
             {
-                num = 1;
+                countdownTimeMs = 1;
             }
-            team.mCountdownTimeMs = num;
+            team.mCountdownTimeMs = countdownTimeMs;
         }
 
         protected void SetPlayQuestData(TeamCtrl team)
         {
-            Vector3 vector = Vector3.ZERO;
-            ZLineId id = ZLineId.Z_ZERO;
+            Vector3 position = Vector3.ZERO;
+            ZLineId zlineId = ZLineId.Z_ZERO;
             // Even team numbers go on the minus Z lane and odd numbers on the plus lane, separated
             // by ±0.2.
             if ((team.TeamNumber % 2) == 0)
             {
-                id = ZLineId.Z_MINUS;
-                vector.Z = -0.2;
+                zlineId = ZLineId.Z_MINUS;
+                position.Z = -0.2;
             }
             else
             {
-                id = ZLineId.Z_PLUS;
-                vector.Z = 0.2;
+                zlineId = ZLineId.Z_PLUS;
+                position.Z = 0.2;
             }
-            List<TeamCtrl> list = this.SortTeamPositionX();
-            if (list != null)
+            List<TeamCtrl> sortedTeamList = this.SortTeamPositionX();
+            if (sortedTeamList != null)
             {
-                TeamCtrl ctrl = null;
-                double num = 1000000.0;
-                bool flag = false;
-                for (int i = 0; i < list.Count; i++)
+                TeamCtrl rearTeam = null;
+                double minPosX = 1000000.0;
+                bool hasPlayingTeam = false;
+                for (int i = 0; i < sortedTeamList.Count; i++)
                 {
-                    if (((list[i].MyState == TeamState.PLAY_QUEST) || (list[i].MyState == TeamState.BATTLE_WIN)) || (list[i].MyState == TeamState.JOIN_WAIT))
+                    if (((sortedTeamList[i].MyState == TeamState.PLAY_QUEST) || (sortedTeamList[i].MyState == TeamState.BATTLE_WIN)) || (sortedTeamList[i].MyState == TeamState.JOIN_WAIT))
                     {
-                        if (!flag)
+                        if (!hasPlayingTeam)
                         {
-                            flag = true;
+                            hasPlayingTeam = true;
                         }
-                        if (list[i].mVehicle.mPosition.X < num)
+                        if (sortedTeamList[i].mVehicle.mPosition.X < minPosX)
                         {
-                            num = list[i].mVehicle.mPosition.X;
-                            ctrl = list[i];
+                            minPosX = sortedTeamList[i].mVehicle.mPosition.X;
+                            rearTeam = sortedTeamList[i];
                         }
                     }
                 }
                 // A joining team is placed 17.6 behind the rearmost playing team, 5 above the
                 // terrain. With no playing team it is placed at the dungeon start, 0.1 above the
                 // terrain. Y = 99 is the probe height used for the terrain lookup.
-                if (ctrl != null)
+                if (rearTeam != null)
                 {
-                    vector.X = ctrl.mVehicle.mPosition.X - 17.6;
-                    vector.Y = 99.0;
+                    position.X = rearTeam.mVehicle.mPosition.X - 17.6;
+                    position.Y = 99.0;
                     Vector2 outVertex = Vector2.ZERO;
                     Vector2 outNormalVector = Vector2.ZERO;
-                    vector.Y = this.GetBelongTerrainVertex(vector, out outVertex, out outNormalVector) + 5.0;
+                    position.Y = this.GetBelongTerrainVertex(position, out outVertex, out outNormalVector) + 5.0;
                 }
                 else
                 {
-                    vector.X = this.mDungeon.StartPosition;
-                    vector.Y = 99.0;
+                    position.X = this.mDungeon.StartPosition;
+                    position.Y = 99.0;
                     Vector2 vertex = Vector2.ZERO;
                     Vector2 normalVector = Vector2.ZERO;
-                    vector.Y = this.GetBelongTerrainVertex(vector, out vertex, out normalVector) + 0.1;
+                    position.Y = this.GetBelongTerrainVertex(position, out vertex, out normalVector) + 0.1;
                 }
             }
-            team.mVehicle.mPosition = vector;
+            team.mVehicle.mPosition = position;
             team.mVehicle.mMoveVector.X = GameParameters.Instance.VehicleFirstAccel;
-            team.mVehicle.mZlineId = id;
+            team.mVehicle.mZlineId = zlineId;
             team.mVehicle.mBaseAccel = GameParameters.Instance.VehicleBaseAccel;
             team.mVehicle.mMaxAccel = GameParameters.Instance.VehicleMaxAccel;
             team.mVehicle.mFluctAccelPower = team.mVehicle.mBaseAccel;
