@@ -134,38 +134,38 @@ namespace ASClientOperations.Room.Event
         {
             // アビリティデータ配列
             abilityInstanceArray = new EventAbilityData[Game.Base.Player.MAX_ABILITY_COUNT];
-            // Every slot is filled here so Deserialize can call into slot num without a null
+            // Every slot is filled here so Deserialize can call into slot i without a null
             // check; the array length is the upper bound for each received count.
-            for (int num = 0; num < Game.Base.Player.MAX_ABILITY_COUNT; ++num)
+            for (int i = 0; i < Game.Base.Player.MAX_ABILITY_COUNT; ++i)
             {
-                abilityInstanceArray[num] = new EventAbilityData();
+                abilityInstanceArray[i] = new EventAbilityData();
             }
             // アビリティデータ配列
             abilityDataArray = new List<EventAbilityData>(Game.Base.Player.MAX_ABILITY_COUNT);
 
             // 発動可能コマンドデータ配列
             commandInstanceArray = new EventCommandInfoBase[Game.Base.Player.MAX_COMMAND_COUNT];
-            for (int num = 0; num < Game.Base.Player.MAX_COMMAND_COUNT; ++num)
+            for (int i = 0; i < Game.Base.Player.MAX_COMMAND_COUNT; ++i)
             {
-                commandInstanceArray[num] = new EventCommandInfoBase();
+                commandInstanceArray[i] = new EventCommandInfoBase();
             }
             // 発動可能コマンドデータ配列
             commandInfoArray = new List<EventCommandInfoBase>(Game.Base.Player.MAX_COMMAND_COUNT);
 
             // フレーズデータ配列
             phraseInstanceArray = new EventPhraseBase[Game.Base.Player.MAX_PHRASE_COUNT];
-            for (int num = 0; num < Game.Base.Player.MAX_PHRASE_COUNT; ++num)
+            for (int i = 0; i < Game.Base.Player.MAX_PHRASE_COUNT; ++i)
             {
-                phraseInstanceArray[num] = new EventPhraseBase();
+                phraseInstanceArray[i] = new EventPhraseBase();
             }
             // フレーズデータ配列
             phraseArray = new List<EventPhraseBase>(Game.Base.Player.MAX_PHRASE_COUNT);
 
             // ミッションデータ配列配列
             missionInstanceArray = new EventMissionBase[Game.Base.Player.MAX_MISSION_COUNT];
-            for (int num = 0; num < Game.Base.Player.MAX_MISSION_COUNT; ++num)
+            for (int i = 0; i < Game.Base.Player.MAX_MISSION_COUNT; ++i)
             {
-                missionInstanceArray[num] = new EventMissionBase();
+                missionInstanceArray[i] = new EventMissionBase();
             }
             // ミッションデータ配列配列
             missionArray = new List<EventMissionBase>(Game.Base.Player.MAX_MISSION_COUNT);
@@ -279,11 +279,11 @@ namespace ASClientOperations.Room.Event
                 }
                 if (abilityDataCount > 0)
                 {
-                    for (int num = 0; num < abilityDataCount; ++num)
+                    for (int i = 0; i < abilityDataCount; ++i)
                     {
                         // Each entry starts where the previous one ended; on failure this returns
                         // at once, so the later lists are left unread and are not added to.
-                        readIndex = abilityInstanceArray[num].Deserialize(byteArray, readIndex, out successFlg);
+                        readIndex = abilityInstanceArray[i].Deserialize(byteArray, readIndex, out successFlg);
                         if (successFlg == false)
                         {
                             return readIndex;
@@ -291,7 +291,7 @@ namespace ASClientOperations.Room.Event
                         // The lists are only appended to, never reset here, so a record
                         // deserialized twice without Clear in between would hold duplicate
                         // entries.
-                        abilityDataArray.Add(abilityInstanceArray[num]);
+                        abilityDataArray.Add(abilityInstanceArray[i]);
                     }
                 }
 
@@ -305,14 +305,14 @@ namespace ASClientOperations.Room.Event
                 }
                 if (commandCount > 0)
                 {
-                    for (int num = 0; num < commandCount; ++num)
+                    for (int i = 0; i < commandCount; ++i)
                     {
-                        readIndex = commandInstanceArray[num].Deserialize(byteArray, readIndex, out successFlg);
+                        readIndex = commandInstanceArray[i].Deserialize(byteArray, readIndex, out successFlg);
                         if (successFlg == false)
                         {
                             return readIndex;
                         }
-                        commandInfoArray.Add(commandInstanceArray[num]);
+                        commandInfoArray.Add(commandInstanceArray[i]);
                     }
                 }
 
@@ -326,14 +326,14 @@ namespace ASClientOperations.Room.Event
                 }
                 if (phraseCount > 0)
                 {
-                    for (int num = 0; num < phraseCount; ++num)
+                    for (int i = 0; i < phraseCount; ++i)
                     {
-                        readIndex = phraseInstanceArray[num].Deserialize(byteArray, readIndex, out successFlg);
+                        readIndex = phraseInstanceArray[i].Deserialize(byteArray, readIndex, out successFlg);
                         if (successFlg == false)
                         {
                             return readIndex;
                         }
-                        phraseArray.Add(phraseInstanceArray[num]);
+                        phraseArray.Add(phraseInstanceArray[i]);
                     }
                 }
 
@@ -347,14 +347,14 @@ namespace ASClientOperations.Room.Event
                 }
                 if (missionCount > 0)
                 {
-                    for (int num = 0; num < missionCount; ++num)
+                    for (int i = 0; i < missionCount; ++i)
                     {
-                        readIndex = missionInstanceArray[num].Deserialize(byteArray, readIndex, out successFlg);
+                        readIndex = missionInstanceArray[i].Deserialize(byteArray, readIndex, out successFlg);
                         if (successFlg == false)
                         {
                             return readIndex;
                         }
-                        missionArray.Add(missionInstanceArray[num]);
+                        missionArray.Add(missionInstanceArray[i]);
                     }
                 }
             }
@@ -465,9 +465,9 @@ namespace ASClientOperations.Room.Event
             byteList.Add((byte)abilityDataCount);
             if (abilityDataCount > 0)
             {
-                for (int num = 0; num < abilityDataCount; ++num)
+                for (int i = 0; i < abilityDataCount; ++i)
                 {
-                    byteList.AddRange(abilityDataArray[num].Serialize());
+                    byteList.AddRange(abilityDataArray[i].Serialize());
                 }
             }
 
@@ -480,9 +480,9 @@ namespace ASClientOperations.Room.Event
             byteList.Add((byte)commandCount);
             if (commandCount > 0)
             {
-                for (int num = 0; num < commandCount; ++num)
+                for (int i = 0; i < commandCount; ++i)
                 {
-                    byteList.AddRange(commandInfoArray[num].Serialize());
+                    byteList.AddRange(commandInfoArray[i].Serialize());
                 }
             }
 
@@ -495,9 +495,9 @@ namespace ASClientOperations.Room.Event
             byteList.Add((byte)phraseCount);
             if (phraseCount > 0)
             {
-                for (int num = 0; num < phraseCount; ++num)
+                for (int i = 0; i < phraseCount; ++i)
                 {
-                    byteList.AddRange(phraseArray[num].Serialize());
+                    byteList.AddRange(phraseArray[i].Serialize());
                 }
             }
 
@@ -510,9 +510,9 @@ namespace ASClientOperations.Room.Event
             byteList.Add((byte)missionCount);
             if (missionCount > 0)
             {
-                for (int num = 0; num < missionCount; ++num)
+                for (int i = 0; i < missionCount; ++i)
                 {
-                    byteList.AddRange(missionArray[num].Serialize());
+                    byteList.AddRange(missionArray[i].Serialize());
                 }
             }
             // Marks the record as holding data so the next Clear call actually resets it.
@@ -548,33 +548,33 @@ namespace ASClientOperations.Room.Event
             paramType = Game.Base.ParameterType.NONE;
 
             // アビリティデータ配列
-            for (int num = 0; num < abilityInstanceArray.Length; ++num)
+            for (int i = 0; i < abilityInstanceArray.Length; ++i)
             {
-                abilityInstanceArray[num].Clear();
+                abilityInstanceArray[i].Clear();
             }
             // アビリティデータ配列
             abilityDataArray.Clear();
 
             // 発動可能コマンドデータ配列
-            for (int num = 0; num < commandInstanceArray.Length; ++num)
+            for (int i = 0; i < commandInstanceArray.Length; ++i)
             {
-                commandInstanceArray[num].Clear();
+                commandInstanceArray[i].Clear();
             }
             // 発動可能コマンドデータ配列
             commandInfoArray.Clear();
 
             // フレーズデータ配列
-            for (int num = 0; num < phraseInstanceArray.Length; ++num)
+            for (int i = 0; i < phraseInstanceArray.Length; ++i)
             {
-                phraseInstanceArray[num].Clear();
+                phraseInstanceArray[i].Clear();
             }
             // フレーズデータ配列
             phraseArray.Clear();
 
             // ミッションデータ配列配列
-            for (int num = 0; num < missionInstanceArray.Length; ++num)
+            for (int i = 0; i < missionInstanceArray.Length; ++i)
             {
-                missionInstanceArray[num].Clear();
+                missionInstanceArray[i].Clear();
             }
             // ミッションデータ配列配列
             missionArray.Clear();
