@@ -97,14 +97,14 @@ namespace ASClientOperations.Room.Game.Base
             // several spheres gets the effect only once.
             for (int i = 0; i < cmdRes.mHitAreaList.Count; i++)
             {
-                TeamCtrl[] tmp = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, false);
-                if (tmp != null)
+                TeamCtrl[] hitTeams = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, false);
+                if (hitTeams != null)
                 {
-                    for (int j = 0; j < tmp.Length; j++)
+                    for (int j = 0; j < hitTeams.Length; j++)
                     {
-                        if (!mCmdExeHitTeamList.Contains(tmp[j]))
+                        if (!mCmdExeHitTeamList.Contains(hitTeams[j]))
                         {
-                            mCmdExeHitTeamList.Add(tmp[j]);
+                            mCmdExeHitTeamList.Add(hitTeams[j]);
                         }
                     }
                 }
@@ -218,14 +218,14 @@ namespace ASClientOperations.Room.Game.Base
             {
                 // Overlapping hit areas are merged so that each team is damaged at most once per
                 // execution.
-                TeamCtrl[] tmp = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
-                if (tmp != null)
+                TeamCtrl[] hitTeams = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
+                if (hitTeams != null)
                 {
-                    for (int j = 0; j < tmp.Length; j++)
+                    for (int j = 0; j < hitTeams.Length; j++)
                     {
-                        if (!mCmdExeHitTeamList.Contains(tmp[j]))
+                        if (!mCmdExeHitTeamList.Contains(hitTeams[j]))
                         {
-                            mCmdExeHitTeamList.Add(tmp[j]);
+                            mCmdExeHitTeamList.Add(hitTeams[j]);
                         }
                     }
                 }
@@ -340,14 +340,14 @@ namespace ASClientOperations.Room.Game.Base
             EffectMixGive given = GetEffectMixGive(myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE);
             for (int i = 0; i < cmdRes.mHitAreaList.Count; i++)
             {
-                TeamCtrl[] tmp = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
-                if (tmp != null)
+                TeamCtrl[] hitTeams = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
+                if (hitTeams != null)
                 {
-                    for (int j = 0; j < tmp.Length; j++)
+                    for (int j = 0; j < hitTeams.Length; j++)
                     {
-                        if (!mCmdExeHitTeamList.Contains(tmp[j]))
+                        if (!mCmdExeHitTeamList.Contains(hitTeams[j]))
                         {
-                            mCmdExeHitTeamList.Add(tmp[j]);
+                            mCmdExeHitTeamList.Add(hitTeams[j]);
                         }
                     }
                 }
@@ -394,14 +394,14 @@ namespace ASClientOperations.Room.Game.Base
             EffectMixGive given = GetEffectMixGive(myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE);
             for (int i = 0; i < cmdRes.mHitAreaList.Count; i++)
             {
-                TeamCtrl[] tmp = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
-                if (tmp != null)
+                TeamCtrl[] hitTeams = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
+                if (hitTeams != null)
                 {
-                    for (int j = 0; j < tmp.Length; j++)
+                    for (int j = 0; j < hitTeams.Length; j++)
                     {
-                        if (!mCmdExeHitTeamList.Contains(tmp[j]))
+                        if (!mCmdExeHitTeamList.Contains(hitTeams[j]))
                         {
-                            mCmdExeHitTeamList.Add(tmp[j]);
+                            mCmdExeHitTeamList.Add(hitTeams[j]);
                         }
                     }
                 }
@@ -452,14 +452,14 @@ namespace ASClientOperations.Room.Game.Base
             EffectMixGive given = GetEffectMixGive(myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE);
             for (int i = 0; i < cmdRes.mHitAreaList.Count; i++)
             {
-                TeamCtrl[] tmp = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
-                if (tmp != null)
+                TeamCtrl[] hitTeams = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
+                if (hitTeams != null)
                 {
-                    for (int j = 0; j < tmp.Length; j++)
+                    for (int j = 0; j < hitTeams.Length; j++)
                     {
-                        if (!mCmdExeHitTeamList.Contains(tmp[j]))
+                        if (!mCmdExeHitTeamList.Contains(hitTeams[j]))
                         {
-                            mCmdExeHitTeamList.Add(tmp[j]);
+                            mCmdExeHitTeamList.Add(hitTeams[j]);
                         }
                     }
                 }
@@ -512,14 +512,14 @@ namespace ASClientOperations.Room.Game.Base
             EffectMixGive given = GetEffectMixGive(myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE);
             for (int i = 0; i < cmdRes.mHitAreaList.Count; i++)
             {
-                TeamCtrl[] tmp = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
-                if (tmp != null)
+                TeamCtrl[] hitTeams = CollisionSphereRange(myTeam, cmdRes.mHitAreaList[i].mPosition, cmdRes.mHitAreaList[i].mRange, targetTeam, true);
+                if (hitTeams != null)
                 {
-                    for (int j = 0; j < tmp.Length; j++)
+                    for (int j = 0; j < hitTeams.Length; j++)
                     {
-                        if (!mCmdExeHitTeamList.Contains(tmp[j]))
+                        if (!mCmdExeHitTeamList.Contains(hitTeams[j]))
                         {
-                            mCmdExeHitTeamList.Add(tmp[j]);
+                            mCmdExeHitTeamList.Add(hitTeams[j]);
                         }
                     }
                 }
