@@ -19,7 +19,7 @@ namespace ASClientOperations.Room.Game.Base
         protected void UpdateTeamList(int intervalMs, int countMs)
         {
             int goalProgStop = 0;
-            int goalProgReact = 0;
+            int retireCount = 0;
             int goalProgStop2 = 0;
             int listCount = mTeamCtrlList.Count;
             for (int i = 0; i < listCount; ++i)
@@ -98,11 +98,11 @@ namespace ASClientOperations.Room.Game.Base
                 // progression.
                 if (mTeamCtrlList[i].MyState == TeamState.RETIRE)
                 {
-                    ++goalProgReact;
+                    ++retireCount;
                 }
             }
             // みんなストップしたら
-            if (goalProgStop == (listCount - goalProgReact))
+            if (goalProgStop == (listCount - retireCount))
             {
                 for (int i = 0; i < listCount; ++i)
                 {
@@ -113,7 +113,7 @@ namespace ASClientOperations.Room.Game.Base
                 }
             }
             // みんなストップしたら
-            if (goalProgStop2 == (listCount - goalProgReact))
+            if (goalProgStop2 == (listCount - retireCount))
             {
                 for (int i = 0; i < listCount; ++i)
                 {
@@ -591,44 +591,44 @@ namespace ASClientOperations.Room.Game.Base
         protected void CheckSpecialMission(bool lastFlg)
         {
             TeamCtrl mvpTeam = GetMvpTeam();
-            foreach (TeamCtrl t in mTeamCtrlList)
+            foreach (TeamCtrl team in mTeamCtrlList)
             {
-                if (t.IsNpc)
+                if (team.IsNpc)
                 {
                     continue;
                 }
                 //MVP取得チェック
                 //MVPのみチェック
-                foreach (Player p in t.mPlayerList)
+                foreach (Player player in team.mPlayerList)
                 {
-                    if (p.PlayerType == PlayerType.MAIN)
+                    if (player.PlayerType == PlayerType.MAIN)
                     {
-                        foreach (Mission m in p.mMissionList)
+                        foreach (Mission mission in player.mMissionList)
                         {
-                            if (m.State == MissionState.NOT_ACHIEVED)
+                            if (mission.State == MissionState.NOT_ACHIEVED)
                             {
                                 if (lastFlg)
                                 {
-                                    switch (m.Kind)
+                                    switch (mission.Kind)
                                     {
                                         case MissionKind.GET_MVP:
-                                            if (mvpTeam != null && mvpTeam.TeamId == t.TeamId)
+                                            if (mvpTeam != null && mvpTeam.TeamId == team.TeamId)
                                             {
-                                                m.ChangeMissionState(MissionState.ACHIEVEMENT);
+                                                mission.ChangeMissionState(MissionState.ACHIEVEMENT);
                                             }
                                             break;
                                         case MissionKind.TREASURE_AND_MVP_GORL:
-                                            if (t.mActionCountArray[(int)ActionId.TREASURE_GOAL] > 0
-                                                && mvpTeam != null && mvpTeam.TeamId == t.TeamId)
+                                            if (team.mActionCountArray[(int)ActionId.TREASURE_GOAL] > 0
+                                                && mvpTeam != null && mvpTeam.TeamId == team.TeamId)
                                             {
-                                                m.ChangeMissionState(MissionState.ACHIEVEMENT);
+                                                mission.ChangeMissionState(MissionState.ACHIEVEMENT);
                                             }
                                             break;
                                         case MissionKind.MVP_AND_FIRST_GORL:
-                                            if (t.mActionCountArray[(int)ActionId.GOAL_RANKING] == 1
-                                                && mvpTeam != null && mvpTeam.TeamId == t.TeamId)
+                                            if (team.mActionCountArray[(int)ActionId.GOAL_RANKING] == 1
+                                                && mvpTeam != null && mvpTeam.TeamId == team.TeamId)
                                             {
-                                                m.ChangeMissionState(MissionState.ACHIEVEMENT);
+                                                mission.ChangeMissionState(MissionState.ACHIEVEMENT);
                                             }
                                             break;
                                         default:
@@ -802,28 +802,28 @@ namespace ASClientOperations.Room.Game.Base
                 Log(LogLevel.WARN, "SetCreateTeam Error. already teamId [{0}]", teamId);
                 return false;
             }
-            int num;
+            int index;
             if (teamId > 0 && teamId < MAX_NPC_TEAM_NUM)
             {
-                num = SearchAndSet(mNpcTeamCtrlArray, value);
-                if (num >= 0)
+                index = SearchAndSet(mNpcTeamCtrlArray, value);
+                if (index >= 0)
                 {
-                    mSortXPosTeamList.Add(mNpcTeamCtrlArray[num]);
-                    mTeamCtrlList.Add(mNpcTeamCtrlArray[num]);
-                    CallbackSetCreateTeam(mNpcTeamCtrlArray[num]);
-                    AbilityProcess(eTriggerType.START, mNpcTeamCtrlArray[num]);
+                    mSortXPosTeamList.Add(mNpcTeamCtrlArray[index]);
+                    mTeamCtrlList.Add(mNpcTeamCtrlArray[index]);
+                    CallbackSetCreateTeam(mNpcTeamCtrlArray[index]);
+                    AbilityProcess(eTriggerType.START, mNpcTeamCtrlArray[index]);
                     return true;
                 }
             }
             else
             {
-                num = SearchAndSet(mTeamCtrlArray, value);
-                if (num >= 0)
+                index = SearchAndSet(mTeamCtrlArray, value);
+                if (index >= 0)
                 {
-                    mSortXPosTeamList.Add(mTeamCtrlArray[num]);
-                    mTeamCtrlList.Add(mTeamCtrlArray[num]);
-                    CallbackSetCreateTeam(mTeamCtrlArray[num]);
-                    AbilityProcess(eTriggerType.START, mTeamCtrlArray[num]);
+                    mSortXPosTeamList.Add(mTeamCtrlArray[index]);
+                    mTeamCtrlList.Add(mTeamCtrlArray[index]);
+                    CallbackSetCreateTeam(mTeamCtrlArray[index]);
+                    AbilityProcess(eTriggerType.START, mTeamCtrlArray[index]);
                     return true;
                 }
             }
