@@ -162,7 +162,7 @@ namespace ASClientOperations.Room.Game.Base
 			bool isCommand = false;
 
 			//自軍(使用者)は除外
-			var isMine = team.mMoveEffectList.FirstOrDefault(e =>
+			var signMoveEffect = team.mMoveEffectList.FirstOrDefault(e =>
 				(int)e.mEffectGroupId == 201022 &&
 				e.mSetTeamId == cmdObj.mSetTeamId &&
 				e.mSetUserId == cmdObj.mSetUserId &&
@@ -176,12 +176,12 @@ namespace ASClientOperations.Room.Game.Base
 			// of the sign, positive otherwise. The check passes when the team is on the side that
 			// direction points to. For example, with param1 = 0.0015 and the team's X below the
 			// sign's X, it triggers again.
-			if (isMine != null)
+			if (signMoveEffect != null)
 			{
 				//正方向でサインの方が大きい場合(サインに当たる)
 				//負方向でサインの方が小さい場合(サインに当たる)
-				if (team.mVehicle.mPosition.X < cmdObj.mPosition.X && isMine.mParam1 > 0 ||
-				    team.mVehicle.mPosition.X >= cmdObj.mPosition.X && isMine.mParam1 < 0)
+				if (team.mVehicle.mPosition.X < cmdObj.mPosition.X && signMoveEffect.mParam1 > 0 ||
+				    team.mVehicle.mPosition.X >= cmdObj.mPosition.X && signMoveEffect.mParam1 < 0)
 				{
 					isCommand = true;
 				}
@@ -376,7 +376,7 @@ namespace ASClientOperations.Room.Game.Base
 					bool isSafetyMeasures  = pTeamCtrl.mCommonEffectList.Exists(
 					                                      	a => (int)a.mEffectId == (int)EffectID.EFC_MAP_FIRE_SAFETY_MEASURE);
 
-					bool isSafetyMeasures2 = pTeamCtrl.mCommonEffectList.Any(a => a.mEffectType == EffectType.MAP_EFFECT);
+					bool hasMapEffect = pTeamCtrl.mCommonEffectList.Any(a => a.mEffectType == EffectType.MAP_EFFECT);
 
 					var resEffectSetData = new EffectSetData();
 
@@ -386,7 +386,7 @@ namespace ASClientOperations.Room.Game.Base
 						case CommandObjectID.OBJ_EXPLODE_ARROW_SHOCK:
 						// Shock is blocked only when the target has both the fire safety measure
 						// effect and some map effect; with either one alone, stun still applies.
-						if (!isSafetyMeasures || (isSafetyMeasures && !isSafetyMeasures2))
+						if (!isSafetyMeasures || (isSafetyMeasures && !hasMapEffect))
 						{
 							resEffectSetData = CreateParalysisEffectData(pTeamCtrl);
 							if (resEffectSetData.effectId != EffectID.NONE)
@@ -419,7 +419,7 @@ namespace ASClientOperations.Room.Game.Base
 					
 						case CommandObjectID.OBJ_EXPLODE_ARROW_POISON:
 						// Uses the same safety-measure rule as shock.
-						if (!isSafetyMeasures || (isSafetyMeasures && !isSafetyMeasures2))
+						if (!isSafetyMeasures || (isSafetyMeasures && !hasMapEffect))
 						{
 							resEffectSetData = CreatePoisonEffectData(pTeamCtrl, myTeam, myPlayer);
 							if (resEffectSetData.effectId != EffectID.NONE)
