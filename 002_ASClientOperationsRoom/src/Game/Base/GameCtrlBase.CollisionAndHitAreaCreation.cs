@@ -186,13 +186,13 @@ namespace ASClientOperations.Room.Game.Base
             double radiusA = (double)(sphereA.mCollisionScale.Y / 2.0f);
             double radiusB = (double)(sphereB.mCollisionScale.Y / 2.0f);
 
-            // The difference vector is multiplied component-wise with itself, so v holds the
+            // The difference vector is multiplied component-wise with itself, so squaredDiff holds the
             // squared differences per axis, and their sum below is the squared centre distance.
             // With centres 3 apart on X and radii 1 and 2, the sum is 9 against a threshold of 9,
             // which counts as touching.
-            var v = (sphereA.mPosition - sphereB.mPosition) * (sphereA.mPosition - sphereB.mPosition);
+            var squaredDiff = (sphereA.mPosition - sphereB.mPosition) * (sphereA.mPosition - sphereB.mPosition);
 
-            if (v.X + v.Y + v.Z <= (radiusA + radiusB) * (radiusA + radiusB))
+            if (squaredDiff.X + squaredDiff.Y + squaredDiff.Z <= (radiusA + radiusB) * (radiusA + radiusB))
             {
                 return true;
             }
@@ -448,46 +448,46 @@ namespace ASClientOperations.Room.Game.Base
                 case HitAreaType.WAN_WAN_WAN_WAN_3:
                 case HitAreaType.PATAPATAPATA_3:
                 case HitAreaType.WAN_WAN_WAN_WAN_4:
-                    HitAreaSetData hit1 = new HitAreaSetData
+                    HitAreaSetData attackHit = new HitAreaSetData
                     {
                         range = GetHitAreaRange(type)[0],
                         targetTeamId = targetTeamId,
                         shape = HitShape.BOX,
                     };
                     hitAreaArray = new HitAreaSetData[1];
-                    hitAreaArray[0] = hit1;
+                    hitAreaArray[0] = attackHit;
                     break;
                 case HitAreaType.MY_TEAN_ONESIDE:
-                    HitAreaSetData hit2 = new HitAreaSetData
+                    HitAreaSetData oneSideHit = new HitAreaSetData
                     {
                         range = GetHitAreaRange(type)[0],
                         targetTeamId = targetTeamId,
                         shape = HitShape.SPHERE,
                     };
                     hitAreaArray = new HitAreaSetData[1];
-                    hitAreaArray[0] = hit2;
+                    hitAreaArray[0] = oneSideHit;
                     break;
                 // This type ignores the targetTeamId argument and targets the current treasure
                 // owner team instead.
                 case HitAreaType.MY_TEAN_TREASURE_OWNER:
-                    HitAreaSetData hit3 = new HitAreaSetData
+                    HitAreaSetData treasureOwnerHit = new HitAreaSetData
                     {
                         range = GetHitAreaRange(type)[0],
                         targetTeamId = Treasure.mOwnerTeamId,
                         shape = HitShape.SPHERE,
                     };
                     hitAreaArray = new HitAreaSetData[1];
-                    hitAreaArray[0] = hit3;
+                    hitAreaArray[0] = treasureOwnerHit;
                     break;
                 case HitAreaType.ONE_TARGET_SEARCH:
-                    HitAreaSetData hit4 = new HitAreaSetData
+                    HitAreaSetData targetSearchHit = new HitAreaSetData
                     {
                         range = GetHitAreaRange(type)[0],
                         targetTeamId = targetTeamId,
                         shape = HitShape.SPHERE,
                     };
                     hitAreaArray = new HitAreaSetData[1];
-                    hitAreaArray[0] = hit4;
+                    hitAreaArray[0] = targetSearchHit;
                     break;
                 case HitAreaType.ALL_TEAM:
                 case HitAreaType.ALL_TEAM_EXCEPT_MINE:
@@ -636,7 +636,7 @@ namespace ASClientOperations.Room.Game.Base
                 case HitAreaType.WAN_WAN_WAN_WAN_4:
                     // Target and group come from the first event only; any further events are
                     // ignored for these single-area types.
-                    HitAreaSetData hit1 = new HitAreaSetData
+                    HitAreaSetData attackHit = new HitAreaSetData
                     {
                         range = GetHitAreaRange(type)[0],
                         targetTeamId = eventData[0].targetTeamId,
@@ -644,10 +644,10 @@ namespace ASClientOperations.Room.Game.Base
                         groupNumber = eventData[0].groupNumber,
                     };
                     hitAreaArray = new HitAreaSetData[1];
-                    hitAreaArray[0] = hit1;
+                    hitAreaArray[0] = attackHit;
                     break;
                 case HitAreaType.MY_TEAN_ONESIDE:
-                    HitAreaSetData hit2 = new HitAreaSetData
+                    HitAreaSetData oneSideHit = new HitAreaSetData
                     {
                         range = GetHitAreaRange(type)[0],
                         targetTeamId = eventData[0].targetTeamId,
@@ -655,10 +655,10 @@ namespace ASClientOperations.Room.Game.Base
                         groupNumber = eventData[0].groupNumber,
                     };
                     hitAreaArray = new HitAreaSetData[1];
-                    hitAreaArray[0] = hit2;
+                    hitAreaArray[0] = oneSideHit;
                     break;
                 case HitAreaType.MY_TEAN_TREASURE_OWNER:
-                    HitAreaSetData hit3 = new HitAreaSetData
+                    HitAreaSetData treasureOwnerHit = new HitAreaSetData
                     {
                         range = GetHitAreaRange(type)[0],
                         targetTeamId = Treasure.mOwnerTeamId,
@@ -666,12 +666,12 @@ namespace ASClientOperations.Room.Game.Base
                         groupNumber = eventData[0].groupNumber,
                     };
                     hitAreaArray = new HitAreaSetData[1];
-                    hitAreaArray[0] = hit3;
+                    hitAreaArray[0] = treasureOwnerHit;
                     break;
                 // Unlike the other single-area types, the target comes from the reservation, not
                 // from the event.
                 case HitAreaType.ONE_TARGET_SEARCH:
-                    HitAreaSetData hit4 = new HitAreaSetData
+                    HitAreaSetData targetSearchHit = new HitAreaSetData
                     {
                         range = GetHitAreaRange(type)[0],
                         targetTeamId = cmdRes.TargetTeamId,
@@ -679,7 +679,7 @@ namespace ASClientOperations.Room.Game.Base
                         groupNumber = eventData[0].groupNumber,
                     };
                     hitAreaArray = new HitAreaSetData[1];
-                    hitAreaArray[0] = hit4;
+                    hitAreaArray[0] = targetSearchHit;
                     break;
                 case HitAreaType.ALL_TEAM:
                 case HitAreaType.ALL_TEAM_EXCEPT_MINE:
