@@ -529,43 +529,43 @@ namespace ASClientOperations.Room.Game.Base
 					{
 						if (team != null)
 						{
-							TeamCtrl tmpTeam = GetTeam(team.teamId);
-							if (tmpTeam != null)
+							TeamCtrl clientTeam = GetTeam(team.teamId);
+							if (clientTeam != null)
 							{
-								tmpTeam.ChangeState(team.teamState);
-								tmpTeam.mCountdownTimeMs = team.countdownMs;
-								tmpTeam.mCurrentHP = team.currentHP;
+								clientTeam.ChangeState(team.teamState);
+								clientTeam.mCountdownTimeMs = team.countdownMs;
+								clientTeam.mCurrentHP = team.currentHP;
 								if (team.teamState == TeamState.RESTARTING)
 								{
-									tmpTeam.mRestartCountdownMs = team.restartCountdownMs;
+									clientTeam.mRestartCountdownMs = team.restartCountdownMs;
 								}
-								tmpTeam.mVehicle.mPosition = team.vehicleSync.position;
-								tmpTeam.mVehicle.mMoveVector = team.vehicleSync.moveVector;
-								tmpTeam.mVehicle.mNorAccelVector = team.vehicleSync.norAccelVector;
-								tmpTeam.mVehicle.mFluctAccelPower = team.vehicleSync.fluctAccelPower;
-								tmpTeam.mVehicle.mGroundHitFlg = team.vehicleSync.groundHitFlg;
-								tmpTeam.mVehicle.mMoveType = team.vehicleSync.moveType;
-								tmpTeam.mVehicle.mMoveData = team.vehicleSync.moveData;
+								clientTeam.mVehicle.mPosition = team.vehicleSync.position;
+								clientTeam.mVehicle.mMoveVector = team.vehicleSync.moveVector;
+								clientTeam.mVehicle.mNorAccelVector = team.vehicleSync.norAccelVector;
+								clientTeam.mVehicle.mFluctAccelPower = team.vehicleSync.fluctAccelPower;
+								clientTeam.mVehicle.mGroundHitFlg = team.vehicleSync.groundHitFlg;
+								clientTeam.mVehicle.mMoveType = team.vehicleSync.moveType;
+								clientTeam.mVehicle.mMoveData = team.vehicleSync.moveData;
 								if (team.vehicleSync.groundHitFlg)
 								{
 									// A grounded vehicle gets the fixed ground count scaled from
 									// frames to this game's update rate. An airborne one starts
 									// from 0.
-									tmpTeam.mVehicle.mGroundHitCounter = Vehicle.FIX_GROUND_COUNT_FRAME * GameParameters.Instance.MoveVehicleSecounds / GameParameters.Instance.Fps;
+									clientTeam.mVehicle.mGroundHitCounter = Vehicle.FIX_GROUND_COUNT_FRAME * GameParameters.Instance.MoveVehicleSecounds / GameParameters.Instance.Fps;
 								}
 								else
 								{
-									tmpTeam.mVehicle.mGroundHitCounter = 0;
+									clientTeam.mVehicle.mGroundHitCounter = 0;
 								}
-								tmpTeam.mVehicle.mBaseAccel = GameParameters.Instance.VehicleBaseAccel;
-								tmpTeam.mVehicle.mMaxAccel = GameParameters.Instance.VehicleMaxAccel;
+								clientTeam.mVehicle.mBaseAccel = GameParameters.Instance.VehicleBaseAccel;
+								clientTeam.mVehicle.mMaxAccel = GameParameters.Instance.VehicleMaxAccel;
 								if (team.playerSyncArray != null)
 								{
 									foreach (var player in team.playerSyncArray)
 									{
 										if (player != null)
 										{
-											Player cPlayer = tmpTeam.GetPlayer(player.userId);
+											Player cPlayer = clientTeam.GetPlayer(player.userId);
 											if (cPlayer != null
 												&& player.commandStateArray != null)
 											{
@@ -593,25 +593,25 @@ namespace ASClientOperations.Room.Game.Base
 									{
 										foreach (var cEffort in team.effectSyncArray)
 										{
-											AddEffect(tmpTeam, cEffort);
+											AddEffect(clientTeam, cEffort);
 										}
 									}
 									for (int i = 0; i < team.actionCountArray.Length; i++)
 									{
-										tmpTeam.mActionCountArray[i] = team.actionCountArray[i];
+										clientTeam.mActionCountArray[i] = team.actionCountArray[i];
 									}
-									tmpTeam.isMaxDamage = team.isMaxDamage;
-									if (tmpTeam.isMaxDamage)
+									clientTeam.isMaxDamage = team.isMaxDamage;
+									if (clientTeam.isMaxDamage)
 									{
-										mMaxDamageTeam = tmpTeam;
+										mMaxDamageTeam = clientTeam;
 									}
-									tmpTeam.isLargestShield = team.isLargestShield;
-									if (tmpTeam.isLargestShield)
+									clientTeam.isLargestShield = team.isLargestShield;
+									if (clientTeam.isLargestShield)
 									{
-										mLargestShieldTeam = tmpTeam;
+										mLargestShieldTeam = clientTeam;
 									}
-									tmpTeam.mWinCount = team.winCount;
-									tmpTeam.mMaxWinCount = team.maxWinCount;
+									clientTeam.mWinCount = team.winCount;
+									clientTeam.mMaxWinCount = team.maxWinCount;
 								}
 							}
 						}
@@ -691,17 +691,17 @@ namespace ASClientOperations.Room.Game.Base
 			int find = FindTimeLogIndex(realTimeCntT);
 			if (find >= 0)
 			{
-				int indexTemp = mTimeLogRingToken;
+				int ringIndex = mTimeLogRingToken;
 				int lastDiffIndex = 0;
 				// Counts how many log entries back from the newest the matching time stamp lies.
 				for (int i = 0; i < MAX_TIMELOG_STOCK; i++)
 				{
-					indexTemp--;
-					if (indexTemp < 0)
+					ringIndex--;
+					if (ringIndex < 0)
 					{
-						indexTemp = MAX_TIMELOG_STOCK - 1;
+						ringIndex = MAX_TIMELOG_STOCK - 1;
 					}
-					if (mTimeLogRingArray[indexTemp].realTimeCountTotal == realTimeCntT)
+					if (mTimeLogRingArray[ringIndex].realTimeCountTotal == realTimeCntT)
 					{
 						break;
 					}
@@ -741,15 +741,15 @@ namespace ASClientOperations.Room.Game.Base
 			int find = FindTimeLogIndex(eventData.realTimeCountTotal);
 			if (find < 0)
 			{
-				int indexTemp = mTimeLogRingToken;
-				indexTemp--;
-				if (indexTemp < 0)
+				int ringIndex = mTimeLogRingToken;
+				ringIndex--;
+				if (ringIndex < 0)
 				{
-					indexTemp = MAX_TIMELOG_STOCK - 1;
+					ringIndex = MAX_TIMELOG_STOCK - 1;
 				}
 				// Server ahead: adopt its counters, drop the log, and record each moving team's X
 				// gap (both sides offset-corrected) as a sync correction.
-				if (mTimeLogRingArray[indexTemp].realTimeCountTotal < eventData.realTimeCountTotal)
+				if (mTimeLogRingArray[ringIndex].realTimeCountTotal < eventData.realTimeCountTotal)
 				{
 					mRealTimeCountTotal = eventData.realTimeCountTotal;
 					mMoveCountTotal = eventData.moveCountTotal;
@@ -787,16 +787,16 @@ namespace ASClientOperations.Room.Game.Base
 			}
 			else
 			{
-				int indexTemp = mTimeLogRingToken;
+				int ringIndex = mTimeLogRingToken;
 				int lastDiffIndex = 0;
 				for (int i = 0; i < MAX_TIMELOG_STOCK; i++)
 				{
-					indexTemp--;
-					if (indexTemp < 0)
+					ringIndex--;
+					if (ringIndex < 0)
 					{
-						indexTemp = MAX_TIMELOG_STOCK - 1;
+						ringIndex = MAX_TIMELOG_STOCK - 1;
 					}
-					if (mTimeLogRingArray[indexTemp].realTimeCountTotal == eventData.realTimeCountTotal)
+					if (mTimeLogRingArray[ringIndex].realTimeCountTotal == eventData.realTimeCountTotal)
 					{
 						break;
 					}
@@ -827,28 +827,28 @@ namespace ASClientOperations.Room.Game.Base
 					mDiffMoveCountTotal = (int)mTimeLogRingArray[find].moveCountTotal - eventData.moveCountTotal;
 					foreach (var team in eventData.teamArray)
 					{
-						TeamCtrl tempTeam = GetTeam(team.teamId);
-						if (tempTeam != null)
+						TeamCtrl clientTeam = GetTeam(team.teamId);
+						if (clientTeam != null)
 						{
-							if (tempTeam.MyState == TeamState.PLAY_QUEST
-								|| tempTeam.MyState == TeamState.BATTLE_WIN
-								|| tempTeam.MyState == TeamState.LEAVE
-								|| tempTeam.MyState == TeamState.JOIN_WAIT)
+							if (clientTeam.MyState == TeamState.PLAY_QUEST
+								|| clientTeam.MyState == TeamState.BATTLE_WIN
+								|| clientTeam.MyState == TeamState.LEAVE
+								|| clientTeam.MyState == TeamState.JOIN_WAIT)
 							{
-								int findIndex = FindTeamOldPositionIndex(tempTeam, (uint) eventData.moveCountTotal);
+								int findIndex = FindTeamOldPositionIndex(clientTeam, (uint) eventData.moveCountTotal);
 								// No stored position at that move count. This is skipped if the
 								// newest stored one is already at or past it; otherwise the sync
 								// fails.
 								if (findIndex < 0)
 								{
-									if (tempTeam.mVehicle.mOldPositionRingArray[tempTeam.mVehicle.mOldPositionRingToken].mMoveCount >= eventData.moveCountTotal)
+									if (clientTeam.mVehicle.mOldPositionRingArray[clientTeam.mVehicle.mOldPositionRingToken].mMoveCount >= eventData.moveCountTotal)
 									{
 										continue;
 									}
 									return false;
 								}
-								double tPosXDiff = (team.vehicleSync.position.X + eventData.offsetXTotal)-tempTeam.mVehicle.mOldPositionRingArray[findIndex].mPosition.X;
-								tempTeam.mVehicle.mSyncDiffVector.X = tPosXDiff;
+								double tPosXDiff = (team.vehicleSync.position.X + eventData.offsetXTotal)-clientTeam.mVehicle.mOldPositionRingArray[findIndex].mPosition.X;
+								clientTeam.mVehicle.mSyncDiffVector.X = tPosXDiff;
 
 							}
 						}
@@ -864,21 +864,21 @@ namespace ASClientOperations.Room.Game.Base
 			}
 			foreach (var team in eventData.teamArray)
 			{
-				TeamCtrl tempTeam = GetTeam(team.teamId);
-				if (tempTeam != null)
+				TeamCtrl clientTeam = GetTeam(team.teamId);
+				if (clientTeam != null)
 				{
-					if (tempTeam.MyState == TeamState.PLAY_QUEST
-						|| tempTeam.MyState == TeamState.BATTLE_WIN
-						|| tempTeam.MyState == TeamState.LEAVE
-						|| tempTeam.MyState == TeamState.JOIN_WAIT)
+					if (clientTeam.MyState == TeamState.PLAY_QUEST
+						|| clientTeam.MyState == TeamState.BATTLE_WIN
+						|| clientTeam.MyState == TeamState.LEAVE
+						|| clientTeam.MyState == TeamState.JOIN_WAIT)
 					{
 						if (team.vehicleSync.moveType == MoveType.VEHICLE)
 						{
-							ChangeMoveType(tempTeam, MoveType.VEHICLE);
+							ChangeMoveType(clientTeam, MoveType.VEHICLE);
 						}
 						if (orderChanged)
 						{
-							tempTeam.mVehicle.mPosition.Z = team.vehicleSync.position.Z;
+							clientTeam.mVehicle.mPosition.Z = team.vehicleSync.position.Z;
 						}
 					}
 				}
@@ -914,32 +914,32 @@ namespace ASClientOperations.Room.Game.Base
 			{
 				if (team != null)
 				{
-					TeamCtrl tempTeam = GetTeam(team.teamId);
-					if (tempTeam != null)
+					TeamCtrl clientTeam = GetTeam(team.teamId);
+					if (clientTeam != null)
 					{
 						// Finished teams keep their local HP; a non-positive local HP at that
 						// point is only logged. Restarting teams also keep local HP.
-						if (tempTeam.MyState == TeamState.CLEAR
-							|| tempTeam.MyState == TeamState.GOAL
-							|| tempTeam.MyState == TeamState.RETIRE)
+						if (clientTeam.MyState == TeamState.CLEAR
+							|| clientTeam.MyState == TeamState.GOAL
+							|| clientTeam.MyState == TeamState.RETIRE)
 						{
-							if (tempTeam.mCurrentHP <= 0)
+							if (clientTeam.mCurrentHP <= 0)
 							{
-								Log(LogLevel.FATAL, "[AfterUpdateSync]id[{0}], AfterHP[{1}]", tempTeam.TeamId, team.currentHP);
+								Log(LogLevel.FATAL, "[AfterUpdateSync]id[{0}], AfterHP[{1}]", clientTeam.TeamId, team.currentHP);
 							}
 						}
 						else
 						{
 							if (team.teamState != TeamState.RESTARTING)
 							{
-								tempTeam.mCurrentHP = team.currentHP;
+								clientTeam.mCurrentHP = team.currentHP;
 							}
 						}
 						if (team.playerSyncArray != null)
 						{
 							foreach (var player in team.playerSyncArray)
 							{
-								Player cPlayer = tempTeam.GetPlayer(player.userId);
+								Player cPlayer = clientTeam.GetPlayer(player.userId);
 								if (cPlayer != null
 									&& player.commandStateArray != null)
 								{
@@ -983,13 +983,13 @@ namespace ASClientOperations.Room.Game.Base
 			{
 				foreach (var server in serverTeamArray)
 				{
-					TeamCtrl server2 = GetTeam(server.teamId);
-					if (server2 != null)
+					TeamCtrl clientTeam = GetTeam(server.teamId);
+					if (clientTeam != null)
 					{
-						if (server2.MyState == TeamState.PLAY_QUEST
-							|| server2.MyState == TeamState.BATTLE_WIN
-							|| server2.MyState == TeamState.LEAVE
-							|| server2.MyState == TeamState.JOIN_WAIT)
+						if (clientTeam.MyState == TeamState.PLAY_QUEST
+							|| clientTeam.MyState == TeamState.BATTLE_WIN
+							|| clientTeam.MyState == TeamState.LEAVE
+							|| clientTeam.MyState == TeamState.JOIN_WAIT)
 						{
 							serverOrderZ.Add(new TeamCtrlOrder()
 								{
@@ -1205,11 +1205,11 @@ namespace ASClientOperations.Room.Game.Base
 								continue;
 							}
 						}
-						double work = Math.Abs(team.Vehicle.Position.X - myTeam.Vehicle.Position.X);
-						if (work < min)
+						double distanceX = Math.Abs(team.Vehicle.Position.X - myTeam.Vehicle.Position.X);
+						if (distanceX < min)
 						{
 							result = team;
-							min = work;
+							min = distanceX;
 						}
 					}
 				}
