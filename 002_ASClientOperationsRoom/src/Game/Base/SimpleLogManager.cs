@@ -236,14 +236,14 @@ namespace ASClientOperations.Room.Game.Base
             //引数がある場合
 
             //フォーマットを作りあげる
-            int num = 0;
+            int argIndex = 0;
             bool successFlg = true;
             // Each "{n}" is replaced as plain text, in order. Unlike string.Format, alignment or
             // format specifiers such as "{0:X}" are not matched. A null item is replaced with
             // an empty string.
             foreach (var item in args)
             {
-                string replaceChar = "{" + num + "}";
+                string replaceChar = "{" + argIndex + "}";
                 try
                 {
                     messageFormat = messageFormat.Replace(replaceChar, item != null ? item.ToString() : string.Empty);
@@ -256,7 +256,7 @@ namespace ASClientOperations.Room.Game.Base
                 {
                     successFlg = false;
                 }
-                ++num;
+                ++argIndex;
                 if(!successFlg)
                 {
                     break;
