@@ -68,12 +68,12 @@ namespace ASClientOperations.Room.RequestEvent
 				sendCommandIdFlg	= BitConverter.ToBoolean( byteArray, i ); i += sizeof( bool );
 				if ( sendCommandIdFlg )
 				{
-					uint temp			= BitConverter.ToUInt32( byteArray, i ); i += sizeof( uint );
+					uint rawCommandId	= BitConverter.ToUInt32( byteArray, i ); i += sizeof( uint );
 					// An undefined command id fails the whole message instead of storing an
 					// unknown enum value.
-					if ( Enum.IsDefined( typeof( CommandID ), temp ) )
+					if ( Enum.IsDefined( typeof( CommandID ), rawCommandId ) )
 					{
-						commandId = ( CommandID )temp;
+						commandId = ( CommandID )rawCommandId;
 					}
 					else
 					{
