@@ -239,10 +239,10 @@ namespace ASClientOperations.Room.Game.Base
             // The heal scales with the number of players in the team. For example, base HP 1000 *
             // HEAL_FACTOR 0.1 * (1 + 0.2) * 3 players = 360. myPlayer is dereferenced here with no
             // null check, unlike in Dash and Brake.
-            var tmpHp = CommonMethods.GetBasicParam(ParamKind.HP, myPlayer.Level) * CommonMethods.HEAL_FACTOR * (1f + tmpGime.healPowerUp) * myTeam.mPlayerList.Count;
+            var healHp = CommonMethods.GetBasicParam(ParamKind.HP, myPlayer.Level) * CommonMethods.HEAL_FACTOR * (1f + tmpGime.healPowerUp) * myTeam.mPlayerList.Count;
             // AwayFromZero rounds 359.5 to 360 rather than to the even neighbour, and the cast to
             // short limits the result to 32767. The heal is assigned, not added.
-            teamResultData.GetDamageInfo(myTeam.TeamId).heal = (short)System.Math.Round(tmpHp, System.MidpointRounding.AwayFromZero);
+            teamResultData.GetDamageInfo(myTeam.TeamId).heal = (short)System.Math.Round(healHp, System.MidpointRounding.AwayFromZero);
 
             // 命令実行で必要な処理：CommandReflectで実行する
             HealExecutionReflect(cmdRes, returnValues, myTeam, myPlayer, targetTeam);
@@ -419,10 +419,10 @@ namespace ASClientOperations.Room.Game.Base
                                     // next hit team.
                                     continue;
                                 }
-                                var tmpEffect = CreatePoisonEffectData(mCmdExeHitTeamList[i], myTeam, myPlayer);
-                                if (tmpEffect.effectId != ASBattleMasterData.EffectID.INVALID)
+                                var poisonEffect = CreatePoisonEffectData(mCmdExeHitTeamList[i], myTeam, myPlayer);
+                                if (poisonEffect.effectId != ASBattleMasterData.EffectID.INVALID)
                                 {
-                                    SetAddEffectData(tmpEffect, TeamResultData);
+                                    SetAddEffectData(poisonEffect, TeamResultData);
                                 }
                                 // The 8 bit is set even when CreatePoisonEffectData returns an
                                 // INVALID effect, so the flag records that poison was attempted,
@@ -710,10 +710,10 @@ namespace ASClientOperations.Room.Game.Base
                         case ASBattleMasterData.CommandID.ATM_C1_56_PREPAREDED_MISSILE:
                         case ASBattleMasterData.CommandID.HYR_A1_22_FREEZE_R:
                             {
-                                bool flg100012 = mCmdExeHitTeamList[i].mCommonEffectList.Exists(a => (int)a.mEffectId == 100012);
-                                bool flg3 = mCmdExeHitTeamList[i].mCommonEffectList.Any(a => a.mEffectType == EffectType.FIKADAN);
+                                bool flagBurn = mCmdExeHitTeamList[i].mCommonEffectList.Exists(a => (int)a.mEffectId == 100012);
+                                bool flagFikadan = mCmdExeHitTeamList[i].mCommonEffectList.Any(a => a.mEffectType == EffectType.FIKADAN);
                                 // メルトされていないか
-                                if (flg100012 == false || (flg100012 && flg3 == false))
+                                if (flagBurn == false || (flagBurn && flagFikadan == false))
                                 {
                                     // 状態異常「氷割れ」の発生を対象にします。
                                     var setData = CreateIceCrackEffectData(mCmdExeHitTeamList[i]);
@@ -731,9 +731,9 @@ namespace ASClientOperations.Room.Game.Base
                         case ASBattleMasterData.CommandID.GAZELLE_A2_24_SIBIRERU_R:
                         case ASBattleMasterData.CommandID.IVSA_X1_A2_21_FURIKABURI_GENMA_R:
                             {
-                                bool flg100012 = mCmdExeHitTeamList[i].mCommonEffectList.Exists(a => (int)a.mEffectId == 100012);
-                                bool flg3 = mCmdExeHitTeamList[i].mCommonEffectList.Any(a => a.mEffectType == EffectType.FIKADAN);
-                                if (flg100012 == false || (flg100012 && flg3 == false))    // メルトが付与されていなければ
+                                bool flagBurn = mCmdExeHitTeamList[i].mCommonEffectList.Exists(a => (int)a.mEffectId == 100012);
+                                bool flagFikadan = mCmdExeHitTeamList[i].mCommonEffectList.Any(a => a.mEffectType == EffectType.FIKADAN);
+                                if (flagBurn == false || (flagBurn && flagFikadan == false))    // メルトが付与されていなければ
                                 {
                                     // 状態異常「しびれ」の発生を対象にします。
                                     var setData = CreateParalysisEffectData(mCmdExeHitTeamList[i]);
@@ -757,10 +757,10 @@ namespace ASClientOperations.Room.Game.Base
                                 // メルトが付与されていないか
                                 if (flagBurn == false || (flagBurn && flagFikadan == false))
                                 {
-                                    var tmpEffect = CreatePoisonEffectData(mCmdExeHitTeamList[i], myTeam, myPlayer);
-                                    if (tmpEffect.effectId != ASBattleMasterData.EffectID.INVALID)
+                                    var poisonEffect = CreatePoisonEffectData(mCmdExeHitTeamList[i], myTeam, myPlayer);
+                                    if (poisonEffect.effectId != ASBattleMasterData.EffectID.INVALID)
                                     {
-                                        SetAddEffectData(tmpEffect, TeamResultData);
+                                        SetAddEffectData(poisonEffect, TeamResultData);
                                     }
                                     TeamResultData.GetDamageInfo(myTeam.TeamId).effectBitArray |= 8UL;
                                 }
