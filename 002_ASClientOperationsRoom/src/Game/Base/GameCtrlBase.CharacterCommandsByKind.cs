@@ -177,8 +177,8 @@ namespace ASClientOperations.Room.Game.Base
                         double sa = myTeam.mVehicle.mMoveVector.X - maxAccel;
 
                         // 現在加算値の逆数
-                        double n = maxAccel / (maxAccel + (sa * 10));
-                        double add = sa * n;
+                        double dampRatio = maxAccel / (maxAccel + (sa * 10));
+                        double add = sa * dampRatio;
                         // The inertia share is added back after damping, so the spread needed to
                         // reach the landing X is kept whatever the thrower's speed.
                         moveVec = maxAccel + add + (inertia / moveTime);
