@@ -890,22 +890,22 @@ namespace ASClientOperations.Room.Game.Base
 			List<TeamCtrl>	hitList = new List<TeamCtrl>();
 
 			// 判定方式で分ける
-			foreach( HitArea h in hitAreaList )
+			foreach( HitArea hitArea in hitAreaList )
 			{
 				// result stays null for any shape other than SPHERE or BOX_SHORT_RANGE, so areas
 				// with other shapes add nothing.
 				TeamCtrl[]		result = null;
 
-				switch( h.HitShape )
+				switch( hitArea.HitShape )
 				{
 				case HitShape.SPHERE:
 					// A sphere area takes targetTeam but not the extra X range; a box area takes
 					// the extra X range but not targetTeam.
-					result = CollisionSphereRange( myTeam, h.mPosition, h.mRange, targetTeam );
+					result = CollisionSphereRange( myTeam, hitArea.mPosition, hitArea.mRange, targetTeam );
 					break;
 				
 				case HitShape.BOX_SHORT_RANGE:
-					result = CollisionBoxShortRange( myTeam, h.mPosition, h.mRange, addHitRangeX );
+					result = CollisionBoxShortRange( myTeam, hitArea.mPosition, hitArea.mRange, addHitRangeX );
 					break;
 				}
 			
@@ -913,16 +913,16 @@ namespace ASClientOperations.Room.Game.Base
 				// 判定後の皆さんにシールド削りをするか調べる
 				if( result != null && result.Length > 0 )
 				{
-					foreach( TeamCtrl r in result )
+					foreach( TeamCtrl hitTeam in result )
 					{
 						// A team is only kept when it holds an effect of type SHEILD_BREAK. The
 						// inner break stops after the first match for that area, but a team caught
 						// by several areas is added once per area, so duplicates are possible.
-						foreach( EffectData e in r.mCommonEffectList )
+						foreach( EffectData effect in hitTeam.mCommonEffectList )
 						{
-							if( e.EffectType == EffectType.SHEILD_BREAK )
+							if( effect.EffectType == EffectType.SHEILD_BREAK )
 							{
-								hitList.Add( r );
+								hitList.Add( hitTeam );
 								break;
 							}
 						}
@@ -1106,13 +1106,13 @@ namespace ASClientOperations.Room.Game.Base
 
 			int i=0;
 
-			foreach( Vector2 r in rect )
+			foreach( Vector2 vertex in rect )
 			{
 				// Standard 2D rotation by rot radians, which Math.Cos and Math.Sin expect.
 				// Rotating (1, 0) by pi/2 gives about (0, 1). The result has the same length as
 				// the input, and its elements start at default before being filled in order.
-				result[i].X	= Math.Cos( rot ) * r.X - Math.Sin( rot ) * r.Y;
-				result[i].Y	= Math.Sin( rot ) * r.X + Math.Cos( rot ) * r.Y;
+				result[i].X	= Math.Cos( rot ) * vertex.X - Math.Sin( rot ) * vertex.Y;
+				result[i].Y	= Math.Sin( rot ) * vertex.X + Math.Cos( rot ) * vertex.Y;
 				i++;
 			}
 
