@@ -256,11 +256,11 @@ namespace ASClientOperations.Room.Game.Base {
             float shieldDamageCutRate = 0.0f;
             float shieldDamageVecCutRate = 0.0f;
 
-            float temp_shieldDamageCutRate = CommonMethods.SHIELD_DAMAGE_CUT_RATE_BASE - giveDamageParam.penetration + (receiveEffect.shieldDamageCutRateUp - giveEffect.shieldDamageCutRateDown);
+            float singleShieldDamageCutRate = CommonMethods.SHIELD_DAMAGE_CUT_RATE_BASE - giveDamageParam.penetration + (receiveEffect.shieldDamageCutRateUp - giveEffect.shieldDamageCutRateDown);
             // The cut rate is capped at 1 so a shield can never turn damage into healing. There is
             // no lower clamp, so high penetration can push the rate below 0.
-            if (temp_shieldDamageCutRate > 1.0f) {
-                temp_shieldDamageCutRate = 1.0f;
+            if (singleShieldDamageCutRate > 1.0f) {
+                singleShieldDamageCutRate = 1.0f;
             }
 
             for (int i = 0; i < receiveEffect.shieldCount; i++) {
@@ -268,7 +268,7 @@ namespace ASClientOperations.Room.Game.Base {
                 // combined cut approaches 1 but never exceeds it. With a rate of 0.5, one shield
                 // cuts 0.5, two cut 0.75 and three cut 0.875. Zero shields leave both cut rates at
                 // 0.
-                shieldDamageCutRate = (1.0f - ((1.0f - shieldDamageCutRate) * (1.0f - temp_shieldDamageCutRate)));
+                shieldDamageCutRate = (1.0f - ((1.0f - shieldDamageCutRate) * (1.0f - singleShieldDamageCutRate)));
                 shieldDamageVecCutRate = (1.0f - ((1.0f - shieldDamageVecCutRate) * (1.0f - CommonMethods.SHIELD_DAMAGE_VECTOR_CUT_RATE_BASE)));
             }
 
@@ -422,8 +422,8 @@ namespace ASClientOperations.Room.Game.Base {
 
             // The boolean argument is false, and only a positive return enables the defender's
             // ability below.
-            int hitCountTest = ReflectDamage(false, receiveTeam, resultDamageInfo);
-            if (hitCountTest > 0) {
+            int lastHitPoint = ReflectDamage(false, receiveTeam, resultDamageInfo);
+            if (lastHitPoint > 0) {
                 // 防御側のアビリティ処理
                 foreach (var player in receiveTeam.mPlayerList) {
                     if (player.IsAbility(AbilityID.REAKUTO_BOUTOU)) {
@@ -453,7 +453,7 @@ namespace ASClientOperations.Room.Game.Base {
 
                 // シールド補強はシールドを無視してダメージ
                 if (receiveEffect.reinforceShield) {
-                    temp_shieldDamageCutRate = 1;
+                    singleShieldDamageCutRate = 1;
                 }
 
                 if (giveResultDamageInfo.damage < 0) {
@@ -461,7 +461,7 @@ namespace ASClientOperations.Room.Game.Base {
                     giveResultDamageInfo.damage = 0;
                 }
                 // 反射ダメージ加算
-                giveResultDamageInfo.damage = giveResultDamageInfo.damage + (int)Math.Round(tempDamage * temp_shieldDamageCutRate * receiveEffect.shieldCounterCount, 0, MidpointRounding.AwayFromZero);
+                giveResultDamageInfo.damage = giveResultDamageInfo.damage + (int)Math.Round(tempDamage * singleShieldDamageCutRate * receiveEffect.shieldCounterCount, 0, MidpointRounding.AwayFromZero);
                 // 最低ダメージを1にして反射ダメージが与えられるように調整
                 if (giveResultDamageInfo.damage < 1) {
                     giveResultDamageInfo.damage = 1;
