@@ -72,18 +72,18 @@ namespace ASClientOperations.Room.Game.Base
 
             // ヘッドディテクター
             var headPlayerList = new List<Player>();
-            foreach (var p in headUserIdList.Keys)
+            foreach (var groupIndex in headUserIdList.Keys)
             {
                 // For a two-member group, one of the two is picked at random as the head. A
                 // one-member group uses its only entry.
-                if (headUserIdList[p].Length >= 2)
+                if (headUserIdList[groupIndex].Length >= 2)
                 {
                     var rnd = GetRand();
-                    headPlayerList.Add(team.GetPlayer(headUserIdList[p][rnd.Next(headUserIdList[p].Length)]));
+                    headPlayerList.Add(team.GetPlayer(headUserIdList[groupIndex][rnd.Next(headUserIdList[groupIndex].Length)]));
                 }
                 else
                 {
-                    headPlayerList.Add(team.GetPlayer(headUserIdList[p][0]));
+                    headPlayerList.Add(team.GetPlayer(headUserIdList[groupIndex][0]));
                 }
             }
 
@@ -125,7 +125,7 @@ namespace ASClientOperations.Room.Game.Base
                 // The packed bits are carried unchanged inside the float param1 by copying the
                 // bytes, not by a numeric conversion. A reader must turn them back into bytes and
                 // not treat them as a number.
-                var v = System.BitConverter.ToSingle(System.BitConverter.GetBytes(commandNumberHeads), 0);
+                var packedCommandNumbers = System.BitConverter.ToSingle(System.BitConverter.GetBytes(commandNumberHeads), 0);
                 var effectData = new EffectSetData()
                 {
                     effectGroupId = EffectGroupID.EFFECT_101001,
@@ -134,7 +134,7 @@ namespace ASClientOperations.Room.Game.Base
                     countdownMs = MstEffectData.Instance.GetData(EffectGroupID.EFFECT_101001,
                         EffectID.EFFECT_100005).EffectTime,
                     passiveFlg = false,
-                    param1 = v,
+                    param1 = packedCommandNumbers,
                 };
                 effectData = CheckAndSetResist(effectData, team);
                 return effectData;
@@ -161,13 +161,13 @@ namespace ASClientOperations.Room.Game.Base
             // 攻撃力、防御力計算（攻撃者、防御側共通）
             var attack = CommonMethods.GetBasicParam(ParamKind.ATTACK, givePlayer.Level);
             var defense = CommonMethods.GetBasicParam(ParamKind.DEFENCE, givePlayer.Level);
-            var p = DamageCalculationBase(attack, defense, AttributeKind.NONE, AttributeKind.NONE);
+            var poisonDamage = DamageCalculationBase(attack, defense, AttributeKind.NONE, AttributeKind.NONE);
 
             // The per-tick poison damage is the base damage times the team size, divided by the
-            // number of ticks in the effect's duration. For example, p=30 with 4 players, a 10000
+            // number of ticks in the effect's duration. For example, poisonDamage=30 with 4 players, a 10000
             // ms duration and 1000 ms ticks gives 30*4/10 = 12. A tick length larger than the
             // duration would make the divisor zero.
-            p = p * hitTeam.mPlayerList.Count /
+            poisonDamage = poisonDamage * hitTeam.mPlayerList.Count /
                 (MstEffectData.Instance.GetData(EffectGroupID.EFFECT_101003, EffectID.EFFECT_100008).EffectTime /
                  GameParameters.Instance.PoisonOneDamageCountMs);
 
@@ -182,7 +182,7 @@ namespace ASClientOperations.Room.Game.Base
                 setTeamId = giveTeam.TeamId,
                 setUserId = givePlayer.UserId,
                 param1 = 0,
-                param2 = p,
+                param2 = poisonDamage,
             };
             effectData = CheckAndSetResist(effectData, hitTeam);
             return effectData;
@@ -231,11 +231,11 @@ namespace ASClientOperations.Room.Game.Base
             List<Player> alreadyIncapacitatedPlayers = new List<Player>();
             for (var i = 0; i < team.CommonEffectArray.Count; ++i)
             {
-                var e = team.CommonEffectArray[i];
+                var effect = team.CommonEffectArray[i];
                 // Each incapacitation entry records its player in UserId, so the same player can
                 // appear more than once in this list.
-                if ((int) e.EffectId != 100049) continue;
-                alreadyIncapacitatedPlayers.Add(team.GetPlayer(e.UserId));
+                if ((int) effect.EffectId != 100049) continue;
+                alreadyIncapacitatedPlayers.Add(team.GetPlayer(effect.UserId));
             }
 
             List<Player> freePlayers = new List<Player>();
@@ -397,12 +397,12 @@ namespace ASClientOperations.Room.Game.Base
                         .ToList();
                     for (int k = 0; k < syncalableEffects.Count; k++) // 参照エフェクトのループ
                     {
-                        EffectData ed = syncalableEffects[k];
+                        EffectData refEffect = syncalableEffects[k];
 
                         // 一旦mRefIndexを下げるフィルタに引っかからないように4つ目の判定を適当にいれてる
-                        if (ed.mRefEffectIndex == effectData.mEffectIndex && ed.mSetTeamId == team.TeamId)
+                        if (refEffect.mRefEffectIndex == effectData.mEffectIndex && refEffect.mSetTeamId == team.TeamId)
                         {
-                            RemoveEffect(team.mChainTeamList[i], ed);
+                            RemoveEffect(team.mChainTeamList[i], refEffect);
                         }
                     }
                 }
@@ -916,15 +916,15 @@ namespace ASClientOperations.Room.Game.Base
                     }
 
                     // 状態異常
-                    bool hasRes1023 = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100010)
+                    bool hasPoisonResist = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100010)
                         .Sum(a => a.mParam1) >= 1;
-                    bool hasReflectPoison = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100009)
+                    bool hasParalysisResist = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100009)
                         .Sum(a => a.mParam1) >= 1;
-                    bool hasReflectParalysis = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100011)
+                    bool hasIceCrackResist = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100011)
                         .Sum(a => a.mParam1) >= 1;
 
-                    if (((aDmgInfo.effectBitArray & 8) != 0 && !hasRes1023) || ((aDmgInfo.effectBitArray & 4) != 0 && !hasReflectPoison) ||
-                        ((aDmgInfo.effectBitArray & 16) != 0 && !hasReflectParalysis))
+                    if (((aDmgInfo.effectBitArray & 8) != 0 && !hasPoisonResist) || ((aDmgInfo.effectBitArray & 4) != 0 && !hasParalysisResist) ||
+                        ((aDmgInfo.effectBitArray & 16) != 0 && !hasIceCrackResist))
                     {
                         AbilityExecutionWhenGetStatusAilment(effectResultData, oTeam);
                     }
