@@ -56,25 +56,25 @@ namespace ASClientOperations.Room.Game.Base{
 				//ダメージ計算
 				for (int i = 0; i < this.mCmdExeHitTeamList.Count; i++) {
 					//受けた側の結果チーム情報を取得
-					ResultTeamInfo resultTeamInfo1 = GetAndSetTeamInfo(commandResult,this.mCmdExeHitTeamList[i].TeamId);
+					ResultTeamInfo resTeamInfo = GetAndSetTeamInfo(commandResult,this.mCmdExeHitTeamList[i].TeamId);
 					//実行チームのコマンドバフ取得
-					EffectMixGive commonEffectMix1 = GetEffectMixGive(commonEffectMixMyTeam,myTeam,myPlayer,this.mCmdExeHitTeamList[i]
+					EffectMixGive commonEffectMixTarget = GetEffectMixGive(commonEffectMixMyTeam,myTeam,myPlayer,this.mCmdExeHitTeamList[i]
 						,cmdRes.CommandId,CommandObjectID.INVALID);
 					//受けた側の受信エフェクト取得
-					EffectMixReceive effectMix1 = GetEffectMixReceive(this.mCmdExeHitTeamList[i],myTeam
+					EffectMixReceive effectMixReceive = GetEffectMixReceive(this.mCmdExeHitTeamList[i],myTeam
 						,CommandID.INVALID);
 					//自身との関係性を持つガードのバフ計算
-					commonEffectMix1 = GetEffectMixGive(commonEffectMix1,myTeam,myPlayer);
+					commonEffectMixTarget = GetEffectMixGive(commonEffectMixTarget,myTeam,myPlayer);
 					//ダメージ計算第1段階
-					resultTeamInfo1 = DamageCalculation(myTeam,myPlayer,this.mCmdExeHitTeamList[i],damageParameters
-						,commonEffectMix1,effectMix1,resultTeamInfo1,commandResult);
+					resTeamInfo = DamageCalculation(myTeam,myPlayer,this.mCmdExeHitTeamList[i],damageParameters
+						,commonEffectMixTarget,effectMixReceive,resTeamInfo,commandResult);
 
 					//自身へのダメージも記録されていた場合、自滅しないように
-					if (resultTeamInfo1.teamId == myTeam.TeamId) {
+					if (resTeamInfo.teamId == myTeam.TeamId) {
 						// Self-damage is clamped so this skill never takes the user below 1 HP.
 						// Example: CurrentHP 40 and recorded damage 55 gives 40 - 55 = -15, which
 						// is 0 or less, so damage becomes 39 and leaves 1 HP.
-						ResultDamageInfo damageInfo = resultTeamInfo1.GetDamageInfo(myTeam.TeamId);
+						ResultDamageInfo damageInfo = resTeamInfo.GetDamageInfo(myTeam.TeamId);
 						// The test is "<= 0", so damage exactly equal to CurrentHP is also
 						// clamped. A team at 1 HP ends up with damage 0.
 						if (myTeam.CurrentHP - damageInfo.damage <= 0) {
@@ -219,7 +219,7 @@ namespace ASClientOperations.Room.Game.Base{
 				//ダメージ計算
 				foreach(var teamInfoTarget in this.mCmdExeHitTeamList){
 					//受けた側の結果チーム情報を取得
-					ResultTeamInfo resultTeamInfo2 = GetAndSetTeamInfo(commandResult,teamInfoTarget.TeamId);
+					ResultTeamInfo resTeamInfo = GetAndSetTeamInfo(commandResult,teamInfoTarget.TeamId);
 					
 					const EffectGroupID EFFID_GROUP = EffectGroupID.MIN_DRUNK;
 					const EffectID EFFID_EFF = EffectID.SUP_CHARGE;
@@ -232,7 +232,7 @@ namespace ASClientOperations.Room.Game.Base{
 						countdownMs = 15000,
 						param1 = 0.3f
 					};
-					SetAddEffectData(effSetData,resultTeamInfo2);
+					SetAddEffectData(effSetData,resTeamInfo);
 				}
 			}
 
@@ -812,9 +812,9 @@ namespace ASClientOperations.Room.Game.Base{
 				for(int i = 0 ; i < teamCnt ; i++ ){
 					TeamCtrl teamInfoTarget = this.mCmdExeHitTeamList[i];
 					//結果のチーム情報に対し
-					ResultTeamInfo resTeamInfo2 = GetAndSetTeamInfo(commandResult,teamInfoTarget.TeamId);
+					ResultTeamInfo targetResTeamInfo = GetAndSetTeamInfo(commandResult,teamInfoTarget.TeamId);
 					// The effects copied from targets are recorded on the user's own team entry,
-					// not on the target's. resTeamInfo2 only makes sure each target has an entry.
+					// not on the target's. targetResTeamInfo only makes sure each target has an entry.
 					ResultDamageInfo damageInfo = resTeamInfo.GetDamageInfo(myTeam.TeamId);
 					foreach(var effectTarget in teamInfoTarget.mCommonEffectList){
 						EffectSetData effSetData = new EffectSetData();
