@@ -351,8 +351,8 @@ namespace ASClientOperations.Room.Game.Base
         public static bool CheckTerrainRotate(Vector2 v1, Vector2 v2)
         {
             // Two equal points in a row give a zero-length segment, and that is rejected.
-            Vector2 n = v2 - v1;
-            if (n == Vector2.ZERO)
+            Vector2 segment = v2 - v1;
+            if (segment == Vector2.ZERO)
             {
                 return false;
             }
@@ -360,17 +360,17 @@ namespace ASClientOperations.Room.Game.Base
             // Acos gives the angle from the +X axis between 0 and 180 degrees, and its sign is
             // taken from Y. A segment of (1, 1) is +45 and fails, (1, -1) is -45 and passes, and
             // (-1, 0) is 180 and fails.
-            double dot = Math.Acos(n.X / (Math.Sqrt(n.X * n.X + n.Y * n.Y)));
-            dot = dot * 180.0f / System.Math.PI;
+            double angle = Math.Acos(segment.X / (Math.Sqrt(segment.X * segment.X + segment.Y * segment.Y)));
+            angle = angle * 180.0f / System.Math.PI;
 
             //アークコサインは常に0～180を返却してくるので回転方向を加味して数値を変更する
-            if (n.Y < 0)
+            if (segment.Y < 0)
             {
-                dot = -dot;
+                angle = -angle;
             }
 
             //規定角度内かどうか(上り30度、下り135度まで)
-            if (dot <= 30.0 && dot >= -135.0)
+            if (angle <= 30.0 && angle >= -135.0)
             {
                 return true;
             }
