@@ -260,9 +260,9 @@ namespace ASClientOperations
                                     List<System.Object> partsIds = jsonDungeonBase["partsIds"] as List<System.Object>;
                                     mDungeonPartsIdArray = new ushort[partsIds.Count];
                                     int cnt = 0;
-                                    foreach (var e in partsIds)
+                                    foreach (var partsId in partsIds)
                                     { 
-                                        mDungeonPartsIdArray[cnt]=Convert.ToUInt16(e);
+                                        mDungeonPartsIdArray[cnt]=Convert.ToUInt16(partsId);
                                         ++cnt;
                                     }
                                 }

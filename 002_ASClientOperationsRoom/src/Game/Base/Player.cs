@@ -737,7 +737,7 @@ namespace ASClientOperations.Room.Game.Base
 			if (mAbilityList.Count > 0)
 			{
 				int count = 0;
-				foreach (AbilityData d in mAbilityList)
+				foreach (AbilityData ability in mAbilityList)
 				{
 					EventAbilityData _data = null;
 					// A pooled entry is reused when present; otherwise a new one is created, but
@@ -751,8 +751,8 @@ namespace ASClientOperations.Room.Game.Base
 						_data = instance.abilityInstanceArray[count];
 					}
 					
-					_data.abilityNumber = d.mAbilityNumber;
-					_data.abilityId = d.mAbilityId;
+					_data.abilityNumber = ability.mAbilityNumber;
+					_data.abilityId = ability.mAbilityId;
 					
 					instance.abilityDataArray.Add(_data);
 					count++;
