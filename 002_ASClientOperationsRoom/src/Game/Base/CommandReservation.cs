@@ -377,12 +377,12 @@ namespace ASClientOperations.Room.Game.Base
                 // Group numbers that are 0 are replaced with a running count, starting from 1.
                 // Example: groups {0,5,0} become {1,5,3}. The counter advances for every stored
                 // entry, not only for the replaced ones.
-                byte tempNum = 1;
+                byte nextGroupNumber = 1;
                 for (int i = 0; i < setData.Length; i++)
                 {
                     // This writes back into the caller's array, so the caller sees the numbers
                     // that were assigned.
-                    if (setData[i].groupNumber == 0) setData[i].groupNumber = tempNum;
+                    if (setData[i].groupNumber == 0) setData[i].groupNumber = nextGroupNumber;
 
                     int index = ReuseObject.SearchAndSet(this.mHitAreaArray, setData[i]);
                     // A negative index means no free pooled area. The method then returns false,
@@ -390,7 +390,7 @@ namespace ASClientOperations.Room.Game.Base
                     if (0 <= index)
                     {
                         this.mHitAreaList.Add(this.mHitAreaArray[index]);
-                        tempNum++;
+                        nextGroupNumber++;
                     }
                     else
                     { return false; }
