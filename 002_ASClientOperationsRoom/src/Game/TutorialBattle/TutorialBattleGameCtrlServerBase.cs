@@ -633,7 +633,7 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 
 		protected sealed override GameCtrlTime GetUseGameCtrlTime(double canUseMs, bool isStrongUpdate)
 		{
-			GameCtrlTime invBuffer = base.GetUseGameCtrlTime(canUseMs, isStrongUpdate);
+			GameCtrlTime time = base.GetUseGameCtrlTime(canUseMs, isStrongUpdate);
 
 			// While waiting for input, the tick interval counts toward the strong end and the
 			// returned timing is zeroed, so movement stops. mTutorialIntervalMs still takes
@@ -651,18 +651,18 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 				case eTutorialState.STEP_6_11_0:
 				case eTutorialState.STEP_6_15_0:
 				case eTutorialState.STEP_6_17_0:
-					mStrongEndIntervalMs += invBuffer.intervalMs;
-					invBuffer.notLoop = false;
-					invBuffer.moveCount = 0;
-					invBuffer.intervalMs = 0;
-					invBuffer.countMs = 0;
-					invBuffer.countMsSlow = 0;
+					mStrongEndIntervalMs += time.intervalMs;
+					time.notLoop = false;
+					time.moveCount = 0;
+					time.intervalMs = 0;
+					time.countMs = 0;
+					time.countMsSlow = 0;
 					break;
 			}
 
-			mTutorialIntervalMs = invBuffer.returnIntervalMs;
+			mTutorialIntervalMs = time.returnIntervalMs;
 
-			return invBuffer;
+			return time;
 		}
 
 		/// <summary>
@@ -710,9 +710,9 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 
 					// Sends the attack as a USE_COMMAND from the enemy team against the player
 					// team, then waits 400 ms.
-					OperationGameMessage ogm = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
+					OperationGameMessage message = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
 	
-					SetMessage( ogm );
+					SetMessage( message );
 
 					mWaitIntervalMs = 400;
 					break;
@@ -750,9 +750,9 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 						commandNumber = commandNumber
 					};
 
-					ogm = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
+					message = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
 	
-					SetMessage( ogm );
+					SetMessage( message );
 
 					mWaitIntervalMs = 400;
 					break;
@@ -796,9 +796,9 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 						commandNumber = commandNumber
 					};
 
-					ogm = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
+					message = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
 	
-					SetMessage( ogm );
+					SetMessage( message );
 					mWaitIntervalMs = 3000;
 					break;
 
@@ -823,9 +823,9 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 						commandNumber = commandNumber
 					};
 
-					ogm = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
+					message = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
 	
-					SetMessage( ogm );
+					SetMessage( message );
 
 					mWaitIntervalMs = 400;
 					break;
@@ -859,9 +859,9 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 						commandNumber = commandNumber
 					};
 
-					ogm = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
+					message = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
 	
-					SetMessage( ogm );
+					SetMessage( message );
 
 					mWaitIntervalMs = 400;
 					break;
@@ -891,9 +891,9 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 						commandNumber = commandNumber
 					};
 
-					ogm = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
+					message = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
 	
-					SetMessage( ogm );
+					SetMessage( message );
 					mWaitIntervalMs = 600;
 					break;
 
@@ -919,9 +919,9 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 						commandNumber = commandNumber
 					};
 
-					ogm = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
+					message = new OperationGameMessage(OperationGameCode.USE_COMMAND, sendCommand.Serialize(), player.UserId, mEnemyTeam.TeamId);
 	
-					SetMessage( ogm );
+					SetMessage( message );
 
 					mWaitIntervalMs = 600;
 					break;
@@ -994,9 +994,9 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 			// Treasure is set only when not running as the server.
 			if( !GameParameters.Instance.IsServer )
 			{
-				TreasureSetData tdata = new TreasureSetData();
-				tdata.type = treasureType;
-				mTreasure.Set(tdata);
+				TreasureSetData treasureSetData = new TreasureSetData();
+				treasureSetData.type = treasureType;
+				mTreasure.Set(treasureSetData);
 			}
 
 			mDungeon.Init();
