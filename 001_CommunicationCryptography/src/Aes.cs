@@ -34,11 +34,11 @@ namespace Communication.Cryptography
         public static string Encrypt( Hashtable _hash, string _pwd, string _salt = null, string _iv = null )
         {
             string json = "{";
-            foreach ( DictionaryEntry o in _hash )
+            foreach ( DictionaryEntry entry in _hash )
             {
-                string s = o.Value.ToString();
-                s = ReplaceEscapeChar( s );
-                json += string.Format( "\"{0}\":\"{1}\",", o.Key.ToString(), s );
+                string value = entry.Value.ToString();
+                value = ReplaceEscapeChar( value );
+                json += string.Format( "\"{0}\":\"{1}\",", entry.Key.ToString(), value );
             }
             if ( json.Length > 1 )
             {
@@ -163,7 +163,7 @@ namespace Communication.Cryptography
         {
             // 復号化対象をByte化
             byte[] encrypt_Bytes = Convert.FromBase64String( _cipherText.Replace( ' ', '+' ) );
-            byte[] readWBytes = new byte[encrypt_Bytes.Length];
+            byte[] decryptedBytes = new byte[encrypt_Bytes.Length];
 
             //暗号化鍵(バイト長は256bit=32バイト)
             int secKeyByteLength = 256;
@@ -195,12 +195,12 @@ namespace Communication.Cryptography
                         // 復号化オブジェクトのストリームを作成
                         using ( CryptoStream csDecrypt = new CryptoStream( msDecrypt, decryptor, CryptoStreamMode.Read ) )
                         {
-                            int length = csDecrypt.ReadAtLeast( readWBytes, readWBytes.Length, false );
+                            int length = csDecrypt.ReadAtLeast( decryptedBytes, decryptedBytes.Length, false );
 
                             // 末尾のnull文字は削除
-                            var ff = Encoding.UTF8.GetString( readWBytes, 0, length ).TrimEnd( '\0' );
+                            var plainText = Encoding.UTF8.GetString( decryptedBytes, 0, length ).TrimEnd( '\0' );
 
-                            return ff;
+                            return plainText;
                         }
                     }
                 }
