@@ -10,8 +10,8 @@ public sealed class GoogleSignInHelper {
     public static void Prepare(GoogleSignInListener listener) {
         // The using blocks free the local references to UnityPlayer and its activity once the
         // native object has been built.
-        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
-            using (AndroidJavaObject playerActivity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
+            using (AndroidJavaObject playerActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
                 m_GoogleSignIn = new AndroidJavaObject("jp.clinks.lib.base.google.GoogleSignIn", playerActivity, new GoogleSignInInternalListener(listener));
             }
         }

@@ -18,11 +18,11 @@ public class GoogleUtil {
         {
             // The Java helper takes the current activity; the using blocks release both JNI
             // references after every call.
-            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+                using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
-                    string result = s_Class.CallStatic<string>("getAndroidId", jo);
+                    string result = s_Class.CallStatic<string>("getAndroidId", currentActivity);
                     return result;
                 }
             }
