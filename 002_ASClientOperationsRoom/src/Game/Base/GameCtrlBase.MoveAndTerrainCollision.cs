@@ -949,9 +949,9 @@ namespace ASClientOperations.Room.Game.Base
             crossPoint = Vector2.ZERO;
             vertex1 = Vector2.ZERO;
             vertex2 = Vector2.ZERO;
-            double r2 = 999999.9;
-            double r3 = 999999.9;
-            bool r1 = false;
+            double minDistToLine = 999999.9;
+            double minCrossDistSq = 999999.9;
+            bool isCrossed = false;
             bool retFlg = false;
 
             for (int i = heightMap.Length, j = 0; j < (i - 1); j++)
@@ -1022,37 +1022,37 @@ namespace ASClientOperations.Room.Game.Base
                     // 1は終点で交わってる場合なので、終点は取らない
                     if (t != 1)
                     {
-                        double k = (cpoint.X - p1.X) * (cpoint.X - p1.X) +
+                        double crossDistSq = (cpoint.X - p1.X) * (cpoint.X - p1.X) +
                                    (cpoint.Y - p1.Y) * (cpoint.Y - p1.Y);
-                        if (k < r3)
+                        if (crossDistSq < minCrossDistSq)
                         {
-                            r3 = k;
+                            minCrossDistSq = crossDistSq;
                             vertex1 = q1;
                             vertex2 = q2;
                             crossPoint = cpoint;
-                            r1 = true;
+                            isCrossed = true;
                             retFlg = true;
                         }
                     }
                 }
                 else
                 {
-                    Vector2 p1q1 = new Vector2(p2.X - q1.X, p2.Y - q1.Y);
+                    Vector2 q1p2 = new Vector2(p2.X - q1.X, p2.Y - q1.Y);
                     Vector2 q1q2 = new Vector2(q2.X - q1.X, q2.Y - q1.Y);
-                    double mul = p1q1.X / q1q2.X;
+                    double mul = q1p2.X / q1q2.X;
                     double interpolateValue = q1q2.Y * mul;
 
                     //点p2と直線(q1,q2)との距離
-                    double distToLine = p1q1.Y - interpolateValue;
+                    double distToLine = q1p2.Y - interpolateValue;
 
                     //点pと直線(q1,q2)間の距離が最も短い線分を探す
-                    if (!r1 && distToLine < GameParameters.Instance.NonAirHeightRange && distToLine >= 0 && distToLine < r2)
+                    if (!isCrossed && distToLine < GameParameters.Instance.NonAirHeightRange && distToLine >= 0 && distToLine < minDistToLine)
                     {
                         //挟まれた地形と同様の扱いで探する時はこっちにしない
-                        r2 = distToLine;
+                        minDistToLine = distToLine;
                         vertex1 = q1;
                         vertex2 = q2;
-                        r1 = false;
+                        isCrossed = false;
                         retFlg = true;
                     }
                 }
