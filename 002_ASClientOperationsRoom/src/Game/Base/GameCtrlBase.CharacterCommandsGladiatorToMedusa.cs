@@ -163,7 +163,7 @@ namespace ASClientOperations.Room.Game.Base
 			retVal.Clear();
 
 			// Both the cooldown effect and the damage effect go on the caster's own team info.
-			var set = GetAndSetTeamInfo(retVal, myTeam.TeamId);
+			var mySetData = GetAndSetTeamInfo(retVal, myTeam.TeamId);
 
 			// 追いつきの計算
 			var masterTreasureTeam = GetTeam(mTreasure.mOwnerTeamId);
@@ -171,7 +171,7 @@ namespace ASClientOperations.Room.Game.Base
 				masterTreasureTeam, myTeam, 0.25, 10, AvailableCatchUpDirection.ADVANCING);
 
 			// CT配布
-			var set1 = new EffectSetData() {
+			var cooldownSet = new EffectSetData() {
 				effectGroupId = MstEffectData.Instance.GetData(EffectGroupID.DA1_BAR_SELF, EffectID.DECREASE_CD_60SEC_RECOVER).EffectGroupId,
 				effectId = MstEffectData.Instance.GetData(EffectGroupID.DA1_BAR_SELF, EffectID.DECREASE_CD_60SEC_RECOVER).EffectId,
 				setTeamId = myTeam.TeamId,
@@ -179,17 +179,17 @@ namespace ASClientOperations.Room.Game.Base
 				passiveFlg = MstEffectData.Instance.GetData(EffectGroupID.DA1_BAR_SELF, EffectID.DECREASE_CD_60SEC_RECOVER).PassiveFlg,
 				param1 = 10,
 			};
-			this.SetAddEffectData(set1, set);
+			this.SetAddEffectData(cooldownSet, mySetData);
 
 			// 燃焼法則
-			var set2 = new EffectSetData() {
+			var damageSet = new EffectSetData() {
 				effectGroupId = MstEffectData.Instance.GetData(EffectGroupID.DA1_BAR_SELF, EffectID.DAMAGE).EffectGroupId,
 				effectId = MstEffectData.Instance.GetData(EffectGroupID.DA1_BAR_SELF, EffectID.DAMAGE).EffectId,
 				setTeamId = myTeam.TeamId,
 				setUserId = myPlayer.UserId,
 				passiveFlg = MstEffectData.Instance.GetData(EffectGroupID.DA1_BAR_SELF, EffectID.DAMAGE).PassiveFlg,
 			};
-			this.SetAddEffectData(set2, set);
+			this.SetAddEffectData(damageSet, mySetData);
 
 			//! 更新処理反映
 			CommonExecutionReflect(cmdRes, retVal, myTeam, myPlayer, targetTeam);
@@ -742,7 +742,7 @@ namespace ASClientOperations.Room.Game.Base
 			retVal.Clear();
 
 			// リストの取得
-			var set = GetAndSetTeamInfo(retVal, myTeam.TeamId);
+			var mySetData = GetAndSetTeamInfo(retVal, myTeam.TeamId);
 
 			// 壁演出生成
 			var eff = new EffectSetData() {
@@ -754,7 +754,7 @@ namespace ASClientOperations.Room.Game.Base
 				setUserId = myPlayer.UserId,
 				param1 = (float)CommonMethods.TOROKKO_SIZE.X,
 			};
-			this.SetAddEffectData(eff, set);
+			this.SetAddEffectData(eff, mySetData);
 
 			//! 更新処理反映
 			CommonExecutionReflect(cmdRes, retVal, myTeam, myPlayer, targetTeam);
