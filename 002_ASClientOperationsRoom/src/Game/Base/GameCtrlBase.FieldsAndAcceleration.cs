@@ -856,12 +856,12 @@ namespace ASClientOperations.Room.Game.Base {
 				{
 					// The interpolation term is subtracted back out so it is not carried into next
 					// step's momentum.
-					Vector3 temp = (afterVector - beforeVector);
-					temp.X -= mIVec2.X;
-					temp.Y -= mIVec2.Y;
+					Vector3 stepVector = (afterVector - beforeVector);
+					stepVector.X -= mIVec2.X;
+					stepVector.Y -= mIVec2.Y;
 
 					//減衰割合の決定
-					vehicle.mMoveVector = temp * (vehicle.mMoveAttenuationRate * effectParams.mulAttenuationRate);
+					vehicle.mMoveVector = stepVector * (vehicle.mMoveAttenuationRate * effectParams.mulAttenuationRate);
 
 					afterVector.Z += targetApproachZ; //誘導力
 				}
@@ -870,12 +870,12 @@ namespace ASClientOperations.Room.Game.Base {
 			{
 				//接触もないので
 				vehicle.mGroundHitCounter = 0;
-				Vector3 temp = (afterVector - beforeVector);
-				temp.X -= mIVec2.X;
-				temp.Y -= mIVec2.Y;
+				Vector3 stepVector = (afterVector - beforeVector);
+				stepVector.X -= mIVec2.X;
+				stepVector.Y -= mIVec2.Y;
 
 				//減衰割合の決定
-				vehicle.mMoveVector = temp * (vehicle.mMoveAirAttenuationRate * effectParams.mulAttenuationRate);
+				vehicle.mMoveVector = stepVector * (vehicle.mMoveAirAttenuationRate * effectParams.mulAttenuationRate);
 				afterVector.Z += targetApproachZ; //誘導力
 			}
 
