@@ -37,12 +37,12 @@ namespace ASClientOperations.Room.Event
 			{
 				commandObjectReservationIndex		= BitConverter.ToUInt32( byteArray, i ); i += sizeof( uint );
 				commandObjectIndex= BitConverter.ToUInt32( byteArray, i ); i += sizeof( uint );
-				byte temp = byteArray[i]; i += sizeof( byte );
+				byte rawActivateType = byteArray[i]; i += sizeof( byte );
 				// An undefined ActivateType stops parsing before activateTeamId is read and fails
 				// the message.
-				if ( Enum.IsDefined( typeof( ActivateType ), temp ) )
+				if ( Enum.IsDefined( typeof( ActivateType ), rawActivateType ) )
 				{
-					activateType = ( ActivateType )temp;
+					activateType = ( ActivateType )rawActivateType;
 				}
 				else
 				{

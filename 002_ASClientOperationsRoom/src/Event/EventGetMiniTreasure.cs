@@ -34,11 +34,11 @@ namespace ASClientOperations.Room.Event
 			try
 			{
 				hitTeamId			= BitConverter.ToUInt64( byteArray, i ); i += sizeof( ulong );
-				byte temp			= byteArray[i]; i += sizeof( byte );
+				byte rawMiniTreasureId	= byteArray[i]; i += sizeof( byte );
 				// An undefined treasure id fails the message before the index byte is read.
-				if ( Enum.IsDefined( typeof( MiniTreasureID ), temp ) )
+				if ( Enum.IsDefined( typeof( MiniTreasureID ), rawMiniTreasureId ) )
 				{
-					miniTreasureId = ( MiniTreasureID )temp;
+					miniTreasureId = ( MiniTreasureID )rawMiniTreasureId;
 				}
 				else
 				{
