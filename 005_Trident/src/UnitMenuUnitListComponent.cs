@@ -83,16 +83,16 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 	/// </summary>
 	public void ListPosChange(ulong _initSelected)
 	{
-		int num = 0;
+		int row = 0;
 		for (int i = 0; i < this.m_List.Count; i++)
 		{
 			if (this.m_List[i].UserUnitId == _initSelected)
 			{
-				num = i / this.ListItemCellCount();
+				row = i / this.ListItemCellCount();
 				break;
 			}
 		}
-		this.m_ListView.ScrollListView(num, true, false);
+		this.m_ListView.ScrollListView(row, true, false);
 	}
 
 	/// <summary>
@@ -132,23 +132,23 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 
 	public virtual void OnUpdateItem(int idx, ListView.IListItem listItem)
 	{
-		int num = idx * this.ListItemCellCount();
-		int num2 = idx * this.ListItemCellCount() + (this.ListItemCellCount() - 1);
-		if (num >= this.ListItemCount())
+		int startIndex = idx * this.ListItemCellCount();
+		int endIndex = idx * this.ListItemCellCount() + (this.ListItemCellCount() - 1);
+		if (startIndex >= this.ListItemCount())
 		{
 			return;
 		}
 		UnitMenuUnitListBaseItem component = (UnitMenuUnitListBaseItem)listItem;
-		int num3;
-		if (num2 >= this.ListItemCount())
+		int count;
+		if (endIndex >= this.ListItemCount())
 		{
-			num3 = this.ListItemCount() - num;
+			count = this.ListItemCount() - startIndex;
 		}
 		else
 		{
-			num3 = this.ListItemCellCount();
+			count = this.ListItemCellCount();
 		}
-		component.Initialize(idx, this.ListItemCellCount(), this.m_List.GetRange(num, num3), new Func<string, AlphaSplitAtlas>(this.GetAtlas), this.m_CallbackSelect, this.m_CallbackActiveCheck);
+		component.Initialize(idx, this.ListItemCellCount(), this.m_List.GetRange(startIndex, count), new Func<string, AlphaSplitAtlas>(this.GetAtlas), this.m_CallbackSelect, this.m_CallbackActiveCheck);
 	}
 
 	protected override int ListItemCount()
@@ -235,17 +235,17 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 		{
 			// Primary key first, then the secondary key if one is set, and finally ascending
 			// unitId.
-			int num = this.m_SortAlgorithm1(a, b, this.m_SortOrderValue1);
-			if (num != 0)
+			int primaryResult = this.m_SortAlgorithm1(a, b, this.m_SortOrderValue1);
+			if (primaryResult != 0)
 			{
-				return num;
+				return primaryResult;
 			}
 			if (this.m_SortAlgorithm2 != null)
 			{
-				int num2 = this.m_SortAlgorithm2(a, b, this.m_SortOrderValue2);
-				if (num2 != 0)
+				int secondaryResult = this.m_SortAlgorithm2(a, b, this.m_SortOrderValue2);
+				if (secondaryResult != 0)
 				{
-					return num2;
+					return secondaryResult;
 				}
 			}
 			return this.DefaultSort(a, b, 0);
@@ -310,13 +310,13 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 	/// </summary>
 	public UserUnitData NextUnitData(ulong _userUnitId)
 	{
-		int num = this.m_List.FindIndex((UserUnitData data) => data.UserUnitId == _userUnitId);
-		if (num == -1)
+		int currentIndex = this.m_List.FindIndex((UserUnitData data) => data.UserUnitId == _userUnitId);
+		if (currentIndex == -1)
 		{
 			Debug.LogError("想定外");
 		}
 		// If the id is not found, FindIndex gives -1 and this yields index 0.
-		int index = (num + 1 != this.m_List.Count) ? (num + 1) : 0;
+		int index = (currentIndex + 1 != this.m_List.Count) ? (currentIndex + 1) : 0;
 		return this.m_List[index];
 	}
 
@@ -325,13 +325,13 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 	/// </summary>
 	public UserUnitData PrevUnitData(ulong _userUnitId)
 	{
-		int num = this.m_List.FindIndex((UserUnitData data) => data.UserUnitId == _userUnitId);
-		if (num == -1)
+		int currentIndex = this.m_List.FindIndex((UserUnitData data) => data.UserUnitId == _userUnitId);
+		if (currentIndex == -1)
 		{
 			Debug.LogError("想定外");
 		}
-		// If the id is not found, num is -1 and this yields the last unit.
-		int index = (num - 1 >= 0) ? (num - 1) : (this.m_List.Count - 1);
+		// If the id is not found, currentIndex is -1 and this yields the last unit.
+		int index = (currentIndex - 1 >= 0) ? (currentIndex - 1) : (this.m_List.Count - 1);
 		return this.m_List[index];
 	}
 }
