@@ -108,23 +108,23 @@ public class UnitListComponent : SortListComponent, ListView.IListController
 
 	public virtual void OnUpdateItem(int idx, ListView.IListItem listItem)
 	{
-		int num = idx * this.ListItemCellCount();
-		int num2 = idx * this.ListItemCellCount() + (this.ListItemCellCount() - 1);
-		if (num >= this.ListItemCount())
+		int startIndex = idx * this.ListItemCellCount();
+		int endIndex = idx * this.ListItemCellCount() + (this.ListItemCellCount() - 1);
+		if (startIndex >= this.ListItemCount())
 		{
 			return;
 		}
 		UnitListBaseItem component = (UnitListBaseItem)listItem;
-		int num3;
-		if (num2 >= this.ListItemCount())
+		int count;
+		if (endIndex >= this.ListItemCount())
 		{
-			num3 = this.ListItemCount() - num;
+			count = this.ListItemCount() - startIndex;
 		}
 		else
 		{
-			num3 = this.ListItemCellCount();
+			count = this.ListItemCellCount();
 		}
-		component.Initialize(idx, this.m_List.GetRange(num, num3), new Func<string, AlphaSplitAtlas>(this.GetAtlas));
+		component.Initialize(idx, this.m_List.GetRange(startIndex, count), new Func<string, AlphaSplitAtlas>(this.GetAtlas));
 	}
 
 	protected override int ListItemCount()
@@ -196,26 +196,26 @@ public class UnitListComponent : SortListComponent, ListView.IListController
 
 	private int GetTimeSort(UserUnitData a, UserUnitData b)
 	{
-		int num = (int)a.UserUnitId - (int)b.UserUnitId;
-		return (num != 0) ? (num * this.m_SortOrderValue1) : this.DefaultSort(a, b);
+		int diff = (int)a.UserUnitId - (int)b.UserUnitId;
+		return (diff != 0) ? (diff * this.m_SortOrderValue1) : this.DefaultSort(a, b);
 	}
 
 	private int LvSort(UserUnitData a, UserUnitData b)
 	{
-		int num = a.level - b.level;
-		return (num != 0) ? (num * this.m_SortOrderValue1) : this.DefaultSort(a, b);
+		int diff = a.level - b.level;
+		return (diff != 0) ? (diff * this.m_SortOrderValue1) : this.DefaultSort(a, b);
 	}
 
 	private int TypeSort(UserUnitData a, UserUnitData b)
 	{
-		int num = (int)(a.unitType - b.unitType);
-		return (num != 0) ? (num * this.m_SortOrderValue1) : this.DefaultSort(a, b);
+		int diff = (int)(a.unitType - b.unitType);
+		return (diff != 0) ? (diff * this.m_SortOrderValue1) : this.DefaultSort(a, b);
 	}
 
 	private int ElementSort(UserUnitData a, UserUnitData b)
 	{
-		int num = (int)(a.unitElement - b.unitElement);
-		return (num != 0) ? (num * this.m_SortOrderValue1) : this.DefaultSort(a, b);
+		int diff = (int)(a.unitElement - b.unitElement);
+		return (diff != 0) ? (diff * this.m_SortOrderValue1) : this.DefaultSort(a, b);
 	}
 
 	/// <summary>
