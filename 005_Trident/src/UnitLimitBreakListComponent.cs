@@ -74,25 +74,25 @@ public class UnitLimitBreakListComponent : SortListComponent, ListView.IListCont
 	/// </summary>
 	public void OnUpdateItem(int idx, ListView.IListItem listItem)
 	{
-		int num = idx * this.ListItemCellCount();
-		int num2 = idx * this.ListItemCellCount() + (this.ListItemCellCount() - 1);
-		if (num >= this.ListItemCount())
+		int startIndex = idx * this.ListItemCellCount();
+		int endIndex = idx * this.ListItemCellCount() + (this.ListItemCellCount() - 1);
+		if (startIndex >= this.ListItemCount())
 		{
 			return;
 		}
 		UnitLimitBreakListBaseItem component = (UnitLimitBreakListBaseItem)listItem;
-		int num3;
+		int count;
 		// The last row may be short; for example, 7 units with 3 cells give row 2 a single unit (7
 		// minus 6).
-		if (num2 >= this.ListItemCount())
+		if (endIndex >= this.ListItemCount())
 		{
-			num3 = this.ListItemCount() - num;
+			count = this.ListItemCount() - startIndex;
 		}
 		else
 		{
-			num3 = this.ListItemCellCount();
+			count = this.ListItemCellCount();
 		}
-		component.Initialize(idx, this.m_List.GetRange(num, num3), this.m_CallbackSelect, this.m_CallbackCheck, new Func<string, AlphaSplitAtlas>(this.GetAtlas));
+		component.Initialize(idx, this.m_List.GetRange(startIndex, count), this.m_CallbackSelect, this.m_CallbackCheck, new Func<string, AlphaSplitAtlas>(this.GetAtlas));
 	}
 
 	protected override int ListItemCount()
@@ -154,14 +154,14 @@ public class UnitLimitBreakListComponent : SortListComponent, ListView.IListCont
 	/// </summary>
 	private int GetTimeSort(UserUnitData a, UserUnitData b)
 	{
-		int num = (int)a.UserUnitId - (int)b.UserUnitId;
-		return (num != 0) ? (num * this.m_SortOrderValue1) : this.DefaultSort(a, b);
+		int diff = (int)a.UserUnitId - (int)b.UserUnitId;
+		return (diff != 0) ? (diff * this.m_SortOrderValue1) : this.DefaultSort(a, b);
 	}
 
 	private int LvSort(UserUnitData a, UserUnitData b)
 	{
-		int num = a.level - b.level;
-		return (num != 0) ? (num * this.m_SortOrderValue1) : this.DefaultSort(a, b);
+		int diff = a.level - b.level;
+		return (diff != 0) ? (diff * this.m_SortOrderValue1) : this.DefaultSort(a, b);
 	}
 
 	protected override uint GetResSubGroupId()
