@@ -80,24 +80,24 @@ public class RentalListComponent : HeaderAddListComponent, ListView.IListControl
 	{
 		// Row idx covers units idx*n to idx*n+n-1 for n cells per row; the last row gets only the
 		// remainder, e.g. 10 units with n=4 leave 2 in row 2.
-		int num = idx * ListItemCellCount();
-		int num2 = idx * ListItemCellCount() + (ListItemCellCount() - 1);
-		if (num >= ListItemCount())
+		int startIndex = idx * ListItemCellCount();
+		int endIndex = idx * ListItemCellCount() + (ListItemCellCount() - 1);
+		if (startIndex >= ListItemCount())
 		{
 			return;
 		}
 
 		RentalListBaseItem rentalListBaseItem = (RentalListBaseItem)_listItem;
-		int num3;
-		if (num2 >= ListItemCount())
+		int count;
+		if (endIndex >= ListItemCount())
 		{
-			num3 = ListItemCount() - num;
+			count = ListItemCount() - startIndex;
 		}
 		else
 		{
-			num3 = ListItemCellCount();
+			count = ListItemCellCount();
 		}
-		rentalListBaseItem.Initialize(idx, ListItemCellCount(), m_List.GetRange(num, num3), GetAtlas, m_CallbackSelect, m_CallbackActiveCheck);
+		rentalListBaseItem.Initialize(idx, ListItemCellCount(), m_List.GetRange(startIndex, count), GetAtlas, m_CallbackSelect, m_CallbackActiveCheck);
 	}
 
 	protected override int ListItemCount()
@@ -127,30 +127,30 @@ public class RentalListComponent : HeaderAddListComponent, ListView.IListControl
 
 	public RentalUnitData NextUnitData(ulong _unitId)
 	{
-		int num = m_List.FindIndex((RentalUnitData data)=> {
+		int currentIndex = m_List.FindIndex((RentalUnitData data)=> {
             return ( data.unitId == _unitId );
             });
-		if (num == -1)
+		if (currentIndex == -1)
 		{
 			Debug.LogError("想定外");
 		}
 		// Wraps to the first unit after the last. If the id is missing the index is -1, so this
 		// gives the first unit.
-		int index = (num + 1 != m_List.Count) ? (num + 1) : 0;
+		int index = (currentIndex + 1 != m_List.Count) ? (currentIndex + 1) : 0;
 		return m_List[index];
 	}
 
 	public RentalUnitData PrevUnitData(ulong _unitId)
 	{
-		int num = m_List.FindIndex((RentalUnitData data)=> { 
+		int currentIndex = m_List.FindIndex((RentalUnitData data)=> { 
             return ( data.unitId == _unitId );
             });
-		if (num == -1)
+		if (currentIndex == -1)
 		{
 			Debug.LogError("想定外");
 		}
 		// Wraps to the last unit before the first.
-		int index = (num - 1 >= 0) ? (num - 1) : (m_List.Count - 1);
+		int index = (currentIndex - 1 >= 0) ? (currentIndex - 1) : (m_List.Count - 1);
 		return m_List[index];
 	}
 }
