@@ -70,28 +70,28 @@ public class ScoutListComponent : HeaderAddListComponent, MultiSizeListView.IMul
 			if (releaseUnitDatas != null && releaseUnitDatas.Count > 0)
 			{
 				// E.g. 7 units with 3 per row make 3 rows, the last padded with 2 empty items.
-				int num = Mathf.CeilToInt((float)releaseUnitDatas.Count / (float)ListItemCellCount());
+				int rowCount = Mathf.CeilToInt((float)releaseUnitDatas.Count / (float)ListItemCellCount());
 				m_List.Add(new ScoutListRowData(new ScoutListTitleData(string.Empty, string.Format(TextGetter.Get("Bar_Scout_PlayerLv"), i))));
-				for (int j = 0; j < num; j++)
+				for (int j = 0; j < rowCount; j++)
 				{
-					List<HeaderAddListItemData> list = new List<HeaderAddListItemData>();
+					List<HeaderAddListItemData> rowItems = new List<HeaderAddListItemData>();
 					for (int k = 0; k < ListItemCellCount(); k++)
 					{
-						int num2 = j * ListItemCellCount() + k;
-						if (num2 < releaseUnitDatas.Count)
+						int unitIndex = j * ListItemCellCount() + k;
+						if (unitIndex < releaseUnitDatas.Count)
 						{
 							// Locked when that level is above the player's current level.
-							list.Add(new ScoutListItemData(releaseUnitDatas[num2], i > (long)((ulong)SingletonMonoBehaviour<PlayerManager>.Instance.myData.level)));
+							rowItems.Add(new ScoutListItemData(releaseUnitDatas[unitIndex], i > (long)((ulong)SingletonMonoBehaviour<PlayerManager>.Instance.myData.level)));
 							// m_DetailDispList gets only real units in display order, so next/prev
 							// skip padding and titles.
-							m_DetailDispList.Add(releaseUnitDatas[num2]);
+							m_DetailDispList.Add(releaseUnitDatas[unitIndex]);
 						}
 						else
 						{
-							list.Add(new ScoutListItemData());
+							rowItems.Add(new ScoutListItemData());
 						}
 					}
-					m_List.Add(new ScoutListRowData(list));
+					m_List.Add(new ScoutListRowData(rowItems));
 				}
 			}
 		}
@@ -211,28 +211,28 @@ public class ScoutListComponent : HeaderAddListComponent, MultiSizeListView.IMul
 
 	public UserUnitData NextUnitData(ulong _unitId)
 	{
-		int num = m_DetailDispList.FindIndex((UserUnitData data) => {
+		int currentIndex = m_DetailDispList.FindIndex((UserUnitData data) => {
             return (data.unitId == _unitId);
         } );
-		if (num == -1)
+		if (currentIndex == -1)
 		{
 			Debug.LogError("想定外");
 		}
 		// Wraps to the first unit after the last; a missing id gives the first unit.
-		int index = (num + 1 != m_DetailDispList.Count) ? (num + 1) : 0;
+		int index = (currentIndex + 1 != m_DetailDispList.Count) ? (currentIndex + 1) : 0;
 		return m_DetailDispList[index];
 	}
 
 	public UserUnitData PrevUnitData(ulong _unitId)
 	{
-		int num = m_DetailDispList.FindIndex((UserUnitData data)=> {
+		int currentIndex = m_DetailDispList.FindIndex((UserUnitData data)=> {
             return ( data.unitId == _unitId );
             });
-		if (num == -1)
+		if (currentIndex == -1)
 		{
 			Debug.LogError("想定外");
 		}
-		int index = (num - 1 >= 0) ? (num - 1) : (m_DetailDispList.Count - 1);
+		int index = (currentIndex - 1 >= 0) ? (currentIndex - 1) : (m_DetailDispList.Count - 1);
 		return m_DetailDispList[index];
 	}
 }
