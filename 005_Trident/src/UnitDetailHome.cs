@@ -145,13 +145,13 @@ public class UnitDetailHome : UnitDetailViewParts
 			this.m_CharaTrans.SetScale(150f);
 			this.m_CharaTrans.SetRot(0f, 0f, 0f);
 			this.m_CharaTrans.SetPos(new Vector3(0f, 0f, 300f));
-			UVAnimController component = this.m_CharaObj.GetComponent<UVAnimController>();
-			if (component != null)
+			UVAnimController uvAnimController = this.m_CharaObj.GetComponent<UVAnimController>();
+			if (uvAnimController != null)
 			{
-				component.LoadParameter();
+				uvAnimController.LoadParameter();
 			}
 			this.m_AnimationNames.Clear();
-			Animation component2 = this.m_CharaObj.GetComponent<Animation>();
+			Animation charaAnimation = this.m_CharaObj.GetComponent<Animation>();
 			AppealEffectJSONData.UnitEffectData effectData = AppealEffectJSONData.GetEffectData(this.m_UserUnitData.unitId, this.m_UserUnitData.avatarNo);
 			if (effectData != null)
 			{
@@ -162,11 +162,11 @@ public class UnitDetailHome : UnitDetailViewParts
 				{
 					this.m_AppealEffect = this.m_CharaObj.AddComponent<AppealEffect>();
 				}
-				this.m_AppealEffect.Initialize(component2, effectData);
+				this.m_AppealEffect.Initialize(charaAnimation, effectData);
 			}
 			// Enumerating an Animation yields its AnimationState entries; their names are
 			// collected so the idle clip can be chosen.
-			IEnumerator enumerator = component2.GetEnumerator();
+			IEnumerator enumerator = charaAnimation.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())
@@ -184,12 +184,12 @@ public class UnitDetailHome : UnitDetailViewParts
 					disposable.Dispose();
 				}
 			}
-			string text = "idle";
-			if (!this.m_AnimationNames.Contains(text))
+			string idleName = "idle";
+			if (!this.m_AnimationNames.Contains(idleName))
 			{
 				// Some models name the idle clip "idel"; when "idle" is absent this name is used
 				// as the looping default instead.
-				text = "idel";
+				idleName = "idel";
 			}
 			// The register buttons are hidden only for RentalDetail; they are never reactivated
 			// for other types.
@@ -197,8 +197,8 @@ public class UnitDetailHome : UnitDetailViewParts
 			{
 				this.m_RegisterButtonsRoot.SetActive(false);
 			}
-			AnimationData const_data = new AnimationData(text, WrapMode.Loop, null, null);
-			this.m_AnimController = new AnimationController(component2, const_data, new Dictionary<string, AnimationController.ePermission>(), AnimationController.ePermission.Any, 1f);
+			AnimationData const_data = new AnimationData(idleName, WrapMode.Loop, null, null);
+			this.m_AnimController = new AnimationController(charaAnimation, const_data, new Dictionary<string, AnimationController.ePermission>(), AnimationController.ePermission.Any, 1f);
 			this.m_AnimController.GetAnimationNameFunction = ((string n) => n);
 			// A listener is added on every successful load, so calling Initialize again on the
 			// same panel adds OnDrag more than once and each drag rotates the model by a multiple
@@ -364,10 +364,10 @@ public class UnitDetailHome : UnitDetailViewParts
 			Dictionary<string, object> result = api.responce.GetResult();
 			// The gold update is optional and skipped when "keenData" is missing, while
 			// "getUnitData" is read and added to the player's units without that check.
-			Dictionary<string, object> dictData = DataGetter.GetDictData<Dictionary<string, object>>(result, "keenData", true);
-			if (dictData != null)
+			Dictionary<string, object> keenData = DataGetter.GetDictData<Dictionary<string, object>>(result, "keenData", true);
+			if (keenData != null)
 			{
-				SingletonMonoBehaviour<PlayerManager>.Instance.UpdateGold(dictData);
+				SingletonMonoBehaviour<PlayerManager>.Instance.UpdateGold(keenData);
 			}
 			Dictionary<string, object> dictData2 = DataGetter.GetDictData<Dictionary<string, object>>(result, "getUnitData", false);
 			SingletonMonoBehaviour<PlayerManager>.Instance.AddUserUnit(dictData2);
@@ -431,11 +431,11 @@ public class UnitDetailHome : UnitDetailViewParts
 		// Builds the new deck list by copying the active deck and putting this unit at the slot
 		// stored under "DECK_IN_NO". If that slot is outside the list, nothing is replaced.
 		UserDeckData userDeckData = SingletonMonoBehaviour<PlayerManager>.Instance.userDeckList[SingletonMonoBehaviour<PlayerManager>.Instance.myData.userDeckId];
-		int num = (int)SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("DECK_IN_NO", false);
-		List<ulong> list = new List<ulong>();
+		int deckInNo = (int)SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("DECK_IN_NO", false);
+		List<ulong> userUnitIdList = new List<ulong>();
 		for (int i = 0; i < userDeckData.userUnitIdList.Count; i++)
 		{
-			list.Add((i != num) ? userDeckData.userUnitIdList[i] : this.m_UserUnitId);
+			userUnitIdList.Add((i != deckInNo) ? userDeckData.userUnitIdList[i] : this.m_UserUnitId);
 		}
 		// The tap guard blocks input until the request ends; the success and error handlers both
 		// close it.
@@ -443,11 +443,11 @@ public class UnitDetailHome : UnitDetailViewParts
 		NetworkAPI_UserDeck networkAPI_UserDeck = new NetworkAPI_UserDeck();
 		networkAPI_UserDeck.Run(delegate(NetworkAPI_Base ret)
 		{
-			this.OpenSuccessPopup(ret, num);
+			this.OpenSuccessPopup(ret, deckInNo);
 		}, delegate(NetworkAPI_Base ret)
 		{
 			this.OpenErrorPopup(ret);
-		}, userDeckData.no, list.ToArray());
+		}, userDeckData.no, userUnitIdList.ToArray());
 	}
 
 	private void OpenSuccessPopup(NetworkAPI_Base api, int _no)
@@ -457,13 +457,13 @@ public class UnitDetailHome : UnitDetailViewParts
 		// The transfer value is read here with true, where the request used false. The local copy
 		// is updated only after the server accepts the change: the old unit loses isDeckIn and the
 		// new one gains it.
-		int num = (int)SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("DECK_IN_NO", true);
-		ulong key = userDeckData.userUnitIdList[num];
+		int deckInNo = (int)SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("DECK_IN_NO", true);
+		ulong key = userDeckData.userUnitIdList[deckInNo];
 		if (SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.ContainsKey(key))
 		{
 			SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList[key].isDeckIn = false;
 		}
-		userDeckData.userUnitIdList[num] = this.m_UserUnitId;
+		userDeckData.userUnitIdList[deckInNo] = this.m_UserUnitId;
 		if (SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.ContainsKey(this.m_UserUnitId))
 		{
 			SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList[this.m_UserUnitId].isDeckIn = true;
@@ -473,19 +473,19 @@ public class UnitDetailHome : UnitDetailViewParts
 	private void OpenErrorPopup(NetworkAPI_Base api)
 	{
 		MenuManager.CloseTapGuard();
-		string b = string.Empty;
+		string buttonName = string.Empty;
 		// Uses the button label from the server's popup data when present, otherwise the default
 		// OK text.
 		if (api != null && api.GetPopupData(true) != null && !string.IsNullOrEmpty(api.GetPopupData(true).leftBtnName))
 		{
-			b = api.GetPopupData(true).leftBtnName;
+			buttonName = api.GetPopupData(true).leftBtnName;
 		}
 		else
 		{
-			b = TextGetter.Get("Popup_Ok");
+			buttonName = TextGetter.Get("Popup_Ok");
 		}
 		MenuManager.CloseTapGuard();
-		SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get("Popup_Head_Error"), api.GetResCodeMsg(), b, delegate(AlertDialog alert, AlertDialog.eButton which)
+		SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get("Popup_Head_Error"), api.GetResCodeMsg(), buttonName, delegate(AlertDialog alert, AlertDialog.eButton which)
 		{
 			alert.Dismiss();
 		}, null);
