@@ -1032,12 +1032,12 @@ public partial class MainMenu : TorokkoBaseMenu
 	{
 		// The same badge objects are also switched by UpdateDailyMissionBadge, so the daily
 		// mission call that follows decides their final state.
-		bool flag = SingletonMonoBehaviour<PlayerManager>.Instance.GetLoginBonusToday();
+		bool isLoginBonusToday = SingletonMonoBehaviour<PlayerManager>.Instance.GetLoginBonusToday();
 
-		m_ObjLoginBonusBadge.SetActive( flag );
-		m_ObjLoginBonusBadgeCast.SetActive( flag );
-		m_ObjLoginBonusJump.SetActive( flag );
-		m_ObjLoginBonusWait.SetActive( !flag );
+		m_ObjLoginBonusBadge.SetActive( isLoginBonusToday );
+		m_ObjLoginBonusBadgeCast.SetActive( isLoginBonusToday );
+		m_ObjLoginBonusJump.SetActive( isLoginBonusToday );
+		m_ObjLoginBonusWait.SetActive( !isLoginBonusToday );
 	}
 
 	void SetDailyMissionBadge()
@@ -2143,18 +2143,18 @@ public partial class MainMenu : TorokkoBaseMenu
 			// 今回のアップデートで無くなったファイルを除く
 			for ( int i = cacheImageData.cacheImageList.Count - 1 ; i >= 0; i-- )
 			{
-				bool flag = true;
+				bool isRemoved = true;
 
 				for ( int j = 0; j < responseDatas.cacheImageList.Count; j++ ) 
 				{
 					if ( cacheImageData.cacheImageList[ i ].imageName.Equals( responseDatas.cacheImageList[ j ].imageName ) )
 					{
-						flag = false;
+						isRemoved = false;
 						break;
 					}
 				}
 
-				if ( flag )
+				if ( isRemoved )
 				{
 					FileManager.DeleteFile( Util.GetDownloadDataPath() + cacheImageData.cacheImageList[ i ].imageName );
 					cacheImageData.cacheImageList.Remove( cacheImageData.cacheImageList[ i ] );
@@ -2165,7 +2165,7 @@ public partial class MainMenu : TorokkoBaseMenu
 			// iterating.
 			for ( int i = responseDatas.cacheImageList.Count -1 ; i >= 0; i-- )
 			{
-				bool flag = true;
+				bool needsDownload = true;
 
 				// 前回と同じならばファイルをダウンロードしない
 				for ( int j = 0; j < cacheImageData.cacheImageList.Count; j++ ) 
@@ -2177,7 +2177,7 @@ public partial class MainMenu : TorokkoBaseMenu
 						// one replaces it.
 						if (cacheImageData.cacheImageList[j].version == responseDatas.cacheImageList[i].version)
 						{
-							flag = false;
+							needsDownload = false;
 							break;
 						}
 						else
@@ -2189,7 +2189,7 @@ public partial class MainMenu : TorokkoBaseMenu
 					}
 				}
 
-				if ( flag )
+				if ( needsDownload )
 				{
 					Dictionary<string, object> fileInfo= new Dictionary<string, object>();
 					fileInfo.Add( "path" , responseDatas.cacheImageList[i].imageName );
