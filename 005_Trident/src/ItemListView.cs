@@ -121,34 +121,34 @@ public class ItemListView : BasePopupView
 	private void UpdateItemDatas()
 	{
 		m_UserItemList.Clear();
-		foreach (UserItemData item in SingletonMonoBehaviour<PlayerManager>.Instance.userItemList.Values.OrderBy((UserItemData d) => d.itemId))
+		foreach (UserItemData userItem in SingletonMonoBehaviour<PlayerManager>.Instance.userItemList.Values.OrderBy((UserItemData d) => d.itemId))
 		{
-			if (item.count > 0)
+			if (userItem.count > 0)
 			{
 				ItemListItemData itemListItemData = new ItemListItemData();
-				itemListItemData.SetData(item);
+				itemListItemData.SetData(userItem);
 				m_UserItemList.Add(itemListItemData);
 			}
 		}
 		m_UserVehicleList.Clear();
 		ulong userVehicleId = SingletonMonoBehaviour<PlayerManager>.Instance.myData.userVehicleId;
-		foreach (UserVehicleData item2 in SingletonMonoBehaviour<PlayerManager>.Instance.userVehicleList.Values.OrderBy((UserVehicleData d) => d.vehicleId))
+		foreach (UserVehicleData userVehicle in SingletonMonoBehaviour<PlayerManager>.Instance.userVehicleList.Values.OrderBy((UserVehicleData d) => d.vehicleId))
 		{
-			if (item2.vehicleId == TorokkoConst.DEFAULT_VEHICLE_ID)
+			if (userVehicle.vehicleId == TorokkoConst.DEFAULT_VEHICLE_ID)
 			{
 				continue;
 			}
-			ItemListItemData itemListItemData2 = new ItemListItemData();
-			itemListItemData2.SetData(item2);
-			itemListItemData2.SetEquip(userVehicleId == item2.userVehicleId);
-			itemListItemData2.SetNew(SingletonMonoBehaviour<PlayerManager>.Instance.IsNewVehicle(item2.vehicleId));
-			m_UserVehicleList.Add(itemListItemData2);
+			ItemListItemData vehicleItemData = new ItemListItemData();
+			vehicleItemData.SetData(userVehicle);
+			vehicleItemData.SetEquip(userVehicleId == userVehicle.userVehicleId);
+			vehicleItemData.SetNew(SingletonMonoBehaviour<PlayerManager>.Instance.IsNewVehicle(userVehicle.vehicleId));
+			m_UserVehicleList.Add(vehicleItemData);
 		}
 		m_UserCharaAvatarList.Clear();
-		MasterUnitAvatar.MasterUnitAvatarData[] array = MasterUnitAvatar.ToArray();
-		foreach (UserUnitData item3 in SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values.OrderBy((UserUnitData d) => d.unitId))
+		MasterUnitAvatar.MasterUnitAvatarData[] unitAvatarDatas = MasterUnitAvatar.ToArray();
+		foreach (UserUnitData userUnit in SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values.OrderBy((UserUnitData d) => d.unitId))
 		{
-			List<int> haveAvatarNoList = item3.haveAvatarNoList;
+			List<int> haveAvatarNoList = userUnit.haveAvatarNoList;
 			// A unit holding one outfit or none has nothing to list besides its default, so it is
 			// skipped.
 			if (haveAvatarNoList.Count <= 1)
@@ -158,14 +158,14 @@ public class ItemListView : BasePopupView
 			int i = 0;
 			for (int count = haveAvatarNoList.Count; i < count; i++)
 			{
-				int num = haveAvatarNoList[i];
-				if (num != TorokkoConst.DEFAULT_CHARA_AVATAR_NO)
+				int avatarNo = haveAvatarNoList[i];
+				if (avatarNo != TorokkoConst.DEFAULT_CHARA_AVATAR_NO)
 				{
-					ItemListItemData itemListItemData3 = new ItemListItemData();
-					itemListItemData3.SetData(new UnitAvatarData(item3.UserUnitId, item3.unitId, num), array);
-					itemListItemData3.SetEquip(item3.avatarNo == num);
-					itemListItemData3.SetNew(SingletonMonoBehaviour<PlayerManager>.Instance.IsNewUnitAvatar(item3.unitId, num));
-					m_UserCharaAvatarList.Add(itemListItemData3);
+					ItemListItemData avatarItemData = new ItemListItemData();
+					avatarItemData.SetData(new UnitAvatarData(userUnit.UserUnitId, userUnit.unitId, avatarNo), unitAvatarDatas);
+					avatarItemData.SetEquip(userUnit.avatarNo == avatarNo);
+					avatarItemData.SetNew(SingletonMonoBehaviour<PlayerManager>.Instance.IsNewUnitAvatar(userUnit.unitId, avatarNo));
+					m_UserCharaAvatarList.Add(avatarItemData);
 				}
 			}
 		}
@@ -218,10 +218,10 @@ public class ItemListView : BasePopupView
 		int i = 0;
 		for (int count = listItems.Count; i < count; i++)
 		{
-			ItemListRowBaseItem component = listItems[i].GetComponent<ItemListRowBaseItem>();
-			if (!(component == null))
+			ItemListRowBaseItem rowBaseItem = listItems[i].GetComponent<ItemListRowBaseItem>();
+			if (!(rowBaseItem == null))
 			{
-				ItemListRowItem itemListRowItem = component.FindRow(m_SelectedItemData, (ItemListRowItem item, ItemListItemData data) => item.Data == data);
+				ItemListRowItem itemListRowItem = rowBaseItem.FindRow(m_SelectedItemData, (ItemListRowItem item, ItemListItemData data) => item.Data == data);
 				if (itemListRowItem != null)
 				{
 					OnClickListItem(itemListRowItem);
@@ -242,38 +242,38 @@ public class ItemListView : BasePopupView
 		// Truncates toward zero. A display narrower than m_RowItemWidth gives 0 columns.
 		m_ColumnCount = (int)(width / m_RowItemWidth);
 		m_ItemListRowDataList.Clear();
-		System.Action<List<ItemListItemData>, int> action = delegate (List<ItemListItemData> list, int columnCount)
+		System.Action<List<ItemListItemData>, int> addRows = delegate (List<ItemListItemData> list, int columnCount)
 		{
 			// An empty list still gets one row, of padding only, so its section is never blank.
-			int num = Mathf.CeilToInt((float)list.Count / (float)columnCount);
-			if (num <= 0)
+			int rowCount = Mathf.CeilToInt((float)list.Count / (float)columnCount);
+			if (rowCount <= 0)
 			{
-				num = 1;
+				rowCount = 1;
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < rowCount; i++)
 			{
-				List<ItemListItemData> list2 = new List<ItemListItemData>();
+				List<ItemListItemData> rowItems = new List<ItemListItemData>();
 				for (int j = 0; j < columnCount; j++)
 				{
-					int num2 = j + i * columnCount;
-					if (num2 < list.Count)
+					int itemIndex = j + i * columnCount;
+					if (itemIndex < list.Count)
 					{
-						list2.Add(list[num2]);
+						rowItems.Add(list[itemIndex]);
 					}
 					else
 					{
-						list2.Add(ItemListItemData.GetPaddingData());
+						rowItems.Add(ItemListItemData.GetPaddingData());
 					}
 				}
-				m_ItemListRowDataList.Add(new ItemListRowData(list2));
+				m_ItemListRowDataList.Add(new ItemListRowData(rowItems));
 			}
 		};
 		m_ItemListRowDataList.Add(new ItemListRowData(new ItemListTitleData("icon_ExItem", TextGetter.Get("ItemList_ExChange_Item"))));
-		action(m_UserItemList, m_ColumnCount);
+		addRows(m_UserItemList, m_ColumnCount);
 		m_ItemListRowDataList.Add(new ItemListRowData(new ItemListTitleData("icon_avatar", TextGetter.Get("ItemList_HunterAvatar"))));
-		action(m_UserCharaAvatarList, m_ColumnCount);
+		addRows(m_UserCharaAvatarList, m_ColumnCount);
 		m_ItemListRowDataList.Add(new ItemListRowData(new ItemListTitleData("icon_TorokkoAvatar", TextGetter.Get("ItemList_TorokkoAvatar"))));
-		action(m_UserVehicleList, m_ColumnCount);
+		addRows(m_UserVehicleList, m_ColumnCount);
 		// Refreshing keeps the scroll position. Without saving and restoring it, the view would
 		// jump after every equip change.
 		if (m_IsInitialized)
@@ -459,21 +459,21 @@ public class ItemListView : BasePopupView
 	/// </summary>
 	private void ChangeHunterEquip()
 	{
-		ItemListItemData itemListItemData = null;
+		ItemListItemData equippedItemData = null;
 		for (int i = 0; i < m_UserCharaAvatarList.Count; i++)
 		{
 			if (m_UserCharaAvatarList[i].IsEquip && m_SelectedItemData != m_UserCharaAvatarList[i] && m_SelectedItemData.UnitAvatarData.unitId == m_UserCharaAvatarList[i].UnitAvatarData.unitId)
 			{
-				itemListItemData = m_UserCharaAvatarList[i];
+				equippedItemData = m_UserCharaAvatarList[i];
 				break;
 			}
 		}
 		// Assumes SetEquip on the row also updates m_SelectedItemData.IsEquip, because the check
 		// below reads the new value.
 		m_SelectedItem.SetEquip(!m_SelectedItemData.IsEquip);
-		if (m_SelectedItemData.IsEquip && itemListItemData != null)
+		if (m_SelectedItemData.IsEquip && equippedItemData != null)
 		{
-			PurgeAvater(itemListItemData);
+			PurgeAvater(equippedItemData);
 		}
 	}
 
@@ -483,19 +483,19 @@ public class ItemListView : BasePopupView
 	/// </summary>
 	private void ChangeVehicleEquip()
 	{
-		ItemListItemData itemListItemData = null;
+		ItemListItemData equippedItemData = null;
 		for (int i = 0; i < m_UserVehicleList.Count; i++)
 		{
 			if (m_UserVehicleList[i].IsEquip && m_SelectedItemData != m_UserVehicleList[i])
 			{
-				itemListItemData = m_UserVehicleList[i];
+				equippedItemData = m_UserVehicleList[i];
 				break;
 			}
 		}
 		m_SelectedItem.SetEquip(!m_SelectedItemData.IsEquip);
-		if (m_SelectedItemData.IsEquip && itemListItemData != null)
+		if (m_SelectedItemData.IsEquip && equippedItemData != null)
 		{
-			PurgeAvater(itemListItemData);
+			PurgeAvater(equippedItemData);
 		}
 	}
 
@@ -509,10 +509,10 @@ public class ItemListView : BasePopupView
 		int i = 0;
 		for (int count = listItems.Count; i < count; i++)
 		{
-			ItemListRowBaseItem component = listItems[i].GetComponent<ItemListRowBaseItem>();
-			if (!(component == null))
+			ItemListRowBaseItem rowBaseItem = listItems[i].GetComponent<ItemListRowBaseItem>();
+			if (!(rowBaseItem == null))
 			{
-				ItemListRowItem itemListRowItem = component.FindRow(listItemData, (ItemListRowItem item, ItemListItemData data) => item.Data == data);
+				ItemListRowItem itemListRowItem = rowBaseItem.FindRow(listItemData, (ItemListRowItem item, ItemListItemData data) => item.Data == data);
 				if (itemListRowItem != null)
 				{
 					itemListRowItem.SetEquip(false);
