@@ -109,12 +109,12 @@ public static class Movie
 		obj.gameObject.name = "movie" + key;
 		// The clip volume follows the player's music volume when the clip is created. Later
 		// changes to that volume are not applied.
-		float num = SingletonMonoBehaviour<PlayerManager>.Instance.GetMasterVolumeBGM();
+		float volume = SingletonMonoBehaviour<PlayerManager>.Instance.GetMasterVolumeBGM();
 		MoviePlayer movieMat = obj.AddComponent<MoviePlayer>();
 		if( cpkFlag ){
-			movieMat.Initialize(usmName,path, callBack,num);
+			movieMat.Initialize(usmName,path, callBack,volume);
 		} else {
-			movieMat.Initialize(path, callBack,num);
+			movieMat.Initialize(path, callBack,volume);
 		}
 		// Dictionary.Add throws on a duplicate key; the counter keeps keys unique.
 		dicObject.Add( key, obj);
@@ -231,14 +231,14 @@ public static class Movie
 	public static void MovieAllRelease()
 	{
 		Debug.Log("Movie.All Release");
-		foreach (var obj in dicObject)
+		foreach (var pair in dicObject)
 		{
 			// Skips entries whose object Unity has already destroyed, for example along with a
 			// destroyed parent.
-			if( dicObject[obj.Key].gameObject == null ){
+			if( dicObject[pair.Key].gameObject == null ){
 				continue;
 			}
-            var movieMat = dicObject[obj.Key].gameObject.GetComponent<MoviePlayer>();
+            var movieMat = dicObject[pair.Key].gameObject.GetComponent<MoviePlayer>();
             movieMat.MovieRelease();
             MonoBehaviour.Destroy(movieMat.gameObject);
         }
