@@ -413,12 +413,12 @@ public class UnitEffectLimitBreak : UnitEffectProduct
     /// <param name="obj"></param>
     private void ApplyShader(GameObject obj)
     {
-        Renderer[] childHoge = obj.GetComponentsInChildren<Renderer>(true);
-        foreach (Renderer childObj in childHoge)
+        Renderer[] childRenderers = obj.GetComponentsInChildren<Renderer>(true);
+        foreach (Renderer childRenderer in childRenderers)
         {
             // Reading .materials gives per-renderer instances, so the shader swap does not touch
             // shared materials; DeleteCharaModel destroys them.
-            foreach (Material m in childObj.materials)
+            foreach (Material m in childRenderer.materials)
             {
                 m.shader = Shader.Find("Custom/ToonCharacterChangeableColor");
             }
