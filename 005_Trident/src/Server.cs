@@ -47,13 +47,13 @@ public class Server : MonoBehaviour
 		{
 			// Adds up pending requests across the shared instance and every named non-shared
 			// instance.
-			int num = (!(null == sInstance)) ? sInstance.mReqList.Count : 0;
-			int num2 = 0;
+			int sharedCount = (!(null == sInstance)) ? sInstance.mReqList.Count : 0;
+			int namedCount = 0;
 			foreach (Server sServer in sServerList)
 			{
-				num2 += sServer.mReqList.Count;
+				namedCount += sServer.mReqList.Count;
 			}
-			return num + num2;
+			return sharedCount + namedCount;
 		}
 	}
 
