@@ -121,7 +121,7 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 		RewardData castedRewardData = _changeItemData.CastedRewardData;
 		uint rewardId = castedRewardData.rewardId;
 		TorokkoConst.eRewardType rewardKind = castedRewardData.RewardKind;
-		bool flag = true;
+		bool canExchange = true;
 		string changeItemName = string.Empty;
 		switch (rewardKind)
 		{
@@ -129,15 +129,15 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 		// != 0) do not count, and without an owned unit no request is sent.
 		case TorokkoConst.eRewardType.CharaAvatar:
 		{
-			MasterUnitAvatar.MasterUnitAvatarData masterUnitAvatarData2 = MasterBase<MasterUnitAvatar, MasterUnitAvatar.MasterUnitAvatarData>.Get(rewardId.ToString());
-			UserUnitData userUnitData = SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values.FirstOrDefault((UserUnitData ud) => ud.unitId == masterUnitAvatarData2.unitId && ud.rentalFlag == 0);
+			MasterUnitAvatar.MasterUnitAvatarData masterUnitAvatarData = MasterBase<MasterUnitAvatar, MasterUnitAvatar.MasterUnitAvatarData>.Get(rewardId.ToString());
+			UserUnitData userUnitData = SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values.FirstOrDefault((UserUnitData ud) => ud.unitId == masterUnitAvatarData.unitId && ud.rentalFlag == 0);
 			if (userUnitData != null)
 			{
-				changeItemName = masterUnitAvatarData2.name;
+				changeItemName = masterUnitAvatarData.name;
 			}
 			else
 			{
-				flag = false;
+				canExchange = false;
 			}
 			break;
 		}
@@ -154,7 +154,7 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 			break;
 		}
 		}
-		if (flag)
+		if (canExchange)
 		{
 			NetworkAPI_ChangeItem networkAPI_ChangeItem = new NetworkAPI_ChangeItem();
 			// Kind, id, exchange item and name are captured now because the success popup and the
@@ -194,26 +194,26 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 	/// </summary>
 	private void SetSoldOut(TorokkoConst.eRewardType rewardKind, uint rewardId)
 	{
-		int num = m_ItemDataList.FindIndex((ItemListItemData a) => a.CastedRewardData.RewardKind == rewardKind && a.CastedRewardData.rewardId == rewardId);
-		if (num >= 0)
+		int itemIndex = m_ItemDataList.FindIndex((ItemListItemData a) => a.CastedRewardData.RewardKind == rewardKind && a.CastedRewardData.rewardId == rewardId);
+		if (itemIndex >= 0)
 		{
-			ItemListItemData itemListItemData = m_ItemDataList[num];
+			ItemListItemData itemListItemData = m_ItemDataList[itemIndex];
 			TorokkoConst.eRewardType rewardKind2 = itemListItemData.CastedRewardData.RewardKind;
 			if (rewardKind2 == TorokkoConst.eRewardType.Chara)
 			{
 				// Units with rentalFlag 1 are skipped, and a later entry with the same unitId
 				// overwrites an earlier one.
-				Dictionary<uint, UserUnitData> dictionary = new Dictionary<uint, UserUnitData>();
+				Dictionary<uint, UserUnitData> ownedUnits = new Dictionary<uint, UserUnitData>();
 				foreach (UserUnitData value in SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values)
 				{
 					if (value.rentalFlag != 1)
 					{
-						dictionary[value.unitId] = value;
+						ownedUnits[value.unitId] = value;
 					}
 				}
-				if (dictionary.ContainsKey(itemListItemData.CastedRewardData.rewardId))
+				if (ownedUnits.ContainsKey(itemListItemData.CastedRewardData.rewardId))
 				{
-					UserUnitData userUnitData = dictionary[itemListItemData.CastedRewardData.rewardId];
+					UserUnitData userUnitData = ownedUnits[itemListItemData.CastedRewardData.rewardId];
 					itemListItemData.SetSoldOut(userUnitData.isLevelMax);
 				}
 				else
@@ -223,7 +223,7 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 			}
 			else
 			{
-				m_ItemDataList[num].SetSoldOut(true);
+				m_ItemDataList[itemIndex].SetSoldOut(true);
 			}
 		}
 	}
@@ -236,13 +236,13 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 	private void SetItemListData()
 	{
 		m_ItemDataList = new List<ItemListItemData>();
-		MasterUnitAvatar.MasterUnitAvatarData[] array = MasterBase<MasterUnitAvatar, MasterUnitAvatar.MasterUnitAvatarData>.ToArray();
-		Dictionary<uint, UserUnitData> dictionary = new Dictionary<uint, UserUnitData>();
+		MasterUnitAvatar.MasterUnitAvatarData[] masterAvatarDatas = MasterBase<MasterUnitAvatar, MasterUnitAvatar.MasterUnitAvatarData>.ToArray();
+		Dictionary<uint, UserUnitData> ownedUnits = new Dictionary<uint, UserUnitData>();
 		foreach (UserUnitData value in SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values)
 		{
 			if (value.rentalFlag != 1)
 			{
-				dictionary[value.unitId] = value;
+				ownedUnits[value.unitId] = value;
 			}
 		}
 		for (int i = 0; i < m_ChangeItemList.Count; i++)
@@ -255,9 +255,9 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 			{
 				MasterUnit.MasterUnitData data = MasterBase<MasterUnit, MasterUnit.MasterUnitData>.Get(itemData.rewardId.ToString());
 				itemListItemData.SetData(data, i);
-				if (dictionary.ContainsKey(itemData.rewardId))
+				if (ownedUnits.ContainsKey(itemData.rewardId))
 				{
-					UserUnitData userUnitData = dictionary[itemData.rewardId];
+					UserUnitData userUnitData = ownedUnits[itemData.rewardId];
 					itemListItemData.SetSoldOut(userUnitData.isLevelMax);
 				}
 				else
@@ -269,13 +269,13 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 			case TorokkoConst.eRewardType.CharaAvatar:
 			{
 				MasterUnitAvatar.MasterUnitAvatarData masterData = MasterBase<MasterUnitAvatar, MasterUnitAvatar.MasterUnitAvatarData>.Get(itemData.rewardId.ToString());
-				UserUnitData userUnitData2 = SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values.FirstOrDefault((UserUnitData ud) => ud.unitId == masterData.unitId && ud.rentalFlag == 0);
+				UserUnitData baseUnitData = SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values.FirstOrDefault((UserUnitData ud) => ud.unitId == masterData.unitId && ud.rentalFlag == 0);
 				UnitAvatarData unitAvatarData = new UnitAvatarData(masterData.unitId, masterData.avatarNo, masterData.name);
-				itemListItemData.SetData(unitAvatarData, array, i);
+				itemListItemData.SetData(unitAvatarData, masterAvatarDatas, i);
 				// With no owned base unit the skin row is never marked sold out.
-				if (userUnitData2 != null)
+				if (baseUnitData != null)
 				{
-					itemListItemData.SetSoldOut(userUnitData2.haveAvatarNoList.Contains(unitAvatarData.avatarNo));
+					itemListItemData.SetSoldOut(baseUnitData.haveAvatarNoList.Contains(unitAvatarData.avatarNo));
 				}
 				break;
 			}
@@ -313,22 +313,22 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 			SingletonMonoBehaviour<PlayerManager>.Instance.UpdateUserVehicleList(result);
 			SingletonMonoBehaviour<PlayerManager>.Instance.UpdateReleaseUnitDatas();
 		}
-		string resource;
-		string resource2;
+		string titleKey;
+		string messageKey;
 		// Paying with free gold is worded as a purchase; paying with any other item, such as
 		// medals, is worded as an exchange.
 		if ((long)_exchangeItemId == TorokkoConst.ITEM_FREE_GOLD_ID)
 		{
-			resource = "ItemList_Buy_PopupTitle";
-			resource2 = "ItemList_Buy_PopupSuccessText";
+			titleKey = "ItemList_Buy_PopupTitle";
+			messageKey = "ItemList_Buy_PopupSuccessText";
 		}
 		else
 		{
-			resource = "ItemList_ExChange_PopupTitle";
-			resource2 = "ItemList_ExChange_PopupSuccessText";
+			titleKey = "ItemList_ExChange_PopupTitle";
+			messageKey = "ItemList_ExChange_PopupSuccessText";
 		}
 		MenuManager.CloseTapGuard();
-		SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get(resource), string.Format(TextGetter.Get(resource2), _itemName), TextGetter.Get("Popup_Ok"), delegate(AlertDialog d, AlertDialog.eButton button)
+		SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get(titleKey), string.Format(TextGetter.Get(messageKey), _itemName), TextGetter.Get("Popup_Ok"), delegate(AlertDialog d, AlertDialog.eButton button)
 		{
 			d.Dismiss();
 		}, delegate
