@@ -20,27 +20,27 @@ public class UnitLimitBreakListItem : UnitListItem
 		this.m_UnderText.text = string.Format("{0:0.000}%", masterUnitData.statusUpRate);
 		// Only one disabling label is shown. The priority is in a team, then favourited, then
 		// rented out, and the first match wins.
-		bool flag = false;
-		string text = string.Empty;
-		if (!flag && _data.isDeckIn)
+		bool isDisabled = false;
+		string disableText = string.Empty;
+		if (!isDisabled && _data.isDeckIn)
 		{
-			text = "編成中";
-			flag = true;
+			disableText = "編成中";
+			isDisabled = true;
 		}
-		if (!flag && _data.favoridFlag == 1)
+		if (!isDisabled && _data.favoridFlag == 1)
 		{
-			text = "お気に入り";
-			flag = true;
+			disableText = "お気に入り";
+			isDisabled = true;
 		}
-		if (!flag && _data.rentalFlag == 1)
+		if (!isDisabled && _data.rentalFlag == 1)
 		{
-			text = "レンタル";
-			flag = true;
+			disableText = "レンタル";
+			isDisabled = true;
 		}
-		if (flag)
+		if (isDisabled)
 		{
 			this.m_DisableObj.SetActive(true);
-			this.m_DisableText.text = text;
+			this.m_DisableText.text = disableText;
 		}
 		else
 		{
