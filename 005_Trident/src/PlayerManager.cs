@@ -697,23 +697,23 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 		MasterUnit.Create("mst_unit.txt", false);
         Dictionary<uint, List<UserUnitData>> _SetIdUnitDatas = new Dictionary<uint, List<UserUnitData>>();
 
-		MasterUnit.MasterUnitData[] array = MasterUnit.ToArray();
-        for (int i = 0; i < array.Length; i++)
+		MasterUnit.MasterUnitData[] masterUnitDatas = MasterUnit.ToArray();
+        for (int i = 0; i < masterUnitDatas.Length; i++)
         {
             List<UserUnitData> list = null;
-            if (!_SetIdUnitDatas.ContainsKey(array[i].setId))
+            if (!_SetIdUnitDatas.ContainsKey(masterUnitDatas[i].setId))
             {
                 list = new List<UserUnitData>();
-                _SetIdUnitDatas.Add(array[i].setId, list);
+                _SetIdUnitDatas.Add(masterUnitDatas[i].setId, list);
             }
             else
             {
-                list = _SetIdUnitDatas[array[i].setId];
+                list = _SetIdUnitDatas[masterUnitDatas[i].setId];
             }
 
             // Every master unit gets a placeholder at the top level, which is the last entry of
             // UNIT_LEVEL. Owned counts are copied from the first owned unit that is not a rental.
-            UserUnitData ud = new UserUnitData(array[i].unitId, 0, (ushort)(TorokkoConst.UNIT_LEVEL.Length - 1), true, 0UL);
+            UserUnitData ud = new UserUnitData(masterUnitDatas[i].unitId, 0, (ushort)(TorokkoConst.UNIT_LEVEL.Length - 1), true, 0UL);
             foreach (KeyValuePair<ulong, UserUnitData> pair in userUnitList) {
                 if (ud.unitId == pair.Value.unitId && pair.Value.rentalFlag == 0) {
                     ud.CopyCountData(pair.Value);
