@@ -80,14 +80,14 @@ public class TorokkoDebugManager : SingletonMonoBehaviour<TorokkoDebugManager>
 	[Conditional("CL_DEBUG")]
 	private void ChangeDebugDisp(int nPlus)
 	{
-		int num = m_nDebugDispIdx + nPlus;
-		if (num < 0)
+		int nDispIdx = m_nDebugDispIdx + nPlus;
+		if (nDispIdx < 0)
 		{
-			num = 4;
+			nDispIdx = 4;
 		}
-		else if (num >= 5)
+		else if (nDispIdx >= 5)
 		{
-			num = 0;
+			nDispIdx = 0;
 		}
 	}
 
