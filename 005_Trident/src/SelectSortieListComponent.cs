@@ -135,14 +135,14 @@ public class SelectSortieListComponent : MonoBehaviour, ListView.IListController
 
     private void ScrollListView(uint _mapId)
     {
-        // An unknown map id leaves num at 0, scrolling to the top.
-        int num = 0;
+        // An unknown map id leaves scrollIndex at 0, scrolling to the top.
+        int scrollIndex = 0;
 
         for (int i = 0; i < m_CurrentSortieDataList.Count; i++)
         {
             if (m_CurrentSortieDataList[i].BaseMap.mapId == _mapId)
             {
-                num = i;
+                scrollIndex = i;
                 break;
             }
         }
@@ -150,7 +150,7 @@ public class SelectSortieListComponent : MonoBehaviour, ListView.IListController
         // Activated before scrolling so the view can lay out its rows.
         m_ListView.gameObject.SetActive(true);
 
-        m_ListView.ScrollListView(num, false, false);
+        m_ListView.ScrollListView(scrollIndex, false, false);
     }
 
     public SelectSortieListItem ScrollItemGetSortieListItem(uint _mapId)
