@@ -71,9 +71,9 @@ public class GuildCompetitionResultData : BaseResponseData
 		{
 			// Reading this flag clears it, so only the first read after deserialization can return
 			// true.
-			bool flag = ( this.classUpFlag == 1 );
+			bool isClassUp = ( this.classUpFlag == 1 );
 			this.classUpFlag = 0;
-			return flag;
+			return isClassUp;
 		}
 	}
 
