@@ -78,14 +78,14 @@ public class NetworkAPI_GuildBingoGetResult : NetworkAPI_Base
                 List<object> _getAvatarList = DataGetter.GetDictData<List<object>>(_resultData, "getAvatarList", false);
                 // The master table is copied to an array once, before the loop, rather than once
                 // for each avatar.
-                var array = MasterUnitAvatar.ToArray();
+                var masterAvatarDatas = MasterUnitAvatar.ToArray();
 
                 foreach(Dictionary<string, object> _data in _getAvatarList)
                 {
                     uint _unitAvatarId = DataGetter.GetDictData<uint>(_data, "avatarId");
                     // Assumes every granted avatarId exists in the master data; a miss leaves
                     // avatar without a match and the next line throws.
-                    var avatar = UtilList.Find(array, _unitAvatarId, (avatar, id) => avatar.unitAvatarId == id);
+                    var avatar = UtilList.Find(masterAvatarDatas, _unitAvatarId, (avatar, id) => avatar.unitAvatarId == id);
 
                     PlayerManager.Instance.AddNewUnitAvatar(
                         avatar.unitId,
