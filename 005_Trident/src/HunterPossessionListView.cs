@@ -16,10 +16,10 @@ public class HunterPossessionListView : BasePopupView
 	{
 		m_HunterPossession.text = TextGetter.Get("Possession_Hunter_Text");
 		// Levels are one-based; levels with no released units get no page.
-		for (uint num = 1u; num <= SingletonMonoBehaviour<PlayerManager>.Instance.releaseUnitList.Count; num++)
+		for (uint level = 1u; level <= SingletonMonoBehaviour<PlayerManager>.Instance.releaseUnitList.Count; level++)
 		{
 			List<UserUnitData> list = new List<UserUnitData>();
-			List<UserUnitData> releaseUnitDatas = SingletonMonoBehaviour<PlayerManager>.Instance.GetReleaseUnitDatas(num);
+			List<UserUnitData> releaseUnitDatas = SingletonMonoBehaviour<PlayerManager>.Instance.GetReleaseUnitDatas(level);
 			if (releaseUnitDatas == null || releaseUnitDatas.Count <= 0)
 			{
 				continue;
@@ -29,7 +29,7 @@ public class HunterPossessionListView : BasePopupView
 			{
 				// m_InitDataList is not cleared, so showing the popup again appends duplicate
 				// pages.
-				m_InitDataList.Add(new PagingHunterPossessionComponent.InitData(num, list));
+				m_InitDataList.Add(new PagingHunterPossessionComponent.InitData(level, list));
 			}
 		}
 		m_PagingHunterPossessionListComponent.Init(m_InitDataList);
