@@ -74,12 +74,12 @@ public class GuildCompetitionTeamSelectView : BasePopupView
         if (this == null) { return; }
 
         // データ変換
-        var array = data.Response;
+        var response = data.Response;
         // A missing team list is treated as empty so the new-team row and padding still appear.
-        var list = array.TeamList ?? new System.Collections.Generic.List<OfferTeamListData>();
+        var list = response.TeamList ?? new System.Collections.Generic.List<OfferTeamListData>();
 
         // 新規スレッド登録ボタン
-        list.Insert(0, new OfferTeamListData(OfferTeamListData.eDisplayKind.NewTeam, array.TeamCreateFlag));
+        list.Insert(0, new OfferTeamListData(OfferTeamListData.eDisplayKind.NewTeam, response.TeamCreateFlag));
 
         // 最低表示件数まで空で埋める
         while (list.Count < TorokkoConst.GUILD_COMPETITION_TEAM_SELECT_FIRST_VIEWING_COUNT)
