@@ -163,13 +163,13 @@ public class GCPointResultPopup : BasePopupView
 
         // Splits the point into 5 digits, with the highest first; 1234 becomes 0,1,2,3,4. Points
         // of 100000 or more put a value above 9 in the first slot.
-        int num = m_Point;
+        int restPoint = m_Point;
         int degit = 10000;
         int index = 0;
         do
         {
-            int point = num / degit;
-            num -= point * degit;
+            int point = restPoint / degit;
+            restPoint -= point * degit;
             
             degit /= 10;
 
