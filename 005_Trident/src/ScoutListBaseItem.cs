@@ -49,7 +49,7 @@ public class ScoutListBaseItem : HeaderAddListRowBaseItem
 
 	public void UpdateDisplay()
 	{
-		for (int i = 0, num= this.m_CellList.Count; i < num; i++)
+		for (int i = 0, count= this.m_CellList.Count; i < count; i++)
 		{
             ScoutListItem ScoutListItem = this.m_CellList[i] as ScoutListItem;
 			if ( ScoutListItem == null )
