@@ -530,10 +530,10 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 				case (short)EventCode.CHANGE_PLAY_MODE:
 					ulong userIdPlayMode;
 					ulong teamIdPlayMode;
-					byte[] resultArray2;
+					byte[] resultArrayPlayMode;
 
-					ReadBytes(sourceArray, out userIdPlayMode, out teamIdPlayMode, out resultArray2);
-					m_Listener.PhotonCallbackReceiveChangePlayMode(teamIdPlayMode, userIdPlayMode, resultArray2, updateCntTotal);
+					ReadBytes(sourceArray, out userIdPlayMode, out teamIdPlayMode, out resultArrayPlayMode);
+					m_Listener.PhotonCallbackReceiveChangePlayMode(teamIdPlayMode, userIdPlayMode, resultArrayPlayMode, updateCntTotal);
 					break;
 
 
