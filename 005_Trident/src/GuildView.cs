@@ -214,10 +214,10 @@ public class GuildView : BasePopupView
 		}
 		// A true "GuildInfoInit" left by a child popup overrides the local flag; the merged value
 		// is written back for the next screen.
-		object transferData2 = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("GuildInfoInit", deleteFlg: true);
-		if (transferData2 != null && (bool)transferData2)
+		object guildInfoInit = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("GuildInfoInit", deleteFlg: true);
+		if (guildInfoInit != null && (bool)guildInfoInit)
 		{
-			m_isInfoInit = (bool)transferData2;
+			m_isInfoInit = (bool)guildInfoInit;
 		}
 		SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("GuildInfoInit", m_isInfoInit);
 	}
