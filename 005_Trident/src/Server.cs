@@ -239,8 +239,8 @@ public class Server : MonoBehaviour
 			if (null == sInstance)
 			{
 				// Created without DontDestroyOnLoad here; Awake on the new component sets it.
-				GameObject gameObject = new GameObject("Server");
-				sInstance = gameObject.AddComponent<Server>();
+				GameObject serverObject = new GameObject("Server");
+				sInstance = serverObject.AddComponent<Server>();
 			}
 			server = sInstance;
 		}
@@ -248,9 +248,9 @@ public class Server : MonoBehaviour
 		{
 			// singleton false gives each call its own hidden object and queue, so it runs
 			// alongside the shared queue.
-			GameObject gameObject2 = new GameObject("Server_" + name);
-			server = gameObject2.AddComponent<Server>();
-			gameObject2.hideFlags = HideFlags.HideInHierarchy;
+			GameObject serverObject = new GameObject("Server_" + name);
+			server = serverObject.AddComponent<Server>();
+			serverObject.hideFlags = HideFlags.HideInHierarchy;
 			sServerList.Add(server);
 		}
 		server_req server_req = new server_req();
