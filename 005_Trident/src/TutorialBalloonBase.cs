@@ -132,7 +132,7 @@ public class TutorialBalloonBase : MonoBehaviour
         Vector2 anchorMin = Vector2.zero;
         Vector2 anchorMax = Vector2.one;
         Vector2 pivotPos = Vector2.zero;
-        Vector2 position2 = Vector2.zero;
+        Vector2 bgPosition = Vector2.zero;
 
         switch (position)
         {
@@ -147,8 +147,8 @@ public class TutorialBalloonBase : MonoBehaviour
                 anchorMax = new Vector2(1, 0.5f);
                 pivotPos.x = 1f;
                 pivotPos.y = pivot;
-                position2.x = -35f;
-                position2.y = 0f;
+                bgPosition.x = -35f;
+                bgPosition.y = 0f;
                 break;
             case eTutorialBalloonPosition.Right:
                 angle.z = -90f;
@@ -158,8 +158,8 @@ public class TutorialBalloonBase : MonoBehaviour
                 anchorMax = new Vector2(0f, 0.5f);
                 pivotPos.x = 0f;
                 pivotPos.y = pivot;
-                position2.x = 35f;
-                position2.y = 0f;
+                bgPosition.x = 35f;
+                bgPosition.y = 0f;
                 break;
             case eTutorialBalloonPosition.Bottom:
                 angle.z = 180f;
@@ -171,8 +171,8 @@ public class TutorialBalloonBase : MonoBehaviour
                 anchorMax = new Vector2(0.5f, 1f);
                 pivotPos.x = pivot;
                 pivotPos.y = 1f;
-                position2.x = 0f;
-                position2.y = -29f;
+                bgPosition.x = 0f;
+                bgPosition.y = -29f;
                 break;
             case eTutorialBalloonPosition.Top:
                 angle.z = 0f;
@@ -182,8 +182,8 @@ public class TutorialBalloonBase : MonoBehaviour
                 anchorMax = new Vector2(0.5f, 0f);
                 pivotPos.x = pivot;
                 pivotPos.y = 0f;
-                position2.x = 0f;
-                position2.y = 24f;
+                bgPosition.x = 0f;
+                bgPosition.y = 24f;
                 break;
             case eTutorialBalloonPosition.Center:
                 // Center hides the tail and shadow and never turns them back on, so a reused
@@ -194,7 +194,7 @@ public class TutorialBalloonBase : MonoBehaviour
                 anchorMax = new Vector2(0.5f, 0.5f);
                 pivotPos.x = 0.5f;
                 pivotPos.y = 0.5f;
-                position2 = Vector2.zero;
+                bgPosition = Vector2.zero;
                 break;
             default:
                 break;
@@ -202,7 +202,7 @@ public class TutorialBalloonBase : MonoBehaviour
 
         // The tail, shadow and background layout share one set of anchors, so the tail stays on
         // the edge the background is pinned to.
-        this.SetDisplayObject(angle, arrowPosition, anchorMin, anchorMax, pivotPos, position2);
+        this.SetDisplayObject(angle, arrowPosition, anchorMin, anchorMax, pivotPos, bgPosition);
 
         if (isShow)
         {
