@@ -55,15 +55,15 @@ public class SafeAreaMask : MonoBehaviour {
 			m_BackgroundSprite.transform.localScale	= new Vector3( scale, scale, 1.0f );
 
 		    // スプライトマスクのサイズ取得.
-			var size2	= m_Mask.sprite.rect.size / m_Mask.sprite.pixelsPerUnit;
+			var maskSize	= m_Mask.sprite.rect.size / m_Mask.sprite.pixelsPerUnit;
 			var trans	= m_Mask.transform;
 		    // プレイエリアのスケール
-			var scale2	= new Vector3( safeArea.width / Screen.width * screenWidth / size2.x, safeArea.height / Screen.height * screenHeight / size2.y, 1.0f );
-			trans.localScale	= scale2;
+			var maskScale	= new Vector3( safeArea.width / Screen.width * screenWidth / maskSize.x, safeArea.height / Screen.height * screenHeight / maskSize.y, 1.0f );
+			trans.localScale	= maskScale;
             // プレイエリアのポジション.
 			trans.localPosition	= new Vector3(
-				-(screenWidth - size2.x * scale2.x) / 2.0f + safeArea.x / Screen.width * screenWidth,
-				-(screenHeight - size2.y * scale2.y) / 2.0f + safeArea.y / Screen.height * screenHeight, // バトル画面が上寄りになっています
+				-(screenWidth - maskSize.x * maskScale.x) / 2.0f + safeArea.x / Screen.width * screenWidth,
+				-(screenHeight - maskSize.y * maskScale.y) / 2.0f + safeArea.y / Screen.height * screenHeight, // バトル画面が上寄りになっています
 				0.0f );
 		}
 
