@@ -214,9 +214,9 @@ public class UserConfigData : BaseData
 				continue;
 			}
 
-			var spl2 = l.Split(separator, StringSplitOptions.None);
+			var keyValue = l.Split(separator, StringSplitOptions.None);
 
-			dictCSV.Add(spl2[0], spl2[1]);
+			dictCSV.Add(keyValue[0], keyValue[1]);
 		}
 
 		return dictCSV;
