@@ -198,9 +198,9 @@ public class GuildCompetitionTopMenu : BaseBattleFrontSubMenu
     /// </summary>
     protected void CompleteSubMenuScreenOutHandler( object obj )
     {
-        Transform transform = obj as Transform;
+        Transform subMenuTransform = obj as Transform;
 
-        transform.gameObject.SetActive( false );
+        subMenuTransform.gameObject.SetActive( false );
 
         m_GuildCompetitionMenuList[( int )m_eMenuType].m_IsBCOutAnimation = false;
         m_IsBCOutAnimation = false;

@@ -93,13 +93,13 @@ public class UnitGetEffect : MonoBehaviour
 
 	private void InitializeIcon(GameObject _root, GameObject _parent, GetUnitData _data, int _index, float _delay)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(_parent);
-		gameObject.SetActive(true);
-		gameObject.transform.SetParent(_root.transform, false);
-		m_IconList.Add(gameObject);
+		GameObject iconObject = UnityEngine.Object.Instantiate(_parent);
+		iconObject.SetActive(true);
+		iconObject.transform.SetParent(_root.transform, false);
+		m_IconList.Add(iconObject);
 		IconRolling iconRolling = UnityEngine.Object.Instantiate(m_IconPrefab);
 		iconRolling.gameObject.SetActive(true);
-		iconRolling.gameObject.transform.SetParent(gameObject.gameObject.transform, false);
+		iconRolling.gameObject.transform.SetParent(iconObject.gameObject.transform, false);
 		iconRolling.gameObject.transform.SetScale(0f);
 		MasterUnit.MasterUnitData masterUnitData = MasterUnit.Get(_data.unitId.ToString());
 		iconRolling.m_Icon.InitUnitIcon_Type_None(masterUnitData.iconName, masterUnitData.atlasName, GetAtlas, null);
