@@ -623,7 +623,7 @@ public class GuildCompetitionMyInfoMenu : BaseBattleFrontSubMenu
         // Initialize.
         yield return new WaitForSeconds(CONST_EFFECT_WAIT_TIME);
 
-        var component = MenuManager.OpenPopup<GCClassUpGuildPopup>(delegate (GCClassUpGuildPopup view)
+        var classUpPopup = MenuManager.OpenPopup<GCClassUpGuildPopup>(delegate (GCClassUpGuildPopup view)
         {
             view.Init(m_CompetitionMyInfoData.CompetitionData.UserGuildCompetitionData);
         },
@@ -634,7 +634,7 @@ public class GuildCompetitionMyInfoMenu : BaseBattleFrontSubMenu
 
         // The popup cannot be cancelled, so its close callback is the only place the tap guard is
         // lowered.
-        component.SetCancelable(false);
+        classUpPopup.SetCancelable(false);
 
         yield break;
     }
