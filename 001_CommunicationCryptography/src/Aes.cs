@@ -51,8 +51,7 @@ namespace Communication.Cryptography
 
         private static string ReplaceEscapeChar( string _base )
         {
-            string rtn = Regex.Replace( _base, "\\\\|\\\"|\r|\n|\b|\f|\t", new MatchEvaluator( EscapeChar ) );
-            return rtn;
+            return Regex.Replace( _base, "\\\\|\\\"|\r|\n|\b|\f|\t", new MatchEvaluator( EscapeChar ) );
         }
 
         private static string EscapeChar( Match _m )
@@ -198,9 +197,7 @@ namespace Communication.Cryptography
                             int length = csDecrypt.ReadAtLeast( decryptedBytes, decryptedBytes.Length, false );
 
                             // 末尾のnull文字は削除
-                            var plainText = Encoding.UTF8.GetString( decryptedBytes, 0, length ).TrimEnd( '\0' );
-
-                            return plainText;
+                            return Encoding.UTF8.GetString( decryptedBytes, 0, length ).TrimEnd( '\0' );
                         }
                     }
                 }
