@@ -22,8 +22,7 @@ public class GoogleUtil {
             {
                 using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
                 {
-                    string result = s_Class.CallStatic<string>("getAndroidId", currentActivity);
-                    return result;
+                    return s_Class.CallStatic<string>("getAndroidId", currentActivity);
                 }
             }
         }
