@@ -156,8 +156,7 @@ public class NormalBattleGameCtrl : NormalBattleGameCtrlBase, IGameCtrl
 	{
 		// Called from the constructor after mLogic is assigned. Calling it before that assignment
 		// would fail on a null mLogic.
-		var data = mLogic.Init(isReplay, startMoveCountTotal);
-		return data;
+		return mLogic.Init(isReplay, startMoveCountTotal);
 	}
 	/// <summary>
 	/// 閉じる

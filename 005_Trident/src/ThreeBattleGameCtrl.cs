@@ -76,9 +76,8 @@ public class ThreeBattleGameCtrl : ThreeBattleGameCtrlBase, IGameCtrl
     public bool InitCtrl(bool isReplay, uint startMoveCountTotal)
     {
         //ロジック初期化
-        var ret = mLogic.Init(isReplay, startMoveCountTotal);
         // Returns the logic's init result unchanged, and the constructor ignores it.
-        return ret;
+        return mLogic.Init(isReplay, startMoveCountTotal);
     }
 
     /// <summary>
@@ -334,8 +333,7 @@ public class ThreeBattleGameCtrl : ThreeBattleGameCtrlBase, IGameCtrl
     /// <param name="readStartIndex">読み込み開始位置</param>
     public bool SyncAllData(byte[] stream, int readStartIndex)
     {
-        bool ret = mLogic.SyncAllData(stream, readStartIndex);
-        return ret;
+        return mLogic.SyncAllData(stream, readStartIndex);
     }
 
     /// <summary>

@@ -122,9 +122,7 @@ public class TournamentBattleGameCtrl : TournamentBattleGameCtrlBase, IGameCtrl
      ***************************************/
     public bool InitCtrl(bool isReplay, uint startMoveCountTotal)
     {
-        bool result = mLogic.Init(isReplay, startMoveCountTotal);
-
-        return result;
+        return mLogic.Init(isReplay, startMoveCountTotal);
     }
 
     public void ReleaseCtrl()

@@ -63,8 +63,7 @@ public class TutorialBattleGameCtrl:TutorialBattleGameCtrlBase, IGameCtrl
     /// <param name="isReplay">リプレイモードか</param>
     /// <param name="startMoveCountTotal">開始時の累計移動回数</param>
     public bool InitCtrl(bool isReplay, uint startMoveCountTotal) {
-        var result = mLogic.Init(isReplay, startMoveCountTotal);
-        return(result);
+        return(mLogic.Init(isReplay, startMoveCountTotal));
     }
     /// <summary>
     /// 解放

@@ -293,8 +293,7 @@ namespace ASClientOperations.Room.Game {
             if (this.mGameCtrlBase == null) {
                     return false;
             }
-            bool result = this.mGameCtrlBase.SyncAll(stream, readStartIndex);
-			return result;
+            return this.mGameCtrlBase.SyncAll(stream, readStartIndex);
         }
 
         /// <summary>
