@@ -142,8 +142,7 @@ public class ChatStampListComponent : SortListComponent, ListView.IListControlle
 	{
 		// Subtraction works as a comparer while stamp numbers stay far from int limits; the sort
 		// order value is not applied.
-		int _r = a.stampNo - b.stampNo;
-		return _r;
+		return a.stampNo - b.stampNo;
 	}
 
 	/********************************

@@ -270,8 +270,7 @@ public class DailyMissionComponent : SortListComponent ,ListView.IListController
 	private int DefaultSort(DailyMissionData a, DailyMissionData b)
 	{
 		// Truncating to int keeps the ids' sign order only while the difference fits in an int.
-		int ret = (int)(a.Id - b.Id);
-		return ret;
+		return (int)(a.Id - b.Id);
 	}
 
 	private int ArchiveSort(DailyMissionData a, DailyMissionData b)

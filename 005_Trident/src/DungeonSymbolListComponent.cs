@@ -136,8 +136,7 @@ public class DungeonSymbolListComponent : SortListComponent, ListView.IListContr
 		// Ascending by enum value; m_SortOrderValue1 is set but not used here, so the order flag
 		// has no effect. Items with equal kinds may land in any order, since List.Sort is not
 		// stable.
-		int _r = (int)a.DungeonKind - (int)b.DungeonKind;
-		return _r;
+		return (int)a.DungeonKind - (int)b.DungeonKind;
 	}
 
 	/********************************

@@ -132,8 +132,7 @@ public class GuildIconListComponent : SortListComponent, ListView.IListControlle
     {
         // Ids are cast to int before subtracting, so ids above int.MaxValue can wrap and give the
         // wrong sign.
-        int ret = (int)a-(int)b;
-        return ret;
+        return (int)a-(int)b;
     }
 
     protected override uint GetResSubGroupId()

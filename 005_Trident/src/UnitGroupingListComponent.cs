@@ -318,8 +318,7 @@ public class UnitGroupingListComponent : SortListComponent, IListController
 
     private int DefaultSort(UserUnitData a, UserUnitData b, int order)
     {
-        int result = (int)(a.unitId - b.unitId);
-        return result;
+        return (int)(a.unitId - b.unitId);
     }
 
     private int GetTimeSort(UserUnitData a, UserUnitData b, int order)

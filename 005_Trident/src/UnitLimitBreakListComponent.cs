@@ -144,8 +144,7 @@ public class UnitLimitBreakListComponent : SortListComponent, ListView.IListCont
 	/// </summary>
 	private int DefaultSort(UserUnitData a, UserUnitData b)
 	{
-		int num = (int)(a.unitId - b.unitId);
-		return num;
+		return (int)(a.unitId - b.unitId);
 	}
 
 	/// <summary>

@@ -190,8 +190,7 @@ public class UnitListComponent : SortListComponent, ListView.IListController
 	/// </summary>
 	private int DefaultSort(UserUnitData a, UserUnitData b)
 	{
-		int num = (int)(a.unitId - b.unitId);
-		return num;
+		return (int)(a.unitId - b.unitId);
 	}
 
 	private int GetTimeSort(UserUnitData a, UserUnitData b)

@@ -257,8 +257,7 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 	/// </summary>
 	private int DefaultSort(UserUnitData a, UserUnitData b, int order)
 	{
-		int num = (int)(a.unitId - b.unitId);
-		return num;
+		return (int)(a.unitId - b.unitId);
 	}
 
 	private int GetTimeSort(UserUnitData a, UserUnitData b, int order)

@@ -180,8 +180,7 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
     {
         // The subtraction is cast to int, so ids that differ by more than the int range can give
         // the wrong sign.
-        int compare = (int)(a.unitId - b.unitId);
-        return compare;
+        return (int)(a.unitId - b.unitId);
     }
 
     // 時間

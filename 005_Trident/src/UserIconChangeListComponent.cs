@@ -158,8 +158,7 @@ public class UserIconChangeListComponent : SortListComponent, ListView.IListCont
     private int DefaultSort(uint a, uint b)
     {
         // Always equal: List.Sort is not stable, so it may still reorder elements.
-        int compare = 0;
-        return compare;
+        return 0;
     }
 
     /// <summary>

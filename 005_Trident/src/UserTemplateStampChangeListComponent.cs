@@ -168,8 +168,7 @@ public class UserTemplateStampChangeListComponent : SortListComponent, ListView.
     private int DefaultSort(string a, string b)
     {
         // Always equal. Because List.Sort is unstable, sorting may still shuffle the stamps.
-        int compare = 0;
-        return compare;
+        return 0;
     }
 
     /// <summary>

@@ -164,8 +164,7 @@ public class UserTemplateTextChangeListComponent : SortListComponent, ListView.I
     private int DefaultSort(string a, string b)
     {
         // Always equal, yet the unstable List.Sort may still reorder the texts.
-        int compare = 0;
-        return compare;
+        return 0;
     }
 
     /// <summary>
