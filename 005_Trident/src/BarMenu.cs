@@ -1209,8 +1209,7 @@ public class BarMenu : OperateBaseMenu
     /// <returns></returns>
     protected GameObject LoadEffect(string path)
     {
-        GameObject origin = (GameObject)Resources.Load<GameObject>(path);
-        return origin;
+        return (GameObject)Resources.Load<GameObject>(path);
     }
     #endregion
 

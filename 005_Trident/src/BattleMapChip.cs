@@ -39,8 +39,7 @@ public class BattleMapChip : BattleObject
     public static BattleMapChip CreateObject()
     {
         var obj = Resources.Load<BattleMapChip>("Battle/BattleMapChip");
-        BattleMapChip inst = Instantiate<BattleMapChip>(obj);
-        return inst;
+        return Instantiate<BattleMapChip>(obj);
     }
     protected override IEnumerator OnResourceLoad()
     {

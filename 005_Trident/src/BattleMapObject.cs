@@ -42,9 +42,7 @@ public class BattleMapObject : BattleObject
     {
         BattleMapObject original = Resources.Load<BattleMapObject>("Battle/BattleMapObject");
 
-        BattleMapObject prefab = GameObject.Instantiate(original);
-
-        return prefab;
+        return GameObject.Instantiate(original);
     }
 
     protected override IEnumerator OnResourceLoad()

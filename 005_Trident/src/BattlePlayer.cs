@@ -274,8 +274,7 @@ public class BattlePlayer : BattleObject
     public static new BattlePlayer CreateObject()
     {
         BattlePlayer prefab = Resources.Load<BattlePlayer>("Battle/Team/BattlePlayer");
-        BattlePlayer member = Instantiate<BattlePlayer>(prefab);
-        return member;
+        return Instantiate<BattlePlayer>(prefab);
     }
 
     protected override float GetModelInitRotateY()

@@ -56,9 +56,7 @@ public class BattleVehicle : BattleObject
 	{
 		BattleVehicle prefab	=	Resources.Load<BattleVehicle>( "Battle/Team/BattleVehicle" );
 		
-		BattleVehicle obj = Instantiate< BattleVehicle >( prefab );
-
-		return	obj;
+		return	Instantiate< BattleVehicle >( prefab );
 	}
 
 	protected	override	void	OnAwake()

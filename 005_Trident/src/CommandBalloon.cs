@@ -145,8 +145,7 @@ public class CommandBalloon : BaseCommandBalloon
     public static CommandBalloon CreateObject()
     {
         var prefab = Resources.Load<CommandBalloon>("Battle/CommandBalloon");
-        CommandBalloon createInfo = Instantiate(prefab) as CommandBalloon;
-        return createInfo;
+        return Instantiate(prefab) as CommandBalloon;
     }
 
     /// <summary>

@@ -222,9 +222,8 @@ public class CommandObjectObserver
 
             // 返却値がビヘイビアではなく、インスタンスになってしまうため.
             object actObj = System.Activator.CreateInstance(act);
-            BaseCommandObjectAction action = (BaseCommandObjectAction)actObj;
 
-            return action;
+            return (BaseCommandObjectAction)actObj;
         }
         return null;
     }

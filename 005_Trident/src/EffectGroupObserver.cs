@@ -205,9 +205,7 @@ public class EffectGroupObserver
         {
             var typeName = string.Format("EffectGroup{0:000000}", id);
             var type = Type.GetType(typeName);
-            var action = Activator.CreateInstance(type);
-            var effectGroupAction = (BaseEffectGroupAction)action;
-            return effectGroupAction;
+            return (BaseEffectGroupAction)Activator.CreateInstance(type);
         }
         return null;
     }

@@ -371,8 +371,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	/// </summary>
 	private T GetPopupPrefab<T>() where T : Popup
 	{
-		T popup = Resources.Load<T>("Common/Popup/Exclusive/" + typeof(T).Name);
-		return popup;
+		return Resources.Load<T>("Common/Popup/Exclusive/" + typeof(T).Name);
 	}
 
 	/// <summary>

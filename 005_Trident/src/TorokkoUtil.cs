@@ -1299,9 +1299,7 @@ public static class TorokkoUtil
     {
         // Returns the prefab asset itself, not an instance, or null if the path is missing.
         // Callers must instantiate it.
-        GameObject effect = Resources.Load<GameObject>(path);
-
-        return effect;
+        return Resources.Load<GameObject>(path);
     }
 
     /// <summary>

@@ -175,7 +175,6 @@ public class UnitEffectProduct : MonoBehaviour
 
 	protected GameObject LoadEffect(string path)
 	{
-		GameObject _loadObj = Resources.Load(path, typeof(GameObject)) as GameObject;
-		return _loadObj;
+		return Resources.Load(path, typeof(GameObject)) as GameObject;
 	}
 }
