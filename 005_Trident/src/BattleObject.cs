@@ -666,8 +666,7 @@ public abstract class BattleObject : MonoBehaviour
 
 	protected virtual Dictionary<String, AnimationController.ePermission> GetPermissionDictionary()
 	{
-		var result = new Dictionary<String, AnimationController.ePermission>();
-		return result;
+		return new Dictionary<String, AnimationController.ePermission>();
 	}
 
 	protected virtual String GetAnimationName(String animationName)

@@ -90,15 +90,13 @@ public class BattleReplayManager
         var data = mCtrl.GetQuestData(teamId);
         // The payload is taken from parameter key 0 and cast to byte[]; a missing key or another
         // type throws here.
-        var questDataStr = (byte[])data.Parameters[(byte)0];
-        return questDataStr;
+        return (byte[])data.Parameters[(byte)0];
     }
 
     public byte[] GetSyncAllData(ulong teamId)
     {
         var data = mCtrl.GetGameSyncAll(teamId);
-        var syncAllStr = (byte[])data.Parameters[(byte)0];
-        return syncAllStr;
+        return (byte[])data.Parameters[(byte)0];
     }
 
     public Dictionary<EventOperationCode, EventReplayData> GetEventData(uint frameMoveCountTotal, ulong teamId, ulong userId)

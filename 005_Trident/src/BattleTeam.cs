@@ -226,8 +226,7 @@ public class BattleTeam : BattleObject
 			// This returns the x distance moved since the last server update, measured in units of
 			// accel times moveCount. It can be negative when the cart moves left, and it returns 0
 			// when moveCount is 0 so the division is never by zero.
-			float temp = move / (accel * (float)moveCount);
-			return temp;
+			return move / (accel * (float)moveCount);
 		}
 	}
 

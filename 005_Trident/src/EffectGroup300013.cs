@@ -50,8 +50,7 @@ public class EffectGroup300013 : BaseEffectGroupAction
 	public override bool IsSetEffectFromEffectBit(UInt32 bitArray, int combo = 0)
 	{
 		// The popup shows only when the POISON bit is set in the status bit array.
-		bool result = Util.IsBit(bitArray, (UInt32)EffectBitFlg.POISON);
-		return result;
+		return Util.IsBit(bitArray, (UInt32)EffectBitFlg.POISON);
 	}
 
 	/// <summary>

@@ -50,8 +50,7 @@ public class EffectGroup300014 : BaseEffectGroupAction
 	public override bool IsSetEffectFromEffectBit(UInt32 bitArray, int combo = 0)
 	{
 		// The popup shows only when the PARALYSIS bit is set in the status bit array.
-		bool result = Util.IsBit(bitArray, (UInt32)EffectBitFlg.PARALYSIS);
-		return result;
+		return Util.IsBit(bitArray, (UInt32)EffectBitFlg.PARALYSIS);
 	}
 
 	/// <summary>

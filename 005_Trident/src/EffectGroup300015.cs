@@ -50,8 +50,7 @@ public class EffectGroup300015 : BaseEffectGroupAction
 	public override bool IsSetEffectFromEffectBit(UInt32 bitArray, int combo = 0)
 	{
 		// The popup shows only when the ICECRACK bit is set in the status bit array.
-		var result = Util.IsBit(bitArray, (UInt32)EffectBitFlg.ICECRACK);
-		return result;
+		return Util.IsBit(bitArray, (UInt32)EffectBitFlg.ICECRACK);
 	}
 
 	/// <summary>

@@ -497,9 +497,7 @@ public class UnitEffectBirth : UnitEffectProduct
 		}
 
 		// Wraps angles of 360 or more back into [0, 360), e.g. 522 - 1 * 360 = 162.
-		float res = ( ang * 1.0f < 360.0f ) ? ang : ( ( float )( ang - ( Mathf.FloorToInt( ang / 360.0f ) * 360 ) ) );
-
-		return res;
+		return ( ang * 1.0f < 360.0f ) ? ang : ( ( float )( ang - ( Mathf.FloorToInt( ang / 360.0f ) * 360 ) ) );
 	}
 
 	/// <summary>
