@@ -54,8 +54,7 @@ public class AndroidPush : BasePush
     //------------------------------
     public override int GetNotificationDelay( int notifyId )
     {
-        int delay = NotificationManager.CallStatic<int>("getDelayTime", notifyId );
-        return delay;
+        return NotificationManager.CallStatic<int>("getDelayTime", notifyId );
     }
 
     //ローカルプッシュの消去

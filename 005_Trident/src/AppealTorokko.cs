@@ -721,9 +721,7 @@ public class AppealTorokko : MonoBehaviour
 		
 		var rate = data.rate;
 		
-		var seId = SoundManager.PlaySEParent( this.transform, data.name, rate, isLoop, callback ) ;
-		
-		return seId ;
+		return SoundManager.PlaySEParent( this.transform, data.name, rate, isLoop, callback ) ;
 	}
 
 #endregion

@@ -2297,8 +2297,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 	{
 		Keyframe[] keys = {new Keyframe(0.0f, _startPoint, 0.0f, _startOutTangent),
 			new Keyframe(_jumpTime, _endPoint, _endInTangent, 0.0f)};
-		AnimationCurve animation = new AnimationCurve(keys);
-		return animation;
+		return new AnimationCurve(keys);
 	}
 
 	private AnimationCurve GetUnitJumpPosYAnimation(float _startPoint, float _endPoint, float _topPoint, float _startOutTangent, float _endInTangent, float _jumpTime, float _topTime)
@@ -2306,8 +2305,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 		Keyframe[] keys = {new Keyframe(0.0f, _startPoint, 0.0f, _startOutTangent),
 			new Keyframe(_topTime, _topPoint, 0.0f, 0.0f),
 			new Keyframe(_jumpTime, _endPoint, _endInTangent, 0.0f)};
-		AnimationCurve animation = new AnimationCurve(keys);
-		return animation;
+		return new AnimationCurve(keys);
 	}
 
 	private IEnumerator PlayTorokkoUnitAnimation(int _unitNum, Vector3 _endWorldPos, float _delay, float _jumpTime)

@@ -713,8 +713,7 @@ public class FreeBattleGroupingMenu : BaseGroupingMenu
                 }, this, false, TextGetter.Get("Grouping_ReturnBack_FreeBattle"), this.MasterMapData.limitedKinds, eGroupingType.FreeBattle,
                 () =>
                 {
-                    var api = new NetworkAPI_FreeBattleSetUnit();
-                    return api;
+                    return new NetworkAPI_FreeBattleSetUnit();
                 });
         },
             Vector3.zero,

@@ -237,8 +237,7 @@ public class GuildMemberDetailListItem : MonoBehaviour, ListView.IListItem {
     /// </summary>
     public UserData GetUserData()
     {
-        UserData ret = m_GuildMemberData != null ? m_GuildMemberData : (UserData)m_GuildRequestUserData;
-        return ret;
+        return m_GuildMemberData != null ? m_GuildMemberData : (UserData)m_GuildRequestUserData;
     }
 
     public eMemberKind GetUserMemberKind()

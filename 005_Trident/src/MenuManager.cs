@@ -398,8 +398,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	{
 		// The view class name must equal an eViewType member name. Otherwise Enum.Parse throws.
 		eViewType type = (eViewType)Enum.Parse( typeof(eViewType), typeof(T).Name );
-		int id = (int)type;
-		return id;
+		return (int)type;
 	}
 
 
@@ -2472,8 +2471,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 		// The total is held items with count > 0, plus vehicles minus one, plus non-default
 		// avatars. For example, 5 items, 3 vehicles and 2 avatars give 5 + 2 + 2 = 9. With no
 		// vehicles, the vehicle term is -1.
-		int count =  GetUserItemCount() + (SingletonMonoBehaviour<PlayerManager>.Instance.userVehicleList.Count - 1) + GetUnitAvaterCount();
-		return count;
+		return GetUserItemCount() + (SingletonMonoBehaviour<PlayerManager>.Instance.userVehicleList.Count - 1) + GetUnitAvaterCount();
 	}
 
 	/// <summary>

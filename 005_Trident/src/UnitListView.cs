@@ -713,8 +713,7 @@ public class UnitListView : BaseUnitListView
 
 	protected override UserUnitData ActiveUnitData()
 	{
-		UserUnitData res = m_ListParts.CurrentUnitData(ActiveUserUnitId);
-		return res;
+		return m_ListParts.CurrentUnitData(ActiveUserUnitId);
 	}
 
     public override void OnDismissingAnimation(float value)
