@@ -63,8 +63,7 @@ public static class RectTransformExtension
     public static RectTransform GetRectTransform(this GameObject gameObject)
     {
         // Returns null when the object has no RectTransform.
-        RectTransform ret = gameObject.GetComponent<RectTransform>();
-        return ret;
+        return gameObject.GetComponent<RectTransform>();
     }
 
     /// <summary>
@@ -72,8 +71,7 @@ public static class RectTransformExtension
     /// </summary>
     public static RectTransform GetRectTransform(this MonoBehaviour monoBehaviour)
     {
-        RectTransform ret = monoBehaviour.GetComponent<RectTransform>();
-        return ret;
+        return monoBehaviour.GetComponent<RectTransform>();
     }
 
     /// <summary>
@@ -81,7 +79,6 @@ public static class RectTransformExtension
     /// </summary>
     public static RectTransform GetRectTransform(this Transform transform)
     {
-        RectTransform ret = transform.GetComponent<RectTransform>();
-        return ret;
+        return transform.GetComponent<RectTransform>();
     }
 }

@@ -24,9 +24,7 @@ public class FileCrypto : FileIO.CryptoClass
         {
         }
 
-        CryptoStream crypto = new CryptoStream(src, mTDes.CreateEncryptor(key, iv), CryptoStreamMode.Write);
-
-        return crypto;
+        return new CryptoStream(src, mTDes.CreateEncryptor(key, iv), CryptoStreamMode.Write);
     }
 
 
@@ -38,9 +36,7 @@ public class FileCrypto : FileIO.CryptoClass
         {
         }
 
-        CryptoStream crypto = new CryptoStream(src, mTDes.CreateDecryptor(key, iv), CryptoStreamMode.Read);
-
-        return crypto;
+        return new CryptoStream(src, mTDes.CreateDecryptor(key, iv), CryptoStreamMode.Read);
     }
 
     private bool getKeyData(out byte[] key, out byte[] iv,int seed)

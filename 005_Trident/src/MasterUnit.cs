@@ -165,7 +165,6 @@ public class MasterUnit : MasterBase<MasterUnit, MasterUnit.MasterUnitData>
 
     public static MasterUnitData[] GetData()
     {
-        MasterUnitData[] _dataArray = null;
-        return _dataArray;
+        return null;
     }
 }

@@ -275,9 +275,8 @@ public class NewUserUnitData : BaseAPIDeserializeData
 	if (data == null) {
 	  return null;
 	}
-	var userUnitData = new UserUnitData(data);
 	
-	return userUnitData;
+	return new UserUnitData(data);
   }
 
   /// <summary>

@@ -194,11 +194,10 @@ public static class TorokkoUtil
             return null;
         }
         string battleJson = match.Groups[REQUEST_COOPERATION_JSON].Value;
-        ChatRequestCooperationData _chatRequestCooperation = ChatRequestCooperationData.CreateResponse(battleJson);
 
         // Unlike battle logs, no master check is done here; whatever the parser returns is passed
         // on.
-        return _chatRequestCooperation;
+        return ChatRequestCooperationData.CreateResponse(battleJson);
     }
 
     /// <summary>

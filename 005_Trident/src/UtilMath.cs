@@ -112,8 +112,7 @@ public static class UtilMath
     /// </summary>
     public static float GetAngleToRad(Vector2 v1, Vector2 v2)
     {
-        float fAngle = Mathf.Atan2(v2.y - v1.y, v2.x - v1.x);
-        return fAngle;
+        return Mathf.Atan2(v2.y - v1.y, v2.x - v1.x);
     }
 
     /// <summary>
@@ -125,8 +124,7 @@ public static class UtilMath
         TimeSpan StartTS = startTime - standardTime;
         TimeSpan EndTS = endTime - standardTime;
         TimeSpan CurrentTS = currentTime - standardTime;
-        var Duration = StartTS.TotalSeconds <= CurrentTS.TotalSeconds && CurrentTS.TotalSeconds < EndTS.TotalSeconds;
-        return Duration;
+        return StartTS.TotalSeconds <= CurrentTS.TotalSeconds && CurrentTS.TotalSeconds < EndTS.TotalSeconds;
     }
 
     public static bool IsDuration(TimeSpan startTime, TimeSpan endTime, TimeSpan currentTime, TimeSpan standardTime)
@@ -134,8 +132,7 @@ public static class UtilMath
         TimeSpan StartTS = startTime - standardTime;
         TimeSpan EndTS = endTime - standardTime;
         TimeSpan CurrentTS = currentTime - standardTime;
-        var Duration = StartTS.TotalSeconds <= CurrentTS.TotalSeconds && CurrentTS.TotalSeconds < EndTS.TotalSeconds;
-        return Duration;
+        return StartTS.TotalSeconds <= CurrentTS.TotalSeconds && CurrentTS.TotalSeconds < EndTS.TotalSeconds;
     }
 
     public static float ToMegaBytes(long value)

@@ -129,8 +129,7 @@ public sealed class UtilUI
         min = rootCanvas.worldCamera.WorldToScreenPoint(min);
         max = rootCanvas.worldCamera.WorldToScreenPoint(max);
 
-        Rect rectOnScreen = new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
-        return rectOnScreen;
+        return new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
     }
     public static Canvas FindRootCanvas(RectTransform rectTrans)
     {
