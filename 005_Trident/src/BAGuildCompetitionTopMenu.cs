@@ -86,8 +86,7 @@ public class BAGuildCompetitionTopMenu : BaseBattleFrontSubMenu
 
         // A null or wrongly typed object leaves the callback null, which
         // OnCharacterSelectTransitionCallback would then invoke.
-        var callbackObj = _obj as CharaSelectTransition;
-        m_OnCharaSelectTransitionCallback = callbackObj;
+        m_OnCharaSelectTransitionCallback = _obj as CharaSelectTransition;
 
         // Input stays blocked until the info request succeeds or its error alert is shown; both
         // paths close this guard.

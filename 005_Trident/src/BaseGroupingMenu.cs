@@ -1134,8 +1134,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
         // groups as they are.
         if (mIsFastPollingFlag == true && data.ContainsKey("chatGroupList")) { m_ChatMenu.SetChatGroupList(data, eChatKind); }
 
-        var groupingData = GetGroupingData(data);
-        mGroupingData = groupingData;
+        mGroupingData = GetGroupingData(data);
 
 		// An NPC user id of 0 means there is no NPC. A nonzero id only starts the NPC post cycle
 		// when the state is still NoNpc, so a post already in progress, finished or stopped is not

@@ -16,8 +16,7 @@ public class NetworkAPI_FriendDelete : NetworkAPI_Base
 		// The server sends the id as a string, so it must hold a plain unsigned number for
 		// ulong.Parse to succeed.
 		string userIdStr = dictResData["friendUserId"] as string;
-		ulong userId = ulong.Parse(userIdStr);
-		m_DeleteUserId = userId;
+		m_DeleteUserId = ulong.Parse(userIdStr);
 	}
 
 	protected override void OnError(ResponseData resData)

@@ -65,8 +65,7 @@ public class NetworkAPI_GuildBingoGetResult : NetworkAPI_Base
 
                 if (_itemId == TorokkoConst.ITEM_FREE_GOLD_ID)
                 {
-                    int _addCount = DataGetter.GetDictData<int>(_data, "addCount");
-                    m_RewardGold = _addCount;
+                    m_RewardGold = DataGetter.GetDictData<int>(_data, "addCount");
                 }
             }
 

@@ -1066,8 +1066,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
     {
         if (data.ContainsKey("guildId"))
         {
-            ulong guildId = DataGetter.GetDictData<ulong>(data, "guildId");
-            mGuildId = guildId;
+            mGuildId = DataGetter.GetDictData<ulong>(data, "guildId");
         }
 
 		// This is read without a ContainsKey check, unlike the optional fields around it.
@@ -1093,14 +1092,12 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 
         if (data.ContainsKey("guildName"))
         {
-            string guildName = DataGetter.GetDictData<string>(data, "guildName");
-            mGuildName = guildName;
+            mGuildName = DataGetter.GetDictData<string>(data, "guildName");
         }
 
         if (data.ContainsKey("presentCount"))
         {
-            int presentCount = DataGetter.GetDictData<int>(data, "presentCount");
-            mPresentCount = presentCount;
+            mPresentCount = DataGetter.GetDictData<int>(data, "presentCount");
         }
 
         if (data.ContainsKey("loginBonusStatusList"))
@@ -1484,8 +1481,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 
     public void SetGuildId(Dictionary<string, object> data) {
         if (data.ContainsKey("guildId")) {
-            ulong guildId = DataGetter.GetDictData<ulong>(data, "guildId");
-            mGuildId = guildId;
+            mGuildId = DataGetter.GetDictData<ulong>(data, "guildId");
         }
     }
 

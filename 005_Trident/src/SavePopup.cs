@@ -159,9 +159,8 @@ public class SavePopup : BasePopupView
     /// <param name="api"></param>
     private void OnSuccessGetSaveData(NetworkAPI_BaseType<SavePointDataArray> _api)
     {
-        List<SavePointData> savePointList = _api.Response.SavePointList;
         // The server's list replaces the local list outright.
-        m_SaveDataList = savePointList;
+        m_SaveDataList = _api.Response.SavePointList;
         CreateList();
     }
 
@@ -176,9 +175,8 @@ public class SavePopup : BasePopupView
         //インプットフィールドクリア
         m_SaveNameInput.text = string.Empty;
 
-        List<SavePointData> savePointList = _api.Response.SavePointList;
         // The server returns the updated list after a save, so no separate fetch is needed.
-        m_SaveDataList = savePointList;
+        m_SaveDataList = _api.Response.SavePointList;
         RefreshList();
     }
     /// <summary>
