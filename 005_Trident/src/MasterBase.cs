@@ -85,10 +85,8 @@ public abstract class MasterBase<T, U> where T : new()
 
 			try
 			{
-				var str = json;
-
 				// An empty result counts as invalid data, the same as a parse failure.
-				if (!s_Instance.onParse(str) || GetCount() <= 0)
+				if (!s_Instance.onParse(json) || GetCount() <= 0)
 				{
 					Util.SetBit(ref s_Instance.m_uState, (uint)eState.ERROR_INVALID_DATA);
 				}
