@@ -27,7 +27,7 @@ namespace UnityThreading
             return new Task(action);
         }
 
-        public bool IsEnded { get { return ended; } }
+        public bool HasEnded { get { return ended; } }
 
         protected virtual void Do()
         {
