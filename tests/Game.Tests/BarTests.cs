@@ -8,7 +8,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Job 14: the bar's gacha, rental list and scout, and what they leave in the player's stores.
+    // The bar's gacha, rental list and scout, and what they leave in the player's stores.
     [Collection("frames")]
     public class BarTests
     {

@@ -4,11 +4,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 11: battle front hub, campaign, promotion exam.
+    // Battle front hub, campaign, promotion exam.
     public class BattleFrontTests
     {
         // The hub as its prefab holds it: five title roots and the sub menus in eBattleFrontMenu order,
-        // inactive until the test starts it. The guild competition entry stays empty (job 18; its
+        // inactive until the test starts it. The guild competition entry stays empty (its
         // menu instantiates prefab content that is not here).
         internal static BattleFrontTopMenu MakeTop()
         {

@@ -308,7 +308,7 @@ namespace Game.Tests
             Assert.True(done());
         }
 
-        // Job 8 over TCP: BattleManager starts with the battle scene (its menu, map, treasure, teams and balloons bare);
+        // The battle over TCP: BattleManager starts with the battle scene (its menu, map, treasure, teams and balloons bare);
         // TeamBattleInfo gives the room type, the lobby the room server; the room takes the client's team and a second
         // peer's, and the client loads its quest while the room plays on to the start. A tap on the client's attack
         // button is taken by the room's GameCtrl; the damage shows alike on the server and in BattleManager's own
@@ -488,7 +488,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 8: a team the room adds as an NPC (no entry banner of its own) does not hold back the banner of the
+        // A team the room adds as an NPC (no entry banner of its own) does not hold back the banner of the
         // user team that joins after it.
         [Fact]
         public void AnNpcTeamsEntryLetsTheNextTeamsBannerPlay()

@@ -54,7 +54,7 @@ namespace Game.Tests
                 .SetReplayData(replay).SetTeamId(MyTeam).SetUserId(MyUser).SetBattleKind(eBattleKind.NormalBattle);
         }
 
-        // Job 10: the battle log's replay is fetched (UserReplayDownload gives the folder, the file follows) and
+        // The battle log's replay is fetched (UserReplayDownload gives the folder, the file follows) and
         // BattleReplayManager plays it back over ReplayDataCtrl into a client controller: the same battle comes out.
         [Fact]
         public void ReplayFromTheBattleLogPlaysTheRecordedBattle()

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 13: mode select, arena/tournament, dungeon battle.
+    // Mode select, arena/tournament, dungeon battle.
     public class BattleModeSelectTests
     {
         static Dictionary<string, object> Arena(int point) => new Dictionary<string, object> {

@@ -66,7 +66,7 @@ namespace Game.Tests
             root.SetActive(true);
         }
 
-        // Job 9: the battle's result panel (BattleMenu.ShowResult) and the rematch check list the players
+        // The battle's result panel (BattleMenu.ShowResult) and the rematch check list the players
         // BattleTeam.GetUserPlayer gives: each user's own rider, the MAIN that 002 reads from the quest data.
         [Fact]
         public void ResultPanelListsEachUsersMainRider()
@@ -91,7 +91,7 @@ namespace Game.Tests
             finally { MenuRig.Reset(); }
         }
 
-        // Job 9, the campaign's battle-set result (BattleCampaignResult opens it): a reply whose battleSetList is empty
+        // The campaign's battle-set result (BattleCampaignResult opens it): a reply whose battleSetList is empty
         // goes straight to the point count, and the popup then takes the tap that closes it.
         [Fact]
         public void CampaignPointPopupWithoutSetsCountsAndTakesTheTap()
@@ -121,7 +121,7 @@ namespace Game.Tests
             finally { MenuRig.Reset(); }
         }
 
-        // Job 9: the result menu asks TeamGetResult for the last battle, keeps the guild bingo figures and puts up
+        // The result menu asks TeamGetResult for the last battle, keeps the guild bingo figures and puts up
         // the result view of the battle's kind (its content is the prefab's; it is not built here).
         [Theory]
         [InlineData(10, "NormalBattleResult")]

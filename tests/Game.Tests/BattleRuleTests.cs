@@ -9,7 +9,7 @@ using Xunit.Abstractions;
 
 namespace Game.Tests
 {
-    /// <summary>The rules the battle jobs rest on: damage, effects, hit areas, goal and retire, quest setup.</summary>
+    /// <summary>The rules a battle rests on: damage, effects, hit areas, goal and retire, quest setup.</summary>
     [Collection("battle")]
     public class BattleRuleTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 19: chat. The chat menu MenuManager makes from its prefab: chat/groupList, then chat/list polled
+    // Chat. The chat menu MenuManager makes from its prefab: chat/groupList, then chat/list polled
     // every 2 s from the last chat id it holds, chat/send for a reserved message.
     [Collection("frames")]
     public class ChatTests

@@ -10,7 +10,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Job 25: the debug menu. DebugPopup opened as MainMenu's debug button opens it, its commands going to
+    // The debug menu. DebugPopup opened as MainMenu's debug button opens it, its commands going to
     // the game server's dummy/* calls on a LocalGameServer; the scene after login: TorokkoManager's managers,
     // MenuManager with its root canvases, and the popup, tap guard and alert prefabs the code loads.
     [Collection("frames")]

@@ -7,7 +7,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Job 6: the quest/dungeon list (DungeonListMenu) — world info, team create, entry, auto matching.
+    // The quest/dungeon list (DungeonListMenu) — world info, team create, entry, auto matching.
     // The menu's Awake/Start build the dungeon carousel from its prefab's scroll and list content, which
     // no file holds; the menu is built as its prefab and its own handlers are run as its views call them.
     public class DungeonListTests

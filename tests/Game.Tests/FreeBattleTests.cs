@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 12: free battle rooms.
+    // Free battle rooms.
     public class FreeBattleTests
     {
         // Free battle top → join room → the number typed is sent to freebattle/entryRoom and the

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 17: friends. FriendListView opened as MainMenu opens it, FriendListSearchMenu's FriendUserSearch,
+    // Friends. FriendListView opened as MainMenu opens it, FriendListSearchMenu's FriendUserSearch,
     // UserDetailView; the friend/* and user/getUserInfo calls against LocalGameServer.
     [Collection("frames")]
     public class FriendTests

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 18: guild. GuildMenu as the guild scene's screen: guild/info, the guild chat, guild/loginMemberList.
+    // Guild. GuildMenu as the guild scene's screen: guild/info, the guild chat, guild/loginMemberList.
     [Collection("frames")]
     public class GuildTests
     {

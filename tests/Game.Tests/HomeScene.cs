@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    // What the main scene would hold for the home jobs (presents, missions, news, profile, settings, web view):
+    // What the main scene would hold for the home screens (presents, missions, news, profile, settings, web view):
     // the managers TorokkoManager adds, MenuRig's MenuManager and system views, and a logged-in player.
     // Built before Awake as a loaded scene would be.
     static class HomeScene

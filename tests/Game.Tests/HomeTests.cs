@@ -10,7 +10,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Jobs 20-22: presents, login bonus, daily missions, news; profile, rare treasure, settings; web view and
+    // Presents, login bonus, daily missions, news; profile, rare treasure, settings; web view and
     // maintenance. Each runs from its view on the main scene's objects (HomeScene) against LocalGameServer.
     [Collection("frames")]
     public class HomeTests
@@ -33,7 +33,7 @@ namespace Game.Tests
             target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
         }
 
-        // Job 20: the present box as PagingPresentComponent opens it (page 0 of the gifts not received),
+        // The present box as PagingPresentComponent opens it (page 0 of the gifts not received),
         // then a claim of one gift that returned a unit.
         [Fact]
         public void PresentBox()
@@ -76,7 +76,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 20: the login bonus popup claims today's bonus; the player's present count and the caller's
+        // The login bonus popup claims today's bonus; the player's present count and the caller's
         // present badge follow the reply.
         [Fact]
         public void LoginBonus()
@@ -100,7 +100,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 20: the daily mission popup; a cleared mission not yet received lights its tab's badge.
+        // The daily mission popup; a cleared mission not yet received lights its tab's badge.
         [Fact]
         public void DailyMissions()
         {
@@ -135,7 +135,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 20: the daily mission list refused, opened as MainMenu opens it: the server's message; its OK closes
+        // The daily mission list refused, opened as MainMenu opens it: the server's message; its OK closes
         // the popup, whose close still reports the badge (none: no list came) to the main menu.
         [Fact]
         public void DailyMissionsRefused()
@@ -162,7 +162,7 @@ namespace Game.Tests
             }
         }
 
-        // Jobs 20 and 22: the news list, then a notice's detail: the maintenance check, then the web view
+        // The news list, then a notice's detail: the maintenance check, then the web view
         // opened on the notice's address with the game's encrypted ?p=.
         [Fact]
         public void NewsToWebView()
@@ -223,7 +223,7 @@ namespace Game.Tests
             }
         }
     
-        // Job 22: a page asks to move the data through Google: the sign-in goes through 004's helper; the
+        // A page asks to move the data through Google: the sign-in goes through 004's helper; the
         // device has no Google account, so the web view goes on to the transfer error page, served here.
         [Fact]
         public void GoogleTransferWithoutAccountShowsTheTransferErrorPage()
@@ -250,7 +250,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 22: a campaign banner's page on an address where nothing listens: the web view reports the load
+        // A campaign banner's page on an address where nothing listens: the web view reports the load
         // error, and the popup closes and tells of the connection error.
         [Fact]
         public void WebPageUnreachable()
@@ -289,7 +289,7 @@ namespace Game.Tests
             banner.OnClickItem();
         }
 
-        // Job 22: a campaign banner whose link has a fragment but no query: the page opens with the game's
+        // A campaign banner whose link has a fragment but no query: the page opens with the game's
         // encrypted ?p= before the fragment.
         [Fact]
         public void BannerLinkWithAFragmentOnly()
@@ -313,7 +313,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 20: a news page the server refuses: its message in an alert, the list stays hidden behind the indicator.
+        // A news page the server refuses: its message in an alert, the list stays hidden behind the indicator.
         [Fact]
         public void NewsRefused()
         {
@@ -343,7 +343,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: a new name typed on the profile screen is screened, confirmed in the alert, sent, and kept
+        // A new name typed on the profile screen is screened, confirmed in the alert, sent, and kept
         // with the server's time (which starts the next 30-day wait); a new icon is equipped; the player id is
         // copied to the clipboard.
         [Fact]
@@ -390,7 +390,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: the name rules before any request: a second change within 30 days is refused, a name that only
+        // The name rules before any request: a second change within 30 days is refused, a name that only
         // differs by spaces is no change, and one over 8 letters is refused.
         [Fact]
         public void ProfileNameRules()
@@ -419,7 +419,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: the rare treasure popup opens as a battle result opens it (on the line friends' tab) and
+        // The rare treasure popup opens as a battle result opens it (on the line friends' tab) and
         // goes to the chosen friend after the player confirms; with nobody chosen nothing is sent.
         [Fact]
         public void RareTreasure()
@@ -458,7 +458,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: the rare treasure's time left as the menus count it down (TimerView) on a device whose culture
+        // The rare treasure's time left as the menus count it down (TimerView) on a device whose culture
         // writes a decimal comma: 2.5 s left are told as 2.5 s, then the count goes on to zero and the end.
         [Fact]
         public void RareTreasureTimeLeftOnACommaCulture()
@@ -483,7 +483,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 21: settings: push turned off on the server, chat balloons off and the music volume (its plus button
+        // Settings: push turned off on the server, chat balloons off and the music volume (its plus button
         // locked at the top), all kept in the saved settings that the next start loads.
         [Fact]
         public void SettingsSavedAndLoaded()
@@ -522,7 +522,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 22: a web call answered "in maintenance" away from the title opens the maintenance alert, whose
+        // A web call answered "in maintenance" away from the title opens the maintenance alert, whose
         // dismissal sends the player back to the title.
         [Fact]
         public void MaintenanceAnswer()
@@ -544,7 +544,7 @@ namespace Game.Tests
             }
         }
     
-        // Job 20: a gift that expired before its claim (code 343): after the error alert the reply's count is
+        // A gift that expired before its claim (code 343): after the error alert the reply's count is
         // applied, an emptied last page steps back one, and that page is fetched again.
         [Fact]
         public void PresentExpiredClaimStepsBackAPage()
@@ -584,7 +584,7 @@ namespace Game.Tests
             }
         }
 
-        // Job 22: at the title, a reply "in maintenance" opens the maintenance web view on the address it
+        // At the title, a reply "in maintenance" opens the maintenance web view on the address it
         // carries; "update" asks again and, still in maintenance, reloads the page.
         [Fact]
         public void MaintenanceAtTitle()

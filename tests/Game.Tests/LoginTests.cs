@@ -94,7 +94,7 @@ namespace Game.Tests
             });
         }
 
-        // Terms (job 2): the login asks for terms version 3; the start waits on an alert; the terms popup's start
+        // Terms: the login asks for terms version 3; the start waits on an alert; the terms popup's start
         // sends that version for the user, and the login is run again and goes on to the main scene.
         [Fact]
         public void TermsAskedAtLoginAreAcceptedThenTheGameStarts()
@@ -126,7 +126,7 @@ namespace Game.Tests
             });
         }
 
-        // Registration (job 2): a user without an account (user 0, as the title leaves it) registers the name
+        // Registration: a user without an account (user 0, as the title leaves it) registers the name
         // entered in the registration menu; the new user's id and token are kept and the download scene follows.
         [Fact]
         public void NewUserRegistersTheNameEntered()

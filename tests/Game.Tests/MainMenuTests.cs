@@ -7,7 +7,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Job 4: the main menu (MainMenu) as the Main scene shows it after login.
+    // The main menu (MainMenu) as the Main scene shows it after login.
     public class MainMenuTests
     {
         internal static object LoginReply(int tutorialState) => D(

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 23: sound, music, movies. SoundManager and PlayerManager as TorokkoManager adds them, the
+    // Sound, music, movies. SoundManager and PlayerManager as TorokkoManager adds them, the
     // MusicPlayer prefab (a CriAtomSource and a MusicPlayer) under the resources path Music loads it from;
     // the CRIWARE stand-in plays nothing, each cue lasting one second.
     [Collection("frames")]

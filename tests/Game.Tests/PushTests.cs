@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Job 24: push and analytics. NativeCommunicationManager and TuneManager as TorokkoManager adds them.
+    // Push and analytics. NativeCommunicationManager and TuneManager as TorokkoManager adds them.
     // The Firebase stand-in raises nothing by itself: a test raises its events as the push service would.
     [Collection("frames")]
     public class PushTests : IDisposable

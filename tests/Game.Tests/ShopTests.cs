@@ -8,7 +8,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Job 15: the ruby shop and its purchases through PurchaseManager and the SDK's billing, and the gold shop list.
+    // The ruby shop and its purchases through PurchaseManager and the SDK's billing, and the gold shop list.
     [Collection("frames")]
     public class ShopTests
     {

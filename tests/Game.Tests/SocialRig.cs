@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    // The scene the friend, guild and chat jobs run in, as after login: TorokkoManager's managers, MenuRig's
+    // The scene the friend, guild and chat tests run in, as after login: TorokkoManager's managers, MenuRig's
     // MenuManager and system views, a text file, the logged-in user.
     public sealed class SocialRig : IDisposable
     {

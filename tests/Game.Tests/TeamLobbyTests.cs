@@ -8,7 +8,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Job 7: the team lobby's team select (TeamSelectView over OfferTeamListComponent) joined to the
+    // The team lobby's team select (TeamSelectView over OfferTeamListComponent) joined to the
     // dungeon list's entry handler. The view is a popup whose prefab no file holds: it is built bare and
     // shown as MenuManager would (OnPostShow).
     public class TeamLobbyTests

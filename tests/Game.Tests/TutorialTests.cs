@@ -8,7 +8,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Job 5: the client-side tutorial flow (TutorialController) as the main menu steps it.
+    // The client-side tutorial flow (TutorialController) as the main menu steps it.
     public class TutorialTests
     {
         // The tutorial's last town steps: the guide's two balloons, the second one's tap sends

@@ -7,7 +7,7 @@ using static Game.Tests.MenuRig;
 
 namespace Game.Tests
 {
-    // Job 16: the unit detail's power-up and deck change, and what they leave in the player's stores.
+    // The unit detail's power-up and deck change, and what they leave in the player's stores.
     [Collection("frames")]
     public class UnitTests
     {
