@@ -151,7 +151,7 @@ namespace Game.Tests
             FileManager.Write(Path.Combine(data, "Text/battle/player.json"), w => w.Write("{\"actionList\":[" + string.Join(",",
                 Enum.GetNames(typeof(BattlePlayer.eAction)).Select(n => "{\"name\":\"" + n + "\",\"clipList\":[]}")) + "],\"animationList\":[{\"name\":\"set\",\"speedRate\":1}]}"));
             // the lobby screen hands the battle data over; BattleManager starts with the scene
-            SceneControlManager.Instance.SetTransferData("KEY_BATTLE_DATA", Get(Manager, "m_BattleData"));
+            SceneControlManager.Instance.SetTransferData(KeyConst.KEY_BATTLE_DATA, Get(Manager, "m_BattleData"));
             Manager.enabled = true;
             FrameDriver.PaceOnlyWhileTransferring = true;
         }

@@ -70,7 +70,7 @@ namespace Game.Tests
                 Assert.True(FrontRig.WaitFor(() => Object.FindObjectOfType(typeof(AlertDialog)) != null));
                 Assert.Null(SingletonMonoBehaviour<PlayerManager>.Instance.preBattleModeSelectInfoData);
                 Assert.True(FrontRig.PressAlert());
-                Assert.Equal(1, SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_PRE_MAINMENU", false));
+                Assert.Equal(1, SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData(KeyConst.KEY_PRE_MAINMENU, false));
             }
             finally { FrontRig.Finish(); }
         }

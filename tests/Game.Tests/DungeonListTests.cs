@@ -35,7 +35,7 @@ namespace Game.Tests
 
                 MenuRig.Call(menu, "OnSelectMap", map, (Action)null);
                 var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
-                Assert.True(rig.RunUntil(() => scenes.GetTransferData("DUNGEON_INFO_POP", false) != null), "no grouping transfer");
+                Assert.True(rig.RunUntil(() => scenes.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
                 var create = rig.Server.Calls.Find(c => c.Path == "team/create");
                 Assert.Equal("1203", create.Params["mapId"].ToString());
                 Assert.Equal("0", create.Params["teamId"].ToString());
@@ -57,7 +57,7 @@ namespace Game.Tests
 
                 MenuRig.Call(menu, "OnEntryRandomTeam", new UserMapData(D("mapId", 1204)), (Action)null);
                 var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
-                Assert.True(rig.RunUntil(() => scenes.GetTransferData("DUNGEON_INFO_POP", false) != null), "no grouping transfer");
+                Assert.True(rig.RunUntil(() => scenes.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
                 Assert.Equal("1204", rig.Server.Calls.Find(c => c.Path == "team/autoMatching").Params["mapId"].ToString());
                 Assert.Equal(5001, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
                 Assert.Empty(rig.PathErrors());
@@ -82,7 +82,7 @@ namespace Game.Tests
                 rig.Server.Code = 0;
                 MenuRig.Press(AlertDialog.eButton.Positive);
                 var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
-                Assert.True(rig.RunUntil(() => scenes.GetTransferData("DUNGEON_INFO_POP", false) != null), "no grouping transfer");
+                Assert.True(rig.RunUntil(() => scenes.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
                 Assert.Equal(5001, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
                 Assert.False(failed);
                 Assert.Empty(rig.PathErrors());

@@ -55,10 +55,10 @@ namespace Game.Tests
                 Assert.False(((GameObject)MenuRig.Get(menu, "m_BattleFrontLockIconRoot")).activeSelf);   // tutorial over: unlocked
 
                 menu.OnClickWorldMap();
-                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("DUNGEON_INFO_POP", false) != null), "no grouping transfer");
+                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
                 Assert.Equal("team/battlemodeselect", rig.Server.Calls[2].Path);
                 Assert.Equal(eBattleKind.NormalBattle, SingletonMonoBehaviour<PlayerManager>.Instance.preBattleModeSelectInfoData.BattleKind);
-                Assert.Equal(eScreenId.BattleModeSelectMenu, SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_GROUPING_BACKMENU", false));
+                Assert.Equal(eScreenId.BattleModeSelectMenu, SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData(KeyConst.KEY_GROUPING_BACKMENU, false));
                 Assert.Empty(rig.PathErrors());
             }
         }

@@ -51,7 +51,7 @@ namespace Game.Tests
                 Assert.Equal(TorokkoConst.TEAM_SELECT_FIRST_VIEWING_COUNT, teams.Count);      // padded with empty rows
 
                 MenuRig.Call(component, "OnClickFriendsOrGuild", teams[1]);
-                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("DUNGEON_INFO_POP", false) != null), "no grouping transfer");
+                Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
                 Assert.Equal("9000000000001", rig.Server.Calls.Find(c => c.Path == "team/entry").Params["teamId"].ToString());
                 Assert.Empty(rig.PathErrors());
             }
@@ -79,7 +79,7 @@ namespace Game.Tests
                     "m_PrefabSpaceLRObject", "m_RootMemberList", "m_PrefabSpaceObject", "m_PrefabTeamMemberListItem", "m_AbleCallRescueButton", "m_CallRescueButtonMask", "m_ObjFairyLanthanum", "m_ObjGpBounus",
                     "m_CallRescueButtonRoot", "m_DisableCallRescueButton", "m_OtherTeamInfoObj", "m_OtherTeamInfoRootObj");
                 MenuRig.Wire(MenuRig.Get(grouping, "m_PrefabTeamMemberListItem"), "m_RootUnit");
-                SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("KEY_GROUPING_BACKMENU", eScreenId.MainMenu);
+                SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_GROUPING_BACKMENU, eScreenId.MainMenu);
                 rig.LoadScene<QuestScene>("menuPrefabList", null, grouping);
 
                 GroupingMenu menu = null;
