@@ -56,7 +56,7 @@ namespace Game.Tests
             }))
             {
                 MenuRig.Set(rig.Menu, "m_PrefabChatMenu", ChatMenuPrefab());
-                rig.Menu.OpenChatMenu(true, 4000);
+                rig.Menu.OpenChatMenu(true, (int)eScreenId.MainMenu);
                 ChatMenu chat = rig.Menu.GetChatMenu();
 
                 Assert.True(rig.RunUntilCalls(2, () => chat.ChatDataList.Count == 2));
@@ -106,7 +106,7 @@ namespace Game.Tests
         static ChatMenu OpenChatMenu(SocialRig rig)
         {
             MenuRig.Set(rig.Menu, "m_PrefabChatMenu", ChatMenuPrefab());
-            rig.Menu.OpenChatMenu(true, 4000);
+            rig.Menu.OpenChatMenu(true, (int)eScreenId.MainMenu);
             ChatMenu chat = rig.Menu.GetChatMenu();
             Assert.True(rig.RunUntilCalls(2, () => chat.IsAbleToConnect));
             return chat;

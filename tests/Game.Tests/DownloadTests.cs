@@ -123,7 +123,7 @@ namespace Game.Tests
                 {
                     if (local != null) DownloadManager.SaveLocalList(local);
                     if (record != null) FileManager.WriteEx(Path.Combine(PathConst.LOCAL_DLVER_PATH, "dllist.txt"), w => w.Write(record), null, null, false, false, true);
-                    SceneControlManager.Instance.ScreenTransitionFoward(3000, true);
+                    SceneControlManager.Instance.ScreenTransitionFoward((int)eScreenId.DownloadMenu, true);
                     Assert.True(FrameDriver.RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(DownloadMenu)) != null, 30 * 5), "no download menu");
                     FrameDriver.Step(2);
                     ((DownloadMenu)UnityEngine.Object.FindObjectOfType(typeof(DownloadMenu))).StartDownload();

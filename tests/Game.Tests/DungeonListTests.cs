@@ -39,7 +39,7 @@ namespace Game.Tests
                 var create = rig.Server.Calls.Find(c => c.Path == "team/create");
                 Assert.Equal("1203", create.Params["mapId"].ToString());
                 Assert.Equal("0", create.Params["teamId"].ToString());
-                Assert.Equal(5001, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
+                Assert.Equal((int)eScreenId.GroupingMenu, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
                 Assert.Empty(rig.PathErrors());
             }
         }
@@ -59,7 +59,7 @@ namespace Game.Tests
                 var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
                 Assert.True(rig.RunUntil(() => scenes.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
                 Assert.Equal("1204", rig.Server.Calls.Find(c => c.Path == "team/autoMatching").Params["mapId"].ToString());
-                Assert.Equal(5001, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
+                Assert.Equal((int)eScreenId.GroupingMenu, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
                 Assert.Empty(rig.PathErrors());
             }
         }
@@ -83,7 +83,7 @@ namespace Game.Tests
                 MenuRig.Press(AlertDialog.eButton.Positive);
                 var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
                 Assert.True(rig.RunUntil(() => scenes.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
-                Assert.Equal(5001, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
+                Assert.Equal((int)eScreenId.GroupingMenu, (int)MenuRig.Get(scenes, "mTransitionScreenId"));
                 Assert.False(failed);
                 Assert.Empty(rig.PathErrors());
             }
