@@ -17,9 +17,9 @@ namespace Game.Tests
             var titles = new List<GameObject>();
             for (int i = 0; i < 5; i++) titles.Add(new GameObject("Title" + i));
             MenuRig.Set(top, "m_TitleRootList", titles);
-            var subs = new BaseBattleFrontSubMenu[7];
+            var subs = new BaseBattleFrontSubMenu[(int)eBattleFrontMenu.Num];
             var types = new[] { typeof(BattleFrontOperatorMenu), typeof(PromotionExamMenu), typeof(BattleCampaignMenu), typeof(FreeBattleRoomTopMenu), typeof(FreeBattleCreateRoomMenu), typeof(FreeBattleJoinRoomMenu) };
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < types.Length; i++)
             {
                 var go = new GameObject(types[i].Name);
                 go.transform.SetParent(top.transform, false);
@@ -53,9 +53,9 @@ namespace Game.Tests
                 Assert.Equal(new[] { "welcome" }, top.TalkList);
 
                 var subs = (BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList");
-                ((BattleFrontOperatorMenu)subs[0]).OnClickBattleCampaign();
-                Assert.True(FrontRig.WaitFor(() => MenuRig.Get(subs[2], "m_InfoData") != null));
-                var info = (BattleCampaignResultData)MenuRig.Get(subs[2], "m_InfoData");
+                ((BattleFrontOperatorMenu)subs[(int)eBattleFrontMenu.Operator]).OnClickBattleCampaign();
+                Assert.True(FrontRig.WaitFor(() => MenuRig.Get(subs[(int)eBattleFrontMenu.BattleCampaign], "m_InfoData") != null));
+                var info = (BattleCampaignResultData)MenuRig.Get(subs[(int)eBattleFrontMenu.BattleCampaign], "m_InfoData");
                 Assert.Equal("Spring", info.BattleCampaignData.Name);
                 Assert.Equal(new System.DateTime(2000, 1, 2), info.BattleCampaignData.EndTime);
 
@@ -134,13 +134,13 @@ namespace Game.Tests
                     : null);
                 SingletonMonoBehaviour<PlayerManager>.Instance.SetPreBattleFrontInfoData(JsonUtility.FromJson<BattleFrontInfoData>("{}"));
                 var top = MakeTop();
-                var exam = (PromotionExamMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[1];
+                var exam = (PromotionExamMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[(int)eBattleFrontMenu.PromotionExam];
                 MenuRig.Set(exam, "m_imgDungeonIcon", FrontRig.Build(new GameObject("Icon"), typeof(UnityUI.AlphaSplitImage)));
                 MenuRig.Set(exam, "m_EnemyListItemPrefab", FrontRig.Build(new GameObject("Enemy"), typeof(EnemyListItem)));
                 MenuRig.Set(exam, "m_DetailList", FrontRig.Build(new GameObject("List"), typeof(PromotionExamDetailList)));
                 top.gameObject.SetActive(true);
                 FrameDriver.Step(2);
-                ((BattleFrontOperatorMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[0]).OnClickPromotionExam();
+                ((BattleFrontOperatorMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[(int)eBattleFrontMenu.Operator]).OnClickPromotionExam();
                 Assert.True(FrontRig.WaitFor(() => MenuRig.Get(exam, "m_GuerrillaMapList") != null));
                 var maps = (List<BaseMapData>)MenuRig.Get(exam, "m_GuerrillaMapList");
                 Assert.Equal(301u, Assert.Single(maps).mapId);

@@ -23,9 +23,9 @@ namespace Game.Tests
                 top.gameObject.SetActive(true);
                 FrameDriver.Step(2);
                 var subs = (BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList");
-                ((FreeBattleRoomTopMenu)subs[3]).OnClickJoinRoom();
+                ((FreeBattleRoomTopMenu)subs[(int)eBattleFrontMenu.FreeBattleTop]).OnClickJoinRoom();
                 FrameDriver.Step(10);
-                var join = (FreeBattleJoinRoomMenu)subs[5];
+                var join = (FreeBattleJoinRoomMenu)subs[(int)eBattleFrontMenu.FreeBattleJoinRoom];
                 join.OnInputChangeRoomNoValue("12345");
                 join.OnClickJoinRoom();
                 FreeBattleRoomPopup popup = null;
@@ -74,7 +74,7 @@ namespace Game.Tests
                 SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleJoinRoom));
                 top.gameObject.SetActive(true);
                 FrameDriver.Step(2);
-                var join = (FreeBattleJoinRoomMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[5];
+                var join = (FreeBattleJoinRoomMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[(int)eBattleFrontMenu.FreeBattleJoinRoom];
                 join.OnInputChangeRoomNoValue("-12");
                 join.OnClickJoinRoom();
                 FrameDriver.Step(30);
@@ -94,7 +94,7 @@ namespace Game.Tests
         {
             FrontRig.ProvideView<FreeBattleRoomPopup>();
             var top = BattleFrontTests.MakeTop();
-            var create = (FreeBattleCreateRoomMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[4];
+            var create = (FreeBattleCreateRoomMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[(int)eBattleFrontMenu.FreeBattleCreateRoom];
             foreach (var name in new[] { "m_SelectDungeonArrow", "m_SelectBattleArrow", "m_SelectLimitedBattleArrow", "m_DungeonIcon", "m_DungeonSymbol" })
                 MenuRig.Set(create, name, FrontRig.Build(new GameObject(name), typeof(UnityUI.AlphaSplitImage)));
             foreach (var name in new[] { "m_SelectDungeonDropDown", "m_SelectBattleModeDropDown", "m_SelectLimitedBattleKindDropDown" })
@@ -102,7 +102,7 @@ namespace Game.Tests
             SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.FreeBattleTop));
             top.gameObject.SetActive(true);
             FrameDriver.Step(2);
-            ((FreeBattleRoomTopMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[3]).OnClickCreateRoom();
+            ((FreeBattleRoomTopMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[(int)eBattleFrontMenu.FreeBattleTop]).OnClickCreateRoom();
             FrameDriver.Step(10);
             return create;
         }

@@ -72,7 +72,7 @@ namespace Game.Tests
                 FrameDriver.Step(30);
                 Assert.Equal("friend/friendList", rig.Calls[0].Path);
                 Assert.Equal(SocialRig.MyUserId.ToString(), rig.Calls[0].Params["userId"].ToString());
-                var line = (FriendListLineMenu)((FriendListBaseMenu[])MenuRig.Get(view, "m_PrefabFrendListMenuList"))[3];
+                var line = (FriendListLineMenu)((FriendListBaseMenu[])MenuRig.Get(view, "m_PrefabFrendListMenuList"))[(int)FriendListView.eFriendListViewMenu.FriendListLineMenu];
                 Assert.True(line.gameObject.activeSelf);
                 Assert.False(line.IsClose);
                 Assert.Equal("1", ((Text)MenuRig.Get(view, "m_CountNumText")).text);

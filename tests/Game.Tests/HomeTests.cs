@@ -115,21 +115,21 @@ namespace Game.Tests
                     Resources.Provide("ClientEffect/EffectUnitGet", effect.gameObject);
                     DailyMissionView view = Inactive<DailyMissionView>("DailyMissionView");
                     Wire(view, "m_LoadingObject", "m_RootPowerUp");
-                    var parts = new DailyMissionComponent[4];
+                    var parts = new DailyMissionComponent[(int)DailyMissionView.eDailyMissionViewMenu.Num];
                     foreach (string name in new[] { "m_ActiveTabArray", "m_ActiveTabNoticeBadgeArray", "m_NonActiveTabArray", "m_NonActiveTabNoticeBadgeArray" })
                     {
-                        var objs = new GameObject[4];
-                        for (int i = 0; i < 4; i++) objs[i] = Child<RectTransform>(view.transform).gameObject;
+                        var objs = new GameObject[(int)DailyMissionView.eDailyMissionViewMenu.Num];
+                        for (int i = 0; i < (int)DailyMissionView.eDailyMissionViewMenu.Num; i++) objs[i] = Child<RectTransform>(view.transform).gameObject;
                         Set(view, name, objs);
                     }
-                    for (int i = 0; i < 4; i++) { parts[i] = Child<DailyMissionComponent>(view.transform); Wire(parts[i], "m_LoadingObject"); }
+                    for (int i = 0; i < (int)DailyMissionView.eDailyMissionViewMenu.Num; i++) { parts[i] = Child<DailyMissionComponent>(view.transform); Wire(parts[i], "m_LoadingObject"); }
                     Set(view, "m_ComponentArray", parts);
                     view.gameObject.SetActive(true);
                     view.Initialize(k => { }, null);
                     Assert.True(Answered(server, 1));
                     var badges = (GameObject[])Get(view, "m_NonActiveTabNoticeBadgeArray");
-                    Assert.False(badges[0].activeSelf);
-                    Assert.True(badges[1].activeSelf);
+                    Assert.False(badges[(int)DailyMissionView.eDailyMissionViewMenu.Login].activeSelf);
+                    Assert.True(badges[(int)DailyMissionView.eDailyMissionViewMenu.Battle].activeSelf);
                 }
                 finally { Clear(dir); }
             }
