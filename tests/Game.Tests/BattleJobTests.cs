@@ -41,8 +41,8 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("TRIDENT_SECURE_GAME_SERVER_URL", "https://127.0.0.1");
             if (listen)
             {
-                (m_Lobby = new TcpListener(IPAddress.Loopback, 4530)).Start();
-                (m_Room = new TcpListener(IPAddress.Loopback, 4510)).Start();
+                (m_Lobby = new TcpListener(IPAddress.Loopback, RoomServer.LobbyPort)).Start();
+                (m_Room = new TcpListener(IPAddress.Loopback, RoomServer.RoomPort)).Start();
             }
             FrameDriver.PaceOnlyWhileTransferring = false;   // the Photon peer's connection is awaited in real time too
             Server = new LocalGameServer(call => call.Path == "team/battleInfo"
@@ -255,7 +255,7 @@ namespace Game.Tests
         /// <summary>Event 20 as the room server sends it: entries [short eEventType][uint updateCnt][payload] keyed 0..n-1.</summary>
         public void Event(params byte[][] entries)
         {
-            var e = new EventData { Code = 20 };
+            var e = new EventData { Code = (byte)EventOperationCode.EVENT };
             for (int i = 0; i < entries.Length; i++) e.Parameters[(byte)i] = entries[i];
             Manager.peer.OnEvent(e);
         }
@@ -323,14 +323,14 @@ namespace Game.Tests
             Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) lock (errors) errors.Add(text + stack); };
             var other = new SecondPeer();
             using (var room = new RoomServer(line => { lock (lines) lines.Add(line); }))
-            using (var scene = new BattleRoomRig(11, listen: false))
+            using (var scene = new BattleRoomRig((int)eBattleRoomType.Normal, listen: false))
             {
                 Application.logMessageReceived += log;
                 PlayerManager.Instance.SetMyData(1000010);   // the user of the battle data's team
                 scene.Scene();
                 Assert.True(other.Peer.Connect("127.0.0.1:" + RoomServer.RoomPort, "ASClient"));
                 Pump(() => other.Status == StatusCode.Connect, () => other.Peer.Service());
-                Assert.True(other.Peer.OpCustom(1, new Dictionary<byte, object> { { 0, new OperationRequestCreateRoom { userId = 1000020, teamId = 100002, roomType = 11 }.Serialize() } }, true));
+                Assert.True(other.Peer.OpCustom((byte)OperationCodeClientRoom.CREATE_JOIN_ROOM, new Dictionary<byte, object> { { (byte)ParameterCode.Data, new OperationRequestCreateRoom { userId = 1000020, teamId = 100002, roomType = (short)eBattleRoomType.Normal }.Serialize() } }, true));
                 // a frame of the client, then the room's (GameParameters' side is one per process: the client's again after)
                 Action<int> play = steps => { scene.Frame(); for (int i = 0; i < steps; i++) room.Step(); BattleRig.Side(false); other.Peer.Service(); };
                 Pump(() => scene.State == "QuestCreate", () => play(1));
@@ -388,7 +388,7 @@ namespace Game.Tests
             var errors = new List<string>();
             Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) lock (errors) errors.Add(text + stack); };
             using (var room = new RoomServer(line => { lock (lines) lines.Add(line); }))
-            using (var scene = new BattleRoomRig(99, listen: false))
+            using (var scene = new BattleRoomRig((int)eBattleRoomType.Tutorial, listen: false))
             {
                 Application.logMessageReceived += log;
                 PlayerManager.Instance.SetMyData(1000010);
@@ -422,10 +422,10 @@ namespace Game.Tests
         // Without the room server the lobby can't be reached: BattleManager's own error path puts up its alert.
         // TeamBattleInfo's room type has picked the client's GameCtrl before.
         [Theory]
-        [InlineData(11, typeof(NormalBattleGameCtrl))]
-        [InlineData(40, typeof(ThreeBattleGameCtrl))]
-        [InlineData(50, typeof(TournamentBattleGameCtrl))]
-        [InlineData(99, typeof(TutorialBattleGameCtrl))]
+        [InlineData((int)eBattleRoomType.Normal, typeof(NormalBattleGameCtrl))]
+        [InlineData((int)eBattleRoomType.Three, typeof(ThreeBattleGameCtrl))]
+        [InlineData((int)eBattleRoomType.Tournament, typeof(TournamentBattleGameCtrl))]
+        [InlineData((int)eBattleRoomType.Tutorial, typeof(TutorialBattleGameCtrl))]
         public void WithoutTheRoomServerTheBattleAlerts(int roomType, Type ctrl)
         {
             using (var scene = new BattleRoomRig(roomType, listen: false))
@@ -436,7 +436,7 @@ namespace Game.Tests
                 scene.Until("Error");
                 Assert.IsType(ctrl, scene.Ctrl);
                 Assert.Equal((eBattleRoomType)roomType, scene.Manager.RoomType);
-                Assert.Equal(roomType == 99, scene.Manager.isTutorial);
+                Assert.Equal(roomType == (int)eBattleRoomType.Tutorial, scene.Manager.isTutorial);
                 Assert.Single(MenuRig.Alerts());
             }
         }
@@ -447,13 +447,13 @@ namespace Game.Tests
         [InlineData(EventCode.ERROR)]
         public void RoomServersEndOrErrorSendsTheClientBackToTheStart(EventCode code)
         {
-            using (var scene = new BattleRoomRig(11))
+            using (var scene = new BattleRoomRig((int)eBattleRoomType.Normal))
             {
                 scene.Until("LobbyConnectWait");
                 scene.Until("RoomIpWait");
-                scene.Answer(1, new OperationResponseRoomServer { roomServerIPAddress = "127.0.0.1" }.Serialize());
+                scene.Answer((byte)OperationCodeClientLobby.GET_CREATE_ROOMSERVER_IP, new OperationResponseRoomServer { roomServerIPAddress = "127.0.0.1" }.Serialize());
                 scene.Until("RoomJoinWait");
-                scene.Answer(1);
+                scene.Answer((byte)OperationCodeClientRoom.CREATE_JOIN_ROOM);
                 scene.Until("RoomPrepareWait");
                 byte[] payload = code == EventCode.ERROR ? new EventError { errorCode = ErrorCode.RoomNotFound }.Serialize() : new byte[0];
                 scene.Event(BattleRoomRig.Entry(code, 0, payload));
@@ -471,7 +471,7 @@ namespace Game.Tests
         [Fact]
         public void GameMessagesQueueByTheirUpdateCount()
         {
-            using (var scene = new BattleRoomRig(11))
+            using (var scene = new BattleRoomRig((int)eBattleRoomType.Normal))
             {
                 scene.Until("LobbyConnectWait");
                 byte[] result = new EventCommandResult().Serialize();
@@ -493,7 +493,7 @@ namespace Game.Tests
         [Fact]
         public void AnNpcTeamsEntryLetsTheNextTeamsBannerPlay()
         {
-            using (var scene = new BattleRoomRig(11, listen: false))
+            using (var scene = new BattleRoomRig((int)eBattleRoomType.Normal, listen: false))
             {
                 scene.Scene();
                 FrameDriver.Step(2);

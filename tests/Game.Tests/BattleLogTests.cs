@@ -91,9 +91,9 @@ namespace Game.Tests
                 // as BattleManager's replay: quest data and snapshot past their 6-byte header, then each frame's events
                 var c = new NormalClient();
                 BattleRig.Start(c, false, replay: true);
-                Assert.Equal((int)SetError.SETQUEST_SUCCESS, c.SetQuestData(replay.GetQuestData(MyTeam), 6));
+                Assert.Equal((int)SetError.SETQUEST_SUCCESS, c.SetQuestData(replay.GetQuestData(MyTeam), (int)Header.ReadType.CodeAndTotalCount));
                 c.ChangeState(GameCtrlState.IDLE);
-                Assert.True(c.SyncAll(replay.GetSyncAllData(MyTeam), 6));
+                Assert.True(c.SyncAll(replay.GetSyncAllData(MyTeam), (int)Header.ReadType.CodeAndTotalCount));
                 for (uint frame = start; frame < start + 300; frame++)
                 {
                     var events = replay.GetEventData(frame, MyTeam, MyUser);

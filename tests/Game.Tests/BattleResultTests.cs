@@ -124,9 +124,9 @@ namespace Game.Tests
         // The result menu asks TeamGetResult for the last battle, keeps the guild bingo figures and puts up
         // the result view of the battle's kind (its content is the prefab's; it is not built here).
         [Theory]
-        [InlineData(10, "NormalBattleResult")]
-        [InlineData(14, "BattleArenaResult")]
-        [InlineData(99, "NormalBattleResult")]
+        [InlineData((int)eBattleKind.NormalBattle, "NormalBattleResult")]
+        [InlineData((int)eBattleKind.TournamentBattle, "BattleArenaResult")]
+        [InlineData((int)eBattleKind.DebugBattle, "NormalBattleResult")]
         public void ResultMenuShowsTheResultViewOfTheBattlesKind(int battleKind, string view)
         {
             string dir = Path.Combine(Path.GetTempPath(), "result-" + Guid.NewGuid().ToString("N"));

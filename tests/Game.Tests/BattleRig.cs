@@ -41,7 +41,7 @@ namespace Game.Tests
         public static void Deliver(GameCtrlBase client, byte[] wire)
         {
             var code = (EventCode)BitConverter.ToUInt16(wire, 0);
-            var data = wire.Skip(6).ToArray();
+            var data = wire.Skip((int)Header.ReadType.CodeAndTotalCount).ToArray();
             switch (code)
             {
                 case EventCode.ACTIVATED_COMMAND:
