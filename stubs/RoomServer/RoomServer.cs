@@ -267,7 +267,7 @@ public sealed class RoomServer : IDisposable
 
     static Frame Event(Sent e)
     {
-        var frame = new Frame { Kind = Frame.Event, Code = 20 };
+        var frame = new Frame { Kind = Frame.Event, Code = (byte)EventOperationCode.EVENT };
         frame.Parameters[0] = BattleRoom.Wire(e);  // entries keyed 0..n-1: one here
         return frame;
     }
