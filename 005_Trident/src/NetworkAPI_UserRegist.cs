@@ -16,7 +16,7 @@ public class NetworkAPI_UserRegist : NetworkAPI_Base
 	{
 		Hashtable hash = new Hashtable();
 		hash["name"] = name;
-		hash["appVersion"] = "1.5.0";
+		hash["appVersion"] = Configuration.APP_VERSION;
 		hash["deviceCd"] = Util.GetOSType();
 		hash["deviceModel"] = SysInfo.deviceModel;
 		hash["deviceVersion"] = SysInfo.operatingSystem;

@@ -36,7 +36,7 @@ public class UnitDetailLimitBreak : UnitDetailViewParts
     {
         foreach (UserUnitData data in SingletonMonoBehaviour<PlayerManager>.Instance.userUnitList.Values)
         {
-            if (data.unitId == m_UnitData.unitId && data.UserUnitId != m_UnitData.UserUnitId && data.rentalFlag == 0)
+            if (data.unitId == m_UnitData.unitId && data.UserUnitId != m_UnitData.UserUnitId && data.rentalFlag == (int)eRentalFlag.IDLE)
             {
                 return data;
             }
