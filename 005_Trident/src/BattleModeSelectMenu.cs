@@ -281,13 +281,13 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			1u
 		};
 		m_DungeonKindList.Clear();
-		string[] array = MasterBase<MasterDungeonSymbol, MasterDungeonSymbol.MasterDungeonSymbolData>.ToArrayKey();
-		if (array != null)
+		string[] dungeonKindKeys = MasterBase<MasterDungeonSymbol, MasterDungeonSymbol.MasterDungeonSymbolData>.ToArrayKey();
+		if (dungeonKindKeys != null)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < dungeonKindKeys.Length; i++)
 			{
 				uint result = 0u;
-				if (uint.TryParse(array[i], out result))
+				if (uint.TryParse(dungeonKindKeys[i], out result))
 				{
 					m_DungeonKindList.Add(result);
 				}
@@ -325,30 +325,30 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		{
 			m_StartDungeonKind = (uint)transferData;
 		}
-		object transferData2 = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_WORLDMAP_SHOW_AREA_DUNGEON_POPUP");
+		object detailPopupData = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_WORLDMAP_SHOW_AREA_DUNGEON_POPUP");
 		// The popup and tutorial flags are set only when the transfer value is the int 1.
-		m_IsDetailPopup = ((transferData2 != null && (int)transferData2 == 1) ? true : false);
-		object transferData3 = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_WORLDMAP_SHOW_AREA_TUTORIAL");
-		m_IsTrainingPopup = ((transferData3 != null && (int)transferData3 == 1) ? true : false);
-		object transferData4 = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_WORLDMAP_SHOW_PROMOTIONEXAM_MESSAGE_MAPID");
-		if (transferData4 != null)
+		m_IsDetailPopup = ((detailPopupData != null && (int)detailPopupData == 1) ? true : false);
+		object trainingPopupData = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_WORLDMAP_SHOW_AREA_TUTORIAL");
+		m_IsTrainingPopup = ((trainingPopupData != null && (int)trainingPopupData == 1) ? true : false);
+		object promotionExamMapIdData = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_WORLDMAP_SHOW_PROMOTIONEXAM_MESSAGE_MAPID");
+		if (promotionExamMapIdData != null)
 		{
-			m_PromotionExamMapId = (uint)transferData4;
+			m_PromotionExamMapId = (uint)promotionExamMapIdData;
 		}
 		DispBingoStatus();
-		object transferData5 = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_BATTLEMODESELECT_INFO_DATA");
-		object transferData6 = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData(KeyConst.KEY_PRE_BATTLEMODESELECT);
-		bool flag = false;
-		if (transferData6 != null)
+		object selectInfoData = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_BATTLEMODESELECT_INFO_DATA");
+		object preSelectData = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData(KeyConst.KEY_PRE_BATTLEMODESELECT);
+		bool usePreSelectData = false;
+		if (preSelectData != null)
 		{
-			flag = ((int)transferData6 == 1);
+			usePreSelectData = ((int)preSelectData == 1);
 		}
 		// Data handed over by the caller takes priority, and the focus is forced back to the
 		// arena. Next, the cached data from the previous visit is used when flagged. Otherwise the
 		// data is fetched from the server.
-		if (transferData5 != null)
+		if (selectInfoData != null)
 		{
-			m_data = (transferData5 as BattleModeSelectData);
+			m_data = (selectInfoData as BattleModeSelectData);
 			SetUnlockInfo(m_data);
 			SetWorldInfo(m_data);
 			m_IsWorldInfoCreateList = true;
@@ -358,7 +358,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			// affects later uses of the start kind, such as the tutorial step.
 			m_StartDungeonKind = 1000001u;
 		}
-		else if (flag)
+		else if (usePreSelectData)
 		{
 			m_data = SingletonMonoBehaviour<PlayerManager>.Instance.preBattleModeSelectInfoData;
 			SetUnlockInfo(m_data);
@@ -400,19 +400,19 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 				// Computes the item's distance from centre in item widths, bent by a 0.9 power so
 				// the shrink eases off with distance. Example: one width away gives -1, so the
 				// scale is 0.75. Two widths away gives about -1.87, so the scale is about 0.53.
-				float num = 0f - (float)Math.Pow(Mathf.Abs((0f - anchoredPosition) / itemScale - x / itemScale), 0.899999976158142);
-				float num2 = num / 4f + 1f;
+				float bentDistance = 0f - (float)Math.Pow(Mathf.Abs((0f - anchoredPosition) / itemScale - x / itemScale), 0.899999976158142);
+				float imgScale = bentDistance / 4f + 1f;
 				// The scale is held between CONST_ITEM_SCALE_SECURITY and 1 so that far items
 				// never vanish or flip.
-				if (num2 < CONST_ITEM_SCALE_SECURITY)
+				if (imgScale < CONST_ITEM_SCALE_SECURITY)
 				{
-					num2 = CONST_ITEM_SCALE_SECURITY;
+					imgScale = CONST_ITEM_SCALE_SECURITY;
 				}
-				else if (num2 > 1f)
+				else if (imgScale > 1f)
 				{
-					num2 = 1f;
+					imgScale = 1f;
 				}
-				m_ItemList[i].SetImgScale(num2);
+				m_ItemList[i].SetImgScale(imgScale);
 				// During the unlock animation the item colours are left alone, so the animation's
 				// own tinting is not overwritten every frame.
 				if (!m_IsUnlockDungeonProduction)
@@ -1248,7 +1248,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			SingletonMonoBehaviour<PlayerManager>.Instance.RemoveUnlockMapListIndex(idx);
 		}
 		SingletonMonoBehaviour<PlayerManager>.Instance.SetStartDungeonKind(unlockDungeonKind);
-		int scroll_one = m_FixedScroll.nSpringPower;
+		int spring_power = m_FixedScroll.nSpringPower;
 		// A temporary spring power is used while the scroll moves, and the original value is put
 		// back after the move.
 		m_FixedScroll.nSpringPower = CONST_UNLOCKANIM_SPRING_POWER;
@@ -1259,7 +1259,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		}
 		yield return null;
 		yield return StartCoroutine(MoveIndex(unlockDungeonKind));
-		m_FixedScroll.nSpringPower = scroll_one;
+		m_FixedScroll.nSpringPower = spring_power;
 		float scroll_pos = m_FixedScroll.AnchoredPosition;
 		float value = m_LoopListView.ItemScale / 2f;
 		yield return new WaitForSeconds(0.2f);
@@ -1270,8 +1270,8 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			{
 				// Finds the item now within half an item width of the centre and plays its unlock
 				// animation on it.
-				float num = -scroll_pos - m_ItemList[j].GetRectTransform().anchoredPosition.x;
-				if (num > 0f - value && num < value)
+				float offsetFromCentre = -scroll_pos - m_ItemList[j].GetRectTransform().anchoredPosition.x;
+				if (offsetFromCentre > 0f - value && offsetFromCentre < value)
 				{
 					m_ItemList[j].UnlockAnimStart(delegate
 					{
@@ -1295,12 +1295,12 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 	private IEnumerator MoveIndex(uint dungeonKind, eRoundType roundType = eRoundType.None)
 	{
 		m_IsMoveIndex = true;
-		int Idx = 0;
+		int targetIdx = 0;
 		for (int i = 0; i < m_DungeonKindList.Count; i++)
 		{
 			if (m_DungeonKindList[i] == dungeonKind)
 			{
-				Idx = i;
+				targetIdx = i;
 				break;
 			}
 		}
@@ -1316,18 +1316,18 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		default:
 			// With no direction given, the shorter way round the loop is chosen, and ties go
 			// right. Example: with 4 kinds, going from 3 to 0 gives 3 >= 1, so it goes right.
-			if (Idx < m_CurrentDungeonIdx)
+			if (targetIdx < m_CurrentDungeonIdx)
 			{
-				rightRound = ((m_CurrentDungeonIdx - Idx >= (m_DungeonKindList.Count + Idx) - m_CurrentDungeonIdx) ? true : false);
+				rightRound = ((m_CurrentDungeonIdx - targetIdx >= (m_DungeonKindList.Count + targetIdx) - m_CurrentDungeonIdx) ? true : false);
 			}
 			else
 			{
-				rightRound = (((m_DungeonKindList.Count + m_CurrentDungeonIdx) - Idx >= Idx - m_CurrentDungeonIdx) ? true : false);
+				rightRound = (((m_DungeonKindList.Count + m_CurrentDungeonIdx) - targetIdx >= targetIdx - m_CurrentDungeonIdx) ? true : false);
 			}
 			break;
 		}
 		int oldDungeonIdx = -1;
-		while (m_CurrentDungeonIdx != Idx)
+		while (m_CurrentDungeonIdx != targetIdx)
 		{
 			if (m_CurrentDungeonIdx != oldDungeonIdx)
 			{
@@ -1371,15 +1371,15 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		}
 		if (m_imgDungeonSymbolRight.Atlas == null || m_imgDungeonSymbolRight.CurrentSprite.name != dungeonSymbolListItem.GetSymbolImgName())
 		{
-			AlphaSplitAtlas alphaSplitAtlas2 = LoadDungeonResource(dungeonSymbolListItem.GetAtlasName(), delegate
+			AlphaSplitAtlas alphaSplitAtlas = LoadDungeonResource(dungeonSymbolListItem.GetAtlasName(), delegate
 			{
 				SetImages(index);
 			});
-			string symbolImgName2 = dungeonSymbolListItem.GetSymbolImgName();
-			if (alphaSplitAtlas2 != null)
+			string symbolImgName = dungeonSymbolListItem.GetSymbolImgName();
+			if (alphaSplitAtlas != null)
 			{
-				m_imgDungeonSymbolRight.Atlas = alphaSplitAtlas2;
-				m_imgDungeonSymbolRight.SetSprite(symbolImgName2, doSetNativeSize: false);
+				m_imgDungeonSymbolRight.Atlas = alphaSplitAtlas;
+				m_imgDungeonSymbolRight.SetSprite(symbolImgName, doSetNativeSize: false);
 			}
 			// The right image's visibility is tested against the left image's sprite.
 			m_imgDungeonSymbolRight.gameObject.SetActive(m_imgDungeonSymbolLeft.CurrentSprite != null);
@@ -1439,15 +1439,15 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		List<DungeonSymbolListItem.InitData> list = new List<DungeonSymbolListItem.InitData>();
 		for (int i = 0; i < m_DungeonKindList.Count; i++)
 		{
-			uint num = m_DungeonKindList[i];
+			uint dungeonKind = m_DungeonKindList[i];
 			ExtremeDungeonData _data;
-			m_DaillyExtremeDungeonDict.TryGetValue(num, out _data);
+			m_DaillyExtremeDungeonDict.TryGetValue(dungeonKind, out _data);
 			bool _isUnlockTextFind = false;
-			if (m_DicIsUnlockTextFind.ContainsKey(num))
+			if (m_DicIsUnlockTextFind.ContainsKey(dungeonKind))
 			{
-				_isUnlockTextFind = m_DicIsUnlockTextFind[num];
+				_isUnlockTextFind = m_DicIsUnlockTextFind[dungeonKind];
 			}
-			list.Add(new DungeonSymbolListItem.InitData(num, i == m_CurrentDungeonIdx, GetDungeonFlag(num), GetSymbolStatus(MasterBase<MasterDungeonSymbol, MasterDungeonSymbol.MasterDungeonSymbolData>.Get(num.ToString())), null, _isUnlockTextFind, m_data));
+			list.Add(new DungeonSymbolListItem.InitData(dungeonKind, i == m_CurrentDungeonIdx, GetDungeonFlag(dungeonKind), GetSymbolStatus(MasterBase<MasterDungeonSymbol, MasterDungeonSymbol.MasterDungeonSymbolData>.Get(dungeonKind.ToString())), null, _isUnlockTextFind, m_data));
 		}
 		m_ListComponent.ListUpdate(list, OnSymbolTapCallback);
 	}
@@ -1566,33 +1566,33 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 	private DungeonListMenu.eDungeonFlag GetDungeonFlag(uint _dungeonKind)
 	{
 		DungeonListMenu.eDungeonFlag eDungeonFlag = DungeonListMenu.eDungeonFlag.None;
-		uint num = 0u;
+		uint friendOfferKind = 0u;
 		switch (_dungeonKind)
 		{
 		case 1000001u:
-			num = m_data.BattleArenaData.FriendOfferKind;
+			friendOfferKind = m_data.BattleArenaData.FriendOfferKind;
 			break;
 		case 1000002u:
-			num = m_data.BattleCampaignData.FriendOfferKind;
+			friendOfferKind = m_data.BattleCampaignData.FriendOfferKind;
 			break;
 		case 1000003u:
-			num = m_data.GuildCompetitionData.FriendOfferKind;
+			friendOfferKind = m_data.GuildCompetitionData.FriendOfferKind;
 			break;
 		case 1000004u:
-			num = m_data.NormalDungeonData.FriendOfferKind;
+			friendOfferKind = m_data.NormalDungeonData.FriendOfferKind;
 			break;
 		}
 		// Offer kinds 1, 2 and 5 map to the Friend, Guild and LineFriend flags, and any other
 		// value maps to no flag. The New flag is ORed in separately.
-		if (num == 1)
+		if (friendOfferKind == 1)
 		{
 			eDungeonFlag = DungeonListMenu.eDungeonFlag.Friend;
 		}
-		else if (num == 2)
+		else if (friendOfferKind == 2)
 		{
 			eDungeonFlag = DungeonListMenu.eDungeonFlag.Guild;
 		}
-		else if (num == 5)
+		else if (friendOfferKind == 5)
 		{
 			eDungeonFlag = DungeonListMenu.eDungeonFlag.LineFriend;
 		}
@@ -1646,10 +1646,10 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		}
 		else
 		{
-			IList<UnlockDungeonData> list2 = SingletonMonoBehaviour<PlayerManager>.Instance.GetUnlockDungeonList();
-			for (int j = 0; j < list2.Count; j++)
+			IList<UnlockDungeonData> list = SingletonMonoBehaviour<PlayerManager>.Instance.GetUnlockDungeonList();
+			for (int j = 0; j < list.Count; j++)
 			{
-				if (list2[j].dungeonKind == data.dungeonKind)
+				if (list[j].dungeonKind == data.dungeonKind)
 				{
 					eDungeonStatus = DungeonListMenu.eDungeonStatus.Locked;
 				}
@@ -1708,10 +1708,10 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		if (m_data != null)
 		{
 			// One info panel per list index is shown, the one for the centred index.
-			int num = Math.Abs(m_CurrentDungeonIdx) % m_DungeonKindList.Count;
+			int centredIdx = Math.Abs(m_CurrentDungeonIdx) % m_DungeonKindList.Count;
 			for (int i = 0; i < m_InfoCtrlRoot.Count; i++)
 			{
-				if (num != i)
+				if (centredIdx != i)
 				{
 					m_InfoCtrlRoot[i].SetActive(value: false);
 				}
