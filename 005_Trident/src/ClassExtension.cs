@@ -103,7 +103,7 @@ static public class ClassExtension
 	/// Sets all three axes to the same value.
 	/// </summary>
 	static public void SetScale( this Transform t , float scale ){ var sc=t.localScale ; sc.x = sc.y = sc.z = scale ; t.localScale = sc ; }
-	static public void SetScale( this Transform t , Vector3 pos ){ t.localScale = pos ; }
+	static public void SetScale( this Transform t , Vector3 scale ){ t.localScale = scale ; }
 	static public Vector3 GetScale( this Transform t ){ return t.localScale ; }
 
 	// ローカル時回転.
@@ -352,15 +352,15 @@ static public class ClassExtension
 	static public string GetWithoutColorCode( this string str )
 	{
 		bool isColorCodeRead = false ;
-		var c = str.ToCharArray() ;
+		var chars = str.ToCharArray() ;
 		string ret = string.Empty ;
-		for( int i = 0 ; i < c.Length ; ++ i )
+		for( int i = 0 ; i < chars.Length ; ++ i )
 		{
-			if( c[i] == '[' )
+			if( chars[i] == '[' )
 			{
 				isColorCodeRead = true ;
 			}
-			else if( c[i] == ']' )
+			else if( chars[i] == ']' )
 			{
 				isColorCodeRead = false ;
 			}
@@ -368,7 +368,7 @@ static public class ClassExtension
 			{
 				if( isColorCodeRead == false )
 				{
-					ret += c[i] ;
+					ret += chars[i] ;
 				}
 			}
 		}
@@ -384,12 +384,12 @@ static public class ClassExtension
 	{
 		var withoutColorCode = GetWithoutColorCode( str ) ;
 		var chars = withoutColorCode.ToCharArray() ;
-		int l = 0 ;
+		int halfWidthCount = 0 ;
 		for( int i = 0 ; i < chars.Length  ; ++ i )
 		{
-			l += ( chars[i].IsZenaku() == true ) ? 2 : 1 ;
+			halfWidthCount += ( chars[i].IsZenaku() == true ) ? 2 : 1 ;
 		}
-		return l / 2 + l % 2;
+		return halfWidthCount / 2 + halfWidthCount % 2;
 	}
 	
 	/// <summary>
@@ -398,15 +398,15 @@ static public class ClassExtension
 	/// </summary>
 	static public bool IsZenaku( this char c )
 	{
-		int n = c.ToString().GetByteNum() ;
-		return n > 2 ;
+		int byteNum = c.ToString().GetByteNum() ;
+		return byteNum > 2 ;
 	}
 
 	static public int GetByteNum( this string str )
 	{
-		Encoding sjisEnc = Encoding.GetEncoding( "UTF-8" ) ; // 数を調べるには指定してください
+		Encoding utf8Enc = Encoding.GetEncoding( "UTF-8" ) ; // 数を調べるには指定してください
 		int byteLength = 0;
-		byteLength = sjisEnc.GetByteCount( str ) ;
+		byteLength = utf8Enc.GetByteCount( str ) ;
 		return byteLength ;
 	}
 
@@ -444,17 +444,17 @@ static public class ClassExtension
 		var str  = string.Empty ;
 		var zeroCount = 0 ;
 		for (; val > 0 ; val /= 10) {
-			var l = zeroCount % 4 ;
-			var n = val % 10 ;
+			var subUnitIndex = zeroCount % 4 ;
+			var digit = val % 10 ;
 			// The place unit is written only when this four-digit group is non-zero, so 100000000
 			// gives "一億" with no 万.
-			if (l == 0 && val % 10000 > 0) {
+			if (subUnitIndex == 0 && val % 10000 > 0) {
 				str = places[zeroCount / 4] + str ;
 			}
-			if (l != 0 && n == 1) {
-				str = subUnits[l] + str ;
-			} else if (n != 0) {
-				str = digits[n] + subUnits[l] + str ;
+			if (subUnitIndex != 0 && digit == 1) {
+				str = subUnits[subUnitIndex] + str ;
+			} else if (digit != 0) {
+				str = digits[digit] + subUnits[subUnitIndex] + str ;
 			}
 			zeroCount++ ;
 		}
