@@ -220,15 +220,15 @@ public class ConfigView : BasePopupView{
 
     /**
      * @brief 設定情報(サーバー側)を明示的に変更したい時は、このフラグを中継して変更する
-     * @param flag サーバー側に投げたいフラグの内容(引数に指定した真偽値に設定が変更される)
+     * @param pushFlag サーバー側に投げたいフラグの内容(引数に指定した真偽値に設定が変更される)
      */
-    private void ChangePushFlag(bool flag) {
+    private void ChangePushFlag(bool pushFlag) {
         // The tap guard blocks input until the server answers; both the success and error paths
         // close it.
         MenuManager.OpenTapGuard(0.0f, false, null);
         // The flag changes before the request, so on error it holds the requested value while the
         // buttons still show the old one.
-        m_PushFlag = flag;
+        m_PushFlag = pushFlag;
         NetworkAPI_ChangePushFlag api = new NetworkAPI_ChangePushFlag();
         api.Run(m_PushFlag, this.OnSuccessChangePushFlag, this.OnErrorAPI);
     }
@@ -258,29 +258,29 @@ public class ConfigView : BasePopupView{
     /// <summary>
     /// Chat balloon settings are saved locally at once, with no server request, unlike push.
     /// </summary>
-    private void ChangeChatBalloonAllStatus(bool flag) {
-        m_ChatBalloon_All_ON_Enable.SetActive(flag);
-        m_ChatBalloon_All_ON_Disable.SetActive(!flag);
-        m_ChatBalloon_All_OFF_Enable.SetActive(!flag);
-        m_ChatBalloon_All_OFF_Disable.SetActive(flag);
+    private void ChangeChatBalloonAllStatus(bool chatBalloonAllFlag) {
+        m_ChatBalloon_All_ON_Enable.SetActive(chatBalloonAllFlag);
+        m_ChatBalloon_All_ON_Disable.SetActive(!chatBalloonAllFlag);
+        m_ChatBalloon_All_OFF_Enable.SetActive(!chatBalloonAllFlag);
+        m_ChatBalloon_All_OFF_Disable.SetActive(chatBalloonAllFlag);
         // Same rule as push: only the button for the state not in effect can be pressed.
         m_ChatBalloon_All_ON_Button.interactable = m_ChatBalloon_All_ON_Disable.activeSelf;
         m_ChatBalloon_All_OFF_Button.interactable = m_ChatBalloon_All_OFF_Disable.activeSelf; ;
 
-        m_ChatBalloonAllFlag = flag;
-        SingletonMonoBehaviour<PlayerManager>.Instance.SetChatBalloonAllValidity(flag);
+        m_ChatBalloonAllFlag = chatBalloonAllFlag;
+        SingletonMonoBehaviour<PlayerManager>.Instance.SetChatBalloonAllValidity(chatBalloonAllFlag);
     }
 
-    private void ChangeChatBalloonGuildStatus(bool flag) {
-        m_ChatBalloon_Guild_ON_Enable.SetActive(flag);
-        m_ChatBalloon_Guild_ON_Disable.SetActive(!flag);
-        m_ChatBalloon_Guild_OFF_Enable.SetActive(!flag);
-        m_ChatBalloon_Guild_OFF_Disable.SetActive(flag);
+    private void ChangeChatBalloonGuildStatus(bool chatBalloonGuildFlag) {
+        m_ChatBalloon_Guild_ON_Enable.SetActive(chatBalloonGuildFlag);
+        m_ChatBalloon_Guild_ON_Disable.SetActive(!chatBalloonGuildFlag);
+        m_ChatBalloon_Guild_OFF_Enable.SetActive(!chatBalloonGuildFlag);
+        m_ChatBalloon_Guild_OFF_Disable.SetActive(chatBalloonGuildFlag);
         m_ChatBalloon_Guild_ON_Button.interactable = m_ChatBalloon_Guild_ON_Disable.activeSelf;
         m_ChatBalloon_Guild_OFF_Button.interactable = m_ChatBalloon_Guild_OFF_Disable.activeSelf; ;
 
-        m_ChatBalloonGuildFlag = flag;
-        SingletonMonoBehaviour<PlayerManager>.Instance.SetChatBalloonGuildValidity(flag);
+        m_ChatBalloonGuildFlag = chatBalloonGuildFlag;
+        SingletonMonoBehaviour<PlayerManager>.Instance.SetChatBalloonGuildValidity(chatBalloonGuildFlag);
     }
 
     public void OnClickChatBalloonAllOnButton() {
