@@ -161,29 +161,29 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
         }
         else
         {
-            Vector3 b = Vector3.zero;
+            Vector3 targetFocus = Vector3.zero;
             // Once past the goal line the focus is pinned to a fixed x beyond the goal: 4.5 before
             // the reaction starts, 17.2 after, each with its own ease rate.
             if (m_PassGoalLine && m_ReceivedGoalEvent && !m_StartReaction)
             {
-                b = teamById.Position;
-                b.x = SingletonMonoBehaviour<BattleManager>.Instance.goalPosition + 4.5f;
-                b.x -= SingletonMonoBehaviour<BattleManager>.Instance.OffsetX;
+                targetFocus = teamById.Position;
+                targetFocus.x = SingletonMonoBehaviour<BattleManager>.Instance.goalPosition + 4.5f;
+                targetFocus.x -= SingletonMonoBehaviour<BattleManager>.Instance.OffsetX;
                 m_ChaseRateFoward = 0.0008f;
             }
             else if (m_PassGoalLine && m_StartReaction)
             {
-                b = teamById.Position;
-                b.x = SingletonMonoBehaviour<BattleManager>.Instance.goalPosition + 17.2f;
-                b.x -= SingletonMonoBehaviour<BattleManager>.Instance.OffsetX;
+                targetFocus = teamById.Position;
+                targetFocus.x = SingletonMonoBehaviour<BattleManager>.Instance.goalPosition + 17.2f;
+                targetFocus.x -= SingletonMonoBehaviour<BattleManager>.Instance.OffsetX;
                 m_ChaseRateFoward = 0.0013f;
             }
             else
             {
-                b = teamById.Position;
+                targetFocus = teamById.Position;
             }
 
-            Chase(b);
+            Chase(targetFocus);
         }
 
         Zoom();
@@ -214,9 +214,9 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
         m_PositionWithOffsetX.x += m_MoveX;
         m_MoveX *= m_StopDecreeRate;
         m_MoveX /= moveCount;
-        Vector3 vector = new Vector3(0f, (0f - m_Distance) * Mathf.Sin(0f - m_DegreeX * ((float)Math.PI / 180f)), (0f - m_Distance) * Mathf.Cos(0f - m_DegreeX * ((float)Math.PI / 180f)));
-        m_PositionWithOffsetX.y = m_FocusPositionWithOffsetX.y + vector.y;
-        m_PositionWithOffsetX.z = m_FocusPositionWithOffsetX.z + vector.z;
+        Vector3 cameraOffset = new Vector3(0f, (0f - m_Distance) * Mathf.Sin(0f - m_DegreeX * ((float)Math.PI / 180f)), (0f - m_Distance) * Mathf.Cos(0f - m_DegreeX * ((float)Math.PI / 180f)));
+        m_PositionWithOffsetX.y = m_FocusPositionWithOffsetX.y + cameraOffset.y;
+        m_PositionWithOffsetX.z = m_FocusPositionWithOffsetX.z + cameraOffset.z;
         Vector3 pos = m_PositionWithOffsetX;
         pos.x -= SingletonMonoBehaviour<BattleManager>.Instance.OffsetX;
         m_CachedTransform.SetPos(pos);
@@ -244,9 +244,9 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
 
         // Offset from the focus to the camera for the current tilt; at 12 degrees and distance 100
         // it is about (0, 20.8, -97.8).
-        Vector3 vector = new Vector3(0f, (0f - m_Distance) * Mathf.Sin(0f - m_DegreeX * ((float)Math.PI / 180f)), (0f - m_Distance) * Mathf.Cos(0f - m_DegreeX * ((float)Math.PI / 180f)));
+        Vector3 cameraOffset = new Vector3(0f, (0f - m_Distance) * Mathf.Sin(0f - m_DegreeX * ((float)Math.PI / 180f)), (0f - m_Distance) * Mathf.Cos(0f - m_DegreeX * ((float)Math.PI / 180f)));
         float offsetX = SingletonMonoBehaviour<BattleManager>.Instance.OffsetX;
-        Vector3 vector2 = Vector3.zero;
+        Vector3 pos = Vector3.zero;
         if (m_IsFirstChase)
         {
             m_IsFirstChase = false;
@@ -259,10 +259,10 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
                 m_PositionWithOffsetX.y = 30f;
             }
 
-            vector2 = m_PositionWithOffsetX;
-            vector2 += vector;
-            vector2.x -= offsetX;
-            m_CachedTransform.SetPos(vector2);
+            pos = m_PositionWithOffsetX;
+            pos += cameraOffset;
+            pos.x -= offsetX;
+            m_CachedTransform.SetPos(pos);
             m_CachedTransform.SetRot(m_DegreeX, 0f, 0f);
         }
 
@@ -288,27 +288,27 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
             m_PrevPositionWithOffsetX = m_PositionWithOffsetX;
             Vector3 prevPositionWithOffsetX = m_PrevPositionWithOffsetX;
             prevPositionWithOffsetX.x += m_MoveX;
-            Vector3 vector3 = m_FocusPositionWithOffsetX + vector;
-            m_PositionWithOffsetX = vector3;
-            float num = vector3.x - prevPositionWithOffsetX.x;
-            if (m_MoveX >= 0f && num >= 0f || m_MoveX <= 0f && num <= 0f)
+            Vector3 targetPos = m_FocusPositionWithOffsetX + cameraOffset;
+            m_PositionWithOffsetX = targetPos;
+            float stepX = targetPos.x - prevPositionWithOffsetX.x;
+            if (m_MoveX >= 0f && stepX >= 0f || m_MoveX <= 0f && stepX <= 0f)
             {
-                num *= m_ChaseRateFoward;
+                stepX *= m_ChaseRateFoward;
             }
             else
             {
-                num *= 0.01f;
+                stepX *= 0.01f;
             }
 
-            m_PositionWithOffsetX.x = prevPositionWithOffsetX.x + num;
+            m_PositionWithOffsetX.x = prevPositionWithOffsetX.x + stepX;
             // Speed is kept at 94% of the step just taken, which carries the motion on when Stop
             // takes over.
             m_MoveX = (m_PositionWithOffsetX.x - m_PrevPositionWithOffsetX.x) * 0.94f;
         }
 
-        vector2 = m_PositionWithOffsetX;
-        vector2.x -= offsetX;
-        m_CachedTransform.SetPos(vector2);
+        pos = m_PositionWithOffsetX;
+        pos.x -= offsetX;
+        m_CachedTransform.SetPos(pos);
         m_CachedTransform.SetRot(m_DegreeX, 0f, 0f);
     }
 
@@ -317,7 +317,7 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
         float diffDegree = 0f;
         float diffSize = 0f;
         float zoomSpeed = 0f;
-        float num = 1f;
+        float zoomRate = 1f;
         // After the goal the camera always zooms out; m_ZoomSpeedFar shrinks by 8% each frame,
         // floored at a rate of 0.007 so the zoom still finishes.
         if (m_ReceivedGoalEvent)
@@ -326,11 +326,11 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
             diffSize = 3f;
             m_ZoomSpeedFar *= 0.92f;
             zoomSpeed = m_ZoomSpeedFar;
-            num *= SingletonMonoBehaviour<BattleManager>.Instance.MasterPlaySpeed;
-            num *= zoomSpeed;
-            if (num <= 0.007f)
+            zoomRate *= SingletonMonoBehaviour<BattleManager>.Instance.MasterPlaySpeed;
+            zoomRate *= zoomSpeed;
+            if (zoomRate <= 0.007f)
             {
-                num = 0.007f;
+                zoomRate = 0.007f;
             }
         }
         else if (m_FocusPositionWithOffsetX.y >= 15f)
@@ -338,10 +338,10 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
             SetZoomFar(ref diffDegree, ref diffSize, ref zoomSpeed);
             // Rate = moveCount × 0.03 / 9 × speed; one step with near speed 0.33 moves about 0.013
             // degree across the 12-degree range.
-            num = SingletonMonoBehaviour<BattleManager>.Instance.moveCount;
-            num *= 0.03f;
-            num /= 9f;
-            num *= zoomSpeed;
+            zoomRate = SingletonMonoBehaviour<BattleManager>.Instance.moveCount;
+            zoomRate *= 0.03f;
+            zoomRate /= 9f;
+            zoomRate *= zoomSpeed;
         }
         else
         {
@@ -355,17 +355,17 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
                 SetZoomFar(ref diffDegree, ref diffSize, ref zoomSpeed);
             }
 
-            num = SingletonMonoBehaviour<BattleManager>.Instance.moveCount;
-            num *= 0.03f;
-            num /= 9f;
-            num *= zoomSpeed;
+            zoomRate = SingletonMonoBehaviour<BattleManager>.Instance.moveCount;
+            zoomRate *= 0.03f;
+            zoomRate /= 9f;
+            zoomRate *= zoomSpeed;
         }
 
-        m_DegreeX += diffDegree * num;
+        m_DegreeX += diffDegree * zoomRate;
         // The clamps keep tilt and field of view inside the near and far limits, whichever
         // direction the zoom took.
         m_DegreeX = Mathf.Clamp(m_DegreeX, 12f, 24f);
-        m_FieldOfView += diffSize * num;
+        m_FieldOfView += diffSize * zoomRate;
         m_FieldOfView = Mathf.Clamp(m_FieldOfView, 7f, 10f);
         m_Camera.fieldOfView = m_FieldOfView;
     }
