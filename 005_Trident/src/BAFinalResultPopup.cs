@@ -208,41 +208,41 @@ public class BAFinalResultPopup : BasePopupView
         // example, with point 300 and rate 0.5 it shows 150, and with rate 2 it shows 300.
         System.Func<float, string> func = rate => {
 
-            int num;
+            int point;
             int nowPoint;
             if(int.TryParse(m_ApText.text,out nowPoint))
             {
-                num = (int)(rate * m_BCFinalResultData.userBattleArenaData.point);
+                point = (int)(rate * m_BCFinalResultData.userBattleArenaData.point);
                 if(m_BCFinalResultData.userBattleArenaData.point > 0)
                 {
-                    if(num < nowPoint)
+                    if(point < nowPoint)
                     {
                         return nowPoint.ToString();
                     }
                 }
-                else if(num > nowPoint)
+                else if(point > nowPoint)
                 {
                     return nowPoint.ToString();
                 }
             }else
             {
                 // 最初の値を入れる条件
-                num = (int)(rate * m_BCFinalResultData.userBattleArenaData.point);
+                point = (int)(rate * m_BCFinalResultData.userBattleArenaData.point);
             }
             if(m_BCFinalResultData.userBattleArenaData.point > 0)
             {
-                if(num >= m_BCFinalResultData.userBattleArenaData.point)
+                if(point >= m_BCFinalResultData.userBattleArenaData.point)
                 {
-                    num = m_BCFinalResultData.userBattleArenaData.point;
+                    point = m_BCFinalResultData.userBattleArenaData.point;
                 }
             }else
             {
-                if(num <= m_BCFinalResultData.userBattleArenaData.point)
+                if(point <= m_BCFinalResultData.userBattleArenaData.point)
                 {
-                    num = m_BCFinalResultData.userBattleArenaData.point;
+                    point = m_BCFinalResultData.userBattleArenaData.point;
                 }
             }
-            return num.ToString();
+            return point.ToString();
         };
 
         // PlayTextAnimation runs its own coroutine and is not awaited, so this coroutine ends
@@ -310,42 +310,42 @@ public class BAFinalResultPopup : BasePopupView
     {
         // Same monotonic, clamped count-up as the point text, applied to ranking.
         System.Func<float, string> func = rate => {
-            int num;
+            int rank;
             int nowRank;
             if (int.TryParse(m_RankingText.text, out nowRank))
             {
-                num = (int)(rate * m_BCFinalResultData.userBattleArenaData.ranking);
+                rank = (int)(rate * m_BCFinalResultData.userBattleArenaData.ranking);
                 if(m_BCFinalResultData.userBattleArenaData.ranking > 0)
                 {
-                    if(num < nowRank)
+                    if(rank < nowRank)
                     {
                         return nowRank.ToString();
                     }
                 }
-                else if(num > nowRank)
+                else if(rank > nowRank)
                 {
                     return nowRank.ToString();
                 }
             }else
             {
-                num = (int)(rate * m_BCFinalResultData.userBattleArenaData.ranking);
+                rank = (int)(rate * m_BCFinalResultData.userBattleArenaData.ranking);
             }
             
             if(m_BCFinalResultData.userBattleArenaData.ranking > 0)
             {
-                if(num >= m_BCFinalResultData.userBattleArenaData.ranking)
+                if(rank >= m_BCFinalResultData.userBattleArenaData.ranking)
                 {
-                    num = m_BCFinalResultData.userBattleArenaData.ranking;
+                    rank = m_BCFinalResultData.userBattleArenaData.ranking;
                 }
             }else
             {
-                if(num <= m_BCFinalResultData.userBattleArenaData.ranking)
+                if(rank <= m_BCFinalResultData.userBattleArenaData.ranking)
                 {
-                    num = m_BCFinalResultData.userBattleArenaData.ranking;
+                    rank = m_BCFinalResultData.userBattleArenaData.ranking;
                 }
             }
 
-            return num.ToString();
+            return rank.ToString();
         };
 
         // This animation is not awaited. SetRankingReward starts in the same frame, and its 0.8
