@@ -348,22 +348,22 @@ public class BattleMainView : MonoBehaviour
         BattlePlayer myMainPlayer = SingletonMonoBehaviour<BattleManager>.Instance.MyMainPlayer;
         BattlePlayer mySubPlayer  = SingletonMonoBehaviour<BattleManager>.Instance.MySubPlayer;
 
-        BattleCommandButton[] array = null;
+        BattleCommandButton[] commandBtns = null;
         // Only the player's own two characters have buttons here. A reset for any other player
         // does nothing.
         if (myMainPlayer.UserId == player.UserId)
         {
-            array = m_MainBattleCommandBtns;
+            commandBtns = m_MainBattleCommandBtns;
         }
         else
         if (mySubPlayer.UserId == player.UserId)
         {
-            array = m_SubBattleCommandBtns;
+            commandBtns = m_SubBattleCommandBtns;
         }
 
-        if(array != null)
+        if(commandBtns != null)
         {
-            BattleCommandButton btn = GetCommandButtonByCommandNumber(array, commandNumber);
+            BattleCommandButton btn = GetCommandButtonByCommandNumber(commandBtns, commandNumber);
             if(btn != null)
             {
                 btn.StartCoolTimeHealAnimation();
@@ -600,12 +600,12 @@ public class BattleMainView : MonoBehaviour
     /// <summary>
     /// コマンド番号でバトコンボタンを取得
     /// </summary>
-    private BattleCommandButton GetCommandButtonByCommandNumber(BattleCommandButton[] array, byte commandNumber)
+    private BattleCommandButton GetCommandButtonByCommandNumber(BattleCommandButton[] commandBtns, byte commandNumber)
     {
         // Returns the first button whose CommandNumber matches, or null if none matches.
-        for(int i = 0; i < array.Length; ++i)
+        for(int i = 0; i < commandBtns.Length; ++i)
         {
-            var btn = array[i];
+            var btn = commandBtns[i];
             if(btn.CommandNumber == commandNumber)
             {
                 return btn;
@@ -742,18 +742,18 @@ public class BattleMainView : MonoBehaviour
     {
         // isMain chooses which character's buttons are searched. The command number must belong to
         // that character.
-        BattleCommandButton[] array = null;
+        BattleCommandButton[] commandBtns = null;
         if (isMain)
         {
-            array = m_MainBattleCommandBtns;
+            commandBtns = m_MainBattleCommandBtns;
         }
         else
         {
-            array = m_SubBattleCommandBtns;
+            commandBtns = m_SubBattleCommandBtns;
         }
 
         // ボタンを取得
-        BattleCommandButton btn = GetCommandButtonByCommandNumber(array, commandNumber);
+        BattleCommandButton btn = GetCommandButtonByCommandNumber(commandBtns, commandNumber);
 
         // エフェクトありに更新
         btn.SetEffective(isEffective);
