@@ -218,9 +218,9 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 			anim = unit.GetComponent<Animation>();
 			// Looping over an Animation component yields its AnimationStates, so the motion list
 			// follows the clip order on the prefab.
-			foreach (AnimationState item in anim)
+			foreach (AnimationState state in anim)
 			{
-				mMotionList.Add(item.name);
+				mMotionList.Add(state.name);
 			}
 			// Appeal effects are added only to menu character models that have an entry in the
 			// effect JSON, and never twice on the same object.
@@ -282,11 +282,11 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 				{
 					mSelectedMotion = mMotionList.Count - 1;
 				}
-				string text = mMotionList[mSelectedMotion];
+				string motionName = mMotionList[mSelectedMotion];
 				anim.Stop();
 				anim.wrapMode = WrapMode.PingPong;
-				anim.Play(text);
-				return text;
+				anim.Play(motionName);
+				return motionName;
 			}
 			return string.Empty;
 		}
@@ -407,32 +407,32 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 	/// <summary>
 	/// Turns one bundle path into ModelData entries. A non-battle path gives a single entry with
 	/// postfix 0. A battle path gives postfixes 1 to 4, or a single postfix 1 for a boss ("er_").
-	/// Only Chara and Enemy are passed in, so regex is never null here.
+	/// Only Chara and Enemy are passed in, so the regexes are never null here.
 	/// </summary>
 	private List<ModelData> MakeModelData(string path, ModelData.eModelKind kind)
 	{
 		List<ModelData> list = new List<ModelData>();
-		string empty = string.Empty;
-		Regex regex = null;
-		Regex regex2 = null;
+		string battlePrefix = string.Empty;
+		Regex idRegex = null;
+		Regex avatarIdRegex = null;
 		switch (kind)
 		{
 		case ModelData.eModelKind.Chara:
-			empty = "chara/battle/";
-			regex = CHARA_MODEL_ID_REGEX;
-			regex2 = CHARA_MODEL_AVATAR_ID_REGEX;
+			battlePrefix = "chara/battle/";
+			idRegex = CHARA_MODEL_ID_REGEX;
+			avatarIdRegex = CHARA_MODEL_AVATAR_ID_REGEX;
 			break;
 		case ModelData.eModelKind.Enemy:
-			empty = "enemy/battle";
-			regex = ENEMY_MODEL_ID_REGEX;
-			regex2 = ENEMY_MODEL_AVATAR_ID_REGEX;
+			battlePrefix = "enemy/battle";
+			idRegex = ENEMY_MODEL_ID_REGEX;
+			avatarIdRegex = ENEMY_MODEL_AVATAR_ID_REGEX;
 			break;
 		}
-		bool flag = path.StartsWith(empty);
-		if (!flag)
+		bool isBattle = path.StartsWith(battlePrefix);
+		if (!isBattle)
 		{
 			ModelData modelData = new ModelData();
-			modelData.isBattle = flag;
+			modelData.isBattle = isBattle;
 			modelData.kind = kind;
 			modelData.path = path;
 			// Base bundles get no selectText, so CreateButton makes no list button for them. They
@@ -442,14 +442,14 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 				modelData.selectText = path.Substring(path.LastIndexOf('/') + 1);
 			}
 			Match match;
-			if (regex2.IsMatch(path))
+			if (avatarIdRegex.IsMatch(path))
 			{
-				match = regex2.Match(path);
+				match = avatarIdRegex.Match(path);
 				modelData.modelIdAvatar = int.Parse(match.Groups["avatar"].Value);
 			}
 			else
 			{
-				match = regex.Match(path);
+				match = idRegex.Match(path);
 				modelData.modelIdAvatar = 0;
 			}
 			modelData.modelId = uint.Parse(match.Groups["id"].Value);
@@ -471,30 +471,30 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 		// be reached with next and previous.
 		for (int i = 1; i <= 4; i++)
 		{
-			ModelData modelData2 = new ModelData();
-			modelData2.isBattle = flag;
-			modelData2.kind = kind;
-			modelData2.path = path;
-			Match match2;
-			if (regex2.IsMatch(path))
+			ModelData modelData = new ModelData();
+			modelData.isBattle = isBattle;
+			modelData.kind = kind;
+			modelData.path = path;
+			Match match;
+			if (avatarIdRegex.IsMatch(path))
 			{
-				match2 = regex2.Match(path);
-				modelData2.modelIdAvatar = int.Parse(match2.Groups["avatar"].Value);
+				match = avatarIdRegex.Match(path);
+				modelData.modelIdAvatar = int.Parse(match.Groups["avatar"].Value);
 			}
 			else
 			{
-				match2 = regex.Match(path);
-				modelData2.modelIdAvatar = 0;
+				match = idRegex.Match(path);
+				modelData.modelIdAvatar = 0;
 			}
-			modelData2.modelId = uint.Parse(match2.Groups["id"].Value);
-			modelData2.modelIdPostFix = (uint)i;
-			if (kind == ModelData.eModelKind.Enemy && match2.Groups["enemyKind"].Value.Equals("r"))
+			modelData.modelId = uint.Parse(match.Groups["id"].Value);
+			modelData.modelIdPostFix = (uint)i;
+			if (kind == ModelData.eModelKind.Enemy && match.Groups["enemyKind"].Value.Equals("r"))
 			{
-				modelData2.kind = ModelData.eModelKind.Boss;
-				list.Add(modelData2);
+				modelData.kind = ModelData.eModelKind.Boss;
+				list.Add(modelData);
 				break;
 			}
-			list.Add(modelData2);
+			list.Add(modelData);
 		}
 		return list;
 	}
@@ -505,16 +505,16 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 		m_NowScrollView.gameObject.SetActive(value: true);
 		LoadAssetBundleManifest();
 		string[] allAssetBundles = m_Manifest.GetAllAssetBundles();
-		foreach (string text in allAssetBundles)
+		foreach (string bundlePath in allAssetBundles)
 		{
 			List<ModelData> list = null;
-			if (text.StartsWith("chara/"))
+			if (bundlePath.StartsWith("chara/"))
 			{
-				list = MakeModelData(text, ModelData.eModelKind.Chara);
+				list = MakeModelData(bundlePath, ModelData.eModelKind.Chara);
 			}
-			else if (text.StartsWith("enemy/"))
+			else if (bundlePath.StartsWith("enemy/"))
 			{
-				list = MakeModelData(text, ModelData.eModelKind.Enemy);
+				list = MakeModelData(bundlePath, ModelData.eModelKind.Enemy);
 			}
 			if (list != null)
 			{
@@ -587,9 +587,9 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 	private void LoadAssetBundleManifest()
 	{
 		AssetBundles.AssetBundleManager.StartInitialize();
-		string text = System.IO.Path.Combine(Util.GetDownloadDataPath(), AssetBundles.Utility.GetPlatformPath());
-		text = System.IO.Path.Combine(text, AssetBundles.Utility.GetPlatformName());
-		AssetBundle assetBundle = AssetBundle.LoadFromFile(text);
+		string manifestPath = System.IO.Path.Combine(Util.GetDownloadDataPath(), AssetBundles.Utility.GetPlatformPath());
+		manifestPath = System.IO.Path.Combine(manifestPath, AssetBundles.Utility.GetPlatformName());
+		AssetBundle assetBundle = AssetBundle.LoadFromFile(manifestPath);
 		m_Manifest = assetBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
 		assetBundle.Unload(unloadAllLoadedObjects: false);
 	}
@@ -699,11 +699,11 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 	{
 		if (mModelDataList != null)
 		{
-			for (int num = mModelDataList.Count - 1; num >= 0; num--)
+			for (int i = mModelDataList.Count - 1; i >= 0; i--)
 			{
-				mModelDataList[num].Release();
-				UnityEngine.Object.DestroyImmediate(mModelDataList[num].root);
-				mModelDataList[num] = null;
+				mModelDataList[i].Release();
+				UnityEngine.Object.DestroyImmediate(mModelDataList[i].root);
+				mModelDataList[i] = null;
 			}
 			mModelDataList.Clear();
 			mModelDataList = null;
@@ -825,9 +825,9 @@ public class DebugModelViewerMenu : TorokkoBaseMenu
 	private void SetZoom(int range)
 	{
 		ModelPosData modelPosData = mModelPosList.SingleOrDefault((ModelPosData d) => d.step == range);
-		float pSclScl = 30f * modelPosData.step + 180f;
+		float scale = 30f * modelPosData.step + 180f;
 		Vector3 position = modelPosData.position;
-		m_RootModel.SetScale(pSclScl);
+		m_RootModel.SetScale(scale);
 		m_RootModel.SetPos(position);
 	}
 
