@@ -154,23 +154,23 @@ public abstract class Dialog : MonoBehaviour
 	{
 		// Maps progress 0..1 to scale 0.6..1; example: 0.5 gives 0.8. Alpha follows progress
 		// directly, capped at 1.
-		float num = Dialog.MAX_SCALE - Dialog.INIT_SCALE;
-		float num2 = Dialog.INIT_SCALE + num * value;
+		float scaleRange = Dialog.MAX_SCALE - Dialog.INIT_SCALE;
+		float scale = Dialog.INIT_SCALE + scaleRange * value;
 		if (!this.mDismissScalable)
 		{
-			num2 = 1f;
+			scale = 1f;
 		}
-		this.m_Dialog.SetScale(num2);
-		float num3 = Dialog.INIT_ALPHA;
-		num3 = value;
-		if (num3 > Dialog.MAX_ALPHA)
+		this.m_Dialog.SetScale(scale);
+		float alpha = Dialog.INIT_ALPHA;
+		alpha = value;
+		if (alpha > Dialog.MAX_ALPHA)
 		{
-			num3 = Dialog.MAX_ALPHA;
+			alpha = Dialog.MAX_ALPHA;
 		}
 		// Writes alpha only when it changes, to avoid needless canvas updates.
-		if (this.mCanvasGroup.alpha != num3)
+		if (this.mCanvasGroup.alpha != alpha)
 		{
-			this.mCanvasGroup.alpha = num3;
+			this.mCanvasGroup.alpha = alpha;
 		}
 	}
 
