@@ -296,8 +296,8 @@ public class DungeonListMenu : TorokkoBaseMenu
     {
 		// 絵の角度計算.
 		float moveX = m_FixedScroll.AnchoredPosition;
-		float offset = m_LoopListView.ItemScale;
-		m_CurrentDungeonIdx = (int)Mathf.Round(m_DungeonKindList.Count - (moveX / offset)) % m_DungeonKindList.Count; // 四捨五入で最寄りのインデックスを求める.
+		float itemScale = m_LoopListView.ItemScale;
+		m_CurrentDungeonIdx = (int)Mathf.Round(m_DungeonKindList.Count - (moveX / itemScale)) % m_DungeonKindList.Count; // 四捨五入で最寄りのインデックスを求める.
 		// Nearest list index from the scroll offset; adding Count before the modulo keeps most
 		// negative offsets positive. Example: Count 5, moveX -300, ItemScale 100 gives
 		// round(5+3)=8, and 8%5=3.
@@ -313,18 +313,18 @@ public class DungeonListMenu : TorokkoBaseMenu
 				// Scale falls off with distance from the centre, measured in item widths: 1 -
 				// d^0.9/4. Example: d=1 gives 0.75, d=2 gives about 0.54, and d=3 drops below the
 				// 0.5 floor.
-				float num = -Mathf.Pow(Mathf.Abs(((1 * -moveX) / offset) - itemPosX / offset), 0.9f) / 4f + 1;
+				float imgScale = -Mathf.Pow(Mathf.Abs(((1 * -moveX) / itemScale) - itemPosX / itemScale), 0.9f) / 4f + 1;
 				// Clamp the scale to the range 0.5 to 1.0 so far items never shrink away or grow
 				// past full size.
-				if (num < CONST_ITEM_SCALE_SECURITY)
+				if (imgScale < CONST_ITEM_SCALE_SECURITY)
 				{
-					num = CONST_ITEM_SCALE_SECURITY;
+					imgScale = CONST_ITEM_SCALE_SECURITY;
 				}
-				else if (num > 1f)
+				else if (imgScale > 1f)
 				{
-					num = 1f;
+					imgScale = 1f;
 				}
-				m_ItemList[i].SetImgScale(num);
+				m_ItemList[i].SetImgScale(imgScale);
 				// While the unlock effect plays, the symbols keep the colours the effect gives
 				// them, so the tinting is skipped.
 				if (!m_IsUnlockDungeonProduction)
@@ -1344,8 +1344,8 @@ public class DungeonListMenu : TorokkoBaseMenu
 			for (int i = 0; i < m_ItemList.Count; i++) 
 			{
 				// The centred item is the one within half an item width of the scroll centre.
-				float abs = Mathf.Abs(-scrollPos - m_ItemList[i].GetRectTransform().anchoredPosition.x);
-				if (abs < itemScaleHalf) 
+				float distance = Mathf.Abs(-scrollPos - m_ItemList[i].GetRectTransform().anchoredPosition.x);
+				if (distance < itemScaleHalf) 
 				{
 					m_ItemList[i].UnlockAnimStart( ()=>
 						{
@@ -1380,12 +1380,12 @@ public class DungeonListMenu : TorokkoBaseMenu
     {
 		m_IsMoveIndex = true;
 		// An unknown dungeon kind falls back to index 0.
-		int Idx = 0;
+		int targetIdx = 0;
 		for (int i=0;i<m_DungeonKindList.Count;i++)
 		{
 			if (m_DungeonKindList[i] == dungeonKind)
 			{
-				Idx = i;
+				targetIdx = i;
 				break;
 			}
 		}
@@ -1401,23 +1401,23 @@ public class DungeonListMenu : TorokkoBaseMenu
 				break;
 			case eRoundType.None:
 			default:
-				if (Idx < m_CurrentDungeonIdx)
+				if (targetIdx < m_CurrentDungeonIdx)
 				{
 					// With no direction given, takes the shorter way round the loop; a tie goes
 					// right.
-					rightRound = (m_CurrentDungeonIdx - Idx) >= (m_DungeonKindList.Count + Idx - m_CurrentDungeonIdx);
+					rightRound = (m_CurrentDungeonIdx - targetIdx) >= (m_DungeonKindList.Count + targetIdx - m_CurrentDungeonIdx);
 				}
 				else
 				{
-					rightRound = (m_DungeonKindList.Count + m_CurrentDungeonIdx - Idx) >= (Idx - m_CurrentDungeonIdx);
+					rightRound = (m_DungeonKindList.Count + m_CurrentDungeonIdx - targetIdx) >= (targetIdx - m_CurrentDungeonIdx);
 				}
 				break;
 		}
 
 		int oldDungeonIdx = -1;
 		// One scroll step is issued each time the index changes, and the loop waits for OnUpdate
-		// to recompute it. If the scroll never reaches Idx, this does not end.
-		while (m_CurrentDungeonIdx != Idx)
+		// to recompute it. If the scroll never reaches targetIdx, this does not end.
+		while (m_CurrentDungeonIdx != targetIdx)
         {
 			if (m_CurrentDungeonIdx != oldDungeonIdx)
 			{
