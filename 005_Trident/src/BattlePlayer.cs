@@ -448,8 +448,8 @@ public class BattlePlayer : BattleObject
                     }
                     foreach (var cb in list)
                     {
-                        var p = cb.Value;
-                        receiver.AddCallback(p.animName, cb.Key, p.time, p.callback);
+                        var callbackData = cb.Value;
+                        receiver.AddCallback(callbackData.animName, cb.Key, callbackData.time, callbackData.callback);
                     }
                 }
             }
@@ -596,16 +596,16 @@ public class BattlePlayer : BattleObject
     /// isFix keeps OnPlayAnimation from resetting rotation and height while the jump is in
     /// progress.
     /// </summary>
-    public void SetJumpAction(eActionMotionState a1, eActionMotionState a2, System.Action<BaseActionMotion> onStateChangeListener = null, float delay = 0f, bool isFix = false)
+    public void SetJumpAction(eActionMotionState state, eActionMotionState nextState, System.Action<BaseActionMotion> onStateChangeListener = null, float delay = 0f, bool isFix = false)
     {
-        mJumpAction.Execute(a1, a2, delay);
+        mJumpAction.Execute(state, nextState, delay);
         mJumpAction.SetOnStateChangeListener(onStateChangeListener);
         IsJumpFix = isFix;
     }
 
-    public void SetScaleAction(eActionMotionState a1, eActionMotionState a2, float delay = 0f)
+    public void SetScaleAction(eActionMotionState state, eActionMotionState nextState, float delay = 0f)
     {
-        mScaleAction.Execute(a1, a2, delay);
+        mScaleAction.Execute(state, nextState, delay);
     }
 
     public void SetAnimTarget(Transform animTarget)
@@ -669,21 +669,21 @@ public class BattlePlayer : BattleObject
     /// turn take 0.5 s; otherwise it is instant. With no direction bit set, the player turns back
     /// to 0.
     /// </summary>
-    public void ChangeDirection(AnimationJsonData.ActionData.DirectionFlag flag, Transform target)
+    public void ChangeDirection(AnimationJsonData.ActionData.DirectionFlag directionFlag, Transform target)
     {
-        bool isCor = ((int)AnimationJsonData.ActionData.DirectionFlag.Smooth == ((int)AnimationJsonData.ActionData.DirectionFlag.Smooth & (int)flag));
+        bool isCor = ((int)AnimationJsonData.ActionData.DirectionFlag.Smooth == ((int)AnimationJsonData.ActionData.DirectionFlag.Smooth & (int)directionFlag));
         var to = new Vector3(0, 0, 0);
         Transform teamTransform = CachedTransform;
-        if (((int)AnimationJsonData.ActionData.DirectionFlag.TriggerTeam == ((int)AnimationJsonData.ActionData.DirectionFlag.TriggerTeam & (int)flag)) && mTeam != null)
+        if (((int)AnimationJsonData.ActionData.DirectionFlag.TriggerTeam == ((int)AnimationJsonData.ActionData.DirectionFlag.TriggerTeam & (int)directionFlag)) && mTeam != null)
         {
             teamTransform = mTeam.CachedTransform; // チームの位置を基準にする
         }
 
         bool[] flags = new bool[] {
-            ((int)AnimationJsonData.ActionData.DirectionFlag.Behind == ((int)AnimationJsonData.ActionData.DirectionFlag.Behind & (int)flag)),
-            ((int)AnimationJsonData.ActionData.DirectionFlag.InFront == ((int)AnimationJsonData.ActionData.DirectionFlag.InFront & (int)flag)),
-            ((int)AnimationJsonData.ActionData.DirectionFlag.Left == ((int)AnimationJsonData.ActionData.DirectionFlag.Left & (int)flag)),
-            ((int)AnimationJsonData.ActionData.DirectionFlag.Right == ((int)AnimationJsonData.ActionData.DirectionFlag.Right & (int)flag))
+            ((int)AnimationJsonData.ActionData.DirectionFlag.Behind == ((int)AnimationJsonData.ActionData.DirectionFlag.Behind & (int)directionFlag)),
+            ((int)AnimationJsonData.ActionData.DirectionFlag.InFront == ((int)AnimationJsonData.ActionData.DirectionFlag.InFront & (int)directionFlag)),
+            ((int)AnimationJsonData.ActionData.DirectionFlag.Left == ((int)AnimationJsonData.ActionData.DirectionFlag.Left & (int)directionFlag)),
+            ((int)AnimationJsonData.ActionData.DirectionFlag.Right == ((int)AnimationJsonData.ActionData.DirectionFlag.Right & (int)directionFlag))
         };
 
         if (flags[0] && flags[1])
@@ -820,10 +820,10 @@ public class BattlePlayer : BattleObject
         var actionData = animData.Argument as AnimationJsonData.ActionData;
         if (actionData != null)
         {
-            var f = actionData.GetDirectionFlag();
-            if (f != AnimationJsonData.ActionData.DirectionFlag.None)
+            var directionFlag = actionData.GetDirectionFlag();
+            if (directionFlag != AnimationJsonData.ActionData.DirectionFlag.None)
             {
-                ChangeDirection(f, this.mAnimTarget);
+                ChangeDirection(directionFlag, this.mAnimTarget);
             }
         }
         else if (!IsJumpFix) // ジャンプ固定中だったら回転／Y座標を戻さない
@@ -832,8 +832,8 @@ public class BattlePlayer : BattleObject
             this.transform.SetPosY(0);
         }
 
-        var animData1 = mAnimJsonData.GetAnimationData(animData.Anim);
-        var showWeapon = animData1.showWeapon;
+        var jsonAnimData = mAnimJsonData.GetAnimationData(animData.Anim);
+        var showWeapon = jsonAnimData.showWeapon;
         if (actionData != null)
         {
             // When this player owns the Unique2 command, the Unique2 action hides the weapon
@@ -988,10 +988,10 @@ public class BattlePlayer : BattleObject
     {
         foreach (var cmd in m_CommandActionDict)
         {
-            var c = cmd.Value;
-            if (c.commandObjectId == commandObjectId)
+            var commandAction = cmd.Value;
+            if (commandAction.commandObjectId == commandObjectId)
             {
-                c.NotifyCommandObjectCreate(target, commandObjectAction);
+                commandAction.NotifyCommandObjectCreate(target, commandObjectAction);
             }
         }
     }
@@ -1013,10 +1013,10 @@ public class BattlePlayer : BattleObject
     {
         foreach (var cmd in m_CommandActionDict)
         {
-            var c = cmd.Value;
-            if (c.commandObjectId == commandObjectId)
+            var commandAction = cmd.Value;
+            if (commandAction.commandObjectId == commandObjectId)
             {
-                c.NotifyCommandObjectEnd();
+                commandAction.NotifyCommandObjectEnd();
             }
         }
     }
@@ -1025,20 +1025,20 @@ public class BattlePlayer : BattleObject
     public void NotifyEffectGroupBegin(ulong teamId, ASClientOperations.Room.Game.Base.EffectData effectData, bool isSync)
     {
         var effectGroupId = effectData.EffectGroupId;
-        foreach (var c in m_CommandActionDict.Values)
+        foreach (var commandAction in m_CommandActionDict.Values)
         {
-            if (c.IsRelevantEffectGroupId(effectGroupId))
-                c.NotifyEffectGroupBegin(teamId, effectData, isSync);
+            if (commandAction.IsRelevantEffectGroupId(effectGroupId))
+                commandAction.NotifyEffectGroupBegin(teamId, effectData, isSync);
         }
     }
 
     /// <summary>エフェクトグループの再生を終了する</summary>
     public void NotifyEffectGroupEnd(ASBattleMasterData.EffectGroupID effectGroupId)
     {
-        foreach (var c in m_CommandActionDict.Values)
+        foreach (var commandAction in m_CommandActionDict.Values)
         {
-            if (c.IsRelevantEffectGroupId(effectGroupId))
-                c.NotifyEffectGroupEnd(effectGroupId);
+            if (commandAction.IsRelevantEffectGroupId(effectGroupId))
+                commandAction.NotifyEffectGroupEnd(effectGroupId);
         }
     }
 
