@@ -104,20 +104,20 @@ public class BCSRankResultPopup : BasePopupView
 		int val = this.m_Point;
 		// This splits the score into 5 digits starting at the ten-thousands place, so m_NumberList
 		// needs at least 5 entries. For example, 1234 gives 0,1,2,3,4.
-		int degit = 10000;
+		int placeValue = 10000;
 		int index = 0;
 		do
 		{
-			int num = val / degit;
-			val -= num * degit;
-			degit /= 10;
+			int digit = val / placeValue;
+			val -= digit * placeValue;
+			placeValue /= 10;
 
 			// 初期値をセット
-			NumberDegit set = this.m_NumberList[index];
-			set.Init(num);
+			NumberDegit numberDegit = this.m_NumberList[index];
+			numberDegit.Init(digit);
 			index++;
 		}
-		while (degit >= 1);
+		while (placeValue >= 1);
 
 		// タップ不可にしておく
 		this.m_TapScreen.SetActive(false);
@@ -156,25 +156,25 @@ public class BCSRankResultPopup : BasePopupView
 			SoundManager.PlaySE(SoundConst.HunterLvGaugeUp, 3.5f, false, 0.4f);
 
 			// なんて省エネロジック
-			int degit = 10000;
+			int placeValue = 10000;
 			int index = 0;
 			int bf = beforePoint;
 			int af = afterPoint;
 			do
 			{
-				int k = bf / degit;
-				bf -= k * degit;
+				int beforeDigit = bf / placeValue;
+				bf -= beforeDigit * placeValue;
 
-				int s = af / degit;
-				af -= s * degit;
-				degit /= 10;
+				int afterDigit = af / placeValue;
+				af -= afterDigit * placeValue;
+				placeValue /= 10;
 
 				// 変化数字をセット
-				NumberDegit set = this.m_NumberList[index];
-				set.SetPoint(k, s);
+				NumberDegit numberDegit = this.m_NumberList[index];
+				numberDegit.SetPoint(beforeDigit, afterDigit);
 				index++;
 			}
-			while (degit >= 1);
+			while (placeValue >= 1);
 
 			// 次のタイミングまで待つ
 			yield return interval;
@@ -185,9 +185,9 @@ public class BCSRankResultPopup : BasePopupView
 			do
 			{
 				sum = 0;
-				foreach (var num in this.m_NumberList)
+				foreach (var numberDegit in this.m_NumberList)
 				{
-					sum += num.Update(Time.deltaTime);
+					sum += numberDegit.Update(Time.deltaTime);
 				}
 
 				yield return null;
@@ -196,11 +196,11 @@ public class BCSRankResultPopup : BasePopupView
 			while (sum > 0);
 
 			// 変化をしなおす
-			foreach (var num in this.m_NumberList)
+			foreach (var numberDegit in this.m_NumberList)
 			{
 				// The roles must be reset before the next step, because SetPoint writes text by
 				// list position.
-				num.After();
+				numberDegit.After();
 			}
 
 			this.m_Point = afterPoint;
