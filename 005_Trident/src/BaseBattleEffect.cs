@@ -109,15 +109,15 @@ public abstract class BaseBattleEffect
                     ResultTeamInfo resultTeamInfo = receiveTeamInfoList[j];
                     // Bit 32 drops this team entirely: no sound, effect, motion or hit or guard
                     // call.
-                    bool flag = Util.IsBit((uint)resultTeamInfo.GetDamageInfoAll().effectBitArray, 32u);
-                    if (flag)
+                    bool isCopy = Util.IsBit((uint)resultTeamInfo.GetDamageInfoAll().effectBitArray, 32u);
+                    if (isCopy)
                     {
                         continue;
                     }
 
                     // Bit 1 and bit 4096 both count as a guard and share one guard sound; 4096
                     // chooses the other guard effect.
-                    bool flag2 = Util.IsBit((uint)resultTeamInfo.GetDamageInfoAll().effectBitArray, 1u);
+                    bool isShield = Util.IsBit((uint)resultTeamInfo.GetDamageInfoAll().effectBitArray, 1u);
                     BattleTeam teamById = SingletonMonoBehaviour<BattleManager>.Instance.GetTeamById(resultTeamInfo.teamId);
                     // Bit 1024 plays its own sound and effect on top of whatever guard or hit
                     // follows, so both can play for one team.
@@ -132,11 +132,11 @@ public abstract class BaseBattleEffect
                             .SetScale(new Vector3(1f, 1f, 1f)));
                     }
 
-                    bool flag3 = Util.IsBit((uint)resultTeamInfo.GetDamageInfoAll().effectBitArray, 4096u);
-                    if (flag2 || flag3)
+                    bool isBreakGuard = Util.IsBit((uint)resultTeamInfo.GetDamageInfoAll().effectBitArray, 4096u);
+                    if (isShield || isBreakGuard)
                     {
                         SoundManager.PlaySE(GuardSeName, TorokkoSound.GetDopplerRate(teamById.Position));
-                        if (flag3)
+                        if (isBreakGuard)
                         {
                             Command000140.PlayGuardEffect(teamById.gameObject);
                         }
