@@ -79,10 +79,10 @@ public class DailyMissionView : BasePopupView
 	/// </summary>
 	private void ActiveTab(eDailyMissionViewMenu _tabIndex)
 	{
-		int num = (int)eDailyMissionViewMenu.Num;
+		int tabCount = (int)eDailyMissionViewMenu.Num;
 		int tabIndex = (int)_tabIndex;
 
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < tabCount; i++)
 		{
 			// Only the selected tab's component stays active; the others are hidden but keep their
 			// built lists.
@@ -330,10 +330,10 @@ public class DailyMissionView : BasePopupView
 	{
 		eDailyMissionNoticeKind noticeKind = eDailyMissionNoticeKind.None;
 
-		int num = (int)eDailyMissionViewMenu.Num;
+		int tabCount = (int)eDailyMissionViewMenu.Num;
 		// Reduces all tabs to one kind for the external badge: claimable beats new, and new beats
 		// none.
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < tabCount; i++)
 		{
 			eDailyMissionNoticeKind viewNoticeKind = CheckNoticeKind(i);
 
