@@ -203,25 +203,25 @@ public class BattleGameResult2 : MonoBehaviour
     /// <summary>
     /// リマッチ状況を格納する
     /// </summary>
-    private void SetRematchState(int num, RequestEvent.RematchState state)
+    private void SetRematchState(int playerIndex, RequestEvent.RematchState state)
     {
         switch (state)
         {
             case RequestEvent.RematchState.OK:
-                m_StateAnimator[num].Play("ResultOk");
+                m_StateAnimator[playerIndex].Play("ResultOk");
                 SoundManager.PlaySE(SoundConst.ResultMiniTreasureOpen);
                 break;
             case RequestEvent.RematchState.NG:
-                m_StateAnimator[num].Play("ResultNg");
+                m_StateAnimator[playerIndex].Play("ResultNg");
                 SoundManager.PlaySE(SoundConst.ResultCountStop);
                 break;
             case RequestEvent.RematchState.THINKING:
-                m_StateAnimator[num].Play("ResultThink");
+                m_StateAnimator[playerIndex].Play("ResultThink");
                 break;
         }
         // Stored even for states not in the switch, so a change to such a state is not detected
         // again on every call.
-        m_PlayerRematchStateList[num] = state;
+        m_PlayerRematchStateList[playerIndex] = state;
     }
 
 	/// <summary>
