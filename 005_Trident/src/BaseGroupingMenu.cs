@@ -297,10 +297,10 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
         mLastPollingExecTime = 0.0f;
         mIsFastPollingFlag = true;
         CheckExecPolling();
-		object temp = SceneControlManager.Instance.GetTransferData("KEY_GROUPING_BACKMENU");
-		if (temp != null) 
+		object backMenuData = SceneControlManager.Instance.GetTransferData("KEY_GROUPING_BACKMENU");
+		if (backMenuData != null) 
 		{
-			m_ePrevBackMenu = (eScreenId)temp;
+			m_ePrevBackMenu = (eScreenId)backMenuData;
 		}
 
 		m_BattleFrontTranferData = SceneControlManager.Instance.GetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA);
@@ -1185,8 +1185,8 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 					// with label "Hard" becomes "Hard Cave ", because the space before the label
 					// is kept.
 					string diffcultyText = TextGetter.Get ("Common_Difficulty" + mMasterMapData.difficulty);					
-					string MapNameOut99 = mMasterMapData.mapName.Replace(diffcultyText,string.Empty);
-					string dungeonName = string.Format( "{0} {1}", diffcultyText, MapNameOut99 );
+					string mapNameWithoutDifficulty = mMasterMapData.mapName.Replace(diffcultyText,string.Empty);
+					string dungeonName = string.Format( "{0} {1}", diffcultyText, mapNameWithoutDifficulty );
 	            	SetDungeonName( dungeonName );
 					break;
 				}
@@ -1608,14 +1608,14 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
     /** ポーズ中かどうか判定 */
     private bool IsPause()
     {
-        bool flag = false;
+        bool isPause = false;
 
 		if (mErrorAlert != null)
 		{
-			flag = true;
+			isPause = true;
 		}
 
-        return flag;
+        return isPause;
     }
 
     public void SetConnectingEnable(bool enable)
@@ -2354,13 +2354,13 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 		AnimationCurve animationX = GetUnitJumpAnimation(startLocalPos.x, endLocalPos.x + movePosX, animXRate * Mathf.Tan(65.0f * Mathf.Deg2Rad), animXRate * Mathf.Tan(20.0f* Mathf.Deg2Rad), _jumpTime);
 		float animZRate = (endLocalPos.z - (startLocalPos.z + startPosZAdjust)) / _jumpTime;
 		AnimationCurve animationZ = GetUnitJumpAnimation(startLocalPos.z + startPosZAdjust, endLocalPos.z, animZRate * Mathf.Tan(65.0f * Mathf.Deg2Rad), animZRate * Mathf.Tan(20.0f* Mathf.Deg2Rad), _jumpTime);
-		float animYRate01 = (topPos - startLocalPos.y) / downStartTime;
+		float animYUpRate = (topPos - startLocalPos.y) / downStartTime;
 		// The Y curve ends 10 below the seat and peaks at topPos when 70% of the jump time has
 		// passed. For a 0.75 s jump, the peak is at 0.525 s.
-		float animYRate02 = ((endLocalPos.y - 10.0f) - topPos) / (_jumpTime - downStartTime);
+		float animYDownRate = ((endLocalPos.y - 10.0f) - topPos) / (_jumpTime - downStartTime);
 		AnimationCurve animationY = GetUnitJumpPosYAnimation(startLocalPos.y, endLocalPos.y - 10.0f, topPos, 
-                                                             animYRate01 * Mathf.Tan(65.0f * Mathf.Deg2Rad),
-                                                             animYRate02 * Mathf.Tan(60.0f* Mathf.Deg2Rad), _jumpTime, downStartTime);
+                                                             animYUpRate * Mathf.Tan(65.0f * Mathf.Deg2Rad),
+                                                             animYDownRate * Mathf.Tan(60.0f* Mathf.Deg2Rad), _jumpTime, downStartTime);
 		float scaleRate = (m_AppealTorokko.Scale - unitRoot.GetScaleY()) / _jumpTime;
 		AnimationCurve animationScale = GetUnitJumpAnimation(unitRoot.GetScaleY(), m_AppealTorokko.Scale, scaleRate * Mathf.Tan(10.0f * Mathf.Deg2Rad), scaleRate * Mathf.Tan(60.0f* Mathf.Deg2Rad), _jumpTime);
 		
