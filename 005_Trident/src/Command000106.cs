@@ -53,17 +53,17 @@ public class Command000106 : BaseCommandAction
 	{
 		// The z offsets step back by 2.96 each time: 1.55, then -1.41, then -4.37. This lines the
 		// three scratches up one behind another.
-		Vector3[] array = new Vector3[]
+		Vector3[] offsets = new Vector3[]
 		{
 			new Vector3(0f, -1.05f, 1.55f),
 			new Vector3(0f, -1.05f, -1.41f),
 			new Vector3(0f, -1.05f, -4.37f)
 		};
 		Vector3 position = resultData.position;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < offsets.Length; i++)
 		{
-			// Effect code i+1 pairs with offset i, so array index 0 plays effect 10601.
-			SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID + (i + 1)).SetRelativePosition(m_Player.Team.CachedTransform, position, array[i]));
+			// Effect code i+1 pairs with offset i, so offsets[0] plays effect 10601.
+			SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID + (i + 1)).SetRelativePosition(m_Player.Team.CachedTransform, position, offsets[i]));
 		}
 		TorokkoSound.PlayCommandExecuteSe(m_CommandId, resultData.position);
 	}

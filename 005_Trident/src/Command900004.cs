@@ -47,29 +47,29 @@ public class Command900004 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		float num = 0f;
+		float effectDelay = 0f;
 		// Counts 3, 2 and 1 pick animations 26, 27 and 28. Any other count keeps the zero delay
 		// and plays no animation.
 		switch (CommandReservationData.mRepeatCount)
 		{
 		case 3:
 			m_Player.PlayPlayerAnimation(26, true);
-			num = 2.3f;
+			effectDelay = 2.3f;
 			break;
 		case 2:
 			m_Player.PlayPlayerAnimation(27, true);
-			num = 2.3f;
+			effectDelay = 2.3f;
 			break;
 		case 1:
 			m_Player.PlayPlayerAnimation(28, true);
-			num = 2.3f;
+			effectDelay = 2.3f;
 			break;
 		}
 		// Index is 5 minus the count. For example, count 3 gives effect 9000402 with offset key 2,
 		// and count 1 gives 9000404 with key 4.
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID_SET_BASE + 5 - CommandReservationData.mRepeatCount).SetSortLayer(eEffectSortLayer.Oneshot)
 			.SetIgnoreSlow(true)
-			.SetDelay(num)
+			.SetDelay(effectDelay)
 			.SetDelayIgnoreSlow(true)
 			.SetRelativePosition(m_Player.CachedTransform, m_OffsetData[5 - CommandReservationData.mRepeatCount]));
 	}
