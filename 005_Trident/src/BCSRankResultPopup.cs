@@ -113,8 +113,8 @@ public class BCSRankResultPopup : BasePopupView
 			placeValue /= 10;
 
 			// 初期値をセット
-			NumberDegit numberDegit = this.m_NumberList[index];
-			numberDegit.Init(digit);
+			NumberDegit set = this.m_NumberList[index];
+			set.Init(digit);
 			index++;
 		}
 		while (placeValue >= 1);
@@ -170,8 +170,8 @@ public class BCSRankResultPopup : BasePopupView
 				placeValue /= 10;
 
 				// 変化数字をセット
-				NumberDegit numberDegit = this.m_NumberList[index];
-				numberDegit.SetPoint(beforeDigit, afterDigit);
+				NumberDegit set = this.m_NumberList[index];
+				set.SetPoint(beforeDigit, afterDigit);
 				index++;
 			}
 			while (placeValue >= 1);

@@ -398,8 +398,8 @@ static public class ClassExtension
 	/// </summary>
 	static public bool IsZenaku( this char c )
 	{
-		int byteNum = c.ToString().GetByteNum() ;
-		return byteNum > 2 ;
+		int n = c.ToString().GetByteNum() ;
+		return n > 2 ;
 	}
 
 	static public int GetByteNum( this string str )
