@@ -112,13 +112,13 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
                 break;
             }
 
-            EffectInvoker ivnk = it as EffectInvoker;
-            if (ivnk != null)
+            EffectInvoker invoker = it as EffectInvoker;
+            if (invoker != null)
             {
                 // SetOrderInLayer returns the last order it used, and the increment starts the
                 // next effect one above it. The running total is returned so the caller can carry
                 // on numbering after the effects.
-                order = ivnk.SetOrderInLayer(order);
+                order = invoker.SetOrderInLayer(order);
                 order++;
             }
 
