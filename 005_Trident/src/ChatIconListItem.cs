@@ -372,9 +372,9 @@ public class ChatIconListItem : ChatListItem
             }
 
             //取得
-            ChatRequestCooperationData mmgd = TorokkoUtil.GetChatRequestCooperationData(_chatData.Message);
+            ChatRequestCooperationData cooperationData = TorokkoUtil.GetChatRequestCooperationData(_chatData.Message);
 
-            m_TxtGuildCompetitionName.text = mmgd.GuildCompetitionName;
+            m_TxtGuildCompetitionName.text = cooperationData.GuildCompetitionName;
 
             // 日付
             m_KindDates[(int)eChatType.RequestCooperation].text = _chatData.GetChatDate();
