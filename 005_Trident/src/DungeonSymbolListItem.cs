@@ -53,9 +53,9 @@ public class DungeonSymbolListItem : MonoBehaviour, ListView.IListItem {
 	/// Activity is changed only when it differs from the wanted state. The index must be within
 	/// m_ChatBalloon or an exception is thrown.
 	/// </summary>
-	public  void  setDispChatBalloon(int  index, bool  flag)  {
-		if (m_ChatBalloon[ index ].gameObject.activeSelf != flag) {
-			m_ChatBalloon[ index ].gameObject.SetActive(flag);
+	public  void  setDispChatBalloon(int  index, bool  isDisp)  {
+		if (m_ChatBalloon[ index ].gameObject.activeSelf != isDisp) {
+			m_ChatBalloon[ index ].gameObject.SetActive(isDisp);
 		}
 	}
 	/// <summary>
