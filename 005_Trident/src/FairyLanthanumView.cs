@@ -120,7 +120,7 @@ public class FairyLanthanumView : BasePopupView
 	private void TabSet( eTabType _tabType )
 	{
 		// Sets every tab each time so that exactly one is shown as on and the others as off.
-		for( int i = 0, num = (int)eTabType.Num; i < num; i++ ) {
+		for( int i = 0, tabCount = (int)eTabType.Num; i < tabCount; i++ ) {
 			bool isOn = ( _tabType == (eTabType)i );
 
 			// The on tab sits 8 units higher (-6 against -14) and its frame is 8 taller (57
