@@ -49,12 +49,12 @@ public class DamageCount : MonoBehaviour, IBattleDamage {
 			m_MissObject.SetActive(false);
 		}
 
-		string text = damage.ToString();
+		string damageText = damage.ToString();
 
 		// Each digit is 0.386 wide, so the start shifts left by half a digit per extra digit: 3
 		// digits start at -0.386, giving -0.386, 0, 0.386.
 		float offsetX = 0f;
-		switch (text.Length)
+		switch (damageText.Length)
 		{
 		case 1:
 			offsetX = 0f;
@@ -70,31 +70,31 @@ public class DamageCount : MonoBehaviour, IBattleDamage {
 			break;
 		}
 
-		for (int i = 0; i < text.Length; i++)
+		for (int i = 0; i < damageText.Length; i++)
 		{
 			// Digits fill the last slots of m_Sprites, so with 4 slots and "57" the digits go to
 			// slots 2 and 3.
-			int index = m_Sprites.Length - text.Length + i;
+			int index = m_Sprites.Length - damageText.Length + i;
 
 			SpriteRenderer sprite = m_Sprites[index];
 
 			// Only non-negative values fit here; a '-' character would fail to parse.
-			int num = int.Parse(text[i].ToString());
-			sprite.sprite = mNumSpriteDict[num];
+			int digit = int.Parse(damageText[i].ToString());
+			sprite.sprite = mNumSpriteDict[digit];
 			sprite.transform.SetPosX(offsetX);
 
 			offsetX += 0.386f;
 
 			if (index < m_Outlines.Length) {
 				SpriteRenderer outline = m_Outlines[index];
-				outline.sprite = mNumSpriteDict[num];
+				outline.sprite = mNumSpriteDict[digit];
 			}
 		}
 
 		// Hides the leading slots the number does not use and activates the used slots.
 		for (int i = 0; i < m_Sprites.Length; i++)
 		{
-			m_Sprites[i].gameObject.SetActive(i >= m_Sprites.Length - text.Length);
+			m_Sprites[i].gameObject.SetActive(i >= m_Sprites.Length - damageText.Length);
 		}
 	}
 
