@@ -479,22 +479,22 @@ public class BAPointPopup : BasePopupView
     {
         // Splits the value into six digits, hundred-thousands first. For example, 4217 gives
         // 0,0,4,2,1,7. m_NumberList needs six entries.
-        var temp = _point;
+        var restPoint = _point;
 		
-        var numAns = 100000;
+        var placeValue = 100000;
 		
         int count = 0;
         do
         {
-            var num = (int)temp / numAns;
-            temp -= num * numAns;
-            numAns /= 10;
+            var digit = (int)restPoint / placeValue;
+            restPoint -= digit * placeValue;
+            placeValue /= 10;
 			
             var obj = this.m_NumberList[count];
-            obj.Init(num);
+            obj.Init(digit);
 			
             count++;
-        } while (1 <= numAns);
+        } while (1 <= placeValue);
 		
         // Hides every digit object except the last, then shows as many as the decimal length of
         // _point, counted back from the last index.
