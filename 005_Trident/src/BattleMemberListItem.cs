@@ -754,9 +754,9 @@ public class BattleMemberListItem : MonoBehaviour
     /// <summary>
     /// 麻痺しているかどうか
     /// </summary>
-    /// <param name="num">コマンドナンバー</param>
+    /// <param name="commandNumber">コマンドナンバー</param>
     /// <returns>麻痺している場合はtrue、それ以外はfalse</returns>
-    private bool IsParalysis(byte num)
+    private bool IsParalysis(byte commandNumber)
     {
         bool result = false;
         if (mConditionDic.Count > 0)
@@ -764,7 +764,7 @@ public class BattleMemberListItem : MonoBehaviour
             var allConditionEffects = mConditionDic.Values.ToList();
             for (int i = 0; i < allConditionEffects.Count; i++)
             {
-                if (allConditionEffects[i].IsParalysis(num))
+                if (allConditionEffects[i].IsParalysis(commandNumber))
                 {
                     result = true;
                     break;
