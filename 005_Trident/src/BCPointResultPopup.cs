@@ -494,7 +494,7 @@ public class BCPointResultPopup : BasePopupView
             // 加算SE
             SoundManager.PlaySE(SoundConst.HunterLvGaugeUp, 3.5f, false, 0.4f);
 
-            int degit = 10; // 割る数
+            int placeValue = 10; // 割る数
             int index = 0;
 
             int bf = beforePoint;
@@ -504,19 +504,19 @@ public class BCPointResultPopup : BasePopupView
             // digit.
             do
             {
-                int temp1 = bf / degit;
-                bf -= temp1 * degit;
+                int beforeDigit = bf / placeValue;
+                bf -= beforeDigit * placeValue;
 
-                int temp2 = af / degit;
-                af -= temp2 * degit;
+                int afterDigit = af / placeValue;
+                af -= afterDigit * placeValue;
 
-                degit /= 10;
+                placeValue /= 10;
 
                 var number = m_NumberList[index];
-                number.SetPoint(temp1, temp2);
+                number.SetPoint(beforeDigit, afterDigit);
                 index++;
             }
-            while (degit >= 1);
+            while (placeValue >= 1);
 
             // 次のカウントに進む前に待つ
             yield return interval;
