@@ -174,33 +174,33 @@ public class BattleCampaignPreResultMenu : BaseBattleFrontSubMenu
         // S-rank badge keeps whatever the prefab set.
         if ( m_RecordData.BadgeClass != 1 ) //Sランク以外は位置を微調整
         {
-            Vector2 vec2 = m_BadgeComponent.GetRectTransform().anchoredPosition;
-            vec2.y = NOT_SRANK_BEST_RECT_Y;
-            m_BadgeComponent.GetRectTransform().anchoredPosition = vec2;
+            Vector2 badgePos = m_BadgeComponent.GetRectTransform().anchoredPosition;
+            badgePos.y = NOT_SRANK_BEST_RECT_Y;
+            m_BadgeComponent.GetRectTransform().anchoredPosition = badgePos;
         }
 
         m_FirstClassBadge.Initialize( ( uint )historyData.FirstClass,( uint )historyData.FirstRanking, historyData.FirstClass == 0 ? true : false );
         if ( historyData.FirstClass != 1 ) //Sランク以外は位置を微調整
         {
-            Vector2 vec2 = m_FirstClassBadge.GetRectTransform().anchoredPosition;
-            vec2.y = NOT_SRANK_RECENTLY_RECT_Y;
-            m_FirstClassBadge.GetRectTransform().anchoredPosition = vec2;
+            Vector2 badgePos = m_FirstClassBadge.GetRectTransform().anchoredPosition;
+            badgePos.y = NOT_SRANK_RECENTLY_RECT_Y;
+            m_FirstClassBadge.GetRectTransform().anchoredPosition = badgePos;
         }
 
         m_SecondClassBadge.Initialize( ( uint )historyData.SecondClass,( uint )historyData.SecondRanking, historyData.SecondClass == 0 ? true : false );
         if ( historyData.SecondClass != 1 ) //Sランク以外は位置を微調整
         {
-            Vector2 vec2 = m_SecondClassBadge.GetRectTransform().anchoredPosition;
-            vec2.y = NOT_SRANK_RECENTLY_RECT_Y;
-            m_SecondClassBadge.GetRectTransform().anchoredPosition = vec2;
+            Vector2 badgePos = m_SecondClassBadge.GetRectTransform().anchoredPosition;
+            badgePos.y = NOT_SRANK_RECENTLY_RECT_Y;
+            m_SecondClassBadge.GetRectTransform().anchoredPosition = badgePos;
         }
 
         m_ThirdClassBadge.Initialize( ( uint )historyData.ThirdClass, ( uint )historyData.ThirdRanking, historyData.ThirdClass == 0 ? true : false );
         if ( historyData.ThirdClass != 1 ) //Sランク以外は位置を微調整
         {
-            Vector2 vec2 = m_ThirdClassBadge.GetRectTransform().anchoredPosition;
-            vec2.y = NOT_SRANK_RECENTLY_RECT_Y;
-            m_ThirdClassBadge.GetRectTransform().anchoredPosition = vec2;
+            Vector2 badgePos = m_ThirdClassBadge.GetRectTransform().anchoredPosition;
+            badgePos.y = NOT_SRANK_RECENTLY_RECT_Y;
+            m_ThirdClassBadge.GetRectTransform().anchoredPosition = badgePos;
         }
 
         // A class of 0 means no result for that slot: the exist flag separates a campaign that ran
@@ -249,9 +249,9 @@ public class BattleCampaignPreResultMenu : BaseBattleFrontSubMenu
         m_MaxClassBadge.Initialize( (uint)historyData.MaxClass,(uint)historyData.MaxRanking, historyData.MaxClass == 0 ? true : false );
         if ( historyData.MaxClass != 1 ) //Sランク以外は位置を微調整
         {
-            Vector2 vec2 = m_MaxClassBadge.GetRectTransform().anchoredPosition;
-            vec2.y = NOT_SRANK_MAX_RECT_Y;
-            m_MaxClassBadge.GetRectTransform().anchoredPosition = vec2;
+            Vector2 badgePos = m_MaxClassBadge.GetRectTransform().anchoredPosition;
+            badgePos.y = NOT_SRANK_MAX_RECT_Y;
+            m_MaxClassBadge.GetRectTransform().anchoredPosition = badgePos;
         }
 
 		m_txtInfo.text				= historyData.MaxName;
