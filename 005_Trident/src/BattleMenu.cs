@@ -1791,14 +1791,14 @@ public class BattleMenu : BaseBattleMenu
         m_Attention.transform.SetPos(attentionPosition);
 
         var key = "Tutorial_Battle_" + tutorialState;
-        var balloon2 = Instantiate(m_PrefabTutorialBalloon);
-        balloon2.gameObject.SetActive(true);
-        balloon2.Show(TextGetter.Get(key), displayPosition, pivot, 0, textAnchor, true);
+        var tutorialBalloon = Instantiate(m_PrefabTutorialBalloon);
+        tutorialBalloon.gameObject.SetActive(true);
+        tutorialBalloon.Show(TextGetter.Get(key), displayPosition, pivot, 0, textAnchor, true);
         // The text balloon is a child of the attention object, so CloseTutorialAttention
         // destroying m_Attention also removes this balloon. It is never stored in
         // m_TutorialBalloonDict.
-        balloon2.transform.SetParent(m_Attention.transform, false);
-        balloon2.GetRectTransform().anchoredPosition = positionOffset;
+        tutorialBalloon.transform.SetParent(m_Attention.transform, false);
+        tutorialBalloon.GetRectTransform().anchoredPosition = positionOffset;
     }
 
     /// <summary>
