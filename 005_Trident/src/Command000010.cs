@@ -47,7 +47,7 @@ public class Command000010 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		Vector3 vector = TorokkoConst.FRONT_ATTACK_POSITION_OFFSET;
+		Vector3 attackOffset = TorokkoConst.FRONT_ATTACK_POSITION_OFFSET;
 		if (targetTeam != null)
 		{
 			Transform cachedTransform = targetTeam.CachedTransform;
@@ -56,12 +56,12 @@ public class Command000010 : BaseCommandAction
 			// Otherwise the front offset stays.
 			if (cachedTransform != null && cachedTransform.GetWorldPosZ() >= m_Player.transform.GetWorldPosZ())
 			{
-				vector = TorokkoConst.BACK_ATTACK_POSITION_OFFSET;
+				attackOffset = TorokkoConst.BACK_ATTACK_POSITION_OFFSET;
 			}
 		}
 		m_Player.PlayPlayerAnimation(4);
 		m_Player.ChangeDirection(ActionData.DirectionFlag.Left | ActionData.DirectionFlag.Right, (!(targetTeam != null)) ? null : targetTeam.CachedTransform);
-		m_SlashEffect = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(1001).SetRelativePosition(m_Player.Team.CachedTransform, vector)
+		m_SlashEffect = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(1001).SetRelativePosition(m_Player.Team.CachedTransform, attackOffset)
 			.SetDelay(0.6f)
 			.SetOnPlayListener(delegate
 			{
