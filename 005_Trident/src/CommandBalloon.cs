@@ -254,10 +254,10 @@ public class CommandBalloon : BaseCommandBalloon
             case eState.Cancel:
                 // Alpha falls from its current value to 0 over 0.1 s at normal play speed; the
                 // same value drives the shrink from MAX_SCALE toward half size.
-                float alpha2 = m_Alpha - (TimeManager.deltaTime / CANCEL_TIME) * SingletonMonoBehaviour<BattleManager>.Instance.MasterPlaySpeed;
-                Vector3 scale = Vector3.Lerp(CANCEL_END_SCALE, MAX_SCALE_VECTOR, alpha2);
+                float cancelAlpha = m_Alpha - (TimeManager.deltaTime / CANCEL_TIME) * SingletonMonoBehaviour<BattleManager>.Instance.MasterPlaySpeed;
+                Vector3 scale = Vector3.Lerp(CANCEL_END_SCALE, MAX_SCALE_VECTOR, cancelAlpha);
                 m_Root.SetScale(scale);
-                OnUpdateDismissAnimation(alpha2);
+                OnUpdateDismissAnimation(cancelAlpha);
                 // m_Alpha was updated by OnUpdateDismissAnimation just above, so this sees the new
                 // value.
                 if (m_Alpha <= 0)
