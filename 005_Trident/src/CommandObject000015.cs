@@ -89,32 +89,32 @@ public class CommandObject000015 : BaseCommandObjectAction
         Vector3 lastPosition = mLastPosition;
         mLastPosition = transform.GetWorldPos();
 
-        AnimationObject object1;
-        mAnimationTargetList.TryGetValue(ANIMATION_TARGET_POISON_BOMB, out object1);
-        AnimationObject object2;
-        mAnimationTargetList.TryGetValue(ANIMATION_TARGET_POISON_BOMB_TRACK, out object2);
+        AnimationObject bombObject;
+        mAnimationTargetList.TryGetValue(ANIMATION_TARGET_POISON_BOMB, out bombObject);
+        AnimationObject trackObject;
+        mAnimationTargetList.TryGetValue(ANIMATION_TARGET_POISON_BOMB_TRACK, out trackObject);
         
-        if (object1 != null)
+        if (bombObject != null)
         {
-            object1.Update(m_ElapsedTime);
+            bombObject.Update(m_ElapsedTime);
         }
         
-        if (object2 != null && object2.Target != null)
+        if (trackObject != null && trackObject.Target != null)
         {
             Vector3 delta = mLastPosition - lastPosition; // 前回位置 -> 現在位置方向ベクトル
             float length = delta.magnitude; // 長さ
 
             // Under 0.1 units of movement the heading is left unchanged, so a near-still ball does
             // not flicker its facing.
-            if (object2.Target != null && length > 0.1f)
+            if (trackObject.Target != null && length > 0.1f)
             {
                 // 敵方向へ強制的に向きを変える（強制的に向きを変えるため敵方向ベクトルからアークタンジェントをとってオイラー角へ変換）
                 float degree = Mathf.Atan2(delta.y, delta.x) * Mathf.Rad2Deg;
                 // Angle in the XY plane becomes a Z rotation; e.g. delta (1, 1) gives 45 degrees.
                 Vector3 rotate = new Vector3(0f, 0f, degree);
                 
-                object2.FinishRotation = rotate;
-                object2.Update(m_ElapsedTime);
+                trackObject.FinishRotation = rotate;
+                trackObject.Update(m_ElapsedTime);
             }
             
             // 空間移動量に比例して再生速度を変化させる
