@@ -110,46 +110,46 @@ public class BattleCampaignClassPopup : Popup
     /// </summary>
     private void Start()
     {
-        AnimationClip animationClip = AnimationUtility.GetAnimationClip(this.m_ClassAnimator, "BattleCampaignClassUp");
-        if (animationClip != null)
+        AnimationClip classUpClip = AnimationUtility.GetAnimationClip(this.m_ClassAnimator, "BattleCampaignClassUp");
+        if (classUpClip != null)
         {
             BattleCampaignClassPopup.CallbackReceiver callbackReceiver = this.m_ClassAnimator.gameObject.AddComponent<BattleCampaignClassPopup.CallbackReceiver>();
             callbackReceiver.Initialize(new Action(this.OnChangeClassText), new Action(this.OnAnimationFinished));
-            if (UtilList.Find<AnimationEvent, string>(animationClip.events, BattleCampaignClassPopup.CallbackReceiver.FINISHED_FUNC_NAME, delegate(AnimationEvent e, string funcName)
+            if (UtilList.Find<AnimationEvent, string>(classUpClip.events, BattleCampaignClassPopup.CallbackReceiver.FINISHED_FUNC_NAME, delegate(AnimationEvent e, string funcName)
             {
                 return funcName.Equals(e.functionName);
             }) == null)
             {
-                AnimationUtility.AddEventOnFinished(animationClip, BattleCampaignClassPopup.CallbackReceiver.FINISHED_FUNC_NAME);
+                AnimationUtility.AddEventOnFinished(classUpClip, BattleCampaignClassPopup.CallbackReceiver.FINISHED_FUNC_NAME);
             }
-            if (UtilList.Find<AnimationEvent, string>(animationClip.events, BattleCampaignClassPopup.CallbackReceiver.CHANGE_TEXT_FUNC_NAME, delegate(AnimationEvent e, string funcName)
+            if (UtilList.Find<AnimationEvent, string>(classUpClip.events, BattleCampaignClassPopup.CallbackReceiver.CHANGE_TEXT_FUNC_NAME, delegate(AnimationEvent e, string funcName)
             {
                 return funcName.Equals(e.functionName);
             }) == null)
             {
-                AnimationUtility.AddEvent(animationClip, BattleCampaignClassPopup.CallbackReceiver.CHANGE_TEXT_FUNC_NAME, BattleCampaignClassPopup.CHANGE_CLASS_TEXT_TIME);
+                AnimationUtility.AddEvent(classUpClip, BattleCampaignClassPopup.CallbackReceiver.CHANGE_TEXT_FUNC_NAME, BattleCampaignClassPopup.CHANGE_CLASS_TEXT_TIME);
             }
         }
-        AnimationClip animationClip2 = AnimationUtility.GetAnimationClip(this.m_ClassAnimator, "BattleCampaignClassDown");
-        if (animationClip2 != null)
+        AnimationClip classDownClip = AnimationUtility.GetAnimationClip(this.m_ClassAnimator, "BattleCampaignClassDown");
+        if (classDownClip != null)
         {
             // A second receiver goes on the same object, so an event matching both receivers may
             // fire both callbacks.
-            BattleCampaignClassPopup.CallbackReceiver callbackReceiver2 = this.m_ClassAnimator.gameObject.AddComponent<BattleCampaignClassPopup.CallbackReceiver>();
-            callbackReceiver2.Initialize(new Action(this.OnChangeClassText), new Action(this.OnAnimationFinished));
-            if (UtilList.Find<AnimationEvent, string>(animationClip2.events, BattleCampaignClassPopup.CallbackReceiver.FINISHED_FUNC_NAME, delegate(AnimationEvent e, string funcName)
+            BattleCampaignClassPopup.CallbackReceiver callbackReceiver = this.m_ClassAnimator.gameObject.AddComponent<BattleCampaignClassPopup.CallbackReceiver>();
+            callbackReceiver.Initialize(new Action(this.OnChangeClassText), new Action(this.OnAnimationFinished));
+            if (UtilList.Find<AnimationEvent, string>(classDownClip.events, BattleCampaignClassPopup.CallbackReceiver.FINISHED_FUNC_NAME, delegate(AnimationEvent e, string funcName)
             {
                 return funcName.Equals(e.functionName);
             }) == null)
             {
-                AnimationUtility.AddEventOnFinished(animationClip2, BattleCampaignClassPopup.CallbackReceiver.FINISHED_FUNC_NAME);
+                AnimationUtility.AddEventOnFinished(classDownClip, BattleCampaignClassPopup.CallbackReceiver.FINISHED_FUNC_NAME);
             }
-            if (UtilList.Find<AnimationEvent, string>(animationClip2.events, BattleCampaignClassPopup.CallbackReceiver.CHANGE_TEXT_FUNC_NAME, delegate(AnimationEvent e, string funcName)
+            if (UtilList.Find<AnimationEvent, string>(classDownClip.events, BattleCampaignClassPopup.CallbackReceiver.CHANGE_TEXT_FUNC_NAME, delegate(AnimationEvent e, string funcName)
             {
                 return funcName.Equals(e.functionName);
             }) == null)
             {
-                AnimationUtility.AddEvent(animationClip2, BattleCampaignClassPopup.CallbackReceiver.CHANGE_TEXT_FUNC_NAME, BattleCampaignClassPopup.CHANGE_CLASS_TEXT_TIME);
+                AnimationUtility.AddEvent(classDownClip, BattleCampaignClassPopup.CallbackReceiver.CHANGE_TEXT_FUNC_NAME, BattleCampaignClassPopup.CHANGE_CLASS_TEXT_TIME);
             }
         }
     }
