@@ -109,12 +109,12 @@ public class EffectGroupObserver
         }
 
         // 対象のチームにエフェクト追加を通知する
-        var effectTeam2 = SingletonMonoBehaviour<BattleManager>.Instance.GetTeamById(teamId);
-        if (effectTeam2 == null)
+        var targetTeam = SingletonMonoBehaviour<BattleManager>.Instance.GetTeamById(teamId);
+        if (targetTeam == null)
         {
             return;
         }
-        effectTeam2.NotifyAddEffect(teamId, effectData, isSync);
+        targetTeam.NotifyAddEffect(teamId, effectData, isSync);
     }
 
     /// <summary>
@@ -136,12 +136,12 @@ public class EffectGroupObserver
         }
 
         // 対象のチームにエフェクト削除を通知する
-        var effectTeam2 = SingletonMonoBehaviour<BattleManager>.Instance.GetTeamById(teamId);
-        if (effectTeam2 == null)
+        var targetTeam = SingletonMonoBehaviour<BattleManager>.Instance.GetTeamById(teamId);
+        if (targetTeam == null)
         {
             return;
         }
-        effectTeam2.NotifyRemoveEffect(teamId, effectData, isForce, isBadgeForce);
+        targetTeam.NotifyRemoveEffect(teamId, effectData, isForce, isBadgeForce);
     }
 
     /// <summary>
