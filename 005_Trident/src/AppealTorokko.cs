@@ -483,14 +483,14 @@ public class AppealTorokko : MonoBehaviour
 				this.m_UnitAssetBundleNames[posNum-1] = assetBundleName;
 				this.m_UnitModels[posNum-1] = GameObject.Instantiate(obj) as GameObject;
 
-				GameObject		work = this.m_UnitModels[posNum-1] ;
-				ApplyShader( work, true ) ;
+				GameObject		unitModel = this.m_UnitModels[posNum-1] ;
+				ApplyShader( unitModel, true ) ;
 
-				Transform		tr   = work.transform ;
+				Transform		tr   = unitModel.transform ;
 				this.SetUnitPosition( tr, posNum ) ;
 				tr.SetRotY( 0) ;
 
-				this.m_UVAnimControllers[posNum-1] = work.GetComponent<UVAnimController>();
+				this.m_UVAnimControllers[posNum-1] = unitModel.GetComponent<UVAnimController>();
 				UVAnimController uvAnimController = this.m_UVAnimControllers[posNum-1];
 				if (uvAnimController != null)
 				{
@@ -500,7 +500,7 @@ public class AppealTorokko : MonoBehaviour
 				string animationName;
 
 				this.m_UnitAnimationNames[posNum-1].Clear();
-				Animation anim = work.GetComponent<Animation>();
+				Animation anim = unitModel.GetComponent<Animation>();
 				foreach (AnimationState state in anim)
 				{
 					this.m_UnitAnimationNames[posNum-1].Add(state.name);
