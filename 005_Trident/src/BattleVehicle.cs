@@ -89,16 +89,16 @@ public class BattleVehicle : BattleObject
 
 	protected override uint GetResourceId()
 	{
-		ushort	tempNumber = m_AvatarNo;
+		ushort	resourceNo = m_AvatarNo;
 		
 		// A user team that is not the local player's gets the next resource id, so other user
 		// teams use the model one above the avatar number.
 		if(m_Team.TeamType == ASClientOperations.Room.Game.Base.TeamType.USER_TEAM && !m_Team.IsMyTeam)
 		{
-			++tempNumber;
+			++resourceNo;
 		}
 
-		return	tempNumber;
+		return	resourceNo;
 	}
 
 	protected	override IEnumerator GetResourceLoadMethod()
