@@ -1125,7 +1125,7 @@ namespace ASClientOperations.Room.Event
         // @brief  シリアライズデータをクリアする
         public override void Clear()
         {
-            commandId = (CommandID)0;
+            commandId = CommandID.NONE;
             commandReservationIndex = 0;
             commandResultData = null;
         }

@@ -195,7 +195,7 @@ namespace ASClientOperations.Room.RequestEvent
 		public override void Clear()
 		{
 			sendCommandIdFlg	= false;
-			commandId			= ( CommandID )0;
+			commandId			= CommandID.NONE;
 			commandNumber		= 0;
 			commandReservationIndex = 0;
 			targetTeamId		= 0;

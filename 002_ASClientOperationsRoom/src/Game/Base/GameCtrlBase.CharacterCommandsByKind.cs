@@ -248,7 +248,7 @@ namespace ASClientOperations.Room.Game.Base
                     mCmdExeHitTeamList.Clear();
 
                     // commandObjectIdは使用していないのでゼロを指定
-                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
 
                     // Only the first reserved hit area is checked. The final false argument
                     // differs from the canceller, which passes true.
@@ -303,7 +303,7 @@ namespace ASClientOperations.Room.Game.Base
                             // @note  effectMixを格納する場所を1つにしてるので、
                             //        個別にエフェクトmixを追加する展開
                             // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
                             EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, (CommandID)cmdRes.CommandId );
 
                             // The give mix goes through a third overload that takes only the
@@ -399,7 +399,7 @@ namespace ASClientOperations.Room.Game.Base
                     mCmdExeHitTeamList.Clear();
 
                     // commandObjectIdは使用していないのでゼロを指定
-                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
 
                     TeamCtrl[] hitTeams = CollisionBoxShortRange( myTeam, cmdRes.mHitAreaList[0].mPosition, cmdRes.mHitAreaList[0].mRange, cmdRes.mAddHitAreaX, false );
                     if ( hitTeams != null )
@@ -431,7 +431,7 @@ namespace ASClientOperations.Room.Game.Base
                             // @note  effectMixを格納する場所を1つにしてるので、
                             //        個別にエフェクトmixを追加する展開
                             // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
                             EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, (CommandID)cmdRes.CommandId );
 
                             // ダメージ計算
@@ -474,7 +474,7 @@ namespace ASClientOperations.Room.Game.Base
                     mCmdExeHitTeamList.Clear();
 
                     // commandObjectIdは使用していないのでゼロを指定
-                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
 
                     TeamCtrl[] hitTeams = CollisionBoxShortRange( myTeam, cmdRes.mHitAreaList[0].mPosition, cmdRes.mHitAreaList[0].mRange, cmdRes.mAddHitAreaX, false );
                     if ( hitTeams != null )
@@ -510,10 +510,10 @@ namespace ASClientOperations.Room.Game.Base
                                 // @note  effectMixを格納する場所を1つにしてるので、
                                 //        個別にエフェクトmixを追加する展開
                                 // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                                EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                                EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
                                 // Command ID 0 is passed so that no command-specific receive
                                 // effects are applied.
-                                EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, (CommandID)0 ); //@note 0番は無視
+                                EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, CommandID.NONE ); //@note 0番は無視
 
                                 effectMixGive = GetEffectMixGive( effectMixGive, myTeam, myPlayer );
 
@@ -748,7 +748,7 @@ namespace ASClientOperations.Room.Game.Base
                     mCmdExeHitTeamList.Clear();
 
                     // commandObjectIdは使用していないのでゼロを指定
-                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
 
                     // Passes true where the other area attacks pass false.
                     TeamCtrl[] hitTeams = CollisionBoxShortRange( myTeam, cmdRes.mHitAreaList[0].mPosition, cmdRes.mHitAreaList[0].mRange, cmdRes.mAddHitAreaX, true );
@@ -770,8 +770,8 @@ namespace ASClientOperations.Room.Game.Base
                             // @note  effectMixを格納する場所を1つにしてるので、
                             //        個別にエフェクトmixを追加する展開
                             // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
-                            EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, (CommandID)0 ); //@note 0番は無視
+                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
+                            EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, CommandID.NONE ); //@note 0番は無視
 
                             effectMixGive = GetEffectMixGive( effectMixGive, myTeam, myPlayer );
 
@@ -1074,7 +1074,7 @@ namespace ASClientOperations.Room.Game.Base
                         mCmdExeHitTeamList.Clear();
 
                         // commandObjectIdは使用していないのでゼロを指定
-                        EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                        EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
                             TeamCtrl[] hitTeams = CollisionBoxShortRange( myTeam, cmdRes.mHitAreaList[0].mPosition, cmdRes.mHitAreaList[0].mRange, cmdRes.mAddHitAreaX, false );
                         if ( hitTeams != null )
                         {
@@ -1110,7 +1110,7 @@ namespace ASClientOperations.Room.Game.Base
                                 // @note  effectMixを格納する場所を1つにしてるので、
                                 //        個別にエフェクトmixを追加する展開
                                 // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                                EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, (CommandObjectID)0 );
+                                EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
                                 EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, (CommandID)cmdRes.CommandId );
 
                                 effectMixGive = GetEffectMixGive( effectMixGive, myTeam, myPlayer );

@@ -339,7 +339,7 @@ namespace ASClientOperations.Room.Game.Base
 
 
 		// 有効攻撃時に影響するエフェクト情報を取得
-		EffectMixReceive GetEffectMixReceive( TeamCtrl hitTeam, TeamCtrl giveTeam, CommandID commandId = (CommandID)0 )
+		EffectMixReceive GetEffectMixReceive( TeamCtrl hitTeam, TeamCtrl giveTeam, CommandID commandId = CommandID.NONE )
 		{
 			// The returned object is the team's own mEffectReceiveData, cleared and refilled on
 			// every call, so a caller holding an earlier result sees it overwritten. With no hit
@@ -624,7 +624,7 @@ namespace ASClientOperations.Room.Game.Base
 			return effectDataMixMove;
 		}
 
-		public EffectMixScale GetEffectMixScale( TeamCtrl team, Player player, CommandID commandId = (CommandID)0 )
+		public EffectMixScale GetEffectMixScale( TeamCtrl team, Player player, CommandID commandId = CommandID.NONE )
 		{
 			EffectMixScale effectMix = new EffectMixScale();
 

@@ -590,9 +590,9 @@ namespace ASClientOperations.Room.Game.Base
 		
 		public CommandID GetCommandId(byte commandNumber)
 		{
-			// Returns (CommandID)0 both for an out-of-range number and for a number that is not
+			// Returns CommandID.NONE both for an out-of-range number and for a number that is not
 			// found.
-			if (commandNumber <= 0 || commandNumber > MAX_COMMAND_COUNT) return (CommandID)0;
+			if (commandNumber <= 0 || commandNumber > MAX_COMMAND_COUNT) return CommandID.NONE;
 			
 			foreach (CommandState state in mCommandStateList)
 			{
@@ -602,7 +602,7 @@ namespace ASClientOperations.Room.Game.Base
 				}
 			}
 			
-			return (CommandID)0;
+			return CommandID.NONE;
 		}
 		
 		public byte GetCommandCount()
@@ -676,7 +676,7 @@ namespace ASClientOperations.Room.Game.Base
 				}
 			}
 			
-			return (AbilityID)0;
+			return AbilityID.NONE;
 		}
 		
 		/// <summary>

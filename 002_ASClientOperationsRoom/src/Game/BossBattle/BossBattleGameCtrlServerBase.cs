@@ -143,7 +143,7 @@ namespace ASClientOperations.Room.Game.BossBattle
             }
         }
 
-        protected sealed override void ReceiveDamageBoss(float damage, Vector3 damageVec, TeamCtrl receiveTeam,TeamCtrl giveTeam ,CommandID commandId = (CommandID)0)
+        protected sealed override void ReceiveDamageBoss(float damage, Vector3 damageVec, TeamCtrl receiveTeam,TeamCtrl giveTeam ,CommandID commandId = CommandID.NONE)
         {
             BossTeamCtrl bossTeam = (BossTeamCtrl)receiveTeam;
             BossType type = bossTeam.BossType;
