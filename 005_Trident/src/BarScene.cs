@@ -28,7 +28,7 @@ public class BarScene : BaseScene
     public override void SetTopScreen(int screenNo)
     {
         // Screen number 0 selects the default screen 7000.
-        if (screenNo == 0) { screenNo = 7000; }
+        if (screenNo == 0) { screenNo = (int)eScreenId.BarMenu; }
         m_CurrentMenu = this.SetScreen(screenNo);
         m_CurrentMenu.gameObject.SetActive(true);
         this.m_CurrentMenu.InitializeEnable();

@@ -1691,7 +1691,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 		
 		// Screen number 1000 shows no alert. mErrorAlert then stays null, so IsPause does not
 		// block polling.
-		if (SceneControlManager.currentScreenNo != 1000)
+		if (SceneControlManager.currentScreenNo != (int)eScreenId.TitleMenu)
 			
 			mErrorAlert = SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(
 			TextGetter.Get("Popup_Head_Error"), text,

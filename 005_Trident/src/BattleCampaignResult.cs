@@ -40,7 +40,7 @@ public class BattleCampaignResult : BattleResultBase
         else
         {
             SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLEFRONT_TRANSFERDATA, new BattleFrontTopMenu.BattleFrontTransferData(eBattleFrontMenu.BattleCampaign, null));
-            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward(9000, true, false);
+            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward((int)eScreenId.BattleFrontTopMenu, true, false);
         }
     }
 

@@ -3161,14 +3161,14 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
             var battleLogData = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData(KeyConst.KEY_BATTLELOG_TRANSFERDATA, false);
             // A return to 9000 with battle log data asks for the log popup. With no stored return
             // scene, the popup is always requested and 9000 is used.
-            if (sceneId == 9000 && battleLogData != null) { SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLELOG_SHOW_POPUP, 1); } 
+            if (sceneId == (int)eScreenId.BattleFrontTopMenu && battleLogData != null) { SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLELOG_SHOW_POPUP, 1); } 
             
             SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(sceneId, true);
         }
         else
         {
             SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_BATTLELOG_SHOW_POPUP, 1);
-            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(9000, true);
+            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack((int)eScreenId.BattleFrontTopMenu, true);
         }
     }
 

@@ -23,7 +23,7 @@ public class BattleScene : BaseScene
 		// 0 selects the default screen 6000.
 		if (screenNo == 0)
 		{
-			screenNo = 6000;
+			screenNo = (int)eScreenId.BattleMenu;
 		}
 
 		m_CurrentMenu = SetScreen(screenNo);

@@ -478,13 +478,13 @@ public class ChatView : BasePopupView
                 if (SceneControlManager.isAutoFadeOut)
                 {
                     MenuManager.CloseTapGuard();
-                    SceneControlManager.Instance.ScreenTransitionFoward(6000, true, true);
+                    SceneControlManager.Instance.ScreenTransitionFoward((int)eScreenId.BattleMenu, true, true);
                 }
                 else
                 {
                     MenuManager.OpenFadeView(()=> {
                             MenuManager.CloseTapGuard();
-                            SceneControlManager.Instance.ScreenTransitionFoward(6000, true, true);
+                            SceneControlManager.Instance.ScreenTransitionFoward((int)eScreenId.BattleMenu, true, true);
                     }, 0.5f);
                 }
 
@@ -531,7 +531,7 @@ public class ChatView : BasePopupView
         MenuManager.OpenFadeView(() =>
         {
             MenuManager.CloseTapGuard();
-            SceneControlManager.Instance.ScreenTransitionFoward(5001, true, false);
+            SceneControlManager.Instance.ScreenTransitionFoward((int)eScreenId.GroupingMenu, true, false);
         }, 0.5f, true);
     }
 

@@ -383,7 +383,7 @@ public class ConfigView : BasePopupView{
     {
         MenuManager.CloseTapGuard();
         // Moves to the download menu after the cache is cleared so data is fetched again.
-        SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward(3000, true, true);
+        SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward((int)eScreenId.DownloadMenu, true, true);
     }
 
     public void PointerUpSoundHandle() {

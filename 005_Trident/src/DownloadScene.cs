@@ -16,7 +16,7 @@ public class DownloadScene : BaseScene
         if (screenNo == 0)
         {
             // Zero means no screen was requested and falls back to screen 3000.
-            screenNo = 3000;
+            screenNo = (int)eScreenId.DownloadMenu;
         }
 
         m_CurrentMenu = SetScreen(screenNo);

@@ -301,7 +301,7 @@ public class FreeBattleRoomPopup : BasePopupView
     public override void OnPostShow()
     {
         // チャットメニューの表示.
-        SingletonMonoBehaviour<MenuManager>.Instance.OpenChatMenu(false, 9000, eCanvasType.Popup);
+        SingletonMonoBehaviour<MenuManager>.Instance.OpenChatMenu(false, (int)eScreenId.BattleFrontTopMenu, eCanvasType.Popup);
     }
 
     /// <summary>
@@ -940,7 +940,7 @@ public class FreeBattleRoomPopup : BasePopupView
     {
         SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack
         (
-                4000, true
+                (int)eScreenId.MainMenu, true
         );
     }
 
@@ -955,12 +955,12 @@ public class FreeBattleRoomPopup : BasePopupView
         {
             MenuManager.OpenFadeView(() =>
             {
-                SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward(5010, true);
+                SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward((int)eScreenId.FreeBattleGroupingMenu, true);
             }, 0.5f);
         }
         else
         {
-            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward(5010, true);
+            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward((int)eScreenId.FreeBattleGroupingMenu, true);
         }
     }
 

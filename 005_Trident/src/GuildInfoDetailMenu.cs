@@ -584,7 +584,7 @@ public class GuildInfoDetailMenu : MonoBehaviour
                 SingletonMonoBehaviour<MenuManager>.Instance.GetChatMenu().Clear(BaseChatMenu.eChatKind.Guild);
 
                 //このままだと脱退した奴が見えるので前の画面に戻す
-                SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(4000, true);
+                SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack((int)eScreenId.MainMenu, true);
             });
     }
 
@@ -610,7 +610,7 @@ public class GuildInfoDetailMenu : MonoBehaviour
                 SingletonMonoBehaviour<MenuManager>.Instance.GetChatMenu().Clear(BaseChatMenu.eChatKind.Guild);
 
                 //このままだと脱退した奴が見えるので前の画面に戻す
-                SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(4000, true);
+                SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack((int)eScreenId.MainMenu, true);
             });
     }
 

@@ -29,7 +29,7 @@ public class MainScene : BaseScene
 	public override void SetTopScreen( int screenNo )
 	{
 		// Zero means no screen was given, so the default 4000 is used.
-		if( screenNo == 0 ) screenNo = 4000;
+		if( screenNo == 0 ) screenNo = (int)eScreenId.MainMenu;
 		m_CurrentMenu = SetScreen( screenNo );
 		m_CurrentMenu.gameObject.SetActive( true );
 

@@ -58,11 +58,11 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	/// </summary>
 	private List<int> mChatWhiteList = new List<int>(new int[]{
 		TorokkoConst.MENU_MAIN,TorokkoConst.MENU_CHAT,
-		5001,5002,
-		5010,
+		(int)eScreenId.GroupingMenu,(int)eScreenId.GuildGroupingMenu,
+		(int)eScreenId.FreeBattleGroupingMenu,
 		TorokkoConst.MENU_TIPS});
 	private List<int> mChatNoneAnimationList = new List<int>(new int[]{ TorokkoConst.MENU_MAIN,TorokkoConst.MENU_CHAT,TorokkoConst.MENU_TIPS});
-	private List<int> mChatBeigeBgList = new List<int>(new int[]{ TorokkoConst.MENU_CHAT,5001,5002,9000,5009,5010,TorokkoConst.MENU_TIPS});
+	private List<int> mChatBeigeBgList = new List<int>(new int[]{ TorokkoConst.MENU_CHAT,(int)eScreenId.GroupingMenu,(int)eScreenId.GuildGroupingMenu,(int)eScreenId.BattleFrontTopMenu,(int)eScreenId.FreeBattleRoomMenu,(int)eScreenId.FreeBattleGroupingMenu,TorokkoConst.MENU_TIPS});
 	/// <summary>
 	/// The header is shown only on screens in this list and closed on all others.
 	/// </summary>
@@ -2202,7 +2202,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 			{
 				// When the current menu is not a DownloadMenu, the app moves forward to screen
 				// 3000.
-				SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward(3000, true);
+				SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward((int)eScreenId.DownloadMenu, true);
 			}
 		});
 	}
@@ -2242,7 +2242,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 
 		// Error code 54 is ignored on screen 1000, and a token popup that is already open blocks
 		// another.
-		if( m_TokenExpiredPopup != null || (_code == 54 && SceneControlManager.currentScreenNo == 1000) )	return;
+		if( m_TokenExpiredPopup != null || (_code == 54 && SceneControlManager.currentScreenNo == (int)eScreenId.TitleMenu) )	return;
 
 		//変な挙動が無いように既に開いているポップアップを出来なくする
 		if( m_UpdateAppPopup != null )

@@ -45,7 +45,7 @@ public class NormalBattleResult : BattleResultBase
         {
             // The forward transition and transfer data are set inside the fade callback, so they
             // only take effect once the fade has covered the screen.
-            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward(12000, true, false);
+            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward((int)eScreenId.DungeonBattleMenu, true, false);
             SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("KEY_WORLDMAP_SHOW_AREA_DUNGEON_KIND", this.m_ResultData.dungeonKind);
             this.m_ResultMenu.ScreenTransitions(eScreenId.DungeonBattleMenu, true, false);
         }, 0.5f, true);

@@ -53,7 +53,7 @@ public class QuestScene : BaseScene
         if( 0 == screenNo )
         {
             // 0 means the default quest screen, 5001.
-            screenNo = 5001;    // クエスト画面
+            screenNo = (int)eScreenId.GroupingMenu;    // クエスト画面
         }
 
         m_CurrentMenu = SetScreen( screenNo );
@@ -91,7 +91,7 @@ public class QuestScene : BaseScene
         switch (screenNo)
         {
             // Only screen 5007 uses the world map BGM. Every other screen uses the grouping BGM.
-            case 5007:
+            case (int)eScreenId.DungeonListMenu:
                 bgmName = SoundConst.BgmWorldMap;
                 break;
             default:

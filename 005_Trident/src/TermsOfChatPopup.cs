@@ -244,7 +244,7 @@ public class TermsOfChatPopup : BasePopupView
     private void InitializeEndCallback()
     {
         // 画面遷移
-        SceneControlManager.Instance.ScreenTransitionFoward(4000, true);
+        SceneControlManager.Instance.ScreenTransitionFoward((int)eScreenId.MainMenu, true);
     }
 
     /// <summary>

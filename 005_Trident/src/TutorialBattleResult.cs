@@ -202,7 +202,7 @@ public class TutorialBattleResult : BattleResultBase
 		// The scene transition and the move to mode selection run after a 0.5 s fade view opens.
 		MenuManager.OpenFadeView(() =>
 		{
-			SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward(10000, true, false);
+			SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward((int)eScreenId.BattleModeSelectMenu, true, false);
 			SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("KEY_WORLDMAP_SHOW_AREA_DUNGEON_KIND", this.m_ResultData.dungeonKind);
 			this.m_Menu.ScreenTransitions(eScreenId.BattleModeSelectMenu, true, false);
 		}, 0.5f, true);

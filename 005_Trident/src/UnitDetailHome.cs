@@ -349,7 +349,7 @@ public class UnitDetailHome : UnitDetailViewParts
 
 	public void OnClickBarGachaResultOk()
 	{
-		SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(7000, true);
+		SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack((int)eScreenId.BarMenu, true);
 	}
 
 	/// <summary>
@@ -380,7 +380,7 @@ public class UnitDetailHome : UnitDetailViewParts
 				// Sets the flag before going back, so the previous screen can tell it should show
 				// the rental unit list; cancel below does the same.
 				SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("KEY_BAR_DISPLAY_UNIT_RENTAL", true);
-				SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(7000, true);
+				SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack((int)eScreenId.BarMenu, true);
 			});
 		};
 		Action<NetworkAPI_Base> onError = delegate(NetworkAPI_Base api)
@@ -402,7 +402,7 @@ public class UnitDetailHome : UnitDetailViewParts
 	public void OnClickBarRentalCancel()
 	{
 		SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("KEY_BAR_DISPLAY_UNIT_RENTAL", true);
-		SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack(7000, true);
+		SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionBack((int)eScreenId.BarMenu, true);
 	}
 
 	private void OnDrag(float _value)

@@ -68,7 +68,7 @@ public class UserRegistMenu : BasePopupView
 		MenuManager.OpenFadeView(()=>
 		{
 			MenuManager.CloseTapGuard();
-			SceneControlManager.Instance.ScreenTransitionFoward( 3000, true );
+			SceneControlManager.Instance.ScreenTransitionFoward( (int)eScreenId.DownloadMenu, true );
 		}, 0.5f);
 	}
 

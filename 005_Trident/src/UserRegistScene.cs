@@ -20,7 +20,7 @@ public class UserRegistScene : BaseScene
 	public override void SetTopScreen( int screenNo )
 	{
 		// Screen 0 maps to default screen 2000.
-		if( screenNo == 0 ) screenNo = 2000;
+		if( screenNo == 0 ) screenNo = (int)eScreenId.UserRegistMenu;
 
 		m_CurrentMenu = SetScreen( screenNo );
 		m_CurrentMenu.gameObject.SetActive( true );
