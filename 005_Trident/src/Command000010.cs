@@ -41,7 +41,7 @@ public class Command000010 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(1001, "ef_attackSlash");
+		dictionary.Add(KEY_EFFECT_ID, "ef_attackSlash");
 		return dictionary;
 	}
 
@@ -61,7 +61,7 @@ public class Command000010 : BaseCommandAction
 		}
 		m_Player.PlayPlayerAnimation(4);
 		m_Player.ChangeDirection(ActionData.DirectionFlag.Left | ActionData.DirectionFlag.Right, (!(targetTeam != null)) ? null : targetTeam.CachedTransform);
-		m_SlashEffect = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(1001).SetRelativePosition(m_Player.Team.CachedTransform, attackOffset)
+		m_SlashEffect = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID).SetRelativePosition(m_Player.Team.CachedTransform, attackOffset)
 			.SetDelay(0.6f)
 			.SetOnPlayListener(delegate
 			{

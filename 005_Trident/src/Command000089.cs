@@ -38,8 +38,8 @@ public class Command000089 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(8901, "ef_magicSealShot");
-		dictionary.Add(8902, "ef_magicSealShot_hit");
+		dictionary.Add(KEY_EFFECT_ID1, "ef_magicSealShot");
+		dictionary.Add(KEY_EFFECT_ID2, "ef_magicSealShot_hit");
 		return dictionary;
 	}
 
@@ -49,7 +49,7 @@ public class Command000089 : BaseCommandAction
 		// Turns the player front or behind, toward the target. A null target passes a null
 		// transform.
 		m_Player.ChangeDirection(ActionData.DirectionFlag.InFront | ActionData.DirectionFlag.Behind, (!(targetTeam != null)) ? null : targetTeam.CachedTransform);
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(8901).SetRelativePosition(m_Player.CachedTransform, new Vector3(0.3f, 3.5f, -1.3f))
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID1).SetRelativePosition(m_Player.CachedTransform, new Vector3(0.3f, 3.5f, -1.3f))
 			.SetDelay(0.6f)
 			.SetScale(new Vector3(1.3f, 1.3f, 1f))
 			.SetRotation(new Vector3(0f, (targetTeam == null || targetTeam.CachedTransform.GetWorldPosX() > m_Player.CachedTransform.GetWorldPosX()) ? 0f : 180f, 0f)));
@@ -59,7 +59,7 @@ public class Command000089 : BaseCommandAction
 	{
 		// The hit effect is placed at the target's world position, not attached to its transform,
 		// so it stays put if the team moves.
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(8902).SetAbsolutePosition(target.Position, new Vector3(0f, 1.65f, -1.6f))
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID2).SetAbsolutePosition(target.Position, new Vector3(0f, 1.65f, -1.6f))
 			.SetOnPlayListener(delegate
 			{
 				TorokkoSound.PlayCommandHitSe(m_CommandId, target.Position);
@@ -72,7 +72,7 @@ public class Command000089 : BaseCommandAction
 	/// </summary>
 	protected override void Miss(Vector3 position)
 	{
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(8902).SetAbsolutePosition(position, new Vector3(0f, 1.65f, -1.6f))
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID2).SetAbsolutePosition(position, new Vector3(0f, 1.65f, -1.6f))
 			.SetOnPlayListener(delegate
 			{
 				TorokkoSound.PlayCommandHitSe(m_CommandId, position);

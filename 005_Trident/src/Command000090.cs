@@ -37,15 +37,15 @@ public class Command000090 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(9001, "ef_bombBolt");
-		dictionary.Add(9002, "ef_bombBolt_hit");
+		dictionary.Add(KEY_EFFECT_ID1, "ef_bombBolt");
+		dictionary.Add(KEY_EFFECT_ID2, "ef_bombBolt_hit");
 		return dictionary;
 	}
 
 	public override void Activate(BattleTeam targetTeam)
 	{
 		m_Player.PlayPlayerAnimation(22);
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(9001).SetRelativePosition(m_Player.CachedTransform, new Vector3(1.3f, 1.2f, -1.3f))
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID1).SetRelativePosition(m_Player.CachedTransform, new Vector3(1.3f, 1.2f, -1.3f))
 			.SetDelay(0.6f)
 			.SetOnPlayListener(delegate
 			{
@@ -58,7 +58,7 @@ public class Command000090 : BaseCommandAction
 	protected override void Hit(BattleTeam target, ResultTeamInfo hitInfo, Vector3 position)
 	{
 		// The impact is offset 1.3 left of the target and pinned to its world position.
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(9002).SetAbsolutePosition(target.Position, new Vector3(-1.3f, 1.65f, -1.6f))
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID2).SetAbsolutePosition(target.Position, new Vector3(-1.3f, 1.65f, -1.6f))
 			.SetOnPlayListener(delegate
 			{
 				TorokkoSound.PlayCommandExecuteSe(m_CommandId, target.Position);
@@ -73,7 +73,7 @@ public class Command000090 : BaseCommandAction
 	/// </summary>
 	protected override void Miss(Vector3 position)
 	{
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(9002).SetAbsolutePosition(position, new Vector3(-1.3f, 1.65f, -1.6f))
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID2).SetAbsolutePosition(position, new Vector3(-1.3f, 1.65f, -1.6f))
 			.SetOnPlayListener(delegate
 			{
 				TorokkoSound.PlayCommandExecuteSe(m_CommandId, position);

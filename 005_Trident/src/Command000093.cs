@@ -22,15 +22,15 @@ public class Command000093 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(9301, "ef_darkness");
-		dictionary.Add(9302, "ef_darkness_hit");
+		dictionary.Add(KEY_EFFECT_ID1, "ef_darkness");
+		dictionary.Add(KEY_EFFECT_ID2, "ef_darkness_hit");
 		return dictionary;
 	}
 
 	public override void Activate(BattleTeam targetTeam)
 	{
 		m_Player.PlayPlayerAnimation(21);
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(9301).SetRelativePosition(m_Player.CachedTransform, new Vector3(0.3f, 3.2f, -1.3f))
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID1).SetRelativePosition(m_Player.CachedTransform, new Vector3(0.3f, 3.2f, -1.3f))
 			.SetDelay(0.2f)
 			.SetOnPlayListener(delegate
 			{
@@ -50,7 +50,7 @@ public class Command000093 : BaseCommandAction
 		// A hit on the player's own team shows no effect and plays no sound.
 		if (!target.IsMyTeam)
 		{
-			SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(9302).SetRelativePosition(target.CachedTransform, new Vector3(0f, 2.75f, -1.6f))
+			SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID2).SetRelativePosition(target.CachedTransform, new Vector3(0f, 2.75f, -1.6f))
 				.SetOnPlayListener(delegate
 				{
 					TorokkoSound.PlayCommandHitSe(m_CommandId, target.Position);

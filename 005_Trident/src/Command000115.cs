@@ -17,7 +17,7 @@ public class Command000115 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(11501, "ef_floralCure");
+		dictionary.Add(KEY_EFFECT_ID, "ef_floralCure");
 		return dictionary;
 	}
 
@@ -29,7 +29,7 @@ public class Command000115 : BaseCommandAction
 	protected override void Execute(BaseBattleEffect.ResultData resultData)
 	{
 		// The Attach sort layer is used here, unlike the Oneshot layer used by attack effects.
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(11501).SetSortLayer(eEffectSortLayer.Attach)
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID).SetSortLayer(eEffectSortLayer.Attach)
 			.SetRelativePosition(m_Player.Team.CachedTransform, new Vector3(0f, 2.2f, -1.3f)));
 	}
 }

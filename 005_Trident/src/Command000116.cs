@@ -36,7 +36,7 @@ public class Command000116 : BaseCommandAction
 	public override System.Collections.Generic.Dictionary<int, string> GetEffectPaths()
 	{
 		System.Collections.Generic.Dictionary<int, string> dictionary = new System.Collections.Generic.Dictionary<int, string>();
-		dictionary.Add(11601, "ef_ivyZone");
+		dictionary.Add(KEY_EFFECT_ID1, "ef_ivyZone");
 		return dictionary;
 	}
 
@@ -45,7 +45,7 @@ public class Command000116 : BaseCommandAction
 		m_Player.PlayPlayerAnimation(22);
 		// The 0.473 delay repeats the IVY_ZONE_DELAY constant, so a change to one must be matched
 		// in the other.
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(11601).SetDelay(0.473f).SetSortLayer(eEffectSortLayer.Oneshot)
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID1).SetDelay(0.473f).SetSortLayer(eEffectSortLayer.Oneshot)
 			.SetRelativePosition(m_Player.Team.CachedTransform, IVY_ZONE_EFFECT_OFFSET));
 	}
 }

@@ -19,14 +19,14 @@ public class Command000125 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(12501, "ef_quickAssault");
+		dictionary.Add(KEY_EFFECT_ID, "ef_quickAssault");
 		return dictionary;
 	}
 
 	public override void Activate(BattleTeam targetTeam)
 	{
 		m_Player.PlayPlayerAnimation(21);
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(12501).SetRelativePosition(m_Player.Team.CachedTransform, QUICK_ASSAULT_2D_POSITION_OFFSET));
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID).SetRelativePosition(m_Player.Team.CachedTransform, QUICK_ASSAULT_2D_POSITION_OFFSET));
 	}
 
 	/// <summary>

@@ -17,7 +17,7 @@ public class Command000126 : Command000019
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(12601, "ef_healFeather");
+		dictionary.Add(KEY_EFFECT_ID, "ef_healFeather");
 		return dictionary;
 	}
 
@@ -31,6 +31,6 @@ public class Command000126 : Command000019
 	protected override void Execute(BaseBattleEffect.ResultData resultData)
 	{
 		// Uses the shared heal offset, so it lines up with the other heal commands.
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(12601).SetRelativePosition(m_Player.Team.CachedTransform, TorokkoConst.HEAL_2D_POSITION_OFFSET));
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID).SetRelativePosition(m_Player.Team.CachedTransform, TorokkoConst.HEAL_2D_POSITION_OFFSET));
 	}
 }

@@ -19,7 +19,7 @@ public class Command000135 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(13501, "ef_parry");
+		dictionary.Add(KEY_EFFECT_ID_01, "ef_parry");
 		return dictionary;
 	}
 

@@ -38,8 +38,8 @@ public class Command000136 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(13601, "ef_thrusImapct");
-		dictionary.Add(13602, "ef_thrusImapct_hit");
+		dictionary.Add(KEY_EFFECT_ID_01, "ef_thrusImapct");
+		dictionary.Add(KEY_EFFECT_ID_02, "ef_thrusImapct_hit");
 		return dictionary;
 	}
 
@@ -47,7 +47,7 @@ public class Command000136 : BaseCommandAction
 	{
 		m_Player.PlayPlayerAnimation(22);
 		// The activate sound starts with the effect, 0.23 s after the animation.
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(13601).SetDelay(0.23f)
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID_01).SetDelay(0.23f)
 			.SetRelativePosition(m_Player.CachedTransform, new Vector3(1.09f, 0f, -0.81f))
 			.SetOnPlayListener(delegate
 			{
@@ -59,7 +59,7 @@ public class Command000136 : BaseCommandAction
 	{
 		// The impact plays when the result arrives, whether it hits or misses, and has no sound of
 		// its own.
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(13602).SetAbsolutePosition(resultData.position, new Vector3(0f, 2.5f, -1.3f))
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID_02).SetAbsolutePosition(resultData.position, new Vector3(0f, 2.5f, -1.3f))
 			.SetOnPlayListener(delegate
 			{
 			}));

@@ -29,8 +29,8 @@ public class Command000141 : BaseCommandAction
 	public override Dictionary<int, string> GetEffectPaths()
 	{
 		Dictionary<int, string> dictionary = new Dictionary<int, string>();
-		dictionary.Add(14101, "ef_saberAtk01");
-		dictionary.Add(14102, "ef_saberHit01");
+		dictionary.Add(KEY_EFFECT_ID_01, "ef_saberAtk01");
+		dictionary.Add(KEY_EFFECT_ID_02, "ef_saberHit01");
 		return dictionary;
 	}
 
@@ -40,7 +40,7 @@ public class Command000141 : BaseCommandAction
 		m_Player.SetJumpAction(eActionMotionState.Activate, eActionMotionState.Wait, null, 0f, true);
 		// Animation 21 is played with the true flag that the repeat stages also pass.
 		m_Player.PlayPlayerAnimation(21, true);
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(14101).SetSortLayer(eEffectSortLayer.Oneshot)
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID_01).SetSortLayer(eEffectSortLayer.Oneshot)
 			.SetDelay(0.6f)
 			.SetRelativePosition(m_Player.CachedTransform, new Vector3(2.25f, 2f, -0.3f)));
 	}
@@ -56,7 +56,7 @@ public class Command000141 : BaseCommandAction
 	{
 		base.Hit(target, hitInfo, position);
 		// The hit effect is attached to the target's transform and follows the target.
-		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(14102).SetSortLayer(eEffectSortLayer.Oneshot)
+		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID_02).SetSortLayer(eEffectSortLayer.Oneshot)
 			.SetRelativePosition(target.CachedTransform, new Vector3(0f, 2.2f, -1.3f))
 			.SetOnPlayListener(delegate
 			{
