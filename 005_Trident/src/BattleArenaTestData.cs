@@ -22,7 +22,7 @@ public class BattleArenaTestData
 	public BattleArenaTestData()
 	{
 		battleKind = eBattleKind.TournamentBattle;
-		dungeonKind = 1000001;
+		dungeonKind = BattleModeSelectMenu.CONST_BATTLEARENA_ID;
 		memberUnitList.Add(new MemberUnitData());
 	}
 }

@@ -840,10 +840,10 @@ public class BattleFrontTopMenu : TorokkoBaseMenu
 				// The unsigned value tells the battle-mode-select screen which mode it is being
 				// returned from: campaign and guild competition use different values. Other menus
 				// leave the key unset.
-				SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_BATTLEFRONT_TO_BATTLEMODESELECT, 1000002u);
+				SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_BATTLEFRONT_TO_BATTLEMODESELECT, BattleModeSelectMenu.CONST_BATTLECAMPAIGN_ID);
 			}
 			if (m_eMenuType == eBattleFrontMenu.GuildCompetition) {
-				SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_BATTLEFRONT_TO_BATTLEMODESELECT, 1000003u);
+				SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_BATTLEFRONT_TO_BATTLEMODESELECT, BattleModeSelectMenu.CONST_GUILD_ID);
 			}
 			MenuManager.OpenFadeView(
 				()=> {

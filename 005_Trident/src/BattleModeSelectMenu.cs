@@ -309,7 +309,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		m_textBackText.text = TextGetter.Get("DungeonList_ReturnBack");
 		m_textTraining.text = TextGetter.Get("Dungeon_Detail_Training");
 		m_textTrophyNum.text = SingletonMonoBehaviour<PlayerManager>.Instance.myData.trophyCount.ToString();
-		m_StartDungeonKind = 1000001u;
+		m_StartDungeonKind = CONST_BATTLEARENA_ID;
 		object transferData = SingletonMonoBehaviour<SceneControlManager>.Instance.GetTransferData("KEY_WORLDMAP_SHOW_AREA_DUNGEON_KIND");
 		if (transferData != null)
 		{
@@ -356,7 +356,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			SetItemData();
 			// This override comes after SetWorldInfo has already built the list, so it only
 			// affects later uses of the start kind, such as the tutorial step.
-			m_StartDungeonKind = 1000001u;
+			m_StartDungeonKind = CONST_BATTLEARENA_ID;
 		}
 		else if (usePreSelectData)
 		{
@@ -442,7 +442,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 					{
 					// Campaign and guild contest show the select icon only while their OpenFlag is
 					// non-zero. Arena and normal dungeon always show it.
-					case 1000002u:
+					case CONST_BATTLECAMPAIGN_ID:
 						if (m_data.BattleCampaignData.OpenFlag == 0)
 						{
 							m_ItemList[i].SetSelectIcon(_flag: false);
@@ -452,7 +452,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 							m_ItemList[i].SetSelectIcon(_flag: true);
 						}
 						break;
-					case 1000003u:
+					case CONST_GUILD_ID:
 						if (m_data.GuildCompetitionData.OpenFlag == 0)
 						{
 							m_ItemList[i].SetSelectIcon(_flag: false);
@@ -462,8 +462,8 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 							m_ItemList[i].SetSelectIcon(_flag: true);
 						}
 						break;
-					case 1000001u:
-					case 1000004u:
+					case CONST_BATTLEARENA_ID:
+					case CONST_NORMAL_ID:
 						m_ItemList[i].SetSelectIcon(_flag: true);
 						break;
 					}
@@ -786,7 +786,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 				MenuManager.OpenFadeView(delegate
 				{
 					MenuManager.CloseTapGuard();
-					SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_BATTLEMODESELECT_TO_BATTLEARENA, 1000004u);
+					SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_BATTLEMODESELECT_TO_BATTLEARENA, CONST_NORMAL_ID);
 					ScreenTransitions(eScreenId.DungeonBattleMenu);
 				}, 0.5f);
 			}
@@ -795,7 +795,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 				MenuManager.OpenFadeView(delegate
 				{
 					MenuManager.CloseTapGuard();
-					SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_BATTLEMODESELECT_TO_BATTLEARENA, 1000001u);
+					SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData(KeyConst.KEY_FROM_BATTLEMODESELECT_TO_BATTLEARENA, CONST_BATTLEARENA_ID);
 					ScreenTransitions(eScreenId.BattleArenaMenu);
 				}, 0.5f);
 			}
@@ -1569,16 +1569,16 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		uint friendOfferKind = 0u;
 		switch (_dungeonKind)
 		{
-		case 1000001u:
+		case CONST_BATTLEARENA_ID:
 			friendOfferKind = m_data.BattleArenaData.FriendOfferKind;
 			break;
-		case 1000002u:
+		case CONST_BATTLECAMPAIGN_ID:
 			friendOfferKind = m_data.BattleCampaignData.FriendOfferKind;
 			break;
-		case 1000003u:
+		case CONST_GUILD_ID:
 			friendOfferKind = m_data.GuildCompetitionData.FriendOfferKind;
 			break;
-		case 1000004u:
+		case CONST_NORMAL_ID:
 			friendOfferKind = m_data.NormalDungeonData.FriendOfferKind;
 			break;
 		}
@@ -1621,12 +1621,12 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		IList<UnlockDungeonData> unlockDungeonList = SingletonMonoBehaviour<PlayerManager>.Instance.GetUnlockDungeonList();
 		if (TutorialController.Instance.IsTutorial)
 		{
-			if (data.dungeonKind != 1000001)
+			if (data.dungeonKind != CONST_BATTLEARENA_ID)
 			{
 				eDungeonStatus = DungeonListMenu.eDungeonStatus.Locked;
 			}
 		}
-		else if (data.dungeonKind == 1000002)
+		else if (data.dungeonKind == CONST_BATTLECAMPAIGN_ID)
 		{
 			if (m_data.BattleCampaignUnlockFlag == 0)
 			{
@@ -1741,19 +1741,19 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			m_textNormalDungeonBattleName.text = m_data.NormalDungeonData.MapName;
 			switch (m_data.NormalDungeonData.DungeonKind)
 			{
-			case 1000001u:
+			case CONST_BATTLEARENA_ID:
 				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon01", doSetNativeSize: false);
 				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon01", doSetNativeSize: false);
 				break;
-			case 1000002u:
+			case CONST_BATTLECAMPAIGN_ID:
 				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon02", doSetNativeSize: false);
 				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon02", doSetNativeSize: false);
 				break;
-			case 1000003u:
+			case CONST_GUILD_ID:
 				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon03", doSetNativeSize: false);
 				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon03", doSetNativeSize: false);
 				break;
-			case 1000004u:
+			case CONST_NORMAL_ID:
 				m_imgNormalDungeonMarkLeft.SetSprite("BattleMode_dungeon04", doSetNativeSize: false);
 				m_imgNormalDungeonMarkRight.SetSprite("BattleMode_dungeon04", doSetNativeSize: false);
 				break;
@@ -1767,19 +1767,19 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 	/// </summary>
 	private string GetBattleArenaSpriteName(uint dungeonKind, int no)
 	{
-		if (dungeonKind == 1000001)
+		if (dungeonKind == CONST_BATTLEARENA_ID)
 		{
 			return string.Format("battleModeIcon_BattleArena0{0}", no);
 		}
-		if (dungeonKind == 1000002)
+		if (dungeonKind == CONST_BATTLECAMPAIGN_ID)
 		{
 			return string.Format("battleModeIcon_BattleCP0{0}", no);
 		}
-		if (dungeonKind == 1000003)
+		if (dungeonKind == CONST_GUILD_ID)
 		{
 			return string.Format("battleModeIcon_GuildBattle0{0}", no);
 		}
-		if (dungeonKind == 1000004)
+		if (dungeonKind == CONST_NORMAL_ID)
 		{
 			return string.Format("battleModeIcon_DungeonBattle0{0}", no);
 		}
@@ -1789,19 +1789,19 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 
 	private string GetBattleArenaUnlockMessage(uint dungeonKind)
 	{
-		if (dungeonKind == 1000001)
+		if (dungeonKind == CONST_BATTLEARENA_ID)
 		{
 			return $"バトルアリーナ";
 		}
-		if (dungeonKind == 1000002)
+		if (dungeonKind == CONST_BATTLECAMPAIGN_ID)
 		{
 			return $"バトルキャンペーン";
 		}
-		if (dungeonKind == 1000003)
+		if (dungeonKind == CONST_GUILD_ID)
 		{
 			return $"ギルド対抗戦";
 		}
-		if (dungeonKind == 1000004)
+		if (dungeonKind == CONST_NORMAL_ID)
 		{
 			return $"ダンジョンバトル";
 		}

@@ -272,19 +272,19 @@ public class DungeonBattleMenu : TorokkoBaseMenu
         // marks already had.
         switch (m_data.NormalDungeonData.DungeonKind) 
         {
-			case 1000001:
+			case (int)BattleModeSelectMenu.CONST_BATTLEARENA_ID:
 				m_ImgDungeonMarkLeft.SetSprite("BattleMode_dungeon01", false);
                 m_ImgDungeonMarkRight.SetSprite("BattleMode_dungeon01", false);
 				break;
-			case 1000002:
+			case (int)BattleModeSelectMenu.CONST_BATTLECAMPAIGN_ID:
                 m_ImgDungeonMarkLeft.SetSprite("BattleMode_dungeon02", false);
 				m_ImgDungeonMarkRight.SetSprite("BattleMode_dungeon02", false);
 				break;
-			case 1000003:
+			case (int)BattleModeSelectMenu.CONST_GUILD_ID:
 				m_ImgDungeonMarkLeft.SetSprite("BattleMode_dungeon03", false);
                 m_ImgDungeonMarkRight.SetSprite("BattleMode_dungeon03", false);
 				break;
-			case 1000004:
+			case (int)BattleModeSelectMenu.CONST_NORMAL_ID:
 				m_ImgDungeonMarkLeft.SetSprite("BattleMode_dungeon04", false);
 
 				m_ImgDungeonMarkRight.SetSprite("BattleMode_dungeon04", false);

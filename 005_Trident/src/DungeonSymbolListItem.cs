@@ -161,16 +161,16 @@ public class DungeonSymbolListItem : MonoBehaviour, ListView.IListItem {
 	}
 	// プロトタイプ　ここから
 	private string GetBattleArenaSpriteName(int no) {
-    if( m_SymbolMaster.dungeonKind == 1000001u ) {
+    if( m_SymbolMaster.dungeonKind == BattleModeSelectMenu.CONST_BATTLEARENA_ID ) {
 		  return string.Format("battleModeIcon_BattleArena0{0}", no);
     }
-    else if( m_SymbolMaster.dungeonKind == 1000002u ) {
+    else if( m_SymbolMaster.dungeonKind == BattleModeSelectMenu.CONST_BATTLECAMPAIGN_ID ) {
 		  return string.Format("battleModeIcon_BattleCP0{0}", no );
     }
-    else if( m_SymbolMaster.dungeonKind == 1000003u ) {
+    else if( m_SymbolMaster.dungeonKind == BattleModeSelectMenu.CONST_GUILD_ID ) {
       return string.Format("battleModeIcon_GuildBattle0{0}", no );
     }
-    else if( m_SymbolMaster.dungeonKind == 1000004u ) {
+    else if( m_SymbolMaster.dungeonKind == BattleModeSelectMenu.CONST_NORMAL_ID ) {
       return string.Format("battleModeIcon_DungeonBattle0{0}", no);
     }
 
@@ -381,13 +381,13 @@ public class DungeonSymbolListItem : MonoBehaviour, ListView.IListItem {
 	private void SetTrophyText() {
 		// Kind 1000001 sets no text, so the text object keeps whatever it already held.
 		switch (m_SymbolMaster.dungeonKind) {
-			case 1000001:   //バトルアリーナ
+			case BattleModeSelectMenu.CONST_BATTLEARENA_ID:   //バトルアリーナ
       break;
-    case 1000002:   //バトルフィーバー
+    case BattleModeSelectMenu.CONST_BATTLECAMPAIGN_ID:   //バトルフィーバー
 	    m_txtUnlockDungeon.text = "バトルアリーナ\nブロンズクラス３\nで解放";
 	    break;
-    case 1000003: //ギルドバトル
-    case 1000004: //クエストバトル(バトルランキング)
+    case BattleModeSelectMenu.CONST_GUILD_ID: //ギルドバトル
+    case BattleModeSelectMenu.CONST_NORMAL_ID: //クエストバトル(バトルランキング)
 	      m_txtUnlockDungeon.text = "チュートリアル\nクリアで解放";
 	    break;
 			}
@@ -675,7 +675,7 @@ public class DungeonSymbolListItem : MonoBehaviour, ListView.IListItem {
 	}
 
   public bool IsBattleArena() {
-    if( GetDungeonKind() == 1000001u ) {
+    if( GetDungeonKind() == BattleModeSelectMenu.CONST_BATTLEARENA_ID ) {
       return true;
     }
     return false;

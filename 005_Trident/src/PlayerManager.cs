@@ -1194,10 +1194,10 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
         {
             // Battle mode indexes 1 to 4 map to fixed dungeon kinds. Any other index is logged and
             // becomes dungeon kind 0.
-            case 1:return 1000001u;
-            case 2:return 1000002u;
-            case 3:return 1000003u;
-            case 4:return 1000004u;
+            case 1:return BattleModeSelectMenu.CONST_BATTLEARENA_ID;
+            case 2:return BattleModeSelectMenu.CONST_BATTLECAMPAIGN_ID;
+            case 3:return BattleModeSelectMenu.CONST_GUILD_ID;
+            case 4:return BattleModeSelectMenu.CONST_NORMAL_ID;
 
             default:
                 Debug.Log("ConvertIndexToDungeonKind Unknown index : " + index);
