@@ -886,7 +886,7 @@ public abstract class BattleResultBase : MonoBehaviour
 
                 // The large gold image is set only when the entry is first added to the list.
                 if(summarizedDataList[lastIndex].RewardKind == TorokkoConst.eRewardType.Item &&
-                   summarizedDataList[lastIndex].rewardId == 100
+                   summarizedDataList[lastIndex].rewardId == TorokkoConst.ITEM_FREE_GOLD_ID
                 )
                 {
                     summarizedDataList[lastIndex].ChangerewardImg("item_gold_l");
