@@ -762,7 +762,7 @@ public abstract class BattleResultBase : MonoBehaviour
             // zero.
             switch (data.rewardKind)
             {
-                case 3:
+                case (int)TorokkoConst.eRewardType.ITEM:
                     if (data.rewardId == TorokkoConst.ITEM_FREE_GOLD_ID)
                     {
                         totalGold += data.Count();

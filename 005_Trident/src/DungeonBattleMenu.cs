@@ -604,7 +604,7 @@ public class DungeonBattleMenu : TorokkoBaseMenu
 					m_RewardItemList.Add(item);
 				}
                 //UserのGoldならItemImgを変更
-                if(rewardList[i].RewardId == TorokkoConst.ITEM_FREE_GOLD_ID && rewardList[i].RewardKind == 3 )
+                if(rewardList[i].RewardId == TorokkoConst.ITEM_FREE_GOLD_ID && rewardList[i].RewardKind == (int)TorokkoConst.eRewardType.ITEM )
                 {
                     rewardList[i].SetRewardImgName("item_gold_l");
                 }

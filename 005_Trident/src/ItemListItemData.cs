@@ -104,7 +104,7 @@ public class ItemListItemData
 
         // Reward kind 3 is used for owned items, and this is also the data sent, so
         // CastedRewardData and ItemData are the same object.
-        ItemData = new RewardData(3, data.itemId, data.count, TorokkoUtil.GetRewardItemSpriteName(data.itemId));
+        ItemData = new RewardData((int)TorokkoConst.eRewardType.ITEM, data.itemId, data.count, TorokkoUtil.GetRewardItemSpriteName(data.itemId));
 
         UnitAvatarData = null;
 

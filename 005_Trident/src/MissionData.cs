@@ -53,7 +53,7 @@ public class MissionData : BaseData
     {
         this.rewardImg = DataGetter.GetDictData<string>(data, "rewardImg");
     }
-    else if (this.rewardKind == 3)
+    else if (this.rewardKind == (int)TorokkoConst.eRewardType.ITEM)
     {
         // アイテムだったらアイテムIDから画像を割り当て
         this.rewardImg = TorokkoUtil.GetRewardItemSpriteName(this.rewardId);

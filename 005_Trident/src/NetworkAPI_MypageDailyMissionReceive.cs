@@ -115,7 +115,7 @@ public class NetworkAPI_MypageDailyMissionReceive : NetworkAPI_Base
                     // The reward shows the gain, not the total; for example beforeExp 1200 and
                     // afterExp 1450 give an entry of 250.
                     int addExp = afterExp - beforeExp;
-                    this.m_RewardDataList.Add(new RewardData(8, (uint)0, addExp, null));
+                    this.m_RewardDataList.Add(new RewardData((int)TorokkoConst.eRewardType.EXP, (uint)0, addExp, null));
                     SingletonMonoBehaviour<MenuManager>.Instance.UpdateHeaderData();
                 }
             }
@@ -139,7 +139,7 @@ public class NetworkAPI_MypageDailyMissionReceive : NetworkAPI_Base
                 {
                     uint itemId = DataGetter.GetDictData<uint>(itemData, "itemId", false);
                     int itemCount = DataGetter.GetDictData<int>(itemData, "addCount", false);
-                    this.m_RewardDataList.Add(new RewardData(3, itemId, itemCount, null));
+                    this.m_RewardDataList.Add(new RewardData((int)TorokkoConst.eRewardType.ITEM, itemId, itemCount, null));
                 }
             }
             if (result.ContainsKey("getAvatarList"))
@@ -151,7 +151,7 @@ public class NetworkAPI_MypageDailyMissionReceive : NetworkAPI_Base
                     uint avatarId = DataGetter.GetDictData<uint>(avatarData, "avatarId", false);
                     // Each avatar entry counts as exactly one, whatever the payload holds.
                     int avatarCount = 1;
-                    this.m_RewardDataList.Add(new RewardData(6, avatarId, avatarCount, null));
+                    this.m_RewardDataList.Add(new RewardData((int)TorokkoConst.eRewardType.AVATAR, avatarId, avatarCount, null));
                     // If no master row matches avatarId, masterAvatar is used on the next line
                     // without a check.
                     MasterUnitAvatar.MasterUnitAvatarData masterAvatar = UtilList.Find<MasterUnitAvatar.MasterUnitAvatarData, uint>(avatarMasters, avatarId, (MasterUnitAvatar.MasterUnitAvatarData avatar, uint id) => avatar.unitAvatarId == id);
@@ -165,7 +165,7 @@ public class NetworkAPI_MypageDailyMissionReceive : NetworkAPI_Base
                     uint vehicleId = DataGetter.GetDictData<uint>(vehicleData, "vehicleId", false);
                     // Each vehicle entry counts as exactly one.
                     int vehicleCount = 1;
-                    this.m_RewardDataList.Add(new RewardData(7, vehicleId, vehicleCount, null));
+                    this.m_RewardDataList.Add(new RewardData((int)TorokkoConst.eRewardType.VEHICLE, vehicleId, vehicleCount, null));
                     PlayerManager.Instance.AddNewVehicle(vehicleId);
                 }
             }
@@ -175,7 +175,7 @@ public class NetworkAPI_MypageDailyMissionReceive : NetworkAPI_Base
                 {
                     uint pieceUnitId = DataGetter.GetDictData<uint>(pieceData, "unitId", false);
                     uint pieceCount = DataGetter.GetDictData<uint>(pieceData, "addCount", false);
-                    string pieceName = RewardData.GetRewardName((uint)5, pieceUnitId, pieceCount);
+                    string pieceName = RewardData.GetRewardName((uint)TorokkoConst.eRewardType.UNIT_PIECE, pieceUnitId, pieceCount);
                     this.m_GetUnitPieceList.Add(pieceName);
                 }
                 // The header refreshes once after all pieces are handled, not once per piece.

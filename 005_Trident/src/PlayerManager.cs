@@ -2162,7 +2162,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
         switch (rewardKind)
         {
             // Avatar
-            case 6:
+            case (int)TorokkoConst.eRewardType.AVATAR:
 			{
 				UserUnitData userUnitData = null;
 				// Expects the reward id to exist in the avatar and unit masters. Rental copies do
@@ -2189,7 +2189,7 @@ public class PlayerManager : SingletonMonoBehaviour<PlayerManager>
 			}
 			break;
             // Vehicle
-            case 7:
+            case (int)TorokkoConst.eRewardType.VEHICLE:
 			{
 				MasterVehicle.MasterVehicleData mData = MasterVehicle.Get(rewardId.ToString());
 				foreach (KeyValuePair<ulong, UserVehicleData> pair in userVehicleList)

@@ -34,7 +34,7 @@ public class PresentData : BaseData
 		{
 			// With no rewardImg from the server, kind 3 derives its sprite name from rewardId;
 			// every other kind gets an empty name.
-			if (rewardKind == 3)
+			if (rewardKind == (int)TorokkoConst.eRewardType.ITEM)
 				rewardImg = TorokkoUtil.GetRewardItemSpriteName(rewardId);
 			else
 				rewardImg = string.Empty;

@@ -35,7 +35,7 @@ public class PresentReceiveResultItem : MonoBehaviour {
         m_Count.text = _data.rewardCount.ToString();
 
         // トロッ子アバターだけ位置調整
-        if (_data.rewardKind == 7) {
+        if (_data.rewardKind == (int)TorokkoConst.eRewardType.TorokkoAvatar) {
             m_IconImage.transform.SetPosX(TOROKKO_AVATAR_POS_X);
         }
         // アイテム背景を付ける

@@ -418,7 +418,7 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 		}
 		// Reward kind 3 is passed as given; the popup uses it to show the paying item and the
 		// price.
-		RewardData displayChangeItem = new RewardData(3, itemListItemData.ItemId, itemListItemData.Price);
+		RewardData displayChangeItem = new RewardData((int)TorokkoConst.eRewardType.ITEM, itemListItemData.ItemId, itemListItemData.Price);
 		switch (itemListItemData.Kind)
 		{
 		case ItemListItemData.eKind.Chara:
