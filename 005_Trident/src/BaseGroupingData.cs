@@ -34,7 +34,7 @@ public class BaseGroupingData : BaseData
 	public int			EventStatus { get { return mEventStatus; } }
 
 	public bool[]		IsReady { get { return mIsReady; } }
-	public bool			IAmReady { get { return (IAmReadyKind == 2) ? true : false; } }
+	public bool			IAmReady { get { return (IAmReadyKind == (int)eReadyKind.Ready) ? true : false; } }
 
 	public int[]		IsReadyKind { get { return mIsReadyKind; } }
 	public int			IAmReadyKind

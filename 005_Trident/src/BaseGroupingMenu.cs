@@ -618,7 +618,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
     {
         // IAmReadyKind 3 means already ready, so pressing the button again is a cancel. The same
         // API is sent with the current IAmReady value.
-        bool isCancel = mGroupingData.IAmReadyKind == 3;
+        bool isCancel = mGroupingData.IAmReadyKind == (int)eReadyKind.OK;
         if (isCancel) { TorokkoSound.PlayCancelSe(); }
         else 
 		{ 
@@ -1155,7 +1155,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
         // IsReadyKind of 2 or more means this player's units are already fixed on the server, so
         // the local selection is rebuilt from the server's member list instead of being kept from
         // the popup.
-        if (mGroupingData.IAmReadyKind >= 2) // マルチプレイ　もしくは　ソロプレイでクエスト開始可能な場合
+        if (mGroupingData.IAmReadyKind >= (int)eReadyKind.Ready) // マルチプレイ　もしくは　ソロプレイでクエスト開始可能な場合
         {
             m_SelectUnitIds.Clear();// 自分が選んでいたユニットIDをクリアする
             for (int i = 0; i < mGroupingData.MemberList.Count; ++i)
@@ -1447,7 +1447,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 			}
 
 			// まだ選択中の場合
-			if (mGroupingData.IsReadyKind[isReadyKindIndex] < 2) { continue; }
+			if (mGroupingData.IsReadyKind[isReadyKindIndex] < (int)eReadyKind.Ready) { continue; }
 
 			hpTotal += member.UserUnitData.hp;
 			
@@ -1884,7 +1884,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 			};
 			
 			//ユニットが選択される前にフェードを開けて、ポップアップ作ることで演出の趣旨は満たすが・・・
-			if( isPopupOpend == false && mGroupingData.IAmReadyKind < 2 )
+			if( isPopupOpend == false && mGroupingData.IAmReadyKind < (int)eReadyKind.Ready )
 			{
 				isPopupOpend = true;
 				SetPollingEnable(false);

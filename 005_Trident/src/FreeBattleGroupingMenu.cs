@@ -322,7 +322,7 @@ public class FreeBattleGroupingMenu : BaseGroupingMenu
     {
         // Ready kind 3 is treated as ready. The sprite, label and spacing then switch together for
         // whichever button set applies.
-        var isReady = (this.mGroupingData.IAmReadyKind == 3);
+        var isReady = (this.mGroupingData.IAmReadyKind == (int)eReadyKind.OK);
         var spName = isReady ? "button_type_07_D8BC9E" : "button_type_07_F0FF5C";
 
         // Only one button set is updated, chosen in this order: solo, leader, then member.
@@ -736,7 +736,7 @@ public class FreeBattleGroupingMenu : BaseGroupingMenu
     {
         // This is the same "== 3 means ready" test as SetReadyButton, so the cancel or submit
         // sound matches the label the button currently shows.
-        var isReady = (mGroupingData.IAmReadyKind == 3);
+        var isReady = (mGroupingData.IAmReadyKind == (int)eReadyKind.OK);
         if (isReady)
         {
             TorokkoSound.PlayCancelSe();
@@ -776,8 +776,8 @@ public class FreeBattleGroupingMenu : BaseGroupingMenu
                     var teamData = this.mGroupingData.MemberList[i];
                     if (teamData.userId == SingletonMonoBehaviour<PlayerManager>.Instance.myData.userId)
                     {
-                        this.mGroupingData.IsReadyKind[teamIndex] = (this.mGroupingData.IsReadyKind[teamIndex] == 2) ?
-                                                                    3 : 2;
+                        this.mGroupingData.IsReadyKind[teamIndex] = (this.mGroupingData.IsReadyKind[teamIndex] == (int)eReadyKind.Ready) ?
+                                                                    (int)eReadyKind.OK : (int)eReadyKind.Ready;
                     }
                 }
                 this.SetMembers();

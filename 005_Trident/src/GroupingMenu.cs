@@ -195,7 +195,7 @@ public class GroupingMenu : BaseGroupingMenu
     {
         // Ready kind 3 means this player is already ready, so the button offers cancel and uses
         // the other sprite.
-        var isReady = mGroupingData.IAmReadyKind == 3;
+        var isReady = mGroupingData.IAmReadyKind == (int)eReadyKind.OK;
         var BtnSpriteName = isReady ? "button_type_07_D8BC9E" : "button_type_07_F0FF5C";
 
         // ソロプレイマップ

@@ -63,7 +63,7 @@ public class OtherMemberData : UserData
     public bool IsReady()
     {
         // Any readyKind of 3 or more counts as ready.
-        return (this.readyKind >= 3);
+        return (this.readyKind >= (int)eReadyKind.OK);
     }
 }
 
