@@ -63,7 +63,7 @@ public class BCClassUpPopup : BasePopupView
 		SoundManager.PlaySE( SoundConst.RankUp, 1f );
 
         // This wait matches CONST_CLOSE_POPUP_TIME, and the popup closes itself once it is over.
-        yield return new WaitForSeconds(5.0f);
+        yield return new WaitForSeconds(CONST_CLOSE_POPUP_TIME);
 
         SoundManager.FadeBGMVolume(0.2f, SingletonMonoBehaviour<PlayerManager>.Instance.GetMasterVolumeBGM());
 
@@ -121,7 +121,7 @@ public class BCClassUpPopup : BasePopupView
 		SoundManager.FadeBGMVolume(0.2f, TorokkoSound.GetBGMDownVolume(0.3f));
 		SoundManager.PlaySE( SoundConst.RankUp, 1f );
 
-        yield return new WaitForSeconds(5.0f);
+        yield return new WaitForSeconds(CONST_CLOSE_POPUP_TIME);
 
         SoundManager.FadeBGMVolume(0.2f, SingletonMonoBehaviour<PlayerManager>.Instance.GetMasterVolumeBGM());
 

@@ -113,13 +113,13 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
 
     protected override void OnAwake()
     {
-        m_Distance = ((!SysInfo.isIpad) ? 100f : 130f);
+        m_Distance = ((!SysInfo.isIpad) ? DISTANCE : DISTANCE_IPAD);
         m_CachedTransform = base.transform;
         m_FieldOfView = m_Camera.fieldOfView;
         m_PositionWithOffsetX = Vector3.zero;
         m_MoveX = 0f;
-        m_DegreeX = 12f;
-        m_ZoomSpeedFar = 2f;
+        m_DegreeX = DEGREE_NEAR;
+        m_ZoomSpeedFar = ZOOM_SPEED_FAR;
     }
 
     public void SetChaseTeam(ulong chaseTeamId)
@@ -146,9 +146,9 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
     public void Clear()
     {
         m_IsFirstChase = true;
-        m_FocusOffsetX = 7.5f;
-        m_StopDecreeRate = 0.96f;
-        m_ChaseRateFoward = 0.001f;
+        m_FocusOffsetX = FOCUS_OFFSETX_ON;
+        m_StopDecreeRate = STOP_DECREE_RATE_RETIRE;
+        m_ChaseRateFoward = CHASE_RATE_FOWARD;
     }
 
     public void UpdateData()
@@ -234,10 +234,10 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
             // If teams are close on the first frame, start fully zoomed in rather than zooming in
             // over time.
             float nearestDistance = SingletonMonoBehaviour<BattleManager>.Instance.GetNearestDistance();
-            if (nearestDistance < 9f)
+            if (nearestDistance < ZOOM_THRESHOLD_DISTANCE)
             {
-                m_DegreeX = 24f;
-                m_FieldOfView = 7f;
+                m_DegreeX = DEGREE_FAR;
+                m_FieldOfView = FIELD_OF_VIEW_FAR;
                 m_Camera.fieldOfView = m_FieldOfView;
             }
         }
@@ -253,10 +253,10 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
             m_PositionWithOffsetX = targetFocus;
             m_PositionWithOffsetX.x -= m_FocusOffsetX;
             m_PositionWithOffsetX.x += offsetX;
-            m_PositionWithOffsetX.y += 2f;
-            if (m_PositionWithOffsetX.y >= 30f)
+            m_PositionWithOffsetX.y += FOCUS_OFFSETY;
+            if (m_PositionWithOffsetX.y >= FOCUS_POSY_LIMIT)
             {
-                m_PositionWithOffsetX.y = 30f;
+                m_PositionWithOffsetX.y = FOCUS_POSY_LIMIT;
             }
 
             pos = m_PositionWithOffsetX;
@@ -267,11 +267,11 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
         }
 
         m_FocusPositionWithOffsetX = targetFocus;
-        m_FocusPositionWithOffsetX.y += 2f;
+        m_FocusPositionWithOffsetX.y += FOCUS_OFFSETY;
         m_FocusPositionWithOffsetX.x += offsetX;
-        if (m_FocusPositionWithOffsetX.y >= 30f)
+        if (m_FocusPositionWithOffsetX.y >= FOCUS_POSY_LIMIT)
         {
-            m_FocusPositionWithOffsetX.y = 30f;
+            m_FocusPositionWithOffsetX.y = FOCUS_POSY_LIMIT;
         }
 
         int moveCount = SingletonMonoBehaviour<BattleManager>.Instance.moveCount;
@@ -297,13 +297,13 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
             }
             else
             {
-                stepX *= 0.01f;
+                stepX *= CHASE_RATE_BACK;
             }
 
             m_PositionWithOffsetX.x = prevPositionWithOffsetX.x + stepX;
             // Speed is kept at 94% of the step just taken, which carries the motion on when Stop
             // takes over.
-            m_MoveX = (m_PositionWithOffsetX.x - m_PrevPositionWithOffsetX.x) * 0.94f;
+            m_MoveX = (m_PositionWithOffsetX.x - m_PrevPositionWithOffsetX.x) * MOVEX_DECREE_RATE;
         }
 
         pos = m_PositionWithOffsetX;
@@ -333,7 +333,7 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
                 zoomRate = 0.007f;
             }
         }
-        else if (m_FocusPositionWithOffsetX.y >= 15f)
+        else if (m_FocusPositionWithOffsetX.y >= FOCUS_POSY_ZOOMOUT)
         {
             SetZoomFar(ref diffDegree, ref diffSize, ref zoomSpeed);
             // Rate = moveCount × 0.03 / 9 × speed; one step with near speed 0.33 moves about 0.013
@@ -346,7 +346,7 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
         else
         {
             float nearestDistance = SingletonMonoBehaviour<BattleManager>.Instance.GetNearestDistance();
-            if (nearestDistance < 9f)
+            if (nearestDistance < ZOOM_THRESHOLD_DISTANCE)
             {
                 SetZoomNear(ref diffDegree, ref diffSize, ref zoomSpeed);
             }
@@ -364,9 +364,9 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
         m_DegreeX += diffDegree * zoomRate;
         // The clamps keep tilt and field of view inside the near and far limits, whichever
         // direction the zoom took.
-        m_DegreeX = Mathf.Clamp(m_DegreeX, 12f, 24f);
+        m_DegreeX = Mathf.Clamp(m_DegreeX, DEGREE_NEAR, DEGREE_FAR);
         m_FieldOfView += diffSize * zoomRate;
-        m_FieldOfView = Mathf.Clamp(m_FieldOfView, 7f, 10f);
+        m_FieldOfView = Mathf.Clamp(m_FieldOfView, FIELD_OF_VIEW_FAR, FIELD_OF_VIEW_NEAR);
         m_Camera.fieldOfView = m_FieldOfView;
     }
 
@@ -381,7 +381,7 @@ public class BattleCamera : SingletonMonoBehaviour<BattleCamera>
     {
         diffDegree = 12f;
         diffSize = -3f;
-        zoomSpeed = 0.33f;
+        zoomSpeed = ZOOM_SPEED_NEAR;
     }
 
     /// <summary>

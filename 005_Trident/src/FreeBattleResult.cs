@@ -65,8 +65,8 @@ public class FreeBattleResult : BattleResultBase
         });
         
         // The first step starts after 0.5 s, matching the 0.5 s fade-view close below.
-        this.StepNext(0.5f);
-        MenuManager.CloseFadeView(null, 0.5f);
+        this.StepNext(ANIMATION_START_TIME);
+        MenuManager.CloseFadeView(null, ANIMATION_START_TIME);
         // tips消す
         MenuManager.CloseTips();
     }

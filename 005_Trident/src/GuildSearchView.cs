@@ -315,7 +315,7 @@ public class GuildSearchView : BasePopupView
 		OnTapTextEdit();
 		// Caps native keyboard input at 8 characters, the same limit as
 		// CONST_GUILD_NAME_MAX_LENGTH.
-		InputManager.StartOpenKeyboard(m_GuildNameInput.text, InputManager.eKeyboardType.Default, GuildNameNativeKeyboardCallback, isMultiLine: false, 8, TextGetter.Get("Keyboard_Send_Message_Default"));
+		InputManager.StartOpenKeyboard(m_GuildNameInput.text, InputManager.eKeyboardType.Default, GuildNameNativeKeyboardCallback, isMultiLine: false, CONST_GUILD_NAME_MAX_LENGTH, TextGetter.Get("Keyboard_Send_Message_Default"));
 	}
 
 	private void OnValueTapMemberCountKind()

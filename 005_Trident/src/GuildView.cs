@@ -35,13 +35,13 @@ public class GuildView : BasePopupView
 	private GuildViewBaseMenu[] m_PrefabGuildViewMenuList = new GuildViewBaseMenu[6];
 
 	[SerializeField]
-	private GameObject[] m_objTab = new GameObject[4];
+	private GameObject[] m_objTab = new GameObject[COSNT_TAB_MAX_COUNT];
 
 	[SerializeField]
-	private Text[] m_TabText = new Text[4];
+	private Text[] m_TabText = new Text[COSNT_TAB_MAX_COUNT];
 
 	[SerializeField]
-	private Button[] m_TabBtn = new Button[4];
+	private Button[] m_TabBtn = new Button[COSNT_TAB_MAX_COUNT];
 
 	private List<GuildViewBaseMenu> m_GuildViewMenuList = new List<GuildViewBaseMenu>();
 

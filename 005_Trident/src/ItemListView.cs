@@ -43,7 +43,7 @@ public class ItemListView : BasePopupView
 	private ItemListLeftEquipVehicleAvatar m_LeftContentVehicle;
 
 	[SerializeField]
-	private float m_RowItemWidth = 140f;
+	private float m_RowItemWidth = DEFAULT_ROW_ITEM_WIDTH;
 
 	private int m_ColumnCount;
 

@@ -101,7 +101,7 @@ public class Levelupper : ClientEffectCalcBase
 		m_FinishCallback = _callback;
 		// Slow fill (0.5 s per level) is used when a single unit was drawn, fast (0.2 s)
 		// otherwise.
-		m_AnimationTime = ((!_isSlow) ? 0.2f : 0.5f);
+		m_AnimationTime = ((!_isSlow) ? GAGE_FAST_ANIMATION_TIME : GAGE_SLOW_ANIMATION_TIME);
 		m_GetData = _data;
 		m_LevelBar.SetValueFree(m_GetData.beforeLevelCurCount, m_GetData.beforeLevelMaxCount);
 		m_LevelValue.text = string.Format(TextGetter.Get("Common_Lv_Format3"), (m_GetData.beforeLevel != 0) ? m_GetData.beforeLevel : 1);

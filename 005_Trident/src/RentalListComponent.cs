@@ -40,7 +40,7 @@ public class RentalListComponent : HeaderAddListComponent, ListView.IListControl
 		m_ScrollWitdh = m_ScrollRect.rect.width;
 		// Cells per row is how many 156-unit cells fit the scroll width, e.g. 500 gives 3;
 		// ListItemCellCount caps this at 8.
-		m_CellCount = (int)(m_ScrollWitdh / 156f);
+		m_CellCount = (int)(m_ScrollWitdh / ONE_CELL_WIDTH);
 		m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, 0f, true);
 	}
 
@@ -64,7 +64,7 @@ public class RentalListComponent : HeaderAddListComponent, ListView.IListControl
 	protected override void ListRectChangedAction()
 	{
 		m_ScrollWitdh = m_ScrollRect.rect.width;
-		m_CellCount = (int)(m_ScrollWitdh / 156f);
+		m_CellCount = (int)(m_ScrollWitdh / ONE_CELL_WIDTH);
 		ListViewRefresh();
 	}
 
@@ -112,7 +112,7 @@ public class RentalListComponent : HeaderAddListComponent, ListView.IListControl
 
 	protected override int ListItemCellCount()
 	{
-		return (m_CellCount >= 8) ? 8 : m_CellCount;
+		return (m_CellCount >= MAX_CELL_COUNT) ? MAX_CELL_COUNT : m_CellCount;
 	}
 
 	protected virtual UserConfigData.eSortScene GetSortScene()

@@ -46,15 +46,15 @@ public class ResourceObj
     }
     public uint GetResourceType()
     {
-        return GetParseValue( m_uFlg, 4 );
+        return GetParseValue( m_uFlg, SHIFT_RESOURCE_TYPE );
     }
     public uint GetResourceID()
     {
-        return GetParseValue( m_uFlg, 8 );
+        return GetParseValue( m_uFlg, SHIFT_RESOURCE_ID );
     }
     public uint GetSubGroupID()
     {
-        return GetParseValue( m_uFlg, 40 );
+        return GetParseValue( m_uFlg, SHIFT_SUB_GROUP_ID );
     }
     public uint GetGroupID()
     {
@@ -71,12 +71,12 @@ public class ResourceObj
         uint uRetValue = 0xF;
         switch( nShift )
         {
-            case 8:
+            case SHIFT_RESOURCE_ID:
             {
                 uRetValue = 0xFFFFFFFF;
             }
             break;
-            case 40:
+            case SHIFT_SUB_GROUP_ID:
             {
                 uRetValue = 0xFFFF;
             }

@@ -48,7 +48,7 @@ public class ScoutListComponent : HeaderAddListComponent, MultiSizeListView.IMul
 		m_CallbackSelect = _select;
 		m_CallbackActiveCheck = _activeCheck;
 		m_ScrollWitdh = m_ScrollRect.rect.width;
-		m_CellCount = (int)(m_ScrollWitdh / 156f);
+		m_CellCount = (int)(m_ScrollWitdh / ONE_CELL_WIDTH);
 		m_List = new List<ScoutListRowData>();
 		m_DetailDispList = new List<UserUnitData>();
 		CreateScoutList();
@@ -127,7 +127,7 @@ public class ScoutListComponent : HeaderAddListComponent, MultiSizeListView.IMul
 	protected override void ListRectChangedAction()
 	{
 		m_ScrollWitdh = m_ScrollRect.rect.width;
-		m_CellCount = (int)(m_ScrollWitdh / 156f);
+		m_CellCount = (int)(m_ScrollWitdh / ONE_CELL_WIDTH);
 		// Rows depend on cells per row, so a width change needs the whole list rebuilt.
 		CreateScoutList();
 		ListViewRefresh();
@@ -196,7 +196,7 @@ public class ScoutListComponent : HeaderAddListComponent, MultiSizeListView.IMul
 
 	protected override int ListItemCellCount()
 	{
-		return (m_CellCount >= 8) ? 8 : m_CellCount;
+		return (m_CellCount >= MAX_CELL_COUNT) ? MAX_CELL_COUNT : m_CellCount;
 	}
 
 	protected virtual UserConfigData.eSortScene GetSortScene()

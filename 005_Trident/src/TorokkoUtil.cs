@@ -1251,7 +1251,7 @@ public static class TorokkoUtil
     /// <param name="_callbackUniqueKey"></param>
     /// <param name="_callback"></param>
     /// <returns></returns>
-    public static IEnumerator PlayAnimatorCoroutine(Animator _anim, bool _initActive = false, float _delay = 0.2f, string _callbackUniqueKey = null, System.Action _callback = null)
+    public static IEnumerator PlayAnimatorCoroutine(Animator _anim, bool _initActive = false, float _delay = DEFAULT_DELAY, string _callbackUniqueKey = null, System.Action _callback = null)
     {
         // The animator is disabled at once so it cannot start playing during the delay. A null
         // animator ends the routine with nothing done.

@@ -57,7 +57,7 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 		this.m_CallbackActiveCheck = _activeCheck;
 		this.m_ScrollWitdh = this.m_ScrollRect.rect.width;
 		// Uses the fixed 156 width (ONE_CELL_WIDTH) and no spacing adjustment.
-		this.m_CellCount = (int)(this.m_ScrollWitdh / 156f);
+		this.m_CellCount = (int)(this.m_ScrollWitdh / ONE_CELL_WIDTH);
 		for (int i = 0; i < this.m_EnableSortCategories.Length; i++)
 		{
 			this.m_SortCategoryList.Add((int)this.m_EnableSortCategories[i]);
@@ -109,7 +109,7 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 	protected override void ListRectChangedAction()
 	{
 		this.m_ScrollWitdh = this.m_ScrollRect.rect.width;
-		this.m_CellCount = (int)(this.m_ScrollWitdh / 156f);
+		this.m_CellCount = (int)(this.m_ScrollWitdh / ONE_CELL_WIDTH);
 		this.ListRefresh();
 	}
 
@@ -163,7 +163,7 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 
 	protected override int ListItemCellCount()
 	{
-		return (this.m_CellCount < 8) ? this.m_CellCount : 8;
+		return (this.m_CellCount < MAX_CELL_COUNT) ? this.m_CellCount : MAX_CELL_COUNT;
 	}
 
 	/// <summary>
