@@ -114,7 +114,7 @@ public class SelectChangeItem : BaseUnitListItem
 
         uint commandID = _md.commandIdList[(int)_index];
         // 英雄3（４つ目の独自コマンド）のロックフラグはユーザーデータから計算する
-        bool lockFlg = (_index == 3) ? m_UserUnitData.level < TorokkoConst.UNLOCK_LAST_COMMAND_LEVEL : false;
+        bool lockFlg = (_index == TorokkoConst.LAST_COMMAND_INDEX) ? m_UserUnitData.level < TorokkoConst.UNLOCK_LAST_COMMAND_LEVEL : false;
         byte lockRarity = _md.rarity;
         tmpData.Initialize(commandID, _isSpecial, lockFlg, lockRarity);
     }

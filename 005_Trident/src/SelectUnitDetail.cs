@@ -162,7 +162,7 @@ public class SelectUnitDetail : MonoBehaviour
         UInt32 cId = _md.commandIdList[(int)_index];
         bool special = false;
         // The last command is flagged while the unit is still below UNLOCK_LAST_COMMAND_LEVEL.
-        if(_index == 3)
+        if(_index == TorokkoConst.LAST_COMMAND_INDEX)
         {
             special = m_UnitData.level < TorokkoConst.UNLOCK_LAST_COMMAND_LEVEL ? true : false;
         }

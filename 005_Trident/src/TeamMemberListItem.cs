@@ -546,7 +546,7 @@ public class TeamMemberListItem : BaseListItem
         bool special = false;
         // The last command, index 3, is flagged while the unit's level is still below
         // UNLOCK_LAST_COMMAND_LEVEL.
-        if(_index == 3)
+        if(_index == TorokkoConst.LAST_COMMAND_INDEX)
         {
             special = mData.UserUnitData.level < TorokkoConst.UNLOCK_LAST_COMMAND_LEVEL ? true : false;
         }

@@ -333,7 +333,7 @@ public class UnitDetailProfileMini : UnitDetailProfileBase
 		bool isLocked = false;
 		// Only the last command slot can be locked, and only while the unit is below the unlock
 		// level.
-		if( _index == 3 )
+		if( _index == TorokkoConst.LAST_COMMAND_INDEX )
 		{
 			isLocked = ( m_UnitData.level < TorokkoConst.UNLOCK_LAST_COMMAND_LEVEL ) ? true : false;
 		}
