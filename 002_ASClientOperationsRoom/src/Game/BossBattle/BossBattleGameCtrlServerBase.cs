@@ -155,18 +155,18 @@ namespace ASClientOperations.Room.Game.BossBattle
                     damageVec = Vector3.ZERO;
                     for(int i = 0; i < receiveTeam.mPlayerList.Count; i++){
                         if(receiveTeam.mPlayerList[i].UnitId == 100){//はたき
-                            SetActivateCommand(receiveTeam, receiveTeam.mPlayerList[i], (CommandID)500107,null);
+                            SetActivateCommand(receiveTeam, receiveTeam.mPlayerList[i], CommandID.MOLE_AUTO_ESCAPE,null);
                             ClearDecisionPlan();
                             break;
                         }
                     }
                 }
                 //技で倒せるボス
-                if(commandId == (CommandID)17 ||commandId == (CommandID)18){
-                    RemoveEffect(receiveTeam, (EffectGroupID)500101, 0, 0, eRemoveType.NATURE);
+                if(commandId == CommandID.ENERGY_BOMB_F ||commandId == CommandID.ENERGY_BOMB_R){
+                    RemoveEffect(receiveTeam, EffectGroupID.MOLE_ESCAPE, 0, 0, eRemoveType.NATURE);
                     for(int i = 0; i < mCommandReservationList.Count; i++){
                         if(mCommandReservationList[i].TeamId == receiveTeam.TeamId
-                           &&mCommandReservationList[i].CommandId == (CommandID)500106){
+                           &&mCommandReservationList[i].CommandId == CommandID.MOLE_ESCAPE){
                             mCommandReservationList[i].SetRemoveCondition(RemoveCondition.CANCELLATION);
                         }
                     }
