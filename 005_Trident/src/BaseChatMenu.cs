@@ -1325,7 +1325,7 @@ public class BaseChatMenu : MonoBehaviour
             (Dialog d) => 
             {
                 //ここで退場
-                if (api.GetResCode() == 346)
+                if (api.GetResCode() == (int)ResponseData.eApiResponseCode.GuildKickout)
                 {
                     Clear(eChatKind.Guild);
                     DissmissPopup();

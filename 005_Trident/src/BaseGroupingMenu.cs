@@ -948,7 +948,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 	private void OnErrorNpcBattleReady(NetworkAPI_Base api)
 	{
 		//対処しようがないので、このAPI成功トライのシーケンスを打ち切る
-		if( api.GetResCode() == 80 )
+		if( api.GetResCode() == (int)ResponseData.eApiResponseCode.BattleMentenance )
 		{
 			OpenErrorPopup(api, () => { 
 									m_NpcState = eNpcApiPostState.ApiStop; 
@@ -1043,7 +1043,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
         SetPollingEnable(false);
 		// Result code -201 on a normal poll is ignored silently and polling resumes. On the first
 		// fast poll, every error shows a popup.
-		if( api.GetResCode() != -201 || mIsFastPollingFlag == true )
+		if( api.GetResCode() != (int)ResponseData.eApiResponseCode.ServerError || mIsFastPollingFlag == true )
 		{
 			OpenErrorPopup(api, () =>
 			                {
@@ -1092,14 +1092,14 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 		int resCode = api.GetResCode();
 		// These result codes mean the team or quest can no longer be continued from this screen,
 		// so the caller leaves it.
-		return resCode == 201 ||
-				resCode == 210 ||
-				resCode == 211 ||
-				resCode == 221 ||
-				resCode == 312 ||
-				resCode == 331 ||
-				resCode == 333 ||
-				resCode == 340;
+		return resCode == (int)ResponseData.eApiResponseCode.TeamNone ||
+				resCode == (int)ResponseData.eApiResponseCode.TeamKickOut ||
+				resCode == (int)ResponseData.eApiResponseCode.TeamDissolution ||
+				resCode == (int)ResponseData.eApiResponseCode.MapExpired ||
+				resCode == (int)ResponseData.eApiResponseCode.FreeBattleRoomAutoDissolution ||
+				resCode == (int)ResponseData.eApiResponseCode.FreeBattleRoomNoneJoin ||
+				resCode == (int)ResponseData.eApiResponseCode.FreeBattleRoomDissolution ||
+				resCode == (int)ResponseData.eApiResponseCode.NonParticipationTreatment;
 	}
 
     /// マルチプレイグルーピング情報でUIを更新する前処理

@@ -1260,7 +1260,7 @@ public class BattleManager : SingletonMonoBehaviour<BattleManager>, ITorokkoPhot
                 DebugLogView.Instance.AddLog("NetworkAPI_TeamBattleInfo Error", DARK_ORANGE);
                 // -201 is handled as a timeout. Only one timeout dialog is kept open, and any
                 // other API failure ends the battle.
-                if (ret.GetResCode() == -201)
+                if (ret.GetResCode() == (int)ResponseData.eApiResponseCode.ServerError)
                 {
                     // Timeout
                     if (m_ConnectErrorDialog == null)

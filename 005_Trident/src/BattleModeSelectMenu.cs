@@ -948,7 +948,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 	private void OnErrorCreateTeam(NetworkAPI_Base api, Action selectMapErrorCallback)
 	{
 		MenuManager.CloseTapGuard();
-		if (api.GetResCode() == 400)
+		if (api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamCreateErrorWorldMap)
 		{
 			bool isBackKey = true;
 			SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get("Common_MapSelect"), TextGetter.Get("DungeonList_AlreadyCreateTeam"), "OK", delegate(AlertDialog alert, AlertDialog.eButton which)
@@ -1021,7 +1021,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		int resCode = api.GetResCode();
 		// Codes 204 and 211 call the caller's error callback after the alert closes. Other codes
 		// show the generic alert without it.
-		if (resCode == 204 || resCode == 211)
+		if (resCode == (int)ResponseData.eApiResponseCode.TeamMemberOver || resCode == (int)ResponseData.eApiResponseCode.TeamDissolution)
 		{
 			SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get("Popup_Head_Error"), api.GetResCodeMsg(), TextGetter.Get("Popup_Ok"), delegate(AlertDialog a, AlertDialog.eButton b)
 			{
@@ -1049,7 +1049,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 	{
 		MenuManager.CloseTapGuard();
 		// Codes 400 and 410 are handled like the already-created case in OnErrorCreateTeam.
-		if (api.GetResCode() == 400 || api.GetResCode() == 410)
+		if (api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamCreateErrorWorldMap || api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamJoinErrorWorldMap)
 		{
 			bool isBackKey = true;
 			SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get("Common_MapSelect"), TextGetter.Get("DungeonList_AlreadyCreateTeam"), TextGetter.Get("Popup_Ok"), delegate(AlertDialog alert, AlertDialog.eButton which)

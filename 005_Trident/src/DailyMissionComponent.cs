@@ -205,7 +205,7 @@ public class DailyMissionComponent : SortListComponent ,ListView.IListController
 			},
 			(Dialog dialog) =>
 			{
-				if(api.responce.ApiResponseCode == 343)
+				if(api.responce.ApiResponseCode == (int)ResponseData.eApiResponseCode.PresentExpired)
 				{
 				}
 			}

@@ -968,7 +968,7 @@ public class DungeonListMenu : TorokkoBaseMenu
 		MenuManager.CloseTapGuard();
         // Code 400 leads to grouping with an "already created team" message, whether the alert is
         // dismissed by OK or by back.
-        if (api.GetResCode() == 400)
+        if (api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamCreateErrorWorldMap)
         {
             // Stays true only when the dialog is closed without OK, so the transition is not
             // started twice.
@@ -1058,7 +1058,7 @@ public class DungeonListMenu : TorokkoBaseMenu
 		int rescode = api.GetResCode();
 		// On codes 204 and 211 the caller's callback runs after the alert so it can refresh; other
 		// codes only show the alert.
-		if( rescode == 204 || rescode == 211 )
+		if( rescode == (int)ResponseData.eApiResponseCode.TeamMemberOver || rescode == (int)ResponseData.eApiResponseCode.TeamDissolution )
 		{
 			// アラートを表示し終わった後に最新の状態に再表示する
 			SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(
@@ -1091,7 +1091,7 @@ public class DungeonListMenu : TorokkoBaseMenu
 	{
 		MenuManager.CloseTapGuard();
 		// Codes 400 and 410 lead to grouping, the same way team creation handles 400.
-		if (api.GetResCode() == 400 || api.GetResCode() == 410)
+		if (api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamCreateErrorWorldMap || api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamJoinErrorWorldMap)
 		{
 			bool isBackKey = true;
 			SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(

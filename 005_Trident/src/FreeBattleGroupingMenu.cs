@@ -627,7 +627,7 @@ public class FreeBattleGroupingMenu : BaseGroupingMenu
         
         // Result code -201 outside fast polling only closes tips and resumes polling quietly.
         // Every other error, and any error during fast polling, shows a popup.
-        if (api.GetResCode() != -201 || mIsFastPollingFlag)
+        if (api.GetResCode() != (int)ResponseData.eApiResponseCode.ServerError || mIsFastPollingFlag)
         {
             this.OpenErrorPopup(api, () =>
             {

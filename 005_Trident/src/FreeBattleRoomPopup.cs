@@ -888,7 +888,7 @@ public class FreeBattleRoomPopup : BasePopupView
             {
                 // Only result code -201 keeps the player in the room with polling resumed. Every
                 // other code closes the popup.
-                if (_api.GetResCode() != -201)
+                if (_api.GetResCode() != (int)ResponseData.eApiResponseCode.ServerError)
                 {
                     SetPollingEnable(false);
                     GoBackPrevScreen();
@@ -909,9 +909,9 @@ public class FreeBattleRoomPopup : BasePopupView
     /// <returns></returns>
     protected bool ServerErrorScreenBack(int _resCode)
     {
-        return (_resCode == 312 ||
-                _resCode == 331 ||
-                _resCode == 333);
+        return (_resCode == (int)ResponseData.eApiResponseCode.FreeBattleRoomAutoDissolution ||
+                _resCode == (int)ResponseData.eApiResponseCode.FreeBattleRoomNoneJoin ||
+                _resCode == (int)ResponseData.eApiResponseCode.FreeBattleRoomDissolution);
     }
 
     /// <summary>

@@ -332,7 +332,7 @@ public class FriendListWaitApprovalMenu : FriendListBaseMenu {
 				alert.Dismiss();
 				// On response code 246 the entry is also dropped from the list, so a request that
 				// can no longer be acted on does not stay visible.
-				if( _baseApi.responce.ApiResponseCode == 246 ) { 
+				if( _baseApi.responce.ApiResponseCode == (int)ResponseData.eApiResponseCode.FriendRequestDelete ) { 
 					this.m_WaitApprovalList.Remove( _friendData );
 					this.m_FriendListParts.ListRefresh( this.m_WaitApprovalList, false );
 				}

@@ -431,7 +431,7 @@ public class GuildCompetitionMyInfoMenu : BaseBattleFrontSubMenu
     {
         // 402 (team already created) and 412 (team already joined) are treated as success: the
         // player is taken to the grouping screen after the alert.
-        if (api.GetResCode() == 402 || api.GetResCode() == 412)
+        if (api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamCreateErrorBattleCampain || api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamJoinErrorBattleCampain)
         {
             // すでにパーティ作成済み
             // すでにパーティ参加済み は正常系として扱う
@@ -488,7 +488,7 @@ public class GuildCompetitionMyInfoMenu : BaseBattleFrontSubMenu
     /// <param name="api"></param>
     private void OnError(NetworkAPI_Base api)
     {
-        if (api.GetResCode() == 402)
+        if (api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamCreateErrorBattleCampain)
         {
             // すでにパーティ作成済み
             // すでにパーティ参加済み は正常系として扱う
@@ -543,7 +543,7 @@ public class GuildCompetitionMyInfoMenu : BaseBattleFrontSubMenu
     private void OnErrorEntry(NetworkAPI_Base api)
     {
         // Joining treats only 412 as the "already in a team" case.
-        if (api.GetResCode() == 412)
+        if (api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamJoinErrorBattleCampain)
         {
             // すでにパーティ作成済み
             // すでにパーティ参加済み は正常系として扱う

@@ -342,7 +342,7 @@ public class GuildMenu : TorokkoBaseMenu {
 			var popupData = _baseApi.GetPopupData();
 			// Code 346 stops polling, shows the alert, then leaves the screen and clears the guild
 			// chat.
-			if ((_baseApi.GetResCode() == 346))
+			if ((_baseApi.GetResCode() == (int)ResponseData.eApiResponseCode.GuildKickout))
 			{
 				IsAbleToConnect = false;
 				SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get("Popup_Head_Error"), popupData.message, popupData.leftBtnName,
@@ -452,7 +452,7 @@ public class GuildMenu : TorokkoBaseMenu {
 		var popupData = api.GetPopupData();
 		MenuManager.CloseTapGuard();
 		// Code -201 goes back to the screen before the main menu.
-		if (api.GetResCode() == -201){
+		if (api.GetResCode() == (int)ResponseData.eApiResponseCode.ServerError){
 			SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get("Popup_Head_Error"), api.GetResCodeMsg(), TextGetter.Get("Popup_Ok"),
 				(AlertDialog alert, AlertDialog.eButton which) =>
 				{
@@ -463,7 +463,7 @@ public class GuildMenu : TorokkoBaseMenu {
 					SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionPreMainMenuBack();
 				}
 			);
-		} else if (api.GetResCode() == 258){
+		} else if (api.GetResCode() == (int)ResponseData.eApiResponseCode.NoneGuildJoin){
 			OpenGuildSearchView(
 				() =>
 				{
@@ -617,7 +617,7 @@ public class GuildMenu : TorokkoBaseMenu {
 		m_GuildChatMenu.OnSendFailed = (api) =>
 		{
 			// A 346 response while sending chat also stops polling and clears the guild chat.
-			if (api.GetResCode() == 346)
+			if (api.GetResCode() == (int)ResponseData.eApiResponseCode.GuildKickout)
 			{
 				IsAbleToConnect = false;
 				ClearGuildChat();

@@ -2242,7 +2242,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 
 		// Error code 54 is ignored on screen 1000, and a token popup that is already open blocks
 		// another.
-		if( m_TokenExpiredPopup != null || (_code == 54 && SceneControlManager.currentScreenNo == (int)eScreenId.TitleMenu) )	return;
+		if( m_TokenExpiredPopup != null || (_code == (int)ResponseData.eApiResponseCode.TokenExpired && SceneControlManager.currentScreenNo == (int)eScreenId.TitleMenu) )	return;
 
 		//変な挙動が無いように既に開いているポップアップを出来なくする
 		if( m_UpdateAppPopup != null )

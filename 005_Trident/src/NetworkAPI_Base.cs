@@ -190,7 +190,7 @@ public abstract class NetworkAPI_Base
         m_baseResData = ResponseData.CreateResponse((request.downloadHandler.text));
         // Fatal, update, maintenance, download and expired-token replies open their own popups and
         // never reach OnSuccess or the caller callbacks, except in the maintenance case below.
-        if (m_baseResData.ApiResponseCode == -101 || m_baseResData.ApiResponseCode == -102)
+        if (m_baseResData.ApiResponseCode == (int)ResponseData.eApiResponseCode.DataIsNull || m_baseResData.ApiResponseCode == (int)ResponseData.eApiResponseCode.InvalidJson)
         {
             SingletonMonoBehaviour<MenuManager>.Instance.OpenFatalErrorPopup();
         }

@@ -167,7 +167,7 @@ public abstract class NetworkAPI_BaseType <T> where T : BaseResponseData
 		m_BaseResData = ResponseBase<T>.CreateResponse(request.downloadHandler.text);
 		Response = m_BaseResData.Result;
 		// -101 and -102 open only the fatal popup; no callback runs.
-		if (m_BaseResData.ApiResponseCode == -101 || m_BaseResData.ApiResponseCode == -102)
+		if (m_BaseResData.ApiResponseCode == (int)ResponseData.eApiResponseCode.DataIsNull || m_BaseResData.ApiResponseCode == (int)ResponseData.eApiResponseCode.InvalidJson)
 		{
 			SingletonMonoBehaviour< MenuManager >.Instance.OpenFatalErrorPopup ();
 			return;

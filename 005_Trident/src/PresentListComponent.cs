@@ -320,7 +320,7 @@ public class PresentListComponent : BaseListComponent, ListView.IListController
                 // On code 343 the response is still treated as a claim result: its pending count
                 // is applied and the list is reloaded, with the same page step-back as after a
                 // successful claim.
-                if (api.responce.ApiResponseCode == 343)
+                if (api.responce.ApiResponseCode == (int)ResponseData.eApiResponseCode.PresentExpired)
                 {
                     // This cast holds only when the failing call was a claim; this handler is used
                     // solely by claim requests.

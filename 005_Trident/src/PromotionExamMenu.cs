@@ -448,7 +448,7 @@ public class PromotionExamMenu : BaseBattleFrontSubMenu
 		int resCode = api.GetResCode();
 		// 411 means the player is already in a team. Dismissing the alert, by the button or by
 		// back, still leads to grouping.
-		if (resCode == 411)
+		if (resCode == (int)ResponseData.eApiResponseCode.TeamJoinErrorRankUpTest)
 		{
 			// The flag stops the close handler from running the transition a second time after the
 			// button already did.
@@ -468,7 +468,7 @@ public class PromotionExamMenu : BaseBattleFrontSubMenu
 					}
 				});
 		}
-		else if ( resCode == 204 || resCode == 211 ) // パーティが見つからなかった or 編成完了OR 編成締め切りダイアログ
+		else if ( resCode == (int)ResponseData.eApiResponseCode.TeamMemberOver || resCode == (int)ResponseData.eApiResponseCode.TeamDissolution ) // パーティが見つからなかった or 編成完了OR 編成締め切りダイアログ
 		{
 			SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert( TextGetter.Get("Popup_Head_Error")
 				, api.GetResCodeMsg()
@@ -496,7 +496,7 @@ public class PromotionExamMenu : BaseBattleFrontSubMenu
 	{
 		MenuManager.CloseTapGuard();
 		// 編成済み
-		if ( api.GetResCode() == 401 || api.GetResCode() == 411 )
+		if ( api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamCreateErrorRankUpTest || api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamJoinErrorRankUpTest )
 		{
 			bool isBackKey = true;
 			var _menuManager = SingletonMonoBehaviour<MenuManager>.Instance;
@@ -523,7 +523,7 @@ public class PromotionExamMenu : BaseBattleFrontSubMenu
 	{
 		// 401 means a team already exists, so the player is sent to grouping as in the entry
 		// errors.
-		if ( api.GetResCode() == 401 )
+		if ( api.GetResCode() == (int)ResponseData.eApiResponseCode.TeamCreateErrorRankUpTest )
 		{
 			MenuManager.CloseTapGuard();
 			bool isBackKey = true;

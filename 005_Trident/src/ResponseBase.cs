@@ -70,7 +70,7 @@ public class ResponseBase<T> : ISerializationCallbackReceiver where T : BaseResp
     public PopupJsonData PopupData { get { return result != null ? result.PopupData : null; } }
     
     /// <summary>セキュリティ時間切れか</summary>
-    public bool IsTokenExpired { get { return ApiResponseCode == 54 || ApiResponseCode == 57; } }
+    public bool IsTokenExpired { get { return ApiResponseCode == (int)ResponseData.eApiResponseCode.TokenExpired || ApiResponseCode == (int)ResponseData.eApiResponseCode.AccoutReset; } }
 
     /// <summary>
     /// Resets fields before an overwrite so values from a previous response do not survive when the
@@ -93,7 +93,7 @@ public class ResponseBase<T> : ISerializationCallbackReceiver where T : BaseResp
     public static ResponseBase<T> CreateErrorResponse(long status, string message)
     {
         // -201 marks an HTTP-level failure; code stays nonzero so IsError is true.
-        return new ResponseBase<T>() { httpStatus = status, code = -201, message = message, };
+        return new ResponseBase<T>() { httpStatus = status, code = (int)ResponseData.eApiResponseCode.ServerError, message = message, };
     }
 
     /// <summary>
@@ -108,7 +108,7 @@ public class ResponseBase<T> : ISerializationCallbackReceiver where T : BaseResp
         ResponseBase<T> temp;
         if (string.IsNullOrEmpty(json))
         {
-            temp = new ResponseBase<T>() { code = -101 };
+            temp = new ResponseBase<T>() { code = (int)ResponseData.eApiResponseCode.DataIsNull };
         }
         else
         {
@@ -118,7 +118,7 @@ public class ResponseBase<T> : ISerializationCallbackReceiver where T : BaseResp
             }
             catch (Exception)
             {
-                temp = new ResponseBase<T>() { code = -102 };
+                temp = new ResponseBase<T>() { code = (int)ResponseData.eApiResponseCode.InvalidJson };
             }
         }
 

@@ -426,12 +426,12 @@ public class UnitListView : BaseUnitListView
 		// These response codes send the player back out of the grouping screen rather than letting
 		// them retry. The free battle menu returns to the battle front top screen instead of the
 		// previous one.
-		if (resCode == 201 ||
-			resCode == 210 ||
-			resCode == 221 ||
-			resCode == 211 ||
-			resCode == 312 ||
-			resCode == 333)
+		if (resCode == (int)ResponseData.eApiResponseCode.TeamNone ||
+			resCode == (int)ResponseData.eApiResponseCode.TeamKickOut ||
+			resCode == (int)ResponseData.eApiResponseCode.MapExpired ||
+			resCode == (int)ResponseData.eApiResponseCode.TeamDissolution ||
+			resCode == (int)ResponseData.eApiResponseCode.FreeBattleRoomAutoDissolution ||
+			resCode == (int)ResponseData.eApiResponseCode.FreeBattleRoomDissolution)
         {
 			m_Menu.OpenErrorPopup(api, () => {
 				if (m_Menu is FreeBattleGroupingMenu)
@@ -444,7 +444,7 @@ public class UnitListView : BaseUnitListView
 				}
 			});
         }
-        else if(resCode == -201)
+        else if(resCode == (int)ResponseData.eApiResponseCode.ServerError)
         {
 			m_Menu.OpenErrorPopup(api, () =>
 			{
