@@ -278,13 +278,13 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 	#region game
 	public void OpGetQuestData()
 	{
-		SendOperation(101, null, true);
+		SendOperation((byte)OperationCodeClientRoom.GET_QUEST_DATA, null, true);
 	}
 
 
 	public void OpGetGameSyncAll()
 	{
-		SendOperation(102, null, true);
+		SendOperation((byte)OperationCodeClientRoom.GET_GAMESYNC_ALL, null, true);
 	}
 
 
@@ -297,14 +297,14 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 		m_SendCommand.userId = userId;
 		
 		// 先頭2バイトにイベント種別を付与
-		byte[] eventTypeArray = BitConverter.GetBytes((short)10);
+		byte[] eventTypeArray = BitConverter.GetBytes((short)OperationCodeRoomCommand.USE_COMMAND);
 		int eventTypeArrayL = eventTypeArray.Length;
 		byte[] sendCommandBattleArray = m_SendCommand.Serialize();
 		byte[] buff = new byte[eventTypeArrayL + sendCommandBattleArray.Length];
 		Buffer.BlockCopy(eventTypeArray, 0, buff, 0, eventTypeArrayL);
 		Buffer.BlockCopy(sendCommandBattleArray, 0, buff, eventTypeArrayL, sendCommandBattleArray.Length);
 
-		SendOperation(100, buff, true);
+		SendOperation((byte)OperationCodeClientRoom.ROOM_COMMAND, buff, true);
 	}
 
 
@@ -315,7 +315,7 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 		m_SendPhrase.phraseNumber = phraseNumber;
 		m_SendPhrase.userId = userId;
 
-		SendOperation(103, m_SendPhrase.Serialize(), true);
+		SendOperation((byte)OperationCodeClientRoom.SEND_PHRASE, m_SendPhrase.Serialize(), true);
 		
 		// Returns the shared instance, which the next call clears and refills; callers must not
 		// keep it.
@@ -329,7 +329,7 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 		m_RematchState.Clear();
 		m_RematchState.state = state;
 
-		SendOperation(104, m_RematchState.Serialize(), true);
+		SendOperation((byte)OperationCodeClientRoom.SEND_REMATCH_STATE, m_RematchState.Serialize(), true);
 	}
 
 
@@ -338,14 +338,14 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 		SendChangeTutorialState sendData = new SendChangeTutorialState();
 		
 		// 先頭2バイトにイベント種別を付与
-		byte[] eventTypeArray = BitConverter.GetBytes((short)13);
+		byte[] eventTypeArray = BitConverter.GetBytes((short)OperationCodeRoomCommand.CHANGE_TUTORIAL_STATE);
 		int eventTypeLength = eventTypeArray.Length;
 		byte[] sendCommandBattleArray = sendData.Serialize();
 		byte[] buff = new byte[eventTypeLength + sendCommandBattleArray.Length];
 		Buffer.BlockCopy(eventTypeArray, 0, buff, 0, eventTypeLength);
 		Buffer.BlockCopy(sendCommandBattleArray, 0, buff, eventTypeLength, sendCommandBattleArray.Length);
 
-		SendOperation(100, buff, true);
+		SendOperation((byte)OperationCodeClientRoom.ROOM_COMMAND, buff, true);
 	}
 	
 
@@ -361,7 +361,7 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 
 		byte eventCode = photonEvent.Code;
 		// Only event code 20 carries game entries; everything else is dropped.
-		if( eventCode != 20 )
+		if( eventCode != (byte)EventOperationCode.EVENT )
 		{
 			return;
 		}
@@ -634,35 +634,35 @@ public class TorokkoPhotonPeer : PhotonPeer, IPhotonPeerListener
 	[Conditional("CL_DEBUG")]
 	public void OpDebugDisableJoinTeam()
 	{
-		SendOperation(200, null, false);
+		SendOperation((byte)OperationCodeClientRoom.DEBUG_DISABLE_JOIN_TEAM, null, false);
 	}
 
 
 	[Conditional("CL_DEBUG")]
 	public void OpDebugNpcCommandExeSwitch()
 	{
-		SendOperation(203, null, false);
+		SendOperation((byte)OperationCodeClientRoom.DEBUG_NPC_COMMAND_EXE_SWITCH, null, false);
 	}
 
 	
 	[Conditional("CL_DEBUG")]
 	public void OpDebugEnemyCommandExeSwitch()
 	{
-		SendOperation(205, null, false);
+		SendOperation((byte)OperationCodeClientRoom.DEBUG_ENEMY_COMMAND_EXE_SWITCH, null, false);
 	}
 
 
 	[Conditional("CL_DEBUG")]
 	public void OpDebugBossCommandExeSwitch()
 	{
-		SendOperation(204, null, false);
+		SendOperation((byte)OperationCodeClientRoom.DEBUG_BOSS_COMMAND_EXE_SWITCH, null, false);
 	}
 	
 	
 	[Conditional("CL_DEBUG")]
 	public void OpDebugEndQuest(Action<OperationResponse> callback)
 	{
-		SendOperation( 202, null, false, callback );
+		SendOperation( (byte)OperationCodeClientRoom.DEBUG_END_QUEST, null, false, callback );
 	}
 	#endregion
 
