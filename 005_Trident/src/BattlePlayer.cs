@@ -966,7 +966,7 @@ public class BattlePlayer : BattleObject
                 case CommandID.COMMAND_Unique1:          // 奥義1
                 case CommandID.COMMAND_Unique2:     // 奥義2
                     // 3 is eAction.Damage.
-                    PlayPlayerAnimation(3);
+                    PlayPlayerAnimation((int)eAction.Damage);
                     break;
                 default:
                     // Any hit other than Unique1 or Unique2 plays the damage animation, unless the
@@ -977,7 +977,7 @@ public class BattlePlayer : BattleObject
                     }
                     else
                     {
-                        PlayPlayerAnimation(3);
+                        PlayPlayerAnimation((int)eAction.Damage);
                     }
                     break;
             }
@@ -1004,7 +1004,7 @@ public class BattlePlayer : BattleObject
             // animation here.
             if (!Util.IsBit((uint)hitInfo.GetDamageInfoAll().effectBitArray, EFFECT_BIT_ATTACK_DOWN))
             {
-                PlayPlayerAnimation(3);
+                PlayPlayerAnimation((int)eAction.Damage);
             }
         }
     }

@@ -59,7 +59,7 @@ public class Command000010 : BaseCommandAction
 				attackOffset = TorokkoConst.BACK_ATTACK_POSITION_OFFSET;
 			}
 		}
-		m_Player.PlayPlayerAnimation(4);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Attack);
 		m_Player.ChangeDirection(ActionData.DirectionFlag.Left | ActionData.DirectionFlag.Right, (!(targetTeam != null)) ? null : targetTeam.CachedTransform);
 		m_SlashEffect = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID).SetRelativePosition(m_Player.Team.CachedTransform, attackOffset)
 			.SetDelay(0.6f)
@@ -93,18 +93,18 @@ public class Command000010 : BaseCommandAction
 
 	protected override void Hit(BattleTeam target, ResultTeamInfo hitInfo, Vector3 position)
 	{
-		m_Player.PlayPlayerAnimation(5);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.AttackDown);
 		TorokkoSound.PlayCommandHitSe(CommandID.Command0010, GetPosition());
 	}
 
 	protected override void Guard(BattleTeam target, ResultTeamInfo hitInfo, Vector3 position)
 	{
-		m_Player.PlayPlayerAnimation(6);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.AttackBounce);
 	}
 
 	protected override void Miss(Vector3 position)
 	{
-		m_Player.PlayPlayerAnimation(5);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.AttackDown);
 		TorokkoSound.PlayCommandMissSe(CommandID.Command0010, GetPosition());
 	}
 

@@ -7,7 +7,7 @@ public class Command000012 : BaseCommandAction
 		// Only unit 20100 plays an animation. Every other unit shows nothing on activation.
 		if (m_Player.UnitId == 20100)
 		{
-			m_Player.PlayPlayerAnimation(21);
+			m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1);
 		}
 	}
 }

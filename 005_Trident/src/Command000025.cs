@@ -69,7 +69,7 @@ public class Command000025 : BaseCommandAction
 	public override void Activate(BattleTeam targetTeam)
 	{
 		// プレイヤーアニメ起動
-		m_Player.PlayPlayerAnimation(21, false);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
 
 		// エフェクト再生
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(

@@ -42,7 +42,7 @@ public class Command000028 : BaseCommandAction
 
     public override void Activate(BattleTeam targetTeam)
     {
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
         // The player is forced to face right so the cleave matches the hit area, which is fixed to
         // sweep right to left.
         m_Player.ChangeDirection(AnimationJsonData.ActionData.DirectionFlag.Right, m_Player.transform);

@@ -60,7 +60,7 @@ public class Command000029 : BaseCommandAction
     {
         // After the animation starts, the user turns to face the target. A null target is passed
         // through as a null transform.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // 方向変更
         m_Player.ChangeDirection(

@@ -9,6 +9,6 @@ public class Command000030 : Command000019
     /// </summary>
     public override void Activate(BattleTeam targetTeam)
     {
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
     }
 }

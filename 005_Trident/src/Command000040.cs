@@ -11,6 +11,6 @@ public class Command000040 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(21, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
     }
 }

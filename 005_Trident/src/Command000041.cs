@@ -13,7 +13,7 @@ public class Command000041 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Plays animation 21, then sets the facing direction.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // 方向変更
         Transform targetTransform = null;

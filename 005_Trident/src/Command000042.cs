@@ -65,7 +65,7 @@ public class Command000042 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Activation only plays the animation. The effect waits for the server result in Execute.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ public class Command000046 : BaseCommandAction
 	public override void Activate(BattleTeam targetTeam)
 	{
 		// プレイヤーアニメ起動
-		m_Player.PlayPlayerAnimation(22, false);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false);
 
 		// The activate sound plays at once, with no effect attached.
 		TorokkoSound.PlayCommandActivateSe(m_CommandId, GetPosition());

@@ -14,6 +14,6 @@ public class Command000055 : Command000019
     /// </summary>
     public override void Activate(BattleTeam targetTeam)
     {
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
     }
 }

@@ -49,7 +49,7 @@ public class Command000056 : BaseCommandAction
 
     public override void Activate(BattleTeam targetTeam)
     {
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // A null target means there is no team to aim at, so the sound is played at this command's
         // own position instead.

@@ -55,7 +55,7 @@ public class Command000059 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // The user is turned to face right, using its own transform as the reference.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // 方向変更
         m_Player.ChangeDirection(AnimationJsonData.ActionData.DirectionFlag.Right, m_Player.transform);

@@ -43,7 +43,7 @@ public class Command000060 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Plays animation 22, then turns the user to face right.
-        m_Player.PlayPlayerAnimation(22, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false, 1f);
 
         // 方向変更
         m_Player.ChangeDirection(AnimationJsonData.ActionData.DirectionFlag.Right, m_Player.transform);

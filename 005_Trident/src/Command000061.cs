@@ -22,6 +22,6 @@ public class Command000061 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
     }
 }

@@ -26,7 +26,7 @@ public class Command000062 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(19, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Magic, false);
     }
 
     protected override void Execute(BaseBattleEffect.ResultData resultData)

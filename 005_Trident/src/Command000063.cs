@@ -48,7 +48,7 @@ public class Command000063 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Activation only plays animation 22. The effect is tied to the server result.
-        m_Player.PlayPlayerAnimation(22, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false, 1f);
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ public class Command000064 : BaseCommandAction
     {
         // The knife effect starts 0.5 s after activation, scaled up 1.5 times in x and y while z
         // stays at 1.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // アイスナイフエフェクトを再生
         BattleEffectManager

@@ -65,7 +65,7 @@ public class Command000067 : BaseCommandAction
     {
         // The lance effect starts 0.25 s after activation, offset (-0.8, -1.4, -1.3) from the
         // user.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // ２ヒット
         BattleEffectManager

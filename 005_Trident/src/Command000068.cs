@@ -12,6 +12,6 @@ public class Command000068 : Command000019
     /// </summary>
     public override void Activate(BattleTeam targetTeam)
     {
-        m_Player.PlayPlayerAnimation(19, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Magic, false, 1f);
     }
 }

@@ -54,7 +54,7 @@ public class Command000069 : BaseCommandAction
 	public override void Activate(BattleTeam targetTeam)
 	{
 		// プレイヤーアニメ起動
-		m_Player.PlayPlayerAnimation(21, false);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
 	}
 
 	/// <summary>

@@ -34,7 +34,7 @@ public class Command000071 : BaseCommandAction
     {
 
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // SEを再生
         if (targetTeam == null)

@@ -37,6 +37,6 @@ public class Command000073 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Activation only plays animation 21.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
     }
 }

@@ -28,7 +28,7 @@ public class Command000077 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(21, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
     }
 
     protected override void Execute(BaseBattleEffect.ResultData resultData)

@@ -26,7 +26,7 @@ public class Command000078 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(22, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false);
     }
 
     protected override void Execute(BaseBattleEffect.ResultData resultData)

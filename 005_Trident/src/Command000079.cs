@@ -37,7 +37,7 @@ public class Command000079 : BaseCommandAction
 	public override void Activate(BattleTeam targetTeam)
 	{
 		// プレイヤーアニメ起動
-		m_Player.PlayPlayerAnimation(19, false);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Magic, false);
 
 		// エフェクト再生
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(

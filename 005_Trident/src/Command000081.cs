@@ -61,7 +61,7 @@ public class Command000081 : BaseCommandAction
 	public override void Activate(BattleTeam targetTeam)
 	{
 		// プレイヤーアニメ起動
-		m_Player.PlayPlayerAnimation(21, false);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
 
 		// SE
 		TorokkoSound.PlayCommandActivateSe(m_CommandId, m_Player.Team.Position);

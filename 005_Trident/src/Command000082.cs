@@ -53,7 +53,7 @@ public class Command000082 : BaseCommandAction
 	public override void Activate(BattleTeam targetTeam)
 	{
 		// プレイヤーアニメ起動
-		m_Player.PlayPlayerAnimation(22, false);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false);
 	}
 
 	/// <summary>

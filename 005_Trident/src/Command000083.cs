@@ -80,7 +80,7 @@ public class Command000083 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // The main effect appears 0.58 s after activation, 4.53 above the team.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // ブランキットエフェクトを再生
         BattleEffectManager

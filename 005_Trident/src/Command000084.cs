@@ -49,7 +49,7 @@ public class Command000084 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Animation 19 is used here rather than 21 or 22.
-        m_Player.PlayPlayerAnimation(19, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Magic, false, 1f);
     }
 
     /// <summary>

@@ -45,7 +45,7 @@ public class Command000089 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		m_Player.PlayPlayerAnimation(21);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1);
 		// Turns the player front or behind, toward the target. A null target passes a null
 		// transform.
 		m_Player.ChangeDirection(ActionData.DirectionFlag.InFront | ActionData.DirectionFlag.Behind, (!(targetTeam != null)) ? null : targetTeam.CachedTransform);

@@ -44,7 +44,7 @@ public class Command000090 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		m_Player.PlayPlayerAnimation(22);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2);
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID1).SetRelativePosition(m_Player.CachedTransform, new Vector3(1.3f, 1.2f, -1.3f))
 			.SetDelay(0.6f)
 			.SetOnPlayListener(delegate

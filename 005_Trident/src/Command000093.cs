@@ -29,7 +29,7 @@ public class Command000093 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		m_Player.PlayPlayerAnimation(21);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1);
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID1).SetRelativePosition(m_Player.CachedTransform, new Vector3(0.3f, 3.2f, -1.3f))
 			.SetDelay(0.2f)
 			.SetOnPlayListener(delegate

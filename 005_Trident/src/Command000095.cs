@@ -99,7 +99,7 @@ public class Command000095 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(21, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
 
         // Remove unsubscribes this handler. Activate and the resync coroutine each add it again;
         // the coroutine removes any earlier subscription first.
@@ -163,7 +163,7 @@ public class Command000095 : BaseCommandAction
         yield return null;
 
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(21, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
 
         m_Player.Team.OnChangedVisibleStatus -= OnChangeTeamVisibleStatus;
         m_Player.Team.OnChangedVisibleStatus += OnChangeTeamVisibleStatus;

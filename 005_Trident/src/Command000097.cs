@@ -24,6 +24,6 @@ public class Command000097 : BaseCommandAction
     {
         // Only the player animation is played here; this class defines no effects or sounds of its
         // own.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
     }
 }

@@ -58,7 +58,7 @@ public class Command000101 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Activation only plays animation 21. The launch sound comes from the animation callback.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
     }
 
     /// <summary>

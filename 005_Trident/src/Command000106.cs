@@ -46,7 +46,7 @@ public class Command000106 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		m_Player.PlayPlayerAnimation(21);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1);
 	}
 
 	protected override void Execute(BaseBattleEffect.ResultData resultData)

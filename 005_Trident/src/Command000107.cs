@@ -59,7 +59,7 @@ public class Command000107 : BaseCommandAction
 		m_RobberedBalloon = null;
 
 		// プレイヤーアニメ起動
-		m_Player.PlayPlayerAnimation(21, false);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
 	}
 
 	/// <summary>

@@ -45,7 +45,7 @@ public class Command000108 : BaseCommandAction
 
     public override void Activate(BattleTeam targetTeam)
     {
-        m_Player.PlayPlayerAnimation(22, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false, 1f);
     }
 
     protected override void Execute(BaseBattleEffect.ResultData resultData)

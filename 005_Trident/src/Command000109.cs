@@ -16,6 +16,6 @@ public class Command000109 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(19, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Magic, false);
     }
 }

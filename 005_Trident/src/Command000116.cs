@@ -42,7 +42,7 @@ public class Command000116 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		m_Player.PlayPlayerAnimation(22);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2);
 		// The 0.473 delay repeats the IVY_ZONE_DELAY constant, so a change to one must be matched
 		// in the other.
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID1).SetDelay(0.473f).SetSortLayer(eEffectSortLayer.Oneshot)

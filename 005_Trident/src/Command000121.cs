@@ -50,7 +50,7 @@ public class Command000121 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(21, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
 
         // バズーカ発生エフェクトを生成する
         SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(

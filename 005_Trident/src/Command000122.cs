@@ -57,7 +57,7 @@ public class Command000122 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(22, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false);
 
         // バズーカ発生エフェクトを生成する
         SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(

@@ -40,7 +40,7 @@ public class Command000123 : BaseCommandAction
 
     public override void Activate(BattleTeam targetTeam)
     {
-        m_Player.PlayPlayerAnimation(21, false, 1f); 
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f); 
     }
 
     protected override void Execute(BaseBattleEffect.ResultData resultData)

@@ -53,7 +53,7 @@ public class Command000124 : BaseCommandAction
 
     public override void Activate(BattleTeam targetTeam)
     {
-        m_Player.PlayPlayerAnimation(22, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false, 1f);
     }   
 
     protected override void CreateHitArea(BattleHitArea hitArea)

@@ -25,7 +25,7 @@ public class Command000125 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		m_Player.PlayPlayerAnimation(21);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1);
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID).SetRelativePosition(m_Player.Team.CachedTransform, QUICK_ASSAULT_2D_POSITION_OFFSET));
 	}
 

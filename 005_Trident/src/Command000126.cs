@@ -25,7 +25,7 @@ public class Command000126 : Command000019
 	{
 		// The sound plays before the animation. The heal visual waits until Execute.
 		TorokkoSound.PlayCommandActivateSe(m_CommandId, GetPosition());
-		m_Player.PlayPlayerAnimation(22);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2);
 	}
 
 	protected override void Execute(BaseBattleEffect.ResultData resultData)

@@ -51,7 +51,7 @@ public class Command000128 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(22, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false);
         
         // エフェクトを再生
         SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(

@@ -47,7 +47,7 @@ public class Command000131 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(21, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false);
 
         // SEを再生
         TorokkoSound.PlayCommandActivateSe(m_CommandId, GetPosition());

@@ -62,7 +62,7 @@ public class Command000132 : BaseCommandAction
         base.Activate(targetTeam);
 
         // プレイヤーアニメを発動させる
-        m_Player.PlayPlayerAnimation(22, false);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false);
 
         // SEを再生
         TorokkoSound.PlayCommandActivateSe(m_CommandId, GetPosition());

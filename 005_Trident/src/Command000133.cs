@@ -72,7 +72,7 @@ public class Command000133 : BaseCommandAction
 
         // Animation 21 is played once, not looped, at normal speed (1f), before any fog effects
         // are spawned.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // 自分以外の現存する全チームにうみちゅうぎセットエフェクトを再生する。
         List<BattleTeam> teamList = BattleManager.Instance.teamList;

@@ -70,7 +70,7 @@ public class Command000134 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Only the animation plays on activation. The mud effect is tied to the hit area instead.
-        m_Player.PlayPlayerAnimation(22, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false, 1f);
     }
 
     protected override void CreateHitArea(BattleHitArea hitArea)

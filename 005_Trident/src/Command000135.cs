@@ -41,7 +41,7 @@ public class Command000135 : BaseCommandAction
 		// Enters the Activate jump state and then waits. Remove releases it when called with
 		// EXECUTION.
 		m_Player.SetJumpAction(eActionMotionState.Activate, eActionMotionState.Wait, null, 0f, true);
-		m_Player.PlayPlayerAnimation(29);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1Loop);
 		TorokkoSound.PlayCommandActivateSe(m_CommandId, GetPosition());
 	}
 
@@ -68,7 +68,7 @@ public class Command000135 : BaseCommandAction
 		// Waits one frame before replaying the stance animation, so it plays after the rest of
 		// this frame's updates.
 		yield return null;
-		m_Player.PlayPlayerAnimation(29);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1Loop);
 	}
 
 	public override void Remove(RemoveCondition removeCon = RemoveCondition.Command)

@@ -45,7 +45,7 @@ public class Command000136 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		m_Player.PlayPlayerAnimation(22);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2);
 		// The activate sound starts with the effect, 0.23 s after the animation.
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID_01).SetDelay(0.23f)
 			.SetRelativePosition(m_Player.CachedTransform, new Vector3(1.09f, 0f, -0.81f))

@@ -77,7 +77,7 @@ public class Command000137 : BaseCommandAction
     {
         // The throw effect is scheduled at 0.23 s and the attack effect at 0.48 s, both measured
         // from this call. The attack therefore follows the throw by 0.25 s.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // 投げる
         m_Invoker = 

@@ -66,7 +66,7 @@ public class Command000138 : BaseCommandAction
     {
         // The activation step only plays animation 22. Effects are driven from CreateHitArea and
         // Hit.
-        m_Player.PlayPlayerAnimation(22, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2, false, 1f);
     }
 
     /// <summary>

@@ -56,6 +56,6 @@ public class Command000139 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         // Activation only plays animation 21, once, at normal speed.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
     }
 }

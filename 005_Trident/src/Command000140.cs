@@ -54,7 +54,7 @@ public class Command000140 : BaseCommandAction
     {
         // The break effect appears 0.3 s after activation, above the user's team rather than the
         // user itself. The launch sound fires on its start.
-        m_Player.PlayPlayerAnimation(21, false, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, false, 1f);
 
         // Relative to m_Player.Team.CachedTransform, so the effect follows the team as it moves.
         BattleEffectManager

@@ -39,7 +39,7 @@ public class Command000141 : BaseCommandAction
 		// Holds the player in a jump-wait state until Remove is called with EXECUTION.
 		m_Player.SetJumpAction(eActionMotionState.Activate, eActionMotionState.Wait, null, 0f, true);
 		// Animation 21 is played with the true flag that the repeat stages also pass.
-		m_Player.PlayPlayerAnimation(21, true);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1, true);
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID_01).SetSortLayer(eEffectSortLayer.Oneshot)
 			.SetDelay(0.6f)
 			.SetRelativePosition(m_Player.CachedTransform, new Vector3(2.25f, 2f, -0.3f)));

@@ -41,7 +41,7 @@ public class Command000142 : BaseCommandAction
 
 	public override void Activate(BattleTeam targetTeam)
 	{
-		m_Player.PlayPlayerAnimation(22);
+		m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique2);
 		// Attaches to Team.transform rather than the cached transform that the other commands use.
 		SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(KEY_EFFECT_ID).SetRelativePosition(m_Player.Team.transform, new Vector3(0f, 1.4f, -1.3f))
 			.SetOnPlayListener(delegate

@@ -74,7 +74,7 @@ public class Command000143 : BaseCommandAction
     public override void Activate(BattleTeam targetTeam)
     {
         //アニメーションはここで再生
-        m_Player.PlayPlayerAnimation(31, true, 1f);
+        m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1LoopSheep, true, 1f);
 
         //エフェクトは開始前にしならせる(暗転無視)
         m_SetInvoker = BattleEffectManager.Instance.PlayEffect(
@@ -149,7 +149,7 @@ public class Command000143 : BaseCommandAction
 		// Only an EXECUTION removal ends the loop here; all other conditions leave the bell running.
 		if (removeCon == RemoveCondition.EXECUTION)
 		{
-            m_Player.PlayPlayerAnimation(32, false, 1f);
+            m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1LoopSheep_End, false, 1f);
             if(s_LoopInvoker != null)
             {
                 // The loop is looked up by player id because the list is shared by every player.

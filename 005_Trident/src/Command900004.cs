@@ -53,15 +53,15 @@ public class Command900004 : BaseCommandAction
 		switch (CommandReservationData.mRepeatCount)
 		{
 		case 3:
-			m_Player.PlayPlayerAnimation(26, true);
+			m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Asura1, true);
 			effectDelay = 2.3f;
 			break;
 		case 2:
-			m_Player.PlayPlayerAnimation(27, true);
+			m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Asura2, true);
 			effectDelay = 2.3f;
 			break;
 		case 1:
-			m_Player.PlayPlayerAnimation(28, true);
+			m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Asura3, true);
 			effectDelay = 2.3f;
 			break;
 		}

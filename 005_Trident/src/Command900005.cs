@@ -75,7 +75,7 @@ public class Command900005 : BaseCommandAction
         if (CommandReservationData.mRepeatCount  <= 0)
         {
             //最後だったら
-            m_Player.PlayPlayerAnimation(32, false, 1f);
+            m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1LoopSheep_End, false, 1f);
             if (Command000143.s_LoopInvoker != null)
             {
                 // This looks up the bell that Command000143 started for the same player. If there
@@ -122,7 +122,7 @@ public class Command900005 : BaseCommandAction
 		// Whichever of the two runs first removes the entry, so the other then finds nothing.
 		if (removeCon == RemoveCondition.EXECUTION)
 		{
-            m_Player.PlayPlayerAnimation(32, false, 1f);
+            m_Player.PlayPlayerAnimation((int)BattlePlayer.eAction.Unique1LoopSheep_End, false, 1f);
             if (Command000143.s_LoopInvoker != null)
             {
                 Command000143.SheepEffectData data = Command000143.s_LoopInvoker.Find (e => e.playerId == m_Player.UniqueUserId);

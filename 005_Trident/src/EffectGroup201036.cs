@@ -132,10 +132,10 @@ public class EffectGroup201036 : BaseEffectGroupAction
 			if( isForce == true) {
 				// ダメージキャンセルで強制解除された場合はやられモーション.
 				TorokkoSound.PlayCommandHitSe( CommandID.PARRY, m_ActivatePlayer.CachedTransform.position);
-				m_ActivatePlayer.PlayPlayerAnimation( 32, false, 1);
+				m_ActivatePlayer.PlayPlayerAnimation( (int)BattlePlayer.eAction.Unique1LoopSheep_End, false, 1);
 				m_ActivatePlayer.SetJumpAction( eActionMotionState.Execute, eActionMotionState.None, null, 0.5f);
 			}else{
-				m_ActivatePlayer.PlayPlayerAnimation( 30, false, 1);
+				m_ActivatePlayer.PlayPlayerAnimation( (int)BattlePlayer.eAction.Unique1LoopEnd, false, 1);
 				m_ActivatePlayer.SetJumpAction( eActionMotionState.Execute, eActionMotionState.None, null, 0.0f);
 			}
 		}
