@@ -126,7 +126,7 @@ public abstract class BaseBattleEffect
                         SoundManager.PlaySE(HudouGuardName, TorokkoSound.GetDopplerRate(teamById.Position));
                         // Offset from the team's transform at which the bit-1024 effect is placed.
                         Vector3 position = new Vector3(0f, 1.93f, -1.6f);
-                        SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(17)
+                        SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode((int)eEffectCd.InvalidDamageVec)
                             .SetRelativePosition(teamById.transform, position)
                             .SetSortLayer(eEffectSortLayer.Oneshot)
                             .SetScale(new Vector3(1f, 1f, 1f)));

@@ -268,12 +268,12 @@ public class BattleTreasure : BattleObject
         {
             var manager = SingletonMonoBehaviour<BattleEffectManager>.Instance;
             m_FirstLanthanumEffect = manager.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-                .SetCode(26)
+                .SetCode((int)eEffectCd.FairyLanthanumFirst)
                 .SetSortLayer(eEffectSortLayer.Attach)
                 .SetRelativePosition(mCachedTransform, FAIRY_LANTHANUM_EFFECT_OFFSET)
                 .SetLoop(true));
             m_SecondLanthanumEffect = manager.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-                .SetCode(27)
+                .SetCode((int)eEffectCd.FairyLanthanumSecond)
                 .SetSortLayer(eEffectSortLayer.Attach)
                 .SetRelativePosition(mCachedTransform, FAIRY_LANTHANUM_EFFECT_OFFSET)
                 .SetLoop(true)

@@ -18,7 +18,7 @@ public class EffectGroup101001 : BaseEffectGroupAction
         // HACK: 一時的にループ再生に変更
         m_Invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
             SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-                .SetCode(5)
+                .SetCode((int)eEffectCd.Paralysis)
                 .SetSortLayer(eEffectSortLayer.Permanent)
                 .SetRelativePosition(team.transform, TorokkoConst.FRONT_2D_POSITION_OFFSET)
                 .SetLoop(true)
@@ -49,7 +49,7 @@ public class EffectGroup101001 : BaseEffectGroupAction
             // HACK: エフェクト色変更に伴う一時的な処置
             m_Invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
                 SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-                    .SetCode(7)
+                    .SetCode((int)eEffectCd.StatusRecovery)
                     .SetRelativePosition(m_EffectTeam.transform, TorokkoConst.RECOVERY_2D_POSITION_OFFSET)
                     .SetScale(new Vector3(1.3f, 1.3f, 1f))
             );

@@ -18,7 +18,7 @@ public class EffectGroup101003 : BaseEffectGroupAction
         // HACK: 一時的にループ再生に変更
         m_Invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
             SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-                .SetCode(3)
+                .SetCode((int)eEffectCd.Poison)
                 .SetSortLayer(eEffectSortLayer.Permanent)
                 .SetRelativePosition(team.transform, TorokkoConst.STATE_POISON_2D_POSITION_OFFSET)
                 .SetLoop(true)
@@ -48,7 +48,7 @@ public class EffectGroup101003 : BaseEffectGroupAction
             this.AddEffectInvoker(
                 SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
                     SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-                        .SetCode(7)
+                        .SetCode((int)eEffectCd.StatusRecovery)
                         .SetRelativePosition(m_EffectTeam.transform, TorokkoConst.RECOVERY_2D_POSITION_OFFSET)
                         .SetScale(new Vector3(1.3f, 1.3f, 1f))
                 )

@@ -29,7 +29,7 @@ public class EffectGroup201004 : BaseEffectGroupAction
     {
         EffectInvoker invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
             SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-            .SetCode(14)
+            .SetCode((int)eEffectCd.AtkUp)
             .SetRelativePosition(team.CachedTransform, TorokkoConst.BUFF_2D_POSITION_OFFSET)
         );
         AddEffectInvoker(invoker);

@@ -32,7 +32,7 @@ public class EffectGroup201006 : BaseEffectGroupAction
         {
             EffectInvoker invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
                 SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-                .SetCode(16)
+                .SetCode((int)eEffectCd.AtkDown)
                 .SetRelativePosition(team.CachedTransform, TorokkoConst.DOWN_BUFF_2D_POSITION_OFFSET)
                 .SetOnPlayListener(() =>
                 {

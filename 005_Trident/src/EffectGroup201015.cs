@@ -29,7 +29,7 @@ public class EffectGroup201015 : BaseEffectGroupAction
     {
         EffectInvoker invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(
             SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder()
-            .SetCode(15)
+            .SetCode((int)eEffectCd.DefUp)
             .SetRelativePosition(team.CachedTransform, TorokkoConst.BUFF_2D_POSITION_OFFSET)
             .SetDelay(0.86f)
             .SetOnPlayListener(() => {

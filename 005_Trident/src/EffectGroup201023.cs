@@ -18,7 +18,7 @@ public class EffectGroup201023 : BaseEffectGroupAction
 
 	protected override void EffectTeam(BattleTeam team, EffectData data, bool isSync)
 	{
-		EffectInvoker invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(15).SetRelativePosition(team.CachedTransform, TorokkoConst.BUFF_2D_POSITION_OFFSET)
+		EffectInvoker invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode((int)eEffectCd.DefUp).SetRelativePosition(team.CachedTransform, TorokkoConst.BUFF_2D_POSITION_OFFSET)
 			.SetOnPlayListener(delegate
 			{
 				TorokkoSound.PlayEffectSe(EffectGroupID.GROUP_201004, team.Position, null);

@@ -56,7 +56,7 @@ public class EffectGroup201026 : BaseEffectGroupAction
 	/// </summary>
 	private void PlayBuffEffect(BattleTeam target)
 	{
-		EffectInvoker invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode(14).SetSortLayer(eEffectSortLayer.Oneshot).SetRelativePosition(target.CachedTransform, TorokkoConst.DEF_PENETRATE_BUFF_2D_POSITION_OFFSET)
+		EffectInvoker invoker = SingletonMonoBehaviour<BattleEffectManager>.Instance.PlayEffect(SingletonMonoBehaviour<BattleEffectManager>.Instance.GetBuilder().SetCode((int)eEffectCd.AtkUp).SetSortLayer(eEffectSortLayer.Oneshot).SetRelativePosition(target.CachedTransform, TorokkoConst.DEF_PENETRATE_BUFF_2D_POSITION_OFFSET)
 			.SetDelay(BUFF_EFFECT_DELAY)
 			.SetOnPlayListener(delegate
 			{

@@ -24,7 +24,7 @@ public class EffectGroup201034 : BaseEffectGroupAction
 		if( isAbility == false) {
 			// 下降エフェクト.
 			EffectInvoker invoker = BattleEffectManager.Instance.PlayEffect(
-				BattleEffectManager.Instance.GetBuilder().SetCode(16).
+				BattleEffectManager.Instance.GetBuilder().SetCode((int)eEffectCd.AtkDown).
 					SetRelativePosition( team.CachedTransform, TorokkoConst.DOWN_BUFF_2D_POSITION_OFFSET).
 					SetOnPlayListener(delegate() {
 						TorokkoSound.PlayEffectSe( EffectGroupID.ST_STATE_CHANGE_REFLECTION, team.transform.position);
