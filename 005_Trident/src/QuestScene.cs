@@ -22,7 +22,7 @@ public class QuestScene : BaseScene
     {
         // Only the move to battle scene 6 falls back to the base behaviour. Other targets skip the
         // automatic fade.
-        int battleSceneNo = 6;
+        int battleSceneNo = (int)SceneControlManager.eSceneId.Battle;
         if (newSceneNo != battleSceneNo)
         {
             return false;
