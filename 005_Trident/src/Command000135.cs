@@ -28,7 +28,7 @@ public class Command000135 : BaseCommandAction
 	/// </summary>
 	public override bool IsRelevantEffectGroupId(EffectGroupID effectGroupId)
 	{
-		return (int)effectGroupId == (int)EffectGroupID.TYPE_OF_THROUGH;
+		return effectGroupId == EffectGroupID.TYPE_OF_THROUGH;
 	}
 
 	protected override void Cancel()

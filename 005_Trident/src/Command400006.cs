@@ -233,7 +233,7 @@ public class Command400006 : BaseCommandAction
     public override bool IsRelevantEffectGroupId(EffectGroupID effectGroupId)
     {
         // Only the YAMIYOSE group reaches EffectGroupBegin and EffectGroupEnd for this command.
-        return ((int)effectGroupId == (int)EffectGroupID.YAMIYOSE);
+        return (effectGroupId == EffectGroupID.YAMIYOSE);
     }
 
     protected override void EffectGroupEnd(EffectGroupID effectGroupId)

@@ -117,7 +117,7 @@ namespace ASClientOperations.Room.Game.Base
 
 			//自軍(使用者)は除外
 			bool isMine = team.mMoveEffectList.Exists(e =>
-				(int)e.mEffectGroupId == (int)EffectGroupID.SIGN_HIGH_POWER &&
+				e.mEffectGroupId == EffectGroupID.SIGN_HIGH_POWER &&
 				e.mSetTeamId == cmdObj.mSetTeamId &&
 				e.mSetUserId == cmdObj.mSetUserId &&
 				e.mRefEffectIndex == 0
@@ -163,7 +163,7 @@ namespace ASClientOperations.Room.Game.Base
 
 			//自軍(使用者)は除外
 			var signMoveEffect = team.mMoveEffectList.FirstOrDefault(e =>
-				(int)e.mEffectGroupId == (int)EffectGroupID.SIGN_DRAGON_SHOUT &&
+				e.mEffectGroupId == EffectGroupID.SIGN_DRAGON_SHOUT &&
 				e.mSetTeamId == cmdObj.mSetTeamId &&
 				e.mSetUserId == cmdObj.mSetUserId &&
 				e.mRefEffectIndex == 0
@@ -218,7 +218,7 @@ namespace ASClientOperations.Room.Game.Base
 		{
 			//効果適用済みは除外
 			bool isSet = team.mCommonEffectList.Exists(e =>
-				(int)e.mEffectGroupId == (int)EffectGroupID.SIGN_FREEZING_ZONE &&
+				e.mEffectGroupId == EffectGroupID.SIGN_FREEZING_ZONE &&
 				e.mSetTeamId == cmdObj.mSetTeamId &&
 				e.mSetUserId == cmdObj.mSetUserId &&
 				e.mRefEffectIndex == 0
@@ -254,7 +254,7 @@ namespace ASClientOperations.Room.Game.Base
 			
 			//自軍(使用者)は除外
 			bool isMine = team.mMoveEffectList.Exists(e =>
-				(int)e.mEffectGroupId == (int)EffectGroupID.SIGN_WINDMILL &&
+				e.mEffectGroupId == EffectGroupID.SIGN_WINDMILL &&
 				e.mSetTeamId == cmdObj.mSetTeamId &&
 				e.mSetUserId == cmdObj.mSetUserId &&
 				e.mRefEffectIndex == 0
@@ -578,7 +578,7 @@ namespace ASClientOperations.Room.Game.Base
 						{
 							//自軍(使用者)のみ除外
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mCommonEffectList.Where(a => 
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_HIGH_POWER &&
+								a.EffectGroupId == EffectGroupID.SIGN_HIGH_POWER &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0).Select(
@@ -589,7 +589,7 @@ namespace ASClientOperations.Room.Game.Base
 							}));
 
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mMoveEffectList.Where(a =>
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_HIGH_POWER &&
+								a.EffectGroupId == EffectGroupID.SIGN_HIGH_POWER &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0).Select(
@@ -673,7 +673,7 @@ namespace ASClientOperations.Room.Game.Base
 							SetAddEffectData(effectSetData, pResultTeamInfo);
 							//指定されたエフェクトIDではない同属性のデバフは破棄
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mCommonEffectList.Where(a => 
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_DRAGON_SHOUT &&
+								a.EffectGroupId == EffectGroupID.SIGN_DRAGON_SHOUT &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0 &&
@@ -685,7 +685,7 @@ namespace ASClientOperations.Room.Game.Base
 							}));
 
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mMoveEffectList.Where(a =>
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_DRAGON_SHOUT &&
+								a.EffectGroupId == EffectGroupID.SIGN_DRAGON_SHOUT &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0 &&
@@ -702,7 +702,7 @@ namespace ASClientOperations.Room.Game.Base
 						{
 							//自軍(使用者)のみ除外
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mCommonEffectList.Where(a => 
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_DRAGON_SHOUT &&
+								a.EffectGroupId == EffectGroupID.SIGN_DRAGON_SHOUT &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0).Select(
@@ -713,7 +713,7 @@ namespace ASClientOperations.Room.Game.Base
 							}));
 
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mMoveEffectList.Where(a =>
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_DRAGON_SHOUT &&
+								a.EffectGroupId == EffectGroupID.SIGN_DRAGON_SHOUT &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0).Select(
@@ -797,7 +797,7 @@ namespace ASClientOperations.Room.Game.Base
 						{
 							//自軍(使用者)のみ除外
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mCommonEffectList.Where(a =>
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_FREEZING_ZONE &&
+								a.EffectGroupId == EffectGroupID.SIGN_FREEZING_ZONE &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0).Select(
@@ -808,7 +808,7 @@ namespace ASClientOperations.Room.Game.Base
 							}));
 
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mMoveEffectList.Where(a =>
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_FREEZING_ZONE &&
+								a.EffectGroupId == EffectGroupID.SIGN_FREEZING_ZONE &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0).Select(
@@ -893,7 +893,7 @@ namespace ASClientOperations.Room.Game.Base
 						{
 							//自軍(使用者)のみ除外
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mCommonEffectList.Where(a => 
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_WINDMILL &&
+								a.EffectGroupId == EffectGroupID.SIGN_WINDMILL &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0).Select(
@@ -904,7 +904,7 @@ namespace ASClientOperations.Room.Game.Base
 							}));
 
 							pResultTeamInfo.removeEffectList.AddRange(pTeamCtrl.mMoveEffectList.Where(a =>
-								(int)a.EffectGroupId == (int)EffectGroupID.SIGN_WINDMILL &&
+								a.EffectGroupId == EffectGroupID.SIGN_WINDMILL &&
 								a.mSetTeamId == myTeam.TeamId &&
 								a.mSetUserId == myPlayer.UserId &&
 								a.mRefEffectIndex == 0).Select(

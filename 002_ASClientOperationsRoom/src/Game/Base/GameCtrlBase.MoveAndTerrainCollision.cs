@@ -65,7 +65,7 @@ namespace ASClientOperations.Room.Game.Base
             {
                 for (int i = 0, max = myTeam.mCommonEffectList.Count; i < max; i++)
                 {
-                    if ((int)myTeam.mCommonEffectList[i].mEffectGroupId == (int)EffectGroupID.COMBO_STAR && myTeam.mCommonEffectList[i].mUserId == player.UserId)
+                    if (myTeam.mCommonEffectList[i].mEffectGroupId == EffectGroupID.COMBO_STAR && myTeam.mCommonEffectList[i].mUserId == player.UserId)
                     {
                         myTeam.mCommonEffectList[i].mParam1 = 0;
                         myTeam.mCommonEffectList[i].mParam2 = 0;
@@ -78,7 +78,7 @@ namespace ASClientOperations.Room.Game.Base
 
             for (int i = 0, max = myTeam.mCommonEffectList.Count; i < max; i++)
             {
-                if ((int)myTeam.mCommonEffectList[i].mEffectGroupId == (int)EffectGroupID.COMBO_STAR && myTeam.mCommonEffectList[i].mUserId == player.UserId)
+                if (myTeam.mCommonEffectList[i].mEffectGroupId == EffectGroupID.COMBO_STAR && myTeam.mCommonEffectList[i].mUserId == player.UserId)
                 {
                     if (myTeam.mCommonEffectList[i].mParam1 + ADD_EFFECT_VALUE >= MAX_EFFECT_VALUE)//エフェクト量が最大
                     {

@@ -349,7 +349,7 @@ namespace ASClientOperations.Room.Game.Base
 					switch ( (CommandObjectID)cmdObj.mId ) {
 						case CommandObjectID.SONG_AREA:		// 吟遊詩人(範囲内スキル効果).
 							if ( teamCtrl.mMoveEffectList.Exists(
-								e => (int)e.mEffectGroupId == (int)EffectGroupID.SIGN_HIGH_POWER &&
+								e => e.mEffectGroupId == EffectGroupID.SIGN_HIGH_POWER &&
 									 e.mSetTeamId == cmdObj.mSetTeamId &&
 									 e.mSetUserId == cmdObj.mSetUserId &&
 									 e.mRefEffectIndex == 0 ) ) {
@@ -364,7 +364,7 @@ namespace ASClientOperations.Room.Game.Base
 							break;
 						case CommandObjectID.DRAGON_SHOUT:	// 竜人(竜人の咆哮).
 							if ( teamCtrl.mMoveEffectList.Exists(
-								e => (int)e.mEffectGroupId == (int)EffectGroupID.SIGN_DRAGON_SHOUT &&
+								e => e.mEffectGroupId == EffectGroupID.SIGN_DRAGON_SHOUT &&
 									 e.mSetTeamId == cmdObj.mSetTeamId &&
 									 e.mSetUserId == cmdObj.mSetUserId &&
 									 e.mRefEffectIndex == 0 ) ) {
@@ -381,7 +381,7 @@ namespace ASClientOperations.Room.Game.Base
 							// Unlike the other areas, this effect is looked up in the common
 							// effect list, not the move effect list.
 							if ( teamCtrl.mCommonEffectList.Exists(
-								e => (int)e.mEffectGroupId == (int)EffectGroupID.SIGN_FREEZING_ZONE &&
+								e => e.mEffectGroupId == EffectGroupID.SIGN_FREEZING_ZONE &&
 									 e.mSetTeamId == cmdObj.mSetTeamId &&
 									 e.mSetUserId == cmdObj.mSetUserId &&
 									 e.mRefEffectIndex == 0 ) ) {
@@ -396,7 +396,7 @@ namespace ASClientOperations.Room.Game.Base
 							break;
 						case CommandObjectID.WINDSTORM_VORTEX:	// 風塵術師(疾風の陣).
 							if ( teamCtrl.mMoveEffectList.Exists(
-								e => (int)e.mEffectGroupId == (int)EffectGroupID.SIGN_WINDMILL &&
+								e => e.mEffectGroupId == EffectGroupID.SIGN_WINDMILL &&
 									 e.mSetTeamId == cmdObj.mSetTeamId &&
 									 e.mSetUserId == cmdObj.mSetUserId &&
 									 e.mRefEffectIndex == 0 ) ) {
