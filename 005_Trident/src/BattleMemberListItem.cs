@@ -194,7 +194,7 @@ public class BattleMemberListItem : MonoBehaviour
         public bool IsParalysis(byte number)
         {
             // Paralysis is recognised by one fixed effect group ID paired with the command number.
-            return (int)(this.mEffectData.EffectGroupId) == (int)EffectGroupID.PARALYSIS && number == this.mNumber;
+            return this.mEffectData.EffectGroupId == EffectGroupID.PARALYSIS && number == this.mNumber;
         }
 
         /// <summary>

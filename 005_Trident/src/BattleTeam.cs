@@ -775,7 +775,7 @@ public class BattleTeam : BattleObject
 
 	public List<BattlePlayer> GetUserPlayer()
 	{
-		var list = m_PlayerList.Where (e => (int)e.PlayerType == (int)ASClientOperations.Room.Game.Base.PlayerType.User);
+		var list = m_PlayerList.Where (e => e.PlayerType == ASClientOperations.Room.Game.Base.PlayerType.User);
 		return list.ToList ();
 	}
 
@@ -994,7 +994,7 @@ public class BattleTeam : BattleObject
 		for (int i = 0; i < targetInfoList.Count; i++) {
 			ASClientOperations.Room.Game.Base.ResultTeamInfo targetInfo = targetInfoList [i];
 			if (targetInfo.teamId == TeamId) {
-				if ((int)effectData.EffectGroupId == (int)ASBattleMasterData.EffectGroupID.EFFECT_POISON_DAMAGE) {
+				if (effectData.EffectGroupId == ASBattleMasterData.EffectGroupID.EFFECT_POISON_DAMAGE) {
 					PlayPoisonDamageEffect (targetInfo.GetDamageInfoAll().damage);
 				}
 			}

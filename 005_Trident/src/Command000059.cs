@@ -33,7 +33,7 @@ public class Command000059 : BaseCommandAction
     public override bool IsRelevantEffectGroupId(ASBattleMasterData.EffectGroupID effectGroupId)
     {
         // Only effect group 201012 is handled by this command. Every other group ID returns false.
-        return (int)effectGroupId == (int)ASBattleMasterData.EffectGroupID.TREASURE_MARCH;
+        return effectGroupId == ASBattleMasterData.EffectGroupID.TREASURE_MARCH;
     }
 
     /// <summary>

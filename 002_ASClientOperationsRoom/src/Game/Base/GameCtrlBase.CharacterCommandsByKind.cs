@@ -319,7 +319,7 @@ namespace ASClientOperations.Room.Game.Base
                             // If it does, the effect is still given when the target has no
                             // reverse-attack-invalid effect.
                             bool isRecoverStopInvalidForAttack =
-                                attackTargetTeam.mCommonEffectList.Exists( a => ( (uint)a.mEffectId == (uint)EffectID.EFFECT_ID_TEAM_RECOVER_STOP_INVALID_FOR_ATTACK ) );
+                                attackTargetTeam.mCommonEffectList.Exists( a => ( a.mEffectId == EffectID.EFFECT_ID_TEAM_RECOVER_STOP_INVALID_FOR_ATTACK ) );
                             bool isReverseAttacklInvalid =
                                 attackTargetTeam.mCommonEffectList.Any( a => ( a.mEffectType == EffectType.REVERSE_ATTACK_INVALID ) );
 

@@ -374,7 +374,7 @@ namespace ASClientOperations.Room.Game.Base
 					pResultDamageInfo = pResultTeamInfo.GetDamageInfo(myTeam.TeamId, false);
 
 					bool isSafetyMeasures  = pTeamCtrl.mCommonEffectList.Exists(
-					                                      	a => (int)a.mEffectId == (int)EffectID.EFC_MAP_FIRE_SAFETY_MEASURE);
+					                                      	a => a.mEffectId == EffectID.EFC_MAP_FIRE_SAFETY_MEASURE);
 
 					bool hasMapEffect = pTeamCtrl.mCommonEffectList.Any(a => a.mEffectType == EffectType.MAP_EFFECT);
 
