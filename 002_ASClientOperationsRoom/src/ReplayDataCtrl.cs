@@ -243,7 +243,7 @@ namespace ASClientOperations.Room
 			// replayDic can be non-null yet left empty when only non-EVENT records matched.
 			if (replayDic == null) return null;
 			if (replayData != null) {
-				replayDic.Add ((EventOperationCode)EventOperationCode.EVENT, replayData);
+				replayDic.Add (EventOperationCode.EVENT, replayData);
 			}
 			return replayDic;
 		}
@@ -258,7 +258,7 @@ namespace ASClientOperations.Room
 					EventReplayData replayData = new EventReplayData ();
 					replayData.Code = (byte)(mEventDataList [i].opCode);
 					replayData.Parameters = new Dictionary<byte, object> ();
-					replayData.Parameters.Add ((byte)0, mEventDataList [i].data);
+					replayData.Parameters.Add (0, mEventDataList [i].data);
 					return replayData;
 				}
 			}
@@ -275,7 +275,7 @@ namespace ASClientOperations.Room
 					EventReplayData replayData = new EventReplayData ();
 					replayData.Code = (byte)(mEventDataList [i].opCode);
 					replayData.Parameters = new Dictionary<byte, object> ();
-					replayData.Parameters.Add ((byte)0, mEventDataList [i].data);
+					replayData.Parameters.Add (0, mEventDataList [i].data);
 					return replayData;
 				}
 			}
@@ -292,7 +292,7 @@ namespace ASClientOperations.Room
 			//ないときは標準値を返す
 			if (mUpdateCountList.Count <= updateCountTotal - mStartUpdateCountTotal) {
 				if (isSlow) {
-					return (int)((float)MOVE_COUNT_MS /  GameParameters.Instance.SlowRate);
+					return (int)(MOVE_COUNT_MS /  GameParameters.Instance.SlowRate);
 				}
 				return MOVE_COUNT_MS;
 			} else {

@@ -134,7 +134,7 @@ namespace ASClientOperations.Room.Event
 
                 System.Object objectData = null;
 
-                CommandObjectType type = (CommandObjectType)MstCommandObjectData.Instance.GetData(commandObjectId).Type;
+                CommandObjectType type = MstCommandObjectData.Instance.GetData(commandObjectId).Type;
                 switch (type)
                 {
                     case CommandObjectType.EXPLOSION:
@@ -207,7 +207,7 @@ namespace ASClientOperations.Room.Event
 
             if (commandObjectData != null)
             {
-                CommandObjectType type = (CommandObjectType)MstCommandObjectData.Instance.GetData(commandObjectId).Type;
+                CommandObjectType type = MstCommandObjectData.Instance.GetData(commandObjectId).Type;
                 switch (type)
                 {
                     case CommandObjectType.EXPLOSION:

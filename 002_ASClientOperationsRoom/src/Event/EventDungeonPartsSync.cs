@@ -105,7 +105,7 @@ namespace ASClientOperations.Room.Event
             }
             else
             {
-                retByte.AddRange(BitConverter.GetBytes((int)0));
+                retByte.AddRange(BitConverter.GetBytes(0));
             }
             isClear = false;
             return retByte.ToArray();

@@ -38,7 +38,7 @@ namespace ASClientOperations.Room.Event
             {
                 playerInstanceArray[i] = new EventPlayerBase();
             }
-            playerInfoArray = new List<EventPlayerBase>((int)TeamCtrl.MAX_PLAYER_COUNT);
+            playerInfoArray = new List<EventPlayerBase>(TeamCtrl.MAX_PLAYER_COUNT);
             this.deadType = TeamState.RESTARTING;
         }
 

@@ -373,11 +373,11 @@ namespace ASClientOperations.Room.Game.Base
                 returnValueByte.AddRange(BitConverter.GetBytes((float)mMoveVector.Y));
                 returnValueByte.AddRange(BitConverter.GetBytes((float)mMoveVector.Z));
                 // 到着時間
-                returnValueByte.AddRange(BitConverter.GetBytes((Int32)mArrivalTime));
+                returnValueByte.AddRange(BitConverter.GetBytes(mArrivalTime));
                 // 移動ウェイト値
-                returnValueByte.AddRange(BitConverter.GetBytes((Int32)mWaitMoveCount));
+                returnValueByte.AddRange(BitConverter.GetBytes(mWaitMoveCount));
                 // コマンド予約インデックス
-                returnValueByte.AddRange(BitConverter.GetBytes((UInt32)mCommandReservationIndex));
+                returnValueByte.AddRange(BitConverter.GetBytes(mCommandReservationIndex));
             }
             return returnValueByte.ToArray();
         }

@@ -53,7 +53,7 @@ namespace ASClientOperations.Room.Game.Base
             try
             {
                 //1 要素目はアクセルパワー
-                accPower = (double)BitConverter.ToSingle(byteArray, nowIndexNum);
+                accPower = BitConverter.ToSingle(byteArray, nowIndexNum);
                 nowIndexNum += sizeof(float);
 
                 //2 要素目は加速時間
@@ -61,7 +61,7 @@ namespace ASClientOperations.Room.Game.Base
                 nowIndexNum += sizeof(int);
 
                 //3 要素目は減衰レート
-                attenuationRate = (double)BitConverter.ToSingle(byteArray, nowIndexNum);
+                attenuationRate = BitConverter.ToSingle(byteArray, nowIndexNum);
                 nowIndexNum += sizeof(float);
 
                 //4 要素目は減衰時間

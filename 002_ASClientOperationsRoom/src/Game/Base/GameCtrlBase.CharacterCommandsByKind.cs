@@ -36,7 +36,7 @@ namespace ASClientOperations.Room.Game.Base
                     // Stays 0 when the command ID is not one of the listed throws. Only a warning
                     // is logged, and the object is still created with ID 0.
                     CommandObjectID objetId = 0;
-                    switch ((CommandID)cmdRes.CommandId)
+                    switch (cmdRes.CommandId)
                     {
                         case CommandID.COMMAND_ID_FOURTNIGHT_BOMB:
                             objetId = CommandObjectID.FOURTNIGHT_BOMB;
@@ -248,7 +248,7 @@ namespace ASClientOperations.Room.Game.Base
                     mCmdExeHitTeamList.Clear();
 
                     // commandObjectIdは使用していないのでゼロを指定
-                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
+                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE );
 
                     // Only the first reserved hit area is checked. The final false argument
                     // differs from the canceller, which passes true.
@@ -268,7 +268,7 @@ namespace ASClientOperations.Room.Game.Base
 
                         // Per-command tweaks are made to one shared DamageParameters object, so
                         // every target hit by this command gets the same values.
-                        switch ( (CommandID)cmdRes.CommandId )
+                        switch ( cmdRes.CommandId )
                         {
                             case CommandID.COMMAND_ID_FUSINO_SHOKU: // ブリュンヒルデ
                                 damageParam.damageBrake = 0.9f;
@@ -303,8 +303,8 @@ namespace ASClientOperations.Room.Game.Base
                             // @note  effectMixを格納する場所を1つにしてるので、
                             //        個別にエフェクトmixを追加する展開
                             // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
-                            EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, (CommandID)cmdRes.CommandId );
+                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, cmdRes.CommandId, CommandObjectID.NONE );
+                            EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, cmdRes.CommandId );
 
                             // The give mix goes through a third overload that takes only the
                             // attacker, after the per-target overload. Both must run in this order
@@ -323,7 +323,7 @@ namespace ASClientOperations.Room.Game.Base
                             bool isReverseAttacklInvalid =
                                 attackTargetTeam.mCommonEffectList.Any( a => ( a.mEffectType == EffectType.REVERSE_ATTACK_INVALID ) );
 
-                            switch ( (CommandID)cmdRes.CommandId )
+                            switch ( cmdRes.CommandId )
                             {
                                 // スパーク
                                 case CommandID.COMMAND_ID_LIGHTNINGSTRIKE:
@@ -399,7 +399,7 @@ namespace ASClientOperations.Room.Game.Base
                     mCmdExeHitTeamList.Clear();
 
                     // commandObjectIdは使用していないのでゼロを指定
-                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
+                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE );
 
                     TeamCtrl[] hitTeams = CollisionBoxShortRange( myTeam, cmdRes.mHitAreaList[0].mPosition, cmdRes.mHitAreaList[0].mRange, cmdRes.mAddHitAreaX, false );
                     if ( hitTeams != null )
@@ -412,7 +412,7 @@ namespace ASClientOperations.Room.Game.Base
                         // ダメージパラメータ
                         DamageParameters damageParam = new DamageParameters();
 
-                        switch ( (CommandID)cmdRes.CommandId )
+                        switch ( cmdRes.CommandId )
                         {
                             case CommandID.COMMAND_ID_ENGINE_BLADE: // ミヤモト
                                 damageParam.damageFactor    = CommonMethods.DAMAGE_FACTOR_MEDIUM;
@@ -431,8 +431,8 @@ namespace ASClientOperations.Room.Game.Base
                             // @note  effectMixを格納する場所を1つにしてるので、
                             //        個別にエフェクトmixを追加する展開
                             // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
-                            EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, (CommandID)cmdRes.CommandId );
+                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, cmdRes.CommandId, CommandObjectID.NONE );
+                            EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, cmdRes.CommandId );
 
                             // ダメージ計算
                             // @note  固有ダメージ処理等は、このタイミングで演算を追加してください
@@ -474,7 +474,7 @@ namespace ASClientOperations.Room.Game.Base
                     mCmdExeHitTeamList.Clear();
 
                     // commandObjectIdは使用していないのでゼロを指定
-                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
+                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE );
 
                     TeamCtrl[] hitTeams = CollisionBoxShortRange( myTeam, cmdRes.mHitAreaList[0].mPosition, cmdRes.mHitAreaList[0].mRange, cmdRes.mAddHitAreaX, false );
                     if ( hitTeams != null )
@@ -510,7 +510,7 @@ namespace ASClientOperations.Room.Game.Base
                                 // @note  effectMixを格納する場所を1つにしてるので、
                                 //        個別にエフェクトmixを追加する展開
                                 // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                                EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
+                                EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, cmdRes.CommandId, CommandObjectID.NONE );
                                 // Command ID 0 is passed so that no command-specific receive
                                 // effects are applied.
                                 EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, CommandID.NONE ); //@note 0番は無視
@@ -748,7 +748,7 @@ namespace ASClientOperations.Room.Game.Base
                     mCmdExeHitTeamList.Clear();
 
                     // commandObjectIdは使用していないのでゼロを指定
-                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
+                    EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE );
 
                     // Passes true where the other area attacks pass false.
                     TeamCtrl[] hitTeams = CollisionBoxShortRange( myTeam, cmdRes.mHitAreaList[0].mPosition, cmdRes.mHitAreaList[0].mRange, cmdRes.mAddHitAreaX, true );
@@ -770,7 +770,7 @@ namespace ASClientOperations.Room.Game.Base
                             // @note  effectMixを格納する場所を1つにしてるので、
                             //        個別にエフェクトmixを追加する展開
                             // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
+                            EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, cmdRes.CommandId, CommandObjectID.NONE );
                             EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, CommandID.NONE ); //@note 0番は無視
 
                             effectMixGive = GetEffectMixGive( effectMixGive, myTeam, myPlayer );
@@ -786,9 +786,9 @@ namespace ASClientOperations.Room.Game.Base
                                 {
                                     if ( mCommandReservationList[i].TeamId == attackTargetTeam.TeamId )
                                     {
-                                        if ( CommandID.COMMAND_ID_HAYABUSA == (CommandID)mCommandReservationList[i].CommandId ||
-                                            CommandID.COMMAND_ID_GEKKO_KYOMON == (CommandID)mCommandReservationList[i].CommandId ||
-                                            CommandID.COMMAND_ID_GEKKO_KYOMON_F == (CommandID)mCommandReservationList[i].CommandId )
+                                        if ( CommandID.COMMAND_ID_HAYABUSA == mCommandReservationList[i].CommandId ||
+                                            CommandID.COMMAND_ID_GEKKO_KYOMON == mCommandReservationList[i].CommandId ||
+                                            CommandID.COMMAND_ID_GEKKO_KYOMON_F == mCommandReservationList[i].CommandId )
                                         {
                                             // A team that appears twice in the hit list would have
                                             // its index added twice, because nothing removes
@@ -1074,7 +1074,7 @@ namespace ASClientOperations.Room.Game.Base
                         mCmdExeHitTeamList.Clear();
 
                         // commandObjectIdは使用していないのでゼロを指定
-                        EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
+                        EffectMixGive effectMix = GetEffectMixGive( myTeam, myPlayer, cmdRes.CommandId, CommandObjectID.NONE );
                             TeamCtrl[] hitTeams = CollisionBoxShortRange( myTeam, cmdRes.mHitAreaList[0].mPosition, cmdRes.mHitAreaList[0].mRange, cmdRes.mAddHitAreaX, false );
                         if ( hitTeams != null )
                         {
@@ -1110,8 +1110,8 @@ namespace ASClientOperations.Room.Game.Base
                                 // @note  effectMixを格納する場所を1つにしてるので、
                                 //        個別にエフェクトmixを追加する展開
                                 // @note  この実装ではcommandObjectIdは必要ないらしいのでゼロ
-                                EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, (CommandID)cmdRes.CommandId, CommandObjectID.NONE );
-                                EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, (CommandID)cmdRes.CommandId );
+                                EffectMixGive effectMixGive = GetEffectMixGive( effectMix, myTeam, myPlayer, attackTargetTeam, cmdRes.CommandId, CommandObjectID.NONE );
+                                EffectMixReceive effectMixRec = GetEffectMixReceive( attackTargetTeam, myTeam, cmdRes.CommandId );
 
                                 effectMixGive = GetEffectMixGive( effectMixGive, myTeam, myPlayer );
 

@@ -273,7 +273,7 @@ namespace ASClientOperations.Room.Game.Base
         {
             // SearchAndSet returns a slot index into the fixed-size remove array, or a negative
             // value when no slot is free. That same index is the id of the stored entry.
-            int ret = (int)SearchAndSet(mCommandObjectRemoveArray, eventCmdObjRem); // 出力した値がそのまま使用中の情報の id にも繋がる
+            int ret = SearchAndSet(mCommandObjectRemoveArray, eventCmdObjRem); // 出力した値がそのまま使用中の情報の id にも繋がる
             if (0 <= ret)
             {
                 // The list holds references to array slots, so entries are reused rather than

@@ -47,7 +47,7 @@ namespace ASClientOperations.Room.Game.Base
 			CommandResultBaseData resData = null;
 
 			//各コマンドのexec呼び出し、処理の振り分け
-			switch( (CommandID)cmdRes.CommandId )
+			switch( cmdRes.CommandId )
 			{
 			case CommandID.EXE_ATTACK://通常攻撃
 				resData	= NormalAttackExecution(	cmdRes,
@@ -726,7 +726,7 @@ namespace ASClientOperations.Room.Game.Base
 				// The action count is charged to the team, not the player, and only when a player
 				// is present. The three shared commands each have their own counter; every other
 				// id, including unhandled ones, counts as a unique command.
-				switch( (CommandID)cmdRes.CommandId )
+				switch( cmdRes.CommandId )
 				{
 				case CommandID.EXE_ATTACK:
 					ActionCounter( myTeam, ActionId.ATTACK_COUNT, 1 );

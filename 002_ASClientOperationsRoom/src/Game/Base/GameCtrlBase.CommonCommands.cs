@@ -89,13 +89,13 @@ namespace ASClientOperations.Room.Game.Base
                         // 受け取った回復値を格納
                         if (resultInfo.heal < 0)
                         {
-                            resultInfo.heal = (short)intPow;
+                            resultInfo.heal = intPow;
                         }
                         else
                         {
                             // Adding in short can overflow and wrap if many hit teams each add a
                             // large value.
-                            resultInfo.heal += (short)intPow;
+                            resultInfo.heal += intPow;
                         }
                     }
 

@@ -128,7 +128,7 @@ namespace ASClientOperations.Room.Game.Base
                 debugFlg = setData.debugFlg,
                 serverFlg = setData.serverFlg
             };
-            GameParameters.Instance.Set((object)parametersSetData);
+            GameParameters.Instance.Set(parametersSetData);
             this.mOpGameMessageQueue.Clear();
             // The clock baseline is reset here so the first GetIntervalMsCarry does not count the
             // time spent waiting before the match.
@@ -345,7 +345,7 @@ namespace ASClientOperations.Room.Game.Base
                     // slow play at 3, minus one per full 10 frames of drift, never below 2. For
                     // example, a drift of 25 gives 5 - 2 = 3.
                     int waitCountLimit = this.IsSlowPlay ? 3 : 5;
-                    waitCountLimit -= (int)Math.Floor((double)(((double)this.mDiffMoveCountTotal) / 10.0));
+                    waitCountLimit -= (int)Math.Floor((double)(this.mDiffMoveCountTotal / 10.0));
                     if (waitCountLimit < 2)
                     {
                         waitCountLimit = 2;
@@ -404,7 +404,7 @@ namespace ASClientOperations.Room.Game.Base
             int moveMs = this.GetMovePerSecounds();
             // intervalMs is the real time one frame needs, stretched by the play rate. For
             // example, a 60 ms step at a rate of 0.5 needs 120 ms of real time.
-            time.intervalMs = (int)(((double)moveMs) / ((double)this.mPlayRate));
+            time.intervalMs = (int)(moveMs / ((double)this.mPlayRate));
             if ((canUseMs - time.intervalMs) < 0.0)
             {
                 time.intervalMs = -1;
@@ -427,7 +427,7 @@ namespace ASClientOperations.Room.Game.Base
             time = new GameCtrlTime();
             // In replay the caller's ms is used as-is, truncated to ushort. A value of zero gives
             // a pass with no movement.
-            time.returnIntervalMs = time.intervalMs = (int)useIntervalMs;
+            time.returnIntervalMs = time.intervalMs = useIntervalMs;
             if (time.intervalMs <= 0)
             {
                 time.moveCount = 0;
@@ -617,7 +617,7 @@ namespace ASClientOperations.Room.Game.Base
                                 if (this.mEventCmdObjAct.TryDeserialize((byte[])message.Value))
                                 {
                                     keepFlg = false;
-                                    this.SetCommandObjectReservation((object)this.mEventCmdObjAct);
+                                    this.SetCommandObjectReservation(this.mEventCmdObjAct);
                                 }
                             }
                             break;

@@ -926,7 +926,7 @@ namespace ASClientOperations.Room.Game.Base
                 }
             }
 
-            return new Vector3(p2, (double)a_p2.Z); //到達地点を返す
+            return new Vector3(p2, a_p2.Z); //到達地点を返す
         }
 
         /// <summary>

@@ -718,7 +718,7 @@ namespace ASClientOperations.Room.Game.Base
 					{
 						// Only three quarters of the lag, rounded down in steps of four, is
 						// applied. Example: 9 entries back gives floor(9/4)*3 = 6.
-						mDiffMoveCountTotal = (int)(Math.Floor((double)lastDiffIndex / 4.0)) * 3;
+						mDiffMoveCountTotal = (int)(Math.Floor(lastDiffIndex / 4.0)) * 3;
 					}
 				}
 			}
@@ -819,7 +819,7 @@ namespace ASClientOperations.Room.Game.Base
 				{
 					// Local move count behind the server: the diff is recorded, but positions are
 					// not compared this time.
-					if (mTimeLogRingArray[find].moveCountTotal < (int)eventData.moveCountTotal)
+					if (mTimeLogRingArray[find].moveCountTotal < eventData.moveCountTotal)
 					{
 						mDiffMoveCountTotal = (int)mTimeLogRingArray[find].moveCountTotal - eventData.moveCountTotal;
 						return false;

@@ -666,7 +666,7 @@ namespace ASClientOperations.Room.Game.Base
 			// target replaces the countdown and parameters instead of adding a second entry.
 			if (setData.setTeamId != 0 && setData.setUserId != 0 && setData.abilityNumber != 0 && setData.refEffectIndex == 0)
 			{
-				if ((EffectKind)MstEffectData.Instance.GetData(setData.effectGroupId, setData.effectId).EffectKind == EffectKind.COMMON)
+				if (MstEffectData.Instance.GetData(setData.effectGroupId, setData.effectId).EffectKind == EffectKind.COMMON)
 				{
 					int count = team.mCommonEffectList.Count;
 					for (int n = 0; n < count; n++)
@@ -689,7 +689,7 @@ namespace ASClientOperations.Room.Game.Base
 						}
 					}
 				}
-				else if ((EffectKind)MstEffectData.Instance.GetData(setData.effectGroupId, setData.effectId).EffectKind == EffectKind.MOVE)
+				else if (MstEffectData.Instance.GetData(setData.effectGroupId, setData.effectId).EffectKind == EffectKind.MOVE)
 				{
 					int count = team.mMoveEffectList.Count;
 					// This loop has no break, so if several move effects match, each one is
@@ -744,7 +744,7 @@ namespace ASClientOperations.Room.Game.Base
 				if(setData.refEffectIndex == 0)
 				{
 					//マーカー移動時間UPエフェクトを持っている場合、移動時間UPエフェクトは受け付けない
-					if((EffectKind)MstEffectData.Instance.GetData(setData.effectGroupId, setData.effectId).EffectKind == EffectKind.MOVE
+					if(MstEffectData.Instance.GetData(setData.effectGroupId, setData.effectId).EffectKind == EffectKind.MOVE
                         && IsEffect(team, EffectID.ITEM_KEY))
 					{
 						isAddList = false;
@@ -839,7 +839,7 @@ namespace ASClientOperations.Room.Game.Base
 				int index = SearchAndSet(team.mEffectArray, setData);
 				if(index >= 0)
 				{
-					if((EffectKind)MstEffectData.Instance.GetData(
+					if(MstEffectData.Instance.GetData(
 						team.mEffectArray[index].mEffectGroupId,
 						team.mEffectArray[index].mEffectId).EffectKind == EffectKind.COMMON){
 						team.mCommonEffectList.Add(team.mEffectArray[index]);
@@ -852,7 +852,7 @@ namespace ASClientOperations.Room.Game.Base
 
 						AddEffectiveAttackEffect(team, team.mEffectArray[index]);
 					}
-					else if((EffectKind)MstEffectData.Instance.GetData(
+					else if(MstEffectData.Instance.GetData(
 						team.mEffectArray[index].mEffectGroupId,
 						team.mEffectArray[index].mEffectId).EffectKind == EffectKind.MOVE){
 						team.mMoveEffectList.Add(team.mEffectArray[index]);
@@ -860,7 +860,7 @@ namespace ASClientOperations.Room.Game.Base
 						//影響するエフェクトを全員に配る
 						if(!isSync && setData.refEffectIndex == 0 && setData.abilityNumber == 0 && setData.effectId != EffectID.FLIGHT){
 							for(int n = 0; n < team.mChainTeamList.Count ; n++){								
-								if((EffectGroupID)setData.effectGroupId != EffectGroupID.FIRE_BOOST && (EffectGroupID)setData.effectGroupId != EffectGroupID.SMISHINESS){
+								if(setData.effectGroupId != EffectGroupID.FIRE_BOOST && setData.effectGroupId != EffectGroupID.SMISHINESS){
 									AddCopyEffect(team.mChainTeamList[n], team, setData);
 								}
 							}
@@ -1063,7 +1063,7 @@ namespace ASClientOperations.Room.Game.Base
 		protected void AddCopyEffect(TeamCtrl myTeam, TeamCtrl setTeam, EffectData data)
 		{
 			// FIRE_BOOST and SMISHINESS are never copied to other teams.
-			if((EffectGroupID)data.mEffectGroupId == EffectGroupID.FIRE_BOOST || (EffectGroupID)data.mEffectGroupId == EffectGroupID.SMISHINESS){
+			if(data.mEffectGroupId == EffectGroupID.FIRE_BOOST || data.mEffectGroupId == EffectGroupID.SMISHINESS){
 				return;
 			}
 

@@ -175,7 +175,7 @@ namespace ASClientOperations.Room.Game.Base
             double current = team.mVehicle.mPosition.X + mOffsetXTotal;
             double rangeStop = 30;
             double goal;
-            switch ((int)team.ActionCountArray[(int)ActionId.GOAL_RANKING])
+            switch (team.ActionCountArray[(int)ActionId.GOAL_RANKING])
             {
                 // Finishing rank sets the target offset past the dungeon goal: first place goes 22
                 // past it, second 17, and every other rank, including 0, goes 12.
@@ -300,7 +300,7 @@ namespace ASClientOperations.Room.Game.Base
                 ++mDungeon.mDungeonSetFrontNumber;
                 ++mDungeon.mDungeonSetRearNumber;
             }
-            mDungeon.mDungeonNumberLast = (ushort)mDungeon.mDungeonSetRearNumber;
+            mDungeon.mDungeonNumberLast = mDungeon.mDungeonSetRearNumber;
             mDungeon.mDungeonPartsReadIndex = mDungeon.mDungeonSetRearNumber;
             // A negative mGoalPartsReadIndex means no goal part is configured. Otherwise, reaching
             // that index switches reading to the goal part list.

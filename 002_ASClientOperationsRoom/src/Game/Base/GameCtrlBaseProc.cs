@@ -556,7 +556,7 @@ namespace ASClientOperations.Room.Game.Base{
 			teamPos.diffPos = myTeam.mVehicle.mPosition;
 
 			//移動方法は指定の座標にテレポート（Ｙ座標は直前の座標を引継ぐ）
-			teamPos.diffPos.X = (Double) (cmdRes.mHitAreaList[0].mPosition.X - myTeam.mVehicle.mPosition.X);
+			teamPos.diffPos.X =  (cmdRes.mHitAreaList[0].mPosition.X - myTeam.mVehicle.mPosition.X);
 			//結果のチーム座標情報に追加
 			commandResult.receiveTeamDiffPosList.Add(teamPos);
 			//実更新処理を受けた側に反映

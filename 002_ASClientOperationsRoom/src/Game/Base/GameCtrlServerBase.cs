@@ -320,7 +320,7 @@ namespace ASClientOperations.Room.Game.Base
 				// Only teams in the quest state get the area effect; other states are skipped but
 				// stay in the hit list.
 				if ( cmdObj.mHitTeamList[i].MyState == TeamState.PLAY_QUEST ) {
-					switch ( (CommandObjectID)cmdObj.mId ) {
+					switch ( cmdObj.mId ) {
 						case CommandObjectID.SONG_AREA:		// 吟遊詩人(範囲内スキル効果).
 							SongAreaObjectExecution( cmdObj, cmdObj.mHitTeamList[i] );
 							break;
@@ -346,7 +346,7 @@ namespace ASClientOperations.Room.Game.Base
 				if ( teamCtrl.TeamId != cmdObj.mSetTeamId &&
 					 (cmdObj.mHitTeamList.Exists( t => t.TeamId == teamCtrl.TeamId )) == false &&
 					 teamCtrl.MyState == TeamState.PLAY_QUEST ) {
-					switch ( (CommandObjectID)cmdObj.mId ) {
+					switch ( cmdObj.mId ) {
 						case CommandObjectID.SONG_AREA:		// 吟遊詩人(範囲内スキル効果).
 							if ( teamCtrl.mMoveEffectList.Exists(
 								e => e.mEffectGroupId == EffectGroupID.SIGN_HIGH_POWER &&

@@ -140,7 +140,7 @@ namespace ASClientOperations.Room.Game.Base
 			
 			mUserId = 0L;
 			mUniqueUserId = 0L;
-			mEnemyId = (uint)0;
+			mEnemyId = 0;
 			mUserName = string.Empty;
 			
 			mIconId = 0;
@@ -154,9 +154,9 @@ namespace ASClientOperations.Room.Game.Base
 			mPlayerType = PlayerType.MAIN;
 			mPlaymode = Playmode.MANUAL;
 			
-			mUnitId = (uint)0;
-			mAvatarNo = (ushort)0;
-			mLevel = (byte)0;
+			mUnitId = 0;
+			mAvatarNo = 0;
+			mLevel = 0;
 			
 			mMaxAllCommandReuseCounterMs = 0;
 			mAllCommandReuseCounterMs = 0;

@@ -222,7 +222,7 @@ namespace ASClientOperations.Room.Game.TournamentBattle
          * バトルフィールド生成
          * @private
          */
-        protected sealed override bool SetCreateDungeon(System.Object value = null, byte treasureType = (byte)0)
+        protected sealed override bool SetCreateDungeon(System.Object value = null, byte treasureType = 0)
         {
             // Null dungeon data is rejected before any state is touched.
             if (value == null) { return false; }

@@ -223,7 +223,7 @@ namespace ASClientOperations.Room.Game.TournamentBattle
          * バトルフィールド生成
          * @private
          */
-        protected sealed override bool SetCreateDungeon(System.Object value = null, byte treasureType = (byte)0)
+        protected sealed override bool SetCreateDungeon(System.Object value = null, byte treasureType = 0)
         {
             if (value == null) { return false; }
 

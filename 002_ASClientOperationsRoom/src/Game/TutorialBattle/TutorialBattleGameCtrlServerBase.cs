@@ -686,7 +686,7 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 					break;
 
 				case eTutorialState.STEP_2_2_0:
-					commandNumber = (byte)0;
+					commandNumber = 0;
 					player = null;
 
 					// Picks the first enemy that has the command. If none has it, player stays
@@ -730,7 +730,7 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 					break;
 
 				case eTutorialState.STEP_4_4_0:
-					commandNumber = (byte)0;
+					commandNumber = 0;
 					player = null;
 
 					for (int i = 0; i < mEnemyTeam.mPlayerList.Count; i++)
@@ -774,7 +774,7 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 					break;
 
 				case eTutorialState.STEP_6_4_0:
-					commandNumber = (byte)0;
+					commandNumber = 0;
 					player = null;
 
 					for (int i = 0; i < mEnemyTeam.mPlayerList.Count; i++)
@@ -803,7 +803,7 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 					break;
 
 				case eTutorialState.STEP_6_5_0:
-					commandNumber = (byte)0;
+					commandNumber = 0;
 					player = null;
 
 					for (int i = 0; i < mEnemyTeam.mPlayerList.Count; i++)
@@ -839,7 +839,7 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 					break;
 
 				case eTutorialState.STEP_6_10_0:
-					commandNumber = (byte)0;
+					commandNumber = 0;
 					player = null;
 
 					for (int i = 0; i < mEnemyTeam.mPlayerList.Count; i++)
@@ -871,7 +871,7 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 					break;
 
 				case eTutorialState.STEP_6_13_0:
-					commandNumber = (byte)0;
+					commandNumber = 0;
 					player = null;
 
 					for (int i = 0; i < mEnemyTeam.mPlayerList.Count; i++)
@@ -898,7 +898,7 @@ namespace ASClientOperations.Room.Game.TutorialBattle
 					break;
 
 				case eTutorialState.STEP_6_14_0:
-					commandNumber = (byte)0;
+					commandNumber = 0;
 					player = null;
 
 					for (int i = 0; i < mEnemyTeam.mPlayerList.Count; i++)
