@@ -267,7 +267,7 @@ public class AppealEffect : MonoBehaviour, ISerializationCallbackReceiver
 
 		// Attached under the named node, or under the animated root when no node is given; offset
 		// and rotation are local to it.
-		var effectInstance = (GameObject)Object.Instantiate(effect, attachTrans);
+		var effectInstance = Object.Instantiate(effect, attachTrans);
 		Transform effectTrans = effectInstance.transform;
 		effectTrans.localScale      = Vector3.one;
 		effectTrans.localPosition   = effectData.PositionOffset;

@@ -334,7 +334,7 @@ public class AppealTorokko : MonoBehaviour
 				}
 
 				this.m_AssetBundleName = assetBundleName;
-				this.m_VehicleModel = GameObject.Instantiate(obj) as GameObject;
+				this.m_VehicleModel = GameObject.Instantiate(obj);
 
 				// シェーダーを適用
 				ApplyShader(this.m_VehicleModel, false);
@@ -481,7 +481,7 @@ public class AppealTorokko : MonoBehaviour
 				}
 
 				this.m_UnitAssetBundleNames[posNum-1] = assetBundleName;
-				this.m_UnitModels[posNum-1] = GameObject.Instantiate(obj) as GameObject;
+				this.m_UnitModels[posNum-1] = GameObject.Instantiate(obj);
 
 				GameObject		unitModel = this.m_UnitModels[posNum-1] ;
 				ApplyShader( unitModel, true ) ;
@@ -962,7 +962,7 @@ public class AppealTorokko : MonoBehaviour
 					},
 					eAssetType.Effect, this.gameObject, _url));
 		}
-		Animator effect = Instantiate(prefab) as Animator;
+		Animator effect = Instantiate(prefab);
 		effect.transform.SetParent(this.m_EffectRoot, false);
 		effect.transform.SetLayer("Default");
 		AnimationUtility.AddEventOnFinished(effect, "OnEndEffect");

@@ -220,7 +220,7 @@ public class AppealTreasure : MonoBehaviour
         // Index 0 tracks the chest model and index 1 tracks the light effect. Both must be true
         // before the effect is attached below.
         var isLoaded = new[] { false, false };
-        var treasureData = m_TreasureJsonData.GetTreasureData(dungeonKind, (byte)(isRare ? TreasureJsonData.TYPE_TREASURE_RARE : TreasureJsonData.TYPE_TREASURE_NORMAL));
+        var treasureData = m_TreasureJsonData.GetTreasureData(dungeonKind, (isRare ? TreasureJsonData.TYPE_TREASURE_RARE : TreasureJsonData.TYPE_TREASURE_NORMAL));
 
         TreasureJsonData.BundleData _treasureBundleData = treasureData.GetTreasureBundleData();
         if (_treasureBundleData != null)

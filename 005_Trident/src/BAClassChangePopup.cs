@@ -257,14 +257,14 @@ public class BAClassChangePopup : BasePopupView
 		while (index < 6)
 		{
 			index = index + 1;
-			m_TextArenaPoint.color = Color.Lerp(start, end, (float)index / (float)6);
-			m_ImgArenaPointText.color = Color.Lerp(img_start, img_end, (float)index / (float)6);
+			m_TextArenaPoint.color = Color.Lerp(start, end, index / (float)6);
+			m_ImgArenaPointText.color = Color.Lerp(img_start, img_end, index / (float)6);
 			m_ObjRootPoint.transform.localPosition = new Vector3(position.x, position.y + offset[index], position.z);
 			if (index == 6)
 			{
 				// On the last frame the reward background is shown at 1/7 alpha, the first step of
 				// the fade that AnimationReward continues.
-				m_ImgRewardBg.color = Color.Lerp(m_ColorRewardBg[0], m_ColorRewardBg[1], (float)1 / (float)7);
+				m_ImgRewardBg.color = Color.Lerp(m_ColorRewardBg[0], m_ColorRewardBg[1], 1 / (float)7);
 				m_ImgRewardBg.gameObject.SetActive(true);
 			}
 			yield return null;
@@ -288,7 +288,7 @@ public class BAClassChangePopup : BasePopupView
 			while (index < 7)
 			{
 				index = index + 1;
-				m_ImgRewardBg.color = Color.Lerp(m_ColorRewardBg[0], m_ColorRewardBg[1], (float)index / (float)7);
+				m_ImgRewardBg.color = Color.Lerp(m_ColorRewardBg[0], m_ColorRewardBg[1], index / (float)7);
 				if (index >= 5)
 				{
 					m_ObjRootReward_ArenaMedal.transform.localPosition = new Vector3(position.x, position.y + offset[index], position.z);

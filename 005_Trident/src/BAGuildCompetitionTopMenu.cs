@@ -64,7 +64,7 @@ public class BAGuildCompetitionTopMenu : BaseBattleFrontSubMenu
         for (int i = 0; i < (int)eMenuType.Num; ++i)
         {
             eMenuType type = (eMenuType)System.Enum.ToObject(typeof(eMenuType), i);
-            BaseBattleFrontSubMenu menu = Object.Instantiate(m_GuildWarAgainstMenuPrefabs[i]) as BaseBattleFrontSubMenu;
+            BaseBattleFrontSubMenu menu = Object.Instantiate(m_GuildWarAgainstMenuPrefabs[i]);
             m_GuildCompetitionMenuList[i] = menu;
             // SetParent with false keeps the prefab's local layout instead of preserving its world
             // position under the new root.

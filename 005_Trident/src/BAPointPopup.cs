@@ -486,7 +486,7 @@ public class BAPointPopup : BasePopupView
         int count = 0;
         do
         {
-            var digit = (int)restPoint / placeValue;
+            var digit = restPoint / placeValue;
             restPoint -= digit * placeValue;
             placeValue /= 10;
 			

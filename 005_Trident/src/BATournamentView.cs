@@ -256,7 +256,7 @@ public class BATournamentView : BABaseBriefingView
 				}
 				else
 				{
-					enemyItem = GameObject.Instantiate(m_EnemyListItemPrefab, parentTrans) as EnemyListItem;
+					enemyItem = GameObject.Instantiate(m_EnemyListItemPrefab, parentTrans);
 					m_EnemyItemList.Add(enemyItem);
 				}
 				enemyItem.gameObject.SetActive(true);
@@ -296,7 +296,7 @@ public class BATournamentView : BABaseBriefingView
 				}
 				else
 				{
-					rewardItem = GameObject.Instantiate(m_RewardListItemPrefab, parentTrans) as ResultRewardItem;
+					rewardItem = GameObject.Instantiate(m_RewardListItemPrefab, parentTrans);
 					m_RewardItemList.Add(rewardItem);
 				}
 				rewardItem.gameObject.SetActive(true);

@@ -242,7 +242,7 @@ public class BCFinalResultPopup : BasePopupView
 				int tempPoint = 1;
 				// The value is rate times the target, truncated toward zero. For example, with
 				// rate 0.5 and Point 37 it shows 18.
-				newPoint = (int)(rate * (float)tempPoint * m_BCFinalResultData.BattleCampaignData.Point);
+				newPoint = (int)(rate * tempPoint * m_BCFinalResultData.BattleCampaignData.Point);
 
 				// NOTE:減算されるときに上限を超えてしまわないように
 				if (m_BCFinalResultData.BattleCampaignData.Point > 0)
@@ -345,7 +345,7 @@ public class BCFinalResultPopup : BasePopupView
 				int tempPoint = 1;
 				// This works the same way as the BP count, but targets the ranking place. Ranking
 				// is cast to int in the clamp below.
-				newPoint = (int)(rate * (float)tempPoint * m_BCFinalResultData.BattleCampaignData.Ranking);
+				newPoint = (int)(rate * tempPoint * m_BCFinalResultData.BattleCampaignData.Ranking);
 
 				// NOTE:減算されるときに上限を超えてしまわないように
 				if (m_BCFinalResultData.BattleCampaignData.Ranking > 0)

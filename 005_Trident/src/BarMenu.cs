@@ -308,17 +308,17 @@ public class BarMenu : OperateBaseMenu
         m_Flick.OnFlick.AddListener(OnFlick);
         
         // パワーアップエフェクト生成
-        m_PowerupEffect = Instantiate((UnitEffectPowerUp)Resources.Load<UnitEffectPowerUp>("ClientEffect/EffectPowerUp"));
+        m_PowerupEffect = Instantiate(Resources.Load<UnitEffectPowerUp>("ClientEffect/EffectPowerUp"));
         m_PowerupEffect.gameObject.transform.SetParent(base.gameObject.transform, false);
         m_PowerupEffect.gameObject.SetActive(false);
         
         // 該当者エフェクト生成
-        m_BirthShortEffect = Instantiate((UnitEffectBirthShort)Resources.Load<UnitEffectBirthShort>("ClientEffect/EffectBirthShort"));
+        m_BirthShortEffect = Instantiate(Resources.Load<UnitEffectBirthShort>("ClientEffect/EffectBirthShort"));
         m_BirthShortEffect.gameObject.transform.SetParent(base.gameObject.transform, false);
         m_BirthShortEffect.gameObject.SetActive(false);
         
         // 加入Lvアップエフェクト生成
-        m_JoinLvupEffect = Instantiate((UnitEffectJoinLevelup)Resources.Load<UnitEffectJoinLevelup>("ClientEffect/EffectJoinLvup"));
+        m_JoinLvupEffect = Instantiate(Resources.Load<UnitEffectJoinLevelup>("ClientEffect/EffectJoinLvup"));
         m_JoinLvupEffect.gameObject.transform.SetParent(base.gameObject.transform, false);
         m_JoinLvupEffect.gameObject.SetActive(false);
         
@@ -1209,7 +1209,7 @@ public class BarMenu : OperateBaseMenu
     /// <returns></returns>
     protected GameObject LoadEffect(string path)
     {
-        return (GameObject)Resources.Load<GameObject>(path);
+        return Resources.Load<GameObject>(path);
     }
     #endregion
 

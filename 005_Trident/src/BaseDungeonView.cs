@@ -209,7 +209,7 @@ public abstract class BaseDungeonView : BasePopupView
 			}
 			else
 			{
-				listItem	= GameObject.Instantiate( m_PrefabMissionListItem ) as MissionListItem;
+				listItem	= GameObject.Instantiate( m_PrefabMissionListItem );
 				listItem.transform.AttachParent( m_RootMission );
 				m_MissionList.Add( listItem );
 			}

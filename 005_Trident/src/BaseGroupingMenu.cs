@@ -212,11 +212,11 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 	/** バトルのステータスを返す */
     protected eBattleStatus BattleStatus { get { return (mGroupingData == null) ? eBattleStatus.None : mGroupingData.Status; } }
 	/** 指定しているマップID */
-    protected UInt32 MapId { get { return (UInt32)((mGroupingData == null) ? 0 : mGroupingData.MapId); } }
+    protected UInt32 MapId { get { return ((mGroupingData == null) ? 0 : mGroupingData.MapId); } }
 	/** 指定しているチームリーダーのユーザID */
-	protected UInt64 LeaderUserId { get { return (UInt64)((mGroupingData == null) ? 0 : mGroupingData.LeaderUserId); } }
+	protected UInt64 LeaderUserId { get { return ((mGroupingData == null) ? 0 : mGroupingData.LeaderUserId); } }
 	/** 指定しているチームID*/
-	protected UInt64 TeamId { get { return (UInt64)((mGroupingData == null) ? 0 : mGroupingData.TeamId); } }
+	protected UInt64 TeamId { get { return ((mGroupingData == null) ? 0 : mGroupingData.TeamId); } }
 	/** チームのメンバーの人数 */
     protected int MemberCount { get { return (mGroupingData == null) ? 0 : mGroupingData.MemberCount; } }
 	/** MemberListCount*/
@@ -1409,7 +1409,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 				if( mGroupingData.IsReadyKind[isReadyKindIndex] == 0 )
 				{
 					m_PlayerStatusList[isReadyKindIndex].text = string.Empty;
-					m_PlayerStatusList[ isReadyKindIndex ].color = new Color32((byte)141, (byte)141,(byte)141,(byte)255);
+					m_PlayerStatusList[ isReadyKindIndex ].color = new Color32(141, 141,141,255);
 					m_PlayerIconList[ isReadyKindIndex ].gameObject.SetActive( false );
 					m_PlayerClassList[ isReadyKindIndex ].gameObject.SetActive( false );
 					m_PlayerStatusIconList[ isReadyKindIndex ].gameObject.SetActive( false );
@@ -1417,17 +1417,17 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
 				else if( mGroupingData.IsReadyKind[isReadyKindIndex] == 1 )
 				{
 					m_PlayerStatusList[isReadyKindIndex].text = "ハンター選択中";
-					m_PlayerStatusList[ isReadyKindIndex ].color = new Color32((byte)141, (byte)141,(byte)141,(byte)255);
+					m_PlayerStatusList[ isReadyKindIndex ].color = new Color32(141, 141,141,255);
 				}
 				else if( mGroupingData.IsReadyKind[isReadyKindIndex] == 2 )
 				{
 					m_PlayerStatusList[isReadyKindIndex].text = "準備中";
-					m_PlayerStatusList[ isReadyKindIndex ].color = new Color32((byte)141, (byte)141,(byte)141,(byte)255);
+					m_PlayerStatusList[ isReadyKindIndex ].color = new Color32(141, 141,141,255);
 				}
 				else
 				{
 					m_PlayerStatusList[isReadyKindIndex].text = "準備完了";
-					m_PlayerStatusList[ isReadyKindIndex ].color = new Color32((byte)255, (byte)243,(byte)128,(byte)255);
+					m_PlayerStatusList[ isReadyKindIndex ].color = new Color32(255, 243,128,255);
 				}
 			}
 			else
@@ -1748,7 +1748,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
                 //ロード完了済みのため、全てのコールバックを叩く
                 for (int i = 0; i < res.callbackList.Count; ++i)
                 {
-                    GameObject obj = UnityEngine.Object.Instantiate(asset) as GameObject;
+                    GameObject obj = UnityEngine.Object.Instantiate(asset);
                     ApplyShader(obj);
                     res.callbackList[i](unitId, obj);
                 }
@@ -1761,7 +1761,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
             break;
         case eLoadState.Complete:
             ModelResourceInfo resource = mUnitModelResourceDict[key];
-            GameObject gameObj = GameObject.Instantiate(resource.resource) as GameObject;
+            GameObject gameObj = GameObject.Instantiate(resource.resource);
             ApplyShader(gameObj);
             onComplete(unitId, gameObj);
             break;
@@ -1797,7 +1797,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
         if (m_UnitDetailView == null)
         {
             m_UnitDetailView = MenuManager.OpenPopup<UnitDetailView>(
-            (UnitDetailView v) => { v.Init(data, (UInt64)userId, userName, buttonDatas.ToArray(), isLoading,false,false,false); },
+            (UnitDetailView v) => { v.Init(data, userId, userName, buttonDatas.ToArray(), isLoading,false,false,false); },
             Vector3.zero, 0.8f, MenuManager.eAnimType.FadeOnly, (Dialog d) =>
             {
                 dismissCallback();
@@ -1805,7 +1805,7 @@ public abstract class BaseGroupingMenu : TorokkoBaseMenu
         }
         else
         {
-            m_UnitDetailView.Init(data, (UInt64)userId, userName, buttonDatas.ToArray(), isLoading,false,false,false);
+            m_UnitDetailView.Init(data, userId, userName, buttonDatas.ToArray(), isLoading,false,false,false);
         }
     }
 

@@ -9,7 +9,7 @@ this.m_ListNoneText.fontSize = BaseListComponent.CONST_LIST_NONE_TEXT_SIZE;}this
 this.m_IconRes = new IconResource(this.GetResSubGroupId(),this,new Action(this.OnIconLoaded),this.gameObject);}else if(this.m_IconRes.ResSubGroupId != this.GetResSubGroupId()){
 // A subclass may report a different sub-group on a later Initialize, so the old resource is
 // released before a new one is built for it.
-this.m_IconRes.Release();this.m_IconRes = new IconResource(this.GetResSubGroupId(),this,new Action(this.OnIconLoaded),this.gameObject);}this.m_IsInisialized = true;}public virtual void ListViewRefresh(){this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()),false);}private void InitAssetType(){switch(this.m_AtlasKind){
+this.m_IconRes.Release();this.m_IconRes = new IconResource(this.GetResSubGroupId(),this,new Action(this.OnIconLoaded),this.gameObject);}this.m_IsInisialized = true;}public virtual void ListViewRefresh(){this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()),false);}private void InitAssetType(){switch(this.m_AtlasKind){
 // Must run before the icon resource is built, since GetAtlas loads atlases using this asset type.
 case eAtlasKind.UnitIcon:
 this.m_AssetType = eAssetType.CharaIcon;break;case eAtlasKind.UserIcon:

@@ -64,7 +64,7 @@ public class BaseUnitListItem : HeaderAddListRowItem
     /// <summary>
     /// Reads 0 until Initialize has found a master record, so an empty cell reports unit id 0.
     /// </summary>
-    public uint UnitId { get { return (uint)(m_MstData == null ? 0 : m_MstData.unitId); } }
+    public uint UnitId { get { return (m_MstData == null ? 0 : m_MstData.unitId); } }
 
     /// <summary>
     /// Hook for a cell left without a unit; the base does nothing, subclasses hide their extra

@@ -164,8 +164,8 @@ public class BattleCampaignClassPopup : Popup
         uint beforeClass = data.beforeClass;
         uint upperClass = beforeClass + 1u;
         uint topClass = upperClass + 1u;
-        uint lowerClass = (uint)((beforeClass != 0u) ? (beforeClass - 1u) : 0u);
-        uint bottomClass = (uint)((lowerClass != 0u) ? (lowerClass - 1u) : 0u);
+        uint lowerClass = ((beforeClass != 0u) ? (beforeClass - 1u) : 0u);
+        uint bottomClass = ((lowerClass != 0u) ? (lowerClass - 1u) : 0u);
         this.SetClassSprite(this.m_BeforeEvenClass, topClass);
         this.SetClassSprite(this.m_BeforeClass, upperClass);
         this.SetClassSprite(this.m_CurrentClass, beforeClass);

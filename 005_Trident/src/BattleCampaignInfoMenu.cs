@@ -139,7 +139,7 @@ public class BattleCampaignInfoMenu : BaseBattleFrontSubMenu
 			// takes the layout of its root instead of its world placement.
 			for(int i = 0; i < m_InfoCampaignData.DescriptionList.Count; ++i)
 			{
-				InfoDescriptionGroup description = GameObject.Instantiate(m_Description) as InfoDescriptionGroup;
+				InfoDescriptionGroup description = GameObject.Instantiate(m_Description);
 				description.gameObject.SetActive(true);
 				description.gameObject.transform.SetParent(m_DescriptionRoot,false);
 				description.Initialize(m_InfoCampaignData.DescriptionList[i]);
@@ -157,7 +157,7 @@ public class BattleCampaignInfoMenu : BaseBattleFrontSubMenu
 				m_ClassRewardRoot.gameObject.SetActive(true);
 				for(int i = 0; i < m_InfoCampaignData.ClassRewardList.Count; ++i)
 				{
-					InfoRewardGroup reward = GameObject.Instantiate(m_ClassReward) as InfoRewardGroup;
+					InfoRewardGroup reward = GameObject.Instantiate(m_ClassReward);
 					reward.gameObject.SetActive(true);
 					reward.gameObject.transform.SetParent(m_ClassRewardRoot,false);
 					reward.Initialize(m_InfoCampaignData.ClassRewardList[i]);
@@ -176,7 +176,7 @@ public class BattleCampaignInfoMenu : BaseBattleFrontSubMenu
 				m_RankingRewardRoot.gameObject.SetActive(true);
 				for(int i = 0; i < m_InfoCampaignData.RankingRewardList.Count; ++i)
 				{
-					InfoRewardGroup reward = GameObject.Instantiate(m_RankingReward) as InfoRewardGroup;
+					InfoRewardGroup reward = GameObject.Instantiate(m_RankingReward);
 					reward.gameObject.SetActive(true);
 					reward.gameObject.transform.SetParent(m_RankingRewardRoot,false);
 					reward.Initialize(m_InfoCampaignData.RankingRewardList[i]);

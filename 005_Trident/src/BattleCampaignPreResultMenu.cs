@@ -169,7 +169,7 @@ public class BattleCampaignPreResultMenu : BaseBattleFrontSubMenu
 		HistoryData historyData	= m_RecordData.HistoryData;
 
 		//初期化
-		m_BadgeComponent.Initialize( ( uint )m_RecordData.BadgeClass, ( uint )m_RecordData.BadgeRanking, m_RecordData.BadgeClass == 0 ? true : false );
+		m_BadgeComponent.Initialize( m_RecordData.BadgeClass, m_RecordData.BadgeRanking, m_RecordData.BadgeClass == 0 ? true : false );
         // The anchored y is overwritten, not offset, so repeated calls keep the same position; an
         // S-rank badge keeps whatever the prefab set.
         if ( m_RecordData.BadgeClass != 1 ) //Sランク以外は位置を微調整
@@ -179,7 +179,7 @@ public class BattleCampaignPreResultMenu : BaseBattleFrontSubMenu
             m_BadgeComponent.GetRectTransform().anchoredPosition = badgePos;
         }
 
-        m_FirstClassBadge.Initialize( ( uint )historyData.FirstClass,( uint )historyData.FirstRanking, historyData.FirstClass == 0 ? true : false );
+        m_FirstClassBadge.Initialize( historyData.FirstClass,historyData.FirstRanking, historyData.FirstClass == 0 ? true : false );
         if ( historyData.FirstClass != 1 ) //Sランク以外は位置を微調整
         {
             Vector2 badgePos = m_FirstClassBadge.GetRectTransform().anchoredPosition;
@@ -187,7 +187,7 @@ public class BattleCampaignPreResultMenu : BaseBattleFrontSubMenu
             m_FirstClassBadge.GetRectTransform().anchoredPosition = badgePos;
         }
 
-        m_SecondClassBadge.Initialize( ( uint )historyData.SecondClass,( uint )historyData.SecondRanking, historyData.SecondClass == 0 ? true : false );
+        m_SecondClassBadge.Initialize( historyData.SecondClass,historyData.SecondRanking, historyData.SecondClass == 0 ? true : false );
         if ( historyData.SecondClass != 1 ) //Sランク以外は位置を微調整
         {
             Vector2 badgePos = m_SecondClassBadge.GetRectTransform().anchoredPosition;
@@ -195,7 +195,7 @@ public class BattleCampaignPreResultMenu : BaseBattleFrontSubMenu
             m_SecondClassBadge.GetRectTransform().anchoredPosition = badgePos;
         }
 
-        m_ThirdClassBadge.Initialize( ( uint )historyData.ThirdClass, ( uint )historyData.ThirdRanking, historyData.ThirdClass == 0 ? true : false );
+        m_ThirdClassBadge.Initialize( historyData.ThirdClass, historyData.ThirdRanking, historyData.ThirdClass == 0 ? true : false );
         if ( historyData.ThirdClass != 1 ) //Sランク以外は位置を微調整
         {
             Vector2 badgePos = m_ThirdClassBadge.GetRectTransform().anchoredPosition;
@@ -246,7 +246,7 @@ public class BattleCampaignPreResultMenu : BaseBattleFrontSubMenu
 		m_txtSecondMode.text	= historyData.SecondName;
 		m_txtThirdMode.text		= historyData.ThirdName;
         
-        m_MaxClassBadge.Initialize( (uint)historyData.MaxClass,(uint)historyData.MaxRanking, historyData.MaxClass == 0 ? true : false );
+        m_MaxClassBadge.Initialize( historyData.MaxClass,historyData.MaxRanking, historyData.MaxClass == 0 ? true : false );
         if ( historyData.MaxClass != 1 ) //Sランク以外は位置を微調整
         {
             Vector2 badgePos = m_MaxClassBadge.GetRectTransform().anchoredPosition;

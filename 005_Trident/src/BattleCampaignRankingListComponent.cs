@@ -105,7 +105,7 @@ public class BattleCampaignRankingListComponent : BaseListComponent, ListView.IL
 		DispSwitch( true, noneText );
 
 		// With one cell per row the row count equals the item count, e.g. 7 items / 1 = 7 rows.
-		m_ListView.Initialize( this, Mathf.CeilToInt( (float)ListItemCount() / (float)ListItemCellCount() ), 8, 30f, false );
+		m_ListView.Initialize( this, Mathf.CeilToInt( ListItemCount() / (float)ListItemCellCount() ), 8, 30f, false );
 		m_objIndicator.gameObject.SetActive( false );
 
 		bool isDispCenteringObject	= ListItemCount() > 0;
@@ -158,7 +158,7 @@ public class BattleCampaignRankingListComponent : BaseListComponent, ListView.IL
 		DispSwitch( true, noneText );
 
 		// リフレッシュ
-		m_ListView.Refresh( Mathf.CeilToInt( (float)ListItemCount() / (float)ListItemCellCount() ), true );
+		m_ListView.Refresh( Mathf.CeilToInt( ListItemCount() / (float)ListItemCellCount() ), true );
 
 		// 明暗切り替え
 		bool isDispCenteringObject	= ListItemCount() > 0;

@@ -566,7 +566,7 @@ public class BattleCommandButton : MonoBehaviour
         int reuseCounter = m_CommandState.CoolTimeMs - m_CommandState.ReuseCounterMs;
         int coolTime = m_CommandState.CoolTimeMs;
 
-        float coolGaugeRate = (float)reuseCounter / (float)coolTime;
+        float coolGaugeRate = reuseCounter / (float)coolTime;
 
         if (interpolate || m_CoolGaugeAnimating)
         {
@@ -638,7 +638,7 @@ public class BattleCommandButton : MonoBehaviour
         // A zero maximum shows an empty shared gauge and avoids dividing by zero.
         if (coolTimeMS > 0)
         {
-            allCoolGaugeRateNow = (float)reuseCounterMs / (float)coolTimeMS;
+            allCoolGaugeRateNow = reuseCounterMs / (float)coolTimeMS;
         }
         else
         {

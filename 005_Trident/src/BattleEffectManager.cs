@@ -241,7 +241,7 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
             return null;
         }
 
-        T eff = UnityEngine.Object.Instantiate(effObj) as T;
+        T eff = UnityEngine.Object.Instantiate(effObj);
 
         // Each spawned effect gets the next count as its index, which SortEffects uses as the last
         // tie-breaker. Uint wraps to 0 after 4294967295 spawns.
@@ -467,7 +467,7 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
             return null;
         }
 
-        EffectInvoker eff = UnityEngine.Object.Instantiate(effObj) as EffectInvoker;
+        EffectInvoker eff = UnityEngine.Object.Instantiate(effObj);
         // The worldPositionStays argument is false, so the template's local transform is kept
         // under the stage.
         eff.transform.SetParent(mStage.transform, false);
@@ -535,7 +535,7 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
             else
             {
                 uint bitArray = (uint)specialAttackBitArray;
-                if (Util.IsBit((uint)bitArray, 512u))
+                if (Util.IsBit(bitArray, 512u))
                 {
                     this.SetNoneEffectGroupType(eEffectCd.SpecialAttackCritical, attach, offset, scale, delay);
                 }
@@ -675,7 +675,7 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
             {(int)eEffectCd.MovementParticleHeal, "Battle/DamageCount/DamageCountHeal"},
             {(int)eEffectCd.MovementParticleRegene, "Battle/DamageCount/DamageCountHealS"},
             {(int)eEffectCd.SpecialAttackQuaverweapon, "Debug/Model/Weapon/wp_0600/Prefab/wp_0600"},
-            {(int)Command000107.RobberedCommandBalloonId, "Battle/RobberedCommandBalloon"},
+            {Command000107.RobberedCommandBalloonId, "Battle/RobberedCommandBalloon"},
             {(int)eEffectCd.SpecialAttackCritical, "Battle/Ability/AbilityCritical"},
         };
         LoadSingleEffects(dict, true);
@@ -903,7 +903,7 @@ public class BattleEffectManager : SingletonMonoBehaviour<BattleEffectManager>
                     
                     GameObject beam = new GameObject();
                     Transform beamTransform = beam.transform;
-                    GameObject modelEffect = GameObject.Instantiate(prefab, beamTransform, false) as GameObject;
+                    GameObject modelEffect = GameObject.Instantiate(prefab, beamTransform, false);
                     // Turns the model so its local x axis points along the holder's forward axis.
                     // The beam then stretches along the z direction that JointEffectInvoker works
                     // in.

@@ -135,7 +135,7 @@ public class BattleLogComponent : BaseListComponent, MultiSizeListView.IMultiSiz
 
 		// One extra row is added past the data. OnUpdateItem fills it with null data as an empty
 		// end row, e.g. 5 logs give 6 rows.
-		m_ListView.Initialize( this, Mathf.CeilToInt( (float)listItemCellNum / (float)ListItemCellCount() ) + 1, 8, 0f, false );
+		m_ListView.Initialize( this, Mathf.CeilToInt( listItemCellNum / (float)ListItemCellCount() ) + 1, 8, 0f, false );
 		bool isDispCenteringObject			= listItemCellNum > 0 ? true : false;
 		DispSwitch( isDispCenteringObject, _noneItemText );
 	}
@@ -171,7 +171,7 @@ public class BattleLogComponent : BaseListComponent, MultiSizeListView.IMultiSiz
 		DispSwitch( true, _noneItemText );
 
 		// リフレッシュ
-		m_ListView.Refresh( Mathf.CeilToInt( (float)listItemCellNum / (float)ListItemCellCount() ) + 1, false );
+		m_ListView.Refresh( Mathf.CeilToInt( listItemCellNum / (float)ListItemCellCount() ) + 1, false );
 
 		// 明暗切り替え
 		bool isDispCenteringObject = listItemCellNum > 0 ? true : false;

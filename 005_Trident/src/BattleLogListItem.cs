@@ -141,10 +141,10 @@ public class BattleLogListItem
     private AlphaSplitImage[] m_ImgUserNameBgs = new AlphaSplitImage[(int)eMemberType.Num];
 	/// <summary>獲得報酬アイコン表示のための背景。左から報酬・結果・順位</summary>
 	[SerializeField]
-	private GetBattleIcons[] m_ImgGetBattleIconBgs = new GetBattleIcons[(int)CONST_TEAM_MAX_NUM];
+	private GetBattleIcons[] m_ImgGetBattleIconBgs = new GetBattleIcons[CONST_TEAM_MAX_NUM];
     /// <summary>見るボタン</summary>
     [SerializeField]
-    private TorokkoButton[] m_BtnLooks = new TorokkoButton[(int)CONST_TEAM_MAX_NUM];
+    private TorokkoButton[] m_BtnLooks = new TorokkoButton[CONST_TEAM_MAX_NUM];
 
     [SerializeField]
     private AlphaSplitImage[] m_ImgFrames = new AlphaSplitImage[] { };

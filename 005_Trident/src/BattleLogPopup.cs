@@ -81,8 +81,8 @@ public class BattleLogPopup : BasePopupView
         // Screens wider than 3:2 get extra horizontal room. For 2340x1080, retio = 640/1080 ≈
         // 0.593 and the width is about 1387, which leaves 1387 - 1070 = 317 for the scroll bar, so
         // it is shown.
-        float retio_w = (float)Screen.width / 960f;
-        float retio_h = (float)Screen.height / 640f;
+        float retio_w = Screen.width / 960f;
+        float retio_h = Screen.height / 640f;
         float retio;
         if(retio_w > retio_h)
         {

@@ -88,9 +88,9 @@ public class BattleMap : MonoBehaviour
     public void SetDatas(Dungeon dungeon, string frontObjectJsonString, string backObjectJsonString, string backGroundObjectJsonString)
     {
         mDungeon = dungeon;
-        mMstDict[(byte)eObjectType.BackObject] = (MasterMapObjectData[])MasterMapBackObject.GetData(backObjectJsonString);
-        mMstDict[(byte)eObjectType.FrontObject] = (MasterMapObjectData[])MasterMapFrontObject.GetData(frontObjectJsonString);
-        mMstDict[(byte)eObjectType.Background] = (MasterMapObjectData[])MasterMapBackground.GetData(backGroundObjectJsonString);
+        mMstDict[(byte)eObjectType.BackObject] = MasterMapBackObject.GetData(backObjectJsonString);
+        mMstDict[(byte)eObjectType.FrontObject] = MasterMapFrontObject.GetData(frontObjectJsonString);
+        mMstDict[(byte)eObjectType.Background] = MasterMapBackground.GetData(backGroundObjectJsonString);
     }
 
     /// <summary>
@@ -459,8 +459,8 @@ public class BattleMap : MonoBehaviour
                 continue;
             }
 
-            ResourceObj resource = FindResource(ResourceArray, (uint)data.partsId);
-            BattleMapObject mapObject = FindMapObject(mapObjectArray, (int)data.number);
+            ResourceObj resource = FindResource(ResourceArray, data.partsId);
+            BattleMapObject mapObject = FindMapObject(mapObjectArray, data.number);
             if (mapObject != null)
             {
                 mapObjectArray.Remove(mapObject);

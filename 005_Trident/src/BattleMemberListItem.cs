@@ -542,7 +542,7 @@ public class BattleMemberListItem : MonoBehaviour
             // 50 gives 37; a cooldown of 0 divides by zero.
             float leftTime = info.data.CoolTimeMs - info.data.ReuseCounterMs;
             float timeMaxValue = info.data.CoolTimeMs;
-            int width = (int)(leftTime / timeMaxValue * (float)info.bgGageMaxWidth);
+            int width = (int)(leftTime / timeMaxValue * info.bgGageMaxWidth);
             if (info.BgGage.rectTransform.sizeDelta.x != width)
             {
                 info.BgGage.rectTransform.SetWidth(width);

@@ -383,7 +383,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		// count. Example: with 4 kinds, item scale 200 and offset -400, the index is round(4 + 2)
 		// % 4 = 2. Offsets past one full turn wrap the same way, and an empty kind list would
 		// divide by zero here.
-		m_CurrentDungeonIdx = (int)Mathf.Round((float)m_DungeonKindList.Count - anchoredPosition / itemScale) % m_DungeonKindList.Count;
+		m_CurrentDungeonIdx = (int)Mathf.Round(m_DungeonKindList.Count - anchoredPosition / itemScale) % m_DungeonKindList.Count;
 		// The % operator keeps the sign of its left operand, so a negative remainder is shifted
 		// back into 0..Count-1.
 		if (m_CurrentDungeonIdx < 0)
@@ -572,7 +572,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 			if (api.Response == null)
 			{
 				// A null response is only logged. The calls that follow dereference m_data.
-				Debug.Log((object)"あれ～ api.Response null pointer");
+				Debug.Log("あれ～ api.Response null pointer");
 			}
 			SingletonMonoBehaviour<PlayerManager>.Instance.SetPreBattleModeSelectInfoData(m_data);
 			SetUnlockInfo(m_data);
@@ -1179,14 +1179,14 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		HeaderMenu header = SingletonMonoBehaviour<MenuManager>.Instance.GetHeaderMenu();
 		// The header is compared through Component, so the comparison uses Unity's null check for
 		// destroyed objects.
-		while (chat == null || ((Component)header == (Component)null))
+		while (chat == null || (header == null))
 		{
 			yield return null;
 			chat = SingletonMonoBehaviour<MenuManager>.Instance.GetChatMenu();
 			header = SingletonMonoBehaviour<MenuManager>.Instance.GetHeaderMenu();
 		}
 		chat.SetAcriveAnimationRoot(isActive: false);
-		((Component)header).gameObject.SetActive(value: false);
+		header.gameObject.SetActive(value: false);
 		if (!m_IsUnlockDungeonProduction)
 		{
 			StepTutorial();
@@ -1199,10 +1199,10 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		{
 			MenuManager.CloseFadeView(delegate
 			{
-				((Component)header).gameObject.SetActive(value: true);
+				header.gameObject.SetActive(value: true);
 				chat.SetAcriveAnimationRoot(isActive: true);
 				header.PlayAnimation();
-				((Component)m_TopRoot).gameObject.SetActive(value: true);
+				m_TopRoot.gameObject.SetActive(value: true);
 				m_LeftRoot.SetActive(value: true);
 				m_WeeklyCampaignButtonRoot.SetActive(value: true);
 				m_IsOpenChatBalloon = true;
@@ -1670,22 +1670,22 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		// An unchecked bingo result takes priority over the count display.
 		if (PlayerManager.IsGuildBingoResult)
 		{
-			((Component)m_TextGuildBingoCount).gameObject.SetActive(value: false);
-			((Component)m_TextGuildBingoNoCheck).gameObject.SetActive(value: true);
+			m_TextGuildBingoCount.gameObject.SetActive(value: false);
+			m_TextGuildBingoNoCheck.gameObject.SetActive(value: true);
 			m_TextGuildBingoNoCheck.text = TextGetter.Get("DungeonList_BingoResultNoCheck");
 		}
 		else if (m_IsGuildBingoDisp)
 		{
 			if (m_IsGuildBingoOpen)
 			{
-				((Component)m_TextGuildBingoCount).gameObject.SetActive(value: true);
-				((Component)m_TextGuildBingoNoCheck).gameObject.SetActive(value: false);
+				m_TextGuildBingoCount.gameObject.SetActive(value: true);
+				m_TextGuildBingoNoCheck.gameObject.SetActive(value: false);
 				m_TextGuildBingoCount.text = string.Format(TextGetter.Get("Common_Fraction_Format"), PlayerManager.GuildBingoCount, CONST_BINGO_CLEAR_COUNT);
 			}
 			else
 			{
-				((Component)m_TextGuildBingoCount).gameObject.SetActive(value: false);
-				((Component)m_TextGuildBingoNoCheck).gameObject.SetActive(value: true);
+				m_TextGuildBingoCount.gameObject.SetActive(value: false);
+				m_TextGuildBingoNoCheck.gameObject.SetActive(value: true);
 				if (PlayerManager.GuildBingoCount == CONST_BINGO_CLEAR_COUNT)
 				{
 					m_TextGuildBingoNoCheck.text = TextGetter.Get("DungeonList_BingoAchieved");
@@ -1698,8 +1698,8 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		}
 		else
 		{
-			((Component)m_TextGuildBingoCount).gameObject.SetActive(value: false);
-			((Component)m_TextGuildBingoNoCheck).gameObject.SetActive(value: false);
+			m_TextGuildBingoCount.gameObject.SetActive(value: false);
+			m_TextGuildBingoNoCheck.gameObject.SetActive(value: false);
 		}
 	}
 
@@ -1783,7 +1783,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		{
 			return string.Format("battleModeIcon_DungeonBattle0{0}", no);
 		}
-		Debug.Log((object)("Unknown dungeonKind:" + dungeonKind));
+		Debug.Log(("Unknown dungeonKind:" + dungeonKind));
 		return string.Empty;
 	}
 
@@ -1805,7 +1805,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		{
 			return $"ダンジョンバトル";
 		}
-		Debug.Log((object)("Unknown dungeonKind:" + dungeonKind));
+		Debug.Log(("Unknown dungeonKind:" + dungeonKind));
 		return string.Empty;
 	}
 
@@ -1825,8 +1825,8 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 				{
 					// The first tutorial step centres the start kind and anchors the balloon, mask
 					// and arrow to its item. If no item matches, transform stays null.
-					m_FixedScroll.AnchoredPosition = (float)(-i) * m_LoopListView.ItemScale;
-					transform = ((Component)m_ItemList[i]).transform;
+					m_FixedScroll.AnchoredPosition = (-i) * m_LoopListView.ItemScale;
+					transform = (m_ItemList[i]).transform;
 					break;
 				}
 			}
@@ -1839,7 +1839,7 @@ public class BattleModeSelectMenu : TorokkoBaseMenu
 		case eTutorialMenuStep.DungeonListEnd:
 			// The animator is disabled so the top root is shown at once for the back-button step.
 			m_TopRoot.enabled = false;
-			((Component)m_TopRoot).gameObject.SetActive(value: true);
+			m_TopRoot.gameObject.SetActive(value: true);
 			instance.ShowBalloon(currentStep, eTutorialBalloonPosition.Right, 0.5f, m_BackBtnRect, new Vector3(110f, 0f, 0f));
 			instance.ShowMask(MenuManager.RootUI, 0f, null, m_BackBtnRect);
 			instance.ShowArrow(currentStep, m_BackBtnRect, new Vector3(28f, -21f, 0f), worldPosition: true, new Vector3(180f, 0f, 0f));

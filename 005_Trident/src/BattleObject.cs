@@ -352,7 +352,7 @@ public abstract class BattleObject : MonoBehaviour
 		{
 			DestroyImmediate(mModel);
 		}
-		mModel = Instantiate(asset) as GameObject;
+		mModel = Instantiate(asset);
 		if (null != m_Root3D)
 		{
 			mModel.transform.SetParent(m_Root3D, false);

@@ -90,13 +90,13 @@ public class BattleReplayManager
         var data = mCtrl.GetQuestData(teamId);
         // The payload is taken from parameter key 0 and cast to byte[]; a missing key or another
         // type throws here.
-        return (byte[])data.Parameters[(byte)0];
+        return (byte[])data.Parameters[0];
     }
 
     public byte[] GetSyncAllData(ulong teamId)
     {
         var data = mCtrl.GetGameSyncAll(teamId);
-        return (byte[])data.Parameters[(byte)0];
+        return (byte[])data.Parameters[0];
     }
 
     public Dictionary<EventOperationCode, EventReplayData> GetEventData(uint frameMoveCountTotal, ulong teamId, ulong userId)

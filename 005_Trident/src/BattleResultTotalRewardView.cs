@@ -534,7 +534,7 @@ public class BattleResultTotalRewardView : BasePopupView {
             (dialog, button) => {
 	            var request = new NetworkAPI_FriendRequest();
 	            request.Run (
-	            	(ulong)m_FriendData.userId, 
+	            	m_FriendData.userId, 
 					(response) => OnSuccessFriendRequest(response), 
 					(response) => OnFailedFriendRequest(response) 
 	           );

@@ -157,7 +157,7 @@ public class BattleTeam : BattleObject
 
 	public ASClientOperations.Room.Game.Base.TeamState TeamState
 	{
-		get{ return (mData != null) ? mData.MyState : (ASClientOperations.Room.Game.Base.TeamState)0; }
+		get{ return (mData != null) ? mData.MyState : 0; }
 	}
 
 	public ASClientOperations.Room.Game.Base.TeamState OldTeamState
@@ -177,7 +177,7 @@ public class BattleTeam : BattleObject
 
 	public ASClientOperations.Room.Game.Base.TeamType TeamType
 	{
-		get{ return (mData != null) ? mData.TeamType : (ASClientOperations.Room.Game.Base.TeamType)0; }
+		get{ return (mData != null) ? mData.TeamType : 0; }
 	}
 
 	public int CountDownTimer
@@ -226,7 +226,7 @@ public class BattleTeam : BattleObject
 			// This returns the x distance moved since the last server update, measured in units of
 			// accel times moveCount. It can be negative when the cart moves left, and it returns 0
 			// when moveCount is 0 so the division is never by zero.
-			return move / (accel * (float)moveCount);
+			return move / (accel * moveCount);
 		}
 	}
 
@@ -1576,7 +1576,7 @@ public class BattleTeam : BattleObject
 		// is clamped to at least 1, each new delay step gets smaller as more numbers queue up. For
 		// example, with 2 numbers live and hit 1, rate = 2.75, so an attack adds 0.04*1/2.75 ≈
 		// 0.0145 s to the last number's delay.
-		float rate = (float)m_DamageHealList.Count + ((float)_hitNum - DELAY_RATE);
+		float rate = m_DamageHealList.Count + (_hitNum - DELAY_RATE);
 		if (rate < 1f) {
 			rate = 1f;
 		}

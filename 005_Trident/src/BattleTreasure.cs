@@ -460,7 +460,7 @@ public class BattleTreasure : BattleObject
                         }
                         else
                         {
-                            mPosition = Vector3.Lerp(mStartPosition, mDestPosition, ((float)mMoveTimer / PUSH_DOWN_TIME));
+                            mPosition = Vector3.Lerp(mStartPosition, mDestPosition, (mMoveTimer / PUSH_DOWN_TIME));
                         }
                     }
                     break;
@@ -478,8 +478,8 @@ public class BattleTreasure : BattleObject
                         }
                         else
                         {
-                            var time = mMoveTimer / (float)CHANGE_OWNER_MOVE_DURATION;
-                            mCachedTransform.SetRotY(Mathf.Lerp(ROTATE_DEFAULT.y, (float)UP_MOTION_ROTATE, time));
+                            var time = mMoveTimer / CHANGE_OWNER_MOVE_DURATION;
+                            mCachedTransform.SetRotY(Mathf.Lerp(ROTATE_DEFAULT.y, UP_MOTION_ROTATE, time));
                             mPosition = Vector3.Lerp(mStartPosition, mDestPosition, time);
                             // Ease-out height: y = (start - dest) * (t - 1)^2 + dest. At t = 0 it
                             // is start; at t = 1 it is dest with zero vertical speed.
@@ -500,7 +500,7 @@ public class BattleTreasure : BattleObject
                         }
                         else
                         {
-                            var time = mMoveTimer / (float)CHANGE_OWNER_MOVE_DURATION;
+                            var time = mMoveTimer / CHANGE_OWNER_MOVE_DURATION;
                             // Rotates the Y axis from 0 back to 180 to finish the flip that
                             // started at 180 and went to 359.9.
                             mCachedTransform.SetRotY(Mathf.Lerp((int)DOWN_MOTION_START_ROTATE, ROTATE_DEFAULT.y, time));
@@ -524,7 +524,7 @@ public class BattleTreasure : BattleObject
                         }
                         else
                         {
-                            mPosition = Vector3.Lerp(mStartPosition, mDestPosition, ((float)mMoveTimer / MOVE_UP_TIME));
+                            mPosition = Vector3.Lerp(mStartPosition, mDestPosition, (mMoveTimer / MOVE_UP_TIME));
                         }
                     }
                     break;

@@ -49,7 +49,7 @@ public class BattleTreasureShuffle : MonoBehaviour
 		}
 		if (m_NormalTreasure == null)
 		{
-			m_NormalTreasure = (BattleTreasure)GameObject.Instantiate(prefabTreasure);
+			m_NormalTreasure = GameObject.Instantiate(prefabTreasure);
 			// Both chests are built with local data only. Each load callback hides its chest and
 			// counts toward the two loads needed.
 			m_NormalTreasure.SetInitData(false, SingletonMonoBehaviour<BattleManager>.Instance.treasureTeam.TeamId, (obj)=> OnTreasureLoadFinished(m_NormalTreasure));
@@ -57,7 +57,7 @@ public class BattleTreasureShuffle : MonoBehaviour
 		}
 		if(m_RareTreasure == null)
 		{
-			m_RareTreasure = (BattleTreasure)GameObject.Instantiate(prefabTreasure);
+			m_RareTreasure = GameObject.Instantiate(prefabTreasure);
 			m_RareTreasure.SetInitData(true, SingletonMonoBehaviour<BattleManager>.Instance.treasureTeam.TeamId, (obj) => OnTreasureLoadFinished(m_RareTreasure));
 			m_RareTreasure.InitObject();
 		}

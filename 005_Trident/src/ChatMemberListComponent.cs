@@ -46,13 +46,13 @@ public class ChatMemberListComponent : SortListComponent, ListView.IListControll
 		if(isListInit == false) {
 			// Lines are counts divided by cells per line, rounded up: 5 members at 2 per line give
 			// 3 lines.
-			m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, m_OffsetItem.GetHeight(), false);
+			m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), 8, m_OffsetItem.GetHeight(), false);
 
 			//初期化が終わった
 			isListInit = true;
 		}
 		else {
-			m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), true);
+			m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), true);
 		}
 		
 		//リストが一つでもある場合にはDispテキストを隠す
@@ -67,7 +67,7 @@ public class ChatMemberListComponent : SortListComponent, ListView.IListControll
 		m_List = _list;
 
 		//リストの更新
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);	//アニメは不要なのでfalse
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);	//アニメは不要なのでfalse
 	}
 
 
@@ -77,7 +77,7 @@ public class ChatMemberListComponent : SortListComponent, ListView.IListControll
 		m_List = _list;
 
 		//リストの更新
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);	//アニメは不要なのでfalse
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);	//アニメは不要なのでfalse
 		
 		//リストが一つでもある場合にはDispテキストを隠す
 		DispSwitch(ListItemCount() > 0 ? true : false, _noneItemText );

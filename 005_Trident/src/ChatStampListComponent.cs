@@ -46,7 +46,7 @@ public class ChatStampListComponent : SortListComponent, ListView.IListControlle
 		m_layoutItemGrid.padding.left	= (int)(m_layoutItemGrid.spacing.x / 2);
 
 		//リストの初期化
-		m_ListView.Initialize(this, Mathf.CeilToInt( (float)ListItemCount() / (float)ListItemCellCount() ), 8, 0.0f, false );
+		m_ListView.Initialize(this, Mathf.CeilToInt( ListItemCount() / (float)ListItemCellCount() ), 8, 0.0f, false );
 	}
 
 

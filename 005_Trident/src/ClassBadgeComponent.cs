@@ -20,9 +20,9 @@ public class ClassBadgeComponent : MonoBehaviour {
 	private static readonly Vector2 RANKS_CLASS_BADGE_POS = new Vector2( 0f, 9f );
 
 	//ランクＳ表示位置(ランキング無)
-	private static readonly Vector3 RANKS_S_NO_RAKING = ( Vector2 )new Vector2( 0f, -5f );
+	private static readonly Vector3 RANKS_S_NO_RAKING = new Vector2( 0f, -5f );
 	//ランクＳ表示位置(ランキング有)
-	private static readonly Vector3 RANKS_S_RAKING = ( Vector2 )new Vector2( 0f, 3f );
+	private static readonly Vector3 RANKS_S_RAKING = new Vector2( 0f, 3f );
 
 	//有効ランクのアイコン画像名
 	private const string RANKING_CLASS_IMAGE_NAME = "class_ranking_02";

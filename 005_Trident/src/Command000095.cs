@@ -150,7 +150,7 @@ public class Command000095 : BaseCommandAction
         // This is the fraction of the charge already used. For example, with a 3000 ms wait and
         // 1200 ms left, t = 1 − 1200/3000 = 0.6. When more time is left than the wait, t goes
         // negative, and only the upper bound is clamped to 1.
-        float t = 1f - (float)cmdRes.ActivateCountdownMs / (float)dat.ActivateWaitTimeMs;
+        float t = 1f - cmdRes.ActivateCountdownMs / (float)dat.ActivateWaitTimeMs;
         t = t > 1f ? 1f : t;
         // The effect resumes partway through its animation, so a resynced charge matches how much
         // time has already passed.

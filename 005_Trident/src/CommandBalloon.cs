@@ -145,7 +145,7 @@ public class CommandBalloon : BaseCommandBalloon
     public static CommandBalloon CreateObject()
     {
         var prefab = Resources.Load<CommandBalloon>("Battle/CommandBalloon");
-        return Instantiate(prefab) as CommandBalloon;
+        return Instantiate(prefab);
     }
 
     /// <summary>

@@ -73,7 +73,7 @@ public class DailyMissionItem : MonoBehaviour,ListView.IListItem{
 		m_Icon.Initialize( m_Data.CastRewardData(),CallbackClickIcon ,false );
 
 		m_MissionName.text = m_Data.MissionName;	
-		m_StatusBar.SetValueFree((float)m_Data.Count, (float)m_Data.CountMax);
+		m_StatusBar.SetValueFree(m_Data.Count, m_Data.CountMax);
 		m_ArchiveCntText.text = m_Data.Count.ToString();
 		m_ArchiveCntMaxText.text = m_Data.CountMax.ToString();
 		m_ReceiveCountText.text = "×" + m_Data.RewardCount.ToString();

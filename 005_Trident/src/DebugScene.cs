@@ -26,7 +26,7 @@ public class DebugScene : BaseScene
     protected override BaseMenu SetScreen(int screenNo)
     {
         // Screen ids start at 1 while the prefab list starts at 0, so id n uses element n-1.
-        int screenDebugIndex = (int)screenNo - 1;
+        int screenDebugIndex = screenNo - 1;
         
         var _Prefab = m_ScreenDebugPrefabList[screenDebugIndex ];
         var instance = CreateScreen(_Prefab);

@@ -123,7 +123,7 @@ public class DownloadOperation
 
         // The progress handler is passed only when someone listens, so ProgressUpdate runs on
         // success alone when m_inProgress is null.
-        NetworkAPI.StartApi(m_BaseUrl + m_Path, m_Parameter, OnConnectionEnd, OnSuccessBase, m_inProgress != null ? OnProgressBase : (Action<UnityWebRequest>)null, OnErrorBase, false, code, IsSkipSaveCache, i);
+        NetworkAPI.StartApi(m_BaseUrl + m_Path, m_Parameter, OnConnectionEnd, OnSuccessBase, m_inProgress != null ? OnProgressBase : null, OnErrorBase, false, code, IsSkipSaveCache, i);
     }
 
 

@@ -92,7 +92,7 @@ public class DownloadOperator : MonoBehaviour
             }
             else if(m_MaxDownload!=0)
             {
-                progress = (float)m_DownloadCount / (float)m_MaxDownload;
+                progress = m_DownloadCount / (float)m_MaxDownload;
             }
 
             m_ProgressCallback(progress);
@@ -185,7 +185,7 @@ public class DownloadOperator : MonoBehaviour
                 break;	// これ以上リストがない。
             }
 
-            DownloadOperation op = new DownloadOperation(m_RunIndex, m_BaseUrl, m_HashReferenceFlag , (Dictionary<string,object>)m_DownloadList[0] , DataDownloadSuccess , m_IsDetailProgress ? DataDownloadInProgress : (Action<float>)null ,DataDownloadFailed);
+            DownloadOperation op = new DownloadOperation(m_RunIndex, m_BaseUrl, m_HashReferenceFlag , (Dictionary<string,object>)m_DownloadList[0] , DataDownloadSuccess , m_IsDetailProgress ? DataDownloadInProgress : null ,DataDownloadFailed);
             op.Run();
             m_DownloadList.RemoveAt(0);
             ++m_RunIndex;
@@ -199,7 +199,7 @@ public class DownloadOperator : MonoBehaviour
         // ダウンロードしていた進行度が消えるので減らす
         m_TotalProgress -= api.m_Progress;
 
-        DownloadOperation op = new DownloadOperation(api.m_RunIndex, api.m_BaseUrl, m_HashReferenceFlag, api.m_Dict, DataDownloadSuccess, m_IsDetailProgress ? DataDownloadInProgress : (Action<float>)null, DataDownloadFailed);
+        DownloadOperation op = new DownloadOperation(api.m_RunIndex, api.m_BaseUrl, m_HashReferenceFlag, api.m_Dict, DataDownloadSuccess, m_IsDetailProgress ? DataDownloadInProgress : null, DataDownloadFailed);
         op.Run();
     }
     

@@ -922,7 +922,7 @@ public class DungeonListMenu : TorokkoBaseMenu
 		MenuManager.OpenTapGuard(0.5f);
 		NetworkAPI_TeamCreate api = new NetworkAPI_TeamCreate();
         // Zero is passed as the second argument to NetworkAPI_TeamCreate.
-        api.Run(mapData.mapId, (System.UInt64)0, delegate (NetworkAPI_Base resultApi) { OnSuccessCreateTeam(resultApi); },
+        api.Run(mapData.mapId, 0, delegate (NetworkAPI_Base resultApi) { OnSuccessCreateTeam(resultApi); },
              delegate (NetworkAPI_Base resultApi) { OnErrorCreateTeam(resultApi, selectMapErrorCallback); });
 	}
 

@@ -37,7 +37,7 @@ public class DungeonSymbolListComponent : SortListComponent, ListView.IListContr
 		Sort( m_SortCategory1, m_SortOrder1 );
 
 		//リストの初期化
-		m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, 0, false);
+		m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), 8, 0, false);
 	}
 
 	/********************************
@@ -53,7 +53,7 @@ public class DungeonSymbolListComponent : SortListComponent, ListView.IListContr
 		Sort( m_SortCategory1, m_SortOrder1 );
 
 		// Refresh without animation, after sorting, so the rows match the new order.
-		m_ListView.Refresh( Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false );
+		m_ListView.Refresh( Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false );
 	}
 
 

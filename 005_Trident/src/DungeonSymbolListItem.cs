@@ -438,7 +438,7 @@ public class DungeonSymbolListItem : MonoBehaviour, ListView.IListItem {
 	public void UnlockAnimStart(System.Action _endCallback) {
 		m_isUnlockAnimMoving = true;
 		GameObject loadObj = UnityEngine.Resources.Load<GameObject>("Effects/CommonEffects/uef_wmOpenGlitter/Prefab/uef_wm_newOpen");
-		m_UnlockBGEffect = GameObject.Instantiate(loadObj) as GameObject;
+		m_UnlockBGEffect = GameObject.Instantiate(loadObj);
 		m_UnlockBGEffect.transform.SetParent(m_objLockAnimRoot);
 		m_UnlockBGEffect.transform.SetScale(1);
 		m_UnlockBGEffect.transform.SetRot(0.0f, 0.0f, 0.0f);

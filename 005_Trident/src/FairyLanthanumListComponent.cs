@@ -36,10 +36,10 @@ public class FairyLanthanumListComponent : SortListComponent, ListView.IListCont
 
 		if (!isListInit) {
 			// リスト生成
-			m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, m_OffsetItem.GetHeight(), false);
+			m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), 8, m_OffsetItem.GetHeight(), false);
 			isListInit = true;
 		}
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), true);
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), true);
 
 		// 一件もない場合はスプライト切り替わる
 		DispSwitch(ListItemCount() > 0 ? true : false, _noneItemText);
@@ -48,7 +48,7 @@ public class FairyLanthanumListComponent : SortListComponent, ListView.IListCont
 	// リスト更新
 	public void ListRefresh() {
 		// updateを呼ぶ
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);
 	}
 
 	public void OnAnimationStart(IListItem item, bool enable, bool isRefresh) {

@@ -803,7 +803,7 @@ public class FreeBattleCreateRoomMenu : BaseBattleFrontSubMenu
 		{
 			// LimitedKind is cast to long so the enum-typed field can be compared with the int key
 			// stored in m_LimitedBattleList.
-			if ((long)limitedModeList[i].LimitedKind == _limitedBattleKind)
+			if (limitedModeList[i].LimitedKind == _limitedBattleKind)
 			{
 				return limitedModeList[i].Name;
 			}

@@ -30,7 +30,7 @@ public class FriendListComponent : SortListComponent, ListView.IListController {
         m_NoneText = noneText;
         // Rows are items divided by cells per row, rounded up: 5 items with 2 per row gives 3
         // rows.
-        m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, 10f, false);
+        m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), 8, 10f, false);
         // With no items the empty-state text is shown instead of the list.
         DispSwitch(ListItemCount() > 0 ? true : false, m_NoneText);
     }
@@ -38,7 +38,7 @@ public class FriendListComponent : SortListComponent, ListView.IListController {
     //! 情報リフレッシュ
     public void ListRefresh(bool _isListTop = true) {
         // Passing !_isListTop keeps the scroll position when the caller does not want the top.
-        m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), !_isListTop);
+        m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), !_isListTop);
         DispSwitch(ListItemCount() > 0 ? true : false, m_NoneText);
     }
     //! 情報リフレッシュ

@@ -77,7 +77,7 @@ public class GachaLevelupper : Levelupper
 			m_ExtraStatusBar2.gameObject.SetActive(false);
 			// Always uses the pre-draw count, not _cur, so the base bar stays put while the extra
 			// bar grows. Example: 3 of 10 with width 200 gives 60.
-			float statusWidth = (float)m_GetData.beforeLevelCurCount / (float)m_GetData.beforeLevelMaxCount * m_MaxWidth;
+			float statusWidth = m_GetData.beforeLevelCurCount / (float)m_GetData.beforeLevelMaxCount * m_MaxWidth;
 			// Widths are capped at m_MaxWidth in case the count exceeds the maximum.
 			m_StatusBar.rectTransform.SetWidth((!(statusWidth > m_MaxWidth)) ? statusWidth : m_MaxWidth);
 			float extraWidth1 = _cur / _max * m_MaxWidth;
@@ -132,9 +132,9 @@ public class GachaLevelupper : Levelupper
 			m_StatusBar.gameObject.SetActive(true);
 			m_ExtraStatusBar1.gameObject.SetActive(true);
 			m_ExtraStatusBar2.gameObject.SetActive(false);
-			float statusWidth = (float)_bCur / (float)_bMax * m_MaxWidth;
+			float statusWidth = _bCur / (float)_bMax * m_MaxWidth;
 			m_StatusBar.rectTransform.SetWidth((!(statusWidth > m_MaxWidth)) ? statusWidth : m_MaxWidth);
-			float extraWidth1 = (float)_aCur / (float)_aMax * m_MaxWidth;
+			float extraWidth1 = _aCur / (float)_aMax * m_MaxWidth;
 			m_ExtraStatusBar1.rectTransform.SetWidth((!(extraWidth1 > m_MaxWidth)) ? extraWidth1 : m_MaxWidth);
 		}
 		else
@@ -142,7 +142,7 @@ public class GachaLevelupper : Levelupper
 			m_StatusBar.gameObject.SetActive(false);
 			m_ExtraStatusBar1.gameObject.SetActive(false);
 			m_ExtraStatusBar2.gameObject.SetActive(true);
-			float extraWidth2 = (float)_aCur / (float)_aMax * m_MaxWidth;
+			float extraWidth2 = _aCur / (float)_aMax * m_MaxWidth;
 			m_ExtraStatusBar2.rectTransform.SetWidth((!(extraWidth2 > m_MaxWidth)) ? extraWidth2 : m_MaxWidth);
 		}
 	}

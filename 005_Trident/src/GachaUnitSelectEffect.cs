@@ -128,7 +128,7 @@ public class GachaUnitSelectEffect : MonoBehaviour
 		if(m_IconRes == null)
 		{
 			// Created once and reused across Initialize calls; released only in OnDestroy.
-			m_IconRes = new IconResource((uint)1, this, OnIconLoaded, this.gameObject);
+			m_IconRes = new IconResource(1, this, OnIconLoaded, this.gameObject);
 		}
 
 		// 最初に呼ばれた時のみ５人分のアイコンを生成する

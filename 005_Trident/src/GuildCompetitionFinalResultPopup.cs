@@ -277,14 +277,14 @@ public class GuildCompetitionFinalResultPopup : BasePopupView
             {
                 if (value >= m_GuildCompetitionFinalResultData.GuildCompetitionData.GuildPoint)
                 {
-                    value = (int)m_GuildCompetitionFinalResultData.GuildCompetitionData.GuildPoint;
+                    value = m_GuildCompetitionFinalResultData.GuildCompetitionData.GuildPoint;
                 }
             }
             else
             {
                 if (value <= m_GuildCompetitionFinalResultData.GuildCompetitionData.GuildPoint)
                 {
-                    value = (int)m_GuildCompetitionFinalResultData.GuildCompetitionData.GuildPoint;
+                    value = m_GuildCompetitionFinalResultData.GuildCompetitionData.GuildPoint;
                 }
             }
 

@@ -43,7 +43,7 @@ public class GuildIconListComponent : SortListComponent, ListView.IListControlle
             offset = m_Offest.GetHeight();
         }
         // Row count rounds up, so 13 icons at 6 per row give 3 rows, the last holding 1 icon.
-        m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, offset, false);
+        m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), 8, offset, false);
         DispSwitch(ListItemCount() > 0, TextGetter.Get("Guild_Icon_List_None"));
     }
 
@@ -53,7 +53,7 @@ public class GuildIconListComponent : SortListComponent, ListView.IListControlle
     public void ListUpdate(uint _selectId)
     {
         m_SelectIconId=_selectId;
-        m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);
+        m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);
         DispSwitch(ListItemCount() > 0, TextGetter.Get("Guild_Icon_List_None"));
     }
 
@@ -122,7 +122,7 @@ public class GuildIconListComponent : SortListComponent, ListView.IListControlle
     {
         SetSortParam(_category, _order);
             
-        m_List.Sort( (System.Comparison<uint>)((uint a, uint b) => {
+        m_List.Sort( ((uint a, uint b) => {
             return m_SortAlgorithm(a,b);
         }));
 

@@ -248,7 +248,7 @@ public class GuildInfoDetailMenu : MonoBehaviour
 
         // The class kind is cast to byte and then to int so the rank icon receives its numeric
         // value rather than the enum itself.
-        m_GuildRankIcon.Initialize((int)(byte)m_GuildData.ClassKind, m_GuildData.Ranking, false, false, false, true);
+        m_GuildRankIcon.Initialize((byte)m_GuildData.ClassKind, m_GuildData.Ranking, false, false, false, true);
 
         SetGuildJoinBtn(m_eGuildJoinState);
 

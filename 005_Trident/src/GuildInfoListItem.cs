@@ -63,7 +63,7 @@ public class GuildInfoListItem : MonoBehaviour, ListView.IListItem {
 
 
         // ClassKind is cut to a byte before widening, so only its low 8 bits reach the rank icon.
-        m_GuildRankIcon.Initialize((int)(Byte)m_GuildListData.ClassKind, m_GuildListData.Ranking, false, false, false, true);
+        m_GuildRankIcon.Initialize((Byte)m_GuildListData.ClassKind, m_GuildListData.Ranking, false, false, false, true);
 
 
         SetExclusive(m_GuildListData.GuildId.GetGuildTopColorImage(), m_GuildListData.GuildId.GetGuildBottomColorImage());

@@ -68,13 +68,13 @@ public class GuildMemberComponent : SortListComponent , MultiSizeListView.IMulti
         {
             // Refresh runs after the build so that the scroll start (_isListStart) is applied,
             // which the build call can't take.
-            m_SizeListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), _isListStart);
+            m_SizeListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), _isListStart);
             // Nudges the content by 0.01 so the list lays out its rows again after the refresh.
             m_SizeListView.GetRectTransform().AddPosY(0.01f);
         }
         else
         {
-            m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), _isListStart);
+            m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), _isListStart);
             m_ListView.GetRectTransform().AddPosY(0.01f);
         }
         DispSwitch(ListItemCount() > 0, _noneItemText);

@@ -237,7 +237,7 @@ public class GuildMemberDetailListItem : MonoBehaviour, ListView.IListItem {
     /// </summary>
     public UserData GetUserData()
     {
-        return m_GuildMemberData != null ? m_GuildMemberData : (UserData)m_GuildRequestUserData;
+        return m_GuildMemberData != null ? m_GuildMemberData : m_GuildRequestUserData;
     }
 
     public eMemberKind GetUserMemberKind()

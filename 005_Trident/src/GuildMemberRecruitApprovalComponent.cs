@@ -40,7 +40,7 @@ public class GuildMemberRecruitApprovalComponent : SortListComponent, ListView.I
         m_OnTapDisApplovalCallback = _onTapDisApploval;
 
         // Rows are rounded up: 9 requests give 3 rows.
-        m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, 0, false);
+        m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), 8, 0, false);
         DispSwitch(ListItemCount() > 0, m_NoneItemText);
 
         DispNextButton();
@@ -50,7 +50,7 @@ public class GuildMemberRecruitApprovalComponent : SortListComponent, ListView.I
     {
         m_List = _userData;
 
-        m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);
+        m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);
         DispSwitch(ListItemCount() > 0, m_NoneItemText);
 
         DispNextButton();

@@ -57,7 +57,7 @@ public class GuildRankingComponent : SortListComponent, ListView.IListController
 		}
 
 		// リストのリフレッシュ.
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), true);
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), true);
 		
 		// リストの表示切替.
 		DispSwitch(ListItemCount() > 0 ? true : false);

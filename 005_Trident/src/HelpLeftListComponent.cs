@@ -31,7 +31,7 @@ public class HelpLeftListComponent : SortListComponent, ListView.IListController
 		m_SelectCheck = _selectCheck;
 
 		// Listの初期化
-		m_ListView.Initialize(this, Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()), 8, 0, false);
+		m_ListView.Initialize(this, Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()), 8, 0, false);
 		// An empty list hides the list and turns off the extra functions.
 		SetAdditionalFunc(ListItemCount() >0 ? true : false,true);
 		DispSwitch(ListItemCount() > 0 ? true : false);
@@ -42,7 +42,7 @@ public class HelpLeftListComponent : SortListComponent, ListView.IListController
 	 */
 	public void ListRefresh() {
 		DispSwitch(ListItemCount() > 0 ? true : false);
-		m_ListView.Refresh( Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()) );
+		m_ListView.Refresh( Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()) );
 	}	
 	
 	/**

@@ -44,7 +44,7 @@ public class HunterPossessionListComponent : BaseListComponent, ListView.IListCo
 		ChangeActiveGridLayoutGroup();
 
 		// リストの初期化.
-		m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()));
+		m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()));
 
 		// リストの表示切替.
 		DispSwitch(ListItemCount() > 0 ? true : false, TextGetter.Get("HunterPossessionListComponent"));
@@ -60,7 +60,7 @@ public class HunterPossessionListComponent : BaseListComponent, ListView.IListCo
 		DispSwitch(ListItemCount() > 0 ? true : false, TextGetter.Get("HunterPossessionListComponent"));
 
 		// リストのリフレッシュ.
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), !_isListTop);
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), !_isListTop);
 	}
 
 	/// <summary>

@@ -70,7 +70,7 @@ public class InformationListComponent : BaseListComponent, ListView.IListControl
 		m_List = new List<AdminInfoData>();
 
 		// リストの初期化.
-		m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()));
+		m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()));
 	}
 
 	/// <summary>
@@ -152,7 +152,7 @@ public class InformationListComponent : BaseListComponent, ListView.IListControl
 		DispSwitch(ListItemCount() > 0 ? true : false, TextGetter.Get("List_InformationNone"));
 
 		// リストのリフレッシュ.
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), true);
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), true);
 		
 		MenuManager.CloseTapGuard();
 	}

@@ -673,7 +673,7 @@ public class InputManager : SingletonMonoBehaviour<InputManager>
 		float safeAreaHeight = SafeAreaPlugin.GetSafeArea().height;
 		// Converts native pixels into units of the 640-high canvas. For example, with a safe-area
 		// height and screen height of 1080, 540 native pixels become 540/1080*640 = 320.
-		return (nativePixel / safeAreaHeight) * ((float)Screen.height / safeAreaHeight * 640.0f);
+		return (nativePixel / safeAreaHeight) * (Screen.height / safeAreaHeight * 640.0f);
 	}
 }
 #pragma warning restore

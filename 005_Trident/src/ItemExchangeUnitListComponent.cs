@@ -65,10 +65,10 @@ public class ItemExchangeUnitListComponent : SortListComponent, ListView.IListCo
 		Sort(m_SortCategory1, m_SortOrder1);
 
 		// 最初のユニットをセットする.
-		if(_init != null && m_List.Count > 0) { _init((ulong)m_List[0].unitId); }
+		if(_init != null && m_List.Count > 0) { _init(m_List[0].unitId); }
 
 		// リストの初期化.
-		m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()));
+		m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()));
 
 		// 所持数を設定.
 		UpdateDispCount(ListItemCount(), ListItemMaxCount());
@@ -80,7 +80,7 @@ public class ItemExchangeUnitListComponent : SortListComponent, ListView.IListCo
 	public void ListRefresh()
 	{
 		// リストのリフレッシュ.
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);
 	}
 
 	/// <summary>

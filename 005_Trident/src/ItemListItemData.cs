@@ -88,7 +88,7 @@ public class ItemListItemData
 
         // Reward kind 6 is used for character avatars, as 7 is for vehicles and 1 for characters
         // below.
-        CastedRewardData = new RewardData((byte)6, avatarData.unitAvatarId, 1, string.Empty);
+        CastedRewardData = new RewardData(6, avatarData.unitAvatarId, 1, string.Empty);
         UnitData = MasterBase<MasterUnit, MasterUnit.MasterUnitData>.Get(data.unitId.ToString());
     }
 
@@ -135,7 +135,7 @@ public class ItemListItemData
 
         SetSelect(false);
         SetEquip(false);
-        CastedRewardData = new RewardData((byte)7, data.vehicleId, 1, string.Empty);
+        CastedRewardData = new RewardData(7, data.vehicleId, 1, string.Empty);
         UnitData = null;
     }
 
@@ -159,7 +159,7 @@ public class ItemListItemData
         SetSelect(false);
         SetEquip(false);
 
-        CastedRewardData = new RewardData((byte)1, data.unitId, 1, string.Empty);
+        CastedRewardData = new RewardData(1, data.unitId, 1, string.Empty);
         UnitData = data;
     }
 

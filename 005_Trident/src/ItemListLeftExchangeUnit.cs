@@ -62,7 +62,7 @@ public class ItemListLeftExchangeUnit : BaseItemListLeftContent<UserUnitData>
         });
 
         // 所持数
-        object count = (data.isLevelMax) ? TextGetter.Get( "ItemList_HaveUnitMax" ) : (object)data.count;
+        object count = (data.isLevelMax) ? TextGetter.Get( "ItemList_HaveUnitMax" ) : data.count;
         // At max level the max text takes the place of the count. The cast to object lets both
         // cases share one format call.
         m_HaveCountText.text = string.Format( TextGetter.Get( "ItemList_HaveUnitCount_Format" ), count );

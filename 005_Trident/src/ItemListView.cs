@@ -245,7 +245,7 @@ public class ItemListView : BasePopupView
 		System.Action<List<ItemListItemData>, int> addRows = delegate (List<ItemListItemData> list, int columnCount)
 		{
 			// An empty list still gets one row, of padding only, so its section is never blank.
-			int rowCount = Mathf.CeilToInt((float)list.Count / (float)columnCount);
+			int rowCount = Mathf.CeilToInt(list.Count / (float)columnCount);
 			if (rowCount <= 0)
 			{
 				rowCount = 1;

@@ -57,11 +57,11 @@ public class LevelupStatusBar : StatusBar
 
 			// The width is current over max times m_MaxWidth, capped at m_MaxWidth. For example 30
 			// of 120 on a 200 wide bar gives 50.
-			float value = ((((float)_bCur / (float)_bMax) * ((float)m_MaxWidth)));
-			m_StatusBar.rectTransform.SetWidth((value > m_MaxWidth) ? (float)m_MaxWidth : value);
+			float value = (((_bCur / (float)_bMax) * m_MaxWidth));
+			m_StatusBar.rectTransform.SetWidth((value > m_MaxWidth) ? m_MaxWidth : value);
 
-			float addvalue = ((((float)_aCur / (float)_aMax) * ((float)m_MaxWidth)));
-			m_ExtraStatusBar1.rectTransform.SetWidth((addvalue > m_MaxWidth) ? (float)m_MaxWidth : addvalue);
+			float addvalue = (((_aCur / (float)_aMax) * m_MaxWidth));
+			m_ExtraStatusBar1.rectTransform.SetWidth((addvalue > m_MaxWidth) ? m_MaxWidth : addvalue);
 		}
 		else
 		{
@@ -69,8 +69,8 @@ public class LevelupStatusBar : StatusBar
 			m_ExtraStatusBar1.gameObject.SetActive(false);
 			m_ExtraStatusBar2.gameObject.SetActive(true);
 			
-			float addvalue = ((((float)_aCur / (float)_aMax) * ((float)m_MaxWidth)));
-			m_ExtraStatusBar2.rectTransform.SetWidth((addvalue > m_MaxWidth) ? (float)m_MaxWidth : addvalue);
+			float addvalue = (((_aCur / (float)_aMax) * m_MaxWidth));
+			m_ExtraStatusBar2.rectTransform.SetWidth((addvalue > m_MaxWidth) ? m_MaxWidth : addvalue);
 		}
 
 		m_LevelValue.text = string.Format (TextGetter.Get("Common_Lv_Format2"), _aLv.ToString("#0"));

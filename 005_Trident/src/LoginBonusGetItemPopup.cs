@@ -194,7 +194,7 @@ public class LoginBonusGetItemPopup : BasePopupView
 				m_MedalItemIcon.gameObject.SetActive(false);
 				m_ArenaMedalItemIcon.gameObject.SetActive(false);
 				// The three soul items share one icon object whose sprite is picked by item id.
-				string commonSpriteName = TorokkoUtil.GetRewardItemCommonSoulSpriteName((uint)_itemId);
+				string commonSpriteName = TorokkoUtil.GetRewardItemCommonSoulSpriteName(_itemId);
 				m_SoulItemIcon.SetSprite(commonSpriteName);
 			}
 		}

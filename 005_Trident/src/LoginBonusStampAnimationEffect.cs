@@ -11,7 +11,7 @@ public class LoginBonusStampAnimationEffect : MonoBehaviour {
 	/// </summary>
 	public void SetStampEffect()
 	{
-		m_InstantStampEffect = Instantiate(m_PreStampEffect) as GameObject;
+		m_InstantStampEffect = Instantiate(m_PreStampEffect);
 		var rectTransform = m_InstantStampEffect.GetRectTransform();
 		rectTransform.SetParent(transform);
 		rectTransform.SetPos(Vector3.zero);

@@ -1212,7 +1212,7 @@ public partial class MainMenu : TorokkoBaseMenu
             safeAreaOutSizeX /= 4;
 
             // ここでBoardがずらされているのでSafeAreaを考慮したサイズにする
-            RectTransform rect = ((MonoBehaviour)m_InformationMiniBoard).GetRectTransform();
+            RectTransform rect = m_InformationMiniBoard.GetRectTransform();
             // Both offsets move by the same amount, so the board shifts left without changing its
             // width.
             rect.offsetMin = new Vector2( rect.offsetMin.x - safeAreaOutSizeX, rect.offsetMin.y );

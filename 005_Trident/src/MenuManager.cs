@@ -314,7 +314,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 				case eSystemViewType.Tips:
 				case eSystemViewType.FadeView:
 				{
-					BaseSystemView systemView = GameObject.Instantiate( view ) as BaseSystemView;
+					BaseSystemView systemView = GameObject.Instantiate( view );
 					systemView.transform.SetParent( m_RootList[3], false );
 					systemView.transform.SetLayer("System");
 					mSystemViewDict.Add( (int)type, systemView );
@@ -387,7 +387,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 		T popupView = Resources.Load<T>("Common/Popup/View/" + typeof(T).Name);
 		// The loaded prefab is switched active so instances cloned from it start active.
 		popupView.gameObject.SetActive( true );
-		mPrefabPopupViewDict.Add( viewId, (BasePopupView)popupView );
+		mPrefabPopupViewDict.Add( viewId, popupView );
 		return popupView;
 	}
 
@@ -547,7 +547,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	{
 		Transform root = RootUI;
 
-		HeaderMenu header = GameObject.Instantiate( m_PrefabHeaderMenu ) as HeaderMenu;
+		HeaderMenu header = GameObject.Instantiate( m_PrefabHeaderMenu );
 		header.gameObject.transform.SetParent( root, false );
 		header.gameObject.GetRectTransform().SetPosZ( HEADER_POS_Z );
 		header.gameObject.SetActive( false );
@@ -776,7 +776,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 			root = RootUI;
 		}
 
-		ChatMenu chat = GameObject.Instantiate( m_PrefabChatMenu ) as ChatMenu;
+		ChatMenu chat = GameObject.Instantiate( m_PrefabChatMenu );
 		chat.gameObject.transform.SetParent( root, false );
 		chat.gameObject.transform.SetPosZ( CHAT_POS_Z );
 		chat.gameObject.SetActive( false );
@@ -1149,13 +1149,13 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 
 		// onInit runs on the view before it is attached to a Popup or shown, so it can set data
 		// that the show animation relies on.
-		T popupView = GameObject.Instantiate(GetViewPrefab<T>()) as T;
+		T popupView = GameObject.Instantiate(GetViewPrefab<T>());
 		if (onInit != null)
 		{
 			onInit(popupView);
 		}
 
-		Popup popup = GameObject.Instantiate(mPrefabPopup) as Popup;
+		Popup popup = GameObject.Instantiate(mPrefabPopup);
 		popup.SetContentView(popupView);
 		// A no-op listener is passed when none is given, so the popup always has a show listener
 		// set.
@@ -1213,7 +1213,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	/// </summary>
 	private T OpenExclusivePopupInternal<T>(Action<T> onInit, Action<Dialog> onDismissListener = null) where T : Popup
 	{
-		T popup = GameObject.Instantiate( GetPopupPrefab<T>() ) as T;
+		T popup = GameObject.Instantiate( GetPopupPrefab<T>() );
 		if( onInit != null ) onInit( popup );
 
 		popup.SetOnShowListener( (d) =>
@@ -2359,7 +2359,7 @@ public class MenuManager : SingletonMonoBehaviour<MenuManager>
 	public void SetSafeAreaOutsideHieghtMove(RectTransform _uiRect, float _worldPosY, Canvas _canvas)
 	{
 		Rect safeArea = SafeAreaPlugin.GetSafeArea();
-		float deviceHeight = (float)Screen.height;
+		float deviceHeight = Screen.height;
 		// The offset is the full screen height minus the safe-area height. For example, a
 		// 2436-pixel screen with a 2202-pixel safe area shifts the object 234 pixels up in screen
 		// space.

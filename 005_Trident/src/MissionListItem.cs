@@ -75,7 +75,7 @@ public class MissionListItem : MonoBehaviour
         {
             m_MissionText.text = m_MissionMaster.description;
 
-            var rewardData = new RewardData(m_MissionData.rewardKind, m_MissionData.rewardId, (int)m_MissionData.rewardCount, m_MissionData.rewardImg);
+            var rewardData = new RewardData(m_MissionData.rewardKind, m_MissionData.rewardId, m_MissionData.rewardCount, m_MissionData.rewardImg);
 
             m_RewardCount.text = rewardData.rewardCount.ToString();
             m_RewardIcon.gameObject.SetActive(true);

@@ -102,7 +102,7 @@ public class MusicPlayer : MonoBehaviour
 
         if (mAtomSource == null)
         {
-            mAtomSource = (CriAtomSource)gameObject.GetComponent<CriAtomSource>();
+            mAtomSource = gameObject.GetComponent<CriAtomSource>();
         }
 
         mAtomSource.cueSheet = sheet;

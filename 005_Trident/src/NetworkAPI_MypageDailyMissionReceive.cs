@@ -99,7 +99,7 @@ public class NetworkAPI_MypageDailyMissionReceive : NetworkAPI_Base
             {
                 foreach (Dictionary<string, object> unitData in DataGetter.GetDictData<List<object>>(result, "getUnitList", false))
                 {
-                    string rewardName = RewardData.GetRewardName((uint)1, DataGetter.GetDictData<uint>(unitData, "unitId", false), (uint)1);
+                    string rewardName = RewardData.GetRewardName(1, DataGetter.GetDictData<uint>(unitData, "unitId", false), 1);
                     this.m_GetUnitList.Add(rewardName);
                 }
             }
@@ -115,7 +115,7 @@ public class NetworkAPI_MypageDailyMissionReceive : NetworkAPI_Base
                     // The reward shows the gain, not the total; for example beforeExp 1200 and
                     // afterExp 1450 give an entry of 250.
                     int addExp = afterExp - beforeExp;
-                    this.m_RewardDataList.Add(new RewardData((int)TorokkoConst.eRewardType.EXP, (uint)0, addExp, null));
+                    this.m_RewardDataList.Add(new RewardData((int)TorokkoConst.eRewardType.EXP, 0, addExp, null));
                     SingletonMonoBehaviour<MenuManager>.Instance.UpdateHeaderData();
                 }
             }

@@ -253,7 +253,7 @@ public class NormalBattleGameCtrl : NormalBattleGameCtrlBase, IGameCtrl
 							{
 								// Assumes the recorded parameters were stored as a
 								// Dictionary<byte, object>. Any other type makes this cast throw.
-								SingletonMonoBehaviour<BattleManager>.Instance.peer.ParseEvent((Dictionary<byte, object>)d.Value.Parameters);
+								SingletonMonoBehaviour<BattleManager>.Instance.peer.ParseEvent(d.Value.Parameters);
 								continue;
 							}
 					}

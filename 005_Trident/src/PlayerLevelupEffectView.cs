@@ -380,7 +380,7 @@ public class PlayerLevelupEffectView : BasePopupView
 			}
 			else
 			{
-				firstHunterPos = Mathf.Floor( (float)(m_UnitList.Count/2) ) * -m_HunterPosXBase; 
+				firstHunterPos = Mathf.Floor( (m_UnitList.Count/2) ) * -m_HunterPosXBase; 
 			}
 
 			for( int i = 0; i < m_UnitList.Count; ++i)

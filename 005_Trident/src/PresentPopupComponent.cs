@@ -56,7 +56,7 @@ public class PresentPopupComponent : SortListComponent, ListView.IListController
         ResourceSet();
 
         // リスト表示
-        m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, 0f, false);
+        m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), 8, 0f, false);
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ public class PresentPopupComponent : SortListComponent, ListView.IListController
     private void OnLoaded()
     {
         // リスト表示
-        m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);
+        m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);
     }
 
     /// <summary>

@@ -41,12 +41,12 @@ public class RentalListComponent : HeaderAddListComponent, ListView.IListControl
 		// Cells per row is how many 156-unit cells fit the scroll width, e.g. 500 gives 3;
 		// ListItemCellCount caps this at 8.
 		m_CellCount = (int)(m_ScrollWitdh / ONE_CELL_WIDTH);
-		m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), 8, 0f, true);
+		m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), 8, 0f, true);
 	}
 
 	public override void ListViewRefresh()
 	{
-		m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);
+		m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);
 	}
 
 	public void ListPosChange(ulong _initSelected)

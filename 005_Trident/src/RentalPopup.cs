@@ -211,7 +211,7 @@ public class RentalPopup : BasePopupView
         // The detail view opens one sorting order above this popup so it draws on top. This needs
         // m_CanvasSetting, which OnPostClose clears.
         MenuManager.OpenPopup<UnitDetailView>(
-            (v) => { v.Init((UserUnitData)m_UnitData, PlayerManager.Instance.myData.playerId, PlayerManager.Instance.myData.userName, buttonDatas.ToArray(), false, m_CanvasSetting.SortingLayer, m_CanvasSetting.SortingOrder + 1, false, false, false); },
+            (v) => { v.Init(m_UnitData, PlayerManager.Instance.myData.playerId, PlayerManager.Instance.myData.userName, buttonDatas.ToArray(), false, m_CanvasSetting.SortingLayer, m_CanvasSetting.SortingOrder + 1, false, false, false); },
             POPUP_OFFSET,
             0.8f,
             MenuManager.eAnimType.FadeOnly,

@@ -20,7 +20,7 @@ public class RentalUnitData : UserUnitData {
 		SetDummy(unitId, level, endTime, 0);
 
 		// 通常ユニットと混ぜないためにレンタルフラグを強制する
-		rentalFlag = (byte)1;
+		rentalFlag = 1;
     }
 
     public ulong rentalUnitId

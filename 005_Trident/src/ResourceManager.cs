@@ -88,7 +88,7 @@ public class ResourceObj
             break;
 
         }
-        return ( uint )( ( ( uKey >> ( int )nShift ) & uRetValue ) );
+        return ( uint )( ( ( uKey >> nShift ) & uRetValue ) );
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ public class ResultTreasureMark : MonoBehaviour
             {
                 // The instance starts at speed 0, frozen on its first frame, until PlayAnimation
                 // sets the speed to 1.
-                m_GetTreasure = Instantiate(m_GetFairyLanthanumPrefab) as Animator;
+                m_GetTreasure = Instantiate(m_GetFairyLanthanumPrefab);
                 m_GetTreasure.transform.AttachParent(this.transform);
                 m_GetTreasure.speed = 0f;
                 // コールバック受取用のガワ
@@ -81,7 +81,7 @@ public class ResultTreasureMark : MonoBehaviour
             }
             else
             {
-                m_GetTreasure = Instantiate(m_GetTreasurePrefab) as Animator;
+                m_GetTreasure = Instantiate(m_GetTreasurePrefab);
                 m_GetTreasure.transform.AttachParent(this.transform);
                 m_GetTreasure.speed = 0f;
                 // コールバック受取用のガワ
@@ -102,7 +102,7 @@ public class ResultTreasureMark : MonoBehaviour
         else
         {
             // ミス
-            m_MissTreasure = Instantiate(isRare? m_MissFairyLanthanumPrefab : m_MissTreasurePrefab) as GameObject;
+            m_MissTreasure = Instantiate(isRare? m_MissFairyLanthanumPrefab : m_MissTreasurePrefab);
             m_MissTreasure.transform.AttachParent(this.transform);
         }
     }

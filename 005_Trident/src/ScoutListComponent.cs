@@ -64,13 +64,13 @@ public class ScoutListComponent : HeaderAddListComponent, MultiSizeListView.IMul
 		m_List.Clear();
 		m_DetailDispList.Clear();
 		// Levels 1 to the maximum player level; levels with no units add no title or rows.
-		for (int i = 1; (long)i <= (long)((ulong)SingletonMonoBehaviour<PlayerManager>.Instance.myData.MaxPlayerLevel()); i++)
+		for (int i = 1; i <= (long)((ulong)SingletonMonoBehaviour<PlayerManager>.Instance.myData.MaxPlayerLevel()); i++)
 		{
 			List<UserUnitData> releaseUnitDatas = SingletonMonoBehaviour<PlayerManager>.Instance.GetReleaseUnitDatas((uint)i);
 			if (releaseUnitDatas != null && releaseUnitDatas.Count > 0)
 			{
 				// E.g. 7 units with 3 per row make 3 rows, the last padded with 2 empty items.
-				int rowCount = Mathf.CeilToInt((float)releaseUnitDatas.Count / (float)ListItemCellCount());
+				int rowCount = Mathf.CeilToInt(releaseUnitDatas.Count / (float)ListItemCellCount());
 				m_List.Add(new ScoutListRowData(new ScoutListTitleData(string.Empty, string.Format(TextGetter.Get("Bar_Scout_PlayerLv"), i))));
 				for (int j = 0; j < rowCount; j++)
 				{

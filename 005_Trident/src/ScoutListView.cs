@@ -96,7 +96,7 @@ public class ScoutListView : BaseUnitListView
                 if (data[j].rentalFlag == 0) {
                     // Dictionary.Add throws on a repeated unitId, so a unit must not be released
                     // at more than one level.
-                    m_ScoutDummyList.Add((ulong)data[j].unitId, data[j]);
+                    m_ScoutDummyList.Add(data[j].unitId, data[j]);
                 }
             }
         }

@@ -339,8 +339,8 @@ public class ScoutPopup : BasePopupView
         switch (m_PopupType)
         {
             case ePopupType.Scout:
-                this.m_CommonItemIcon.Initialize((int)TorokkoConst.ITEM_FREE_GOLD_ID);
-                this.m_UserCommonItemIcon.Initialize((int)TorokkoConst.ITEM_FREE_GOLD_ID);
+                this.m_CommonItemIcon.Initialize(TorokkoConst.ITEM_FREE_GOLD_ID);
+                this.m_UserCommonItemIcon.Initialize(TorokkoConst.ITEM_FREE_GOLD_ID);
                 break;
 
             case ePopupType.Shop:
@@ -352,8 +352,8 @@ public class ScoutPopup : BasePopupView
                 break;
 
             default:
-                this.m_CommonItemIcon.Initialize((int)TorokkoConst.ITEM_FREE_GOLD_ID);
-                this.m_UserCommonItemIcon.Initialize((int)TorokkoConst.ITEM_FREE_GOLD_ID);
+                this.m_CommonItemIcon.Initialize(TorokkoConst.ITEM_FREE_GOLD_ID);
+                this.m_UserCommonItemIcon.Initialize(TorokkoConst.ITEM_FREE_GOLD_ID);
                 break;
         }
 

@@ -429,7 +429,7 @@ public class ShopAvatarMenu : ShopListBaseMenu
 		if (data.ItemId == TorokkoConst.ITEM_FREE_GOLD_ID)
 		{
 			before = PlayerManager.Instance.myData.gold;
-			price  = (int)data.Price;
+			price  = data.Price;
 		}
 		else
 		{
@@ -437,18 +437,18 @@ public class ShopAvatarMenu : ShopListBaseMenu
 			if ( targetItemData == null )
 			{
 				before = 0;
-				price  = (int)data.Price;
+				price  = data.Price;
 			}
 			else
 			{
 				before = targetItemData.count;
-				price  = (int)data.Price;
+				price  = data.Price;
 			}
 		}
 
 		// Describes the cost (currency item id and price) shown in the confirm popup, not the
 		// reward.
-		var displayChangeItem = new RewardData( (byte)TorokkoConst.eRewardType.Item, data.ItemId, (int)data.Price, string.Empty);
+		var displayChangeItem = new RewardData( (byte)TorokkoConst.eRewardType.Item, data.ItemId, data.Price, string.Empty);
 		switch (data.Kind)
 		{
 			case ItemListItemData.eKind.Chara:

@@ -72,7 +72,7 @@ public class ShopListView : BasePopupView
     /// -1 means no tab has been opened yet, so ActiveTab skips closing a previous tab on the first
     /// call.
     /// </summary>
-    private int m_nIndex = (int)-1;  // インデックス
+    private int m_nIndex = -1;  // インデックス
 
     [SerializeField]
     GameObject m_MenuRoot;   // 動的ボタンのルート

@@ -497,7 +497,7 @@ public class ShopSoulMenu : ShopListBaseMenu
 
 		// The consumed item is wrapped as a reward with the price as its amount, so the popup can
 		// show the cost like any other reward.
-		RewardData displayChangeItem = new RewardData((byte)3, data.ItemId, data.Price,string.Empty);
+		RewardData displayChangeItem = new RewardData(3, data.ItemId, data.Price,string.Empty);
 		switch (data.Kind)
 		{
 			case ItemListItemData.eKind.Chara:

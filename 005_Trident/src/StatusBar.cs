@@ -52,7 +52,7 @@ public class StatusBar : MonoBehaviour {
         int maxValue = READONLY_MAX_STATUS_DICT[m_Type];
         // Scales the value to the width, e.g. Attack 325 of 650 with a 200 width gives 100. Values
         // above the maximum are clamped to the full width.
-        float per = (float)_comValue / (float)maxValue * m_MaxWidth;
+        float per = _comValue / (float)maxValue * m_MaxWidth;
         m_StatusBar.rectTransform.SetWidth(per > m_MaxWidth ? m_MaxWidth : per);
 
         if (m_ExtraStatusBar != null) {
@@ -60,7 +60,7 @@ public class StatusBar : MonoBehaviour {
                 m_ExtraStatusBar.enabled = true;
                 // The extra bar uses the same scale as the main bar and is hidden when the extra
                 // value is zero.
-                float extPer = (float)_extValue / (float)maxValue * m_MaxWidth;
+                float extPer = _extValue / (float)maxValue * m_MaxWidth;
                 m_ExtraStatusBar.rectTransform.SetWidth(extPer > m_MaxWidth ? m_MaxWidth : extPer);
             }
             else {

@@ -426,7 +426,7 @@ public class TitleMenu : TorokkoBaseMenu
 		float prev = m_PrevRate;
 		// m_Denom is set before the first call, so it is never zero here; with 3 of 10 the rate is
 		// 0.3 and the bar is 180 wide.
-		float current = (float)m_Numer / (float)m_Denom;
+		float current = m_Numer / (float)m_Denom;
 		float total = prev;
 
 		total = current;

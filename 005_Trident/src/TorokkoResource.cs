@@ -155,7 +155,7 @@ public class TorokkoResource
 
     static ulong GetUnitResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.UNIT, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.UNIT, resource_id);
     }
     #endregion
 
@@ -170,7 +170,7 @@ public class TorokkoResource
     }
     static ulong GetItemResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.ITEM, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.ITEM, resource_id);
     }
     #endregion
 
@@ -185,7 +185,7 @@ public class TorokkoResource
     }
     static ulong GetMapResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.MAP, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.MAP, resource_id);
     }
     #endregion
 
@@ -212,7 +212,7 @@ public class TorokkoResource
     }
     static ulong GetUnitModelResourceKey(uint resource_id, uint pos)
     {
-        return MakeUkey((uint)eResourceCategory.MODEL, (uint)eResourceSubId.UNIT_MODEL, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.MODEL, (uint)eResourceSubId.UNIT_MODEL, resource_id);
     }
     #endregion
 
@@ -230,7 +230,7 @@ public class TorokkoResource
     }
     static ulong GetMapChipResouceKey(uint resourceId)
     {
-        return MakeUkey((uint)eResourceCategory.MAPCHIP, (uint)eResourceSubId.MAPCHIP, (uint)resourceId);
+        return MakeUkey((uint)eResourceCategory.MAPCHIP, (uint)eResourceSubId.MAPCHIP, resourceId);
     }
 
     static ResourceRequestData MakeMapBackgroundRequestData(uint dungeonId)
@@ -243,7 +243,7 @@ public class TorokkoResource
     }
     static ulong GetMapBackgroundResouceKey(uint resourceId)
     {
-        return MakeUkey((uint)eResourceCategory.MAP_BACKGROUND, (uint)eResourceSubId.MAP_BACKGROUND, (uint)resourceId);
+        return MakeUkey((uint)eResourceCategory.MAP_BACKGROUND, (uint)eResourceSubId.MAP_BACKGROUND, resourceId);
     }
 
     static ResourceRequestData MakeMapObjectRequestData(uint resourceId, uint dungeonId)
@@ -256,7 +256,7 @@ public class TorokkoResource
     }
     static ulong GetMapObjectResouceKey(uint resourceId)
     {
-        return MakeUkey((uint)eResourceCategory.MAP_OBJECT,(uint)eResourceSubId.MAP_OBJECT,(uint)resourceId);
+        return MakeUkey((uint)eResourceCategory.MAP_OBJECT,(uint)eResourceSubId.MAP_OBJECT,resourceId);
     }
     #endregion
 
@@ -271,7 +271,7 @@ public class TorokkoResource
     }
     static ulong GetUserResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.USER_ICON, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.USER_ICON, resource_id);
     }
     #endregion
 
@@ -286,7 +286,7 @@ public class TorokkoResource
     }
     static ulong GetGuildResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.GUILD_ICON, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.GUILD_ICON, resource_id);
     }
     #endregion
 
@@ -301,7 +301,7 @@ public class TorokkoResource
     }
     static ulong GetBattleStampResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.BATTLE_STAMP, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.BATTLE_STAMP, resource_id);
     }
     #endregion
 
@@ -316,7 +316,7 @@ public class TorokkoResource
     }
     static ulong GetChatStampResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.CHAT_STAMP, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.CHAT_STAMP, resource_id);
     }
     #endregion
 
@@ -331,7 +331,7 @@ public class TorokkoResource
     }
     static ulong GetEnemyIconResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.ENEMY_ICON, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.ENEMY_ICON, resource_id);
     }
     #endregion
 
@@ -346,7 +346,7 @@ public class TorokkoResource
     }
     static ulong GetUnitPieceResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.PIECE, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.PIECE, resource_id);
     }
     #endregion
 
@@ -363,7 +363,7 @@ public class TorokkoResource
     }
     static ulong GetDungeonResourceKey(uint resource_id)
     {
-        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.DUNGEON_ATLAS, (uint)resource_id);
+        return MakeUkey((uint)eResourceCategory.ICON, (uint)eResourceSubId.DUNGEON_ATLAS, resource_id);
     }
     #endregion
 
@@ -383,11 +383,11 @@ public class TorokkoResource
         // This keeps the same id from colliding between the two sources.
         if (resourceType == (byte)eResourceUseType.ASSET_BUNDLE)
         {
-            return MakeUkey((uint)eResourceCategory.CAMPAIGN_BOX, (uint)eResourceSubId.CAMPAIGN_BOX, (uint)resId);
+            return MakeUkey((uint)eResourceCategory.CAMPAIGN_BOX, (uint)eResourceSubId.CAMPAIGN_BOX, resId);
         }
         else
         {
-            return MakeUkeyRes((uint)eResourceCategory.CAMPAIGN_BOX, (uint)eResourceSubId.CAMPAIGN_BOX, (uint)resId);
+            return MakeUkeyRes((uint)eResourceCategory.CAMPAIGN_BOX, (uint)eResourceSubId.CAMPAIGN_BOX, resId);
         }
     }
 
@@ -464,7 +464,7 @@ public class TorokkoResource
 
         // Key作る
         ulong ukey = ResourceObj.MakeResourceFlg((uint)eResourceCategory.EFFECT,
-                                                (uint)eResourceSubId.EFFECT, (uint)_dungeonKind,
+                                                (uint)eResourceSubId.EFFECT, _dungeonKind,
                                                 5u, 2u);
 
         // Background loads go through the download path, keyed by dungeon kind under the EFFECT
@@ -491,7 +491,7 @@ public class TorokkoResource
     public static System.Collections.IEnumerator LoadSprites(string path, uint key, Action<ResourceObj> callback)
     {
         ulong ukey = ResourceObj.MakeResourceFlg((uint)eResourceCategory.SPRITE,
-                                            (uint)eResourceSubId.SPRITE, (uint)key,
+                                            (uint)eResourceSubId.SPRITE, key,
                                             9u, 3u);
 
         // The caller supplies the full Resources path, and only the key is built here.
@@ -503,7 +503,7 @@ public class TorokkoResource
     public static System.Collections.IEnumerator LoadWebImage(string url, uint resId, Action<ResourceObj> callback)
     {
         ulong ukey = ResourceObj.MakeResourceFlg((uint)eResourceCategory.WEB_IMAGE,
-                                            (uint)eResourceSubId.WEB_IMAGE, (uint)resId,
+                                            (uint)eResourceSubId.WEB_IMAGE, resId,
                                             7u, 3u);
 
 

@@ -246,7 +246,7 @@ public static class TorokkoUtil
         // The result is the share of the before-to-after span that maxLevel has reached. For
         // example, with before 60, after 80 and maxLevel 70, the rate is 0.5. It is not clamped,
         // so a maxLevel outside the span gives a value below 0 or above 1.
-        var limitBreakRate = ((float)unit.maxLevel - (float)TorokkoConst.UNIT_MAX_LEVEL_BEFORE_LIMIT_BREAK_LEVEL) / ((float)TorokkoConst.UNIT_MAX_LEVEL_AFTER_LIMIT_BREAK_LEVEL - (float)TorokkoConst.UNIT_MAX_LEVEL_BEFORE_LIMIT_BREAK_LEVEL);
+        var limitBreakRate = (unit.maxLevel - (float)TorokkoConst.UNIT_MAX_LEVEL_BEFORE_LIMIT_BREAK_LEVEL) / (TorokkoConst.UNIT_MAX_LEVEL_AFTER_LIMIT_BREAK_LEVEL - (float)TorokkoConst.UNIT_MAX_LEVEL_BEFORE_LIMIT_BREAK_LEVEL);
         // Returned as a percentage, so the example gives 50.
         return limitBreakRate * 100;
     }

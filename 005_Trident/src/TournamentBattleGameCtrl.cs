@@ -217,7 +217,7 @@ public class TournamentBattleGameCtrl : TournamentBattleGameCtrlBase, IGameCtrl
                         case EventOperationCode.EVENT:
                             {
                                 //イベント受信は各プレイヤーの呼び出し毎にUpdateCntTotalカウント.
-                                SingletonMonoBehaviour<BattleManager>.Instance.peer.ParseEvent((Dictionary<byte, object>)key.Value.Parameters);
+                                SingletonMonoBehaviour<BattleManager>.Instance.peer.ParseEvent(key.Value.Parameters);
                             }
                             break;
                     }
@@ -568,7 +568,7 @@ public class TournamentBattleGameCtrl : TournamentBattleGameCtrlBase, IGameCtrl
 
     public GameCtrlBase GetBase()
     {
-        return this as GameCtrlBase;
+        return this;
     }
 
     protected override void CallbackRecoveryHpExecution(TeamCtrl myTeam, int healPower, eRecoveryType type)

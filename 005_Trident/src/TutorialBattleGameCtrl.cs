@@ -132,7 +132,7 @@ public class TutorialBattleGameCtrl:TutorialBattleGameCtrlBase, IGameCtrl
                     var ev = e.Key;
                     switch( ev ) {
                     case EventOperationCode.EVENT:
-                        BattleManager.Instance.peer.ParseEvent( (Dictionary<byte, object>)e.Value.Parameters );
+                        BattleManager.Instance.peer.ParseEvent( e.Value.Parameters );
                         break; 
                     }
                 }

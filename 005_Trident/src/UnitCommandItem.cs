@@ -60,7 +60,7 @@ public class UnitCommandItem : MonoBehaviour
 
         // data is dereferenced here when unlocked, so an unlocked non-zero id needs a master
         // entry.
-        m_NameText.color = m_Data.m_IsLock ? UtilColor.FontTextAlpha128Color : (Color)data.imageColor;
+        m_NameText.color = m_Data.m_IsLock ? UtilColor.FontTextAlpha128Color : data.imageColor;
 
         ResourceManager.Instance.StartCoroutine(SpriteResource.LoadSprite(SpriteResource.Kind.Command, (obj, atlas) =>
         {

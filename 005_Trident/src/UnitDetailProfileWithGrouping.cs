@@ -193,8 +193,8 @@ public class UnitDetailProfileWithGrouping : UnitDetailProfileBase {
             {
                 // UNIT_LEVEL holds the cumulative count needed for each level. For example, if
                 // UNIT_LEVEL[3]=100 and UNIT_LEVEL[4]=160 and count=130, the bar shows 30/60.
-                int current = (int)m_UnitData.count - TorokkoConst.UNIT_LEVEL[(int)m_UnitData.level];
-                int max = TorokkoConst.UNIT_LEVEL[m_UnitData.level + 1] - TorokkoConst.UNIT_LEVEL[(int)m_UnitData.level];
+                int current = (int)m_UnitData.count - TorokkoConst.UNIT_LEVEL[m_UnitData.level];
+                int max = TorokkoConst.UNIT_LEVEL[m_UnitData.level + 1] - TorokkoConst.UNIT_LEVEL[m_UnitData.level];
                 m_LevelBar.SetValueFree( current, max );
 
                 m_LevelBar.SetValueTextDirect( string.Format(TextGetter.Get("Common_Fraction_Format"), current, max) );

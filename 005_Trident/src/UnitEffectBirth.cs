@@ -544,7 +544,7 @@ public class UnitEffectBirth : UnitEffectProduct
 			},
 			eAssetType.MenuCharaModel,
 				this.gameObject,
-				( uint ) modelId,
+				 modelId,
 				SingletonMonoBehaviour<PlayerManager>.Instance.GetAvatarNo( modelId ) ) );
 		// obj stays null if the loader never invoked its callback, and onFinish receives that
 		// null.

@@ -285,7 +285,7 @@ public class UnitEffectBirthShort : UnitEffectProduct
 			},
 			eAssetType.MenuCharaModel,
 				this.gameObject,
-				( uint ) modelId,
+				 modelId,
 				SingletonMonoBehaviour<PlayerManager>.Instance.GetAvatarNo( modelId ) ) );
 		if( onFinish != null )
 		{

@@ -181,7 +181,7 @@ public class UnitEffectJoinLevelup : UnitEffectProduct
 
 			case eState.BirthStart:
 				// 白を作成
-				m_FlashEffect = GameObject.Instantiate( m_FlashEffectObj ) as GameObject;
+				m_FlashEffect = GameObject.Instantiate( m_FlashEffectObj );
 
 				SpriteRenderer[] renderer = m_FlashEffect.GetComponentsInChildren<SpriteRenderer>( true );
 				for (int i = 0; i < renderer.Length; i++) {
@@ -345,7 +345,7 @@ public class UnitEffectJoinLevelup : UnitEffectProduct
 				// テキストを作成
 				if( m_TextEffect == null )
 				{
-					m_TextEffect = GameObject.Instantiate(m_TextEffectObj) as GameObject;
+					m_TextEffect = GameObject.Instantiate(m_TextEffectObj);
 					SetSortingOffset(m_TextEffect, m_SortingOffset);
 					m_TextEffect.transform.SetParent( m_HeadEffectRoot );
 					m_TextEffect.transform.SetScale( 96.0f, 96.0f, 96.0f );
@@ -355,7 +355,7 @@ public class UnitEffectJoinLevelup : UnitEffectProduct
 				// 光を作成
 				if( m_BrightEffect == null )
 				{
-					m_BrightEffect = GameObject.Instantiate(m_BrightEffectObj) as GameObject;
+					m_BrightEffect = GameObject.Instantiate(m_BrightEffectObj);
 					SetSortingOffset(m_BrightEffect, m_SortingOffset);
 					m_BrightEffect.transform.SetParent( m_AbsorbRoot );
 					m_BrightEffect.transform.SetScale( 128.0f, 128.0f, 128.0f );
@@ -531,10 +531,10 @@ public class UnitEffectJoinLevelup : UnitEffectProduct
 				m_LoadAssetBundleName = null;
 			}
 			m_LoadAssetBundleName = assetBundleName;
-			obj = Instantiate(asset) as GameObject;
+			obj = Instantiate(asset);
 			ApplyShader( obj );
 		},
-		eAssetType.MenuCharaModel, gameObject, modelId, SingletonMonoBehaviour<PlayerManager>.Instance.GetAvatarNo((uint)modelId) ));
+		eAssetType.MenuCharaModel, gameObject, modelId, SingletonMonoBehaviour<PlayerManager>.Instance.GetAvatarNo(modelId) ));
 
 		if (onFinish != null)
 		{

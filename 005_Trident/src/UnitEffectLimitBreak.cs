@@ -120,17 +120,17 @@ public class UnitEffectLimitBreak : UnitEffectProduct
                 Vector3 basePos = m_BaseCharaTrans.localPosition;
                 Vector3 addPos = m_AddCharaTrans.localPosition;
                 // スピードチェンジ
-                if ((float)basePos.x < m_ChangeAccelStartDist)
+                if (basePos.x < m_ChangeAccelStartDist)
                 {
                     // Linear blend from m_FirstAccelDist at ChangeAccelStartDist down to
                     // m_EndAccelDist at ChangeAccelEndDist; past the end it extrapolates. With
                     // start 200, end 50, first 10, end accel 2 and x = 125, the step is 2 +
                     // 75/150*8 = 6 per frame. Equal start and end distances divide by zero.
-                    m_NowAccelDist = m_EndAccelDist + ((float)basePos.x - m_ChangeAccelEndDist) / (m_ChangeAccelStartDist - m_ChangeAccelEndDist) * (m_FirstAccelDist - m_EndAccelDist);
+                    m_NowAccelDist = m_EndAccelDist + (basePos.x - m_ChangeAccelEndDist) / (m_ChangeAccelStartDist - m_ChangeAccelEndDist) * (m_FirstAccelDist - m_EndAccelDist);
                 }
 
                 // 端まで移動
-                if ((float)basePos.x - (m_NowAccelDist * -1) > 0f)
+                if (basePos.x - (m_NowAccelDist * -1) > 0f)
                 {
                     m_BaseCharaTrans.AddPosX(m_NowAccelDist * -1);
                 }
@@ -142,7 +142,7 @@ public class UnitEffectLimitBreak : UnitEffectProduct
 
                 // The added copy starts at negative x and moves right by the same step, so both
                 // meet at 0.
-                if ((float)addPos.x + (m_NowAccelDist * 1) < 0f)
+                if (addPos.x + (m_NowAccelDist * 1) < 0f)
                 {
                     m_AddCharaTrans.AddPosX(m_NowAccelDist * 1);
                 }
@@ -157,13 +157,13 @@ public class UnitEffectLimitBreak : UnitEffectProduct
 
                 // Fade
                 float rate = 0f;
-                if ((float)basePos.x < m_FadeStartDist && (float)basePos.x > m_FadeEndDist)
+                if (basePos.x < m_FadeStartDist && basePos.x > m_FadeEndDist)
                 {
                     // Rate rises from 0 at FadeStartDist to 1 at FadeEndDist. With start 150, end
                     // 50 and x = 100, the rate is 0.5.
-                    rate = 1.0f - ((float)basePos.x - m_FadeEndDist) / (m_FadeStartDist - m_FadeEndDist);
+                    rate = 1.0f - (basePos.x - m_FadeEndDist) / (m_FadeStartDist - m_FadeEndDist);
                 }
-                else if ((float)basePos.x < m_FadeStartDist)
+                else if (basePos.x < m_FadeStartDist)
                 {
                     rate = 1f;
                 }
@@ -175,7 +175,7 @@ public class UnitEffectLimitBreak : UnitEffectProduct
                 ModelShaderUpdate(m_MatCharaObj, rate);
 
                 // Flash
-                if ((float)basePos.x < m_FlashStartDist)
+                if (basePos.x < m_FlashStartDist)
                 {
                     // Only the first frame past FlashStartDist spawns the flash; the state change
                     // guards against a second copy.
@@ -183,7 +183,7 @@ public class UnitEffectLimitBreak : UnitEffectProduct
                     {
                         m_State = eState.CharaMoveFlash;
 
-                        m_FlashEffect = Instantiate(m_FlashEffectObj) as GameObject;
+                        m_FlashEffect = Instantiate(m_FlashEffectObj);
                         m_FlashEffect.transform.SetParent(m_AbsorbRoot);
                         m_FlashEffect.transform.SetScale(200f);
                         m_FlashEffect.transform.SetRot(0f, 0f, 0f);
@@ -222,13 +222,13 @@ public class UnitEffectLimitBreak : UnitEffectProduct
 
                 // Runs for a single frame: spawns text and glow once, then moves straight to
                 // FinishWait.
-                m_TextEffect = Instantiate(m_TextEffectObj) as GameObject;
+                m_TextEffect = Instantiate(m_TextEffectObj);
                 m_TextEffect.transform.SetParent(m_HeadEffectRoot);
                 m_TextEffect.transform.SetScale(96, 96, 96);
                 m_TextEffect.transform.SetRot(0f, 0f, 0f);
                 m_TextEffect.transform.SetPos(new Vector3(0f, 0f, 40f));
 
-                m_BrightEffect = Instantiate(m_BrightEffectObj) as GameObject;
+                m_BrightEffect = Instantiate(m_BrightEffectObj);
                 m_BrightEffect.transform.SetParent(m_AbsorbRoot);
                 m_BrightEffect.transform.SetScale(128, 128, 128);
                 m_BrightEffect.transform.SetRot(0f, 0f, 0f);
@@ -392,7 +392,7 @@ public class UnitEffectLimitBreak : UnitEffectProduct
                     m_LoadAssetBundleName = null;
                 }
                 m_LoadAssetBundleName = assetBundleName;
-                add_obj = GameObject.Instantiate(asset) as GameObject;
+                add_obj = GameObject.Instantiate(asset);
 
                 ApplyShader(add_obj);
             }

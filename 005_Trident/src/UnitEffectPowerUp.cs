@@ -175,7 +175,7 @@ public class UnitEffectPowerUp : UnitEffectProduct
             case eState.FinishUnlockCommand:
                 // 残りの演出
 
-                m_TextEffect = Instantiate(m_TextEffectObj) as GameObject;
+                m_TextEffect = Instantiate(m_TextEffectObj);
                 // Sorting is shifted before parenting so the effect draws above whatever UI the
                 // caller offsets against.
                 SetSortingOffset(m_TextEffect, m_SortingOffset);
@@ -185,7 +185,7 @@ public class UnitEffectPowerUp : UnitEffectProduct
                 m_TextEffect.transform.SetPos(new Vector3(0f, 0f, 40f));
 
                 // キャラにシュワー
-                m_BrightEffect = Instantiate(m_BrightEffectObj) as GameObject;
+                m_BrightEffect = Instantiate(m_BrightEffectObj);
                 SetSortingOffset(m_BrightEffect, m_SortingOffset);
                 m_BrightEffect.transform.SetParent(m_AbsorbRoot);
                 m_BrightEffect.transform.SetScale(128, 128, 128);
@@ -365,7 +365,7 @@ public class UnitEffectPowerUp : UnitEffectProduct
                     m_LoadAssetBundleName = null;
                 }
                 m_LoadAssetBundleName = assetBundleName;
-                add_obj = GameObject.Instantiate(asset) as GameObject;
+                add_obj = GameObject.Instantiate(asset);
 
                 ApplyShader(add_obj);
             }

@@ -78,7 +78,7 @@ public class UnitEffectProduct : MonoBehaviour
 
 		if (_duplicate)
 		{
-			m_CharaObj = GameObject.Instantiate(_3dObj) as GameObject;
+			m_CharaObj = GameObject.Instantiate(_3dObj);
 		}
 		else
 		{

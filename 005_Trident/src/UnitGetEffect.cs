@@ -86,7 +86,7 @@ public class UnitGetEffect : MonoBehaviour
 			for (int i = 0; i < _list.Count; i++)
 			{
 				// Indices are 1-based; callbacks subtract 1 to find the data and icon slot.
-				InitializeIcon(m_MultiIconRoot, m_MultiObject, m_GetList[i], i + 1, (float)i * NEXT_ROLL_START_TIME);
+				InitializeIcon(m_MultiIconRoot, m_MultiObject, m_GetList[i], i + 1, i * NEXT_ROLL_START_TIME);
 			}
 		}
 	}

@@ -89,7 +89,7 @@ public class UnitGroupingListComponent : SortListComponent, IListController
         }
         
         // Row count rounds up, e.g. 10 units in 3 columns gives 4 rows, the last holding 1.
-        m_ListView.Initialize(this, Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), MAX_CELL_COUNT);
+        m_ListView.Initialize(this, Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), MAX_CELL_COUNT);
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ public class UnitGroupingListComponent : SortListComponent, IListController
 
     public void ListRefresh()
     {
-        m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), false);
+        m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), false);
     }
 
     /// <summary>
@@ -278,7 +278,7 @@ public class UnitGroupingListComponent : SortListComponent, IListController
     {
         Sort(m_SortCategory1, m_SortOrder1, m_SortCategory2, m_SortOrder2);
 
-        m_ListView.Refresh(Mathf.CeilToInt((float)ListItemCount() / (float)ListItemCellCount()), true);
+        m_ListView.Refresh(Mathf.CeilToInt(ListItemCount() / (float)ListItemCellCount()), true);
     }
 
     protected override void Sort(int _category, bool _order)

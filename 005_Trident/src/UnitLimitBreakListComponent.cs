@@ -36,7 +36,7 @@ public class UnitLimitBreakListComponent : SortListComponent, ListView.IListCont
 		this.Sort(this.m_SortCategory1, this.m_SortOrder1);
 		// The row count rounds up so a partial last row still shows; for example, 7 units in 3
 		// cells give 3 rows.
-		this.m_ListView.Initialize(this, Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()), 8, 0f, false);
+		this.m_ListView.Initialize(this, Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()), 8, 0f, false);
 		// With an empty list the grid is hidden and the "no material" text is shown instead.
 		base.DispSwitch((this.ListItemCount() <= 0) ? false : true, TextGetter.Get("List_LimitBreakMaterialNone"));
 		this.UpdateDispCount(this.ListItemCount(), this.ListItemMaxCount());
@@ -57,7 +57,7 @@ public class UnitLimitBreakListComponent : SortListComponent, ListView.IListCont
 
 	public void ListRefresh()
 	{
-		this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()), false);
+		this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()), false);
 	}
 
 	public void OnAnimationStart(ListView.IListItem item, bool enable, bool isRefresh)

@@ -63,10 +63,10 @@ public class UnitListComponent : SortListComponent, ListView.IListController
 		this.m_ScrollWitdh = this.m_ScrollContent.rect.width;
 		// Columns are the whole number of cell widths that fit. For example, a width of 700 with
 		// 156-wide cells gives 4 columns.
-		this.m_CellCount = (int)(this.m_ScrollWitdh / (float)this.m_One_Cell_Width);
+		this.m_CellCount = (int)(this.m_ScrollWitdh / this.m_One_Cell_Width);
 		// The leftover width is shared out as spacing between cells. For 700 and 156 the leftover
 		// is 76, and 76 divided by 4 columns gives 19.
-		this.m_layoutItemGrid.spacing = new Vector2((float)((int)(this.m_ScrollWitdh % (float)this.m_One_Cell_Width / (float)this.m_CellCount)), 0f);
+		this.m_layoutItemGrid.spacing = new Vector2(((int)(this.m_ScrollWitdh % this.m_One_Cell_Width / this.m_CellCount)), 0f);
 		// Half of the spacing is used as left padding so the grid sits centred.
 		this.m_layoutItemGrid.padding.left = (int)(this.m_layoutItemGrid.spacing.x / 2f);
 		for (int i = 0; i < this.m_EnableSortCategories.Length; i++)
@@ -75,14 +75,14 @@ public class UnitListComponent : SortListComponent, ListView.IListController
 		}
 		// Sorting has to come before the list view initializes, because it reads rows by index.
 		this.Sort(this.m_SortCategory1, this.m_SortOrder1);
-		this.m_ListView.Initialize(this, Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()), 8, 0f, false);
+		this.m_ListView.Initialize(this, Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()), 8, 0f, false);
 		base.DispSwitch((this.ListItemCount() <= 0) ? false : true, this.ListNoneText);
 		this.UpdateDispCount(this.ListItemCount(), this.ListItemMaxCount());
 	}
 
 	public void ListRefresh()
 	{
-		this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()), false);
+		this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()), false);
 	}
 
 	/// <summary>
@@ -92,8 +92,8 @@ public class UnitListComponent : SortListComponent, ListView.IListController
 	protected override void ListRectChangedAction()
 	{
 		this.m_ScrollWitdh = this.m_ScrollContent.rect.width;
-		this.m_CellCount = (int)(this.m_ScrollWitdh / (float)this.m_One_Cell_Width);
-		this.m_layoutItemGrid.spacing = new Vector2((float)((int)(this.m_ScrollWitdh % (float)this.m_One_Cell_Width / (float)this.m_CellCount)), 0f);
+		this.m_CellCount = (int)(this.m_ScrollWitdh / this.m_One_Cell_Width);
+		this.m_layoutItemGrid.spacing = new Vector2(((int)(this.m_ScrollWitdh % this.m_One_Cell_Width / this.m_CellCount)), 0f);
 		this.m_layoutItemGrid.padding.left = (int)(this.m_layoutItemGrid.spacing.x / 2f);
 		this.ListRefresh();
 	}

@@ -69,13 +69,13 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 		{
 			_init(this.m_List[0].UserUnitId);
 		}
-		this.m_ListView.Initialize(this, Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()), 8, 0f, false);
+		this.m_ListView.Initialize(this, Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()), 8, 0f, false);
 		this.UpdateDispCount(this.ListItemCount(), this.ListItemMaxCount());
 	}
 
 	public void ListRefresh()
 	{
-		this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()), false);
+		this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()), false);
 	}
 
 	/// <summary>
@@ -216,7 +216,7 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 	{
 		this.Sort(this.m_SortCategory1, this.m_SortOrder1, this.m_SortCategory2, this.m_SortOrder2);
 		// Passes true here, unlike the refresh in ListRefresh, after a user-started sort.
-		this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()), true);
+		this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()), true);
 	}
 
 	public void OnClickCategorySortRedBack()

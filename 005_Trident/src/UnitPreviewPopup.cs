@@ -196,7 +196,7 @@ public class UnitPreviewPopup : BasePopupView
 	private void CreateUnitModel(UserUnitData data, GameObject _model)
 	{
 		//Unit1モデル作成
-		mCharaModel = GameObject.Instantiate(_model) as GameObject;
+		mCharaModel = GameObject.Instantiate(_model);
 
 		// Shaders are swapped before parenting, so the model never renders under the popup with
 		// its bundled shaders.

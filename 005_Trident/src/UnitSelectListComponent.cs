@@ -50,7 +50,7 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
         this.Sort(this.m_SortCategory1, this.m_SortOrder1);
 
         // リストビュー初期化
-        this.m_ListView.Initialize(this, Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Initialize(this, Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
 
         // リスト表示切り替え
         this.DispSwitch(this.ListItemCount() > 0 ? true : false, TextGetter.Get("List_UnitNone"));
@@ -66,7 +66,7 @@ public class UnitSelectListComponent : SortListComponent, ListView.IListControll
     {
         // Row count rounds up so a partly filled last row is still shown, e.g. 13 units at 6 per
         // row gives 3 rows.
-        this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
     }
 
     /// <summary>

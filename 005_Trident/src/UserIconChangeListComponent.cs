@@ -49,7 +49,7 @@ public class UserIconChangeListComponent : SortListComponent, ListView.IListCont
         if (m_List.Count != 0)
         { 
             // リストビュー初期化
-            this.m_ListView.Initialize(this, Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+            this.m_ListView.Initialize(this, Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
         }
     }
 
@@ -58,7 +58,7 @@ public class UserIconChangeListComponent : SortListComponent, ListView.IListCont
     /// </summary>
     public void ListRefresh()
     {
-        this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
     }
 
     /// <summary>

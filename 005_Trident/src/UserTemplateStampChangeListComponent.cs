@@ -46,7 +46,7 @@ public class UserTemplateStampChangeListComponent : SortListComponent, ListView.
         this.DispSwitch(this.ListItemCount() > 0 ? true : false, null);
 
         // リストビュー初期化
-        this.m_ListView.Initialize(this, Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Initialize(this, Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
     }
 
     /// <summary>
@@ -54,7 +54,7 @@ public class UserTemplateStampChangeListComponent : SortListComponent, ListView.
     /// </summary>
     public void ListRefresh()
     {
-        this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ public class UserTemplateStampChangeListComponent : SortListComponent, ListView.
         // Swaps in a new list. The row count is computed again, so a list of a different length
         // resizes the view.
         m_List = _list;
-        this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
     }
 
 

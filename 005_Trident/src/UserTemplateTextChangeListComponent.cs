@@ -44,7 +44,7 @@ public class UserTemplateTextChangeListComponent : SortListComponent, ListView.I
         this.DispSwitch(this.ListItemCount() > 0 ? true : false, null);
 
         // リストビュー初期化
-        this.m_ListView.Initialize(this, Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Initialize(this, Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
 
     }
 
@@ -53,7 +53,7 @@ public class UserTemplateTextChangeListComponent : SortListComponent, ListView.I
     /// </summary>
     public void ListRefresh()
     {
-        this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
     }
 
     /// <summary>
@@ -62,7 +62,7 @@ public class UserTemplateTextChangeListComponent : SortListComponent, ListView.I
     public void ListRefresh(List<string> _list)
     {
         m_List = _list;
-        this.m_ListView.Refresh(Mathf.CeilToInt((float)this.ListItemCount() / (float)this.ListItemCellCount()));
+        this.m_ListView.Refresh(Mathf.CeilToInt(this.ListItemCount() / (float)this.ListItemCellCount()));
     }
 
     /// <summary>

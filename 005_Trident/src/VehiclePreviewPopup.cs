@@ -145,7 +145,7 @@ public class VehiclePreviewPopup : BasePopupView
 	public void Init(GameObject model, bool isApplyShader = false)
 	{
 		// モデル生成.
-		mVehicleModel = GameObject.Instantiate(model) as GameObject;
+		mVehicleModel = GameObject.Instantiate(model);
 
 		// シェーダーを差し替える
 		if (isApplyShader)

@@ -49,7 +49,7 @@ public class NonGameFriendsGraphInterface : IDisposable {
       getNonGameFriends(callback, offset, limit, cachePolicy, ThreadDispatcherHelper.Dispatcher);
     }
     else {
-      getNonGameFriends(callback, offset, limit, cachePolicy, (IThreadDispatcher)null);
+      getNonGameFriends(callback, offset, limit, cachePolicy, null);
     }
   }
 
@@ -67,7 +67,7 @@ public class NonGameFriendsGraphInterface : IDisposable {
     // The entry is registered before the native call, so a callback that fires at once still finds
     // it. The token travels as the native context pointer and is the only link back to the
     // caller's delegate.
-    _getNonGameFriends((GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallbackDelegate)GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallback, new System.IntPtr(token), offset, limit, cachePolicy);
+    _getNonGameFriends(GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallback, new System.IntPtr(token), offset, limit, cachePolicy);
   }
 
   /// <summary>
@@ -78,7 +78,7 @@ public class NonGameFriendsGraphInterface : IDisposable {
       getNonGameFriends(callback, offset, limit, ThreadDispatcherHelper.Dispatcher);
     }
     else {
-      getNonGameFriends(callback, offset, limit, (IThreadDispatcher)null);
+      getNonGameFriends(callback, offset, limit, null);
     }
   }
 
@@ -91,7 +91,7 @@ public class NonGameFriendsGraphInterface : IDisposable {
         GameFriendsGraphInterface._dispatchers.Add(token, dispatcher);
       }
     }
-    _getNonGameFriends((GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallbackDelegate)GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallback, new System.IntPtr(token), offset, limit);
+    _getNonGameFriends(GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallback, new System.IntPtr(token), offset, limit);
   }
 
   /// <summary>
@@ -102,7 +102,7 @@ public class NonGameFriendsGraphInterface : IDisposable {
       getNonGameFriends(callback, offset, ThreadDispatcherHelper.Dispatcher);
     }
     else {
-      getNonGameFriends(callback, offset, (IThreadDispatcher)null);
+      getNonGameFriends(callback, offset, null);
     }
   }
 
@@ -115,7 +115,7 @@ public class NonGameFriendsGraphInterface : IDisposable {
         GameFriendsGraphInterface._dispatchers.Add(token, dispatcher);
       }
     }
-    _getNonGameFriends((GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallbackDelegate)GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallback, new System.IntPtr(token), offset);
+    _getNonGameFriends(GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallback, new System.IntPtr(token), offset);
   }
 
   /// <summary>
@@ -126,7 +126,7 @@ public class NonGameFriendsGraphInterface : IDisposable {
       getNonGameFriends(callback, ThreadDispatcherHelper.Dispatcher);
     }
     else {
-      getNonGameFriends(callback, (IThreadDispatcher)null);
+      getNonGameFriends(callback, null);
     }
   }
 
@@ -139,7 +139,7 @@ public class NonGameFriendsGraphInterface : IDisposable {
         GameFriendsGraphInterface._dispatchers.Add(token, dispatcher);
       }
     }
-    _getNonGameFriends((GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallbackDelegate)GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallback, new System.IntPtr(token));
+    _getNonGameFriends(GameFriendsGraphInterface.WrapperGetPagingUserProfilesCallback, new System.IntPtr(token));
   }
 
   

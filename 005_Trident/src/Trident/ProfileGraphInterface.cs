@@ -54,7 +54,7 @@ public class ProfileGraphInterface : IDisposable {
       getProfile(callback, isWithProviderInfo, cachePolicy, ThreadDispatcherHelper.Dispatcher);
     }
     else {
-      getProfile(callback, isWithProviderInfo, cachePolicy, (IThreadDispatcher)null);
+      getProfile(callback, isWithProviderInfo, cachePolicy, null);
     }
   }
 
@@ -67,7 +67,7 @@ public class ProfileGraphInterface : IDisposable {
         _dispatchers.Add(token, dispatcher);
       }
     }
-    _getProfile((ProfileGraphInterface.WrapperGetUserProfileCallbackDelegate)WrapperGetUserProfileCallback, new System.IntPtr(token), isWithProviderInfo, cachePolicy);
+    _getProfile(WrapperGetUserProfileCallback, new System.IntPtr(token), isWithProviderInfo, cachePolicy);
   }
 
   public void getProfile(GetUserProfileCallbackDelegate callback, bool dispatchCallbackOnUnityThread = true) {
@@ -75,7 +75,7 @@ public class ProfileGraphInterface : IDisposable {
       getProfile(callback, ThreadDispatcherHelper.Dispatcher);
     }
     else {
-      getProfile(callback, (IThreadDispatcher)null);
+      getProfile(callback, null);
     }
   }
 
@@ -88,7 +88,7 @@ public class ProfileGraphInterface : IDisposable {
         _dispatchers.Add(token, dispatcher);
       }
     }
-    _getProfile((ProfileGraphInterface.WrapperGetUserProfileCallbackDelegate)WrapperGetUserProfileCallback, new System.IntPtr(token));
+    _getProfile(WrapperGetUserProfileCallback, new System.IntPtr(token));
   }
 
   internal delegate void WrapperGetUserProfileCallbackDelegate(bool isSuccess, bool isCache, IntPtr userProfilePtr, IntPtr errorPtr, IntPtr context);
