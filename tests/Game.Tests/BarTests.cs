@@ -128,7 +128,7 @@ namespace Game.Tests
                     Set(c, "m_LevelAlphaImage", Make<UnityUI.AlphaSplitImage>(i => Set(i, "m_Atlas", new UnityUI.AlphaSplitAtlas())));
                     foreach (string f in new[] { "m_UnitType", "m_Element" }) Set(c, f, null);
                 });
-                ((UnitListItem)cell).Initialize(0, new UserUnitData(D("userUnitId", 10, "unitId", 7, "level", 3, "maxLevel", 10, "rentalFlag", 0, "haveAvatarNoCsv", "0")), name => new UnityUI.AlphaSplitAtlas());
+                cell.Initialize(0, new UserUnitData(D("userUnitId", 10, "unitId", 7, "level", 3, "maxLevel", 10, "rentalFlag", 0, "haveAvatarNoCsv", "0")), name => new UnityUI.AlphaSplitAtlas());
                 Assert.True(((GameObject)Get(cell, "m_LevelRoot")).activeSelf);
                 Assert.False(((GameObject)Get(cell, "m_RentalIconObj")).activeSelf);
             }

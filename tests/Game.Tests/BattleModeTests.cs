@@ -155,7 +155,7 @@ namespace Game.Tests
         [InlineData(true)]
         public void PlayersHitTheBossAndGuildBossDamageBecomesBattlePoints(bool guild)
         {
-            GameCtrlBase s = guild ? (GameCtrlBase)new GuildBossServer() : new BossServer();
+            GameCtrlBase s = guild ? new GuildBossServer() : new BossServer();
             BattleRig.Start(s, true);
             var boss = BattleRig.Team(2, 1); boss.bossType = (uint)BossType.MOLE_RIDER; boss.vehicleInfo.vehicleId = VehicleID.MOLE_RIDER;
             s.SetQuestData(BattleRig.Quest(boss, BattleRig.Team(1, 100001, CommandID.NORMAL_ATTACK)));

@@ -33,7 +33,7 @@ namespace Game.Tests
                 var menu = MenuRig.Build<DungeonListMenu>(eScreenId.DungeonListMenu);
                 var map = new UserMapData(D("mapId", 1203));
 
-                MenuRig.Call(menu, "OnSelectMap", map, (Action)null);
+                MenuRig.Call(menu, "OnSelectMap", map, null);
                 var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
                 Assert.True(rig.RunUntil(() => scenes.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
                 var create = rig.Server.Calls.Find(c => c.Path == "team/create");
@@ -55,7 +55,7 @@ namespace Game.Tests
                 Assert.True(rig.RunUntil(() => SingletonMonoBehaviour<PlayerManager>.Instance.PreMainMenuApiResult != null), "no mypage reply");
                 var menu = MenuRig.Build<DungeonListMenu>(eScreenId.DungeonListMenu);
 
-                MenuRig.Call(menu, "OnEntryRandomTeam", new UserMapData(D("mapId", 1204)), (Action)null);
+                MenuRig.Call(menu, "OnEntryRandomTeam", new UserMapData(D("mapId", 1204)), null);
                 var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
                 Assert.True(rig.RunUntil(() => scenes.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false) != null), "no grouping transfer");
                 Assert.Equal("1204", rig.Server.Calls.Find(c => c.Path == "team/autoMatching").Params["mapId"].ToString());

@@ -251,7 +251,7 @@ namespace Game.Tests
                 {
                     var top = MenuRig.Inactive<GuildCompetitionTopMenu>("GuildCompetitionTopMenu");
                     Type[] pages = { typeof(GuildCompetitionInfoMenu), typeof(GuildCompetitionMyInfoMenu), typeof(GuildCompetitionRankingMenu), typeof(GuildCompetitionMemberMenu), typeof(GuildCompetitionPreResultMenu) };
-                    MenuRig.Set(top, "m_GuildWarAgainstMenuPrefabs", Array.ConvertAll(pages, p => (BaseBattleFrontSubMenu)SocialRig.Fill((Component)MenuRig.Inactive<RectTransform>(p.Name).gameObject.AddComponent(p))));
+                    MenuRig.Set(top, "m_GuildWarAgainstMenuPrefabs", Array.ConvertAll(pages, p => (BaseBattleFrontSubMenu)SocialRig.Fill(MenuRig.Inactive<RectTransform>(p.Name).gameObject.AddComponent(p))));
                     SocialRig.Fill(top);
                     top.gameObject.SetActive(true);    // Awake builds the pages and hides the menu
                     top.gameObject.SetActive(true);    // the battle front hub shows it as it opens it

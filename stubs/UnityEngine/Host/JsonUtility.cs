@@ -168,7 +168,7 @@ namespace UnityEngine
                     value = t == typeof(float) ? (float)d : t == typeof(double) ? d
                         : t == typeof(long) && long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var lv) ? lv
                         : t == typeof(ulong) && ulong.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var uv) ? uv
-                        : t == typeof(char) ? (object)(char)(int)d
+                        : t == typeof(char) ? (char)(int)d
                         : Convert.ChangeType(Math.Truncate(d), t, CultureInfo.InvariantCulture);
                     return true;
                 }
