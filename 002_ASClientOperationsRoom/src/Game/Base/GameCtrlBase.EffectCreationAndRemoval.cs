@@ -916,11 +916,11 @@ namespace ASClientOperations.Room.Game.Base
                     }
 
                     // 状態異常
-                    bool hasPoisonResist = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100010)
+                    bool hasPoisonResist = oTeam.mCommonEffectList.Where(a => a.mEffectId == EffectID.POISON_RESIST)
                         .Sum(a => a.mParam1) >= 1;
-                    bool hasParalysisResist = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100009)
+                    bool hasParalysisResist = oTeam.mCommonEffectList.Where(a => a.mEffectId == EffectID.PARALYSIS_RESIST)
                         .Sum(a => a.mParam1) >= 1;
-                    bool hasIceCrackResist = oTeam.mCommonEffectList.Where(a => (int) a.mEffectId == 100011)
+                    bool hasIceCrackResist = oTeam.mCommonEffectList.Where(a => a.mEffectId == EffectID.ICECRACK_RESIST)
                         .Sum(a => a.mParam1) >= 1;
 
                     if (((aDmgInfo.effectBitArray & 8) != 0 && !hasPoisonResist) || ((aDmgInfo.effectBitArray & 4) != 0 && !hasParalysisResist) ||
