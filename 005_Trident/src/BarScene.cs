@@ -38,9 +38,9 @@ public class BarScene : BaseScene
     {
         // Only the last two digits pick the prefab, e.g. 7003 gives 7003 % 1000 = 3, then 3 % 100
         // = 3, index 3; a number whose last two digits exceed the prefab count throws.
-        int num = screenNo % 1000;
-        int num2 = num % 100;
-        BaseMenu baseMenu = base.CreateScreen(this.menuPrefabList[num2]);
+        int baseScreenNo = screenNo % 1000;
+        int tailNum = baseScreenNo % 100;
+        BaseMenu baseMenu = base.CreateScreen(this.menuPrefabList[tailNum]);
         // Dictionary.Add throws if the same screen number is loaded twice.
         this.m_LoadedMenuDict.Add(screenNo, baseMenu);
         return baseMenu;

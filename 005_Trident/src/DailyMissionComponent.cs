@@ -275,9 +275,9 @@ public class DailyMissionComponent : SortListComponent ,ListView.IListController
 
 	private int ArchiveSort(DailyMissionData a, DailyMissionData b)
 	{
-		int num1 = (int)a.State;
-		int num2 = (int)b.State;
-		int ret = num1 - num2;
+		int stateA = (int)a.State;
+		int stateB = (int)b.State;
+		int ret = stateA - stateB;
 		// The enum values set the state order; missions with the same state are ordered by id.
 		return ret != 0 ? ret * m_SortOrderValue1 : DefaultSort(a,b);
 	}

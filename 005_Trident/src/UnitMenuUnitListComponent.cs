@@ -262,26 +262,26 @@ public class UnitMenuUnitListComponent : SortListComponent, ListView.IListContro
 
 	private int GetTimeSort(UserUnitData a, UserUnitData b, int order)
 	{
-		int num = (int)a.UserUnitId - (int)b.UserUnitId;
-		return num * order;
+		int diff = (int)a.UserUnitId - (int)b.UserUnitId;
+		return diff * order;
 	}
 
 	private int LvSort(UserUnitData a, UserUnitData b, int order)
 	{
-		int num = a.level - b.level;
-		return num * order;
+		int diff = a.level - b.level;
+		return diff * order;
 	}
 
 	private int TypeSort(UserUnitData a, UserUnitData b, int order)
 	{
-		int num = (int)(a.unitType - b.unitType);
-		return num * order;
+		int diff = (int)(a.unitType - b.unitType);
+		return diff * order;
 	}
 
 	private int ElementSort(UserUnitData a, UserUnitData b, int order)
 	{
-		int num = (int)(a.unitElement - b.unitElement);
-		return num * order;
+		int diff = (int)(a.unitElement - b.unitElement);
+		return diff * order;
 	}
 
 	protected virtual UserConfigData.eSortScene GetSortScene()
