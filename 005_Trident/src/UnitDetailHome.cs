@@ -221,8 +221,8 @@ public class UnitDetailHome : UnitDetailViewParts
 		if (this.m_HomeType == UnitDetailHome.eHomeType.Detail)
 		{
 			MasterUnit.MasterUnitData masterUnitData = MasterBase<MasterUnit, MasterUnit.MasterUnitData>.Get(this.m_UserUnitData.unitId.ToString());
-			bool flag = this.m_UserUnitData.level == masterUnitData.maxLevel;
-			if (flag)
+			bool isMaxLevel = this.m_UserUnitData.level == masterUnitData.maxLevel;
+			if (isMaxLevel)
 			{
 				this.m_PowerUpUnlock.SetActive(true);
 				this.m_LimitBreakUnlock.SetActive(false);
@@ -286,8 +286,8 @@ public class UnitDetailHome : UnitDetailViewParts
 		MasterUnit.MasterUnitData masterUnitData = MasterBase<MasterUnit, MasterUnit.MasterUnitData>.Get(this.m_UserUnitData.unitId.ToString());
 		// Power-up is refused with an alert once the unit is at max level. Limit break below
 		// reverses this rule and is allowed only at max level.
-		bool flag = this.m_UserUnitData.level == masterUnitData.maxLevel;
-		if (flag)
+		bool isMaxLevel = this.m_UserUnitData.level == masterUnitData.maxLevel;
+		if (isMaxLevel)
 		{
 			SingletonMonoBehaviour<MenuManager>.Instance.OpenAlert(TextGetter.Get("Popup_Head_PowerUp_Unlock"), TextGetter.Get("Popup_Body_PowerUp_Unlock"), TextGetter.Get("Popup_Ok"), delegate(AlertDialog dialog, AlertDialog.eButton Button)
 			{
@@ -316,8 +316,8 @@ public class UnitDetailHome : UnitDetailViewParts
 	{
 		TorokkoSound.PlaySelectSe();
 		MasterUnit.MasterUnitData masterUnitData = MasterBase<MasterUnit, MasterUnit.MasterUnitData>.Get(this.m_UserUnitData.unitId.ToString());
-		bool flag = this.m_UserUnitData.level == masterUnitData.maxLevel;
-		if (flag)
+		bool isMaxLevel = this.m_UserUnitData.level == masterUnitData.maxLevel;
+		if (isMaxLevel)
 		{
 			if (this.m_ClickLimitBreak != null)
 			{
