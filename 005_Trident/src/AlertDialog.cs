@@ -204,6 +204,12 @@ public class AlertDialog : Dialog
         button.onClick.RemoveAllListeners();
         button.onClick.AddListener(delegate
         {
+            // Every button is locked before the callback runs to block double taps; a callback that
+            // keeps the dialog open must call SetButtonsEnable to unlock them.
+            for (int i = 0; i < this.m_Buttons.Length; i++)
+            {
+                this.m_Buttons[i].interactable = false;
+            }
             // With no callback the click plays the cancel sound and closes the dialog, whichever
             // button was pressed.
             if (onClick == null)
@@ -215,12 +221,6 @@ public class AlertDialog : Dialog
             {
                 this.PlaySe(whichButton);
                 onClick(this, whichButton);
-            }
-            // Every button is locked after the first click to block double taps; a callback that
-            // keeps the dialog open must call SetButtonsEnable to unlock them.
-            for (int i = 0; i < this.m_Buttons.Length; i++)
-            {
-                this.m_Buttons[i].interactable = false;
             }
         });
     }

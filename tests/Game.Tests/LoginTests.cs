@@ -188,6 +188,19 @@ namespace Game.Tests
             });
         }
 
+        // An alert's button whose action keeps the alert open and unlocks its buttons (SetButtonsEnable, as the
+        // app update alert does) leaves them pressable.
+        [Fact]
+        public void AlertActionThatKeepsItOpenUnlocksItsButtons()
+        {
+            using (var rig = new MenuRig(call => null))
+            {
+                AlertDialog alert = MenuManager.Instance.OpenAlert("", "retry?", "Retry", (a, which) => a.SetButtonsEnable());
+                MenuRig.Press(alert, AlertDialog.eButton.Positive);
+                Assert.True(alert.GetButtonObject(AlertDialog.eButton.Positive).GetComponent<Button>().interactable);
+            }
+        }
+
         // An error reply without popup data to a call that gave no error callback opens the generic error alert.
         [Fact]
         public void ErrorWithoutPopupDataOpensTheGenericAlert()
