@@ -748,8 +748,7 @@ public class SceneControlManager : SingletonMonoBehaviour<SceneControlManager>
 
         SetTransferData(KeyConst.KEY_PRE_BATTLEMODESELECT, 1);
 
-        // Passes an eSceneId value where a screen ID is expected, as do the next two methods.
-        ScreenTransitionFoward((int)eSceneId.BattleModeSelect, true, true);
+        ScreenTransitionFoward((int)eScreenId.BattleModeSelectMenu, true, true);
     }
 
     /// <summary>
@@ -759,7 +758,7 @@ public class SceneControlManager : SingletonMonoBehaviour<SceneControlManager>
     {
         SetTransferData(KeyConst.KEY_PRE_BATTLEARENA, 1);
 
-        ScreenTransitionFoward((int)eSceneId.BattleArenaMenu, true, true);
+        ScreenTransitionFoward((int)eScreenId.BattleArenaMenu, true, true);
     }
 
     /// <summary>
@@ -769,7 +768,7 @@ public class SceneControlManager : SingletonMonoBehaviour<SceneControlManager>
     {
         SetTransferData(KeyConst.KEY_PRE_DUNGEONBATTLE, 1);
 
-        ScreenTransitionFoward((int)eSceneId.DungeonBattleMenu, true, true);
+        ScreenTransitionFoward((int)eScreenId.DungeonBattleMenu, true, true);
     }
 
 	#endregion

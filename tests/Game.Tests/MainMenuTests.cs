@@ -131,5 +131,28 @@ namespace Game.Tests
                 Assert.Empty(rig.PathErrors());
             }
         }
+
+        // Back from the battle mode select screen, mypage/info fails: closing its alert goes back to the
+        // mode select screen (its scene, BattleModeSelect), with the back flag handed over.
+        [Fact]
+        public void AFailedMypageAfterTheModeSelectGoesBackToIt()
+        {
+            using (var rig = new MenuRig(call => call.Path == "user/login" ? LoginReply((int)eTutorialState.TutorialEnd) : null))
+            {
+                rig.Login();
+                var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
+                MenuRig.Set(scenes, "mOldScreenId", (int)eScreenId.BattleModeSelectMenu);   // the screen the player left for the main menu
+                rig.Server.Code = 1;
+                rig.LoadScene<MainScene>("m_ScreenUserRegistPrefabList", Prefab());
+                Assert.True(rig.RunUntil(() => MenuRig.Alerts().Count > 0), "no mypage error");
+                Assert.Equal("mypage/info", rig.Server.Calls[rig.Server.Calls.Count - 1].Path);
+
+                MenuRig.Press(AlertDialog.eButton.Positive);
+                Assert.True(rig.RunUntil(() => (int)MenuRig.Get(scenes, "mTransitionScreenId") == (int)eScreenId.BattleModeSelectMenu), "not to the mode select");
+                Assert.Equal(1, scenes.GetTransferData(KeyConst.KEY_PRE_BATTLEMODESELECT, false));
+                Assert.True(rig.RunUntil(() => MenuRig.Get(scenes, "mTransitionState").ToString() is "SceneLoadWait" or "Error"), "no scene load");
+                Assert.Equal("SceneLoadWait", MenuRig.Get(scenes, "mTransitionState").ToString());
+            }
+        }
     }
 }
