@@ -6,7 +6,7 @@ public class AlertDialog : Dialog
 {
     public class Builder
     {
-        private bool mCancelable;
+        private bool mCancelable = true;
 
         private string mMessage;
 
@@ -128,6 +128,7 @@ public class AlertDialog : Dialog
                 this.mAlertDialog.SetButton(eButton.Positive, this.mPositiveBtnText, this.mOnClickPositive);
             }
             this.mAlertDialog.SetSystemable(this.mSystemable);
+            this.mAlertDialog.SetCancelable(this.mCancelable);
             this.mAlertDialog.Show();
             // Sizing runs after Show so the text already holds the message and
             // preferredWidth/preferredHeight reflect it. Width is capped at maxTextWidth and wraps

@@ -201,6 +201,22 @@ namespace Game.Tests
             }
         }
 
+        // The back key presses an alert's cancel button only when the alert was built cancelable (the default).
+        [Theory]
+        [InlineData(null, 1)]
+        [InlineData(false, 0)]
+        public void BackKeyCancelsAnAlertOnlyWhenBuiltCancelable(bool? cancelable, int cancels)
+        {
+            using (var rig = new MenuRig(call => null))
+            {
+                int pressed = 0;
+                var builder = new AlertDialog.Builder().SetMessage("leave?").SetNegativeButton("No", (a, which) => pressed++);
+                if (cancelable != null) builder.SetCancelable(cancelable.Value);
+                builder.Show().BackKeyPressed();
+                Assert.Equal(cancels, pressed);
+            }
+        }
+
         // An error reply without popup data to a call that gave no error callback opens the generic error alert.
         [Fact]
         public void ErrorWithoutPopupDataOpensTheGenericAlert()
