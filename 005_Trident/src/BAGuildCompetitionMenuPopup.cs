@@ -55,10 +55,11 @@ public class BAGuildCompetitionMenuPopup : BasePopupView
         //ダンジョン一覧から開く
         SingletonMonoBehaviour<SceneControlManager>.Instance.SetTransferData("DUNGEON_INFO_POP", true);
         // Sets the transfer flag before the fade, so the next scene opens from the dungeon list.
-        // The tap guard closes in the fade callback.
+        // The tap guard closes and the grouping screen opens in the fade callback.
         MenuManager.OpenFadeView(() =>
         {
             MenuManager.CloseTapGuard();
+            SingletonMonoBehaviour<SceneControlManager>.Instance.ScreenTransitionFoward((int)eScreenId.GroupingMenu, true, true);
         },0.5f,true);
     }
 

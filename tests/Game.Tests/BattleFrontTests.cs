@@ -120,6 +120,39 @@ namespace Game.Tests
             finally { FrontRig.Finish(); }
         }
 
+        // The pre-start menu popup over the guild competition, on the guild's own page while the competition
+        // runs: the page's move to grouping fades to the grouping screen with the dungeon info flagged.
+        [Fact]
+        public void Competition_popup_character_choice_goes_to_grouping()
+        {
+            try
+            {
+                var now = System.DateTime.Now;
+                FrontRig.Start(c => c.Path == "guildCompetition/info" ? new Dictionary<string, object> { { "competitionData", new Dictionary<string, object> {
+                    { "guildCompetitionId", 4 }, { "name", "Cup" }, { "mapId", 1 },
+                    { "startTime", now.AddHours(-1).ToString("yyyy/MM/dd HH:mm:ss") }, { "endTime", now.AddHours(1).ToString("yyyy/MM/dd HH:mm:ss") } } } } : null);
+                var top = MenuRig.Inactive<BAGuildCompetitionTopMenu>("BAGuildCompetitionTopMenu");
+                System.Type[] pages = { typeof(GuildCompetitionInfoMenu), typeof(GuildCompetitionMyInfoMenu), typeof(GuildCompetitionRankingMenu), typeof(GuildCompetitionMemberMenu), typeof(GuildCompetitionPreResultMenu) };
+                MenuRig.Set(top, "m_GuildWarAgainstMenuPrefabs", System.Array.ConvertAll(pages, p => (BaseBattleFrontSubMenu)SocialRig.Fill(MenuRig.Inactive<RectTransform>(p.Name).gameObject.AddComponent(p))));
+                SocialRig.Fill(top);
+                top.gameObject.SetActive(true);
+                var popup = FrontRig.Build<BAGuildCompetitionMenuPopup>("BAGuildCompetitionMenuPopup");
+                MenuRig.Set(popup, "m_BattleFrontMenuList", top);
+                popup.gameObject.SetActive(true);
+                popup.Init();
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Count == 1 && !((GameObject)MenuRig.Get(top, "m_objIndicator")).activeSelf));
+                Assert.Equal("guildCompetition/info", FrontRig.Calls[0].Path);
+                Assert.Equal(BAGuildCompetitionTopMenu.eMenuType.MyInfo, MenuRig.Get(top, "m_eMenuType"));
+
+                var page = ((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_GuildCompetitionMenuList"))[(int)BAGuildCompetitionTopMenu.eMenuType.MyInfo];
+                MenuRig.Call(page, "OnTransitionGrouping");
+                var scenes = SingletonMonoBehaviour<SceneControlManager>.Instance;
+                Assert.True(FrontRig.WaitFor(() => (int)MenuRig.Get(scenes, "mTransitionScreenId") == (int)eScreenId.GroupingMenu), "not to grouping");
+                Assert.Equal(true, scenes.GetTransferData(KeyConst.KEY_GROUPING_DUNGEON_INFO_POP, false));
+            }
+            finally { FrontRig.Finish(); }
+        }
+
         // The operator's promotion exam button: the exam menu asks promotionexam/detail for the
         // courses open now and keeps them.
         [Fact]
