@@ -187,7 +187,7 @@ public abstract class BasePush
         LocalPushDataList.Add( setup );
 
         // Runs before the new push is sent natively, so it also sends the entry just added; the ID
-        // then gets set twice with the same delay.
+        // then gets set twice, last with the delay counted from sinceDate.
         CheckLocalNotification();
 
         // The delay is whole seconds from sinceDate to fireDate, e.g. 10:00 to 12:30 gives 9000. A
@@ -292,14 +292,14 @@ public abstract class BasePush
                 DateTime.Now > LocalPushDataList[index].fireDate )
             {
                 // An entry is dropped only if it is enabled and already past its fire time; other
-                // enabled entries are sent to the OS again with their stored delay, and disabled
-                // ones are cancelled natively but kept.
+                // enabled entries are sent to the OS again with the time left to their fire time, and
+                // disabled ones are cancelled natively but kept.
                 DeleteLocalNotificationWithId( LocalPushDataList[index].notifyId );
                 LocalPushDataList.Remove( LocalPushDataList[index] );
             }
             else if( CheckPushEnable(LocalPushDataList[index].notifyId) == true )
             {
-                int fireDelay = (int)LocalPushDataList[index].fireDate.Subtract( LocalPushDataList[index].sinceDate ).TotalSeconds;
+                int fireDelay = (int)LocalPushDataList[index].fireDate.Subtract( DateTime.Now ).TotalSeconds;
                 SetNativeLocalNotification( LocalPushDataList[index].notifyId, LocalPushDataList[index].message, fireDelay );
             }
             else
