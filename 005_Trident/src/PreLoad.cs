@@ -43,13 +43,13 @@ public class PreLoad : SingletonMonoBehaviour<PreLoad>
     /// <summary>
     /// プレインストール
     /// </summary>
-    private Configuration.eSystemMode mMode;
+    private Configuration.eSystemMode mMode = SystemManager.Mode;
     private Configuration.eSystemMode mPrevMode;
 
     public void StartInstallPreLoadDatas(Action onPreloading, Action _endCall)
     {
-        mMode = SystemManager.Mode;
         mPrevMode = mMode;
+        mMode = SystemManager.Mode;
         StartCoroutine(InstallPreLoadDatas(onPreloading, _endCall));
     }
 
