@@ -443,13 +443,14 @@ public class GuildOptionRecruitMenu : MonoBehaviour
     /// <summary>APIエラーレスポンス</summary>
     private void OnErrorApi(NetworkAPI_Base _baseApi)
     {
-        // Errors after the panel closes are dropped, and the tap guard is not closed on that path.
+        // The tap guard opened for the request is closed first; errors after the panel closes are
+        // then dropped without an alert.
+        MenuManager.CloseTapGuard();
         if (IsClose)
         {
             return;
         }
 
-        MenuManager.CloseTapGuard();
         // 失敗時、NetworkAPIのエラーをポップアップ表示する。
         string strOkbtn = string.Empty;
         if (_baseApi != null && _baseApi.GetPopupData(true) != null && !string.IsNullOrEmpty(_baseApi.GetPopupData(true).leftBtnName))

@@ -121,6 +121,24 @@ namespace Game.Tests
             }
         }
 
+        // The recruit tab sends a settings change and is left (the Info tab shown) before the server refuses it:
+        // the tap guard opened for the request closes, so the guild options take taps again.
+        [Fact]
+        public void GuildRecruitSettingRefusedAfterTheTabIsLeftClosesTheTapGuard()
+        {
+            using (var rig = new SocialRig(c => { SocialRig.CurrentServer.Code = 1; return null; }))
+            {
+                var recruit = SocialRig.Fill(MenuRig.Inactive<GuildOptionRecruitMenu>("GuildOptionRecruitMenu"), 1);
+                recruit.gameObject.SetActive(true);
+                recruit.OnClickRecruitFree();
+                Assert.True(MenuRig.TapGuardOpen());
+                recruit.gameObject.SetActive(false);
+
+                Assert.True(rig.RunUntilCalls(1, () => !MenuRig.TapGuardOpen()));
+                Assert.Equal("guild/setting", rig.Calls[0].Path);
+            }
+        }
+
         static Dictionary<string, object> Stamp(int grid, bool lucky)
         {
             return new Dictionary<string, object> { { "userId", 2000000 + grid }, { "gridNo", grid }, { "luckyFlag", lucky ? 1 : 0 }, { "displayStatus", 2 }, { "name", "M" + grid }, { "iconId", 1 } };
