@@ -25,6 +25,8 @@ public class GuerrillaMapData : BaseMapData
 	public GuerrillaMapData( Dictionary<string,object> _dicData )
 		: base( _dicData )
 	{
+		// The base constructor has parsed the response's "endTime" into limitDate.
+		m_EndDate = limitDate;
 		// The lists are cleared before filling, so anything the base constructor put in them is
 		// replaced by this response's lists.
 		m_EnemyDataList.Clear(); 
@@ -63,6 +65,7 @@ public class GuerrillaMapData : BaseMapData
 	public GuerrillaMapData( Dictionary<string,object> _dicData, DateTime _time )
 		:base( _dicData, _time )
 	{
+		m_EndDate = limitDate;
 		m_EnemyDataList.Clear(); 
 		if( _dicData.ContainsKey("enemyList") ){
 			List<object> enemyDataListObj = DataGetter.GetDictData<List<object> > ( _dicData, "enemyList" );
