@@ -27,6 +27,7 @@ public class GuerrillaMapData : BaseMapData
 	{
 		// The base constructor has parsed the response's "endTime" into limitDate.
 		m_EndDate = limitDate;
+		m_EndTime = limitDate.TimeOfDay;
 		// The lists are cleared before filling, so anything the base constructor put in them is
 		// replaced by this response's lists.
 		m_EnemyDataList.Clear(); 
@@ -66,6 +67,7 @@ public class GuerrillaMapData : BaseMapData
 		:base( _dicData, _time )
 	{
 		m_EndDate = limitDate;
+		m_EndTime = limitDate.TimeOfDay;
 		m_EnemyDataList.Clear(); 
 		if( _dicData.ContainsKey("enemyList") ){
 			List<object> enemyDataListObj = DataGetter.GetDictData<List<object> > ( _dicData, "enemyList" );

@@ -204,6 +204,7 @@ namespace Game.Tests
                 Assert.True(FrontRig.WaitFor(() => MenuRig.Get(exam, "m_GuerrillaMapList") != null));
                 var map = Assert.Single((List<BaseMapData>)MenuRig.Get(exam, "m_GuerrillaMapList"));
                 Assert.Equal(new System.DateTime(2000, 1, 2, 12, 34, 56), map.endDate);
+                Assert.Equal(new System.TimeSpan(12, 34, 56), map.endTime);
             }
             finally { FrontRig.Finish(); }
         }
