@@ -303,15 +303,15 @@ public class BattleLogListItem
         bool enableTapShare;
         if ( this.m_BattleLogData.AleadyPlayed )
         {
-            buttonSpriteName = NOT_PLAYED_LOG_BUTTON_SPRITE_NAME;
-            frameSpriteName = NOT_PLAYED_LOG_FRAME_SPRITE_NAME;
+            buttonSpriteName = ALREADY_PLAYED_LOG_BUTTON_SPRITE_NAME;
+            frameSpriteName = ALREADY_PLAYED_LOG_FRAME_SPRITE_NAME;
             enableTapShare = true;
             this.CachedTransform.SetHeight( ALREADY_PLAYED_LOG_HEIGHT );
         }
         else
         {
-            buttonSpriteName = ALREADY_PLAYED_LOG_BUTTON_SPRITE_NAME;
-            frameSpriteName = ALREADY_PLAYED_LOG_FRAME_SPRITE_NAME;
+            buttonSpriteName = NOT_PLAYED_LOG_BUTTON_SPRITE_NAME;
+            frameSpriteName = NOT_PLAYED_LOG_FRAME_SPRITE_NAME;
             enableTapShare = false;
             this.CachedTransform.SetHeight( NOT_PLAYED_LOG_HEIGHT );
         }

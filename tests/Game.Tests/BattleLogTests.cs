@@ -114,6 +114,34 @@ namespace Game.Tests
             }
         }
 
+        // A battle log row wears the played frame and button once its replay has been watched, the
+        // not-played ones before.
+        [Theory]
+        [InlineData(true, "info_Frame_FF822E", "btn_frame_FF822E")]
+        [InlineData(false, "info_frame_DDC5A8", "button_type_07_BfFrame")]
+        public void LogRowFrameFollowsWhetherItWasPlayed(bool played, string frame, string button)
+        {
+            try
+            {
+                var atlas = new UnityUI.AlphaSplitAtlas();
+                MenuRig.Set(atlas, "m_Sprites", new[] { "info_frame_DDC5A8", "info_Frame_FF822E", "button_type_07_BfFrame", "btn_frame_FF822E" }.Select(n => new Sprite { name = n }).ToArray());
+                Func<UnityUI.AlphaSplitImage> image = () => MenuRig.Make<UnityUI.AlphaSplitImage>(i => MenuRig.Set(i, "m_Atlas", atlas));
+                var item = MenuRig.Make<BattleLogListItem>(i =>
+                {
+                    SocialRig.Fill(i);
+                    MenuRig.Set(i, "m_RootResults", new GameObject[0]);
+                    MenuRig.Set(i, "m_ImgFrames", new[] { image() });
+                    MenuRig.Set(i, "m_ImgButtonFrames", new[] { image() });
+                });
+                var log = JsonUtility.FromJson<BattleLogData>("{\"battleId\":\"77\",\"roomType\":1,\"entryData\":{\"mapId\":1,\"entryTeamList\":[]}}");
+                log.SetPlayStatus(played);
+                item.Initialize(0, log, null, null, null, null, null);
+                Assert.Equal(frame, ((UnityUI.AlphaSplitImage[])MenuRig.Get(item, "m_ImgFrames"))[0].CurrentSprite.name);
+                Assert.Equal(button, ((UnityUI.AlphaSplitImage[])MenuRig.Get(item, "m_ImgButtonFrames"))[0].CurrentSprite.name);
+            }
+            finally { MenuRig.Reset(); }
+        }
+
         // A replay of another version is refused before it is read; a broken one is refused when it is read.
         [Theory]
         [InlineData(true, "old replay")]
