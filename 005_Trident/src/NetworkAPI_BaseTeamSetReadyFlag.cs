@@ -16,12 +16,13 @@ public abstract class NetworkAPI_BaseTeamSetReadyFlag : NetworkAPI_Base
     }
 
     /// <summary>
-    /// Only the player's id goes into the request data.
+    /// The player's id and the ready state asked for (1 ready, 0 not) go into the request data.
     /// </summary>
     public void Run(bool isReady, Action<NetworkAPI_Base> onSuccess, Action<NetworkAPI_Base> onError)
     {
         Hashtable data = new Hashtable();
         data["userId"] = PlayerManager.UserId;
+        data["readyFlag"] = isReady ? 1 : 0;
 
         Run(data, false, onSuccess, onError);
     }

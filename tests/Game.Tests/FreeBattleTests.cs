@@ -63,6 +63,33 @@ namespace Game.Tests
             finally { FrontRig.Finish(); }
         }
 
+        // Pressing ready in the free battle lobby sends team/setReadyFlag with the ready state asked
+        // for: 1 while not yet ready, 0 (a cancel) once ready.
+        [Theory]
+        [InlineData(eReadyKind.Ready, 1L)]
+        [InlineData(eReadyKind.OK, 0L)]
+        public void Grouping_ready_sends_the_ready_state(eReadyKind kind, long flag)
+        {
+            try
+            {
+                FrontRig.Start(c => c.Path == "freeBattle/teamInfo"
+                    ? new Dictionary<string, object> { { "otherTeamList", new List<object>() },
+                        { "teamData", new Dictionary<string, object> { { "teamId", 8 }, { "readyKind1", (int)kind },
+                            { "memberList", new List<object> { new Dictionary<string, object> { { "userId", 42 }, { "no", 1 } } } } } } }
+                    : null);
+                var menu = FrontRig.Build<FreeBattleGroupingMenu>("FreeBattleGroupingMenu");
+                menu.screenState = eScreenId.FreeBattleGroupingMenu;
+                MenuRig.Set(menu, "mGroupingMenuObject", menu.gameObject);
+                MenuRig.Set(menu, "m_OtherTeamInfoObj", new[] { new GameObject("Team1"), new GameObject("Team2"), new GameObject("Team3"), new GameObject("Team4") });
+                menu.gameObject.SetActive(true);
+                Assert.True(FrontRig.WaitFor(() => MenuRig.Get(menu, "mGroupingData") != null));
+                menu.OnClickBattleReady();
+                Assert.True(FrontRig.WaitFor(() => FrontRig.Calls.Exists(c => c.Path == "team/setReadyFlag")));
+                Assert.Equal(flag, System.Convert.ToInt64(FrontRig.Calls.Find(c => c.Path == "team/setReadyFlag").Params["readyFlag"]));
+            }
+            finally { FrontRig.Finish(); }
+        }
+
         // A room number that is not a whole number is refused with an alert; nothing is sent.
         [Fact]
         public void Join_room_refuses_a_number_it_cannot_read()
