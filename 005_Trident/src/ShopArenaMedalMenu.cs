@@ -288,6 +288,11 @@ public class ShopArenaMedalMenu : ShopListBaseMenu
 				itemListItemData.SetSoldOut(SingletonMonoBehaviour<PlayerManager>.Instance.userVehicleList.Values.Any((UserVehicleData v) => v.vehicleId == itemData.rewardId));
 				break;
 			}
+			case TorokkoConst.eRewardType.Item:
+			{
+				itemListItemData.SetData(new UserItemData(itemData.changeItemId, itemData.rewardId, (int)itemData.rewardCount), i);
+				break;
+			}
 			default:
 				continue;
 			}

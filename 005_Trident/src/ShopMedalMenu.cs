@@ -360,8 +360,13 @@ public class ShopMedalMenu : ShopListBaseMenu
                         listItemData.SetSoldOut(userVehicleList.Values.Any(v => v.vehicleId == itemData.rewardId));
                     }
                     break;
+                case TorokkoConst.eRewardType.Item:
+                    {
+                        listItemData.SetData(new UserItemData(itemData.changeItemId, itemData.rewardId, (int)itemData.rewardCount), i);
+                    }
+                    break;
                 default:
-                    // Reward kinds other than these three are dropped from the list entirely,
+                    // Reward kinds other than these four are dropped from the list entirely,
                     // including price and ids.
                     continue;
             }

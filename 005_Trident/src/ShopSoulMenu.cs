@@ -340,6 +340,10 @@ public class ShopSoulMenu : ShopListBaseMenu
 						return v.vehicleId == itemData.rewardId;
 					}));
 					break;
+
+				case TorokkoConst.eRewardType.Item:
+					item.SetData(new UserItemData(itemData.changeItemId, itemData.rewardId, (int)itemData.rewardCount), i);
+					break;
 				default:
 					// Unknown reward kinds are left out of the list. The index i still counts
 					// them, so the indices passed to SetData can have gaps.

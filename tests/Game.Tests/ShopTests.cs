@@ -144,6 +144,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Soul_and_medal_shops_list_the_item_rewards_of_their_exchange_lists()
+        {
+            var server = Boot(c => c.Path == "change/itemList"
+                ? D("changeItemList", new List<object> { D("changeItemId", 9, "itemId", 100, "count", 5, "rewardKind", 3, "rewardId", 102, "rewardCount", 2) })
+                : null);
+            try
+            {
+                Func<ShopItemListComponent> parts = ListPart<ShopItemListComponent>;
+                var shops = new List<(ShopListBaseMenu, object)> {
+                    (Make<ShopSoulMenu>(m => Set(m, "m_ShopItemListParts", parts())), new ShopSoulMenu.InitData(null)),
+                    (Make<ShopMedalMenu>(m => Set(m, "m_ShopItemListParts", parts())), new ShopMedalMenu.InitData(null)),
+                    (Make<ShopArenaMedalMenu>(m => Set(m, "m_ShopItemListParts", parts())), new ShopArenaMedalMenu.InitData(null)) };
+                foreach (var (menu, init) in shops)
+                {
+                    menu.ChangeOpenTab();
+                    menu.Initialize(init);
+                    Wait(server, server.Calls.Count + 1);
+                    ItemListItemData row = Assert.Single((List<ItemListItemData>)Get(menu, "m_ItemDataList"));
+                    Assert.Equal((ItemListItemData.eKind.Item, 102u, 5, 9ul, 100u), (row.Kind, row.CastedRewardData.rewardId, row.Price, row.ChangeItemId, row.ItemId));
+                }
+            }
+            finally { server.Dispose(); MenuRig.Reset(); }
+        }
+
+        [Fact]
         public void Purchase_the_server_refuses_to_check_never_reaches_the_store()
         {
             LocalGameServer server = null;
