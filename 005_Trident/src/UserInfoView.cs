@@ -230,12 +230,12 @@ public class UserInfoView : MonoBehaviour
 			m_NextLevelExpValue.text = _nextLevelExp.ToString();
 			m_ExpPercentage.text = _expRate.ToString("#0%");
 			m_ExpBar.SetValueFree(_playerExp, _nextLevelExp);
+		}
 
-			if (m_RankBadge != null)
-			{
-				m_RankBadge.Initialize(_data.firstClass, _data.secondClass);
-				m_RankBadge.gameObject.SetActive(true);
-			}
+		if (m_RankBadge != null)
+		{
+			m_RankBadge.Initialize(_data.firstClass, _data.secondClass);
+			m_RankBadge.gameObject.SetActive(true);
 		}
 	}
 }

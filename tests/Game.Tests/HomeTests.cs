@@ -390,6 +390,37 @@ namespace Game.Tests
             }
         }
 
+        // The profile screen of a player at the top level still shows the arena rank badge.
+        [Fact]
+        public void ProfileAtMaxLevelShowsTheRankBadge()
+        {
+            using (var server = Serve(call => D()))
+            {
+                string dir = Build(7);
+                try
+                {
+                    MasterLevel.Release();
+                    MasterLevel.CreateFromJson("[{\"level\":1,\"exp\":0},{\"level\":2,\"exp\":100}]");
+                    PlayerManager.Instance.UpdateMyData(D("level", 2, "exp", 100, "firstClass", 40, "secondClass", 2));
+                    ProfileMenuView view = Inactive<ProfileMenuView>("ProfileMenuView");
+                    Wire(view, "m_TitleText", "m_TitleSubText", "m_BackButtonText", "m_IconChangeButtonText", "m_NameChangeButtonText", "m_CommentChangeButtonText", "m_PlayerIdText", "m_PlayerId", "m_HunterPossessionListButtonText", "m_UserInfoView");
+                    var info = (UserInfoView)Get(view, "m_UserInfoView");
+                    Set(info, "m_UserIcon", Make<IconComponent>(i => Set(i, "m_BgImage", null)));
+                    Wire(info, "m_ClassBadge", "m_UserName", "m_AffiliationGuildName", "m_CommentText", "m_PlayerLevel", "m_ExpPercentage", "m_PlayerExpValue", "m_CenterText", "m_NextLevelExpValue", "m_ExpRoot", "m_RankBadge");
+                    Set(info, "m_ExpBar", Make<StatusBar>());
+                    var badge = (ArenaRankBadgeComponent)Get(info, "m_RankBadge");
+                    foreach (string f in new[] { "m_ImgRankingBg", "m_ImgRankingFront", "m_ImgRankingStr", "m_ImgRankingNum" })
+                        Set(badge, f, Make<UnityUI.AlphaSplitImage>(i => Set(i, "m_Atlas", new UnityUI.AlphaSplitAtlas())));
+                    badge.gameObject.SetActive(false);
+                    view.gameObject.SetActive(true);
+                    view.OnPreShow();
+                    Assert.Equal("2", ((Text)Get(info, "m_PlayerLevel")).text);
+                    Assert.True(badge.gameObject.activeSelf);
+                }
+                finally { MasterLevel.Release(); Clear(dir); }
+            }
+        }
+
         // The name rules before any request: a second change within 30 days is refused, a name that only
         // differs by spaces is no change, and one over 8 letters is refused.
         [Fact]
