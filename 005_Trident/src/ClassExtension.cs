@@ -6,7 +6,7 @@ using System.Reflection;
 
 static public class ClassExtension
 {
-	static public void AddX( this Vector3 vector3 , float x )
+	static public void AddX( this ref Vector3 vector3 , float x )
 	{
 		vector3.x += x ;
 	}
