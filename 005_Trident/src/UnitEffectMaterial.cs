@@ -88,6 +88,7 @@ public class UnitEffectMaterial : MonoBehaviour {
 	private float								m_RandAngle;		//ブレ幅ベクトルの角度
 
 	private float								m_NowRandAccelDict;
+	private float								m_NowRandAccelDistance;	//この回のランダムベクトル収束速度
 	private float								m_NowMainAccelDist;
 	private float								m_NowSubAccelDist;
 
@@ -189,9 +190,9 @@ public class UnitEffectMaterial : MonoBehaviour {
 		// whole flight.
 		m_RandAngle			= UnityEngine.Random.Range(0.0f, 360.0f);
 		m_NowRandAccelDict	= m_RandDict;
-		// Re-randomised from its own current value, so on a reused instance the ±0.1 spread
-		// compounds with each Initialize.
-		m_RandAccelDistance	= UnityEngine.Random.Range(m_RandAccelDistance-0.1f,m_RandAccelDistance+0.1f);
+		// Randomised within ±0.1 of the configured value, which is left unchanged, so a reused
+		// instance starts each Initialize from the same spread.
+		m_NowRandAccelDistance	= UnityEngine.Random.Range(m_RandAccelDistance-0.1f,m_RandAccelDistance+0.1f);
 
 		//吸い込みベクトル
 		m_SubDist	= m_FirstSubAccelDistance;
@@ -277,7 +278,7 @@ public class UnitEffectMaterial : MonoBehaviour {
 			// the same way up to m_MaxAccelDistance.
 			m_NowSubAccelDist = 0.0f;
 		}
-		if( (m_NowRandAccelDict -= m_RandAccelDistance*Time.deltaTime) < 0.0f ) {
+		if( (m_NowRandAccelDict -= m_NowRandAccelDistance*Time.deltaTime) < 0.0f ) {
 			m_NowRandAccelDict = 0.0f;
 		}
 
