@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         // The operator's promotion exam button: the exam menu asks promotionexam/detail for the
-        // courses open now and keeps them.
+        // courses open now and keeps them, each with the end the server gave it.
         [Fact]
         public void Promotion_exam_fetches_its_courses()
         {
@@ -163,7 +163,7 @@ namespace Game.Tests
                 FrontRig.Start(c => c.Path == "promotionexam/detail"
                     ? new Dictionary<string, object> {
                         { "friendOfferList", new List<object> { new Dictionary<string, object> { { "mapId", 301 }, { "memberKind", 2 } } } },
-                        { "guerrillaMapList", new List<object> { new Dictionary<string, object> { { "mapId", 301 }, { "endTime", "2000/01/02 00:00:00" } } } } }
+                        { "guerrillaMapList", new List<object> { new Dictionary<string, object> { { "mapId", 301 }, { "endTime", "2000/01/02 12:34:56" } } } } }
                     : null);
                 SingletonMonoBehaviour<PlayerManager>.Instance.SetPreBattleFrontInfoData(JsonUtility.FromJson<BattleFrontInfoData>("{}"));
                 var top = MakeTop();
@@ -177,34 +177,9 @@ namespace Game.Tests
                 Assert.True(FrontRig.WaitFor(() => MenuRig.Get(exam, "m_GuerrillaMapList") != null));
                 var maps = (List<BaseMapData>)MenuRig.Get(exam, "m_GuerrillaMapList");
                 Assert.Equal(301u, Assert.Single(maps).mapId);
+                Assert.Equal(new System.DateTime(2000, 1, 2, 12, 34, 56), maps[0].endDate);
+                Assert.Equal(new System.TimeSpan(12, 34, 56), maps[0].endTime);
                 Assert.Equal(42L, System.Convert.ToInt64(FrontRig.Calls.Find(c => c.Path == "promotionexam/detail").Params["userId"]));
-            }
-            finally { FrontRig.Finish(); }
-        }
-
-        // The exam's guerrilla course keeps the end the server gave it.
-        [Fact]
-        public void Promotion_exam_course_keeps_its_end()
-        {
-            try
-            {
-                FrontRig.Start(c => c.Path == "promotionexam/detail"
-                    ? new Dictionary<string, object> { { "friendOfferList", new List<object>() },
-                        { "guerrillaMapList", new List<object> { new Dictionary<string, object> { { "mapId", 301 }, { "endTime", "2000/01/02 12:34:56" } } } } }
-                    : null);
-                SingletonMonoBehaviour<PlayerManager>.Instance.SetPreBattleFrontInfoData(JsonUtility.FromJson<BattleFrontInfoData>("{}"));
-                var top = MakeTop();
-                var exam = (PromotionExamMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[(int)eBattleFrontMenu.PromotionExam];
-                MenuRig.Set(exam, "m_imgDungeonIcon", FrontRig.Build(new GameObject("Icon"), typeof(UnityUI.AlphaSplitImage)));
-                MenuRig.Set(exam, "m_EnemyListItemPrefab", FrontRig.Build(new GameObject("Enemy"), typeof(EnemyListItem)));
-                MenuRig.Set(exam, "m_DetailList", FrontRig.Build(new GameObject("List"), typeof(PromotionExamDetailList)));
-                top.gameObject.SetActive(true);
-                FrameDriver.Step(2);
-                ((BattleFrontOperatorMenu)((BaseBattleFrontSubMenu[])MenuRig.Get(top, "m_BattleFrontMenuList"))[(int)eBattleFrontMenu.Operator]).OnClickPromotionExam();
-                Assert.True(FrontRig.WaitFor(() => MenuRig.Get(exam, "m_GuerrillaMapList") != null));
-                var map = Assert.Single((List<BaseMapData>)MenuRig.Get(exam, "m_GuerrillaMapList"));
-                Assert.Equal(new System.DateTime(2000, 1, 2, 12, 34, 56), map.endDate);
-                Assert.Equal(new System.TimeSpan(12, 34, 56), map.endTime);
             }
             finally { FrontRig.Finish(); }
         }
