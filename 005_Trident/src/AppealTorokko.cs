@@ -185,8 +185,8 @@ public class AppealTorokko : MonoBehaviour
 		this.m_AnimationDict.Add( (int)eAnimation.Run2, new AnimationData[]{ new AnimationData( "run", WrapMode.Loop, null, null ) } ) ;
 		// Brake and Dash play a one-shot clip and then continue into the looping run clip. Run2
 		// reuses the run clip and differs only by the dust effect it starts.
-		this.m_AnimationDict.Add( (int)eAnimation.Brake, new AnimationData[]{ new AnimationData( "brake", WrapMode.Once, null, null ), new AnimationData( "run", WrapMode.Loop, null, null ) } ) ;
-        this.m_AnimationDict.Add((int)eAnimation.Dash, new AnimationData[]{ new AnimationData("accel", WrapMode.Once, null, null ), new AnimationData("run", WrapMode.Loop, null, null ) } ) ;
+		this.m_AnimationDict.Add( (int)eAnimation.Brake, new AnimationData[]{ new AnimationData( "brake", WrapMode.Once, null, this.OnVehicleAnimationFinished ), new AnimationData( "run", WrapMode.Loop, null, null ) } ) ;
+        this.m_AnimationDict.Add((int)eAnimation.Dash, new AnimationData[]{ new AnimationData("accel", WrapMode.Once, null, this.OnVehicleAnimationFinished ), new AnimationData("run", WrapMode.Loop, null, null ) } ) ;
 
         for ( int i = 0 ; i < m_UnitAnimationDicts.Length ; ++i)
 		{
@@ -195,9 +195,9 @@ public class AppealTorokko : MonoBehaviour
 			// Unit clip names carry the seat number, so seat 2 uses "set2", "brake2", "win2" and
 			// "accel2". The model must contain clips for the seat it sits in.
 			m_UnitAnimationDicts[i].Add( (int)eUnitAnimation.None, new AnimationData[]{ new AnimationData( "set" + pos, WrapMode.Loop, null, null ) } ) ;
-			m_UnitAnimationDicts[i].Add( (int)eUnitAnimation.Brake, new AnimationData[]{ new AnimationData( "brake" + pos, WrapMode.Once, null, null ) } ) ;
+			m_UnitAnimationDicts[i].Add( (int)eUnitAnimation.Brake, new AnimationData[]{ new AnimationData( "brake" + pos, WrapMode.Once, null, ( data ) => this.OnUnitAnimationFinished( pos - 1, data ) ) } ) ;
 			m_UnitAnimationDicts[i].Add( (int)eUnitAnimation.Win, new AnimationData[]{ new AnimationData( "win" + pos, WrapMode.Loop, null, null ) } ) ;
-			m_UnitAnimationDicts[i].Add( (int)eUnitAnimation.Dash, new AnimationData[]{ new AnimationData( "accel" + pos, WrapMode.Once, null, null ) } ) ;
+			m_UnitAnimationDicts[i].Add( (int)eUnitAnimation.Dash, new AnimationData[]{ new AnimationData( "accel" + pos, WrapMode.Once, null, ( data ) => this.OnUnitAnimationFinished( pos - 1, data ) ) } ) ;
 		}
 		
 		for ( int i = 0 ; i < m_UnitAnimationNames.Length ; ++i)
