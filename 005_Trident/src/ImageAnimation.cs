@@ -70,7 +70,7 @@ public class ImageAnimation : MonoBehaviour
 			if (m_SpentTime >= m_During)
 			{
 				// This uses the ImageExtension overload that takes a Sprite.
-				m_TargetImage.SetSprite(m_AnimationSprites[m_NextIndex], m_DoSetNativeSize);
+				m_TargetImage.SetSprite(m_AnimationSprites[m_NextIndex % m_AnimationSprites.Length], m_DoSetNativeSize);
 				m_NextIndex++;
 				m_SpentTime = 0f;
 			}

@@ -97,5 +97,21 @@ namespace Game.Tests
                 Assert.Empty(rig.PathErrors().FindAll(l => l.Contains("TeamLeave") || l.Contains("BaseTeamInfo")));
             }
         }
+
+        // A member row's loading arrow (AlphaSplitImageAnimation) of a single frame (FromNo = ToNo) stepped with
+        // no interval: each frame shows that frame again.
+        [Fact]
+        public void SingleFrameLoadingAnimationStepsEachFrame()
+        {
+            try
+            {
+                var anim = MenuRig.Make<UnityUI.AlphaSplitImageAnimation>(a => { Set(a, "m_TargetImage", a.GetComponent<UnityUI.AlphaSplitImage>()); Set(a, "m_FromNo", 1); Set(a, "m_ToNo", 1); });
+                Set(anim.TargetImage, "m_Atlas", new UnityUI.AlphaSplitAtlas());
+                Call(anim, "Start");
+                Call(anim, "LateUpdate");
+                Call(anim, "LateUpdate");
+            }
+            finally { MenuRig.Reset(); }
+        }
     }
 }

@@ -89,7 +89,7 @@ namespace UnityUI
 			{
 				if (m_SpentTime >= m_During)
 				{
-					m_TargetImage.SetSprite(m_AnimationSprites[m_NextIndex], m_DoSetNativeSize);
+					m_TargetImage.SetSprite(m_AnimationSprites[m_NextIndex % m_AnimationSprites.Length], m_DoSetNativeSize);
 					m_NextIndex++;
 					m_SpentTime = 0f;
 				}
@@ -105,7 +105,8 @@ namespace UnityUI
 		}
 
 		/// <summary>
-		/// Shows entry 0 and queues entry 1 next, so playback always restarts from the first frame.
+		/// Shows entry 0 and queues entry 1 next (entry 0 again with a single entry), so playback always
+		/// restarts from the first frame.
 		/// </summary>
 		public void Reset()
 		{
