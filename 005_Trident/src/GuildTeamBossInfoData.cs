@@ -45,6 +45,9 @@ public class GuildTeamBossInfoData : BaseData
 		// Point数.
 		this.mPoint = DataGetter.GetDictData<int>( _dicData, "point" );
 
+		// 敵クラス.
+		this.mClassKind = ( eClassKind )DataGetter.GetDictData<byte>( _dicData, "classKind" );
+
 		// 順位.
 		this.mRanking = DataGetter.GetDictData<int>( _dicData, "ranking" );
 	}
