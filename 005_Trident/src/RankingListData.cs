@@ -15,6 +15,7 @@ public class RankingListData : BaseData
 		guildId = DataGetter.GetDictData<ulong>(data, "guildId");
 		iconId = DataGetter.GetDictData<uint>(data, "iconId");
 		guildName = DataGetter.GetDictData<string>(data, "name");
+		classKind = (eGuildRankKind)DataGetter.GetDictData<byte>(data, "classKind");
 		point = DataGetter.GetDictData<int>(data, "point");
 	}
 	
